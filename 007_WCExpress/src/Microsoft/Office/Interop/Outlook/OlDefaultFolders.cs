@@ -1,0 +1,35 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.InteropServices;
+using System.Security.Permissions;
+using System.Runtime.CompilerServices;
+using Microsoft.Office.Interop.Outlook;
+
+namespace Microsoft.Office.Interop.Outlook
+{
+	/// <summary>SupportByVersion Outlook</summary>
+	[TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.OlDefaultFolders")]
+	public enum OlDefaultFolders
+	{
+		olFolderDeletedItems = 3,
+		olFolderOutbox = 4,
+		olFolderSentMail = 5,
+		olFolderInbox = 6,
+		olFolderCalendar = 9,
+		olFolderContacts = 10,
+		olFolderJournal = 11,
+		olFolderNotes = 12,
+		olFolderTasks = 13,
+		olFolderDrafts = 16,
+		olPublicFoldersAllPublicFolders = 18,
+		olFolderConflicts = 19,
+		olFolderSyncIssues = 20,
+		olFolderLocalFailures = 21,
+		olFolderServerFailures = 22,
+		olFolderJunk = 23,
+		olFolderRssFeeds = 25,
+		olFolderToDo = 28,
+		olFolderManagedEmail = 29,
+		olFolderSuggestedContacts = 30
+	}
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+
+namespace WCExpress
+{
+    public class PPMLang
+    {
+		private RecogLang recogLang = null;
+
+		/// <summary>
+        /// IDS String
+        /// </summary>
+		public enum RecogLangString
+		{
+			IDS_RECOG_CHINESE = 1,
+			IDS_RECOG_ENGLISH = 2,
+		 	IDS_RECOG_GERMAN = 3,
+		 	IDS_RECOG_FRENCH = 4,
+		 	IDS_RECOG_ITALIAN = 5,
+		 	IDS_RECOG_SPANISH = 6,
+		 	IDS_RECOG_NORWEGIAN = 7,
+		 	IDS_RECOG_HUNGARIAN = 8,
+		 	IDS_RECOG_POLISH = 9,
+		 	IDS_RECOG_SWEDISH = 10,
+		 	IDS_RECOG_DANISH = 11,
+		 	IDS_RECOG_FINNISH = 12,
+		 	IDS_RECOG_DUTCH = 13,
+		 	IDS_RECOG_TURKISH = 14,
+		 	IDS_RECOG_RUSSIAN = 15,
+		 	IDS_RECOG_PORTUGUESE = 16,
+		 	IDS_RECOG_GREEK = 17,
+		 	IDS_RECOG_SPANISH_MEXICO = 18,
+		 	IDS_RECOG_PORTUGUESE_BRAZIL = 19,
+		 	IDS_RECOG_CZECH = 20,
+		 	IDS_RECOG_SLOVAK = 21,
+		 	IDS_RECOG_JAPANESE = 22,
+            IDS_RECOG_KOREAN = 23,
+            IDS_RECOG_ARABIC = 24,
+            IDS_RECOG_THAI = 25,
+		};
+
+        private Dictionary<int, UInt16> m_RecogLangID = null;
+
+        public UInt16 GetRecogLangID(int langID)
+        {
+            UInt16 uLangID = 0;
+            if (m_RecogLangID != null)
+            {
+                m_RecogLangID.TryGetValue(langID, out uLangID);
+                return uLangID;
+            }
+            return uLangID;
+        }
+
+
+		public string GetRecogLangString(RecogLangString langID)
+		{
+			if (recogLang != null) 
+			{
+				return recogLang.GetStringByID (langID.ToString ());
+			}
+			return "";
+         }
+		public void SetLang() 
+		{
+			DebugWriter.WriteLog("[PPMLang]SetLang()...");
+
+			recogLang = new RecogLang ();
+
+			if (m_RecogLangID == null) 
+			{
+				m_RecogLangID = new Dictionary<int, ushort>();
+			}
+			m_RecogLangID.Clear();
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_CHINESE)),(UInt16) WKernelObj.WRECOG_CharSet.CHINESE_TRAD);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_ENGLISH)),(UInt16)WKernelObj.WRECOG_CharSet.ENGLISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_GERMAN)),(UInt16)WKernelObj.WRECOG_CharSet.GERMAN);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_FRENCH)),(UInt16)WKernelObj.WRECOG_CharSet.FRENCH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_ITALIAN)),(UInt16)WKernelObj.WRECOG_CharSet.ITALIAN);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_SPANISH)),(UInt16)WKernelObj.WRECOG_CharSet.SPANISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_NORWEGIAN)),(UInt16)WKernelObj.WRECOG_CharSet.NORWEGIAN);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_HUNGARIAN)),(UInt16)WKernelObj.WRECOG_CharSet.HUNGARIAN);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_POLISH)),(UInt16)WKernelObj.WRECOG_CharSet.POLISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_SWEDISH)),(UInt16)WKernelObj.WRECOG_CharSet.SWEDISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_DANISH)),(UInt16)WKernelObj.WRECOG_CharSet.DANISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_FINNISH)),(UInt16)WKernelObj.WRECOG_CharSet.FINNISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_DUTCH)),(UInt16)WKernelObj.WRECOG_CharSet.DUTCH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_TURKISH)),(UInt16)WKernelObj.WRECOG_CharSet.TURKISH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_RUSSIAN)),(UInt16)WKernelObj.WRECOG_CharSet.RUSSIAN);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_PORTUGUESE)),(UInt16)WKernelObj.WRECOG_CharSet.PORTUGUESE);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_GREEK)),(UInt16)WKernelObj.WRECOG_CharSet.GREEK);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_SPANISH_MEXICO)),(UInt16)WKernelObj.WRECOG_CharSet.SPANISH_MEXICO);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_PORTUGUESE_BRAZIL)),(UInt16)WKernelObj.WRECOG_CharSet.PORTUGUESE_BRAZIL);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_CZECH)),(UInt16)WKernelObj.WRECOG_CharSet.CZECH);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_SLOVAK)),(UInt16)WKernelObj.WRECOG_CharSet.SLOVAK);
+			m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_JAPANESE)),(UInt16)WKernelObj.WRECOG_CharSet.JAPANESE);
+            m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_KOREAN)), (UInt16)WKernelObj.WRECOG_CharSet.KOREAN);
+            m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_ARABIC)), (UInt16)WKernelObj.WRECOG_CharSet.ARABIC);
+            m_RecogLangID.Add(((int)(RecogLangString.IDS_RECOG_THAI)), (UInt16)WKernelObj.WRECOG_CharSet.THAI);
+
+            DebugWriter.WriteLog("[PPMLang]SetLang()...done");
+        }
+    }
+}

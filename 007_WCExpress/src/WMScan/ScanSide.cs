@@ -1,0 +1,4 @@
+namespace WMScan
+{
+    public enum ScanSide { SS_SINGLE = 1, SS_DOUBLE = 2 };
+}

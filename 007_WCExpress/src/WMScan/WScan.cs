@@ -1,0 +1,328 @@
+using IScanClient;
+using NamedPipeWrapper;
+using System;
+using WCExpress;
+
+namespace WMScan
+{
+    public class WScan
+    {
+        #region 
+        public enum WScanError
+        {
+            WSE_SUCCESS = 0,
+            WSE_INIT_INTERNAL_FAIL,
+            WSE_INIT_PRODUCT_NOT_SUPPORT,
+            WSE_INITFAIL,
+        };
+
+        /// <summary>
+        /// 掃描時device的狀態資訊
+        /// </summary>
+        public enum SCAN_STATUS
+        {
+            SCAN_STATUS_PAPER_ON = 1,
+
+            SCAN_STATUS_PAPER_OFF,
+
+            SCAN_STATUS_MACHINE_ON,
+
+            SCAN_STATUS_MACHINE_OFF,
+
+            SCAN_STATUS_BUTTON_ON,
+
+            SCAN_STATUS_COLOR_BUTTON_ON,
+
+            SCAN_STATUS_CONNECTED_ON,
+
+            SCAN_STATUS_CONNECTED_OFF,
+
+            SCAN_STATUS_WIZARD_BUTTON_ON,
+
+            SCAN_STATUS_SCANNER_DETECT_FINISH,
+
+            SCAN_STATUS_SKIP_BACK_BY_USER,      // Treat as scan a right side card
+            SCAN_STATUS_ADF_PAPER_ON,
+        };
+
+        /// <summary>
+        /// 訊息類別
+        /// </summary>
+        public enum SCAN_MSG
+        {
+            // message type
+            SCAN_MSG_TYPE_STATUS = 1,
+
+            /// <summary>
+            /// 開始掃描前的確認
+            /// </summary>
+            SCAN_MSG_TYPE_PRECHECK_RTN_VALUE,
+
+            /// <summary>
+            /// 掃描的回傳值
+            /// </summary>
+            SCAN_MSG_TYPE_SCAN_RTN_VALUE,
+
+            /// <summary>
+            /// 校正完成後的回傳值
+            /// </summary>
+            SCAN_MSG_TYPE_CALIBRATE_RTN,
+
+            /// <summary>
+            /// 掃描的process
+            /// </summary>
+            SCAN_MSG_TYPE_SCAN_PROGRESS,
+
+            /// <summary>
+            /// 機器錯誤訊息
+            /// </summary>
+            SCAN_MSG_TYPE_MACHINE_ERROR,
+        };
+
+        /// <summary>
+        /// 連線时的返回值
+        /// </summary>
+        public enum CONNECT_RTN_VALUE
+        {
+            SCAN_CNT_SUCESS = 0,
+            SCAN_CNT_INTERNAL_FAIL = 1,
+            SCAN_CNT_PRODUCT_NOT_SUPPORT = 2,
+        };
+
+        /// <summary>
+        /// 开始扫描值的返回值
+        /// </summary>
+        public enum XPRE_SCAN_RTN_VALUE
+        {
+            SCAN_PRE_INTERNAL_FAIL = 1,
+            SCAN_PRE_DEVICE_NOT_FOUND,
+            SCAN_PRE_CALIBRATE_NEEDED,
+            SCAN_PRE_PAPER_JAM,
+            SCAN_PRE_PAPER_NOT_EXIST,
+            SCAN_PRE_PARAM_NOT_VALIDATE,
+            SCAN_PRE_MEMORY_ALLOC_FAIL,
+            SCAN_PRE_SCANNER_BUSY,
+            SCAN_PRE_SCAN_INFO_ERROR
+        };
+
+        /// <summary>
+        /// 教正值的返回
+        /// </summary>
+        public enum XCALIBRATE_RTN_VALUE
+        {
+            CALIBRATE_RTN_SUCESS = 0,
+            CALIBRATE_RTN_INTERNAL_FAIL = 1,
+            CALIBRATE_RTN_FAIL,
+            CALIBRATE_RTN_WHITE_PAPER,
+            CALIBRATE_RTN_NO_RIGHT_TO_SAVE,
+            CALIBRATE_RTN_BUSY,
+            CALIBRATE_RTN_DEVICE_NOT_FOUND,
+            CALIBRATE_RTN_NO_PAPER,
+            CALIBRATE_RTN_PAPERJAM,
+            CALIBRATE_RTN_PAPER_GONE,
+            CALIBRATE_RTN_OPEN_FAIL
+        };
+
+        /// <summary>
+        /// 掃描後返回值
+        /// </summary>
+        public enum XSCAN_RTN_VALUE
+        {
+            SCAN_RTN_SUCESS = 0,
+            SCAN_RTN_INTERNAL_FAIL = 1,
+            SCAN_RTN_FINISH_IMAGE,
+            SCAN_RTN_FINISH_CARD,
+            SCAN_RTN_PAPER_NOT_EXIST,
+            SCAN_RTN_CANCEL_BYUSER,
+            SCAN_RTN_PARAMETER_OUT_OF_RANGE,
+            SCAN_RTN_DRIVER_NOT_INSTALL,
+            SCAN_RTN_MEMORY_ALLOC_FAIL,
+            SCAN_RTN_PAPER_JAM,
+            SCAN_RTN_SCANNER_NOT_CONNECTED,
+            SCAN_RTN_SCANNER_NEED_CALIBRATE,
+            SCAN_RTN_FAIL_TO_SAVE_IMAGE,
+            SCAN_RTN_BUSY,
+            SCAN_RTN_OPEN_FAIL,
+            SCAN_RTN_FINISH_DUPLEX_CARD
+        };
+        #endregion
+
+        #region Public
+        /// <summary>
+        /// 取得最后的錯誤訊息
+        /// </summary>
+        /// <returns></returns>
+        public WScanError GetLastError()
+        {
+            return m_seLastError;
+        }
+
+        public void DisConnect()
+        {
+            iScanClient?.DisConnect();
+            iScanClient?.UnInit();
+            iScanClient = null;
+        }
+
+        public bool Initial(IntPtr hWnd, int timeOutMs = -1)
+        {
+            DebugWriter.WriteLog("[WMScan]Initial()...");
+            if (iScanClient == null)
+            {
+                iScanClient = new IScanClientLibrary(_ProductName);
+            }
+
+            DebugWriter.WriteLog("[WMScan]iScanClient init()...");
+            bool isInitResult = iScanClient?.Init(_PipeName, _ProductName, timeOutMs) ?? false;
+
+            if (isInitResult)
+            {
+                DebugWriter.WriteLog("[WMScan]iScanClient init()...done, do connect");
+                var connResult = iScanClient.Connect(hWnd, false, timeOutMs);
+                DebugWriter.WriteLog("[WMScan]iScanClient connect result = " + connResult.ToString());
+                switch (connResult)
+                {
+                    case NamedPipeWrapper.CONNECT_RESULT.CONNECT_SUCCESS:
+                        m_seLastError = WScanError.WSE_SUCCESS;
+                        DebugWriter.WriteLog("[WMScan]Initial()...done");
+                        return true;
+                       
+                    case NamedPipeWrapper.CONNECT_RESULT.CONNECT_PRODUCT_NOT_SUPPORT:
+                        m_seLastError = WScanError.WSE_INIT_PRODUCT_NOT_SUPPORT;
+                        return false;
+
+                    case NamedPipeWrapper.CONNECT_RESULT.CONNECT_INTERNAL_FAIL:
+                        m_seLastError = WScanError.WSE_INIT_INTERNAL_FAIL;
+                        return false;
+
+                    default:
+                        m_seLastError = WScanError.WSE_INITFAIL;
+                        return false;
+                }
+            }
+
+            DebugWriter.WriteLog("[WMScan]Initial()...fail");
+            return false;
+        }
+
+        /// <summary>
+        /// 確認掃描器的狀態
+        /// </summary>
+        /// <returns></returns>
+        public bool IsScannerConnect()
+        {
+            DebugWriter.WriteLog("[WMScan]IsScannerConnect()...");
+            bool isMachineConnected = iScanClient?.IsMachineConnectedbyProduct() ?? false;
+            return isMachineConnected;
+        }
+
+        /// <summary>
+        /// 取得掃描機的名稱
+        /// </summary>
+        public string GetMachineName()
+        {
+            return iScanClient?.GetScannerProp(1) ?? String.Empty;
+        }
+
+        /// <summary>
+        /// 取得掃描機的機器類型
+        /// </summary>
+        /// <returns></returns>
+        public string GetMachineType()
+        {
+            return iScanClient?.GetScannerProp(3) ?? String.Empty;
+        }
+
+        /// <summary>
+        /// 機器是否有放紙張
+        /// </summary>
+        /// <returns></returns>
+        public bool IsPaperOn()
+        {
+            return iScanClient?.IsPaperOn() ?? false;
+        }
+
+        /// <summary>
+        /// 設定Caller的窗口
+        /// </summary>
+        /// <param name="hWnd"></param>
+        public void SetCaller(IntPtr hWnd)
+        {
+            DebugWriter.WriteLog("[WMScan]SetCaller()...");
+            iScanClient?.SetCaller(hWnd);
+            DebugWriter.WriteLog("[WMScan]SetCaller()...done");
+        }
+
+        /// <summary>
+        /// 開啓擷取影響機制
+        /// </summary>
+        public void SetCapture()
+        {
+            DebugWriter.WriteLog("[WMScan]SetCapture()...");
+            iScanClient?.SetCapture();
+            DebugWriter.WriteLog("[WMScan]SetCapture()...done");
+        }
+
+        /// <summary>
+        /// 校正掃描器
+        /// </summary>
+        public void CalibrateScanner()
+        {
+            DebugWriter.WriteLog("[WMScan]CalibrateScanner()...");
+            iScanClient?.Calibration();
+            DebugWriter.WriteLog("[WMScan]CalibrateScanner()...done");
+        }
+
+
+        /// <summary>
+        /// 於指定UI上擷取名片影像
+        /// </summary>
+        public void ScanCardOnWnd(int hWnd, int x1, int y1, int x2, int y2)
+        {
+            DebugWriter.WriteLog("[WMScan]ScanCardOnWnd()...");
+            System.Windows.Rect rect = new System.Windows.Rect()
+            {
+                X = (double)x1,
+                Y = (double)y1,
+                Height = (double)(y2 - y1),
+                Width = (double)(x2 - x1),
+            };
+            iScanClient?.SetScanDrawObject(new IntPtr(hWnd), rect);
+            iScanClient?.ScanCard(false, false);
+            DebugWriter.WriteLog("[WMScan]ScanCardOnWnd()...done");
+        }
+
+        /// <summary>
+        /// 取得已掃描的名片
+        /// </summary>
+        /// <returns></returns>
+        public string GetScanedCard()
+        {
+            return iScanClient?.GetScanedCardFile() ?? String.Empty;
+        }
+
+        /// <summary>
+        /// 是否有必要校正
+        /// </summary>
+        /// <returns></returns>
+        public bool IsNeedCalibrate()
+        {
+            return iScanClient?.IsCalibrationNeed() ?? false;
+        }
+
+        public void SetSecondardCaller(IntPtr hWnd)
+        {
+            iScanClient?.SetSecondaryCaller(hWnd);
+        }
+        #endregion
+        #region Private
+
+        private IScanClientLibrary iScanClient;
+        // 共用的變數
+        private WScanError m_seLastError = WScanError.WSE_INITFAIL;
+
+        private const string _ProductName = "WorldCardExpressX";
+        private const string _PipeName = "Tenny";
+        #endregion
+    }
+}

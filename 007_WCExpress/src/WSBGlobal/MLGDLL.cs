@@ -1,0 +1,131 @@
+using System;
+using System.Runtime.InteropServices; //this is requred to call the DLL
+using System.Text;
+
+namespace WSBGlobal
+{
+    public class MLGDLL
+    {
+        //Define Functions of the PPMlangCS.DLL
+        uint m_tlsID;
+
+        [DllImport("PPMlangCS.DLL")]
+        private static extern uint InitializePPMlagTls();
+
+        [DllImport("PPMlangCS.DLL")]
+        private static extern void UnInitializePPMlagTls(uint dwTlsID);
+
+        [DllImport("PPMlangCS.DLL", CharSet = CharSet.Unicode)]
+        private static extern uint GetLanguageStringW(uint dwTlsID,
+                                  int nID, StringBuilder bufferRetStr,
+                                  int buffSize);
+
+        [DllImport("PPMlangCS.DLL", CharSet = CharSet.Unicode)]
+        private static extern uint SetMLGFile(uint dwTlsID, string unicodeFileName);
+
+        [DllImport("PPMlangCS.DLL")]
+        private static extern uint SetActiveLanguage(uint dwTlsID, uint dwLangID);
+
+        [DllImport("PPMlangCS.DLL", CharSet = CharSet.Unicode)]
+        private static extern uint SetInitPPMlagIniFileW(uint dwTlsID, string unicodeFileName);
+
+        public bool InitMLG()
+        {
+            try
+            {
+                m_tlsID = InitializePPMlagTls();
+            }
+            catch (Exception ex)
+            {
+                WCExpress.DebugWriter.WriteLog("[PPMLang]InitMLG()... Error: " + ex.Message);
+                return false;
+            }
+
+            return true;
+        }
+
+        public bool UninitMLG()
+        {
+            try
+            {
+                UnInitializePPMlagTls(m_tlsID);
+                m_tlsID = 0;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                WCExpress.DebugWriter.WriteLog("[PPMLang]UninitMLG()... Error: " + ex.Message);
+                return false;
+            }
+        }
+
+        public bool SetIniFileName(string fileName)
+        {
+            try
+            {
+                if (SetInitPPMlagIniFileW(m_tlsID, fileName) == 1)
+                {
+                    return true;
+                }
+                else return false;
+            }
+            catch (Exception ex)
+            {
+                WCExpress.DebugWriter.WriteLog("[PPMLang]SetIniFileName()... Error: " + ex.Message);
+                return false;
+            }
+        }
+
+        public bool SetMLGFile(string mlgFile)
+        {
+            try
+            {
+                if (SetMLGFile(m_tlsID, mlgFile) == 1)
+                {
+                    return true;
+                }
+                else return false;
+            }
+            catch (Exception ex)
+            {
+                WCExpress.DebugWriter.WriteLog("[PPMLang]SetMLGFile()... Error: " + ex.Message);
+                return false;
+            }
+        }
+
+        public bool SetActLang(uint dwLangID)
+        {
+            try
+            {
+                if (SetActiveLanguage(m_tlsID, dwLangID) == 1)
+                {
+                    return true;
+                }
+                else return false;
+            }
+            catch (Exception ex)
+            {
+                WCExpress.DebugWriter.WriteLog("[PPMLang]SetActLang()... Error: " + ex.Message);
+                return false;
+            }
+        }
+
+        //this function operates StringBuilder type
+        public bool GetString(int nID, StringBuilder bufferRetStr, int buffSize)
+        {
+            try
+            {
+                if (GetLanguageStringW(m_tlsID, nID, bufferRetStr, buffSize) == 1)
+                {
+                    return true;
+                }
+                else return false;
+            }
+            catch (Exception ex)
+            {
+                WCExpress.DebugWriter.WriteLog("[PPMLang]GetString()... Error: " + ex.Message);
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Input;
+using WSABaseUI;
+using WSBGlobal;
+using WSAScanWzd;
+using WSBSystem;
+
+namespace WCSevenX
+{
+	/// <summary>
+	/// ScanButton.xaml 的互動邏輯
+	/// </summary>
+	public partial class ScanButton : UserControl
+	{
+		public static readonly DependencyProperty CommandProperty =
+			DependencyProperty.Register("Command", typeof(ICommand),
+			typeof(MainWindow));
+
+		public ICommand Command { set; get; }
+
+		public static readonly DependencyProperty ScanFuncTypXeProperty =
+			DependencyProperty.Register("ScanFuncX", typeof(ScanFuncType), typeof(ScanButton));
+
+		
+		public ScanButton()
+		{
+			this.InitializeComponent();
+		}
+
+		ScanFuncType m_Type = ScanFuncType.SFT_NONE;
+		public ScanFuncType ScanFuncX
+		{
+			get { return (ScanFuncType)GetValue(ScanFuncTypXeProperty); }
+			set
+			{
+				SetValue(ScanFuncTypXeProperty, value);
+				m_Type = value;
+				UpdateIcon();
+			}
+		}
+
+
+		private void OnScanBoth(object sender, RoutedEventArgs e)
+		{
+			XImageButton imgBtn = sender as XImageButton;
+			if (imgBtn != null)
+			{
+				WSSystem.GetSystem().GetCommand().RunScanWizard(this, m_Type);
+			}
+		}
+
+		private void UpdateIcon()
+		{
+			switch (m_Type)
+			{
+				case ScanFuncType.SFT_NONE:
+				default:
+                    this.BtnNone.Visibility = Visibility.Visible;
+					this.BtnBoth.Visibility = Visibility.Collapsed;
+					this.BtnOffline.Visibility = Visibility.Collapsed;
+					this.BtnOnline.Visibility = Visibility.Collapsed;
+                    break;
+				case ScanFuncType.SFT_SCAN_BOTH:
+					this.BtnNone.Visibility = Visibility.Collapsed;
+					this.BtnBoth.Visibility = Visibility.Visible;
+					this.BtnOffline.Visibility = Visibility.Collapsed;
+					this.BtnOnline.Visibility = Visibility.Collapsed;
+					break;
+				case ScanFuncType.SFT_SCAN_OFFLINE:
+					this.BtnNone.Visibility = Visibility.Collapsed;
+					this.BtnBoth.Visibility = Visibility.Collapsed;
+					this.BtnOffline.Visibility = Visibility.Visible;
+					this.BtnOnline.Visibility = Visibility.Collapsed;
+					break;
+				case ScanFuncType.SFT_SCAN_ONLINE:
+					this.BtnNone.Visibility = Visibility.Collapsed;
+					this.BtnBoth.Visibility = Visibility.Collapsed;
+					this.BtnOffline.Visibility = Visibility.Collapsed;
+					this.BtnOnline.Visibility = Visibility.Visible;
+					break;
+			}
+		}
+	}
+}

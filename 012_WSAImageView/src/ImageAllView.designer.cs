@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace WSAImageView
+{
+    public partial class ImageAllView : UserControl
+    {
+    }
+}

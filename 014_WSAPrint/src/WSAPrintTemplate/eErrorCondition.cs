@@ -1,0 +1,17 @@
+#region USING
+#endregion
+namespace WSAPrintTemplate
+{
+    public enum eErrorCondition
+    {
+        Success,
+        ExistRecord,
+        LoadFail,
+        SaveFail,
+        DeleteFail,
+        UnEditable,
+        TypeError,
+        ValueExamined,
+        NullValue
+    }
+}
