@@ -40,7 +40,7 @@ namespace WSBActV18
         {
             string assemblyFullName = args.Name;
             string strTrueDLLPath = "";
-            WSSystem.GetSystem().WriteLog("ActTest18", WSBUtility.LOG_LEVEL.ERR, "1 : " + assemblyFullName);
+            WSSystem.GetSystem().WriteLog("ActTest18", WSBUtility.LOG_LEVEL.ERROR, "1 : " + assemblyFullName);
             //ACT.Framework.dll 
             if (assemblyFullName.StartsWith("Act.Framework,"))
             {
@@ -107,17 +107,17 @@ namespace WSBActV18
         /// <returns></returns>
         public WSBSystem.ActCommmon.eStatusMsg Init()
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.Init : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.Init : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.Init : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.Init : Step 2");
                 m_ActFramework = new ActFramework();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.Init : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.Init : Step 3");
                 return WSBSystem.ActCommmon.eStatusMsg.OK;
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.Init(Exception)" + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.Init(Exception)" + ex.Message);
                 return WSBSystem.ActCommmon.eStatusMsg.GenericError;
             }
         }
@@ -129,120 +129,120 @@ namespace WSBActV18
         /// <returns></returns>
         public bool GetSignInInfo(out string UserName, out string DBPath)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetSignInInfo : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 1");
             UserName = "";
             DBPath = "";
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetSignInInfo : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 2");
                 RegistryKey localMachine = Registry.CurrentUser.OpenSubKey("Software");
                 if (localMachine == null)
                     return false;
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetSignInInfo : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 3");
                 RegistryKey actKey = localMachine.OpenSubKey("ACT");
                 if (actKey == null)
                     return false;
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetSignInInfo : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 4");
                 DBPath = actKey.GetValue("LastDBFileUsed").ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetSignInInfo : Step 5 -DBPath : " + DBPath);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 5 -DBPath : " + DBPath);
                 
                 UserName = actKey.GetValue("LastUser").ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetSignInInfo : Step 6 - UserName : " + UserName);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 6 - UserName : " + UserName);
                 return true;
             }
             catch (System.Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.GetSignInInfo" + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.GetSignInInfo" + ex.Message);
                 return false;
             }
         }
 
         public WSBSystem.ActCommmon.eStatusMsg SignIn(ref string strKey, ref string UserName, ref string PassWord)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 2");
                 if (!File.Exists(strKey))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 3 - strKey is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 3 - strKey is not exist");
                     return WSBSystem.ActCommmon.eStatusMsg.ConnectionError;
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 4");
                 if (this.m_ActFramework.IsLoggedOn)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
                     this.m_ActFramework.LogOff();
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 6 - LogOff");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 6 - LogOff");
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 7");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 7");
                 m_ActFramework.LogOn(strKey, UserName, PassWord);
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 8");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 8");
                 m_DBPath = strKey;
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignIn : Step 9");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 9");
                 return WSBSystem.ActCommmon.eStatusMsg.OK;
             }
             catch (System.Exception ex)
             {
                 if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SignIn (Wrong_ID_PW)" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SignIn (Wrong_ID_PW)" + ex.Message);
                     return WSBSystem.ActCommmon.eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SignIn(Other_Error)" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SignIn(Other_Error)" + ex.Message);
                     return WSBSystem.ActCommmon.eStatusMsg.Other_Error;
                 }
             }
         }
         public bool SignOff()
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignOff : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignOff : Step 1");
             if (m_ActFramework.IsLoggedOn)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignOff : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignOff : Step 2");
                 try
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignOff : Step 3");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignOff : Step 3");
                     m_ActFramework.LogOff();
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignOff : Step 4");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignOff : Step 4");
                     return true;
                 }
                 catch (System.Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.WRN, "WSBActV18.SignOff" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.WARNING, "WSBActV18.SignOff" + ex.Message);
                     return false;
                 }
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SignOff : Step 5");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignOff : Step 5");
                 return true; // 未登入時也 return true
             }
         }
         public bool GetContactCount(out int out_Count)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactCount : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactCount : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactCount : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactCount : Step 2");
                 m_AllContacts = m_ActFramework.Contacts.GetContacts(null);
                 out_Count = 0;
                 out_Count = m_AllContacts.Count;
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactCount : Step 3 - m_AllContacts.count " + out_Count.ToString());
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactCount : Step 3 - m_AllContacts.count " + out_Count.ToString());
 
                 return true;
             }
             catch (System.Exception ex)
             {
                 out_Count = -1;
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.GetContactCount(Exception)" + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.GetContactCount(Exception)" + ex.Message);
                 return false;
             }
         }
@@ -256,22 +256,22 @@ namespace WSBActV18
         /// <returns></returns>
         public bool GetContactIDByIndex(int index, out string strID, out DateTime updatetime)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactIDByIndex : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactIDByIndex : Step 1");
             updatetime = new DateTime();
             strID = null;
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactIDByIndex : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactIDByIndex : Step 2");
             if (index < m_AllContacts.Count && index >= 0)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactIDByIndex : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactIDByIndex : Step 3");
                 strID = m_AllContacts[index].ID.ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactIDByIndex : Step 4 - strID : " + strID);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactIDByIndex : Step 4 - strID : " + strID);
                 updatetime = FillFieldDate(m_AllContacts[index], "TBL_CONTACT.EDITDATE");
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactIDByIndex  Step 5 - ID:" + strID + ",Time:" + updatetime.ToString());
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactIDByIndex  Step 5 - ID:" + strID + ",Time:" + updatetime.ToString());
                 return true;
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactIDByIndex : Step 6 - false");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactIDByIndex : Step 6 - false");
                 return false;
             }
         }
@@ -283,10 +283,10 @@ namespace WSBActV18
         /// <returns></returns>
         private bool IsReadOnlyField(ref string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.IsReadOnlyField : Step 1");
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.IsReadOnlyField : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.IsReadOnlyField : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.IsReadOnlyField : Step 2");
             ContactFieldDescriptor cfd = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.IsReadOnlyField : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.IsReadOnlyField : Step 3");
             return cfd.IsReadOnly;
         }
 
@@ -301,22 +301,22 @@ namespace WSBActV18
         /// <returns></returns>
         private Contact GetContactByID(string strID)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByID : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByID : Step 1");
             Guid[] ids = new Guid[1];
             ids[0] = new Guid(strID);
 
             ContactList ConList = m_ActFramework.Contacts.GetContactsByID(null, ids);
 
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByID : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByID : Step 2");
 
             if (ConList.Count < 1)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByID : Step 3 - null");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByID : Step 3 - null");
                 return null;
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByID : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByID : Step 4");
                 return ConList[0];
             }
         }
@@ -329,9 +329,9 @@ namespace WSBActV18
         /// <returns></returns>
         private object RetrieveFieldValue(Contact CurrentContact, string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(object) : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(object) : Step 1");
             ContactFieldDescriptor cfd = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(object) : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(object) : Step 2");
             return cfd.GetValue(CurrentContact);
         }
 
@@ -344,12 +344,12 @@ namespace WSBActV18
         /// <returns></returns>
         private string FillFieldString(Contact CurrentContact, string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(string) : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(string) : Step 1");
             string strReturnValue;
             object oValue = RetrieveFieldValue(CurrentContact, FieldName);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(string) : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(string) : Step 2");
             strReturnValue = oValue == null ? string.Empty : (string)oValue;
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(string) : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(string) : Step 3");
             return strReturnValue;
         }
 
@@ -361,12 +361,12 @@ namespace WSBActV18
         /// <returns></returns>
         private DateTime FillFieldDate(Contact CurrentContact, string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(DateTime) : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(DateTime) : Step 1");
             DateTime datReturnValue;
             object oValue = RetrieveFieldValue(CurrentContact, FieldName);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(DateTime) : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(DateTime) : Step 2");
             datReturnValue = (oValue == null ? new DateTime() : (DateTime)oValue);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.RetrieveFieldValue(DateTime) : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.RetrieveFieldValue(DateTime) : Step 3");
             return datReturnValue;
         }
 
@@ -379,25 +379,25 @@ namespace WSBActV18
         /// <returns></returns>
         public bool GetContactByCard(string strID, ref WSCard rCard, bool IsKeepCategoryInfo)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 1");
             if (rCard == null) return false;
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 2");
             Contact CurrentContact = null;
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 3");
                 CurrentContact = GetContactByID(strID);
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 4");
                 if (CurrentContact == null) return false;
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 5");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 5");
                 if (rCard.Name.Count == 0) rCard.Name.AddEmpty();
 
                 rCard.Name[0].FirstName = FillFieldString(CurrentContact, "TBL_CONTACT.FIRSTNAME");
                 rCard.Name[0].MiddleName = FillFieldString(CurrentContact, "TBL_CONTACT.MIDDLENAME");
                 rCard.Name[0].LastName = FillFieldString(CurrentContact, "TBL_CONTACT.LASTNAME");
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 6");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 6");
                 if (rCard.Organization.Count == 0)
                 {
                     rCard.Organization.AddEmpty();
@@ -405,7 +405,7 @@ namespace WSBActV18
                 rCard.Organization[0].Company = CurrentContact.Company;
                 rCard.Organization[0].Department = FillFieldString(CurrentContact, "TBL_CONTACT.DEPARTMENT");
                 rCard.Organization[0].Position = FillFieldString(CurrentContact, "TBL_CONTACT.JOBTITLE");
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
 
                 rCard.SetFieldString(WCFieldID.OFFICE_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
                 rCard.SetFieldString(WCFieldID.HOME_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
@@ -414,7 +414,7 @@ namespace WSBActV18
                 rCard.SetFieldString(WCFieldID.PAGER_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
                 rCard.SetFieldString(WCFieldID.OTHER_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 8");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 8");
 
                 //修正狀況：比對軟體製造出欄位[office Address1]無法比對之問題
                 WSField fdAddress = null;
@@ -438,7 +438,7 @@ namespace WSBActV18
                 }
 
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 9");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 9");
 
                 //修正狀況：比對軟體製造出欄位[home Address1]無法比對之問題
                 fdAddress = rCard.GetField(WCFieldID.HOME_ADDR1);
@@ -460,13 +460,13 @@ namespace WSBActV18
                     rCard.SetField(ref fdAddress);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 10");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 10");
                 rCard.SetFieldString(WCFieldID.OFFICE_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
                 rCard.SetFieldString(WCFieldID.HOME_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
                 rCard.SetFieldString(WCFieldID.OFFICE_WEB1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
                 rCard.SetFieldString(WCFieldID.SKYPE1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 11");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 11");
                 DateTime birthday = this.FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");    //　生日
 
                 //將0001/01/01設為空白狀態
@@ -489,7 +489,7 @@ namespace WSBActV18
                     }
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 12");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 12");
                 rCard.SetFieldString(WCFieldID.USER_CUSTOM1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
                 rCard.SetFieldString(WCFieldID.USER_CUSTOM2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
                 rCard.SetFieldString(WCFieldID.USER_CUSTOM3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
@@ -501,12 +501,12 @@ namespace WSBActV18
                 rCard.SetFieldString(WCFieldID.USER_CUSTOM9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
                 rCard.SetFieldString(WCFieldID.USER_CUSTOM10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 13");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 13");
                 NoteList AllNotes;
                 int cntNotes = 0;
                 RichTextBox rtbox = new RichTextBox();
                 string strNote = "";
-                GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.INF, "ActImp.GetContactByCard :GetNotes");
+                GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
                 AllNotes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
                 cntNotes = AllNotes.Count;
                 for (int i = 0; i < cntNotes; i++)
@@ -523,7 +523,7 @@ namespace WSBActV18
 
                 rCard.SetFieldString(WCFieldID.NOTES, strNote);
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 14");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 14");
                 //============================Pic S========================================
                 bool bHasFrontPic = false;
                 bool bHasBackPic = false;
@@ -532,34 +532,34 @@ namespace WSBActV18
 
                 if (!string.IsNullOrEmpty(m_DBPath))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 15");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 15");
                     string DBTmpStr = "";
                     string tmpStr = "";
                     string PicTmpStr = "";
 
                     DBTmpStr = m_DBPath.Substring(0, m_DBPath.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase));
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 16 - DBTmpStr : " + DBTmpStr);
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 16 - DBTmpStr : " + DBTmpStr);
 
                     for (int i = 0; i < cntNotes; i++)
                     {
                         if (AllNotes[i].HasAttachment && !string.IsNullOrEmpty(AllNotes[i].NoteText))
                         {
-                            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 17 - NoteAttImage has Attachment");
+                            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 17 - NoteAttImage has Attachment");
                             rtbox.Rtf = AllNotes[i].NoteText;
                             if (rtbox.Text.IndexOf("[WorldCard_Logo]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 18 - WorldCard_Logo");
+                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 18 - WorldCard_Logo");
                                 Attachment myAttachment = AllNotes[i].Attachment;
                                 if (string.Compare(myAttachment.FileExtension, ".jpg") == 0)
                                 {
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 19 - WorldCard_Logo");
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 19 - WorldCard_Logo");
                                     tmpStr = myAttachment.FileName.Substring(2);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + tmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + tmpStr);
                                     int picLength = tmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = tmpStr.Substring(picLength);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
                                     updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CARDIMG_CMPY);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 22 - update logo rtn : " + updateok.ToString());
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 22 - update logo rtn : " + updateok.ToString());
                                     if (updateok)
                                     {
                                         bHasLogoPic = true;
@@ -568,17 +568,17 @@ namespace WSBActV18
                             }
                             else if (rtbox.Text.IndexOf("[WorldCard_FrontImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 23 - WorldCard_FrontImage ");
+                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 23 - WorldCard_FrontImage ");
                                 Attachment myAttachment = AllNotes[i].Attachment;
                                 if (string.Compare(myAttachment.FileExtension, ".jpg") == 0)
                                 {
                                     tmpStr = myAttachment.FileName.Substring(2);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 24 - TmpStr : " + tmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 24 - TmpStr : " + tmpStr);
                                     int picLength = tmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = tmpStr.Substring(picLength);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
                                     updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CARDIMG_FRONT);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 26 - update FrontImage rtn : " + updateok.ToString());
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 26 - update FrontImage rtn : " + updateok.ToString());
                                     if (updateok)
                                     {
                                         bHasFrontPic = true;
@@ -587,17 +587,17 @@ namespace WSBActV18
                             }
                             else if (rtbox.Text.IndexOf("[WorldCard_BackImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 27 - WorldCard_BackImage ");
+                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 27 - WorldCard_BackImage ");
                                 Attachment myAttachment = AllNotes[i].Attachment;
                                 if (string.Compare(myAttachment.FileExtension, ".jpg") == 0)
                                 {
                                     tmpStr = myAttachment.FileName.Substring(2);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 28 - TmpStr : " + tmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 28 - TmpStr : " + tmpStr);
                                     int picLength = tmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = tmpStr.Substring(picLength);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
                                     updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CARDIMG_BACK);
-                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 30 - update BackImage rtn : " + updateok.ToString());
+                                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 30 - update BackImage rtn : " + updateok.ToString());
                                     if (updateok)
                                     {
                                         bHasBackPic = true;
@@ -611,25 +611,25 @@ namespace WSBActV18
                 if (!bHasFrontPic)
                 {
                     updateok = rCard.UpdateImage("", WSCard.CardImageType.CARDIMG_FRONT);//remove Front Pic;
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + updateok.ToString());
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + updateok.ToString());
                 }
                 if (!bHasBackPic)
                 {
                     rCard.UpdateImage("", WSCard.CardImageType.CARDIMG_BACK); //remove Back Pic;
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 32 - update BackPic to card, rtn : " + updateok.ToString());
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 32 - update BackPic to card, rtn : " + updateok.ToString());
                 }
                 if (!bHasLogoPic)
                 {
                     rCard.UpdateImage("", WSCard.CardImageType.CARDIMG_CMPY); //remove Logo Pic;
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 33 - update Logo to card, rtn : " + updateok.ToString());
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 33 - update Logo to card, rtn : " + updateok.ToString());
                 }
                 //============================Pic E========================================
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 34");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 34");
                 if (IsKeepCategoryInfo)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 35 , IsKeepCategoryInfo = true");
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 36 , Get CategoryInfo");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 35 , IsKeepCategoryInfo = true");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 36 , Get CategoryInfo");
                     //----------- Add Category Info S ----------------------------------------------
                     SortCriteria[] AttNameCriterias;
 
@@ -640,7 +640,7 @@ namespace WSBActV18
                     //此SDK是取回指定聯絡人的靜態群組
                     GroupList RelationGroups = m_ActFramework.Groups.GetGroupsByStaticContact(CurrentContact, AttNameCriterias);
 
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 37 , GetGroupsByStaticContact");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 37 , GetGroupsByStaticContact");
 
                     int groupCount = RelationGroups.Count;
                     for (int i = 0; i < groupCount; i++)
@@ -651,21 +651,21 @@ namespace WSBActV18
                             rCard.Category.AddCate(null, RelationGroups[i].Name);
                         }
                     }
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 38");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 38");
                     //----------- Add Category Info E ----------------------------------------------
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 39");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 39");
                     rCard.Category.RemoveAll();
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.GetContactByCard : Step 40");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 40");
                 return true;
             }
             catch (System.Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.GetContactByCard(Exception) : " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.GetContactByCard(Exception) : " + ex.Message);
                 return false;
             }
         }
@@ -674,15 +674,15 @@ namespace WSBActV18
         //                  WSBActV18.SetContactByCard
         private void UpdateFieldValue(ref Act.Framework.Contacts.Contact CurrentContact, string FieldName, object FieldValue, WSBSystem.ActCommmon.FieldType type)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.UpdateFieldValue : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 1");
             if (FieldValue == null) return;
             if (type == WSBSystem.ActCommmon.FieldType.Date)
             {
                 if ((DateTime)FieldValue == new DateTime()) return;
             }
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.UpdateFieldValue : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 2");
             ContactFieldDescriptor cfd = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.UpdateFieldValue : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 3");
             if (!cfd.IsReadOnly)
             {
                 switch (type)
@@ -703,9 +703,9 @@ namespace WSBActV18
                         cfd.SetValue(CurrentContact, FieldValue);
                         break;
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.UpdateFieldValue : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 4");
                 CurrentContact.Update();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.UpdateFieldValue : Step 5");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 5");
             }
         }
 
@@ -717,14 +717,14 @@ namespace WSBActV18
         /// <returns></returns>
         public bool SetContactByCard(string strID, WSCard rCard, ref DateTime UpdateTime, bool IsKeepImg, ref string ErrorMsg, ref int ErrorCnt)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 1");
             string StrFieldName = "";
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 2");
                 Contact CurrentContact = GetContactByID(strID);
                 if (CurrentContact == null) return false;
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 3");
 
                 string strValue = "";
 
@@ -745,11 +745,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 4");
                 strValue = rCard.GetFieldString(WCFieldID.OFFICE_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
                 }
                 else
                 {
@@ -757,11 +757,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 6");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 6");
                 strValue = rCard.GetFieldString(WCFieldID.HOME_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
                 }
                 else
                 {
@@ -769,11 +769,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 8");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 8");
                 strValue = rCard.GetFieldString(WCFieldID.MOBILE_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -781,11 +781,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 10");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 10");
                 strValue = rCard.GetFieldString(WCFieldID.FAX_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -793,11 +793,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 12");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 12");
                 strValue = rCard.GetFieldString(WCFieldID.PAGER_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -805,11 +805,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 14");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 14");
                 strValue = rCard.GetFieldString(WCFieldID.OTHER_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
                 }
                 else
                 {
@@ -817,15 +817,15 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 16");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 16");
                 WSField field = rCard.Field(WCFieldID.OFFICE_ADDR1);            //公司住址
                 if (rCard.Address.IsFull && field == null)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 18");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 18");
                     if (field != null && field.GetBinInfo() != null)
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
@@ -837,7 +837,7 @@ namespace WSBActV18
                         StrFieldName = "[BUSINESS_POSTALCODE]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)field.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 19");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 19");
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)field.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.String);
                     }
                     else
@@ -853,19 +853,19 @@ namespace WSBActV18
 
                         StrFieldName = "[BUSINESS_LINE1]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", WSBSystem.ActCommmon.FieldType.String);
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 20");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 20");
                     }
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 21");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 21");
                 field = rCard.Field(WCFieldID.HOME_ADDR1);                   //住家住址
                 if (rCard.Address.IsFull && field == null)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 23");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 23");
                     if (field != null && field.GetBinInfo() != null)
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
@@ -878,7 +878,7 @@ namespace WSBActV18
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)field.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)field.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.String);
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 24");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 24");
                     }
                     else
                     {
@@ -892,15 +892,15 @@ namespace WSBActV18
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", WSBSystem.ActCommmon.FieldType.String);
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 25");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 25");
                     }
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 26");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 26");
                 strValue = rCard.GetFieldString(WCFieldID.OFFICE_EMAIL1);        //公司email
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
                 }
                 else
                 {
@@ -908,11 +908,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 28");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 28");
                 strValue = rCard.GetFieldString(WCFieldID.HOME_EMAIL1);          //住家email
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
                 }
                 else
                 {
@@ -920,11 +920,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 30");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 30");
                 strValue = rCard.GetFieldString(WCFieldID.OFFICE_WEB1);          //網址
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
                 }
                 else
                 {
@@ -932,11 +932,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 32");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 32");
                 strValue = rCard.GetFieldString(WCFieldID.SKYPE1);               //skype
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
                 }
                 else
                 {
@@ -944,11 +944,11 @@ namespace WSBActV18
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", strValue, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 34");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 34");
                 field = rCard.GetField(WCFieldID.BIRTHDAY1);
                 if (rCard.Date.IsFull && field == null)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
                 }
                 else
                 {
@@ -956,17 +956,17 @@ namespace WSBActV18
                     {
                         StrFieldName = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", field.ToDateTimeValue(), WSBSystem.ActCommmon.FieldType.Date);
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 36");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 36");
                     }
                     else
                     {
                         const string unused_time = "0001/01/01";
                         StrFieldName = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(unused_time), WSBSystem.ActCommmon.FieldType.Date);
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 37");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 37");
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 38");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 38");
                 StrFieldName = "[User_Custom_Content1]";
                 UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.USER_CUSTOM1), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content2]";
@@ -987,13 +987,13 @@ namespace WSBActV18
                 UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.USER_CUSTOM9), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content10]";
                 this.UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.USER_CUSTOM10), WSBSystem.ActCommmon.FieldType.String);
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 39");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 39");
                 //----------------刪除原來有的Notes S-------------
                 NoteList AllNotes;
                 AllNotes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
 
                 RichTextBox rtbox = new RichTextBox();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 40");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 40");
                 for (int i = 0; i < AllNotes.Count; i++)
                 {
                     if (string.IsNullOrEmpty(AllNotes[i].NoteText))
@@ -1004,7 +1004,7 @@ namespace WSBActV18
                         m_ActFramework.Notes.DeleteNote(AllNotes[i]);
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 41");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 41");
                 //----------------刪除原來有的Notes E-------------
                 NoteType noteType = new NoteType(SystemNoteType.UserGenerated);
                 DateTime dtTime = DateTime.Now;
@@ -1015,14 +1015,14 @@ namespace WSBActV18
                     AllNote.Update();
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 42");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 42");
 
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 43");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 43");
                 //================IsKeepImg true then files will keep, otherwise not===Start
                 if (IsKeepImg)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 44 - IsKeepImg == true");
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 45 - Notes.Count" + AllNotes.Count.ToString());
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 44 - IsKeepImg == true");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 45 - Notes.Count" + AllNotes.Count.ToString());
                     for (int i = 0; i < AllNotes.Count; i++)
                     {
                         if (!string.IsNullOrEmpty(AllNotes[i].NoteText))
@@ -1031,59 +1031,59 @@ namespace WSBActV18
                             if (rtbox.Text.IndexOf("[WorldCard_Logo]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(AllNotes[i]);
-                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 46 - DeleteNoteWorldCard_Logo");
+                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 46 - DeleteNoteWorldCard_Logo");
                             }
                             else if (rtbox.Text.IndexOf("[WorldCard_FrontImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(AllNotes[i]);
-                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 47 - DeleteNoteWorldCard_FrontImage");
+                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 47 - DeleteNoteWorldCard_FrontImage");
                             }
                             else if (rtbox.Text.IndexOf("[WorldCard_BackImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(AllNotes[i]);
-                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 48 - DeleteNoteWorldCard_BackImage");
+                                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 48 - DeleteNoteWorldCard_BackImage");
                             }
                         }
                     }
 
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 49");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 49");
                     if (File.Exists(rCard.Logo))
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 50 - WorldCard_Logo");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 50 - WorldCard_Logo");
                         rtbox.Text = "[WorldCard_Logo]";
                         Note CurrentNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
                         CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.MateNotes, rCard.Logo, "0", false);
                         CurrentNote.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         CurrentNote.Update();
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 51 - WorldCard_Logo");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 51 - WorldCard_Logo");
                     }
 
                     if (File.Exists(rCard.Front_Pic))
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 52 - WorldCard_FrontImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 52 - WorldCard_FrontImage");
                         rtbox.Text = "[WorldCard_FrontImage]";
                         Note CurrentNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
                         CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.MateNotes, rCard.Front_Pic, "0", false);
                         CurrentNote.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         CurrentNote.Update();
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 53 - WorldCard_FrontImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 53 - WorldCard_FrontImage");
                     }
 
                     if (File.Exists(rCard.Back_Pic))
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 54 - WorldCard_BackImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 54 - WorldCard_BackImage");
                         rtbox.Text = "[WorldCard_BackImage]";
                         Note CurrentNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
                         CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.MateNotes, rCard.Back_Pic, "0", false);
                         CurrentNote.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         CurrentNote.Update();
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 55 - WorldCard_BackImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 55 - WorldCard_BackImage");
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 56");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 56");
                 if (rCard.Category.Count > 0)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 57 - rCard.Category.Count > 0");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 57 - rCard.Category.Count > 0");
 
                     ContactList ListCon;
                     //將這個聯絡人轉成ContactList
@@ -1105,10 +1105,10 @@ namespace WSBActV18
 
                     AddtoGroup = false;
 
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 58");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 58");
                     if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 59 - UTM_SLayerMCate");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 59 - UTM_SLayerMCate");
                         for (int i = 0; i < rCard.Category.Count; i++)
                         {
                             if (WCSQLDB.WCSpecCategory.IsUnFiled(rCard.Category[i].ID))
@@ -1135,11 +1135,11 @@ namespace WSBActV18
                             }
                             AddtoGroup = false;
                         }
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 59");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 59");
                     }
                     else
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 60 - UTM_MLayerSCate");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 60 - UTM_MLayerSCate");
                         WCSQLDB.WCTreeView tmpTree = null;
                         WSSystem.GetSystem().GetDB().GetDBTree(WSSystem.GetSystem().GetCurrProject().DBID, (int)WSSystem.GetSystem().GetDefaultLabel(), out tmpTree);
                         if (tmpTree != null)
@@ -1171,14 +1171,14 @@ namespace WSBActV18
                                 AddtoGroup = false;
                             }
                         }
-                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 61");
+                        WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 61");
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 62");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 62");
                 CurrentContact.Update();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 63");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 63");
                 UpdateTime = CurrentContact.LastModified;
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.SetContactByCard : Step 64 - ID: " + strID + " , Time :" + UpdateTime.ToString());
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 64 - ID: " + strID + " , Time :" + UpdateTime.ToString());
                 return true;
             }
             catch (System.Exception ex)
@@ -1196,9 +1196,9 @@ namespace WSBActV18
             ErrorMsg = ErrorMsg + string.Format(strMsg2, BackName, StrFieldName.Replace("[", string.Empty).Replace("]", string.Empty), strActVersion, exMessage) + Environment.NewLine;
             strLog = strLog + string.Format(strMsg1, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
 
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SetContactByCard(Exception) : ErrorMsgft" + strMsg2);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SetContactByCard(Exception) : " + exMessage);
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SetContactByCard(Exception) ErrorMsg :" + strLog);
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) : ErrorMsgft" + strMsg2);
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) : " + exMessage);
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) ErrorMsg :" + strLog);
         }
 
         private string GetString(MLG_WSBCARDFIELD.strID sID)
@@ -1214,8 +1214,8 @@ namespace WSBActV18
         public string ACTErrorMsg()
         {
             string Line = "______________________________________________________________________________";
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT));
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG", (int)MLG_WSBCARDFIELD.strID.ID_CONTACT));
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT));
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG", (int)MLG_WSBCARDFIELD.strID.ID_CONTACT));
             return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CARDFIELD)) + @"{1}" + Environment.NewLine +
                 AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_SYNCACT)) + @"{2}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERRORMSG)) + @"{3}。" + Environment.NewLine +
                 Line + Environment.NewLine;
@@ -1233,21 +1233,21 @@ namespace WSBActV18
         /// <returns></returns>
         public bool CreateContact(out string strTempID)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.CreateContact : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.CreateContact : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.CreateContact : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.CreateContact : Step 2");
                 strTempID = null;
                 Contact CurrentContact = m_ActFramework.Contacts.CreateContact();
                 strTempID = CurrentContact.ID.ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.CreateContact : Step 3 - strTempID" + strTempID);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.CreateContact : Step 3 - strTempID" + strTempID);
                 CurrentContact.Update();
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.CreateContact : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.CreateContact : Step 4");
                 return true;
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.CreateContact(Exception) : " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.CreateContact(Exception) : " + ex.Message);
                 strTempID = null;
                 return false;
             }
@@ -1260,26 +1260,26 @@ namespace WSBActV18
         /// <returns></returns>
         public WSBSystem.ActCommmon.eStatusMsg DeleteContact(string strID)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.DeleteContact : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.DeleteContact : Step 1");
             try
             {
                 Contact CurrentContact = GetContactByID(strID);
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.DeleteContact : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.DeleteContact : Step 2");
                 if (CurrentContact.ContactType == ContactType.Local)
                 {
                     this.m_ActFramework.Contacts.DeleteContact(CurrentContact);
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.DeleteContact(Success) : Step 3");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.DeleteContact(Success) : Step 3");
                     return WSBSystem.ActCommmon.eStatusMsg.OK;
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DBG, "WSBActV18.DeleteContact(InsufficientPermissions) : Step 4");
+                    WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.DeleteContact(InsufficientPermissions) : Step 4");
                     return WSBSystem.ActCommmon.eStatusMsg.InsufficientPermissions;
                 }
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERR, "WSBActV18.DeleteContact(Exception) : " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.DeleteContact(Exception) : " + ex.Message);
                 return WSBSystem.ActCommmon.eStatusMsg.Other_Error;
             }
         }

@@ -208,7 +208,7 @@ namespace WSBActV19
                 }
                 catch (Exception ex)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.WARN, "WSBActV19.SignOff" + ex.Message);
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.WARNING, "WSBActV19.SignOff" + ex.Message);
                     return false;
                 }
             }
@@ -464,7 +464,7 @@ namespace WSBActV19
                 rCard.SetFieldString(WCFieldID.DEPARTMENT10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
                 #region 讀取名片Note ---Start
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 13");
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.NORMAL, "ActImp.GetContactByCard :GetNotes");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
                 NoteList allnote = m_ActFramework.Notes.GetNotes(null, CurrentContact);
                 RichTextBox RTB = new RichTextBox();
                 string CardNote = "";

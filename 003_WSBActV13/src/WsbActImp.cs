@@ -206,7 +206,7 @@ namespace WSBActV13
                 }
                 catch (Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.WARN, "WSBActV13.SignOff" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.WARNING, "WSBActV13.SignOff" + ex.Message);
                     return false;
                 }
             }

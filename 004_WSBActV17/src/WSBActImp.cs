@@ -66,7 +66,7 @@ namespace WSBActV17
             
             string dllPath = "";
 
-            WSSystem.GetSystem().WriteLog("ActTest17", LOG_LEVEL.ERR, "1 : " + requestName);
+            WSSystem.GetSystem().WriteLog("ActTest17", LOG_LEVEL.ERROR, "1 : " + requestName);
             if (requestName.StartsWith("Act.Framework,"))
             {
                 dllPath = Path.Combine(m_LibPath, "Act.Framework.dll");
@@ -143,7 +143,7 @@ namespace WSBActV17
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.Init(Exception)" + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.Init(Exception)" + ex.Message);
                 return eStatusMsg.SysFail;
             }
 
@@ -178,7 +178,7 @@ namespace WSBActV17
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.GetSignInInfo" + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.GetSignInInfo" + ex.Message);
                 return false;
             }
         }
@@ -229,12 +229,12 @@ namespace WSBActV17
             {
                 if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.SignIn (Wrong_ID_PW)" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SignIn (Wrong_ID_PW)" + ex.Message);
                     return eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.SignIn(Other_Error)" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SignIn(Other_Error)" + ex.Message);
                     return eStatusMsg.Other_Error;
                 }
             }            
@@ -259,7 +259,7 @@ namespace WSBActV17
                 }
                 catch (Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.WARN, "WSBActV17.SignOff" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.WARNING, "WSBActV17.SignOff" + ex.Message);
                     return false;
                 }
             }
@@ -295,7 +295,7 @@ namespace WSBActV17
             catch (Exception ex)
             {
                 out_Count = -1;
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.GetContactCount(Exception)" + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.GetContactCount(Exception)" + ex.Message);
                 return false;
             }
         }
@@ -715,7 +715,7 @@ namespace WSBActV17
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.GetContactByCard(Exception) : " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.GetContactByCard(Exception) : " + ex.Message);
 
                 return false;
             }
@@ -1357,9 +1357,9 @@ namespace WSBActV17
             string errorDescription = ACTErrorMsg();
             ErrorMsg += string.Format(errorDescription, BackName, StrFieldName.Replace("[", string.Empty).Replace("]", string.Empty), strActVersion, exMessage) + Environment.NewLine;
             ProposalMsg += string.Format(msg, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.SetContactByCard(Exception) : ErrorMsgft" + errorDescription);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.SetContactByCard(Exception) : "+ exMessage);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.SetContactByCard(Exception) ErrorMsg :" + ProposalMsg);
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) : ErrorMsgft" + errorDescription);
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) : "+ exMessage);
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) ErrorMsg :" + ProposalMsg);
 
         }
 
@@ -1412,7 +1412,7 @@ namespace WSBActV17
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.CreateContact(Exception) : " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.CreateContact(Exception) : " + ex.Message);
                 strTempID = null;
                 return false;
             }
@@ -1443,7 +1443,7 @@ namespace WSBActV17
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERR, "WSBActV17.DeleteContact(Exception) : " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.DeleteContact(Exception) : " + ex.Message);
                 return eStatusMsg.Other_Error;
             }
             

@@ -1498,10 +1498,10 @@ namespace ForceWrapper
                                         we.Response as HttpWebResponse;
                                     if (hwr != null)
                                     {
-                                        ForceError fe = (ForceError)hwr.StatusCode;
-                                        if (Enum.IsDefined(typeof(ForceError), fe))
+                                        ForceError statusError = (ForceError)hwr.StatusCode;
+                                        if (Enum.IsDefined(typeof(ForceError), statusError))
                                         {
-                                            return fe;
+                                            return statusError;
                                         }
                                     }
                                 }

@@ -120,7 +120,7 @@ namespace GoogleContactPlugin
 
                 // Creates an HttpListener to listen for requests on that redirect URI.
                 string redirectURI = string.Format("http://localhost:{0}/", GetRandomUnusedPort());
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Info, "Prepare redirect to: " + redirectURI);
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.INFO, "Prepare redirect to: " + redirectURI);
                 // HttpListener prefixes must end in '/', and the same redirectURI string must be
                 // sent again in the token exchange, so the listener prefix and both requests share
                 // one value.
@@ -142,7 +142,7 @@ namespace GoogleContactPlugin
 
                 // Opens request in the browser.
                 System.Diagnostics.Process.Start(authorizationRequest);
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "Started browser process.");
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Started browser process.");
 
                 HttpListenerContext context;
                 try
@@ -150,7 +150,7 @@ namespace GoogleContactPlugin
                     // Takes the first request that reaches the port as the redirect, whatever its
                     // path; only one request is ever served.
                     context = await listener.GetContextAsync();
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "Got listner context.");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Got listner context.");
                     // The page shows a text from the host's UI strings and sends the browser on to
                     // google.com after one second.
                     string responseString = @"<html><head><meta http-equiv='refresh' content='1;url=https://google.com'></head><body>" + 
@@ -167,7 +167,7 @@ namespace GoogleContactPlugin
                     Stream responseOutput = response.OutputStream;
                     await responseOutput.WriteAsync(buffer, 0, buffer.Length);
                     await responseOutput.FlushAsync();
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "Wrote result html.");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Wrote result html.");
 
                     // Gives the browser time to receive the page before StopListen closes the
                     // listener and its open connections.
@@ -179,12 +179,12 @@ namespace GoogleContactPlugin
                 {
                     // Reached when StopListen runs while GetContextAsync is pending, for example
                     // because a second GetTokenAsync call started.
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Info, "TCP listener is disposed.");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.INFO, "TCP listener is disposed.");
                     return false;
                 }
                 catch (HttpListenerException ex)
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "Http listener error: " + ex?.ToString());
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "Http listener error: " + ex?.ToString());
                     return false;
                 }
 
@@ -196,7 +196,7 @@ namespace GoogleContactPlugin
                 if(context.Request.QueryString.Get("error") != null)
                 {
                     string log = "Oauth reques error: " + context.Request.QueryString.Get("error");
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Fatal, log);
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.ERROR, log);
                     return false;
                 }
                
@@ -208,29 +208,29 @@ namespace GoogleContactPlugin
                 // below.
                 if(code == null || incoming_state == null)
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "Oauth request does not give code!");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "Oauth request does not give code!");
                     return false;
                 }
                 // The state must be the one made for this request, so a redirect that belongs to a
                 // different request is rejected.
                 if (incoming_state != state)
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "Oauth reques state not match!");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "Oauth reques state not match!");
                     return false;
                 }
 
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "PerformCodeExchangeAsync...");
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "PerformCodeExchangeAsync...");
 
                 (AccessToken, RefreshToken) = await PerformCodeExchangeAsync(code, code_verifier, redirectURI);
 
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "PerformCodeExchangeAsync...done.");
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "PerformCodeExchangeAsync...done.");
 
                 // An exchange that returns an access token but no refresh token still stores the
                 // access token in AccessToken, yet Success stays false.
                 if (!string.IsNullOrEmpty(AccessToken) && !string.IsNullOrEmpty(RefreshToken))
                     Success = true;
                 else
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "PerformCodeExchangeAsync get empty token!");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "PerformCodeExchangeAsync get empty token!");
 
 
 
@@ -239,7 +239,7 @@ namespace GoogleContactPlugin
             {
                 // Any other failure, including one from the code exchange, is only logged; the
                 // token properties and Success keep whatever values they had before.
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "GetTokenAsync error: " + ex?.ToString());
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "GetTokenAsync error: " + ex?.ToString());
             }
 
             return true;
@@ -299,7 +299,7 @@ namespace GoogleContactPlugin
                     // When the access token is missing the whole response body is logged; when
                     // only the refresh token is missing, a short note is logged instead.
                     if (access_token == null || refresh_token == null)
-                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "PerformCodeExchangeAsync error respnse: " + (access_token == null ? responseText : "no refresh_token"));
+                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "PerformCodeExchangeAsync error respnse: " + (access_token == null ? responseText : "no refresh_token"));
 
                     return (access_token, refresh_token);
                 }
@@ -317,7 +317,7 @@ namespace GoogleContactPlugin
                         {
                             // reads response body
                             string responseText = await reader.ReadToEndAsync();
-                            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "PerformCodeExchangeAsync WebException: " + responseText);
+                            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "PerformCodeExchangeAsync WebException: " + responseText);
                             return (null, null);
                         }
                     }
@@ -325,12 +325,12 @@ namespace GoogleContactPlugin
 
                 // Failures with no response body, such as a timeout or name lookup error, log only
                 // the message and fall through to (null, null).
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "PerformCodeExchangeAsync WebException: " + ex.Message);
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "PerformCodeExchangeAsync WebException: " + ex.Message);
 
             }
             catch(Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Fatal, "PerformCodeExchangeAsync Exception: " + ex?.ToString());
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.ERROR, "PerformCodeExchangeAsync Exception: " + ex?.ToString());
             }
             // something went wrong
             return (null, null);
@@ -375,7 +375,7 @@ namespace GoogleContactPlugin
                             // Any refresh token in the response is not read; the one passed in is
                             // kept.
                             RefreshToken = refreshToken;
-                            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "RefreshToken() success.");
+                            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "RefreshToken() success.");
                             return true;
                         }
                         
@@ -384,7 +384,7 @@ namespace GoogleContactPlugin
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "RefreshToken() error: " + ex?.ToString());
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "RefreshToken() error: " + ex?.ToString());
             }
 
             return false;
@@ -439,12 +439,12 @@ namespace GoogleContactPlugin
 
                 }
 
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "GetUserInfoAsync() empty response.");
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "GetUserInfoAsync() empty response.");
                 
             }
             catch(Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Warning, "GetUserInfoAsync() exception: " + ex.Message);
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "GetUserInfoAsync() exception: " + ex.Message);
 
             }
 
@@ -459,7 +459,7 @@ namespace GoogleContactPlugin
 
         private static async Task<string> ReadString(TcpClient client)
         {
-            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "ReadString()...");
+            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "ReadString()...");
 
             Byte[] readBuffer = new Byte[1024];
             string fullServerReply;
@@ -470,18 +470,18 @@ namespace GoogleContactPlugin
                 var stream = client.GetStream();
                 while (!stream.DataAvailable)
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "Stream data not available. Wait 1000ms.");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Stream data not available. Wait 1000ms.");
                     await Task.Delay(1000);
                 }
 
                 do
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "ReadAsync...");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "ReadAsync...");
                     int numberOfBytesRead = await stream.ReadAsync(readBuffer, 0, readBuffer.Length);
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "Read " + numberOfBytesRead.ToString() + " bytes.");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Read " + numberOfBytesRead.ToString() + " bytes.");
                     if (numberOfBytesRead <= 0)
                         {
-                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "Break at 0 byte read.");
+                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Break at 0 byte read.");
                         break;
                     }
                         
@@ -491,7 +491,7 @@ namespace GoogleContactPlugin
                 fullServerReply = Encoding.UTF8.GetString(inStream.ToArray());
             }
 
-            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.Debug, "ReadString()...done.");
+            WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "ReadString()...done.");
 
             return fullServerReply;
         }

@@ -671,7 +671,7 @@ namespace WCSevenX
         bool m_bPress = false;
     }
 
-    public class IndexMakeSignButton : XImageButtonEx
+    public class IndexMakeSignButton : XImageButton
     {
         public IndexMakeSignButton()
         {

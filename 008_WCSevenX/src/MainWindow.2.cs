@@ -43,12 +43,12 @@ namespace WCSevenX
         /// </summary>
         void OnSeparateCard(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSeparateCard()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSeparateCard()...");
             if (GetSystem() != null)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
                 HideLogo();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
                 StopSyncGoogle();
 
@@ -124,7 +124,7 @@ namespace WCSevenX
                 GetSystem().GetGlobalObj().IsLockAutoScan = false;
                 ResumeSyncGoogle();
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSeparateCard()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSeparateCard()...done");
         }
         /// <summary>
         /// Runs the Facebook lookup with the usual lock pattern. IsShowDlg decides whether the
@@ -133,10 +133,10 @@ namespace WCSevenX
         /// </summary>
         void OnSearchFacebook(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchFacebook()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchFacebook()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
             StopSyncGoogle();
 
@@ -154,7 +154,7 @@ namespace WCSevenX
 
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
             ResumeSyncGoogle();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchFacebook()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchFacebook()...done");
         }
         /// <summary>
         /// Same sequence as OnSearchFacebook, with LinkedInDlg deciding between showing its dialog
@@ -162,10 +162,10 @@ namespace WCSevenX
         /// </summary>
         void OnSearchLinkin(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchLinkin()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchLinkin()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
             StopSyncGoogle();
 
@@ -181,17 +181,17 @@ namespace WCSevenX
 
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
             ResumeSyncGoogle();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchLinkin()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchLinkin()...done");
         }
         /// <summary>
         /// Same sequence as OnSearchFacebook, with SWeiboDlg.
         /// </summary>
         void OnSearchSWeibo(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchSWeibo()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchSWeibo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
             StopSyncGoogle();
 
@@ -207,17 +207,17 @@ namespace WCSevenX
 
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
             ResumeSyncGoogle();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchSWeibo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchSWeibo()...done");
         }
         /// <summary>
         /// Same sequence as OnSearchFacebook, with TwitterDlg.
         /// </summary>
         void OnSearchTwitter(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchTwitter()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchTwitter()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
             StopSyncGoogle();
 
@@ -233,7 +233,7 @@ namespace WCSevenX
 
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
             ResumeSyncGoogle();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnSearchTwitter()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnSearchTwitter()...done");
         }
         /// <summary>
         /// Maps the send-from choice in tbSendMail to a data range and asks the command object to
@@ -297,7 +297,7 @@ namespace WCSevenX
         /// </summary>
         void OnGoogleMap(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnGoogleMap()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnGoogleMap()...");
             if (GetSystem() != null)
             {
                 List<WSCard> lstCard = GetSystem().GetGlobalObj().CardCollection.GetSelectCards();
@@ -317,9 +317,9 @@ namespace WCSevenX
                     }
                     else
                     {
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
                         HideLogo();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
                         GetSystem().GetGlobalObj().IsLockAutoScan = true;
                         OpenGoogleAddressWnd dlg = new OpenGoogleAddressWnd();
@@ -330,7 +330,7 @@ namespace WCSevenX
                     }
                 }
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnGoogleMap()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnGoogleMap()...done");
         }
         /// <summary>
         /// Opens the website of the one selected card. A single web entry is opened directly;
@@ -338,7 +338,7 @@ namespace WCSevenX
         /// </summary>
         void OnOpenWebSite(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnOpenWebSite()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnOpenWebSite()...");
             // Tracking happens before the selection is checked, so it is counted even when nothing
             // ends up being opened.
             GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.GotoWeb);
@@ -358,9 +358,9 @@ namespace WCSevenX
                     }
                     else
                     {
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
                         HideLogo();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "HideLogo()...done");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
                         GetSystem().GetGlobalObj().IsLockAutoScan = true;
                         SelectWebSite dlg = new SelectWebSite();
@@ -371,7 +371,7 @@ namespace WCSevenX
                     }
                 }
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_MESSAGE, "OnOpenWebSite()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnOpenWebSite()...done");
         }
 
         /// <summary>
@@ -621,7 +621,7 @@ namespace WCSevenX
             {
                 // Any exception while reading is logged as critical, and the page is still opened
                 // with whatever values were found before the failure.
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_CRITICAL, "OnDeleteSoft Exception: " + ex.Message);
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "OnDeleteSoft Exception: " + ex.Message);
             }
 
             // The email is appended only after a serial, because it starts with '&' and relies on

@@ -41,11 +41,11 @@ namespace WCSevenX
         {
             try
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync begin");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync begin");
 
                 if (GetSystem().GetSyncSetting() == null)
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync GetSystem().GetSyncSetting() null");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync GetSystem().GetSyncSetting() null");
                     return;
                 }
 
@@ -57,14 +57,14 @@ namespace WCSevenX
                     else
                         SetsSyncStatus(XBSyncStatus.Warning, GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_NOT_ACTIVE));
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync IsBackGroundSync");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync IsBackGroundSync");
                     if (GetSystem().GetSyncSetting().GoogleSetting.IsBackGroundSync
                         && GetSystem().GetCurrProject() != null)
                     {
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync IsBackGroundSync true");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync IsBackGroundSync true");
                         if (m_TimerGoogleSync == null)
                         {
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync m_TimerGoogleSync");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync m_TimerGoogleSync");
                             m_TimerGoogleSync = new DispatcherTimer();
                             m_TimerGoogleSync.Tick += new EventHandler(m_TimerGoogleSync_Tick);
                             m_TimerGoogleSync.Interval = new TimeSpan(0, 0, 30);
@@ -72,40 +72,40 @@ namespace WCSevenX
                         }
 
                         m_TimerGoogleSync.Start();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync m_Time start");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync m_Time start");
                     }
                     else
                     {
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync IsBackGroundSync false");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync IsBackGroundSync false");
                         if (m_TimerGoogleSync != null)
                         {
                             m_TimerGoogleSync.Stop();
                         }
                     }
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync end");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync end");
                 }
                 else
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync GetSystem().GetSyncSetting().GoogleSetting null");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync GetSystem().GetSyncSetting().GoogleSetting null");
                 }
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CheckGoogleSync exception : " + ex.Message);
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync exception : " + ex.Message);
             }
         }
 
         void m_TimerGoogleSync_Tick(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "m_TimerGoogleSync_Tick()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "m_TimerGoogleSync_Tick()...");
 
             if (!GetSystem().GetGlobalObj().IsGoogleSyncing)
             {
                 SyncingGoogle(false);
             }
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "m_TimerGoogleSync_Tick()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "m_TimerGoogleSync_Tick()...done");
         }
 
         #endregion
@@ -226,14 +226,14 @@ namespace WCSevenX
             }
             catch (System.Exception ex)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Error, "AboutProductWnd CONST Exception : " + ex.Message);
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "AboutProductWnd CONST Exception : " + ex.Message);
             }
 
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded INIT");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded INIT");
             // check right before critical problem
             string strDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // strip out drive letter
@@ -243,7 +243,7 @@ namespace WCSevenX
             // reserve 100MB
             if (dAvailableFreeSpace < 100)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "AvailableFreeSpace not enough : " + dAvailableFreeSpace.ToString() + "MB");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "AvailableFreeSpace not enough : " + dAvailableFreeSpace.ToString() + "MB");
                 // Write it into the translation
                 string strWarnMessage = string.Format(GetString(MLG_MAINFRAME.strID.ID_AVAILABLESPACENOTENOUGH), strDataFolder.Substring(0, 1), (iAvailableFreeSpaceNeed.ToString() + "MB"));
                 m_System.ShowMessageBox(strWarnMessage, MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
@@ -269,20 +269,20 @@ namespace WCSevenX
 
                 if (CheckProjectInit(GetSystem().GetInitRtn()))
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 1");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 1");
                     UpdateProjectName();
                     UpdateUITreeMode();
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 2");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 2");
                     UpdateRecentPorject();
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 3");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 3");
                     CheckScannerState();
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 4");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 4");
                     LoadLogo();
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 5");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 5");
                     SetMachineStatus();
 
                     doOptionCommand.RaiseCanExecuteChanged();
@@ -291,14 +291,14 @@ namespace WCSevenX
                     doSyncCommand.RaiseCanExecuteChanged();
                     doGoogleSyncCommand.RaiseCanExecuteChanged();
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 6");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 6");
                     m_GoogleSync = new SyncProcDlg(true);
                     GetSystem().GetGlobalObj().IsGoogleSyncing = false;
                     m_GoogleSync.Owner = this;
                     if (OnSyncStatusChange == null)
                     {
                         OnSyncStatusChange += new EventSyncStatusChange(MainWindow_OnSyncStatusChange);
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 7");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 7");
                     }
 
                     //check scaner connection
@@ -306,51 +306,51 @@ namespace WCSevenX
                     if (m_bOnLineScannerCnt)
                     {
                         m_strOnLineScannerName = GetSystem().GetScan().GetMachineName();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 8");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 8");
                     }
 
                     // check scanner status
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 8-1");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 8-1");
                     CheckScannerState();
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 8-2");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 8-2");
                     //check calibrate
                     if (GetSystem().GetScan() != null)
                     {
                         if (m_bOnLineScannerCnt && GetSystem().GetScan().IsNeedCalibrate())
                         {
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 9");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 9");
                             RunCalibrateWizard();
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 10");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 10");
                         }
                     }
 
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 11");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 11");
 
                     if (GetSystem().GetProduct().UILanguage == (int)PRODUCTUI_LANGUAGE.LANG_ZH_CN)
                     {
                         nuSocialnewwork.Items.Remove(MenuSweibo);
                         nuSocialnewwork.Items.Insert(0, MenuSweibo);
                     }
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 12");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 12");
                     if (m_PenPowerUpdate != null)
                     {
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 13");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 13");
                         String sUpdateXMLPath = GetSystem().GetProduct().GetPath(ProductFolderID.UpdateXMLFolder);
                         if (sUpdateXMLPath != null)
                         {
                             String strConfig = GetSystem().GetProduct().GetPath(ProductFolderID.ConfigFolder);
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 14");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 14");
                             m_PenPowerUpdate.RunUpdate(sUpdateXMLPath, strConfig, new PenPowerUpdate.UpdateReturnDelegate(UpdateReturn));
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 15");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 15");
                         }
                     }
                 }
                 else
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 16");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 16");
                     UpdateRecentPorject();
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded 17");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 17");
                 }
                 #region Product Promotion
                 if (GetSystem().IsShowPromotion())
@@ -364,8 +364,8 @@ namespace WCSevenX
                 string sLocationCode = RegionHelper.GetLocationCode();
                 string sRegionCode = RegionHelper.GetRegionCode();
 
-                GetSystem().WriteLog("Region", LOG_LEVEL.Normal, "geoId location=" + sLocationCode + ", region=" + sRegionCode + ".");
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "Window_Loaded finish");
+                GetSystem().WriteLog("Region", LOG_LEVEL.INFO, "geoId location=" + sLocationCode + ", region=" + sRegionCode + ".");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded finish");
             }
         }
 
@@ -515,7 +515,7 @@ namespace WCSevenX
                             {
                                 if ((dbVer == DBVersion.DBVERSION_SQLSV || dbVer == DBVersion.DBVERSION_SQCE) && dbType == DBType.SLMC)
                                 {
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Error, "dbversion is " + dbVer.ToString());
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "dbversion is " + dbVer.ToString());
                                     ConvertDBFmt cdlg = new ConvertDBFmt();
                                     cdlg.Owner = this;
                                     cdlg.ShowDialog();
@@ -536,18 +536,18 @@ namespace WCSevenX
 
         public void CloseProject()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CloseProjecta");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CloseProjecta");
             GetSystem().GetEvent().NotifyCurrentProjectChange(this, null);
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CloseProjectb");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CloseProjectb");
             GetSystem().CloseCurrProject();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CloseProjectc");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CloseProjectc");
             HideClient();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CloseProjectd");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CloseProjectd");
         }
 
         public bool OpenProject(bool bShowPasswordDlg = true, bool bAskFolder = true, string strFolder = null)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject");
 
             bool bAsk = true;
             bool bOK = false;
@@ -612,10 +612,10 @@ namespace WCSevenX
                     strFolder = GetSystem().m_strKeepProjectName;
                     bAsk = false;
                 }
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProjecta");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProjecta");
                 if (!string.IsNullOrEmpty(strFolder))
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProjectb");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProjectb");
                     WSSystem.OPENDB_RTN rtn = GetSystem().OpenExistProject(strFolder, this, bShowPasswordDlg);
                     switch (rtn)
                     {
@@ -639,7 +639,7 @@ namespace WCSevenX
                 }
 
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject2");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject2");
             if (bOK)
             {
                 GetSystem().CreateSyncSetting(true);
@@ -654,7 +654,7 @@ namespace WCSevenX
                 GetSystem().GetGlobalObj().DBPassWord = strPw;
                 #endregion
                 // show client
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject3");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject3");
                 ShowClient();
 
                 GetSystem().GetEvent().NotifyCurrentProjectChange(this, GetSystem().GetCurrProject());
@@ -664,14 +664,14 @@ namespace WCSevenX
                     CheckGoogleSync();
                     m_bEventRecive = true;
                 }
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject4");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject4");
                 grMainClient.Visibility = System.Windows.Visibility.Visible;
                 DetermentEnableSatus();
                 UpdateProjectName();
                 UpdateUITreeMode();
                 UpdateRecentPorject();
                 GetSystem().m_strKeepProjectName = null;
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject5");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject5");
                 if (GetSystem() != null && GetSystem().GetScan() != null)
                 {
                     m_bOnLineScannerCnt = GetSystem().GetScan().IsScannerConnect();
@@ -682,15 +682,15 @@ namespace WCSevenX
             }
             else
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject6");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject6");
                 GetSystem().CloseCurrProject();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject7");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject7");
                 DetermentEnableSatus();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject8");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject8");
                 HideClient();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject9");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject9");
                 GetSystem().m_strKeepProjectName = null;
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProject10");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProject10");
                 if (GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_OPENFAIL_MSG) + GetSystem().GetLastPrjPath() + GetString(MLG_MAINFRAME.strID.ID_SELPRJ_CHECK), MessageBoxButton.YesNo, this, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
                 {
                     bOK = OpenProject();
@@ -701,7 +701,7 @@ namespace WCSevenX
                 }
                 
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "OpenProjecte");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OpenProjecte");
             return bOK;
         }
 
@@ -712,13 +712,13 @@ namespace WCSevenX
 
         public bool CreateProject(UI_TREEMODE treeMode, bool bByUI = false)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "CreateProject()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CreateProject()...");
 
             StopSyncGoogle();
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
 
             GetSystem().GetGlobalObj().IsLockAutoScan = true;
             NewDbDlg ndlg = new NewDbDlg();
@@ -762,26 +762,26 @@ namespace WCSevenX
 
         public void ShowClient()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 1");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 1");
             cbSearch.IsEnabled = true;
             cbSearch.Visibility = System.Windows.Visibility.Visible;
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 2");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 2");
             // Set to visible 
             grMainClient.Opacity = 0;
             grMainClient.Visibility = System.Windows.Visibility.Visible;
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 3");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 3");
             DoubleAnimation anim = new DoubleAnimation(grMainClient.Opacity, 1, TimeSpan.FromMilliseconds(800));
             grMainClient.BeginAnimation(UIElement.OpacityProperty, anim);
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 4");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 4");
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 5");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 5");
             if (GetSystem().GetDB() != null)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 6");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 6");
                 plCategory.InitialCategory();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 7");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 7");
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.Normal, "ShowClient 8");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 8");
         }
     }
 

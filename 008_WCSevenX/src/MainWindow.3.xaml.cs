@@ -52,28 +52,28 @@ namespace WCSevenX
             if ((m_ViewMode == ViewMode.VM_BROWSE) || (m_ViewMode == ViewMode.VM_LIST))
                 if (GetSystem().GetDB() != null)
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "init Category begin");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "init Category begin");
                     CateItem TheCategorys = GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
                     string m_CategoryID = TheCategorys.ID;
                     if (WCSpecCategory.IsRecycle(m_CategoryID))
                     {
                         plCategory.InitialCategory();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().Name);
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "plCategory.InitialCategory");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().Name);
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "plCategory.InitialCategory");
                     }
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "init Category OK");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "init Category OK");
                 }
         }
 
         private void RunScanWizard()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "RunScanWizard()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "RunScanWizard()...");
             if (((m_ViewMode == ViewMode.VM_BROWSE) || (m_ViewMode == ViewMode.VM_LIST)) && (m_PrintViewMode != ViewMode.VM_PRINTPREVIEW))
             {
                 StopSyncGoogle();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "HideLogo()...");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "HideLogo()...");
                 HideLogo();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "HideLogo()...done");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "HideLogo()...done");
                 GetSystem().GetGlobalObj().IsLockAutoScan = true;
                 switch (this.ScanFunc)
                 {
@@ -104,7 +104,7 @@ namespace WCSevenX
                 GetSystem().GetGlobalObj().IsLockAutoScan = false;
                 ResumeSyncGoogle();
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "RunScanWizard()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "RunScanWizard()...done");
         }
 
         private void ScanWzd_Click(object sender, RoutedEventArgs e)
@@ -123,7 +123,7 @@ namespace WCSevenX
 
         private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)    //OK
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "OnClosing()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "OnClosing()...");
 
             bool Unwrite = false;
 
@@ -174,14 +174,14 @@ namespace WCSevenX
                 GetSystem().Uninitial();
             }
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "OnClosing()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "OnClosing()...done");
             Application.Current.Shutdown();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "OnClosing call Shutdown...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "OnClosing call Shutdown...done");
             System.Diagnostics.Process.GetCurrentProcess().Kill();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "OnClosing call Kill...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "OnClosing call Kill...done");
             Environment.Exit(Environment.ExitCode);
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "OnClosing call Exit...done");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "OnClosing()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "OnClosing call Exit...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "OnClosing()...done");
         }
 
         private void m_TimerCanExit_Tick(object sender, EventArgs e)
@@ -197,27 +197,27 @@ namespace WCSevenX
 
         private void MainWindow_Activated(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "MainWindow_Activated()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "MainWindow_Activated()...");
             if (WindowState == System.Windows.WindowState.Minimized)
             {
                 WindowState = WindowState.Normal;
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LERR, "MainWindow is activated from minimized");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "MainWindow is activated from minimized");
             }
 
             if (IsScanExist() == true)
             {
                 try
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "SetCapture()...");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "SetCapture()...");
                     GetSystem().GetScan().SetCapture();
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "SetCapture()...done");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "SetCapture()...done");
                 }
                 catch (Exception ex)
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Exception : " + ex.Message);
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Exception : " + ex.Message);
                 }
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "MainWindow_Activated()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "MainWindow_Activated()...done");
         }
 
         private double DateDiff(DateTime DateTime1, DateTime DateTime2)
@@ -243,18 +243,18 @@ namespace WCSevenX
         {
             if (m_ViewMode == ViewMode.VM_DETAIL)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "m_ViewMode is ViewMode.VM_DETAIL. To notify.");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "m_ViewMode is ViewMode.VM_DETAIL. To notify.");
                 GetSystem().GetEvent().NotifyScanMsg(this, wParam, lParam);
             }
             WSScan.SCAN_MSG scanMessage = (WSScan.SCAN_MSG)(int)wParam;
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WSBScan.WSScan.SCAN_MSG : " + scanMessage.ToString());
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WSBScan.WSScan.SCAN_MSG : " + scanMessage.ToString());
             ScanState = scanMessage;
             switch (scanMessage)
             {
                 case WSScan.SCAN_MSG.SCAN_MSG_XSCANSTATE: 
                     {
                         WSScan.SCAN_STATUS scanStatus = (WSScan.SCAN_STATUS)(int)lParam;
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WSBScan.WSScan.SCAN_STATUS : " + scanStatus.ToString());
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WSBScan.WSScan.SCAN_STATUS : " + scanStatus.ToString());
                         switch (scanStatus)
                         {
                             case WSScan.SCAN_STATUS.SCAN_READY:
@@ -265,7 +265,7 @@ namespace WCSevenX
                                 }
                                 else
                                 {
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "IsNeedCalibrate() is false.");
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "IsNeedCalibrate() is false.");
                                     if (GetSystem().GetCurrProject() == null)
                                         return;
                                     if (!GetSystem().GetGlobalObj().IsLockAutoScan)
@@ -328,7 +328,7 @@ namespace WCSevenX
                 case WSScan.SCAN_MSG.SCAN_MSG_XSCANRETURN:
                     {
                         WSScan.XSCAN_RTN_VALUE scanRetunrn = (WSScan.XSCAN_RTN_VALUE)(int)lParam;
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WSBScan.WSScan.XSCAN_RTN_VALUE : " + scanRetunrn.ToString());
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WSBScan.WSScan.XSCAN_RTN_VALUE : " + scanRetunrn.ToString());
                         switch (scanRetunrn)
                         {
                             case WSScan.XSCAN_RTN_VALUE.SCAN_OK:
@@ -347,7 +347,7 @@ namespace WCSevenX
                                     }
                                     catch (Exception ex)
                                     {
-                                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "File.Delete(" + g_strLastCardFile + "), exception : " + ex.Message);
+                                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "File.Delete(" + g_strLastCardFile + "), exception : " + ex.Message);
                                     }
                                 }
 
@@ -371,7 +371,7 @@ namespace WCSevenX
                                 if ((m_ViewMode == ViewMode.VM_BROWSE) || (m_ViewMode == ViewMode.VM_LIST))
                                     if (GetSystem().GetDB() != null)
                                     {
-                                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "init Category begin");
+                                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "init Category begin");
                                         CateItem TheCategorys = GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
                                         string m_CategoryID = TheCategorys.ID;
                                         if (WCSpecCategory.IsRecycle(m_CategoryID))
@@ -379,7 +379,7 @@ namespace WCSevenX
                                             plCategory.InitialCategory();
                                             WSSystem.GetSystem().GetEvent().NotifyClientViewUpdateUI();
                                         }
-                                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "init Category OK");
+                                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "init Category OK");
                                     }
                                 if (this.m_TimerCheckScan == null)
                                 {
@@ -406,7 +406,7 @@ namespace WCSevenX
 
                                 if (strCards == null || strCards.Length == 0)
                                 {
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LERR, "GetLastADFCards get no cards!");
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "GetLastADFCards get no cards!");
                                 }
                                 else
                                 {
@@ -467,7 +467,7 @@ namespace WCSevenX
                 case WSScan.SCAN_MSG.SCAN_MSG_XFERIMAGE:
                     break;
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "ScanMsg()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "ScanMsg()...done");
         }
 
         private bool IsFireball
@@ -527,11 +527,11 @@ namespace WCSevenX
             {
                 if(GetSystem().GetScan()!=null)
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WndProc(WM_POWERBROADCAST)...");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WndProc(WM_POWERBROADCAST)...");
                     if ((int)wParam == PBT_APMSUSPEND) //進入睡眠模式
                     {
                         bIsScanInitial = false;
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "GetSystem().GetScan().DisConntect()...");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "GetSystem().GetScan().DisConntect()...");
                         m_TimerCheckScan?.Stop();
                         System.Threading.Thread threadDiscon = new System.Threading.Thread(() =>
                         {
@@ -544,12 +544,12 @@ namespace WCSevenX
                         {
                             bthreadConnDisposed = threadDiscon.IsAlive;
                         }
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "GetSystem().GetScan().DisConntect()...done");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "GetSystem().GetScan().DisConntect()...done");
                     }
                     else if ((int)wParam == PBT_APMRESUMEAUTOMATIC)  //離開睡眠模式，回復為自動模式
                     {
                         System.Windows.Forms.Application.ExitThread();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Restart()...");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Restart()...");
                         //#1118 WordCard Freezes upon waking-up from suspended state.
                         if (!bIsScanInitial)
                         {
@@ -565,25 +565,25 @@ namespace WCSevenX
                                 bthreadConnDisposed = threadDiscon.IsAlive;
                             }
                             bIsScanInitial = true;
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "GetSystem().GetScan().Initial()...");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "GetSystem().GetScan().Initial()...");
                             System.Threading.Thread threadConnect = new System.Threading.Thread(() =>
                             {
                                 System.Threading.Thread.Sleep(500);
                                 bool bInitialScanret = GetSystem().GetScan().Initial(hwnd, false, 9000);
                                 if (!bInitialScanret)
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LERR, "GetSystem().GetScan().Initial() failed.");
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "GetSystem().GetScan().Initial() failed.");
                                 GetSystem().GetScan().SetCapture();
                             });
                             threadConnect.Start();
                             threadConnect.Join();
                             if (m_ScanDlg != null)
                                 m_ScanDlg.SetCaptureAfterResume();
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "GetSystem().GetScan().Initial()...done");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "GetSystem().GetScan().Initial()...done");
                             if (IsScanExist() == true)
                             {
                                 try
                                 {
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "SetCapture()...");
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "SetCapture()...");
                                     if (this.m_ScanDlg != null)
                                     {
                                         if (this.m_ScanDlg.CalibrateWizard != null)
@@ -608,16 +608,16 @@ namespace WCSevenX
                                         var hwndcalibrateWZD = wnd.Handle;
                                         GetSystem().GetScan().SetSecondardCaller(hwndcalibrateWZD);
                                     }
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "SetCapture()...done");
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "SetCapture()...done");
                                 }
                                 catch (Exception ex)
                                 {
-                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Exception : " + ex.Message);
+                                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Exception : " + ex.Message);
                                 }
                             }
                         } //#1118
                     }
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WndProc(WM_POWERBROADCAST)...done");
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WndProc(WM_POWERBROADCAST)...done");
                 }
             }
             else if (msg == m_nRegMsg && IsScanExist() == true)
@@ -628,7 +628,7 @@ namespace WCSevenX
             else if (msg == 0x0011) // WM_QUERYENDSESSION
             {
 
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "GetSystem().GetScan().DisConntect()...");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "GetSystem().GetScan().DisConntect()...");
 
                 System.Threading.Thread threadDiscon = new System.Threading.Thread(() =>
                          {
@@ -643,26 +643,26 @@ namespace WCSevenX
                     bthreadConnDisposed = threadDiscon.IsAlive;
                 }
 
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "GetSystem().GetScan().DisConntect()...done");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "GetSystem().GetScan().DisConntect()...done");
             }
             else if (msg == WM_WTSSESSION_CHANGE)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WndProc(WM_WTSSESSION_CHANGE)...");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WndProc(WM_WTSSESSION_CHANGE)...");
                 try
                 {
                     switch (((int)wParam))
                     {
                         case WTS_CONSOLE_DISCONNECT:
-                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WTS_CONSOLE_DISCONNECT");
+                            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WTS_CONSOLE_DISCONNECT");
                             SyncProcess();
                             break;
                     }
                 }
                 catch (Exception ex)
                 {
-                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Exception : " + ex.Message.ToString());
+                    GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Exception : " + ex.Message.ToString());
                 }
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "WndProc(WM_WTSSESSION_CHANGE)...done");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WndProc(WM_WTSSESSION_CHANGE)...done");
             }
             else if (msg == WM_ACTIVATE)
             {
@@ -699,14 +699,14 @@ namespace WCSevenX
         #region Stop Sync when breaking
         private void breakSaleForce()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakSaleForce()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakSaleForce()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakSaleForce()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakSaleForce()...done");
 
         }
 
         private void breakLotus()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakLotus()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakLotus()...");
             if (LotusNoteadlg != null)
             {
                 if (LotusNoteadlg.m_ps != PROGRESS_STATUS.PROGRESS_STATUS_DONE)
@@ -717,14 +717,14 @@ namespace WCSevenX
                         LotusNoteadlg.m_bWandExit = true;
                         LotusNoteadlg.backgroundWorker.CancelAsync();
                         LotusNoteadlg.backgroundWorker.Pause(false);
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Step2");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Step2");
 
                     }
                     else
                     {
                         LotusNoteadlg.m_bWandExit = true;
                         LotusNoteadlg.backgroundWorker.CancelAsync();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Step3");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Step3");
                     }
 
                     Userchanging = true;
@@ -736,12 +736,12 @@ namespace WCSevenX
             {
                 UserChangingCloseWnd();
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakLotus()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakLotus()...done");
         }
 
         private void breakAct()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakAct()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakAct()...");
             if (Actadlg != null)
             {
                 if (Actadlg.m_ps != PROGRESS_STATUS.PROGRESS_STATUS_DONE)
@@ -752,14 +752,14 @@ namespace WCSevenX
                         Actadlg.m_bWandExit = true;
                         Actadlg.backgroundWorker.CancelAsync();
                         Actadlg.backgroundWorker.Pause(false);
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Step2");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Step2");
 
                     }
                     else
                     {
                         Actadlg.m_bWandExit = true;
                         Actadlg.backgroundWorker.CancelAsync();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Step3");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Step3");
                     }
 
                     Userchanging = true;
@@ -772,12 +772,12 @@ namespace WCSevenX
             {
                 UserChangingCloseWnd();
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakAct()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakAct()...done");
         }
 
         private void breakOutlook()
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakOutlook()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakOutlook()...");
             if (Outlookadlg != null)
             {
                 if (Outlookadlg.m_ps != PROGRESS_STATUS.PROGRESS_STATUS_DONE)
@@ -788,7 +788,7 @@ namespace WCSevenX
                         Outlookadlg.m_bWandExit = true;
                         Outlookadlg.backgroundWorker1.CancelAsync();
                         Outlookadlg.backgroundWorker1.Pause(false);
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Step2");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Step2");
 
                     }
                     else
@@ -796,7 +796,7 @@ namespace WCSevenX
                         Outlookadlg.m_bWandExit = true;
                         Outlookadlg.backgroundWorker1.CancelAsync();
                         Outlookadlg.Close();
-                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "Step3");
+                        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Step3");
                     }
 
                     Userchanging = true;
@@ -808,7 +808,7 @@ namespace WCSevenX
             {
                 UserChangingCloseWnd();
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LWRN, "breakOutlook()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "breakOutlook()...done");
         }
         #endregion
         #endregion

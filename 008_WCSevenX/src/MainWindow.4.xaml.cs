@@ -29,7 +29,6 @@ using WSBScan;
 using WSBSync;
 using WSBSystem;
 using WSBUtility;
-using WSBUtility.FVImage;
 using WSATaskNotify;
 using MiriVio.MainData;
 using WSCapture;

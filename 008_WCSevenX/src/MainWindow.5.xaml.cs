@@ -35,11 +35,11 @@ namespace WCSevenX
     {
         const string cmdMsg = nameof(OnDBChangePath) + "()...";
         const string succMsg = nameof(OnDBChangePath) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
       StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
       HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
       GetSystem().GetGlobalObj().IsLockAutoScan = true;
       ChangePathDlg wndChangePath = new ChangePathDlg();
       wndChangePath.Owner = this;
@@ -48,43 +48,43 @@ namespace WCSevenX
       UpdateProjectName();
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnDBEmptyAll(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnDBEmptyAll) + "()...";
         const string succMsg = nameof(OnDBEmptyAll) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
       StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
       HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
       GetSystem().GetGlobalObj().IsLockAutoScan = true;
       EmptyDBDlg wndEmptyDB = new EmptyDBDlg();
       wndEmptyDB.Owner = this;
       wndEmptyDB.ShowDialog();
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnDBSetPassword(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnDBSetPassword) + "()...";
         const string succMsg = nameof(OnDBSetPassword) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
       StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
       HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
       GetSystem().GetGlobalObj().IsLockAutoScan = true;
       WSPasseordDlg wndPassword = new WSPasseordDlg();
       wndPassword.Owner = this;
       wndPassword.ShowDialog();
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     #endregion
@@ -108,7 +108,7 @@ namespace WCSevenX
     private void SyncingGoogle(bool bShowUI = true)
     {
         var strLog = nameof(SyncingGoogle) + "()... bShowUI=" + bShowUI;
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, strLog);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, strLog);
 
       // Check Project is open or not
       if(GetSystem().GetCurrProject() == null) return;
@@ -150,9 +150,9 @@ namespace WCSevenX
 
       if(bShowUI)
       {
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
       }
 
       GetSystem().GetGlobalObj().IsLockAutoScan = true;
@@ -192,7 +192,7 @@ namespace WCSevenX
       }
 
         strLog = nameof(SyncingGoogle) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, strLog);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, strLog);
     }
 
     private void OnFileSyncGoogle(object sender, EventArgs e)
@@ -209,11 +209,11 @@ namespace WCSevenX
     {
         const string cmdMsg = nameof(OnFileSyncSaleForce) + "()...";
         const string succMsg = nameof(OnFileSyncSaleForce) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
       if(GetSystem().GetSyncSetting() == null)
@@ -232,28 +232,28 @@ namespace WCSevenX
       {
         UserChangingCloseWnd();
       }
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void UserChangingCloseWnd()
     {
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(UserChangingCloseWnd) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(UserChangingCloseWnd) + "()...");
       MainWnd.Close();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, "MainWnd.Close()");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "MainWnd.Close()");
       OnClosing(null, null);
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, "OnClosing");
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(UserChangingCloseWnd) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnClosing");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(UserChangingCloseWnd) + "()...done");
     }
 
     private void OnFileSyncLotusNote(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnFileSyncLotusNote) + "()...";
         const string succMsg = nameof(OnFileSyncLotusNote) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
       if(GetSystem().GetSyncSetting() == null)
@@ -272,18 +272,18 @@ namespace WCSevenX
       {
         UserChangingCloseWnd();
       }
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnFileSyncAct(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnFileSyncAct) + "()...";
         const string succMsg = nameof(OnFileSyncAct) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       if(GetSystem().GetSyncSetting() == null)
       {
@@ -301,14 +301,14 @@ namespace WCSevenX
       {
         UserChangingCloseWnd();
       }
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnFileSyncOutlook(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnFileSyncOutlook) + "()...";
         const string succMsg = nameof(OnFileSyncOutlook) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
 
         string status_str;
       if(!WSAOutlookImp.IsOutlookExist(out status_str))
@@ -324,7 +324,7 @@ namespace WCSevenX
             }
             else
             {
-                if(WSBSyncAPP.WSAOutlookImp.IsOutlookUwpExist()) GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV2, "Installed UWP outlook!");
+                if(WSBSyncAPP.WSAOutlookImp.IsOutlookUwpExist()) GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Installed UWP outlook!");
                 strMsg = GetSystem().GetUIString("WSYNC.MLG", 280);
                 var str_Contacts = GetSystem().GetUIString("WSBCARDFIELD.MLG", 153);
                 strMsg = string.Format(strMsg, str_Contacts);
@@ -337,9 +337,9 @@ namespace WCSevenX
       else
       {
           StopSyncGoogle();
-          GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+          GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
           HideLogo();
-          GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+          GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
           GetSystem().GetGlobalObj().IsLockAutoScan = true;
       Outlookadlg = new WSBSyncAPP.WAOutlookSync();
       Outlookadlg.Owner = this;
@@ -352,7 +352,7 @@ namespace WCSevenX
       {
         UserChangingCloseWnd();
       }
-          GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+          GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
       }
     }
 
@@ -364,10 +364,10 @@ namespace WCSevenX
     {
         const string cmdMsg = nameof(OnDataExchange) + "()...";
         const string succMsg = nameof(OnDataExchange) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
       StopSyncGoogle();
@@ -427,7 +427,7 @@ namespace WCSevenX
       
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnFileSync(object sender, EventArgs e)
@@ -461,20 +461,20 @@ namespace WCSevenX
     {
         const string cmdMsg = "OnFileClose()...";
         const string succMsg = "OnFileClose()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         Close();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void ChangeLabel()
     {
         const string cmdMsg = nameof(ChangeLabel) + "()...";
         const string succMsg = nameof(ChangeLabel) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       DataChangeCategoryDlg wndChangeCategory=new DataChangeCategoryDlg();
       wndChangeCategory.Owner=this;
@@ -482,7 +482,7 @@ namespace WCSevenX
       
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnSetCategory(object sender, EventArgs e)
@@ -494,12 +494,12 @@ namespace WCSevenX
     {
         const string cmdMsg = nameof(SetCategory) + "()...";
         const string succMsg = nameof(SetCategory) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OP_IAP_CATEGORY_EDIT_MODE);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       
       CategorySettingDialog wndCates=new CategorySettingDialog(false);
@@ -508,18 +508,18 @@ namespace WCSevenX
       
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnMakeEdit(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnMakeEdit) + "()...";
         const string succMsg = nameof(OnMakeEdit) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       
       MakeReadDlg dlg=new MakeReadDlg();
@@ -531,18 +531,18 @@ namespace WCSevenX
 
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnMakeUnEdit(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnMakeUnEdit) + "()...";
         const string succMsg = nameof(OnMakeUnEdit) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
       MakeReadDlg dlg = new MakeReadDlg();
@@ -554,18 +554,18 @@ namespace WCSevenX
       
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
       ResumeSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnDeleteCard(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnDeleteCard) + "()...";
         const string succMsg = nameof(OnDeleteCard) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       
       
@@ -596,20 +596,20 @@ namespace WCSevenX
 
       ResumeSyncGoogle();
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     private void OnPasteCard(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnPasteCard) + "()...";
         const string succMsg = nameof(OnPasteCard) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         if(!GetSystem().CheckDiskFreeSpace(Window.GetWindow(this)))
             return;
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       
       object data= Clipboard.GetData(WSClipboardData.ToDataString());
@@ -663,19 +663,19 @@ namespace WCSevenX
 
       ResumeSyncGoogle();
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
     
     private void OnRestoreCard(object sender, EventArgs e)
     {
         const string cmdMsg = nameof(OnRestoreCard) + "()...";
         const string succMsg = nameof(OnRestoreCard) + "()...done";
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, cmdMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
         IsStop = false;
         StopSyncGoogle();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(HideLogo) + "()...done");
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...done");
         GetSystem().GetGlobalObj().IsLockAutoScan = true;
       
       if(WCSpecCategory.IsRecycle(GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID))
@@ -689,7 +689,7 @@ namespace WCSevenX
 
       ResumeSyncGoogle();
       GetSystem().GetGlobalObj().IsLockAutoScan = false;
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, succMsg);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, succMsg);
     }
 
     #endregion
@@ -718,7 +718,7 @@ namespace WCSevenX
 
     public void SwitchViewMode(ViewMode nCur, EditCmd nid)
     {
-        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LV3, nameof(SwitchViewMode)+"() to " + nCur + ", EditCmd=" + nid);
+        GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(SwitchViewMode)+"() to " + nCur + ", EditCmd=" + nid);
 
         switch (nCur)
         {

@@ -145,15 +145,15 @@ namespace WCSevenX
         }
         private void OnPrintPreview(object sender, RoutedEventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnPrintPreview()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnPrintPreview()...");
             // GA
             GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.TRACK_ID_PRINT_PREVIEW);
 
             ResumeSyncGoogle();
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
             GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
             // 非PreView把上一次PreView打開的東西關掉
@@ -180,14 +180,14 @@ namespace WCSevenX
             }
             UpdateRightMaxWidth();
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnPrintPreview()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnPrintPreview()...done");
         }
         private void OnPrintEdit(object sender, RoutedEventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnPrintEdit()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnPrintEdit()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
             GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
             // 非Edit把上一次Edit打開的東西關掉
@@ -208,7 +208,7 @@ namespace WCSevenX
                 WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.ViewPrintEdit, m_ViewMode, UI_DataRange.UIDR_MAIN, EditCmd.ENone);
             UpdateRightMaxWidth();
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnPrintEdit()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnPrintEdit()...done");
         }
 
         /// <summary>
@@ -318,14 +318,14 @@ namespace WCSevenX
         /// <param name="nmd">進入哪個子模式</param>
         private void OnDetailMode(EditCmd nmd)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnDetailMode()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnDetailMode()...");
             // GA
             GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.TRACK_ID_DETAIL_MODE);
 
             StopSyncGoogle();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
             GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
             if (m_ViewMode == ViewMode.ViewPic || m_ViewMode == ViewMode.ViewList)
@@ -410,7 +410,7 @@ namespace WCSevenX
 
             UpdateRightMaxWidth();
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnDetailMode()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnDetailMode()...done");
         }
         private void OnImageMode()
         {
@@ -611,7 +611,7 @@ namespace WCSevenX
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("WMain", LOG_LEVEL.LOG_WARN, "Main.Option_Click Exception : " + ex.Message);
+                GetSystem().WriteLog("WMain", LOG_LEVEL.WARNING, "Main.Option_Click Exception : " + ex.Message);
                 optionID = OptionID.Gerenal;
             }
 
@@ -622,25 +622,25 @@ namespace WCSevenX
         }
         private bool DisplayGoogleSetting(bool showUi)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "DisplayGoogleSetting()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "DisplayGoogleSetting()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
             GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
             GetSystem().GetGlobalObj().TempWindow = this;
             bool b = true;
 
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "DisplayGoogleSetting()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "DisplayGoogleSetting()...done");
             return b;
         }
         private OptionID DislpayOption(OptionID nID, object lParam = null)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "DislpayOption()...");
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "DislpayOption()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
             HideLogo();
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
             StopSyncGoogle();
 
             DBVersion currentDBVersion;
@@ -657,7 +657,7 @@ namespace WCSevenX
 
             ResumeSyncGoogle();
 
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "DislpayOption()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "DislpayOption()...done");
             return ID;
 
 
@@ -769,12 +769,12 @@ namespace WCSevenX
 
         private void OnMergeCard(object sender, EventArgs e)
         {
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnMergeCard()...");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnMergeCard()...");
             if (GetSystem() != null)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
                 HideLogo();
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "HideLogo()...done");
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
                 GetSystem().GetGlobalObj().IsLockAutoScan = true;
                 StopSyncGoogle();
 
@@ -817,7 +817,7 @@ namespace WCSevenX
                 GetSystem().GetGlobalObj().IsLockAutoScan = false;
                 ResumeSyncGoogle();
             }
-            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.LOG_INFO, "OnMergeCard()...done");
+            GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnMergeCard()...done");
         }
     }
 }

@@ -409,7 +409,7 @@ namespace WCSevenX
             }
             catch (System.Exception ex)
             {
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERR, "ShowPromotionAD Exception : " + ex);
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.ERROR, "ShowPromotionAD Exception : " + ex);
             }
 
         }

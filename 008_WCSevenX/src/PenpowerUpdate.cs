@@ -62,7 +62,7 @@ namespace WCSevenX
             }
             catch (Exception Ex)
             {
-                WriteLog(Ex.Message, LOG_LEVEL.LOG_CRITICAL);
+                WriteLog(Ex.Message, LOG_LEVEL.ERROR);
             }
         }
 
@@ -108,33 +108,33 @@ namespace WCSevenX
             if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_ERR_UNKNOW
                 || iRetCode == -1)
             {
-                WriteLog("DEFINE_RETCODE_ERR_UNKNOW", LOG_LEVEL.LOG_CRITICAL);
+                WriteLog("DEFINE_RETCODE_ERR_UNKNOW", LOG_LEVEL.ERROR);
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_ERR_MUTEX
                 || iRetCode == -2)
             {
-                WriteLog("DEFINE_RETCODE_ERR_MUTEX", LOG_LEVEL.LOG_CRITICAL);
+                WriteLog("DEFINE_RETCODE_ERR_MUTEX", LOG_LEVEL.ERROR);
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_ERR_APP_ABOUT
                 || iRetCode == -5)
             {
-                WriteLog("DEFINE_RETCODE_ERR_APP_ABOUT", LOG_LEVEL.LOG_CRITICAL);
+                WriteLog("DEFINE_RETCODE_ERR_APP_ABOUT", LOG_LEVEL.ERROR);
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_OK_NOUPDATE)
             {
-                WriteLog("DEFINE_RETCODE_OK_NOUPDATE", LOG_LEVEL.LOG_ALARM);
+                WriteLog("DEFINE_RETCODE_OK_NOUPDATE", LOG_LEVEL.WARNING);
                 SetNextUpdateDay();
 
                 DelFile();
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_OK_SVRBUSY)
             {
-                WriteLog("DEFINE_RETCODE_OK_SVRBUSY", LOG_LEVEL.LOG_ALARM);
+                WriteLog("DEFINE_RETCODE_OK_SVRBUSY", LOG_LEVEL.WARNING);
                 SetNextUpdateDay();
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_OK_DOWNLOADING)
             {
-                WriteLog("DEFINE_RETCODE_OK_DOWNLOADING", LOG_LEVEL.LOG_ALARM);
+                WriteLog("DEFINE_RETCODE_OK_DOWNLOADING", LOG_LEVEL.WARNING);
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_OK_DOWNLOAD_OK)
             {
@@ -197,22 +197,22 @@ namespace WCSevenX
                         }
                     }
 
-                    WriteLog("DEFINE_RETCODE_OK_DOWNLOAD_OK, read file fail!", LOG_LEVEL.LOG_CRITICAL);
+                    WriteLog("DEFINE_RETCODE_OK_DOWNLOAD_OK, read file fail!", LOG_LEVEL.ERROR);
                 }
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_ERR_CANT_CONNECT_TO_SVR
                 || iRetCode == -4)
             {
-                WriteLog("DEFINE_RETCODE_ERR_CANT_CONNECT_TO_SVR", LOG_LEVEL.LOG_CRITICAL);
+                WriteLog("DEFINE_RETCODE_ERR_CANT_CONNECT_TO_SVR", LOG_LEVEL.ERROR);
                 Retry();
             }
             else if (iRetCode == Class_PPLiveUpdate.DEFINE_RETCODE_OK_EXEKILLED)
             {
-                WriteLog("DEFINE_RETCODE_OK_EXEKILLED", LOG_LEVEL.LOG_ALARM);
+                WriteLog("DEFINE_RETCODE_OK_EXEKILLED", LOG_LEVEL.WARNING);
             }
             else
             {
-                WriteLog("ProcessReturnEvent unhandled code:" + iRetCode.ToString(), LOG_LEVEL.LOG_ALARM);
+                WriteLog("ProcessReturnEvent unhandled code:" + iRetCode.ToString(), LOG_LEVEL.WARNING);
             }
         }
 
@@ -225,7 +225,7 @@ namespace WCSevenX
             }
             catch (Exception Ex)
             {
-                WriteLog(Ex.Message, LOG_LEVEL.LOG_CRITICAL);
+                WriteLog(Ex.Message, LOG_LEVEL.ERROR);
             }
         }
 
@@ -259,7 +259,7 @@ namespace WCSevenX
                     }
                     catch (Exception Ex)
                     {
-                        WriteLog(Ex.Message, LOG_LEVEL.LOG_CRITICAL);
+                        WriteLog(Ex.Message, LOG_LEVEL.ERROR);
                     }
                 }
             }
@@ -332,7 +332,7 @@ namespace WCSevenX
                 }
                 catch (Exception Ex)
                 {
-                    WriteLog(Ex.Message, LOG_LEVEL.LOG_CRITICAL);
+                    WriteLog(Ex.Message, LOG_LEVEL.ERROR);
                 }
             }
 
@@ -392,39 +392,39 @@ namespace WCSevenX
                 return; //waiting for next update
 
 
-            WriteLog("Update...", LOG_LEVEL.LOG_DEBUG);
+            WriteLog("Update...", LOG_LEVEL.DEBUG);
             m_Update = new Class_PPLiveUpdate();
 
             if (m_Update != null)
             {
                 string strConsolePPUpdateExe = m_ExecutablePath + "AutoUpdate\\ConsolePPUpdate.exe";
-                WriteLog("m_ConsolePPUpdateExe = " + strConsolePPUpdateExe, LOG_LEVEL.LOG_DEBUG);
+                WriteLog("m_ConsolePPUpdateExe = " + strConsolePPUpdateExe, LOG_LEVEL.DEBUG);
                 m_Update.m_ID = mOnlineUpdateData.ProductCode;
-                WriteLog("m_ID = " + mOnlineUpdateData.ProductCode, LOG_LEVEL.LOG_DEBUG);
+                WriteLog("m_ID = " + mOnlineUpdateData.ProductCode, LOG_LEVEL.DEBUG);
                 m_Update.m_Version = GetSystem().GetProduct().VersionLongValue;
-                WriteLog("m_Version = " + GetSystem().GetProduct().VersionLongValue, LOG_LEVEL.LOG_DEBUG);
+                WriteLog("m_Version = " + GetSystem().GetProduct().VersionLongValue, LOG_LEVEL.DEBUG);
                 m_Update.m_ConsolePPUpdateExe = strConsolePPUpdateExe;
                 m_Update.m_FilePath = m_UpdateFilePath;
-                WriteLog("m_FilePath = " + m_UpdateFilePath, LOG_LEVEL.LOG_DEBUG);
+                WriteLog("m_FilePath = " + m_UpdateFilePath, LOG_LEVEL.DEBUG);
                 m_Update.ProcessReturnEvent += new Class_PPLiveUpdate.PPliveUpdateDelegate(m_Update_ProcessReturnEvent);
                 m_mutexKey = m_Update.m_ID + "_" + m_Update.m_Version;
-                WriteLog("mutexKey = " + m_mutexKey, LOG_LEVEL.LOG_DEBUG);
+                WriteLog("mutexKey = " + m_mutexKey, LOG_LEVEL.DEBUG);
 
                 try
                 {
                     int r = m_Update.Start(this.m_mutexKey);
                     if (r != 1)
                     {
-                        WriteLog("m_Update.Start(m_mutexKey) code=" + r.ToString(), LOG_LEVEL.LOG_CRITICAL);
+                        WriteLog("m_Update.Start(m_mutexKey) code=" + r.ToString(), LOG_LEVEL.ERROR);
                     }
                 }
                 catch (Exception ex)
                 {
-                    WriteLog("Class_PPLiveUpdate start error: " + ex.ToString(), LOG_LEVEL.LOG_CRITICAL);
+                    WriteLog("Class_PPLiveUpdate start error: " + ex.ToString(), LOG_LEVEL.ERROR);
                 }
             }
 
-            WriteLog("Update...done.", LOG_LEVEL.LOG_DEBUG);
+            WriteLog("Update...done.", LOG_LEVEL.DEBUG);
         }
 
         private void WriteLog(string msg, LOG_LEVEL logLevel)

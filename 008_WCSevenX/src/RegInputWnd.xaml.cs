@@ -114,7 +114,7 @@ namespace WCSevenX
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("RegInputWnd", WSBUtility.LOG_LEVEL.LOG_ALARM, "WriteActiveKey" + ex.Message);
+                WSSystem.GetSystem().WriteLog("RegInputWnd", WSBUtility.LOG_LEVEL.WARNING, "WriteActiveKey" + ex.Message);
             }
         }
              

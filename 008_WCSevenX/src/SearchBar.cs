@@ -365,13 +365,13 @@ namespace WCSevenX
 
         private void SearchBar_OnCurrProjectChange(object sender, ProjectChangeEventArgs e)
         {
-            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.LEVEL_INFORMATION, "project change SearchBar_OnCurrProjectChanges");
+            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.INFO, "project change SearchBar_OnCurrProjectChanges");
             if (e.CurProject != null)
             {
                 AllFontSize = e.CurProject.GetProjectSetting().LayoutFontSize;
             }
 
-            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.LEVEL_INFORMATION, "project change SearchBar_OnCurrProjectChangee");
+            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.INFO, "project change SearchBar_OnCurrProjectChangee");
         }
 
         private void SearchBar_OnGeneralOptionModify(object sender, EventArgs e)

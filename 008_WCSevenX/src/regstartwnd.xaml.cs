@@ -155,7 +155,7 @@ namespace WCSevenX
 			}
 			else
 			{
-				GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.LL_ERROR, String.Format("DoOnlineRegister() error:{0}.", nResult));
+				GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.ERROR, String.Format("DoOnlineRegister() error:{0}.", nResult));
 
 				if (nResult == -4)
 				{
@@ -188,7 +188,7 @@ namespace WCSevenX
 						}
 						catch (Exception ex)
 						{
-							GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.LL_SYSINFO, "ButtonActivate_Click =>DoOnlineQueryDevice  error "+ex.Message);
+							GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.INFO, "ButtonActivate_Click =>DoOnlineQueryDevice  error "+ex.Message);
 						}
 						
 					}
@@ -221,7 +221,7 @@ namespace WCSevenX
 					m_ActiveResult = RegActiveResult.RAR_FAIL;
 					string strMsg = RegActive.GetErrorMsgByCode(nResult) + String.Format(" ({0})", nResult);
 					GetSystem().ShowMessageBox(strMsg, MessageBoxButton.OK, this, MessageBoxImage.Error);
-					GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.LL_ERROR, "DoOnlineRegister() error: " + nResult.ToString());
+					GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.ERROR, "DoOnlineRegister() error: " + nResult.ToString());
 				}
 			}
 		}
@@ -236,7 +236,7 @@ namespace WCSevenX
 			}
 			catch (Exception ex)
 			{
-				GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.LL_ERROR, "WriteActiveKey" + ex.Message);
+				GetSystem().WriteLog("RegStartWnd", LOG_LEVEL.ERROR, "WriteActiveKey" + ex.Message);
 			}
 		}
 

@@ -147,7 +147,7 @@ namespace WSACategory
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("EmptyDialog", LOG_LEVEL.LOG_ERROR, "GetDB() null");
+                WSSystem.GetSystem().WriteLog("EmptyDialog", LOG_LEVEL.ERROR, "GetDB() null");
             }
         }
 

@@ -243,7 +243,7 @@ namespace WSACategory
                     }
                     else
                     {
-                        WSSystem.GetSystem().WriteLog("WCategoryButton", LOG_LEVEL.LOG_ERROR, "GetDB() null");
+                        WSSystem.GetSystem().WriteLog("WCategoryButton", LOG_LEVEL.ERROR, "GetDB() null");
                     }
                 }
             }
@@ -377,7 +377,7 @@ namespace WSACategory
                     {
                         // When the tree can't be loaded, Param stays null and lParam is false;
                         // with no tree, the previous m_CategoryName is shown again.
-                        WSSystem.GetSystem().WriteLog("WCategoryButton", LOG_LEVEL.LOG_ERROR, "Can't get tree");
+                        WSSystem.GetSystem().WriteLog("WCategoryButton", LOG_LEVEL.ERROR, "Can't get tree");
                         Argss.lParam = bRet;
                         if (Tree != null)
                             m_CategoryName = Tree.GetCategoyName(CategoryID);
@@ -402,7 +402,7 @@ namespace WSACategory
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WCategoryButton", LOG_LEVEL.LOG_ERROR, "GetDB() null");
+                    WSSystem.GetSystem().WriteLog("WCategoryButton", LOG_LEVEL.ERROR, "GetDB() null");
                 }
             }
         }

@@ -175,7 +175,7 @@ namespace WSACategory
                             WSResult treeResult = WSSystem.GetSystem().GetDB().GetDBTree(DBGUID, (int)WSSystem.GetSystem().GetDefaultLabel(), out m_GoogleTree);
                             if (!treeResult.Success)
                             {
-                                WSSystem.GetSystem().WriteLog("WSACategoryPanel", LOG_LEVEL.error, "DB Connection error");
+                                WSSystem.GetSystem().WriteLog("WSACategoryPanel", LOG_LEVEL.ERROR, "DB Connection error");
                                 WSSystem.GetSystem().ShowMessageBox(treeResult.RetMsg, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                                 WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
                                 return;
@@ -256,7 +256,7 @@ namespace WSACategory
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "GetDB() null");
+                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "GetDB() null");
             }
             WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
         }
@@ -327,7 +327,7 @@ namespace WSACategory
 
         public WSResult InitialCategory()
         {
-            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "InitialCategory start");
+            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "InitialCategory start");
             if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetCurrProject() != null)
             {
                 if (WSSystem.GetSystem().GetEvent() != null)
@@ -366,7 +366,7 @@ namespace WSACategory
                 }
                 m_FontSize = WSSystem.GetSystem().GetCurrProject().GetProjectSetting().LayoutFontSize;
             }
-            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "init event");
+            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "init event");
 
             if (WSSystem.GetSystem() == null)
             {
@@ -406,13 +406,13 @@ namespace WSACategory
             {
                 try
                 {
-                    WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "Get DB");
+                    WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Get DB");
                     if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
                     {
                         CategoryUpGrid.Children.Clear();
                         CategoryUpGrid.Children.Add(GoogleListBox);
                         result = WSSystem.GetSystem().GetDB().GetDBTree(DBGUID, (int)WSSystem.GetSystem().GetDefaultLabel(), out m_GoogleTree);
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "Get DBTree OK");
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Get DBTree OK");
                         List<WCategoryButton> vButton = new List<WCategoryButton>();
                         List<WCategoryButton> vButtonSpecial = new List<WCategoryButton>();
 
@@ -433,15 +433,15 @@ namespace WSACategory
                                                                             + "' and FieldID = '"
                                                                             + ((int)WCFieldID.IsCheck).ToString()
                                                                             + "' and Value = '0';");
-                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "Get Favorite number");
+                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Get Favorite number");
                                 WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID, qcFavorite, out iFavoriteCount);
-                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "Get Favorite number OK");
+                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Get Favorite number OK");
                                 favoriteBtn.Count = iFavoriteCount;
                                 favoriteBtn.FontBrush = System.Windows.Media.Brushes.Gray;
                                 favoriteBtn.IsSelected = false;
                                 favoriteBtn.TheImg.Source = new BitmapImage(new Uri("pack://application:,,,/WSACategory;component/Images/MyFavorites16X16.png", UriKind.Absolute));
                                 m_GoogleCategoryCollection.Add(favoriteBtn);
-                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "loop Nodes");
+                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "loop Nodes");
                                 foreach (TreeNode node in m_GoogleTree.Nodes)
                                 {
                                     if (node.Name == WCSpecCategory.ConvertID2String(WCSpecCategory.spec_root))
@@ -493,7 +493,7 @@ namespace WSACategory
                                         }
                                     }
                                 }
-                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "loop Nodes OK");
+                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "loop Nodes OK");
                                 List<Category> vCateLocal = new List<Category>();
 
                                 vButton.Sort();
@@ -548,7 +548,7 @@ namespace WSACategory
                                         }
                                     }
                                 }
-                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "add spical nodes");
+                                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "add spical nodes");
                                 foreach (WCategoryButton button in vButton)
                                 {
                                     m_GoogleCategoryCollection.Add(button);
@@ -613,12 +613,12 @@ namespace WSACategory
                 }
                 catch (Exception error)
                 {
-                    WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.error, error.Message);
+                    WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.ERROR, error.Message);
                 }
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "GetDB() null");
+                WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "GetDB() null");
             }
 
             List<WCLabelID> vLabels = new List<WCLabelID>();
@@ -743,7 +743,7 @@ namespace WSACategory
                         }
                         else
                         {
-                            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, result.RetMsg);
+                            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, result.RetMsg);
                         }
                         GoogleListBox.Dispatcher.BeginInvoke(new UpdateCategoryDelegate(UpdateRecycle));
                         GoogleListBox.Dispatcher.BeginInvoke(new UpdateCategoryDelegate(UpdateUncheck));
@@ -855,7 +855,7 @@ namespace WSACategory
                     }
                     else
                     {
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "GetDB() null");
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "GetDB() null");
                     }
                 }
             }
@@ -986,7 +986,7 @@ namespace WSACategory
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "GetDB() null");
+                    WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "GetDB() null");
                 }
             }
         }
@@ -1020,7 +1020,7 @@ namespace WSACategory
                     }
                     else
                     {
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "GetDB() null");
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "GetDB() null");
                     }
                 }
             }
@@ -1234,7 +1234,7 @@ namespace WSACategory
                     }
                     catch (Exception err)
                     {
-                        WSSystem.GetSystem().WriteLog("SelectCategoryID", LOG_LEVEL.debug, "Can't get selected CategoryID:" + err.Message);
+                        WSSystem.GetSystem().WriteLog("SelectCategoryID", LOG_LEVEL.DEBUG, "Can't get selected CategoryID:" + err.Message);
                     }
                 }
             }
@@ -1635,10 +1635,10 @@ namespace WSACategory
                     #region deal with other normal cases
                     else if (!WCSpecCategory.IsDefaultCategory(szSelected))
                     {
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "!WCSpecCategory.IsDefaultCategory(strSelectedID) 2705");
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "!WCSpecCategory.IsDefaultCategory(strSelectedID) 2705");
                         #region    v8.7.6.0 [修改] : Ctrl+ mouse scroll will change Category font size.20220728
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "selectedButton.Name != Starred in Android 2712");
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "selectedButton.Name : " + szClickedItemName);
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "selectedButton.Name != Starred in Android 2712");
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "selectedButton.Name : " + szClickedItemName);
 
                         MenuItem MenuItemAppend = new MenuItem();
                         string szAppend = WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 20);
@@ -1722,7 +1722,7 @@ namespace WSACategory
                     #region deal with Starred in android
                     else
                     {
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "Starred in Android 2778");
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Starred in Android 2778");
                         MenuItem MenuItemAppend = new MenuItem();
                         string szAppend = WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 20);
                         MenuItemAppend.Header = szAppend;
@@ -1840,7 +1840,7 @@ namespace WSACategory
 
             #region    v8.7.6.0 [修改] : Ctrl+ mouse scroll will change Category font size.20220728
             GoogleListBoxSelectindex = (sender as ListBox).SelectedIndex.ToString();
-            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "GoogleListBoxSelectindex " + GoogleListBoxSelectindex);
+            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "GoogleListBoxSelectindex " + GoogleListBoxSelectindex);
             #endregion    v8.7.6.0 [修改] : Ctrl+ mouse scroll will change Category font size.20220728
 
             //09.29.update v8.6.9.7    20220719 [修改] : 修改 Category 邏輯, 被選取的不可取消
@@ -1936,7 +1936,7 @@ namespace WSACategory
                 Bin.IsChecked = false; m_bRecycle = false;
                 WSSystem.GetSystem().GetDB().SetQueryLabelID(WSSystem.GetSystem().GetDefaultLabel());
                 WSSystem.GetSystem().GetGlobalObj().CardCollection.SetCurrentCategory(null);
-                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "GoogleListBox_SelectionChanged SetCurrentCategory 1");
+                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "GoogleListBox_SelectionChanged SetCurrentCategory 1");
                 // GoogleListBox改變清除CardCollection
                 if (!m_bSort)
                     WSSystem.GetSystem().GetGlobalObj().CardCollection.Clear();
@@ -1966,7 +1966,7 @@ namespace WSACategory
                         nowCate.ID = btn.CategoryID;
                         nowCate.Name = btn.CategoryName;
                         WSSystem.GetSystem().GetGlobalObj().CardCollection.SetCurrentCategory(nowCate);
-                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "GoogleListBox_SelectionChanged SetCurrentCategory 2");
+                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "GoogleListBox_SelectionChanged SetCurrentCategory 2");
                         WSSystem.GetSystem().GetGlobalObj().CardCollection.SetCurrentCategoryCardsNum(btn.Count);
                         SetLastCategoryID(nowCate.ID);
 
@@ -2101,7 +2101,7 @@ namespace WSACategory
                     WSSystem.GetSystem().GetEvent().NotifyShowDuplicatedResult(false, DuplicateResultBarType.none);
                     WSSystem.GetSystem().GetCommand().RunEnableCompareResult(false);
                 }
-                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "SelectRecycleBin RecycleBin_Click");
+                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin RecycleBin_Click");
                 SelectRecycleBin();
 
                 if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.ExplorerTree)
@@ -2339,7 +2339,7 @@ namespace WSACategory
                     }
                     catch (Exception error)
                     {
-                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.error, error.Message);
+                        WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.ERROR, error.Message);
                     }
                 }
                 else
@@ -2394,7 +2394,7 @@ namespace WSACategory
             nowCate.ID = WCSpecCategory.ConvertID2String(WCSpecCategory.GetRecycle(LabelID));
             nowCate.Name = Bin.Content.ToString(); //"Bin";
             WSSystem.GetSystem().GetGlobalObj().CardCollection.SetCurrentCategory(nowCate);
-            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "SelectRecycleBin SetCurrentCategory");
+            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin SetCurrentCategory");
             WSSystem.GetSystem().GetGlobalObj().CardCollection.SetCurrentCategoryCardsNum(RecycleBin_Count);
             WSSystem.GetSystem().GetEvent().NotifyCategoryChange(this, nowCate.ID);
             IndexInfo theInfo = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetIndexInfo();
@@ -2435,7 +2435,7 @@ namespace WSACategory
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "GetDB() null)");
+                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "GetDB() null)");
             }
         }
 
@@ -2924,9 +2924,9 @@ namespace WSACategory
 
         private void WCategoryPanel_OnCurrProjectChange(object sender, ProjectChangeEventArgs e)
         {
-            WSSystem.GetSystem().WriteLog("WSACategory", WSBUtility.LOG_LEVEL.debug, "project change WCategoryPanel_OnCurrProjectChange s");
+            WSSystem.GetSystem().WriteLog("WSACategory", WSBUtility.LOG_LEVEL.DEBUG, "project change WCategoryPanel_OnCurrProjectChange s");
             WCategoryPanel_OnGeneralOptionModify(this, null);
-            WSSystem.GetSystem().WriteLog("WSACategory", WSBUtility.LOG_LEVEL.debug, "project change WCategoryPanel_OnCurrProjectChange e");
+            WSSystem.GetSystem().WriteLog("WSACategory", WSBUtility.LOG_LEVEL.DEBUG, "project change WCategoryPanel_OnCurrProjectChange e");
         }
 
         #endregion
@@ -3042,7 +3042,7 @@ namespace WSACategory
                                 WSResult result = WSSystem.GetSystem().GetDB().GetDBTree(DBGUID, (int)WSSystem.GetSystem().GetDefaultLabel(), out m_GoogleTree);
                                 if (!result.Success)
                                 {
-                                    WSSystem.GetSystem().WriteLog("WSACategoryPanel", LOG_LEVEL.error, "DB Connection error");
+                                    WSSystem.GetSystem().WriteLog("WSACategoryPanel", LOG_LEVEL.ERROR, "DB Connection error");
                                     WSSystem.GetSystem().ShowMessageBox(result.RetMsg, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                                 }
 
@@ -3121,10 +3121,10 @@ namespace WSACategory
 
         private void WCategoryPanel_OnSearchDB(object sender, EventArgs e)
         {
-            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB   GoogleListBox.SelectedIndex = -1  857");
+            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB   GoogleListBox.SelectedIndex = -1  857");
             if (((SearchEventArgs)e).bEnableSearch)
             {
-                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB   GoogleListBox.SelectedIndex = -1  859");
+                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB   GoogleListBox.SelectedIndex = -1  859");
 
                 m_bSearch = true;
                 if (Bin.IsChecked == true)
@@ -3132,27 +3132,27 @@ namespace WSACategory
 
                 GoogleListBox.SelectedIndex = -1;
 
-                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB   GoogleListBox.SelectedIndex = -1  864");
+                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB   GoogleListBox.SelectedIndex = -1  864");
             }
             else
             {
                 if (!((SearchEventArgs)e).bFromCategory)
                 {
-                    WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB 872");
+                    WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB 872");
 
                     m_bSearch = false;
                     bool bFinded = false;
 
                     if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
                     {
-                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB 877");
+                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB 877");
 
                         int iIndex = 0;
                         foreach (WCategoryButton btn in m_GoogleCategoryCollection)
                         {
                             if (btn.IsSelected)
                             {
-                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB 884");
+                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB 884");
 
                                 GoogleListBox.SelectedIndex = iIndex;
                                 bFinded = true;
@@ -3168,8 +3168,8 @@ namespace WSACategory
                                     {
                                         btn.IsSelected = true;
 
-                                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSearchDB 902");
-                                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "aButton.CategoryName : " + btn.CategoryName);
+                                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB 902");
+                                        WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "aButton.CategoryName : " + btn.CategoryName);
                                     }
                                 }
                             }
@@ -3180,7 +3180,7 @@ namespace WSACategory
                             if (!(Bin.IsChecked == true))
                             {
                                 Bin.IsChecked = new System.Nullable<bool>(true);
-                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "SelectRecycleBin WCategoryPanel_OnSearchDB 875");
+                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin WCategoryPanel_OnSearchDB 875");
                                 SelectRecycleBin();
                             }
                         }
@@ -3195,7 +3195,7 @@ namespace WSACategory
                             if (WCSpecCategory.IsRecycle(szCategoryID))
                             {
                                 Bin.IsChecked = new System.Nullable<bool>(true);
-                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "SelectRecycleBin WCategoryPanel_OnSearchDB 889");
+                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin WCategoryPanel_OnSearchDB 889");
                                 SelectRecycleBin();
                             }
                         }
@@ -3214,7 +3214,7 @@ namespace WSACategory
             Bin.IsChecked = new System.Nullable<bool>(true);
             SelectRecycleBin();
 
-            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.debug, "WCategoryPanel_OnSelectRecycleBin 436");
+            WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSelectRecycleBin 436");
         }
 
         #endregion
@@ -3256,18 +3256,18 @@ namespace WSACategory
                         if (!WSSystem.GetSystem().GetGlobalObj().CardCollection.DuplicateDelAction)
                         {
                             CateItem currentCate = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
-                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.warn, "m_GoogleCategoryCollection 526 " + (currentCate != null ? currentCate.Name : ""));
-                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.warn, "GoogleListBoxSelectindex :" + GoogleListBoxSelectindex);
+                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.WARNING, "m_GoogleCategoryCollection 526 " + (currentCate != null ? currentCate.Name : ""));
+                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.WARNING, "GoogleListBoxSelectindex :" + GoogleListBoxSelectindex);
                             if (WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory() != null && GoogleListBox.SelectedIndex == -1)
                             {
-                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.warn, "m_GoogleCategoryCollection 529"+ WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().Name);
+                                WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.WARNING, "m_GoogleCategoryCollection 529"+ WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().Name);
                                 if (btn.CategoryName == WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().Name)
                                     btn.IsSelected = true;
                             }
                         }
                         if (btn.IsSelected)
                         {
-                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "SelectRecycleBin index " + index);
+                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin index " + index);
                             if (GoogleListBoxSelectindex!="-1"&& GoogleListBoxSelectindex != "")
                             {
                                 GoogleListBox.SelectedIndex = Convert.ToInt32(GoogleListBoxSelectindex);
@@ -3299,7 +3299,7 @@ namespace WSACategory
                             m_bRecycle = true;
                             m_bDuplicatedCompare = false;
                             Bin.IsChecked = new System.Nullable<bool>(true);
-                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.debug, "SelectRecycleBin WCategoryPanel_OnShowDuplicatedResult 546");
+                            WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin WCategoryPanel_OnShowDuplicatedResult 546");
                             SelectRecycleBin();
                         }
                         else

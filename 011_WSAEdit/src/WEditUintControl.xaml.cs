@@ -275,7 +275,7 @@ namespace WSAEdit
                                     catch (Exception xe)
                                     {
                                         WSSystem.GetSystem().WriteLog("WEdit.log",
-                                            LOG_LEVEL.LOG_WARNING, "GetxGrobalCanvasTip() 268: " + xe.Message);
+                                            LOG_LEVEL.WARNING, "GetxGrobalCanvasTip() 268: " + xe.Message);
                                     }
                                 }
                             }

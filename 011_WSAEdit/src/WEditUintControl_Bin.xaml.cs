@@ -317,7 +317,7 @@ namespace WSAEdit
                             catch (Exception xe)
                             {
                                 WSSystem.GetSystem().WriteLog("WEdit.log",
-                                    LOG_LEVEL.LOG_WARNING, "GetxGrobalCanvasTip() 249: " + xe.Message);
+                                    LOG_LEVEL.WARNING, "GetxGrobalCanvasTip() 249: " + xe.Message);
                             }
                         }
 

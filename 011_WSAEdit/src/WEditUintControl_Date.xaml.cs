@@ -205,7 +205,7 @@ namespace WSAEdit
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WEdit.log", LOG_LEVEL.XL_ERROR, "GetxGrobalCanvasTip() 269: " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WEdit.log", LOG_LEVEL.ERROR, "GetxGrobalCanvasTip() 269: " + ex.Message);
             }
 
             if (null != tb)

@@ -198,7 +198,7 @@ namespace WSAEdit
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WEdit.log", LOG_LEVEL.XL_ERROR, "GetxGrobalCanvasTip() 225: " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WEdit.log", LOG_LEVEL.ERROR, "GetxGrobalCanvasTip() 225: " + ex.Message);
             }
             if (tb != null)
             {

@@ -481,7 +481,7 @@ namespace WSAEdit
                                 }
                                 catch (Exception ex)
                                 {
-                                    WSSystem.GetSystem().WriteLog("WEdit.log", WSBUtility.LOG_LEVEL.Level_Exception, "ConvertToPhonetic() 436: " + ex.Message);
+                                    WSSystem.GetSystem().WriteLog("WEdit.log", WSBUtility.LOG_LEVEL.ERROR, "ConvertToPhonetic() 436: " + ex.Message);
                                 }
                                     
                                 this.Pronu_Company.theCombo_Phonetic.Items.Clear();

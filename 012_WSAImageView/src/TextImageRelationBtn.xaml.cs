@@ -188,11 +188,11 @@ namespace WSAImageView
                         // and logs it as an error.
                         string sMail = GetSystem().GetUIString("WSYSTEM.MLG", 3) + System.Environment.NewLine + sError;
                         GetSystem().ShowMessageBox(sMail, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
-                        GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.LOG_ERROR, "SendMailToURI error: " + sError);
+                        GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.ERROR, "SendMailToURI error: " + sError);
                     }
                     else
                     {
-                        GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.LOG_INFO, "SendMailToURI success.");
+                        GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.INFO, "SendMailToURI success.");
                     }
                     break;
 
@@ -369,7 +369,7 @@ namespace WSAImageView
             {
                 // An icon or tooltip failure is swallowed and logged at info level; the button
                 // stays without an icon.
-                WSBSystem.WSSystem.GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.LOG_INFO, "Btn Creat Fail");
+                WSBSystem.WSSystem.GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.INFO, "Btn Creat Fail");
             }
         }
 

@@ -524,7 +524,7 @@ namespace WSAScanWzd
                             // logged as warnings and failure codes as errors.
                             if (rtn == WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SUCCESS ||
                                 rtn == WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SCAN_DUPLEX_CARD_OK)
-                                WSystem.WriteLog(LOGNAME, LOG_LEVEL.WARN, "iscan response error " + smOpera.ToString() + " " + rtn.ToString());
+                                WSystem.WriteLog(LOGNAME, LOG_LEVEL.WARNING, "iscan response error " + smOpera.ToString() + " " + rtn.ToString());
                             else
                                 WSystem.WriteLog(LOGNAME, LOG_LEVEL.ERROR, "iscan response error " + smOpera.ToString() + " " + rtn.ToString());
                         }
@@ -575,7 +575,7 @@ namespace WSAScanWzd
             GetSystem().ShowMessageBox(strMsg, MessageBoxButton.OK, this, MessageBoxImage.Warning);
 
             if (xrv != WSBScan.WSScan.XSCAN_RTN_VALUE.SCAN_RTN_INVLIDATE_ENG_ENABLED_LENS_ERROR)
-                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARN, "ShowScanRtnError: " + xrv.ToString());
+                GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "ShowScanRtnError: " + xrv.ToString());
             else
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.TRACE, "ShowScanRtnError: " + xrv.ToString());
         }

@@ -386,7 +386,7 @@ namespace WSAUtilityUI
                 }
                 catch (Exception ex)
                 {
-                    GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.FATAL, ex.Message);
+                    GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
                 }
                 //Take Care of Mircrocoft Line Feed
                 mResult = mResult.Replace("<br>", "");
@@ -428,7 +428,7 @@ namespace WSAUtilityUI
                         }
                         catch (Exception ex)
                         {
-                            GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.FATAL, ex.Message);
+                            GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
                         }
                     }
                 }
@@ -597,7 +597,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.FATAL, ex.Message);
+                GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
             }
         }
 
@@ -610,7 +610,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.FATAL, ex.Message);
+                GetSystem().WriteLog("BaiduTranslateDlg", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
             }
         }
         #endregion

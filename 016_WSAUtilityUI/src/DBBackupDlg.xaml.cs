@@ -352,14 +352,14 @@ namespace WSAUtilityUI
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, "Open DB failed");
+                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "Open DB failed");
                     string errorString = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", "Error_Occur");
-                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, errorString);
+                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, errorString);
                     m_InformationGrid.InfoLabel.Text = errorString;
                     CentergroupBox.Content = m_InformationGrid;
                 }
             }else{
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, "GetDB() null");
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "GetDB() null");
             }
 
             if (m_bCancel)
@@ -386,7 +386,7 @@ namespace WSAUtilityUI
                         }
                         catch (Exception err)
                         {
-                            WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_ERROR, "Delete File:" + err.Message);
+                            WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "Delete File:" + err.Message);
                         }
                     }
                 }
@@ -403,7 +403,7 @@ namespace WSAUtilityUI
             {
                 m_InformationGrid.InfoLabel.Text = ((BKInfo)e.UserState).szMessage;
                 m_ErrorMsg = ((BKInfo)e.UserState).szMessage;
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_ERROR, m_ErrorMsg);
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, m_ErrorMsg);
                 m_bError = true;
             }
             else
@@ -433,7 +433,7 @@ namespace WSAUtilityUI
             if (WSSystem.GetSystem().GetDB() != null) {
                 WSSystem.GetSystem().GetDB().CloseDB(zero);
             } else {
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, "GetDB() null");
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "GetDB() null");
             }
             int pos = m_strDBfile.IndexOf(".db");
             string tmpDBFile = m_strDBfile.Remove(pos) + string.Format("{0:yyyyMMdd}", DateTime.Now) + ".db";
@@ -491,7 +491,7 @@ namespace WSAUtilityUI
             catch (Exception err)
             {
                 m_bError = true;
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, "Bakup DB error:" + err.Message);
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "Bakup DB error:" + err.Message);
                 m_ErrorMsg = err.Message;
             }
         }
@@ -551,13 +551,13 @@ namespace WSAUtilityUI
 
             if (m_size == 0)
             {
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, "Get DB info error!");
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "Get DB info error!");
             }
 
             // 過濾非法字元
             if (!FilterSpecial(m_SetBackupGrid.BacukupText.Text))
             {
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_IMPORTANT, "Get DB info error!");
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "Get DB info error!");
                 string szErrorA = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.MLG", "Error_DB_UnUsable_New");
                 WSSystem.GetSystem().ShowMessageBox(szErrorA, MessageBoxButton.OK, null, MessageBoxImage.Information);
                 return;
@@ -609,7 +609,7 @@ namespace WSAUtilityUI
                 {
                     string szNoPermission = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", "NoPermission");
                     WSSystem.GetSystem().ShowMessageBox(szNoPermission, MessageBoxButton.OK, null, MessageBoxImage.Information);
-                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.LOG_LEVEL_ERROR, err.ToString());
+                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, err.ToString());
                     return;
                 }
 

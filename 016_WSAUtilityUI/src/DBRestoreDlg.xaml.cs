@@ -301,7 +301,7 @@ namespace WSAUtilityUI
                     }
                     catch (Exception ex)
                     {
-                        WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.EXCEPTION, "recursiveDel:" + ex.Message);
+                        WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.ERROR, "recursiveDel:" + ex.Message);
                     }
                 }
             }
@@ -358,7 +358,7 @@ namespace WSAUtilityUI
                         recursiveDel(m_TmpFolder);
                     }
                     m_bError = true;
-                    WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.EXCEPTION, nonExistException.Message);
+                    WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.ERROR, nonExistException.Message);
                     string failMsg = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 80);
 
                     m_FinishGrid.InfoLabel.Text = failMsg + "(" + nonExistException.Message + ")";
@@ -477,7 +477,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.EXCEPTION, "recursiveDel:" + ex.Message);
+                WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.ERROR, "recursiveDel:" + ex.Message);
                 return false;
             }
 

@@ -50,7 +50,7 @@ namespace WSAUtilityUI
                 QuickMergeBtn.Visibility = Visibility.Collapsed;
                 QuickDelBtn.Visibility = Visibility.Visible;
             }
-            WSSystem.GetSystem().WriteLog("DuplicateResultBar", LOG_LEVEL.DEBUG_STEP, "DuplicateResultBar_OnShowDuplicatedResult 55");
+            WSSystem.GetSystem().WriteLog("DuplicateResultBar", LOG_LEVEL.DEBUG, "DuplicateResultBar_OnShowDuplicatedResult 55");
             if (bShow)
             {
                 if (WSSystem.GetSystem() != null)

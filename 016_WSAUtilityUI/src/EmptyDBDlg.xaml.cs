@@ -177,7 +177,7 @@ namespace WSAUtilityUI
                     catch (Exception ex)
                     {
                         bkWorker.ReportProgress(-1, ex.Message);
-                        WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.STOP, ex.Message);
+                        WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.ERROR, ex.Message);
                     }
                 }
             }
@@ -292,7 +292,7 @@ namespace WSAUtilityUI
                 catch (Exception ex)
                 {
                     bkWorker.ReportProgress(-1, ex.Message);
-                    WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.STOP, ex.Message);
+                    WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.ERROR, ex.Message);
                 }
             }
         }
@@ -343,7 +343,7 @@ namespace WSAUtilityUI
                         }
                         else
                         {
-                            WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.WARRING, "GetDB() null");
+                            WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.WARNING, "GetDB() null");
                         }
                     }
                     //改存檔名
@@ -464,7 +464,7 @@ namespace WSAUtilityUI
                     }
                     else
                     {
-                        WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.WARRING, "GetDB() null");
+                        WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.WARNING, "GetDB() null");
                     }
                 }
 
@@ -475,7 +475,7 @@ namespace WSAUtilityUI
 
                 if (m_size == 0)
                 {
-                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.WARRING, "Get DB info error!");
+                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.WARNING, "Get DB info error!");
                 }
 
                 if (m_BackupSelectGrid.FiletextBox.Text.Length <= 0)
@@ -521,7 +521,7 @@ namespace WSAUtilityUI
                         {
                             String mgs_DenySecuriy = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 59);
                             WSSystem.GetSystem().ShowMessageBox(mgs_DenySecuriy, MessageBoxButton.OK, null, MessageBoxImage.Information);
-                            WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.STOP, se.ToString());
+                            WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.ERROR, se.ToString());
                             return;
                         }
                         pathinfo = null;
@@ -713,7 +713,7 @@ namespace WSAUtilityUI
                         }
                         catch (Exception ex)
                         {
-                            WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.STOP, "Delete File:" + ex.Message);
+                            WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.ERROR, "Delete File:" + ex.Message);
                         }
                     }
                 }
@@ -741,7 +741,7 @@ namespace WSAUtilityUI
                             }
                             catch (Exception ex)
                             {
-                                WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.STOP, "Delete File:" + ex.Message);
+                                WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.ERROR, "Delete File:" + ex.Message);
                             }
                         }
                     }
@@ -777,7 +777,7 @@ namespace WSAUtilityUI
             else
             {
                 String mgs = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 86);
-                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.WARRING, mgs);
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.WARNING, mgs);
                 m_BackupResultGrid.InfoLabel.Text = mgs;
                 CentergroupBox.Content = m_BackupResultGrid;
             }
@@ -882,7 +882,7 @@ namespace WSAUtilityUI
                 catch (Exception ex)
                 {
                     m_bError = true;
-                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.WARRING, "Bakup DB error:" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.WARNING, "Bakup DB error:" + ex.Message);
                     m_ErrorMsg = ex.Message;
                 }
                 rootpath = null;

@@ -496,7 +496,7 @@ namespace WSAUtilityUI
                             }
                             catch (Exception oErr)
                             {
-                                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
                             }
                         }
                     }
@@ -557,7 +557,7 @@ namespace WSAUtilityUI
             }
             catch (Exception oErr)
             {
-                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
             }
         }
 
@@ -867,7 +867,7 @@ namespace WSAUtilityUI
             }
             catch (Exception oErr)
             {
-                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
             }
         }
 
@@ -880,7 +880,7 @@ namespace WSAUtilityUI
             }
             catch (Exception oErr)
             {
-                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
             }
         }
         #endregion
@@ -987,7 +987,7 @@ namespace WSAUtilityUI
                 }
                 catch (Exception oErr)
                 {
-                    GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                    GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
                 }
 
                 this.Cursor = Cursors.Wait;
@@ -1022,7 +1022,7 @@ namespace WSAUtilityUI
                             }
                             catch (Exception oErr)
                             {
-                                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                                GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
                             }
                         }
                     }   
@@ -1049,7 +1049,7 @@ namespace WSAUtilityUI
                                 }
                                 catch (Exception oErr)
                                 {
-                                    GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.LOG_ERRORS, oErr.Message);
+                                    GetSystem().WriteLog("GoogleTranslateDlg", LOG_LEVEL.ERROR, oErr.Message);
                                 }
                             }
                         }

@@ -231,7 +231,7 @@ namespace WSAUtilityUI
                         wcards.UserFor = CARD_USE_FOR.Update;
                         WSResult result = WSSystem.GetSystem().GetDB().SetCard(DB, wcards, false);
                         if (!result.Success)
-                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, "DoWorkMergeDuplicate fail: " + result.RetCode.ToString());
+                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, "DoWorkMergeDuplicate fail: " + result.RetCode.ToString());
 
                         Progress_Status Item = new Progress_Status();
 						Item.action = PROGRESS_ACTION.Merge_Action;
@@ -350,7 +350,7 @@ namespace WSAUtilityUI
 
             WSResult result = WSSystem.GetSystem().GetDBWithoutLock().DeleteCardFromCategory(aDBID, aBackCard);
             if (!result.Success)
-                WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, "MergeTwoCards() DeleteCard fail:" + result.RetCode.ToString());
+                WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, "MergeTwoCards() DeleteCard fail:" + result.RetCode.ToString());
 
             return aFrontCard;
         }
@@ -402,7 +402,7 @@ namespace WSAUtilityUI
                                         result = WSSystem.GetSystem().GetDB().DeleteCard(DB, aCard, false);
                                         if (result.Success == false)
                                         {
-                                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, result.RetMsg);
+                                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, result.RetMsg);
                                             break;
                                         }                                    
 										double progress = (index * 100) / m_vCard.Count;
@@ -414,7 +414,7 @@ namespace WSAUtilityUI
                                     }
                                     else
                                     {
-                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.AST, "GetDB() null");
+                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
                                     }
                                 }
 							}
@@ -439,7 +439,7 @@ namespace WSAUtilityUI
                                         result = WSSystem.GetSystem().GetDB().RestoreCard(DB, aCard);
                                         if (result.Success == false)
                                         {
-                                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, result.RetMsg);
+                                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, result.RetMsg);
                                             break;
                                         }
 										WSSystem.GetSystem().GetGlobalObj().CardCollection.GetMoveCard().Add(aCard);
@@ -452,7 +452,7 @@ namespace WSAUtilityUI
                                     }
                                     else
                                     {
-                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.AST, "GetDB() null");
+                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
                                     }
                                 }
 							}
@@ -517,7 +517,7 @@ namespace WSAUtilityUI
 								}
 								else
 								{
-									WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.AST, "GetDB() null");
+									WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
 								}
 							}
 							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Exit);
@@ -542,7 +542,7 @@ namespace WSAUtilityUI
                                         result = WSSystem.GetSystem().GetDB().DeleteCardFromCategory(DB, aCard);
                                         if (result.Success == false)
                                         {
-                                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, result.RetMsg);
+                                            WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, result.RetMsg);
                                             break;
                                         }
                                         double progress = (index * 100) / m_vCard.Count;
@@ -554,7 +554,7 @@ namespace WSAUtilityUI
                                     }
                                     else
                                     {
-                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.AST, "GetDB() null");
+                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
                                     }
                                 }
                             }
@@ -590,7 +590,7 @@ namespace WSAUtilityUI
                                     result = WSSystem.GetSystem().GetDB().ModifyCardCategory(DB, aCard);
                                     if (result.Success == false)
                                     {
-                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, result.RetMsg);
+                                        WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, result.RetMsg);
                                         break;
                                     }
                                     double progress = (index * 100) / m_vCard.Count;
@@ -608,7 +608,7 @@ namespace WSAUtilityUI
                                 }
                                 else
                                 {
-                                    WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.AST, "GetDB() null");
+                                    WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
                                 }
                             }
 							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Exit);
@@ -656,7 +656,7 @@ namespace WSAUtilityUI
                                 }
                                 if (result.Success == false)
                                 {
-                                    WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INF, result.RetMsg);
+                                    WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, result.RetMsg);
                                     break;
                                 }
                                 double progress = (index * 100) / m_vCard.Count;
@@ -671,7 +671,7 @@ namespace WSAUtilityUI
                             }
                             else
                             {
-                                WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.AST, "GetDB() null");
+                                WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
                             }
                         }
                     }

@@ -79,7 +79,7 @@ namespace WSAUtilityUI
             }
             m_strUrl = "http://free.promo.example/";
 
-            WSSystem.GetSystem().WriteLog("PromotionAD", WSBUtility.LOG_LEVEL.LL_DEBUG, "m_strUrl : " + m_strUrl);
+            WSSystem.GetSystem().WriteLog("PromotionAD", WSBUtility.LOG_LEVEL.DEBUG, "m_strUrl : " + m_strUrl);
         }
 
         private void webBrowser1_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
@@ -142,7 +142,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("PromotionAD", LOG_LEVEL.LL_ERROR, "Failed to check AD server status: " + ex.Message);
+                WSSystem.GetSystem().WriteLog("PromotionAD", LOG_LEVEL.ERROR, "Failed to check AD server status: " + ex.Message);
                 m_WebSuccess = false;
             }
 

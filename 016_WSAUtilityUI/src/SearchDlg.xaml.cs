@@ -965,7 +965,7 @@ namespace WSAUtilityUI
                     }
                     catch (System.Exception exp)
                     {
-                        WSSystem.GetSystem().WriteLog("SearchCondiction", WSBUtility.LOG_LEVEL.eLogError, "Can't getting search condiction:" + exp.Message);
+                        WSSystem.GetSystem().WriteLog("SearchCondiction", WSBUtility.LOG_LEVEL.ERROR, "Can't getting search condiction:" + exp.Message);
                     }
                 }
             }

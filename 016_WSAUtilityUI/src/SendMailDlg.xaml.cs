@@ -1496,7 +1496,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("WSAListView", WSBUtility.LOG_LEVEL.FALTAL, ex.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WSAListView", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
             }
         }
     }

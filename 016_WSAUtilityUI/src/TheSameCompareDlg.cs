@@ -48,7 +48,7 @@ namespace WSAUtilityUI
                  Str = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 157);
                 WSSystem.GetSystem().ShowMessageBox(Str, MessageBoxButton.OK, GetWindow(this), MessageBoxImage.Information);
                 WSSystem.GetSystem().CloseDuplicatedResult();
-                WSSystem.GetSystem().WriteLog("TheSameCompareDlg", WSBUtility.LOG_LEVEL.LOGLEVEL_WARNING, "TheSameCompareDlg_Closed, GroupedCards has no duplicate.");
+                WSSystem.GetSystem().WriteLog("TheSameCompareDlg", WSBUtility.LOG_LEVEL.WARNING, "TheSameCompareDlg_Closed, GroupedCards has no duplicate.");
             }
         }
 
@@ -95,7 +95,7 @@ namespace WSAUtilityUI
             this.m_Compare.DuplicatedCompareDelegate += new TheSameCompare.theSameCompareDelegate(this.UpdateProgressBar);
             // A failed start is only logged, and the dialog is left open.
             if (!m_Compare.begin())
-                WSSystem.GetSystem().WriteLog("TheSameCompareDlg", LOG_LEVEL.LOGLEVEL_ERROR, "TheSameCompare GetError");
+                WSSystem.GetSystem().WriteLog("TheSameCompareDlg", LOG_LEVEL.ERROR, "TheSameCompare GetError");
 
         }
 

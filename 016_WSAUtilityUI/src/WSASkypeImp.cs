@@ -139,10 +139,10 @@ namespace WSAUtilityUI
                                 if (!string.IsNullOrEmpty(strSkypePath))
                                 {
                                     ok = true;
-                                    GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_SYSTM, "skype path: " + strSkypePath);
+                                    GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.INFO, "skype path: " + strSkypePath);
                                 }
                                 else
-                                    GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_WARN, "skype path is empty!");
+                                    GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WARNING, "skype path is empty!");
                             }
                         }
                     }
@@ -150,7 +150,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_ERROR, ex.Message);
+                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
             }
             return ok;
         }
@@ -182,7 +182,7 @@ namespace WSAUtilityUI
                     }
                     catch (Win32Exception ex)
                     {
-                        GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_ERROR, ex.Message);
+                        GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
                     }
                 }
                 else if (IsHigherThanWin8)
@@ -228,7 +228,7 @@ namespace WSAUtilityUI
             }
             catch (System.Exception e)
             {
-                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_WARN, e.Message);
+                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WARNING, e.Message);
                 GetSystem().ShowMessageBox(GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_CALL_FAIL), MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
             }
         }
@@ -296,7 +296,7 @@ namespace WSAUtilityUI
             {
                 string textAddInfo = e.Message + System.Environment.NewLine + GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_CALL_FAIL);
                 GetSystem().ShowMessageBox(textAddInfo, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
-                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_WARN, e.Message);
+                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WARNING, e.Message);
 
             }
         }
@@ -348,7 +348,7 @@ namespace WSAUtilityUI
             {
                 string textAddInfo = e.Message + System.Environment.NewLine + GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_SMS_FAIL);
                 GetSystem().ShowMessageBox(textAddInfo, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
-                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_WARN, e.Message);
+                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WARNING, e.Message);
             }
 
         }
@@ -366,7 +366,7 @@ namespace WSAUtilityUI
             }
             catch (System.Exception e)
             {
-                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_WARN, e.Message);
+                GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WARNING, e.Message);
                 GetSystem().ShowMessageBox(GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_MSG_FAIL), MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
             }
         }
@@ -390,7 +390,7 @@ namespace WSAUtilityUI
                                 var str = result.ToString();
                                 if (!string.IsNullOrEmpty(str) && str.Contains(@"Microsoft.SkypeApp"))
                                 {
-                                    GetSystem().WriteLog("skype", LOG_LEVEL.WSLOG_SYSTM, @"Found Microsoft.SkypeApp installed.");
+                                    GetSystem().WriteLog("skype", LOG_LEVEL.INFO, @"Found Microsoft.SkypeApp installed.");
                                     isInstalled = true;
                                     break;
                                 }
@@ -399,15 +399,15 @@ namespace WSAUtilityUI
                     }
                     catch (Exception e)
                     {
-                        GetSystem().WriteLog("skype", LOG_LEVEL.WSLOG_ERROR, @"Error executing power shell: " + e);
+                        GetSystem().WriteLog("skype", LOG_LEVEL.ERROR, @"Error executing power shell: " + e);
                     }
                 }
                 if (!isInstalled)
-                    GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WSLOG_WARN, @"Cannot find Microsoft.SkypeApp.");
+                    GetSystem().WriteLog("skype", WSBUtility.LOG_LEVEL.WARNING, @"Cannot find Microsoft.SkypeApp.");
             }
             catch (Exception e)
             {
-                GetSystem().WriteLog("skype", LOG_LEVEL.WSLOG_ERROR, @"Error creating power shell instance: " + e);
+                GetSystem().WriteLog("skype", LOG_LEVEL.ERROR, @"Error creating power shell instance: " + e);
             }
 
             return isInstalled;

@@ -88,7 +88,7 @@ namespace WSAUtilityUI
 
         private void MainWnd_Loaded(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 1");
+            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 1");
             MLG_COUNTRYCODE.strID currCode = XCountryCode.GetDefaultCountryCodeByUI(GetSystem().GetProduct().UILanguage);
 
             string projectLanguage;
@@ -102,37 +102,37 @@ namespace WSAUtilityUI
             string[] rep = KernelAddressPhone.GetCallPhoneCountryID();
             int howMany = rep.Length;
             int newIndex = -1;
-            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2" + " " + howMany.ToString());
+            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2" + " " + howMany.ToString());
             for (int index = 0; index < howMany; index++)
             {
                 string item = rep[index];
      
              
-                WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2a" + " " + item);
+                WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2a" + " " + item);
                 MLG_COUNTRYCODE.strID countryCodeID = XCountryCode.GetIDbyKey(item.ToLower());
-                WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2b" + " " + countryCodeID.ToString());
+                WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2b" + " " + countryCodeID.ToString());
 
                 XCountryCodeCell cell = XGlobalStorage.GetGlobalX().CountryCode.GetCellByID(countryCodeID, GetSystem().GetProduct().UILanguage);
                 if (cell != null)
                 {
-                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2d" + " " + cell.Key);
+                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2d" + " " + cell.Key);
                     cbLanguage.Items.Add(cell);
-                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2e" + " " + currLanguage);
+                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2e" + " " + currLanguage);
 
                     if (cell.Key == currLanguage)
                     {
                         int pos = cbLanguage.Items.IndexOf(cell);
 
-                        WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2g" + " " + cbLanguage.Items.Count.ToString() + "   " + index.ToString());
+                        WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2g" + " " + cbLanguage.Items.Count.ToString() + "   " + index.ToString());
                         cbLanguage.SelectedIndex = pos;
                         newIndex = pos;
-                        WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2h ");
+                        WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2h ");
                     }
-                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2i ");
+                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2i ");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 2i ");
+                    WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 2i ");
                 }
             }
             if (cbLanguage.SelectedIndex <= 0)
@@ -140,7 +140,7 @@ namespace WSAUtilityUI
                 cbLanguage.SelectedIndex = newIndex;
             }
 
-            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 3");
+            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 3");
             if (IsCall)
             {
                 MainWnd.Title = Text["ID_SKYPE_CALL"];
@@ -153,9 +153,9 @@ namespace WSAUtilityUI
             tbPhoneSrc.Text = ShowPhone;
 
             string fixPhone = KernelAddressPhone.GetPhoneNumOverSea(FixPhone, currCode);
-            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 4");
+            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 4");
             WSBUtility.WSUtility.FixPhoneBeforeSkypout(ref fixPhone);
-            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.Info, "MainWnd_Loaded 5");
+            WSSystem.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "MainWnd_Loaded 5");
             tbPhone.Text = fixPhone;
 
         }

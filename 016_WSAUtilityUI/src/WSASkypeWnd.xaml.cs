@@ -169,7 +169,7 @@ namespace WSAUtilityUI
 
         protected override void OnSourceInitialized(EventArgs e)
         {
-            GetSystem().WriteLog("sKYPE", LOG_LEVEL.LOG_INFOMATION, "OnSourceInitialized 1" );
+            GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "OnSourceInitialized 1" );
 
             base.OnSourceInitialized(e);
 
@@ -189,11 +189,11 @@ namespace WSAUtilityUI
 
             m_bSourceinitfinial = true;
 
-            GetSystem().WriteLog("sKYPE", LOG_LEVEL.LOG_INFOMATION, "OnSourceInitialized 2");
+            GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "OnSourceInitialized 2");
 
             ConnectSkype();
 
-            GetSystem().WriteLog("sKYPE", LOG_LEVEL.LOG_INFOMATION, "OnSourceInitialized 3");
+            GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "OnSourceInitialized 3");
         }
 
 
@@ -205,7 +205,7 @@ namespace WSAUtilityUI
         }
         private void ConnectSkype()
         {
-            this.GetSystem().WriteLog("sKYPE", LOG_LEVEL.LOG_INFOMATION, "ConnectSkype 1");
+            this.GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "ConnectSkype 1");
             if (m_bConnect && m_bSourceinitfinial)
             {
                 m_bAuthRequest = true;
@@ -219,12 +219,12 @@ namespace WSAUtilityUI
                 m_ChkAuthTimer.Interval = 100;
                 m_ChkAuthTimer.Enabled = true;
 
-                GetSystem().WriteLog("sKYPE", LOG_LEVEL.LOG_INFOMATION, "ConnectSkype 2");
+                GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "ConnectSkype 2");
                 PostMessage(new IntPtr(HWND_BROADCAST), uiGlobal_MsgID_SkypeControlAPIDiscover, m_hWnd, new IntPtr(0));
 
 
 
-                GetSystem().WriteLog("sKYPE", LOG_LEVEL.LOG_INFOMATION, "ConnectSkype 3");
+                GetSystem().WriteLog("sKYPE", LOG_LEVEL.INFO, "ConnectSkype 3");
             }
 
         }
@@ -340,7 +340,7 @@ namespace WSAUtilityUI
 
                 GetSystem().WriteLog(
                         "sKYPE",
-                        LOG_LEVEL.LOG_INFOMATION,
+                        LOG_LEVEL.INFO,
                         "WndProc " + param.ToString());
 
                 switch (param)
@@ -404,7 +404,7 @@ namespace WSAUtilityUI
         {
             GetSystem().WriteLog(
                         "sKYPE",
-                        LOG_LEVEL.LOG_INFOMATION,
+                        LOG_LEVEL.INFO,
                         "CallPhone 1");
 
             if (m_skyMan == null)
@@ -412,7 +412,7 @@ namespace WSAUtilityUI
 
             GetSystem().WriteLog(
                         "sKYPE",
-                        LOG_LEVEL.LOG_INFOMATION,
+                        LOG_LEVEL.INFO,
                         "CallPhone 2");
 
             m_UIParent = wndParent;
@@ -424,7 +424,7 @@ namespace WSAUtilityUI
 
             GetSystem().WriteLog(
                         "sKYPE",
-                        LOG_LEVEL.LOG_INFOMATION,
+                        LOG_LEVEL.INFO,
                         "CallPhone 3");
                         
             if( '+' != strPhoneNumber[0] )
@@ -451,13 +451,13 @@ namespace WSAUtilityUI
 
                 GetSystem().WriteLog(
                     "sKYPE",
-                    LOG_LEVEL.LOG_INFOMATION,
+                    LOG_LEVEL.INFO,
                     "CallPhone 4");
         	}
  
             GetSystem().WriteLog(
                         "sKYPE",
-                        LOG_LEVEL.LOG_INFOMATION,
+                        LOG_LEVEL.INFO,
                         "CallPhone 5");
 
             m_strUserName = strPhoneNumber;
@@ -483,7 +483,7 @@ namespace WSAUtilityUI
 
             GetSystem().WriteLog(
                         "sKYPE",
-                        LOG_LEVEL.LOG_INFOMATION,
+                        LOG_LEVEL.INFO,
                         "CallPhone 6"); 
                         
             bFix = true;        // 表示窗口返回, 表示获取到最新的号码的. 
@@ -589,7 +589,7 @@ namespace WSAUtilityUI
             }
             catch (Exception theException)
             {
-                GetSystem().WriteLog("skype", LOG_LEVEL.LOG_ERR, theException.Message);
+                GetSystem().WriteLog("skype", LOG_LEVEL.ERROR, theException.Message);
                 GetSystem().ShowMessageBox(
                     GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_CALL_FAIL),
                     MessageBoxButton.OK,
@@ -634,7 +634,7 @@ namespace WSAUtilityUI
             }
             catch (Exception theException)
             {
-                GetSystem().WriteLog("skype", LOG_LEVEL.LOG_ERR, theException.Message);
+                GetSystem().WriteLog("skype", LOG_LEVEL.ERROR, theException.Message);
                 GetSystem().ShowMessageBox(
                     GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_CALL_FAIL),
                     MessageBoxButton.OK,
@@ -658,7 +658,7 @@ namespace WSAUtilityUI
             }
             catch (Exception ex_msg)
             {
-                GetSystem().WriteLog("skype", LOG_LEVEL.LOG_ERR, ex_msg.Message);
+                GetSystem().WriteLog("skype", LOG_LEVEL.ERROR, ex_msg.Message);
                 GetSystem().ShowMessageBox(
                     GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_SMS_FAIL),
                     MessageBoxButton.OK,
@@ -679,7 +679,7 @@ namespace WSAUtilityUI
             }
             catch(Exception ex_msg)
             {
-                GetSystem().WriteLog("skype", LOG_LEVEL.LOG_ERR, ex_msg.Message);
+                GetSystem().WriteLog("skype", LOG_LEVEL.ERROR, ex_msg.Message);
                 GetSystem().ShowMessageBox(
                     GetString(MLG_WOPTIONDLG.strID.ID_SKYPE_ERR_MSG_FAIL),
                     MessageBoxButton.OK,

@@ -104,7 +104,7 @@ namespace WSAUtilityUI
             }
             catch (Exception e1)
             {
-                GetSystem().WriteLog("WSAUtilityUI", WSBUtility.LOG_LEVEL.LOGLEVEL_ERROR, "OnDeleteSoft Exception " + e1.Message);
+                GetSystem().WriteLog("WSAUtilityUI", WSBUtility.LOG_LEVEL.ERROR, "OnDeleteSoft Exception " + e1.Message);
             }
 
 

@@ -65,13 +65,13 @@ namespace WSAUtilityUI
 
         void WUserdefineOptionUI_OnCurrProjectChange(object sender, ProjectChangeEventArgs e)
         {
-            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.DEBUGGING, "project change WUserdefineOptionUI_OnCurrProjectChange s");
+            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.DEBUG, "project change WUserdefineOptionUI_OnCurrProjectChange s");
             
             if(GetSystem().GetCurrProject() != null) {
                 GetSystem().GetEvent().NotifyUserDefineModify(null, GetSystem().GetCurrProject().GetProjectSetting().GetValidateUserDefine());
             }
             
-            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.DEBUGGING, "project change WUserdefineOptionUI_OnCurrProjectChange e");
+            WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.DEBUG, "project change WUserdefineOptionUI_OnCurrProjectChange e");
             
         }
 

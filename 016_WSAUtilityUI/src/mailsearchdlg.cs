@@ -571,7 +571,7 @@ namespace WSAUtilityUI
                     }
                     catch (Exception e)
                     {
-                        WSSystem.GetSystem().WriteLog("SearchCondiction", LOG_LEVEL.LOG_WARN, "Can't getting search condiction:" + e.Message);
+                        WSSystem.GetSystem().WriteLog("SearchCondiction", LOG_LEVEL.WARNING, "Can't getting search condiction:" + e.Message);
                     }
                 }
             }

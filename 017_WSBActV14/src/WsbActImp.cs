@@ -88,7 +88,7 @@ namespace WSBActV14
 			catch(Exception e)
 			{
 				m_ActFramework = null;
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.Init" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.Init" + e.Message);
                 return WSBSystem.ActCommmon.eStatusMsg.AE_NeedStart;
             }
             
@@ -111,7 +111,7 @@ namespace WSBActV14
                 }
                 catch (Exception e)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.GetSignInInfo" + e.Message);
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.GetSignInInfo" + e.Message);
                     return false;
                 }
         }
@@ -139,12 +139,12 @@ namespace WSBActV14
 			{
                 if (e.ToString().IndexOf("Log on information is incorrect", System.StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.SignIn" + e.Message);
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
                     return WSBSystem.ActCommmon.eStatusMsg.AE_LogonIncorrect;
                 }
                 else
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.SignIn" + e.Message);
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
                     return WSBSystem.ActCommmon.eStatusMsg.AE_FailCon;
                 }
 			}
@@ -162,7 +162,7 @@ namespace WSBActV14
                 }
                 catch (Exception e)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_EVENT, "ActImp.SignOff" + e.Message);
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.WARNING, "ActImp.SignOff" + e.Message);
                     return false;
                 }
             }
@@ -180,7 +180,7 @@ namespace WSBActV14
             catch (Exception e)
             {
                 out_Count = -1;
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.GetContactCount" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.GetContactCount" + e.Message);
                 return false;
             }
         }
@@ -194,7 +194,7 @@ namespace WSBActV14
             {
                 strID = m_AllContacts[index].ID.ToString();
                 updatetime = FillFieldDate(m_AllContacts[index], "TBL_CONTACT.EDITDATE");
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "ActImp.GetContactIDByIndex  ID:" + strID + ",Time:" + updatetime.ToString());
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "ActImp.GetContactIDByIndex  ID:" + strID + ",Time:" + updatetime.ToString());
 
                 return true;
             }
@@ -480,7 +480,7 @@ namespace WSBActV14
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.GetContactByCard :" + (CurrentContact != null ? CurrentContact.FullName : "") + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.GetContactByCard :" + (CurrentContact != null ? CurrentContact.FullName : "") + e.Message);
                 return false;
             }
 
@@ -551,7 +551,7 @@ namespace WSBActV14
                 String StrOffice_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_COMPCO_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrOffice_TEL1))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Office_TEL1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Office_TEL1 is not exist");
                 }
                 else
                 {
@@ -562,7 +562,7 @@ namespace WSBActV14
                 String StrHome_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_PERSONAL_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrHome_TEL1))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Home_TEL1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Home_TEL1 is not exist");
                 }
                 else
                 {
@@ -573,7 +573,7 @@ namespace WSBActV14
                 String StrMobile = rCard.GetFieldString(MiriVio.WCFieldID.WCF_MOBILE1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrMobile))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -584,7 +584,7 @@ namespace WSBActV14
                 String StrOffice_Fax = rCard.GetFieldString(MiriVio.WCFieldID.WCF_COMPCO_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrOffice_Fax))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -595,7 +595,7 @@ namespace WSBActV14
                 String StrPager = rCard.GetFieldString(MiriVio.WCFieldID.WCF_PAGER);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrPager))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -606,7 +606,7 @@ namespace WSBActV14
                 String StrOther_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_OTHER_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrOther_TEL1))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Other_TEL1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Other_TEL1 is not exist");
                 }
                 else
                 {
@@ -619,7 +619,7 @@ namespace WSBActV14
 
                 if (rCard.Address.IsFull && field1 == null)//三個皆是
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardAddress1 is full&& Office_Address1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardAddress1 is full&& Office_Address1 is not exist");
                 }
                 else
                 {
@@ -657,7 +657,7 @@ namespace WSBActV14
 
                 if (rCard.Address.IsFull && field1 == null)//三個皆是
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardAddress1 is full&& Home_Address1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardAddress1 is full&& Home_Address1 is not exist");
                 }
                 else
                 {
@@ -693,7 +693,7 @@ namespace WSBActV14
                 String Office_Email1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_COMPCO_EMAIL1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(Office_Email1))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardEMail is full && Office_Email1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Office_Email1 is not exist");
                 }
                 else
                 {
@@ -704,7 +704,7 @@ namespace WSBActV14
                 String Home_Email1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_PERSONAL_EMAIL1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(Home_Email1))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardEMail is full && Home_Email1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Home_Email1 is not exist");
                 }
                 else
                 {
@@ -715,7 +715,7 @@ namespace WSBActV14
                 String Office_Web1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_OTHER_WEBSITE);
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(Office_Web1))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardWeb is full && Office_Web1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardWeb is full && Office_Web1 is not exist");
                 }
                 else
                 {
@@ -726,7 +726,7 @@ namespace WSBActV14
                 String Skype = rCard.GetFieldString(MiriVio.WCFieldID.WCF_SKYPE);
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(Skype))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardIm is full && Skype1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardIm is full && Skype1 is not exist");
                 }
                 else
                 {
@@ -737,7 +737,7 @@ namespace WSBActV14
                 field1 = rCard.GetField(MiriVio.WCFieldID.WCF_BIRTHDAY);
                 if (rCard.Date.IsFull && field1 == null)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardDate is full && Birthday1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardDate is full && Birthday1 is not exist");
                 }
                 else
                 {
@@ -952,7 +952,7 @@ namespace WSBActV14
 
                 CurrentContact.Update();
                 UpdateTime = CurrentContact.LastModified;
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_DEBUG, "ActImp.SetContactByCard  ID:" + strID + ",Time:" + UpdateTime.ToString());
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "ActImp.SetContactByCard  ID:" + strID + ",Time:" + UpdateTime.ToString());
 
 
                 return true;
@@ -970,7 +970,7 @@ namespace WSBActV14
             string LocalSyncErrorMsg = "";
             string tmpStr1 = "聯絡人[{0}] 的欄位 {1} 資料有誤，[{2}]回傳的訊息：" + Environment.NewLine + "{3}。";
             string LocalSyncErrorMsgString = ACTErrorMsg();
-            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "WSBActV14.SetContactByCard(Exception) : ErrorMsgft" + LocalSyncErrorMsgString);
+            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV14.SetContactByCard(Exception) : ErrorMsgft" + LocalSyncErrorMsgString);
 
             // add info into MainView error message web browser
             ErrorMsg = ErrorMsg + String.Format(LocalSyncErrorMsgString, BackName, StrFieldName.Replace("[", "").Replace("]", ""), strActVersion, exMessage) + Environment.NewLine;
@@ -978,8 +978,8 @@ namespace WSBActV14
             // add info into local sync log
             LocalSyncErrorMsg = LocalSyncErrorMsg + String.Format(tmpStr1, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
 
-            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "WSBActV14.SetContactByCard(Exception) : " + exMessage);
-            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "WSBActV14.SetContactByCard(Exception) ErrorMsg :" + LocalSyncErrorMsg);
+            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV14.SetContactByCard(Exception) : " + exMessage);
+            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV14.SetContactByCard(Exception) ErrorMsg :" + LocalSyncErrorMsg);
         }
 
         //新增聯絡人
@@ -995,7 +995,7 @@ namespace WSBActV14
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.CreateContact" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.CreateContact" + e.Message);
                 strTempID = null;
                 return false;
             }
@@ -1047,7 +1047,7 @@ namespace WSBActV14
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.LOG_ERROR, "ActImp.DeleteContact" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.DeleteContact" + e.Message);
                 return WSBSystem.ActCommmon.eStatusMsg.AE_FailCon;
             }
         }

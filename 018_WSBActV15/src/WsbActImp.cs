@@ -105,21 +105,21 @@ namespace WSBActV15
 
         public eStatusMsg Init()
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.Init : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.Init : Step 1");
             try
             {
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.Init : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.Init : Step 2");
 
                 m_ActFramework = new ActFramework();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.Init : Step 3");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.Init : Step 3");
 
                 return eStatusMsg.Pass;
             }
             catch (Exception ex)
             {
-                 GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.Init(Exception)" + ex.Message);
+                 GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.Init(Exception)" + ex.Message);
                  return eStatusMsg.SyncExceptionErr;                    
             }
         }
@@ -131,41 +131,41 @@ namespace WSBActV15
         /// <returns></returns>
         public bool GetSignInInfo(out string UserName , out string DBPath)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetSignInInfo : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 1");
 
             UserName = "";
             DBPath = "";
             try
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetSignInInfo : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 2");
 
                 RegistryKey KeySoftware = Registry.CurrentUser.OpenSubKey(@"Software");
 
                 if (KeySoftware == null)
                     return false;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetSignInInfo : Step 3");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 3");
 
                 RegistryKey KeyCompony = KeySoftware.OpenSubKey(@"ACT");
 
                 if (KeyCompony == null)
                     return false;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetSignInInfo : Step 4");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 4");
 
                 DBPath = KeyCompony.GetValue("LastDBFileUsed").ToString();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetSignInInfo : Step 5 -DBPath : " + DBPath);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 5 -DBPath : " + DBPath);
 
                 UserName = KeyCompony.GetValue("LastUser").ToString();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetSignInInfo : Step 6 - UserName : " + UserName);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 6 - UserName : " + UserName);
 
                 return true;
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.GetSignInInfo" + ex.Message);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.GetSignInInfo" + ex.Message);
                 return false;
             }
 
@@ -173,38 +173,38 @@ namespace WSBActV15
 
         public eStatusMsg SignIn(ref string strKey , ref string UserName , ref string PassWord)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 1");
             try
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 2");
 
                 //找不到key 檔案
                 if(!File.Exists(strKey))
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 3 - strKey is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 3 - strKey is not exist");
                     return eStatusMsg.NotFindByID;
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 4");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 4");
 
                 if (m_ActFramework.IsLoggedOn)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
 
                     m_ActFramework.LogOff();
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 6 - LogOff");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 6 - LogOff");
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 7");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 7");
 
                 m_ActFramework.LogOn(strKey, UserName, PassWord);
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 8");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 8");
 
                 m_DBPath = strKey;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignIn : Step 9");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 9");
 
                 return eStatusMsg.Pass;
             }
@@ -212,12 +212,12 @@ namespace WSBActV15
             {
                 if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.SignIn (Wrong_ID_PW)" + ex.Message);
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SignIn (Wrong_ID_PW)" + ex.Message);
                     return eStatusMsg.SyncLoginErr_Wrong_ID_PW;
                 }
                 else
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.SignIn(Other_Error)" + ex.Message);
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SignIn(Other_Error)" + ex.Message);
                     return eStatusMsg.SyncLoginErr_Other_Error;
                 }
             }
@@ -225,30 +225,30 @@ namespace WSBActV15
 
         public bool SignOff()
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignOff : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignOff : Step 1");
 
             if (m_ActFramework.IsLoggedOn)
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignOff : Step 2");                
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignOff : Step 2");                
                 try
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignOff : Step 3");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignOff : Step 3");
 
                     m_ActFramework.LogOff();
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignOff : Step 4");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignOff : Step 4");
 
                     return true;
                 }
                 catch (Exception ex)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Log, "WSBActV15.SignOff" + ex.Message);
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.WARNING, "WSBActV15.SignOff" + ex.Message);
                     return false;
                 }
             }
             else
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SignOff : Step 5");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignOff : Step 5");
 
                 return true;
             }
@@ -256,17 +256,17 @@ namespace WSBActV15
 
         public bool GetContactCount( out int out_Count)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactCount : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactCount : Step 1");
             
             try
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactCount : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactCount : Step 2");
 
                 m_AllContacts = m_ActFramework.Contacts.GetContacts(null);
                 out_Count = 0;
                 out_Count = m_AllContacts.Count;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactCount : Step 3 - m_AllContacts.count " + out_Count.ToString());
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactCount : Step 3 - m_AllContacts.count " + out_Count.ToString());
 
                 return true;
             }
@@ -274,7 +274,7 @@ namespace WSBActV15
             {
                 out_Count = -1;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.GetContactCount(Exception)" + ex.Message);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.GetContactCount(Exception)" + ex.Message);
                 return false;
             }
         }
@@ -283,31 +283,31 @@ namespace WSBActV15
         public bool GetContactIDByIndex(int index, out string strID, out DateTime updatetime)
         {
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactIDByIndex : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactIDByIndex : Step 1");
 
             updatetime = new DateTime();
             strID = null;
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactIDByIndex : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactIDByIndex : Step 2");
 
             if (index < m_AllContacts.Count && index >= 0)
             {
                 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactIDByIndex : Step 3");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactIDByIndex : Step 3");
 
                 strID = m_AllContacts[index].ID.ToString();                
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactIDByIndex : Step 4 - strID : " + strID);               
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactIDByIndex : Step 4 - strID : " + strID);               
                                                    
                 updatetime = FillFieldDate(m_AllContacts[index], "TBL_CONTACT.EDITDATE");
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactIDByIndex  Step 5 - ID:" + strID + ",Time:" + updatetime.ToString());
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactIDByIndex  Step 5 - ID:" + strID + ",Time:" + updatetime.ToString());
 
                 return true;
                 
             }
             
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactIDByIndex : Step 6 - false");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactIDByIndex : Step 6 - false");
 
             return false;
 
@@ -321,13 +321,13 @@ namespace WSBActV15
         private bool IsReadOnlyField(ref string FieldName)
         {
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.IsReadOnlyField : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.IsReadOnlyField : Step 1");
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.IsReadOnlyField : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.IsReadOnlyField : Step 2");
 
             ContactFieldDescriptor objDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.IsReadOnlyField : Step 3");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.IsReadOnlyField : Step 3");
 
             return objDescriptor.IsReadOnly;
 
@@ -335,92 +335,92 @@ namespace WSBActV15
 
         private Contact GetContactByID(string strID)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByID : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByID : Step 1");
 
             Guid[] ContactIDContacts = new Guid[] { new Guid(strID) };
 
             ContactList oneContacts = m_ActFramework.Contacts.GetContactsByID(null, ContactIDContacts);
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByID : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByID : Step 2");
 
             if (oneContacts.Count < 1)
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByID : Step 3 - null");               
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByID : Step 3 - null");               
                 return null;
             }
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByID : Step 4");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByID : Step 4");
 
             return oneContacts[0];
         }
 
         private object RetrieveFieldValue(Contact CurrentContact, string FieldName)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(object) : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(object) : Step 1");
 
             ContactFieldDescriptor objDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(object) : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(object) : Step 2");
 
             return objDescriptor.GetValue(CurrentContact);
         }
 
         private string FillFieldString(Contact CurrentContact, string FieldName)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(string) : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(string) : Step 1");
 
             string FieldString = "";
 
             object objValue = RetrieveFieldValue(CurrentContact, FieldName);
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(string) : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(string) : Step 2");
 
             FieldString = objValue == null ? string.Empty : (string)objValue;
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(string) : Step 3");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(string) : Step 3");
 
             return FieldString;
         }
 
         private DateTime FillFieldDate(Contact CurrentContact, string FieldName)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(DateTime) : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(DateTime) : Step 1");
 
             DateTime FieldString = new DateTime();
 
             object objValue = RetrieveFieldValue(CurrentContact, FieldName);
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(DateTime) : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(DateTime) : Step 2");
 
             FieldString = objValue == null ? new DateTime() : (DateTime)objValue;
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.RetrieveFieldValue(DateTime) : Step 3");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(DateTime) : Step 3");
 
             return FieldString;
         }
 
         public bool GetContactByCard( string strID , ref MiriVio.WSCard rCard, bool IsKeepCategoryInfo)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 1");
 
             if (rCard == null)
                 return false;
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 2");
 
             Contact CurrentContact = null;
             MiriVio.WSField tempField = null;
 
             try
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 3");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 3");
                 CurrentContact = GetContactByID(strID);
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 4");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 4");
                 if (CurrentContact == null)
                     return false;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 5");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 5");
                 #region //姓名欄位
 
                 if (rCard.Name.Count == 0)
@@ -430,7 +430,7 @@ namespace WSBActV15
                 rCard.Name[0].MiddleName = FillFieldString(CurrentContact, "TBL_CONTACT.MIDDLENAME");
                 rCard.Name[0].LastName = FillFieldString(CurrentContact, "TBL_CONTACT.LASTNAME");
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 6");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 6");
 
                 #endregion
 
@@ -445,7 +445,7 @@ namespace WSBActV15
                 rCard.Organization[0].Department = FillFieldString(CurrentContact, "TBL_CONTACT.DEPARTMENT");
                 rCard.Organization[0].Position = FillFieldString(CurrentContact, "TBL_CONTACT.JOBTITLE");
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 7 - rCard.Organization[0].Company"+ rCard.Organization[0].Company);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 7 - rCard.Organization[0].Company"+ rCard.Organization[0].Company);
 
                 #endregion
 
@@ -457,7 +457,7 @@ namespace WSBActV15
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_Pager_Paging, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 8");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 8");
 
                 #endregion
 
@@ -482,7 +482,7 @@ namespace WSBActV15
                     rCard.SetField(ref tempField);
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 9");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 9");
 
                 tempField = rCard.GetField(MiriVio.WCFieldID.POI_Home_ADDR1);
                 if (tempField == null)
@@ -504,7 +504,7 @@ namespace WSBActV15
                     rCard.SetField(ref tempField);
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 10");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 10");
 
                 #endregion
 
@@ -513,7 +513,7 @@ namespace WSBActV15
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_Home_EMail1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));                
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_IM_Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 11");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 11");
 
                 DateTime date = FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");
 
@@ -536,7 +536,7 @@ namespace WSBActV15
                 {
                     rCard.RemoveFieldByFieldID(MiriVio.WCFieldID.FUI_Birth);
                 }
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 12");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 12");
 
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_User1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_User2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
@@ -549,9 +549,9 @@ namespace WSBActV15
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_User9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_User10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 13");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 13");
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_3, @"ActImp.GetContactByCard :GetNotes");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, @"ActImp.GetContactByCard :GetNotes");
 
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
                 RichTextBox tempBox = new RichTextBox();
@@ -573,7 +573,7 @@ namespace WSBActV15
 
                 rCard.SetFieldString(MiriVio.WCFieldID.FUI_Notes, notestring);
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 14");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 14");
 
                 bool IsExistFrontPic = false;
                 bool IsExistBackPic = false;
@@ -582,7 +582,7 @@ namespace WSBActV15
 
                 if (!string.IsNullOrEmpty(m_DBPath))
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 15");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 15");
 
                     string DBTmpStr = "";
                     string TmpStr = "";
@@ -590,39 +590,39 @@ namespace WSBActV15
 
                     DBTmpStr = m_DBPath.Substring(0, m_DBPath.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase));
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 16 - DBTmpStr : " + DBTmpStr);
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 16 - DBTmpStr : " + DBTmpStr);
 
                     for (int i = 0; i < notes.Count; i++)
                     {
                         if (notes[i].HasAttachment && !string.IsNullOrEmpty(notes[i].NoteText))
                         {
-                            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 17 - NoteAttImage has Attachment");
+                            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 17 - NoteAttImage has Attachment");
 
                             tempBox.Rtf = notes[i].NoteText;
 
                             if (tempBox.Text.IndexOf("[WorldCard_Logo]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 18 - WorldCard_Logo");
+                                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 18 - WorldCard_Logo");
 
                                 Attachment LogFile = notes[i].Attachment;
 
                                 if (string.Compare(LogFile.FileExtension, ".jpg") == 0)
                                 {
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 19 - WorldCard_Logo");
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 19 - WorldCard_Logo");
 
                                     TmpStr = LogFile.FileName.Substring(2);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + TmpStr );
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + TmpStr );
 
                                     int index = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
 
                                     PicTmpStr = TmpStr.Substring(index);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
 
                                     IsSuccess = rCard.UpdateImage( LogFile.FileName,  MiriVio.WSCard.CardImageType.CIT_CARD_LOGO);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 22 - update logo rtn : " + IsSuccess.ToString());
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 22 - update logo rtn : " + IsSuccess.ToString());
 
                                     if (IsSuccess)
                                     {
@@ -632,7 +632,7 @@ namespace WSBActV15
                             }
                             else if (tempBox.Text.IndexOf("[WorldCard_FrontImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 23 - WorldCard_FrontImage ");
+                                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 23 - WorldCard_FrontImage ");
 
                                 Attachment LogFile = notes[i].Attachment;
 
@@ -640,17 +640,17 @@ namespace WSBActV15
                                 {
                                     TmpStr = LogFile.FileName.Substring(2);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 24 - TmpStr : " + TmpStr);
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 24 - TmpStr : " + TmpStr);
 
                                     int index = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
 
                                     PicTmpStr = TmpStr.Substring(index);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
 
                                     IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_CARD_FRONT);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 26 - update FrontImage rtn : " + IsSuccess.ToString());
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 26 - update FrontImage rtn : " + IsSuccess.ToString());
 
 
                                     if (IsSuccess)
@@ -661,7 +661,7 @@ namespace WSBActV15
                             }
                             else if (tempBox.Text.IndexOf("[WorldCard_BackImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 27 - WorldCard_BackImage ");
+                                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 27 - WorldCard_BackImage ");
 
                                 Attachment LogFile = notes[i].Attachment;
 
@@ -669,17 +669,17 @@ namespace WSBActV15
                                 {
                                     TmpStr = LogFile.FileName.Substring(2);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 28 - TmpStr : " + TmpStr);
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 28 - TmpStr : " + TmpStr);
 
                                     int index = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
 
                                     PicTmpStr = TmpStr.Substring(index);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
 
                                     IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_CARD_BACK);
 
-                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 30 - update BackImage rtn : " + IsSuccess.ToString());
+                                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 30 - update BackImage rtn : " + IsSuccess.ToString());
 
                                     if (IsSuccess)
                                     {
@@ -693,17 +693,17 @@ namespace WSBActV15
                 if (!IsExistFrontPic)
                 {
                     IsSuccess = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_CARD_FRONT);
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + IsSuccess.ToString());
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + IsSuccess.ToString());
                 }
                 if (!IsExistBackPic)
                 {
                     rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_CARD_BACK);
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 32 - update BackPic to card, rtn : " + IsSuccess.ToString());
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 32 - update BackPic to card, rtn : " + IsSuccess.ToString());
                 }
                 if (!IsExistLogoPic)
                 {
                     rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_CARD_LOGO);
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 33 - update Logo to card, rtn : " + IsSuccess.ToString());
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 33 - update Logo to card, rtn : " + IsSuccess.ToString());
                 }
 
 
@@ -711,19 +711,19 @@ namespace WSBActV15
 
                 #region //類別欄位
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 34");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 34");
 
                 if (IsKeepCategoryInfo)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 35 , IsKeepCategoryInfo = true");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 35 , IsKeepCategoryInfo = true");
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 36 , Get CategoryInfo");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 36 , Get CategoryInfo");
 
                     ContactFieldDescriptor descriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
                     Act.Shared.Collections.SortCriteria[] sorting = new Act.Shared.Collections.SortCriteria[] { new Act.Shared.Collections.SortCriteria(descriptor, ListSortDirection.Ascending) };
                     Act.Framework.Groups.GroupList m_myGroupList = m_ActFramework.Groups.GetGroupsByStaticContact(CurrentContact, sorting);
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 37 , GetGroupsByStaticContact");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 37 , GetGroupsByStaticContact");
 
                     for (int j = 0; j < m_myGroupList.Count; j++)
                     {
@@ -733,16 +733,16 @@ namespace WSBActV15
                         }
                     }
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 38");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 38");
                 }
                 else
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 39");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 39");
                     rCard.Category.RemoveAll();
                 }
                 #endregion
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.GetContactByCard : Step 40");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 40");
 
                 return true;
 
@@ -750,7 +750,7 @@ namespace WSBActV15
             catch (Exception ex)
             {
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.GetContactByCard(Exception) : " + ex.Message);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.GetContactByCard(Exception) : " + ex.Message);
                 return false;
 
             }
@@ -765,7 +765,7 @@ namespace WSBActV15
         /// <param name="FieldValue">值內容</param>
         private void UpdateFieldValue(ref Contact CurrentContact, string FieldName, object FieldValue , FieldType type)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 1");
 
             if (FieldValue == null)
                 return;
@@ -773,12 +773,12 @@ namespace WSBActV15
             if (type == FieldType.DateTime && (DateTime)FieldValue == new DateTime())
                 return;
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 2");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 2");
 
             // 透過描述器制定要修改的欄位名稱
             ContactFieldDescriptor descriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 3");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3");
 
             if (descriptor.IsReadOnly == false)           //為可修改欄位
             {
@@ -787,32 +787,32 @@ namespace WSBActV15
                 {
                     case FieldType.Boolean:
                         descriptor.SetValue(CurrentContact, (bool)FieldValue);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 3 FieldType.Boolean");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 FieldType.Boolean");
                         break;
                     case FieldType.DateTime:
                         descriptor.SetValue(CurrentContact, (DateTime)FieldValue);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 3 FieldType.DateTime");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 FieldType.DateTime");
                         break;
                     case FieldType.Int32:
                         descriptor.SetValue(CurrentContact, (Int32)FieldValue);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 3 FieldType.Int32");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 FieldType.Int32");
                         break;
                     case FieldType.String:
                         descriptor.SetValue(CurrentContact, (string)FieldValue);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 3 FieldType.String");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 FieldType.String");
                         break;
                     default:
                         descriptor.SetValue(CurrentContact, FieldValue);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 3 default");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 default");
                         break;
                 }
                 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 4");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 4");
 
                 // 這邊是回寫到ACT!目標聯絡人欄位
                 CurrentContact.Update();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.UpdateFieldValue : Step 5");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 5");
             }
         }
 
@@ -820,13 +820,13 @@ namespace WSBActV15
         public bool SetContactByCard(string strID, MiriVio.WSCard rCard, ref DateTime UpdateTime, bool IsKeepImg, ref string ErrorMsg, ref int ErrorCnt)
         {
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 1");
 
             string StrFieldName = "";
 
             try
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 2");
 
                 // 依照所選UUID取得ACT!聯絡人
                 Contact CurrentContact = GetContactByID(strID);
@@ -834,7 +834,7 @@ namespace WSBActV15
                 if (CurrentContact == null)
                     return false;
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 3");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 3");
 
                 string ContactItemValue = "";   
 
@@ -863,7 +863,7 @@ namespace WSBActV15
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, FieldType.String);
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 4");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 4");
 
                 #endregion
 
@@ -872,7 +872,7 @@ namespace WSBActV15
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
 
                 }
                 else
@@ -882,12 +882,12 @@ namespace WSBActV15
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 6");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 6");
 
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Home_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))               
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
 
                 }
                 else
@@ -897,12 +897,12 @@ namespace WSBActV15
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 8");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 8");
 
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Mobile1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
 
                 }
                 else
@@ -912,12 +912,12 @@ namespace WSBActV15
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 10");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 10");
 
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
 
                 }
                 else
@@ -927,12 +927,12 @@ namespace WSBActV15
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 12");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 12");
 
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Pager_Paging);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
 
                 }
                 else
@@ -942,12 +942,12 @@ namespace WSBActV15
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 14");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 14");
 
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Other_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
 
                 }
                 else
@@ -957,7 +957,7 @@ namespace WSBActV15
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 16");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 16");
 
                 #endregion
 
@@ -966,7 +966,7 @@ namespace WSBActV15
                 MiriVio.WSField tempField = rCard.Field(MiriVio.WCFieldID.POI_Office_ADDR1);
                 if (rCard.Address.IsFull && tempField == null)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
 
                 }
                 else
@@ -974,7 +974,7 @@ namespace WSBActV15
 
                     StrFieldName = "[Office_Address1]";
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 18");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 18");
 
                     if (tempField != null && tempField.GetBinInfo() != null)
                     {
@@ -991,7 +991,7 @@ namespace WSBActV15
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((MiriVio.WXAddressObject)tempField.GetBinInfo()).zip, FieldType.String);
 
                         StrFieldName = "[BUSINESS_LINE1]";
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 19");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 19");
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((MiriVio.WXAddressObject)tempField.GetBinInfo()).Street, FieldType.String);
                     }
                     else
@@ -1011,24 +1011,24 @@ namespace WSBActV15
                         StrFieldName = "[BUSINESS_LINE1]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", FieldType.String);
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 20");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 20");
                     }
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 21");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 21");
 
                 tempField = rCard.Field(MiriVio.WCFieldID.POI_Home_ADDR1);
                 if (rCard.Address.IsFull && tempField == null)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
 
                 }
                 else
                 {
                     StrFieldName = "[Home_Address1]";
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 23");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 23");
 
                     if (tempField != null  && tempField.GetBinInfo() != null)
                     {
@@ -1046,7 +1046,7 @@ namespace WSBActV15
 
                         StrFieldName = "[HOME_LINE1]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", ((MiriVio.WXAddressObject)tempField.GetBinInfo()).Street, FieldType.String);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 24");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 24");
                     }
                     else
                     {
@@ -1064,12 +1064,12 @@ namespace WSBActV15
 
                         StrFieldName = "[HOME_LINE1]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", FieldType.String);
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 25");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 25");
                     }
                 }
 
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 26");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 26");
 
                 #endregion
 
@@ -1077,7 +1077,7 @@ namespace WSBActV15
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_EMail1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(ContactItemValue))            
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
 
                 }
                 else
@@ -1087,12 +1087,12 @@ namespace WSBActV15
                    
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 28");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 28");
 
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Home_EMail1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
 
                 }
                 else
@@ -1102,7 +1102,7 @@ namespace WSBActV15
 
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 30");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 30");
 
                 #endregion
 
@@ -1110,7 +1110,7 @@ namespace WSBActV15
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_Web1);
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
 
                 }
                 else
@@ -1119,7 +1119,7 @@ namespace WSBActV15
                     UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", ContactItemValue, FieldType.String);                    
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 32");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 32");
 
                 #endregion
 
@@ -1127,7 +1127,7 @@ namespace WSBActV15
                 ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_IM_Skype1);
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(ContactItemValue))            
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
 
                 }
                 else
@@ -1140,12 +1140,12 @@ namespace WSBActV15
 
                 #region //生日欄位
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 34");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 34");
 
                 tempField = rCard.GetField(MiriVio.WCFieldID.FUI_Birth);
                 if (rCard.Date.IsFull && tempField == null)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
 
                 }
                 else
@@ -1155,7 +1155,7 @@ namespace WSBActV15
                         StrFieldName = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", tempField.ToDateTimeValue(), FieldType.DateTime);
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 36");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 36");
                     }
                     else
                     {
@@ -1164,13 +1164,13 @@ namespace WSBActV15
                         StrFieldName = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(dateStr), FieldType.DateTime);
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 37");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 37");
 
                     }
 
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 38");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 38");
                 #endregion
 
                 #region //其他自定義欄位
@@ -1208,7 +1208,7 @@ namespace WSBActV15
                 StrFieldName = "[User_Custom_Content10]";
                 UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User10), FieldType.String);
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 39");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 39");
 
                 #endregion                
 
@@ -1216,7 +1216,7 @@ namespace WSBActV15
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
                 RichTextBox tempBox = new RichTextBox();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 40");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 40");
 
                 for (int i = 0; i < notes.Count; i++)
                 {
@@ -1231,7 +1231,7 @@ namespace WSBActV15
                     }
                 }
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 41");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 41");
 
                 NoteType notetype = new NoteType(SystemNoteType.Note);
 
@@ -1247,17 +1247,17 @@ namespace WSBActV15
                     note.Update();
                 }
                 #endregion
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 42");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 42");
                 #region //影像資訊
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 43");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 43");
                 //新增影像資訊
 
                 if (IsKeepImg)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 44 - IsKeepImg == true");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 44 - IsKeepImg == true");
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 45 - Notes.Count" + notes.Count.ToString());
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 45 - Notes.Count" + notes.Count.ToString());
 
 
                     for (int i = 0; i < notes.Count; i++)
@@ -1269,29 +1269,29 @@ namespace WSBActV15
                             if (tempBox.Text.IndexOf("[WorldCard_Logo]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(notes[i]);
-                                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 46 - DeleteNoteWorldCard_Logo");
+                                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 46 - DeleteNoteWorldCard_Logo");
 
                             }
                             else if (tempBox.Text.IndexOf("[WorldCard_FrontImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(notes[i]);
-                                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 47 - DeleteNoteWorldCard_FrontImage");
+                                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 47 - DeleteNoteWorldCard_FrontImage");
 
                             }
                             else if (tempBox.Text.IndexOf("[WorldCard_BackImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(notes[i]);
-                                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 48 - DeleteNoteWorldCard_BackImage");
+                                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 48 - DeleteNoteWorldCard_BackImage");
                             }
                         }
                     }
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 49");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 49");
 
 
                     if (File.Exists(rCard.Logo))
                     {
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 50 - WorldCard_Logo");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 50 - WorldCard_Logo");
 
                         tempBox.Text = "[WorldCard_Logo]";
 
@@ -1301,12 +1301,12 @@ namespace WSBActV15
                         note.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         note.Update();
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 51 - WorldCard_Logo");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 51 - WorldCard_Logo");
 
                     }
                     if (File.Exists(rCard.Front_Pic))
                     {
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 52 - WorldCard_FrontImage");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 52 - WorldCard_FrontImage");
                         tempBox.Text = "[WorldCard_FrontImage]";
 
                         Note note = m_ActFramework.Notes.CreateNote(notetype, tempBox.Rtf, date, false, CurrentContact);
@@ -1315,14 +1315,14 @@ namespace WSBActV15
                         note.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         note.Update();
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 53 - WorldCard_FrontImage");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 53 - WorldCard_FrontImage");
 
 
 
                     }
                     if (File.Exists(rCard.Back_Pic))
                     {
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 54 - WorldCard_BackImage");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 54 - WorldCard_BackImage");
 
                         tempBox.Text = "[WorldCard_BackImage]";
 
@@ -1332,20 +1332,20 @@ namespace WSBActV15
                         note.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         note.Update();
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 55 - WorldCard_BackImage");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 55 - WorldCard_BackImage");
 
                     }
                 }
 
                 #endregion
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 56");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 56");
 
 
                 #region //類別欄位
                 if (rCard.Category.Count > 0)
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 57 - rCard.Category.Count > 0");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 57 - rCard.Category.Count > 0");
 
                     ContactList myContactList = m_ActFramework.Contacts.GetContactAsContactList(CurrentContact);
 
@@ -1355,11 +1355,11 @@ namespace WSBActV15
                     Act.Framework.Groups.GroupList mygroupList = m_ActFramework.Groups.GetGroups(sorting);
                     bool isFound = false;
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 58");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 58");
 
                     if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.UTM_MLayerMCate)
                     {
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 59 - UTM_SLayerMCate");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 59 - UTM_SLayerMCate");
 
 
                         for (int i = 0; i < rCard.Category.Count; i++)
@@ -1392,11 +1392,11 @@ namespace WSBActV15
                             }
                         }
 
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 59");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 59");
                     }
                     else
                     {
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 60 - UTM_MLayerSCate");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 60 - UTM_MLayerSCate");
 
                         WCSQLDB.WCTreeView cTree = null;
 
@@ -1433,7 +1433,7 @@ namespace WSBActV15
                                 }
 
                         }
-                        GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 61");
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 61");
                     }
 
                     #endregion
@@ -1441,16 +1441,16 @@ namespace WSBActV15
 
                 }
                 #endregion
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 62");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 62");
 
                 CurrentContact.Update();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 63");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 63");
 
 
                 UpdateTime = CurrentContact.LastModified;
                 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.SetContactByCard : Step 64 - ID: " + strID + " , Time :" + UpdateTime.ToString());
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 64 - ID: " + strID + " , Time :" + UpdateTime.ToString());
                                 
                 return true;
             }
@@ -1475,9 +1475,9 @@ namespace WSBActV15
 
             tmpStr += string.Format(tmpErrorMsg, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
 
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.SetContactByCard(Exception) : ErrorMsgft" + EFormateString);
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.SetContactByCard(Exception) : " + exMessage);
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.SetContactByCard(Exception) ErrorMsg :" + tmpStr);
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SetContactByCard(Exception) : ErrorMsgft" + EFormateString);
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SetContactByCard(Exception) : " + exMessage);
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SetContactByCard(Exception) ErrorMsg :" + tmpStr);
         }
 
         private string GetString(MiriVio.MLG_WSBCARDFIELD.strID sID)
@@ -1509,10 +1509,10 @@ namespace WSBActV15
 
         public bool CreateContact(out string strTempID)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.CreateContact : Step 1");            
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.CreateContact : Step 1");            
             try
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.CreateContact : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.CreateContact : Step 2");
                 
                 strTempID = null;
 
@@ -1521,44 +1521,44 @@ namespace WSBActV15
 
                 strTempID = NewContact.ID.ToString();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.CreateContact : Step 3 - strTempID" + strTempID);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.CreateContact : Step 3 - strTempID" + strTempID);
 
                 // 修改
                 NewContact.Update();
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.CreateContact : Step 4");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.CreateContact : Step 4");
 
                 return true;
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.CreateContact(Exception) : " + ex.Message);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.CreateContact(Exception) : " + ex.Message);
                 strTempID = null;
                 return false;
             }
         }
         public eStatusMsg DeleteContact(string strID)
         {
-            GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.DeleteContact : Step 1");
+            GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.DeleteContact : Step 1");
 
             try
             {
                 Contact TheContact = GetContactByID(strID);
 
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.DeleteContact : Step 2");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.DeleteContact : Step 2");
 
                 // 判斷是否為聯絡人型態
                 if (TheContact.ContactType == ContactType.Contact)
                 {
                     m_ActFramework.Contacts.DeleteContact(TheContact);
 
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.DeleteContact(Success) : Step 3");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.DeleteContact(Success) : Step 3");
 
                     return eStatusMsg.Pass;
                 }
                 else
                 {
-                    GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_4, "WSBActV15.DeleteContact(InsufficientPermissions) : Step 4");
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.DeleteContact(InsufficientPermissions) : Step 4");
 
                     // 無權刪除聯絡人
                     return eStatusMsg.SyncDeleteErr_InsufficientPermissions;
@@ -1566,7 +1566,7 @@ namespace WSBActV15
             }
             catch (Exception ex)
             {
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LL_Err, "WSBActV15.DeleteContact(Exception) : " + ex.Message);
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.DeleteContact(Exception) : " + ex.Message);
                 return eStatusMsg.SyncDeleteErr_Other_Error;
             }
         }

@@ -101,7 +101,7 @@ namespace WSBActV16
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.Init" + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.Init" + e.Message);
                 return ActCommmon.eStatusMsg.STSMSG_FAIL;
             }
         }
@@ -136,7 +136,7 @@ namespace WSBActV16
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.GetSignInInfo" + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.GetSignInInfo" + e.Message);
                 return false;
             }
         }
@@ -170,10 +170,10 @@ namespace WSBActV16
             {
                 if (e.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.SignIn" + e.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
                     return ActCommmon.eStatusMsg.STSMSG_CONFIG_LOGIN_FAIL;
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.SignIn" + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
                 return ActCommmon.eStatusMsg.STSMSG_API_INIT_FAIL;
             }
         }
@@ -194,7 +194,7 @@ namespace WSBActV16
                 }
                 catch (Exception e)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_WARNING, "ActImp.SignOff" + e.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.WARNING, "ActImp.SignOff" + e.Message);
                     bSuccess = false;
                 }
             }
@@ -220,7 +220,7 @@ namespace WSBActV16
             catch (Exception e)
             {
                 out_Count = -1;
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.GetContactCount" + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.GetContactCount" + e.Message);
                 return false;
             }
         }
@@ -239,7 +239,7 @@ namespace WSBActV16
             {
                 strID = m_AllContacts[index].ID.ToString();
                 updatetime = FillFieldDate(m_AllContacts[index], "TBL_CONTACT.EDITDATE");
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "ActImp.GetContactIDByIndex  ID:" + strID + ",Time:" + updatetime.ToString());
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.GetContactIDByIndex  ID:" + strID + ",Time:" + updatetime.ToString());
                 return true;
             }
             else
@@ -554,7 +554,7 @@ namespace WSBActV16
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.GetContactByCard :" + (SeletedContact != null ? SeletedContact.FullName : "") + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.GetContactByCard :" + (SeletedContact != null ? SeletedContact.FullName : "") + e.Message);
                 return false;
             }
         }
@@ -650,7 +650,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDPHONE_OFFICE_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Office_TEL1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Office_TEL1 is not exist");
                 }
                 else
                 {
@@ -661,7 +661,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDPHONE_HOME_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Home_TEL1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Home_TEL1 is not exist");
                 }
                 else
                 {
@@ -672,7 +672,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDPHONE_MOBILE1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -683,7 +683,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDPHONE_OFFICE_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -695,7 +695,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDPHONE_PAGER1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -707,7 +707,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDPHONE_OTHER_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardPhone is full && Other_TEL1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Other_TEL1 is not exist");
                 }
                 else
                 {
@@ -720,7 +720,7 @@ namespace WSBActV16
                 WSField CurrField = rCard.Field(WCFieldID.IDADDRESS_OFFICE1);
                 if (rCard.Address.IsFull && CurrField == null)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardAddress1 is full&& Office_Address1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardAddress1 is full&& Office_Address1 is not exist");
                 }
                 else if (CurrField != null && CurrField.GetBinInfo() != null)
                 {
@@ -753,7 +753,7 @@ namespace WSBActV16
 
                 if (rCard.Address.IsFull && CurrField == null)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardAddress1 is full&& Home_Address1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardAddress1 is full&& Home_Address1 is not exist");
                 }
                 else if (CurrField != null && CurrField.GetBinInfo() != null)
                 {
@@ -786,7 +786,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDEMAIL_OFFICE1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardEMail is full && Office_Email1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Office_Email1 is not exist");
                 }
                 else
                 {
@@ -796,7 +796,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDEMAIL_HOME1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardEMail is full && Home_Email1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Home_Email1 is not exist");
                 }
                 else
                 {
@@ -808,7 +808,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDWEB_OFFICE1);
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardWeb is full && Office_Web1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardWeb is full && Office_Web1 is not exist");
                 }
                 else
                 {
@@ -820,7 +820,7 @@ namespace WSBActV16
                 strValue = rCard.GetFieldString(WCFieldID.IDIM_SKYPE1);
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(strValue))
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardIm is full && Skype1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardIm is full && Skype1 is not exist");
                 }
                 else
                 {
@@ -833,7 +833,7 @@ namespace WSBActV16
 
                 if (rCard.Date.IsFull && CurrField == null)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "Act.SetContactByCardDate is full && Birthday1 is not exist");
+                    WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardDate is full && Birthday1 is not exist");
                 }
                 else if (CurrField != null)
                 {
@@ -1030,7 +1030,7 @@ namespace WSBActV16
 
                 SeletedContact.Update();
                 UpdateTime = SeletedContact.LastModified;
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_DEBUG, "ActImp.SetContactByCard  ID:" + strID + ",Time:" + UpdateTime.ToString());
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.SetContactByCard  ID:" + strID + ",Time:" + UpdateTime.ToString());
                 return true;
             }
             catch (Exception e)
@@ -1047,9 +1047,9 @@ namespace WSBActV16
             string strErrorMsgft = ACTErrorMsg();
             ErrorMsg = ErrorMsg + string.Format(strErrorMsgft, BackName, StrFieldName.Replace("[", string.Empty).Replace("]", string.Empty), strActVersion, exMessage) + Environment.NewLine;
             rtnErrorMsg = rtnErrorMsg + string.Format(strMsg, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
-            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "WSBActV16.SetContactByCard(Exception) : ErrorMsgft" + strErrorMsgft);
-            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "WSBActV16.SetContactByCard(Exception) : " + exMessage);
-            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "WSBActV16.SetContactByCard(Exception) ErrorMsg :" + rtnErrorMsg);
+            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV16.SetContactByCard(Exception) : ErrorMsgft" + strErrorMsgft);
+            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV16.SetContactByCard(Exception) : " + exMessage);
+            WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV16.SetContactByCard(Exception) ErrorMsg :" + rtnErrorMsg);
         }
 
         private WSSystem GetSystem() { return WSSystem.GetSystem(); }
@@ -1092,7 +1092,7 @@ namespace WSBActV16
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.CreateContact" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.CreateContact" + e.Message);
                 strTempID = null;
                 return false;
             }
@@ -1117,7 +1117,7 @@ namespace WSBActV16
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_ERROR, "ActImp.DeleteContact" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.DeleteContact" + e.Message);
                 return ActCommmon.eStatusMsg.STSMSG_API_INIT_FAIL;
             }
         }

@@ -43,7 +43,7 @@ namespace WSBActV20
             string DllName = args.Name;
             string f = "";
 
-            WSSystem.GetSystem().WriteLog("ActTest20", LOG_LEVEL.THRD_LOG_ERR, "1 : " + DllName);
+            WSSystem.GetSystem().WriteLog("ActTest20", LOG_LEVEL.ERROR, "1 : " + DllName);
 
             if (DllName.StartsWith("Act.Framework,"))
             {
@@ -102,18 +102,18 @@ namespace WSBActV20
 
         public ActCommmon.eStatusMsg Init()
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.Init : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.Init : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.Init : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.Init : Step 2");
                 
                 m_ActFramework = new ActFramework();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.Init : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.Init : Step 3");
                 return ActCommmon.eStatusMsg.OP_SUCCESS;
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.Init(Exception)" + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.Init(Exception)" + e.Message);
                 return ActCommmon.eStatusMsg.OP_ERROR;
             }
         }
@@ -121,32 +121,32 @@ namespace WSBActV20
 
         public bool GetSignInInfo(out string UserName, out string DBPath)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetSignInInfo : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 1");
             string m_CompanyName = "ACT";
             UserName = "";
             DBPath = "";
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetSignInInfo : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 2");
                 RegistryKey regSoftware = Registry.CurrentUser.OpenSubKey("Software");
                 if (regSoftware == null)
                     return false;
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetSignInInfo : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 3");
                 RegistryKey regAct = regSoftware.OpenSubKey(m_CompanyName);
                 if (regAct == null)
                     return false;
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetSignInInfo : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 4");
                 DBPath = regAct.GetValue("LastDBFileUsed").ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetSignInInfo : Step 5 -DBPath : " + DBPath);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 5 -DBPath : " + DBPath);
                 UserName = regAct.GetValue("LastUser").ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetSignInInfo : Step 6 - UserName : " + UserName);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 6 - UserName : " + UserName);
                 return true;
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.GetSignInInfo" + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.GetSignInInfo" + e.Message);
                 return false;
             }
 
@@ -157,40 +157,40 @@ namespace WSBActV20
                                             ref string UserName, 
                                             ref string PassWord)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 2");
                 if (!IO.File.Exists(strKey))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 3 - strKey is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 3 - strKey is not exist");
                     return ActCommmon.eStatusMsg.ACTMSG_NO_DB_EXIST;
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 4");
                 if (m_ActFramework.IsLoggedOn)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
                     m_ActFramework.LogOff();
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 6 - LogOff");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 6 - LogOff");
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 7");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 7");
                 m_ActFramework.LogOn(strKey, UserName, PassWord);
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 8");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 8");
                 m_DBPath = strKey;
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignIn : Step 9");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 9");
                 return ActCommmon.eStatusMsg.OP_SUCCESS;
             }
             catch (Exception e)
             {
                 if (e.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SignIn (Wrong_ID_PW)"+ e.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SignIn (Wrong_ID_PW)"+ e.Message);
                     return ActCommmon.eStatusMsg.ACTMSG_WRONG_ID_PW;
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SignIn(Other_Error)" + e.Message);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SignIn(Other_Error)" + e.Message);
                     return ActCommmon.eStatusMsg.ACTMSG_OTHER_ERROR;
                 } 
             }
@@ -199,102 +199,102 @@ namespace WSBActV20
 
         public bool SignOff()
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignOff : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignOff : Step 1");
             if (m_ActFramework.IsLoggedOn)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignOff : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignOff : Step 2");
                 try
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignOff : Step 3");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignOff : Step 3");
                     m_ActFramework.LogOff();
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignOff : Step 4");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignOff : Step 4");
                     return true;
                 }
                 catch (Exception e)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_WARN, "WSBActV20.SignOff" + e.Message);            
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.WARNING, "WSBActV20.SignOff" + e.Message);            
                     return false;
                 }
             }
 
             else
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SignOff : Step 5");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignOff : Step 5");
                 return true;
             }
         }
 
        public bool GetContactCount(out int out_Count)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactCount : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactCount : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactCount : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactCount : Step 2");
                 m_AllContacts = m_ActFramework.Contacts.GetContacts(null);
                 out_Count = 0;
                 out_Count = m_AllContacts.Count;
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactCount : Step 3 - m_AllContacts.count " +
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactCount : Step 3 - m_AllContacts.count " +
                                                                                 out_Count.ToString());
                 return true;
             }
             catch (Exception e)
             {
                 out_Count = -1;
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.GetContactCount(Exception)" + e.Message);   
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.GetContactCount(Exception)" + e.Message);   
                 return false;
             }
         }
 
         public bool GetContactIDByIndex(int index, out string strID,out DateTime updatetime)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactIDByIndex : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactIDByIndex : Step 1");
             updatetime = new DateTime();
             strID = null;
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactIDByIndex : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactIDByIndex : Step 2");
             if (index < m_AllContacts.Count && index >= 0)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactIDByIndex : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactIDByIndex : Step 3");
                 strID = m_AllContacts[index].ID.ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactIDByIndex : Step 4 - strID : " + strID);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactIDByIndex : Step 4 - strID : " + strID);
                 updatetime = FillFieldDate(m_AllContacts[index],
                                             "TBL_CONTACT.EDITDATE");
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactIDByIndex  Step 5 - ID:" + strID + ",Time:" + updatetime.ToString());
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactIDByIndex  Step 5 - ID:" + strID + ",Time:" + updatetime.ToString());
                 return true;
             }
 
             else
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactIDByIndex : Step 6 - false");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactIDByIndex : Step 6 - false");
                 return false;
             }
                 
         }
         private bool IsReadOnlyField(ref string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.IsReadOnlyField : Step 1");
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.IsReadOnlyField : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.IsReadOnlyField : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.IsReadOnlyField : Step 2");
             ContactFieldDescriptor CurrPropDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.IsReadOnlyField : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.IsReadOnlyField : Step 3");
             return CurrPropDescriptor.IsReadOnly;
 
         }
         private Contact GetContactByID(string strID)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByID : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 1");
             Guid[] vbGuid = new Guid[1];
             vbGuid[0] = new Guid(strID);
             ContactList m_CurrContacts = m_ActFramework.Contacts.GetContactsByID(null, vbGuid);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByID : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 2");
 
             if (m_CurrContacts.Count < 1)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByID : Step 3 - null");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 3 - null");
                 return null;
             }
 
             else
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByID : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 4");
                 return m_CurrContacts[0];
             }
                 
@@ -302,52 +302,52 @@ namespace WSBActV20
 
         private object RetrieveFieldValue(Contact CurrentContact, string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(object) : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(object) : Step 1");
             ContactFieldDescriptor CurrPropDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(object) : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(object) : Step 2");
             return CurrPropDescriptor.GetValue(CurrentContact);
         }
 
         private string FillFieldString(Contact CurrentContact, string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(string) : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(string) : Step 1");
             string strRetValue;
 
             object Value = RetrieveFieldValue(CurrentContact, FieldName);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(string) : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(string) : Step 2");
             strRetValue = Value == null ? string.Empty : (string)Value;
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(string) : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(string) : Step 3");
             return strRetValue;
         }
 
         private DateTime FillFieldDate(Contact CurrentContact, string FieldName)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(DateTime) : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(DateTime) : Step 1");
             DateTime dRetValue;
 
             object Value = RetrieveFieldValue(CurrentContact, FieldName);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(DateTime) : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(DateTime) : Step 2");
             dRetValue = Value == null ? new DateTime() : (DateTime)Value;
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.RetrieveFieldValue(DateTime) : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.RetrieveFieldValue(DateTime) : Step 3");
             return dRetValue;
         }
 
         public bool GetContactByCard(string strID, ref MiriVio.WSCard rCard, bool IsKeepCategoryInfo)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 1");
             if (rCard == null)
                 return false;
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 2");
 
             Contact CurrContactDetail = null;
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 3");
                 CurrContactDetail = GetContactByID(strID);
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 4");
                 if (CurrContactDetail == null)
                     return false;
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 5");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 5");
 
                 //姓名
                 if (rCard.Name.Count == 0)
@@ -356,7 +356,7 @@ namespace WSBActV20
                 rCard.Name[0].MiddleName = FillFieldString(CurrContactDetail, "TBL_CONTACT.MIDDLENAME");
                 rCard.Name[0].LastName = FillFieldString(CurrContactDetail, "TBL_CONTACT.LASTNAME");
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 6");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 6");
                 //組織
                 if (rCard.Organization.Count == 0)
                 {
@@ -368,7 +368,7 @@ namespace WSBActV20
                 rCard.Organization[0].Department = FillFieldString(CurrContactDetail, "TBL_CONTACT.DEPARTMENT");
                 rCard.Organization[0].Position = FillFieldString(CurrContactDetail, "TBL_CONTACT.JOBTITLE");
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 7 - rCard.Organization[0].Company" +
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 7 - rCard.Organization[0].Company" +
                                                                                 rCard.Organization[0].Company);
                 //電話
                 rCard.SetFieldString(WSBCARDFIELD.ID_OFFICE_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.BUSINESS_PHONE"));
@@ -378,7 +378,7 @@ namespace WSBActV20
                 rCard.SetFieldString(WSBCARDFIELD.ID_PAGER1, FillFieldString(CurrContactDetail, "TBL_CONTACT.PAGER_PHONE"));
                 rCard.SetFieldString(WSBCARDFIELD.ID_OTHER_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.ALTERNATE_PHONE"));
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 8");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 8");
                 //公司地址
                 MiriVio.WSField wsf = null;
                 wsf = rCard.GetField(WSBCARDFIELD.ID_OFFICE_ADR1);
@@ -397,7 +397,7 @@ namespace WSBActV20
                     ((MiriVio.WXAddressObject)wsf.GetBinInfo()).CheckAddrFmt();
                     rCard.SetField(ref wsf);
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 9");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 9");
                 //住家地址
                 wsf = rCard.GetField(WSBCARDFIELD.ID_HOME_ADR1);
                 if (wsf == null)
@@ -415,7 +415,7 @@ namespace WSBActV20
                     ((MiriVio.WXAddressObject)wsf.GetBinInfo()).CheckAddrFmt();
                     rCard.SetField(ref wsf);
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 10");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 10");
                 //Email
                 rCard.SetFieldString(WSBCARDFIELD.ID_OFFICE_EMAIL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.BUSINESS_EMAIL"));
                 rCard.SetFieldString(WSBCARDFIELD.ID_HOME_EMAIL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.PERSONAL_EMAIL"));
@@ -423,7 +423,7 @@ namespace WSBActV20
                 rCard.SetFieldString(WSBCARDFIELD.ID_OFFICE_WEBURL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.CONTACTWEBADDRESS"));
                 //skype
                 rCard.SetFieldString(WSBCARDFIELD.ID_SKYPE1, FillFieldString(CurrContactDetail, "TBL_CONTACT.INSTANTMSGID"));
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 11");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 11");
                 //生日
                 DateTime dt = FillFieldDate(CurrContactDetail, "TBL_CONTACT.BIRTHDATE");
                 if (dt.Year >= 4000 || (dt.Year == 1 && dt.Month == 1 && dt.Day == 1))
@@ -443,7 +443,7 @@ namespace WSBActV20
                     }
                     
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 12");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 12");
                 //user自訂
                 rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF1, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER1"));
                 rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF2, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER2"));
@@ -456,8 +456,8 @@ namespace WSBActV20
                 rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF9, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER9"));
                 rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF10, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER10"));
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 13");
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_DEBUG, "ActImp.GetContactByCard :GetNotes");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 13");
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.GetContactByCard :GetNotes");
                 NoteList nList = m_ActFramework.Notes.GetNotes(null, CurrContactDetail);
 
                 RichTextBox CurNote = new RichTextBox();
@@ -478,7 +478,7 @@ namespace WSBActV20
                 }
 
                 rCard.SetFieldString(MiriVio.WCFieldID.ID_QRCODE, strNote);
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 14");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 14");
                 //取出卡片暫存路徑
                 bool isCardImage = false;
                 bool isCardImage1 = false;
@@ -486,14 +486,14 @@ namespace WSBActV20
                 bool isCardImageLogo = false;
                 if (!String.IsNullOrEmpty(m_DBPath))//要有資料庫
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 15");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 15");
                     string DBTmpStr = "";
                     string TmpStr = "";
                     string PicTmpStr = "";
 
 
                     DBTmpStr = m_DBPath.Substring(0, m_DBPath.LastIndexOf("\\",StringComparison.OrdinalIgnoreCase));//要cut掉dbname.act
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 16 - DBTmpStr : " + DBTmpStr);
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 16 - DBTmpStr : " + DBTmpStr);
                     
                     //讀取note中的img
                     for (int i = 0; i < nList.Count; i++)
@@ -501,26 +501,26 @@ namespace WSBActV20
                         //讀額外附加檔案
                         if (nList[i].HasAttachment && !String.IsNullOrEmpty(nList[i].NoteText))
                         {
-                            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 17 - NoteAttImage has Attachment");
+                            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 17 - NoteAttImage has Attachment");
                             CurNote.Rtf = nList[i].NoteText;
 
                             //判斷Note是不是什麼圖
                             if (CurNote.Text.IndexOf("[WorldCard_Logo]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 18 - WorldCard_Logo");
+                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 18 - WorldCard_Logo");
                                 Attachment CurAtt = nList[i].Attachment;
 
                                 //目前只支援JPG格式
                                 if (String.Compare(CurAtt.FileExtension, ".jpg") == 0) 
                                 {
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 19 - WorldCard_Logo");
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 19 - WorldCard_Logo");
                                     TmpStr = CurAtt.FileName.Substring(2);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + TmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + TmpStr);
                                     int iPos = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(iPos);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
                                     isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.COMP_LOGO);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 22 - update logo rtn : " + isCardImage.ToString());
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 22 - update logo rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
                                         isCardImageLogo = true;
@@ -531,17 +531,17 @@ namespace WSBActV20
 
                             else if (CurNote.Text.IndexOf("[WorldCard_FrontImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 23 - WorldCard_FrontImage ");
+                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 23 - WorldCard_FrontImage ");
                                 Attachment CurAtt = nList[i].Attachment;
                                 if (String.Compare(CurAtt.FileExtension, ".jpg") == 0)
                                 {
                                     TmpStr = CurAtt.FileName.Substring(2);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 24 - TmpStr : " + TmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 24 - TmpStr : " + TmpStr);
                                     int iPos = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(iPos);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
                                     isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CARD_FRONT);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 26 - update FrontImage rtn : " + isCardImage.ToString());
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 26 - update FrontImage rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
                                         isCardImage1 = true;
@@ -552,17 +552,17 @@ namespace WSBActV20
 
                             else if (CurNote.Text.IndexOf("[WorldCard_BackImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 27 - WorldCard_BackImage ");
+                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 27 - WorldCard_BackImage ");
                                 Attachment CurAtt = nList[i].Attachment;
                                 if (String.Compare(CurAtt.FileExtension, ".jpg") == 0)
                                 {
                                     TmpStr = CurAtt.FileName.Substring(2);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 28 - TmpStr : " + TmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 28 - TmpStr : " + TmpStr);
                                     int iPos = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(iPos);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
                                     isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CARD_BACK);
-                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 30 - update BackImage rtn : " + isCardImage.ToString());
+                                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 30 - update BackImage rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
                                         isCardImage2 = true;
@@ -577,33 +577,33 @@ namespace WSBActV20
                 if (!isCardImage1)
                 {
                     isCardImage = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CARD_FRONT);
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + 
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
                 //如果沒有尋找到image時
                 if (!isCardImage2)
                 {
                     rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CARD_BACK);
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 32 - update BackPic to card, rtn : " + 
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 32 - update BackPic to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
                 //如果沒有尋找到image時
                 if (!isCardImageLogo)
                 {
                     rCard.UpdateImage("", MiriVio.WSCard.CardImageType.COMP_LOGO);
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 33 - update Logo to card, rtn : " + 
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 33 - update Logo to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 34");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 34");
                 //分類
                 if (IsKeepCategoryInfo)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 35 , IsKeepCategoryInfo = true");
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 36 , Get CategoryInfo");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 35 , IsKeepCategoryInfo = true");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 36 , Get CategoryInfo");
                     ContactFieldDescriptor FLDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
                     SortCriteria[] sorts = new SortCriteria[] { new SortCriteria(FLDescriptor, System.ComponentModel.ListSortDirection.Ascending) };
                     GroupList GrpList = m_ActFramework.Groups.GetGroupsByStaticContact(CurrContactDetail, sorts);
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 37 , GetGroupsByStaticContact");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 37 , GetGroupsByStaticContact");
                     for (int i = 0; i < GrpList.Count; i++)
                     {
                         if (!String.IsNullOrEmpty(GrpList[i].Name))
@@ -611,27 +611,27 @@ namespace WSBActV20
                             rCard.Category.AddCate(null, GrpList[i].Name);
                         }
                     }
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 38");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 38");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 39");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 39");
                     rCard.Category.RemoveAll();
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.GetContactByCard : Step 40");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 40");
                 return true;
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.GetContactByCard(Exception) : " + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.GetContactByCard(Exception) : " + e.Message);
                 return false;
             }
         }
 
         private void UpdateFieldValue(ref Contact CurrentContact, string FieldName, object FieldValue, ActCommmon.FieldType type)
         {            
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.UpdateFieldValue : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 1");
             if (FieldValue == null)
                 return;
             if (type == ActCommmon.FieldType.DateTimeType)
@@ -639,11 +639,11 @@ namespace WSBActV20
                 if ((DateTime)FieldValue == new DateTime())
                     return;
             }
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.UpdateFieldValue : Step 2");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 2");
  
             ContactFieldDescriptor CurrPropDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.UpdateFieldValue : Step 3");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 3");
             if (CurrPropDescriptor.IsReadOnly == false)
             {
                 switch (type)
@@ -664,26 +664,26 @@ namespace WSBActV20
                         CurrPropDescriptor.SetValue(CurrentContact, FieldValue);
                         break;
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.UpdateFieldValue : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 4");
                 CurrentContact.Update();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.UpdateFieldValue : Step 5");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 5");
             }
 
         }
 
         public bool SetContactByCard(string strID, MiriVio.WSCard rCard,ref DateTime UpdateTime , bool IsKeepImg, ref string ErrorMsg,ref int ErrorCnt)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 1");
             string strACTField = "";
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 2");
                 Contact CurrContact = GetContactByID(strID);
 
                 if (CurrContact == null)
                     return false;
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 3");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 3");
                 string strTemp = "";
                 if (rCard.Name.Count > 0)
                 {
@@ -705,23 +705,23 @@ namespace WSBActV20
                 }
 
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 4");
                 //電話
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OFFICE_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
                 }
                 else
                 {
                     strACTField = "[BUSINESS_PHONE]";
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_PHONE", strTemp, ActCommmon.FieldType.StringType);
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 6");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 6");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_HOME_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
                 }
                 else
                 {
@@ -729,11 +729,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_PHONE", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 8");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 8");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_MOBILE1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -741,11 +741,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.MOBILE_PHONE", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 10");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 10");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_FAX1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -753,11 +753,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.FAX_PHONE", strTemp, ActCommmon.FieldType.StringType);
                 }
                 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 12");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 12");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_PAGER1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
@@ -765,11 +765,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.PAGER_PHONE", strTemp, ActCommmon.FieldType.StringType);
                 }
                 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 14");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 14");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OTHER_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
                 }
                 else
                 {
@@ -777,16 +777,16 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.ALTERNATE_PHONE", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 16");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 16");
                 //公司地址
                 MiriVio.WSField fd = rCard.Field(WSBCARDFIELD.ID_OFFICE_ADR1);
                 if (rCard.Address.IsFull && fd == null)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 18");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 18");
                     if (fd != null && fd.GetBinInfo() != null)
                     {
                         strACTField = "[BUSINESS_COUNTRYNAME]";
@@ -798,7 +798,7 @@ namespace WSBActV20
                         strACTField = "[BUSINESS_POSTALCODE]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).zip, ActCommmon.FieldType.StringType);
                         strACTField = "[BUSINESS_LINE1]";
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 19");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 19");
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_LINE1", ((MiriVio.WXAddressObject)fd.GetBinInfo()).Street, ActCommmon.FieldType.StringType);
                     }
                     else
@@ -813,19 +813,19 @@ namespace WSBActV20
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.StringType);
                         strACTField = "[BUSINESS_LINE1]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.StringType);
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 20");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 20");
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 21");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 21");
                 //住家地址
                 fd = rCard.Field(WSBCARDFIELD.ID_HOME_ADR1);
                 if (rCard.Address.IsFull && fd == null)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 23");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 23");
                     if (fd != null && fd.GetBinInfo() != null)
                     {
                         strACTField = "[HOME_COUNTRYNAME]";
@@ -838,7 +838,7 @@ namespace WSBActV20
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_POSTALCODE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).zip, ActCommmon.FieldType.StringType);
                         strACTField = "[HOME_LINE1]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_LINE1", ((MiriVio.WXAddressObject)fd.GetBinInfo()).Street, ActCommmon.FieldType.StringType);
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 24");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 24");
                     }
                     else
                     {
@@ -852,17 +852,17 @@ namespace WSBActV20
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.StringType);
                         strACTField = "[HOME_LINE1]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.StringType);
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 25");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 25");
                     }
                 }
 
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 26");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 26");
                 //Email
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OFFICE_EMAIL1);
                 if (rCard.EMail.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
                 }
                 else
                 {
@@ -870,11 +870,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_EMAIL", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 28");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 28");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_HOME_EMAIL1);
                 if (rCard.EMail.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
                 }
                 else
                 {
@@ -882,11 +882,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.PERSONAL_EMAIL", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 30");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 30");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OFFICE_WEBURL1);
                 if (rCard.Web.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
                 }
                 else
                 {
@@ -894,11 +894,11 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.CONTACTWEBADDRESS", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 32");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 32");
                 strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_SKYPE1);
                 if (rCard.Ims.IsFull && String.IsNullOrEmpty(strTemp))
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
                 }
                 else
                 {
@@ -906,12 +906,12 @@ namespace WSBActV20
                     UpdateFieldValue(ref CurrContact, "TBL_CONTACT.INSTANTMSGID", strTemp, ActCommmon.FieldType.StringType);
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 34");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 34");
                 //生日
                 fd = rCard.GetField(WSBCARDFIELD.ID_WHEN_BIRTHDATE1);
                 if (rCard.Date.IsFull && fd == null)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
                 }
                 else
                 {
@@ -919,7 +919,7 @@ namespace WSBActV20
                     {
                         strACTField = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BIRTHDATE", fd.ToDateTimeValue(), ActCommmon.FieldType.DateTimeType);
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 36");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 36");
                     }
                     else
                     {
@@ -928,11 +928,11 @@ namespace WSBActV20
                         strACTField = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BIRTHDATE", 
                                         Convert.ToDateTime(strBirthDate), ActCommmon.FieldType.DateTimeType);
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 37");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 37");
                     }
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 38");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 38");
                 //user自訂
                 strACTField = "[User_Custom_Content1]";
 
@@ -960,12 +960,12 @@ namespace WSBActV20
 
                 strACTField = "[User_Custom_Content10]";
                 UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF10), ActCommmon.FieldType.StringType);
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 39");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 39");
 
                 //刪除舊的Note
                 NoteList nList = m_ActFramework.Notes.GetNotes(null, CurrContact);
                 RichTextBox CurNote = new RichTextBox();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 40");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 40");
                 for (int i = 0; i < nList.Count; i++)
                 {
                     if (!String.IsNullOrEmpty(nList[i].NoteText))
@@ -979,7 +979,7 @@ namespace WSBActV20
                     }
                 }
 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 41");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 41");
                 NoteType CurNoteType = new NoteType(SystemNoteType.SalesActivity);
                 DateTime dTime = DateTime.Now;
                 if(!String.IsNullOrEmpty( rCard.GetFieldString(MiriVio.WCFieldID.ID_QRCODE)))//如果有Qrcodestr
@@ -989,13 +989,13 @@ namespace WSBActV20
                     CurNoteImage.Update();
                 }
                 
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 42");
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 43");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 42");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 43");
 
                 if (IsKeepImg)//若要keep image
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 44 - IsKeepImg == true");
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 45 - Notes.Count" +
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 44 - IsKeepImg == true");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 45 - Notes.Count" +
                                                                                 nList.Count.ToString());
                     //把聯絡人的圖片note刪除
                     for (int i = 0; i < nList.Count; i++)
@@ -1007,64 +1007,64 @@ namespace WSBActV20
                             if (CurNote.Text.IndexOf("[WorldCard_Logo]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(nList[i]);
-                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 46 - DeleteNoteWorldCard_Logo");
+                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 46 - DeleteNoteWorldCard_Logo");
                             }
 
                             else if (CurNote.Text.IndexOf("[WorldCard_FrontImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(nList[i]);
-                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 47 - DeleteNoteWorldCard_FrontImage");
+                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 47 - DeleteNoteWorldCard_FrontImage");
                             }
 
                             else if (CurNote.Text.IndexOf("[WorldCard_BackImage]", StringComparison.OrdinalIgnoreCase) == 0)
                             {
                                 m_ActFramework.Notes.DeleteNote(nList[i]);
-                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 48 - DeleteNoteWorldCard_BackImage");
+                                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 48 - DeleteNoteWorldCard_BackImage");
                             }
                         }
                     }
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 49");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 49");
                     if (IO.File.Exists(rCard.Logo))//如果有logo存在
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 50 - WorldCard_Logo");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 50 - WorldCard_Logo");
                         //Logo
                         CurNote.Text = "[WorldCard_Logo]";
                         Note CurNoteImage = m_ActFramework.Notes.CreateNote(CurNoteType, CurNote.Rtf, dTime, false, CurrContact);
                         CurNoteImage.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Logo, "0", false);
                         CurNoteImage.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         CurNoteImage.Update();
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 51 - WorldCard_Logo");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 51 - WorldCard_Logo");
                     }
 
                     if (IO.File.Exists(rCard.Front_Pic))//如果有正面圖
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 52 - WorldCard_FrontImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 52 - WorldCard_FrontImage");
                         //正面影像
                         CurNote.Text = "[WorldCard_FrontImage]";
                         Note CurNoteImage = m_ActFramework.Notes.CreateNote(CurNoteType, CurNote.Rtf, dTime, false, CurrContact);
                         CurNoteImage.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Front_Pic, "0", false);
                         CurNoteImage.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         CurNoteImage.Update();
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 53 - WorldCard_FrontImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 53 - WorldCard_FrontImage");
                     }
 
                     if (IO.File.Exists(rCard.Back_Pic))//如果有反面圖
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 54 - WorldCard_BackImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 54 - WorldCard_BackImage");
                         //反面影像
                         CurNote.Text = "[WorldCard_BackImage]";
                         Note CurNoteImage = m_ActFramework.Notes.CreateNote(CurNoteType, CurNote.Rtf, dTime, false, CurrContact);
                         CurNoteImage.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Back_Pic, "0", false);
                         CurNoteImage.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         CurNoteImage.Update();
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 55 - WorldCard_BackImage");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 55 - WorldCard_BackImage");
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 56");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 56");
                 //分類
                 if (rCard.Category.Count > 0)
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 57 - rCard.Category.Count > 0");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 57 - rCard.Category.Count > 0");
                     ContactList TCon = m_ActFramework.Contacts.GetContactAsContactList(CurrContact);
                     ContactFieldDescriptor FLDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
                     SortCriteria[] sorts = new SortCriteria[] { new SortCriteria(FLDescriptor, System.ComponentModel.ListSortDirection.Ascending) };
@@ -1072,10 +1072,10 @@ namespace WSBActV20
 
                     bool isFind = false;
                     
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 58");
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 58");
                     if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.UTM_SLayerMCate)//多重階層
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 59 - UTM_SLayerMCate");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 59 - UTM_SLayerMCate");
                         //把每一個分類再群組裡面查找，如果有則把聯絡人加到裡面。假如沒有則創立一新的群組
                         for (int j = 0; j < rCard.Category.Count; j++)
                         {
@@ -1105,11 +1105,11 @@ namespace WSBActV20
                                 isFind = false;
                             }
                         }
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 59");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 59");
                     }
                     else //單一階層
                     {
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 60 - UTM_MLayerSCate");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 60 - UTM_MLayerSCate");
                         WCSQLDB.WCTreeView TreeView = null;
                         WSSystem.GetSystem().GetDB().GetDBTree(WSBSystem.WSSystem.GetSystem().GetCurrProject().DBID, (int)WSSystem.GetSystem().GetDefaultLabel(), out TreeView);
                        
@@ -1145,15 +1145,15 @@ namespace WSBActV20
                                 }
                             }
                         }
-                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 61");
+                        WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 61");
                     }
                 }
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 62");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 62");
                 //沒有發生錯誤就更新
                 CurrContact.Update();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 63");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 63");
                 UpdateTime = CurrContact.LastModified;
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.SetContactByCard : Step 64 - ID: "+strID +" , Time :" + UpdateTime.ToString());
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 64 - ID: "+strID +" , Time :" + UpdateTime.ToString());
                 return true;
             }
             catch (Exception e)
@@ -1176,11 +1176,11 @@ namespace WSBActV20
 
             strActErrorMsg += String.Format(ActErrorMsg, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
 
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SetContactByCard(Exception) : ErrorMsgft" + strMessage);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SetContactByCard(Exception) : " + exMessage);
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) : ErrorMsgft" + strMessage);
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) : " + exMessage);
 
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SetContactByCard(Exception) ErrorMsg :" + strActErrorMsg);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) ErrorMsg :" + strActErrorMsg);
             }
         }
 
@@ -1198,9 +1198,9 @@ namespace WSBActV20
         {
             string szBinder = "______________________________________________________________________________";
 
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
                                                                 + GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT));
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
                                                                + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG" ,202));
 
             return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine +
@@ -1216,23 +1216,23 @@ namespace WSBActV20
 
         public bool CreateContact(out string strTempID)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.CreateContact : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.CreateContact : Step 1");
             try
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.CreateContact : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.CreateContact : Step 2");
                 strTempID = null;
 
                 Contact CurrContact = m_ActFramework.Contacts.CreateContact();
                 strTempID = CurrContact.ID.ToString();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.CreateContact : Step 3 - strTempID" + strTempID);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.CreateContact : Step 3 - strTempID" + strTempID);
                 
                 CurrContact.Update();
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.CreateContact : Step 4");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.CreateContact : Step 4");
                 return true;
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.CreateContact(Exception) : " + e.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.CreateContact(Exception) : " + e.Message);
                 strTempID = null;
                 return false;
             }
@@ -1240,27 +1240,27 @@ namespace WSBActV20
 
         public ActCommmon.eStatusMsg DeleteContact(string strID)
         {
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.DeleteContact : Step 1");
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact : Step 1");
             try
             {
                 Contact CurrentContact = GetContactByID(strID);
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.DeleteContact : Step 2");
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact : Step 2");
                 if (CurrentContact.ContactType == ContactType.Personal)
                 {
                     m_ActFramework.Contacts.DeleteContact(CurrentContact);
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.DeleteContact(Success) : Step 3"); 
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact(Success) : Step 3"); 
                     return ActCommmon.eStatusMsg.OP_SUCCESS;
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_INFO, "WSBActV20.DeleteContact(InsufficientPermissions) : Step 4"); 
+                    WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact(InsufficientPermissions) : Step 4"); 
                     return ActCommmon.eStatusMsg.ACTMSG_INSUFFICIENT_PERMISSIONS;
                 }
                     
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.THRD_LOG_ERR, "WSBActV20.DeleteContact(Exception) : " + e.Message); 
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.DeleteContact(Exception) : " + e.Message); 
                 return ActCommmon.eStatusMsg.ACTMSG_OTHER_ERROR;
             }
         }

@@ -344,7 +344,7 @@ namespace WSBGlobal
             }
             catch (Exception e)
             {
-                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.LOG_ERR, "WSProduct.Initial" + e.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "WSProduct.Initial" + e.Message);
                 return false;
             }
 
@@ -614,7 +614,7 @@ namespace WSBGlobal
             }
             catch (Exception e)
             {
-                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.LOG_EXP, "product.SaveMainSetting" + e.Message);
+                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "product.SaveMainSetting" + e.Message);
             }
 
         }

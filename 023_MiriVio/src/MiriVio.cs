@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using WSBUtility;
-using Utilities;
 
 namespace MiriVio
 {

@@ -88,7 +88,7 @@ namespace MiriVio
             {
                 // Any exception from the lookup is logged and becomes an empty label, so lookup
                 // failures reach callers as an empty string.
-                WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "LabelName" + e.Message); 
+                WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "LabelName" + e.Message); 
                 return "";
             }
         }
@@ -133,7 +133,7 @@ namespace MiriVio
             }
             catch (Exception e)
             {
-                WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "UpdateField" + e.Message); 
+                WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "UpdateField" + e.Message); 
                 return "";
             }
         }
@@ -189,7 +189,7 @@ namespace MiriVio
 			}
 			catch (Exception e)
 			{
-				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "CateName" + e.Message); 
+				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "CateName" + e.Message); 
 				return "";
 			}
 		}
@@ -522,7 +522,7 @@ namespace MiriVio
 			}
 			catch (Exception e)
 			{
-				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "LabelName" + e.Message); 
+				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "LabelName" + e.Message); 
 				return "";
 			}
 		}
@@ -589,7 +589,7 @@ namespace MiriVio
 			}
 			catch (Exception e)
 			{
-				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "SimpExtendLabelName" + e.Message); 
+				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "SimpExtendLabelName" + e.Message); 
 				return "";
 			}
 		}
@@ -613,7 +613,7 @@ namespace MiriVio
 			}
 			catch (Exception e)
 			{
-				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "SimpLabelName" + e.Message); 
+				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "SimpLabelName" + e.Message); 
 				return "";
 			}
 		}
@@ -636,7 +636,7 @@ namespace MiriVio
 			}
 			catch (Exception e)
 			{
-				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "SpecCateName" + e.Message); 
+				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "SpecCateName" + e.Message); 
 				return "";
 			}
 		}
@@ -659,7 +659,7 @@ namespace MiriVio
 			}
 			catch (Exception e)
 			{
-				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.LOG_ERROR, "UpdateField" + e.Message); 
+				WSBUtility.WSLog.WriteLog(XGlobalStorage.GetGlobalX().EnvirObj,"WSysCard",WSBUtility.LOG_LEVEL.ERROR, "UpdateField" + e.Message); 
 			}
 		}
 

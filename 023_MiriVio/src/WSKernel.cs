@@ -747,7 +747,7 @@ namespace MiriVio
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_ERROR, "AutoRecogCard error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.ERROR, "AutoRecogCard error: " + ex.Message);
                 return ER_REG.ER_INTERNEL_ERROR;
             }
         }
@@ -883,7 +883,7 @@ namespace MiriVio
                 int nField = 0;
                 int rtn = WCard_GetFieldNum(&nField);
                 if (rtn != 0)
-                    WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_ERROR, "GetFieldNumrtn = {0}  ", rtn);
+                    WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.ERROR, "GetFieldNumrtn = {0}  ", rtn);
                 switch (rtn)
                 {
                     case -12:
@@ -897,7 +897,7 @@ namespace MiriVio
             }
             catch (Exception er)
             {
-                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_SYSTEM, "GetFieldNum" + er.Message);
+                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.INFO, "GetFieldNum" + er.Message);
                 return 0;
             }
         }
@@ -1111,7 +1111,7 @@ namespace MiriVio
             try
             {
                 int result = WCard_Open();
-                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_INFORMATION, "WCard_Open Result : " + result.ToString());
+                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.INFO, "WCard_Open Result : " + result.ToString());
 
                 switch (result)
                 {
@@ -1131,7 +1131,7 @@ namespace MiriVio
             }
             catch (Exception er)
             {
-                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_ERROR, "WCard_Open Exception : " + er.Message);
+                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.ERROR, "WCard_Open Exception : " + er.Message);
                 return ER_OPEN.ER_INTERNEL_ERROR;
             }
         }
@@ -1482,7 +1482,7 @@ namespace MiriVio
             }
             catch (Exception er)
             {
-                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_ERROR, "WCard_AutoRecog error: " + er.Message);
+                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.ERROR, "WCard_AutoRecog error: " + er.Message);
                 return ER_REG.ER_INTERNEL_ERROR;
             }
             return ER_REG.ER_SUCESS;
@@ -1611,7 +1611,7 @@ namespace MiriVio
             }
             catch (Exception er)
             {
-                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.LOG_ERROR, "SetCardImageFile error: " + er.Message);
+                WSLog.WriteLog(m_EnviObj, "Kernel", LOG_LEVEL.ERROR, "SetCardImageFile error: " + er.Message);
                 return ER_REG.ER_INTERNEL_ERROR;
             }
         }

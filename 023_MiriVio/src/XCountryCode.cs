@@ -290,7 +290,7 @@ namespace MiriVio
             get;
             set;
         }
-        public strID ID
+        public MLG_COUNTRYCODE.strID ID
         {
             get;
             set;
@@ -330,7 +330,7 @@ namespace MiriVio
             }
         }
 
-        public void Add(strID nID, string strKey, string strValue)
+        public void Add(MLG_COUNTRYCODE.strID nID, string strKey, string strValue)
         {
             XCountryCodeCell newCell = new XCountryCodeCell();
             newCell.Key = strKey;
@@ -351,7 +351,7 @@ namespace MiriVio
             return null;
         }
 
-        public XCountryCodeCell GetCellByID(strID ID)
+        public XCountryCodeCell GetCellByID(MLG_COUNTRYCODE.strID ID)
         {
             foreach (XCountryCodeCell xx in m_rList)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Text;
-using ChineseConverter;
 using WSBUtility;
 
 namespace MiriVio

@@ -326,4 +326,16 @@ namespace MiriVio
         ITS_BACK,
         ITS_LOGO,
     }
+
+    public enum UI_TREEMODE
+    {
+        UTM_MLayerSCate = 1,
+        UTM_SLayerMCate
+    }
+    public enum ValidateUsefor
+    {
+        VUFSUCCESS = 1,
+        VUFNAMEEMPTY,
+        VUFKEYEMPTY
+    }
 }

@@ -106,7 +106,7 @@ namespace WSBSystem
                         string file1 = "Page_" + DateTime.Now.ToString("yyyyMMdd");
                         file1 = file1 + "_" + m_DateCount.ToString();
                         byte[] cipherText = encrypt(file1);
-                        file1 = WSUtility.ByteToHex(cipherText);
+                        file1 = WSUtility.ByteToHexString(cipherText);
 
                         using (var file = System.IO.File.Open(m_strActivePath + file1 + ".ser", System.IO.FileMode.Create))
                         using (var writer = new System.IO.StreamWriter(file))
@@ -114,7 +114,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.LL_ERROR, ex.Message);
+                        WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.ERROR, ex.Message);
                     }
                 }
             }

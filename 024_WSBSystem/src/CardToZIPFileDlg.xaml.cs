@@ -1021,7 +1021,7 @@ namespace WSBSystem
             {
                 // The log entry joins the location tag and the message with no separator between
                 // them.
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.LOG_EXCEPTION,
+                GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR,
                     "vCardExport.WriteaCard" + exp.Message);
                 return false;
             }

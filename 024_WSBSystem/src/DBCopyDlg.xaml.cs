@@ -72,7 +72,7 @@ namespace WSBSystem
                 catch (System.Exception ex)
                 {
                     WSSystem.GetSystem().ShowMessageBox(ex.Message, MessageBoxButton.OK, null, MessageBoxImage.Exclamation);
-                    WSSystem.GetSystem().WriteLog("DBCopyDlg", WSBUtility.LOG_LEVEL.LOG_LEVEL_ERROR, ex.Message);
+                    WSSystem.GetSystem().WriteLog("DBCopyDlg", WSBUtility.LOG_LEVEL.ERROR, ex.Message);
                     m_RetStatus = DBCopy_Status.DBCopy_CreateFolder_Error;
                 }
             }

@@ -163,14 +163,14 @@ namespace WSBSystem
                                 }
                                 catch (System.Exception err)
                                 {
-                                    WSSystem.GetSystem().WriteLog("DisplayColumn", LOG_LEVEL.LOG_LEVEL_INFO, "Can't getting product column setting:" + err.Message);
+                                    WSSystem.GetSystem().WriteLog("DisplayColumn", LOG_LEVEL.INFO, "Can't getting product column setting:" + err.Message);
                                 }
                             }
                         }
                     }
                     catch (System.Exception err)
                     {
-                        WSSystem.GetSystem().WriteLog("DisplayColumn", LOG_LEVEL.LOG_LEVEL_INFO, "Can't getting user column define:" + err.Message);
+                        WSSystem.GetSystem().WriteLog("DisplayColumn", LOG_LEVEL.INFO, "Can't getting user column define:" + err.Message);
                     }
                 }
             }

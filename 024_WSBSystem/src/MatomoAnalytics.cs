@@ -312,7 +312,7 @@ namespace WSBSystem
             if (result != null)
             {
                 if (completeLog && result.ExcptionType != TrackerExcptionType.OK)
-                    this.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.Log, "Matomo result is: " + result.ExcptionType.ToString());
+                    this.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "Matomo result is: " + result.ExcptionType.ToString());
             }
         }
 
@@ -449,7 +449,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        this.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.Warn, "GoogleAnalytics DaliyUse fail:" + ex.Message);
+                        this.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.WARNING, "GoogleAnalytics DaliyUse fail:" + ex.Message);
                     }
                 }
 
@@ -458,7 +458,7 @@ namespace WSBSystem
             }
             catch (Exception ex)
             {
-                this.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.Warn, "GoogleAnalytics DaliyUse fail: " + ex?.ToString());
+                this.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.WARNING, "GoogleAnalytics DaliyUse fail: " + ex?.ToString());
             }
         }
 
@@ -587,7 +587,7 @@ namespace WSBSystem
             }
             catch (Exception e)
             {
-                this.GetSystem().WriteLog("WSBGlobal", WSBUtility.LOG_LEVEL.Log, "GetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey);
+                this.GetSystem().WriteLog("WSBGlobal", WSBUtility.LOG_LEVEL.INFO, "GetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey);
                 strValue = "";
             }
         }
@@ -600,7 +600,7 @@ namespace WSBSystem
             }
             catch (Exception e)
             {
-                this.GetSystem().WriteLog("WSBGlobal", WSBUtility.LOG_LEVEL.Log, "SetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey + "value=" + strValue);
+                this.GetSystem().WriteLog("WSBGlobal", WSBUtility.LOG_LEVEL.INFO, "SetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey + "value=" + strValue);
             }
         }
 

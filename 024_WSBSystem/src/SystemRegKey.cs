@@ -89,7 +89,7 @@ namespace WSBSystem
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("AddShowPromotionKey() error:{0}", e));
+                WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("AddShowPromotionKey() error:{0}", e));
             }
 
             return ret;
@@ -137,7 +137,7 @@ namespace WSBSystem
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("AddPromotionDate() error:{0}", e));
+                WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("AddPromotionDate() error:{0}", e));
             }
             return ret;
 
@@ -269,7 +269,7 @@ namespace WSBSystem
                 }
                 catch (Exception e)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("WriteLevel() error 1:{0}", e));
+                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("WriteLevel() error 1:{0}", e));
                 }
             }// Fix error: CreateSubKey() get NULL result with WCIsv.exe / WScan /x86 in XP/7 environments.
             else
@@ -284,7 +284,7 @@ namespace WSBSystem
                 }
                 catch (Exception e)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("WriteLevel() error 2:{0}", e));
+                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("WriteLevel() error 2:{0}", e));
                 }
             }
             return true;
@@ -322,7 +322,7 @@ namespace WSBSystem
                 }
                 catch (Exception e)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("SetProjectCount({0}) error 1:{1}", nCount, e));
+                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("SetProjectCount({0}) error 1:{1}", nCount, e));
                 }
             }// Fix error: CreateSubKey() get NULL result with WCIsv.exe / WScan /x86 in XP/7 environments.
             else
@@ -338,7 +338,7 @@ namespace WSBSystem
                 }
                 catch (Exception e)
                 {
-                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("SetProjectCount({0}) error 2:{1}", nCount, e));
+                    WSBSystem.WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("SetProjectCount({0}) error 2:{1}", nCount, e));
                 }
             }
         }
@@ -356,7 +356,7 @@ namespace WSBSystem
                 WriteLastProjectR(pr.Path, strName);
             }
             else
-                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("UpdateCurrentProjectName() last project is null!"));
+                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("UpdateCurrentProjectName() last project is null!"));
         }
 
         private static bool SetProjectObj(RegistryKey key, int nSeq, ProjectReg obj)
@@ -380,7 +380,7 @@ namespace WSBSystem
                 }
                 catch (Exception e)
                 {
-                    WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("SetProjectObj() cannot write path key:{0}, error:{1}", strName, e));
+                    WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("SetProjectObj() cannot write path key:{0}, error:{1}", strName, e));
                     return false;
                 }
                 return true;
@@ -405,7 +405,7 @@ namespace WSBSystem
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARN_MSG, string.Format("DeleteAllProjectObj error:{0}", e));
+                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.WARNING, string.Format("DeleteAllProjectObj error:{0}", e));
             }
         }
 

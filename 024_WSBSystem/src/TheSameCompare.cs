@@ -98,7 +98,7 @@ namespace WSBSystem
                     bRet = true;
                 }
                 else
-                    WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.LOG_ERROR, "DB Connection Error");
+                    WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.ERROR, "DB Connection Error");
             }
 
             return bRet;
@@ -160,7 +160,7 @@ namespace WSBSystem
             {
                 if (e.ProgressPercentage < 0)
                 {
-                    WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.LOG_ERROR, "DB GetCard failed");
+                    WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.ERROR, "DB GetCard failed");
                 }
 
                 DuplicatedCompareDelegate((uint)e.ProgressPercentage);
@@ -504,8 +504,8 @@ namespace WSBSystem
                 // through GroupedCards.
                 vCard.Clear();
 
-                WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.LOG_DEBUG, "CompareBackWorker: after compare ngl has " + ngl.dtSearchResultGroup.Keys.Count.ToString() + " keys.");
-                WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.LOG_DEBUG, "CompareBackWorker: after compare dtGroup has " + dtGroup.Keys.Count.ToString() + " keys.");
+                WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.DEBUG, "CompareBackWorker: after compare ngl has " + ngl.dtSearchResultGroup.Keys.Count.ToString() + " keys.");
+                WSSystem.GetSystem().WriteLog("TheSameCompare", LOG_LEVEL.DEBUG, "CompareBackWorker: after compare dtGroup has " + dtGroup.Keys.Count.ToString() + " keys.");
 
                 m_CompareBackWorker.ReportProgress(95);
 

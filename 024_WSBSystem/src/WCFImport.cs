@@ -70,7 +70,7 @@ namespace WSBSystem
 			{
 				if (e.ProgressPercentage < 0)
 				{
-					WSSystem.GetSystem().WriteLog("WCFImport", LOG_LEVEL.LOG_ERROR, "import failed.");
+					WSSystem.GetSystem().WriteLog("WCFImport", LOG_LEVEL.ERROR, "import failed.");
 				}
 				ImportWcfDelegate(e.ProgressPercentage, (bool)e.UserState);
 			}
@@ -598,7 +598,7 @@ namespace WSBSystem
 								}
 								if (!ret.Success)
 								{
-									WSSystem.GetSystem().WriteLog("WCFImport", LOG_LEVEL.LOG_ERROR, "DB AddCard failed:" + ret.RetMsg);
+									WSSystem.GetSystem().WriteLog("WCFImport", LOG_LEVEL.ERROR, "DB AddCard failed:" + ret.RetMsg);
 									m_ImportBackWorker.ReportProgress(-1, false);
 								}
                                 else successCount++;

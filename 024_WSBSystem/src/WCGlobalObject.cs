@@ -92,7 +92,7 @@ namespace WSBSystem
             }
             catch (Exception exp)
             {
-                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.LL_FATAL, exp.Message);
+                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.ERROR, exp.Message);
             }
             return null;
         }
@@ -155,7 +155,7 @@ namespace WSBSystem
             }
             catch (Exception exp)
             {
-                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.LL_FATAL, exp.Message);
+                WSSystem.GetSystem().WriteLog("System", LOG_LEVEL.ERROR, exp.Message);
             }
             return null;
         }

@@ -84,7 +84,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -107,7 +107,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -149,7 +149,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -172,7 +172,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -196,7 +196,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -220,7 +220,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -244,7 +244,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -311,7 +311,7 @@ namespace WSBSystem
                     }
                     catch (Exception ex)
                     {
-                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "Can't set setting\r\n" + ex.Message);
+                        WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "Can't set setting\r\n" + ex.Message);
                     }
                 }
             }
@@ -353,19 +353,19 @@ namespace WSBSystem
 
         public WCProject.OpenProjErrorID OpenProject(string strProjectPath, string strProjectName)
         {
-            WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 1");        
+            WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 1");        
 
             m_WCP_FilePath = strProjectPath;
             m_ProjectSetting = new WCProjectSetting(m_EnviObj);
 
             string strGet = "";
-            WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 2");
+            WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 2");
 
             string strFile = this.GetPath(ProjectFolderID.WCP_SETTING) + "project.setting";
             if (!File.Exists(strFile))
             {
                 m_WCP_FilePath = null;
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.ENV_ERROR, "Can't find setting file: " + strFile);
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.ERROR, "Can't find setting file: " + strFile);
                 return WCProject.OpenProjErrorID.WCP_LOAD_SETTING_FAIL;
             }
 
@@ -377,7 +377,7 @@ namespace WSBSystem
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 3");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 3");
                 WCSetting.GetValue(strFile, "MainSetting", "FrontRecogCharset", out strGet);
 
                 m_ProjectSetting.FrontRecogCharset = (WRECOG_CharSet)Enum.Parse(typeof(WRECOG_CharSet), strGet);
@@ -388,7 +388,7 @@ namespace WSBSystem
                 WCSetting.GetValue(strFile, "MainSetting", "ScanSide", out strGet);
                 m_ProjectSetting.ScanSide = (ScanSide)Enum.Parse(typeof(ScanSide), strGet);
 
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 4");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 4");
 
                 WCSetting.GetValue(strFile, "MainSetting", "ProjectName", out strGet);
                 m_ProjectSetting.ProjectName = strGet;
@@ -404,7 +404,7 @@ namespace WSBSystem
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 6");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 6");
                 WCSetting.GetValue(strFile, "MainSetting", "AsiaFullNameArray", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -414,17 +414,17 @@ namespace WSBSystem
                 {
                     XGlobalStorage.GetGlobalX().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LFML;
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 7");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 8");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8");
                 XGlobalStorage.GetGlobalX().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LFML;
             }
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 6a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 6a");
                 WCSetting.GetValue(strFile, "MainSetting", "AddressDisplayRule", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -434,17 +434,17 @@ namespace WSBSystem
                 {
                     XGlobalStorage.GetGlobalX().AddressDisplay.Rule = COUNTRY_IN_ADDRESS_DISPLAY.NA_SHOW_COUNTRY;
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 7a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7a");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 8a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8a");
                 XGlobalStorage.GetGlobalX().AddressDisplay.Rule = COUNTRY_IN_ADDRESS_DISPLAY.NA_SHOW_COUNTRY;
             }
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 6b");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 6b");
                 WCSetting.GetValue(strFile, "MainSetting", "AddressDisplayCountryKey", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -454,18 +454,18 @@ namespace WSBSystem
                 {
                     XGlobalStorage.GetGlobalX().AddressDisplay.CountryKey = XCountryCode.GetDefaultCountryCodeByUI(GetSystem().GetProduct().UILanguage);
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 7b");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7b");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 8b");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8b");
                 XGlobalStorage.GetGlobalX().AddressDisplay.CountryKey = XCountryCode.GetDefaultCountryCodeByUI(GetSystem().GetProduct().UILanguage);
             }
 
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 6c");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 6c");
                 WCSetting.GetValue(strFile, "MainSetting", "IsDisplayIndependZipCode", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -475,11 +475,11 @@ namespace WSBSystem
                 {
                     XGlobalStorage.GetGlobalX().IsDisplayIndependZipCode = false;
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 7c");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7c");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 8c");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8c");
                 XGlobalStorage.GetGlobalX().IsDisplayIndependZipCode = false;
             }
 
@@ -487,7 +487,7 @@ namespace WSBSystem
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 6D");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 6D");
                 WCSetting.GetValue(strFile, "MainSetting", "LayoutFontSize", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -497,11 +497,11 @@ namespace WSBSystem
                 {
                     GetProjectSetting().LayoutFontSize = 14;
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 7D");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7D");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 8D");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8D");
                 GetProjectSetting().LayoutFontSize = 14;
             }
 
@@ -510,7 +510,7 @@ namespace WSBSystem
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 6D");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 6D");
                 WCSetting.GetValue(strFile, "MainSetting", "CurrentAddressSearchKernel", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -520,11 +520,11 @@ namespace WSBSystem
                 {
                     GetProjectSetting().CurrentAddressSearchKernel = XGlobalStorage.AddressSearchKernel.COORDINATE_MAP;
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 7D");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7D");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 8D");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8D");
                 GetProjectSetting().CurrentAddressSearchKernel = XGlobalStorage.AddressSearchKernel.COORDINATE_MAP;
             }
 
@@ -532,7 +532,7 @@ namespace WSBSystem
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 9");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 9");
                 WCSetting.GetValue(strFile, "MainSetting", "unAsiaFullNameArray", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -540,60 +540,60 @@ namespace WSBSystem
                 }
                 else
                     XGlobalStorage.GetGlobalX().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FLML;
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 10");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 10");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 11");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 11");
                 XGlobalStorage.GetGlobalX().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FLML;
             }
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 12");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 12");
                 WCSetting.GetValue(strFile, "MainSetting", "ChineseOutputCharset", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
                     ChineseOutput = (WRECOG_CharSet)Enum.Parse(typeof(WRECOG_CharSet), strGet);
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 13");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 13");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 14");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 14");
                 ChineseOutput = WRECOG_CharSet.WCHAR_SET_UNDEFINE;
             }
 
             //FEATURE : For Generic Solution
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 12a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 12a");
                 WCSetting.GetValue(strFile, "MainSetting", "IndexMarkSign", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
                     GetProjectSetting().CurrentIndexMarkSign = (WSCard.IndexMarkSign)Enum.Parse(typeof(WSCard.IndexMarkSign), strGet);
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 13a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 13a");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 14a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 14a");
             }
             
             //FEATURE : For Generic Solution
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 12a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 12a");
                 WCSetting.GetValue(strFile, "MainSetting", "IndexFiledSettingType", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
                     GetProjectSetting().CurrentIndexFieldSettingType = (WSCard.IndexFiledSettingType)Enum.Parse(typeof(WSCard.IndexFiledSettingType), strGet);
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 13a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 13a");
             }
             catch (Exception)
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 14a");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 14a");
             }
             
 
@@ -601,7 +601,7 @@ namespace WSBSystem
 
             try
             {
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 15");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 15");
                 WCSetting.GetValue(strFile, "MainSetting", "IsFirstCaption", out strGet);
                 if (!String.IsNullOrEmpty(strGet))
                 {
@@ -614,20 +614,20 @@ namespace WSBSystem
                 {
                     IsFirstCaption = IsFirstCaption;
                 }
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 16");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 16");
             }
             catch (Exception)
             {
                 IsFirstCaption = true;
             }
-            WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 17");
+            WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 17");
 
             if (this.CreateDefaultFolder() == false)
             {
                 this.m_ProjectSetting = null;
                 this.m_WCP_FilePath = null;
-                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "CreateDefaultFolder FAIL");
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 18");
+                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "CreateDefaultFolder FAIL");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 18");
                 return WCProject.OpenProjErrorID.WCP_CREATED_FAILED;
             }
             else
@@ -635,7 +635,7 @@ namespace WSBSystem
 
                 try
                 {
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 19");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 19");
                     WCSetting.GetValue(strFile, "MainSetting", "IsUsingGoogleTranslate", out strGet);
                     if (!String.IsNullOrEmpty(strGet))
                     {
@@ -647,11 +647,11 @@ namespace WSBSystem
                             XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = true;
                         else XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = false;
                     }
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 20");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 20");
                 }
                 catch (Exception )
                 {
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 21");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 21");
                     if (GetSystem().GetProduct().UILanguage != 2052)
                         XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = true;
                     else XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = false;
@@ -659,7 +659,7 @@ namespace WSBSystem
 
                 try
                 {
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 22");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 22");
                     WCSetting.GetValue(strFile, "MainSetting", "IsUsingBaiduTranslate", out strGet);
                     if (!String.IsNullOrEmpty(strGet))
                     {
@@ -671,11 +671,11 @@ namespace WSBSystem
                             XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = true;
                         else XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = false;
                     }
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 23");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 23");
                 }
                 catch (Exception)
                 {
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 24");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 24");
                     if (GetSystem().GetProduct().UILanguage == 2052)
                         XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = true;
                     else XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = false;
@@ -690,11 +690,11 @@ namespace WSBSystem
                 }
                 catch (Exception)
                 {
-                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject 25");
+                    WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 25");
                 }
 
                 this.CopyTemplateFile();
-                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.INFO_DETAIL, "OpenProject Finish");
+                WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject Finish");
                 return WCProject.OpenProjErrorID.WCP_OPENED_SUCCESS;
             }
         }
@@ -706,7 +706,7 @@ namespace WSBSystem
           if (this.CreateDefaultFolder() == false)
           {
               m_WCP_FilePath = null;
-              WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "CreateDefaultFolder FAIL");
+              WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "CreateDefaultFolder FAIL");
               return WCProject.CreateProjErrorID.WCP_CREATED_FAILED;
           }
           else
@@ -735,7 +735,7 @@ namespace WSBSystem
               {
                   m_ProjectSetting = null;
                   m_WCP_FilePath = null;
-                  WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "NewProject" + e.Message);
+                  WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "NewProject" + e.Message);
                   return WCProject.CreateProjErrorID.WCP_WRITE_FAILED;
               }
 
@@ -834,12 +834,12 @@ namespace WSBSystem
             }
             catch (IOException e)
             {
-                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "CreateDefaultFolder IOException =" + e.ToString());
+                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "CreateDefaultFolder IOException =" + e.ToString());
                 return false;
             }
             catch (Exception e)
             {
-                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ENV_ERROR, "CreateDefaultFolder exception =" + e.ToString());
+                WSLog.WriteLog(m_EnviObj, "Global", LOG_LEVEL.ERROR, "CreateDefaultFolder exception =" + e.ToString());
                 return false;
             }
             return true;

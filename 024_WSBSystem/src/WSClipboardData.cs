@@ -43,7 +43,7 @@ namespace WSBSystem
             }
             catch (Exception err)
             {
-                WSSystem.GetSystem().WriteLog("WSClipboardFile", WSBUtility.LOG_LEVEL.LL_FATAL, err.Message);
+                WSSystem.GetSystem().WriteLog("WSClipboardFile", WSBUtility.LOG_LEVEL.ERROR, err.Message);
             }
         }
 

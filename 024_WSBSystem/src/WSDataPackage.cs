@@ -923,7 +923,7 @@ namespace WSBSystem
                 }
                 string szMessage = WSSystem.GetSystem().GetUIString("WSYSTEM.mlg", 11);
                 szMessage = String.Format(szMessage, m_SelectCards.Count.ToString());
-                WSSystem.GetSystem().WriteLog("WSDataPackage", LOG_LEVEL.LOG_INF, "SetSelectCards : " + szMessage);
+                WSSystem.GetSystem().WriteLog("WSDataPackage", LOG_LEVEL.INFO, "SetSelectCards : " + szMessage);
                 WSSystem.GetSystem().GetCommand().RunShowHintinStatusBar(szMessage);
                 UpdateSelectStatus();
                 return true;

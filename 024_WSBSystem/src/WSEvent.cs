@@ -593,15 +593,15 @@ namespace WSBSystem
 
         public void NotifyCardRecoged(object sender, WSCard rCard,ulong ulRegID, WSBScan.ScanSideLogo cardSide, bool bDirectScan)
         {
-            WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  start");
+            WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  start");
             if (ulRegID == 0) return;
-            WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  1");
+            WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  1");
             if (OnCardRecoged != null)
             {
-                WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  2");
+                WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  2");
                 if (rCard != null)
                 {
-                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  3");
+                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  3");
                     CardEventArgs e = new CardEventArgs();
                     e.rCardList = new List<WSCard>();
                     e.rCardList.Add(rCard);
@@ -609,16 +609,16 @@ namespace WSBSystem
                     e.CardSide = cardSide;
                     e.IsDirectScan = bDirectScan;
                     OnCardRecoged(sender, e);
-                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  4");
+                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  4");
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  3a");
+                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  3a");
                     CardEventArgs e = new CardEventArgs();
                     e.ulRecogID = ulRegID;
                     e.IsDirectScan = bDirectScan;
                     OnCardRecoged(sender, e);
-                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.LOG_INFO, "NotifyCardRecoged  4a");
+                    WSSystem.GetSystem().WriteLog("System", WSBUtility.LOG_LEVEL.INFO, "NotifyCardRecoged  4a");
                 }
             }
         }

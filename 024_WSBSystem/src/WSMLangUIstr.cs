@@ -42,7 +42,7 @@ namespace WSBSystem
             {
                 if (!mlgDll.SetMLGFile(strMsgFile))
                 {
-                    WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.LL_ERROR, "WSMLangUIstr.GetUIString.SetMLGFile = false");
+                    WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "WSMLangUIstr.GetUIString.SetMLGFile = false");
                     return "";
                 }
             }
@@ -52,7 +52,7 @@ namespace WSBSystem
             {
                 if (!mlgDll.SetActLang(dwLang))
                 {
-                    WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.LL_ERROR, "WSMLangUIstr.GetUIString.SetActLang = false");
+                    WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "WSMLangUIstr.GetUIString.SetActLang = false");
                     return "";
                 }
             }
@@ -60,7 +60,7 @@ namespace WSBSystem
 
             if (!mlgDll.GetString(nID, m_strBuild, m_strBuild.Capacity * 2))
             {
-                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.LL_ERROR, "WSMLangUIstr.GetUIString.GetString = false");
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "WSMLangUIstr.GetUIString.GetString = false");
                 return "";
             }
 

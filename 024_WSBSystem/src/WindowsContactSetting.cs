@@ -364,7 +364,7 @@ namespace WSBSystem
             }
             catch (System.Exception ex)
             {
-                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.REG_LEVEL_NORMAL, "GetbuyUrl failed: " + ex.Message);
+                WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "GetbuyUrl failed: " + ex.Message);
             }
             return buyUrl;
         }

@@ -35,7 +35,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             bool canCancel,
             ref string strMsg)
         {
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Start To SetContactByCard Start" );
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Start To SetContactByCard Start" );
             GoogleContactInterface.IGoogleContact volContact = new GoogleContactImpl.GoogleContact();
             if (!openedContacts.FindContact(strURI, ref volContact))
                 return RTN_SETCARD.RS_FAIL;
@@ -47,11 +47,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 return RTN_SETCARD.RS_FAIL;
             }
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "check Front img update time" );
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "check Front img update time" );
             if ( (DateTime.Compare( rCard.LastImgFrontModifytime, FrontTime ) > 0)
                 || (string.IsNullOrEmpty(rCard.Front_Pic)&&(FrontTime.Year>1900)) )
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Card's LastImgFrontModifytime > Setting Files's Time" );
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Card's LastImgFrontModifytime > Setting Files's Time" );
                 PicasaAlbum.AddPhotoFail rsFront = UpdateCardImage(rCard.Front_Pic_Google, true, vcEntry, ref FrontEtag, ref strMsg);
                 if (rsFront == PicasaAlbum.AddPhotoFail.APF_FULL)
                     return RTN_SETCARD.RS_IMAGEFULL;
@@ -59,30 +59,30 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     return RTN_SETCARD.RS_FAIL;
                 if ( rsFront == PicasaAlbum.AddPhotoFail.APF_GOOGLE_DRIVE_NOT_ENOUGH_SPACE )
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
                     return RTN_SETCARD.RS_FAIL;
                 }
                 if (rsFront == PicasaAlbum.AddPhotoFail.APF_CNTFAIL)
                     return RTN_SETCARD.RS_CNTFAIL;
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Upload Front Imgage" );
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Front Imgage" );
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Not to Upload" );
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Not to Upload" );
             }
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Prepare to check back Exist" );
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Prepare to check back Exist" );
             if (worker.CancellationPending && canCancel )
             {
                 worker.IsRealCancel = true;
                 return RTN_SETCARD.RS_FAIL;
             }
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "check back img update time" );
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "check back img update time" );
             if ( (DateTime.Compare( rCard.LastImgBackModifytime, BackTime ) > 0)
                 || (string.IsNullOrEmpty(rCard.Back_Pic) && (BackTime.Year > 1900)) )
             {
-                 WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Card's LastImgBackModifytime > Setting Files's Time" );
+                 WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Card's LastImgBackModifytime > Setting Files's Time" );
                  PicasaAlbum.AddPhotoFail rsBack = UpdateCardImage(rCard.Back_Pic_Google, false, vcEntry, ref BackEtag, ref strMsg);
                 if (rsBack == PicasaAlbum.AddPhotoFail.APF_FULL)
                     return RTN_SETCARD.RS_IMAGEFULL;
@@ -90,17 +90,17 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     return RTN_SETCARD.RS_FAIL;
                 if ( rsBack == PicasaAlbum.AddPhotoFail.APF_GOOGLE_DRIVE_NOT_ENOUGH_SPACE )
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE" );
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE" );
                     return RTN_SETCARD.RS_FAIL;
                 }
                 if (rsBack == PicasaAlbum.AddPhotoFail.APF_CNTFAIL)
                     return RTN_SETCARD.RS_CNTFAIL;
 
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Upload Back Imgage" );
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Back Imgage" );
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "Not to Upload" );
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Not to Upload" );
             }
 
             if (worker.CancellationPending && canCancel )
@@ -924,12 +924,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 ClearEmptyUserdefineHead(vcEntry);
     
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_DEBUG, "End To SetContactByCard Start" );
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "End To SetContactByCard Start" );
                 return RTN_SETCARD.RS_SUCCESS;
             }
             catch ( Exception e )
             {
-                 WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_ERROR, "SetContactByCard Exception"+e.Message );
+                 WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "SetContactByCard Exception"+e.Message );
                 return RTN_SETCARD.RS_FAIL;
             } 
         }

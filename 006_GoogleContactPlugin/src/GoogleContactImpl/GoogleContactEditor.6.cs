@@ -17,25 +17,25 @@ namespace GoogleContactPlugin.GoogleContactImpl
     {
         public RTN_SETCARD SetContactByCard(string strURI, ref WSCard rCard, ref Feed<Group> rGroup, ref ContactsRequest rContactRequset, ref List<GroupMembership> rAddGroup, ref string FrontEtag, ref string BackEtag, ref DateTime FrontTime, ref DateTime BackTime, ref XBackgroundWorkerEX worker, bool canCancel, ref string strMsg)
         {
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Start To SetContactByCard Start");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Start To SetContactByCard Start");
             GoogleContactInterface.IGoogleContact rContact = new GoogleContact();
             if (!openedContacts.FindContact(strURI, ref rContact))
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "FindContact failed, return RS_FAIL!!!");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "FindContact failed, return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
             ContactEntry rContactEntry = (ContactEntry)rContact.GetContactEntry();
             if (worker.CancellationPending)
             {
                 worker.IsRealCancel = true;
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Cancel, return RS_FAIL!!!");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Cancel, return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
             //Check Front img update time
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "check Front img update time");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "check Front img update time");
             if ((DateTime.Compare(rCard.LastImgFrontModifytime, FrontTime) > 0) || (string.IsNullOrEmpty(rCard.Front_Pic) && FrontTime.Year > 1900))
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Card's LastImgFrontModifytime > Setting Files's Time");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Card's LastImgFrontModifytime > Setting Files's Time");
                 PicasaAlbum.AddPhotoFail uploadResult = UpdateCardImage(rCard.Front_Pic_Google, true, rContactEntry, ref FrontEtag, ref strMsg);
                 foreach (ExtendedProperty ep in rContactEntry.ExtendedProperties)
                 {
@@ -53,32 +53,32 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     case PicasaAlbum.AddPhotoFail.APF_FAIL:
                         return MiriVio.RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_GOOGLE_DRIVE_NOT_ENOUGH_SPACE:
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_LOG, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
                         return MiriVio.RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_CNTFAIL:
                         return MiriVio.RTN_SETCARD.RS_CNTFAIL;
                     default:
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Upload Front Imgage");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Front Imgage");
                         break;
                 }
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Not to Upload");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Not to Upload");
             }
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Prepare to check back Exist");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Prepare to check back Exist");
             if (worker.CancellationPending && canCancel)
             {
                 worker.IsRealCancel = true;
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Cancel, return RS_FAIL!!!");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Cancel, return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
             //Check back img update time
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "check back img update time");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "check back img update time");
             if ((DateTime.Compare(rCard.LastImgBackModifytime, BackTime) > 0) || (string.IsNullOrEmpty(rCard.Back_Pic) && BackTime.Year > 1900))
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Card's LastImgBackModifytime > Setting Files's Time");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Card's LastImgBackModifytime > Setting Files's Time");
                 PicasaAlbum.AddPhotoFail uploadResult = UpdateCardImage(rCard.Back_Pic_Google, false, rContactEntry, ref BackEtag, ref strMsg);
                 foreach (ExtendedProperty ep in rContactEntry.ExtendedProperties)
                 {
@@ -96,24 +96,24 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     case PicasaAlbum.AddPhotoFail.APF_FAIL:
                         return MiriVio.RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_GOOGLE_DRIVE_NOT_ENOUGH_SPACE:
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_LOG, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
                         return MiriVio.RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_CNTFAIL:
                         return MiriVio.RTN_SETCARD.RS_CNTFAIL;
                     default:
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Upload Back Imgage");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Back Imgage");
                         break;
                 }
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Not to Upload");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Not to Upload");
             }
 
             if (worker.CancellationPending && canCancel)
             {
                 worker.IsRealCancel = true;
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "Cancel, return RS_FAIL!!!");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Cancel, return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
             try
@@ -854,12 +854,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
 
                 ClearEmptyUserdefineHead(rContactEntry);
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_DEBUG, "End To SetContactByCard Start");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "End To SetContactByCard Start");
                 return RTN_SETCARD.RS_SUCCESS;
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LL_ERROR, "SetContactByCard Exception : " + e.Message + ", return RS_FAIL!!!");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "SetContactByCard Exception : " + e.Message + ", return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
         }

@@ -50,19 +50,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 RequestSettings rs = GoogleLoginInfo.LoginInfo;
                 if (rs == null)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_ERROR, "UpdateLogo2 Exception: rs = null");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.ERROR, "UpdateLogo2 Exception: rs = null");
                     return false;
                 }
                 ContactsRequest cr = new ContactsRequest(rs);
                 if (cr == null)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_ERROR, "UpdateLogo2 Exception: cr = null");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.ERROR, "UpdateLogo2 Exception: cr = null");
                     return false;
                 }
                 FileStream ss = new FileStream(rCard.Logo,FileMode.Open,FileAccess.Read);
                 if (ss == null)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_ERROR, "UpdateLogo2 Exception: ss = null");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.ERROR, "UpdateLogo2 Exception: ss = null");
                     return false;
                 }
             
@@ -75,11 +75,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 try {
                     UpdateProfilePhoto(cr, new Uri(tempUri),ss, ref dtUpdateTime, rCard.Tag);
                     result = true;
-                     WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_DEBUG, "UpdateLogo2 success ");
+                     WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.DEBUG, "UpdateLogo2 success ");
                 }catch(Exception e)
                 {
                     result = false;
-                     WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_DEBUG, "UpdateProfilePhoto EXCEPT CARD=" + rCard.Tag + "ERR:" + e.Message);
+                     WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.DEBUG, "UpdateProfilePhoto EXCEPT CARD=" + rCard.Tag + "ERR:" + e.Message);
                     strExcept = e.Message;
                 }
                 if (result)
@@ -88,7 +88,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_ERROR, "UpdateLogo2 Exception"+ strExcept);
+                    WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.ERROR, "UpdateLogo2 Exception"+ strExcept);
                     return false;
                 }
             }
@@ -103,19 +103,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             RequestSettings rs = GoogleLoginInfo.LoginInfo;
                             if (rs == null)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_ERROR, "UpdateLogo Exceptionrs == null");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "UpdateLogo Exceptionrs == null");
                                 return false;
                             }
                             ContactsRequest cr = new ContactsRequest(rs);
                             if (cr == null)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_ERROR, "UpdateLogo Exceptioncr == null");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "UpdateLogo Exceptioncr == null");
                                 return false;
                             }
 
                             if (contactEntry.PhotoUri == null)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_ERROR, "UpdateLogo ExceptioncontactEntry.PhotoUri == null");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "UpdateLogo ExceptioncontactEntry.PhotoUri == null");
                                 return false;
                             }
                             try
@@ -128,7 +128,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             }
                             catch (Exception e)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_ERROR, "UpdateLogo Exception" + e.Message.ToString());
+                                WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.ERROR, "UpdateLogo Exception" + e.Message.ToString());
                                 return false;
                             }
 
@@ -138,7 +138,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         catch (Exception ex)
                         {
-                            WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.LOG_ERROR, "UpdateLogo Exception" + ex.Message);
+                            WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.ERROR, "UpdateLogo Exception" + ex.Message);
                             return true;
                         }
                     }

@@ -20,7 +20,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         {
             GetContactRtn gcr = GetContactRtn.GCR_SUCCESS;
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Start To GetContactByCard Start");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Start To GetContactByCard Start");
             GoogleContactPlugin.GoogleContactInterface.IGoogleContact _openedContact = new GoogleContactImpl.GoogleContact();
 
             if (!openedContacts.FindContact(strURI, ref _openedContact))
@@ -764,7 +764,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 catch (Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_WARN, "GetContactByCard Exception" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "GetContactByCard Exception" + ex.Message);
                 }
             }
 
@@ -789,7 +789,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                     catch (Exception ex)
                     {
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_WARN, "RemoveContact" + ex.Message);
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "RemoveContact" + ex.Message);
                     }
                 }
 
@@ -806,7 +806,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                     catch (Exception ex)
                     {
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_WARN, "GetContactByCard Exception" + ex.Message);
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "GetContactByCard Exception" + ex.Message);
                     }
                 }
             }
@@ -826,16 +826,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
             string FrontPhoto = "";
             string ChkFrontEtag = null;
             string FrontFile = null;
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Prepare to check front Pic");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Prepare to check front Pic");
             if (GetAlbumIDPhotoID(true, GD_Contact, ref FrontAlbum, ref FrontPhoto) && !string.IsNullOrEmpty(FrontAlbum) && !string.IsNullOrEmpty(FrontPhoto))
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Contact have front Pic");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Contact have front Pic");
                 if (GetPhotoEtag(ref ChkFrontEtag, FrontAlbum, FrontPhoto) && !string.IsNullOrEmpty(ChkFrontEtag))
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Get the front Etag");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Get the front Etag");
                     if (string.Compare(ChkFrontEtag, FrontEtag) == 0)
                     {
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Same Etag - skip it");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Same Etag - skip it");
                     }
                     else
                     {
@@ -845,9 +845,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             case GetPhotoRtn.GPR_NOTEXIST:
                             case GetPhotoRtn.GPR_SUCCESS:
                             case GetPhotoRtn.GRP_FAIL:
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Download front img");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Download front img");
                                 rCard.UpdateImage(FrontFile, WSCard.CardImageType.CIT_FRONT);
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "rCard Save the img");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "rCard Save the img");
                                 FrontEtag = ChkFrontEtag;
                                 FrontTime = DateTime.Now;
                                 rCard.LastImgFrontModifytime = DateTime.Now;
@@ -861,16 +861,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Not Get Etag");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Not Get Etag");
                     GetPhotoRtn gprFront = GetCardImageByID(true, FrontAlbum, FrontPhoto, ref FrontFile);
                     switch (gprFront)
                     {
                         case GetPhotoRtn.GPR_NOTEXIST:
                         case GetPhotoRtn.GPR_SUCCESS:
                         case GetPhotoRtn.GRP_FAIL:
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Download front img");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Download front img");
                             rCard.UpdateImage(FrontFile, WSCard.CardImageType.CIT_FRONT);
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "rCard Save the img");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "rCard Save the img");
                             FrontEtag = ChkFrontEtag;
                             FrontTime = DateTime.Now;
                             rCard.LastImgFrontModifytime = DateTime.Now;
@@ -899,18 +899,18 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         if (hRtnDriveRestApi.Success)
                         {
                             rCard.UpdateImage(FrontFile, WSCard.CardImageType.CIT_FRONT);
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "rCard Save the img");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "rCard Save the img");
                             FrontEtag = ChkFrontEtag;
                             FrontTime = DateTime.Now;
                             rCard.LastImgFrontModifytime = DateTime.Now;
                         }
                         else
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "DownloadFile CardImageType.CIT_FRONT　google drive fail");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "DownloadFile CardImageType.CIT_FRONT　google drive fail");
                     }
                 }
                 catch (Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_ERROR, "DownloadFile CIT_FRONT google drive fail 8354: " + ex.Message);
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "DownloadFile CIT_FRONT google drive fail 8354: " + ex.Message);
                 }
             }
 
@@ -922,16 +922,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
             string ChkBackEtag = null;
             string BackFile = null;
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Prepare to check Back Pic");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Prepare to check Back Pic");
             if (GetAlbumIDPhotoID(false, GD_Contact, ref BackAlbumID, ref BackPhotoID) && !string.IsNullOrEmpty(BackAlbumID) && !string.IsNullOrEmpty(BackPhotoID))
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Contact have Back Pic");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Contact have Back Pic");
                 if (GetPhotoEtag(ref ChkBackEtag, BackAlbumID, BackPhotoID) && !string.IsNullOrEmpty(ChkBackEtag))
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Get the Back Etag");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Get the Back Etag");
                     if (string.Compare(ChkBackEtag, BackEtag) == 0)
                     {
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Same Etag - skip it");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Same Etag - skip it");
                     }
                     else
                     {
@@ -941,9 +941,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             case GetPhotoRtn.GPR_NOTEXIST:
                             case GetPhotoRtn.GPR_SUCCESS:
                             case GetPhotoRtn.GRP_FAIL:
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Download back img");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Download back img");
                                 rCard.UpdateImage(BackFile, WSCard.CardImageType.CIT_BACK);
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "rCard Save the img");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "rCard Save the img");
                                 BackEtag = ChkBackEtag;
                                 BackTime = DateTime.Now;
                                 rCard.LastImgBackModifytime = DateTime.Now;
@@ -963,9 +963,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         case GetPhotoRtn.GPR_NOTEXIST:
                         case GetPhotoRtn.GPR_SUCCESS:
                         case GetPhotoRtn.GRP_FAIL:
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "Download back img");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Download back img");
                             rCard.UpdateImage(BackFile, WSCard.CardImageType.CIT_BACK);
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "rCard Save the img");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "rCard Save the img");
                             BackEtag = ChkBackEtag;
                             BackTime = DateTime.Now;
                             rCard.LastImgBackModifytime = DateTime.Now;
@@ -994,18 +994,18 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         if (hRtnDriveRestApi.Success)
                         {
                             rCard.UpdateImage(BackFile, WSCard.CardImageType.CIT_BACK);
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "rCard Save the img");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "rCard Save the img");
                             BackEtag = ChkBackEtag;
                             BackTime = DateTime.Now;
                             rCard.LastImgBackModifytime = DateTime.Now;
                         }
                         else
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "DownloadFile CardImageType.CIT_BACK google drive fail");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "DownloadFile CardImageType.CIT_BACK google drive fail");
                     }
                 }
                 catch (Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_ERROR, "DownloadFile CardImageType.CIT_BACK google drive fail" + ex);
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "DownloadFile CardImageType.CIT_BACK google drive fail" + ex);
                 }
             }
 
@@ -1023,7 +1023,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 catch (Exception ex)
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_WARN, "UpdateImage_Logo Exception" + ex.Message);
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "UpdateImage_Logo Exception" + ex.Message);
                     return GetContactRtn.GCR_NETFAIL;
                 }
             }

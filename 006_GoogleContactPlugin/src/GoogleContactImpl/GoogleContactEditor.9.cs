@@ -16,14 +16,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
     {
         public RTN_SETCARD SetContactLink(string strURI, ref bool bModify)
         {
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "SetContactLink()...");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "SetContactLink()...");
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "strURI : " + strURI);
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "strURI : " + strURI);
 
             IGoogleContact wGooglePluginContact = new GoogleContact();
             if (!openedContacts.FindContact(strURI, ref wGooglePluginContact))
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "FindContact failed, return RS_FAIL!!!");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "FindContact failed, return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
 
@@ -67,7 +67,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             contactEntry.Websites.RemoveAt(i);
                             contactEntry.Websites.Add(oldWebFront);
 
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "wbFront : " + oldWebFront);
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "wbFront : " + oldWebFront);
 
                             bModify = true;
                             break;
@@ -106,7 +106,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             contactEntry.Websites.RemoveAt(i);
                             contactEntry.Websites.Add(oldWebBack);
 
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "wbBack : " + oldWebBack);
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "wbBack : " + oldWebBack);
 
                             bModify = true;
                             break;
@@ -116,7 +116,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             }
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.LOG_INFO, "SetContactLink() return RS_SUCCESS...done");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "SetContactLink() return RS_SUCCESS...done");
 
             return RTN_SETCARD.RS_SUCCESS;
 

@@ -225,7 +225,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LOG_ERROR, "ClearEmptyUserdefineHead exception" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.ERROR, "ClearEmptyUserdefineHead exception" + e.Message);
             }
         }
 
@@ -273,7 +273,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LOG_ERROR, "SetUserDefineField exception" + e.Message);
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.ERROR, "SetUserDefineField exception" + e.Message);
                 return false;
             }
         }

@@ -303,14 +303,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 strURI = tempUrl;
                 this.contactEditor.AddEditingContact(tmpContact);
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "googleContactImpl CreateContact true");
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "googleContactImpl CreateContact true");
                 return true;
             }
             else
             {
                 strURI = "";
                 this.lastErrorCode = 12UL;
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "googleContactImpl CreateContact false");
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "googleContactImpl CreateContact false");
                 return false;
             }
         }
@@ -537,7 +537,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             try
             {
                 eTag = contactEditor.GetEtag(strURI, ref dtUpdateTime);
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "ETag : " + eTag);
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "ETag : " + eTag);
             }
             catch (Exception e)
             {
@@ -732,7 +732,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "googleContactImpl SetContactByCard Exception " + e.ToString());
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "googleContactImpl SetContactByCard Exception " + e.ToString());
                 WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "SetContactByCard() return RS_FAIL...done");
                 return RTN_SETCARD.RS_FAIL;
             }
@@ -878,7 +878,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// <returns>true if the contact is created successfully</returns>
         public bool CreateContact(out string strURI)
         {
-            WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "CreateContact()...");
+            WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "CreateContact()...");
             string tempUrl = "";
             IGoogleContact tmpContact = new GoogleContact();
             bool result = this.contactCreator.CreateContact(ref tempUrl, ref tmpContact);
@@ -887,15 +887,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 strURI = tempUrl;
                 this.contactEditor.AddEditingContact(tmpContact);
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "strURI : " + strURI);
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "CreateContact() return true...done");
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "strURI : " + strURI);
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "CreateContact() return true...done");
                 return true;
             }
             else
             {
                 strURI = "";
                 this.lastErrorCode = 12UL;
-                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.SEVERE, "CreateContact() return false...done");
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "CreateContact() return false...done");
                 return false;
             }
         }

@@ -81,7 +81,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             if (defaultUpdateToken && UpdateToken()) return true;
             if (!showUi)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_ERROR, "showUi is false, not getting token.");
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.ERROR, "showUi is false, not getting token.");
                 return false;
             }
 
@@ -106,13 +106,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 mStrMailAddress = GetEmailAddress(access_token);
                 if (string.IsNullOrEmpty(mStrMailAddress))
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_WARNING, "mStrMailAddress = null");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "mStrMailAddress = null");
                     return false;
                 }
                 int pos = mStrMailAddress.IndexOf('@');
                 if (pos == (-1))
                 {
-                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_WARNING, "mStrMailAddress index = -1");
+                    WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "mStrMailAddress index = -1");
                     return false;
                 }
                 string id = mStrMailAddress.Substring(0, pos);
@@ -163,14 +163,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         WSSystem.GetSystem().GetSyncSetting().GoogleSetting.AccessToken = access_token;
                         WSSystem.GetSystem().GetSyncSetting().GoogleSetting.SaveToFile();
-                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_ALL, "RefreshToken() success.");
+                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.TRACE, "RefreshToken() success.");
                         return true;
                     }
                 }
             }
             catch(Exception e)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_ERROR, $"RefreshToken() error: {e?.ToString()}");
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.ERROR, $"RefreshToken() error: {e?.ToString()}");
             }
 
             return false;
@@ -202,13 +202,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             mStrMailAddress = GetEmailAddress(googleSetting.AccessToken);
                             if (string.IsNullOrEmpty(mStrMailAddress))
                             {
-                                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_WARNING, "mStrMailAddress = null");
+                                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "mStrMailAddress = null");
                                 return false;
                             }
                             int pos = mStrMailAddress.IndexOf('@');
                             if (pos == -1)
                             {
-                                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_WARNING, "mStrMailAddress index = -1");
+                                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "mStrMailAddress index = -1");
                                 return false;
                             }
                             string strId = mStrMailAddress.Substring(0, pos);
@@ -222,14 +222,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             mLoginInfo = new RequestSettings(productName, googleSetting.AccessToken);
                         }
 
-                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_ALL, "UpdateToken() success.");
+                        WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.TRACE, "UpdateToken() success.");
                         return true;
                     }
                 }
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_WARNING, "UpdateToken Exception " + e.Message);
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "UpdateToken Exception " + e.Message);
             }
 
             return false;
@@ -259,7 +259,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch(Exception e)
             {
-                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WS_LL_ERROR, "GetEmailAddress() exception: " + e.Message);
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.ERROR, "GetEmailAddress() exception: " + e.Message);
             }
 
             return null;

@@ -518,9 +518,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
 
                 PicasaRequest pcasaRequest = new PicasaRequest(GoogleLoginInfo.LoginInfo);
-                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "GetorAddAlbum 1");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "GetorAddAlbum 1");
                 Feed<Album> Albums = pcasaRequest.GetAlbums();
-                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "GetorAddAlbum 2");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "GetorAddAlbum 2");
 
                 string strAlbum = null;
                 String syncGoogleDrive = "";
@@ -533,13 +533,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         if (Entry.Title.CompareTo("WorldCard") == 0)
                         {
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "album.NumPhotos : " + Entry.NumPhotos);
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "album.NumPhotosRemaining : " + Entry.NumPhotosRemaining);
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "album.NumPhotos : " + Entry.NumPhotos);
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "album.NumPhotosRemaining : " + Entry.NumPhotosRemaining);
 
                             if (Entry.NumPhotos < 2000)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "Find album.NumPhotos : " + Entry.NumPhotos);
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "Find album.NumPhotosRemaining : " + Entry.NumPhotosRemaining);
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "Find album.NumPhotos : " + Entry.NumPhotos);
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "Find album.NumPhotosRemaining : " + Entry.NumPhotosRemaining);
                                 strAlbum = Entry.Id;
                                 break;
                             }
@@ -551,21 +551,21 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         WSSystem.GetSystem().GetCurrProject().SetSettingValue("Sync.setting", MiriVio.APPID.GOOGLE.ToString(), "IsGoogleSync2drive", "true");
                         return 1;
                     }
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "GetorAddAlbum 3_2");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "GetorAddAlbum 3_2");
                     rfAlbumID = strAlbum;
                     return 0;
                 }
                 else
                 {
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_ERROR, "GetorAddAlbum Fail Unknow 790");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.ERROR, "GetorAddAlbum Fail Unknow 790");
                     return 1;
                 }
             }
             catch (Exception e)
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_EXCEPTION, "GetorAddAlbum Exception " + e.Message);
+                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.ERROR, "GetorAddAlbum Exception " + e.Message);
             }
-            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_ERROR, "GetorAddAlbum Fail Unknow 801");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.ERROR, "GetorAddAlbum Fail Unknow 801");
             return 1;
         }
 
@@ -574,10 +574,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
             if (m_strUserAccount == null)
                 return AddPhotoFail.APF_FAIL;
 
-            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "Into AddPhoto");
+            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "Into AddPhoto");
             string strAlbum = null;
             ulong nRtn = GetorAddAlbum(m_strAlbumName, ref strAlbum);
-            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto nRtn = " + nRtn);
+            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto nRtn = " + nRtn);
             if (nRtn == 0)
             {
                 PicasaEntry entry = null;
@@ -605,14 +605,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                         fileStream.Close();
 
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto  pcasaRequest.Insert Success");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto  pcasaRequest.Insert Success");
                     }
                     catch (Exception ex)
                     {
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto  pcasaRequest.Insert fail");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto  pcasaRequest.Insert fail");
                         if (GoogleLoginInfo.UpdateToken())
                         {
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto  pcasaRequest.Insert retry");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto  pcasaRequest.Insert retry");
                             //Retry
                             int retrycnt = 0;
                             bool bRetryrtn = false;
@@ -627,13 +627,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                                     Photo photo = pcasaRequest.Insert(feedUri, picatureEntry);
                                     entry = photo.PicasaEntry;
-                                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto  pcasaRequest.Insert retry Success");
+                                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto  pcasaRequest.Insert retry Success");
                                     bRetryrtn = true;
                                     break;
                                 }
                                 catch (Exception e)
                                 {
-                                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto  pcasaRequest.Insert retry(" + retrycnt + ") fail Exception: " + e.Message);
+                                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto  pcasaRequest.Insert retry(" + retrycnt + ") fail Exception: " + e.Message);
                                 }
                                 retrycnt++;
                             }
@@ -643,12 +643,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             }
                             catch (Exception e)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto fileStream fail =  " + e.Message);
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto fileStream fail =  " + e.Message);
                             }
                             if (!bRetryrtn)
                             {
                                 strMsg = ex.Message;
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto retry fail ");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto retry fail ");
                                 return AddPhotoFail.APF_CNTFAIL;
                             }
                         }
@@ -660,10 +660,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             }
                             catch (Exception e)
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto fileStream fail =  " + e.Message);
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto fileStream fail =  " + e.Message);
                             }
                             strMsg = ex.Message;
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto Exception =  " + ex.Message);
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto Exception =  " + ex.Message);
                             return AddPhotoFail.APF_CNTFAIL;
                         }
 
@@ -680,10 +680,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             
                             if (!String.IsNullOrEmpty(strPhotoUrl))
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "AddPhoto  APF_SUCCESS");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "AddPhoto  APF_SUCCESS");
                                 return AddPhotoFail.APF_SUCCESS;
                             }
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "AddPhoto strPhotoUrl is empty or null");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "AddPhoto strPhotoUrl is empty or null");
                         }
                         else
                         {
@@ -692,21 +692,21 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             if (!String.IsNullOrEmpty(strPhotoUrl))
                             {
-                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "AddPhoto  APF_SUCCESS");
+                                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "AddPhoto  APF_SUCCESS");
                                 return AddPhotoFail.APF_SUCCESS;
                             }
-                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "AddPhoto strPhotoUrl is empty or null");
+                            WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "AddPhoto strPhotoUrl is empty or null");
                         }
-                        WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_TRACE, "AddPhoto Unknow APF_CNTFAIL");
+                        WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "AddPhoto Unknow APF_CNTFAIL");
                         return AddPhotoFail.APF_CNTFAIL;
                     }
-                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_INFO, "AddPhoto  APF_CNTFAIL  entry = null");
+                    WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "AddPhoto  APF_CNTFAIL  entry = null");
                     return AddPhotoFail.APF_CNTFAIL;
                 }
             }
             else
             {
-                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.LEVEL_EXCEPTION, "GetorAddAlbum nRtn !=0  ");
+                WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.ERROR, "GetorAddAlbum nRtn !=0  ");
                 return AddPhotoFail.APF_CNTFAIL;
             }
             return AddPhotoFail.APF_FAIL;

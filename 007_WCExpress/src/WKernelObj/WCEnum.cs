@@ -167,18 +167,6 @@ namespace WKernelObj
         SGMC_USERCUSTOM = 16, 
         SGMC_IMGFILE = 7
     }
-
-    public enum UI_TREEMODE
-    {
-        UTM_MLayerSCate = 1,
-        UTM_SLayerMCate
-    }
-    public enum ValidateUsefor
-    {
-        VUFSUCCESS = 1,
-        VUFNAMEEMPTY,
-        VUFKEYEMPTY
-    }
 }
 
 namespace WCExpress

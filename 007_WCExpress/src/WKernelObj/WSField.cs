@@ -92,7 +92,7 @@ namespace WKernelObj
                 {
                     m_strValue = otherField.m_strValue;
                     if(otherField.m_rBinField!=null)
-                        m_rBinField = WMUtility.WUtility.Clone<WSBinField>(otherField.m_rBinField); 
+                        m_rBinField = WSBUtility.WSUtility.Clone<WSBinField>(otherField.m_rBinField); 
                 }
             }
         }
@@ -708,7 +708,7 @@ namespace WKernelObj
                 default:
                     if (String.IsNullOrEmpty(m_strValue))
                         return true;
-                    if (bIncSpace && WMUtility.WUtility.IsStringNullOrEmpty(m_strValue))
+                    if (bIncSpace && WSBUtility.WSUtility.IsStringNullOrEmpty(m_strValue))
                         return true;
                     return false;
             }

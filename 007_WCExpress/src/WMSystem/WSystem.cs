@@ -289,7 +289,7 @@ namespace WMSystem
             {
                 string serialNum = "YOUR_KERNEL_SERIAL_NUMBER";
                 
-                WKernel.ER_SS EResult1 = m_WKernel.SetSerialNumber(WMUtility.WUtility.UniStrToAnsiChar(serialNum));
+                WKernel.ER_SS EResult1 = m_WKernel.SetSerialNumber(WSBUtility.WSUtility.UniStrToAnsiChar(serialNum));
                 switch (EResult1)
                 {
                     case WKernel.ER_SS.ER_SUCCESS:

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 using System.Security.Cryptography;
-using WMUtility;
+using WSBUtility;
 
 namespace WSBGlobal
 {
@@ -67,7 +67,7 @@ namespace WSBGlobal
                         strFileName = Path.GetFileNameWithoutExtension(file_Iterator);
 
                         //不管串法都先轉成範例中原本的樣子
-                        strFileName = decrypt(WUtility.HexToByte(strFileName));
+                        strFileName = decrypt(WSUtility.HexToByte(strFileName));
 
                         if (strFileName.Length < 10) break;
 

@@ -105,7 +105,7 @@ namespace WSAListView
         /// </summary>
         public ArabicTip(WSCard aCard)
         {
-            GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG, "ArabicTip(WSCard)...");
+            GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "ArabicTip(WSCard)...");
             FlowDirection = FlowDirection.LeftToRight;
 
             //one speacial label: Name
@@ -117,18 +117,18 @@ namespace WSAListView
 
             if (aCard != null)
             {
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Name...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Name...");
                 //Name
                 string strName = GetSystem().GetDisplayCard().CateName(WCFieldCateID.eName).ToString() + ":";
                 // The caption comes from the display card's name category, with the colon appended
                 // above instead of in the row code.
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, strName);
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, strName);
                 // Only the first name entry is shown, and indexing it requires the name collection
                 // to have at least one slot. The row is skipped when that entry is null or its
                 // name is empty.
                 if (aCard.Name[0] != null && (!string.IsNullOrEmpty(aCard.Name[0].Name)))
                 {
-                    GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "1...");
+                    GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "1...");
                     StackPanel itemStackPanel = new StackPanel();
                     itemStackPanel.Orientation = Orientation.Horizontal;
                     itemStackPanel.FlowDirection = FlowDirection.RightToLeft;
@@ -146,60 +146,60 @@ namespace WSAListView
                     itemStackPanel.Children.Add(oneLabel);
 
                     stackPanel.Children.Add(itemStackPanel);
-                    GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "2...");
+                    GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "2...");
                 }
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Name...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Name...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Company1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Company1...");
                 // Each call below hands the card's field, possibly null, to Normal, which decides
                 // whether a row appears.
                 Normal(aCard.GetField(WCFieldID.eCompany1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Company1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Company1...done");
 
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_TEL1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_TEL1...");
                 Normal(aCard.GetField(WCFieldID.eOffice_TEL1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_TEL1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_TEL1...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_Email1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Email1...");
                 Normal(aCard.GetField(WCFieldID.eOffice_Email1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_Email1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Email1...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Department1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Department1...");
                 Normal(aCard.GetField(WCFieldID.eDepartment1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Department1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Department1...done");
 
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Position1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Position1...");
                 Normal(aCard.GetField(WCFieldID.ePosition1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Position1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Position1...done");
 
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_Address1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Address1...");
                 Normal(aCard.GetField(WCFieldID.eOffice_Address1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_Address1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Address1...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_FAX1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_FAX1...");
                 Normal(aCard.GetField(WCFieldID.eOffice_FAX1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_FAX1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_FAX1...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Mobile1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mobile1...");
                 Normal(aCard.GetField(WCFieldID.eMobile1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Mobile1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mobile1...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_Web1...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Web1...");
                 Normal(aCard.GetField(WCFieldID.eOffice_Web1), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Office_Web1...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Web1...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Mdy_Time...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mdy_Time...");
                 Normal(aCard.GetField(WCFieldID.eMdy_Time), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Mdy_Time...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mdy_Time...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Crt_Time...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Crt_Time...");
                 Normal(aCard.GetField(WCFieldID.eCrt_Time), stackPanel);
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "Crt_Time...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Crt_Time...done");
 
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG_CARD, "UserCustom...");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "UserCustom...");
                 {
                     if (!string.IsNullOrEmpty(aCard.UserCustom.ToText())) 
                     {
@@ -229,10 +229,10 @@ namespace WSAListView
                         }
                     }
                 }
-                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG, "UserCustom...done");
+                GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "UserCustom...done");
             }
 
-            GetSystem().WriteLog("ArabicTip", LOG_LEVEL.LOG_DEBUG, "ArabicTip(WSCard)...done"); 
+            GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "ArabicTip(WSCard)...done"); 
         }
     }
 }

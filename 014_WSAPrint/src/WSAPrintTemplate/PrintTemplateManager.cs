@@ -1376,7 +1376,7 @@ namespace WSAPrintTemplate
                 }
                 catch (Exception ex)
                 {
-                    WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "ReadXMLFile with Path" + strFilePath + "\r\n" + ex.Message, ex);
+                    WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "ReadXMLFile with Path" + strFilePath + "\r\n" + ex.Message, ex);
                     return null;
                 }
 
@@ -1470,7 +1470,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "WriteXMLFile WriteFileFail With Path" + strFilePath + "\r\n" + ex.Message, ex);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "WriteXMLFile WriteFileFail With Path" + strFilePath + "\r\n" + ex.Message, ex);
                 return 3;
             }
             return 0;
@@ -1818,7 +1818,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "GetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "GetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey);
                 strValue = "";
             }
 
@@ -1832,7 +1832,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "GetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "GetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey);
                 strValue = "";
             }
         }
@@ -1844,7 +1844,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "SetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey + "value=" + strValue);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "SetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey + "value=" + strValue);
                
             }
         }
@@ -1856,7 +1856,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "SetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey + "value=" + strValue);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "SetSettingValue fail file=" + stFileName + "sec=" + strSection + "Key=" + strKey + "value=" + strValue);
 
             }
         }
@@ -2063,7 +2063,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "caonot load setting file  " + m_strAbsUserSettingPath + "\r\n" + ex.Message, ex);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "caonot load setting file  " + m_strAbsUserSettingPath + "\r\n" + ex.Message, ex);
                 return null;
             }
 
@@ -2085,7 +2085,7 @@ namespace WSAPrintTemplate
             }
             catch (Exception ex)
             {
-                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.LOG_EXCEPTION, "caonot load setting  RecentleyTemplate\r\n" + ex.Message, ex);
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "caonot load setting  RecentleyTemplate\r\n" + ex.Message, ex);
                 return null;
             }
             return pRTQueue;

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using BindingObject = GlobalObj.BindingObject;
 using Global = GlobalObj.Global;
-using WMUtility;
+using WSBUtility;
 using WMToolTip;
 using WMScan;
 

@@ -1,7 +1,6 @@
 using System.Windows.Threading;
 using System;
 using WMSystem;
-using WMUtility;
 
 namespace WCExpress.WCEdit
 {

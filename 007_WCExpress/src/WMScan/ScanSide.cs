@@ -1,4 +1,0 @@
-namespace WMScan
-{
-    public enum ScanSide { SS_SINGLE = 1, SS_DOUBLE = 2 };
-}
