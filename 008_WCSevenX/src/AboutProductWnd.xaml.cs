@@ -34,7 +34,7 @@ namespace WCSevenX
             {
                 switch (GetSystem().GetProduct().ProductType)
                 {
-                    case ProductType.ePD_WCL:
+                    case ProductType.PT_WCLINK:
                         System.Uri uriSource = null;
                         if ((int)GetSystem().GetProduct().UILanguage == 1028
                             || (int)GetSystem().GetProduct().UILanguage == 2052)
@@ -49,7 +49,7 @@ namespace WCSevenX
                         if (uriSource != null) PicAbout.Source = BitmapFrame.Create(uriSource);
                         break;
 
-                    case ProductType.ePD_WCR:
+                    case ProductType.PT_WCRETAIL:
                         System.Uri uriSource2 = null;
                         if ((int)GetSystem().GetProduct().UILanguage == 1028
                             || (int)GetSystem().GetProduct().UILanguage == 2052)
@@ -63,7 +63,7 @@ namespace WCSevenX
 
                         if (uriSource2 != null) PicAbout.Source = BitmapFrame.Create(uriSource2);
                         break;
-                    case ProductType.ePD_WC360:
+                    case ProductType.PT_WCCLOUD:
                         break;
                     default:
                         break;

@@ -9,7 +9,6 @@ using WSBSystem;
 using MiriVio;
 using System.ComponentModel;
 using WCSQLDB;
-using WCSQLDB.DBLayer;
 
 
 namespace WCSevenX
@@ -134,7 +133,7 @@ namespace WCSevenX
             {
                 if (aCard != null)
                     m_lsCard.Add(aCard);
-                if (state == SQLCommandState.CS_FINISH && bUpdate == true)
+                if (state == SQLCommandState.SQLSTATE_COMMIT && bUpdate == true)
                 {
                     if (OnQuery != null)
                     {

@@ -419,7 +419,7 @@ namespace WCSevenX
         
         /// <summary>
         /// Tracks WebHelp, then opens a PDF manual chosen first by product type and then by UI
-        /// language. For ORG_PROD, each listed language has its own file and any other language
+        /// language. For PT_WCRETAIL, each listed language has its own file and any other language
         /// gets the English one; PTB and PTG share one file.
         /// </summary>
         void OnManual(object sender, EventArgs e)
@@ -427,7 +427,7 @@ namespace WCSevenX
             GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.WebHelp);
             switch (WSProduct.GetProductType())
             {
-                case ProductType.ORG_PROD:
+                case ProductType.PT_WCRETAIL:
                     if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHS)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_CHS.pdf");
@@ -483,12 +483,12 @@ namespace WCSevenX
                     }
                     break;
 
-                case ProductType.ORG_PRO:
+                case ProductType.PT_WCCLOUD:
                     break;
 
-                // LINK_PROD and any product type not listed share this branch. Only CHS, CHT, KOR
+                // PT_WCLINK and any product type not listed share this branch. Only CHS, CHT, KOR
                 // and JPN have their own manuals here; every other language gets the English file.
-                case ProductType.LINK_PROD:
+                case ProductType.PT_WCLINK:
                 default:
                     if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHS)
                     {
@@ -566,9 +566,9 @@ namespace WCSevenX
             string sEmail = null;
             try
             {
-                // If the WCF_CONF path is empty or the file does not exist, sSN and sEmail stay
+                // If the WCPF_ACTIVE_FILE path is empty or the file does not exist, sSN and sEmail stay
                 // null and the plain page is opened.
-                string path = GetSystem().GetProduct().GetPath(ProductFolderID.WCF_CONF);
+                string path = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE);
                 if (!string.IsNullOrEmpty(path) && File.Exists(path))
                 {
                     // A 1024-character buffer is passed with its capacity, and the text it

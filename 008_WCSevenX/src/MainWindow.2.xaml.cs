@@ -202,21 +202,21 @@ namespace WCSevenX
             {
                 switch (GetSystem().GetProduct().ProductType)
                 {
-                    case ProductType.Office:
+                    case ProductType.PT_WCLINK:
                         {
                             Uri more_sources = new Uri("pack://application:,,,/Images/bg_top-2.png", UriKind.Absolute);
                             if (more_sources != null)
                                 tbLogo.Source = BitmapFrame.Create(more_sources);
                         }
                         break;
-                    case ProductType.Home:
+                    case ProductType.PT_WCRETAIL:
                         {
                             Uri more_sources = new Uri("pack://application:,,,/Images/bg_top-3.png", UriKind.Absolute);
                             if (more_sources != null)
                                 tbLogo.Source = BitmapFrame.Create(more_sources);
                         }
                         break;
-                    case ProductType.Viewer:
+                    case ProductType.PT_WCCLOUD:
                     {
                     }
                     break;
@@ -336,10 +336,10 @@ namespace WCSevenX
                     if (m_PenPowerUpdate != null)
                     {
                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 13");
-                        String sUpdateXMLPath = GetSystem().GetProduct().GetPath(ProductFolderID.UpdateXMLFolder);
+                        String sUpdateXMLPath = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_MAIN);
                         if (sUpdateXMLPath != null)
                         {
-                            String strConfig = GetSystem().GetProduct().GetPath(ProductFolderID.ConfigFolder);
+                            String strConfig = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_UPDATE);
                             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 14");
                             m_PenPowerUpdate.RunUpdate(sUpdateXMLPath, strConfig, new PenPowerUpdate.UpdateReturnDelegate(UpdateReturn));
                             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 15");
@@ -501,7 +501,7 @@ namespace WCSevenX
 
             switch (WSProduct.GetProductType())
             {
-                case ProductType.Office:
+                case ProductType.PT_WCLINK:
                     {
                         DBVersion dbVer = DBVersion.DBVERSION_NONE;
 
@@ -524,9 +524,9 @@ namespace WCSevenX
                         }
                     }
                     break;
-                case ProductType.Home:
+                case ProductType.PT_WCRETAIL:
                     break;
-                case ProductType.Viewer:
+                case ProductType.PT_WCCLOUD:
                     break;
                 default:
                     break;
@@ -560,7 +560,7 @@ namespace WCSevenX
                     fileDlg.DefaultExt = ".wrp";
                     fileDlg.Multiselect = false;
                     fileDlg.Filter = GetString(MLG_MAINFRAME.strID.ID_WORLDCARD_PRJFILE) + "|*.wrp";
-                    fileDlg.InitialDirectory = GetSystem().GetProduct().GetPath(ProductFolderID.ProjectFolder);
+                    fileDlg.InitialDirectory = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_DEFAULT_WORK_PROJECT);
                     fileDlg.FileName = "Default.wrp";
                     Nullable<bool> result = fileDlg.ShowDialog(this);
                     if (result == true)

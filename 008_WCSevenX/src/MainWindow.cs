@@ -109,7 +109,7 @@ namespace WCSevenX
             {
                 if (GetSystem().GetProduct() != null)
                 {
-                    if (WSProduct.GetProductType() == ProductType.CLIENT_TOOL) return Visibility.Collapsed;
+                    if (WSProduct.GetProductType() == ProductType.PT_WCCLOUD) return Visibility.Collapsed;
                     else return Visibility.Visible;
                 }
                 else return Visibility.Collapsed;

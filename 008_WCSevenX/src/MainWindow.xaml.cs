@@ -206,7 +206,7 @@ namespace WCSevenX
 
                 if (GetSystem() != null && GetSystem().GetProduct() != null && GetSystem().GetProduct().IsNeedActive)
                 {
-                    string strActiveFolder = GetSystem().GetProduct().GetPath(ProductFolderID.ActiveFolder);
+                    string strActiveFolder = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE_PATH);
                     if (!Directory.Exists(strActiveFolder))
                         Directory.CreateDirectory(strActiveFolder);
 
@@ -216,7 +216,7 @@ namespace WCSevenX
                         GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_ALREADY_UNREGISTER), MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                     }
 
-                    string strRegisterFile = GetSystem().GetProduct().GetPath(ProductFolderID.RegisterFile);
+                    string strRegisterFile = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE);
                     bool bActived = false;
                     if (File.Exists(strRegisterFile))
                     {
@@ -365,7 +365,7 @@ namespace WCSevenX
 
         private void bkWorkCheckRegistDoWork(object sender, DoWorkEventArgs e)
         {
-            string strRegisterFile = GetSystem().GetProduct().GetPath(ProductFolderID.RegisterFile);
+            string strRegisterFile = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE);
             int nResult = RegActive.DoCheckIsUnRegister(strRegisterFile);
             if (nResult == 1)
             {
@@ -380,7 +380,7 @@ namespace WCSevenX
 
         private void WriteActiveKey(string strSection, string strKey, string strValue)
         {
-            string strActiveFolder = GetSystem().GetProduct().GetPath(ProductFolderID.ActiveFolder);
+            string strActiveFolder = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE_PATH);
             try
             {
                 WCSetting.SetValue(strActiveFolder + "Active.setting", strSection, strKey, strValue);
@@ -394,7 +394,7 @@ namespace WCSevenX
         private string GetActiveKey(string strSection, string strKey)
         {
             string strValue = "";
-            string strActiveFolder = GetSystem().GetProduct().GetPath(ProductFolderID.ActiveFolder);
+            string strActiveFolder = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE_PATH);
             try
             {
                 WCSetting.GetValue(strActiveFolder + "Active.setting", strSection, strKey, out strValue);

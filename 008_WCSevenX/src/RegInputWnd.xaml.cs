@@ -103,7 +103,7 @@ namespace WCSevenX
         void WriteActiveKey(string strSection, string strKey, string strValue)
         {
             //Check data floder
-            string strWCDataPath = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.WCUserData);
+            string strWCDataPath = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE_PATH);
             try
             {
                 //Create & save file

@@ -84,13 +84,13 @@ namespace WCSevenX
                 // machine.
                 switch (WSProduct.GetProductType())
                 {
-                    case ProductType.eBCBL:
+                    case ProductType.PT_WCLINK:
                         strMutex = "Global\\WorldcardLink";
                         break;
-                    case ProductType.eBCWC:
+                    case ProductType.PT_WCCLOUD:
                         strMutex = "Global\\WorldcardCloud";
                         break;
-                    case ProductType.eBCWC8:
+                    case ProductType.PT_WCRETAIL:
                     default:
                         strMutex = "Global\\Worldcard8";
                         break;

@@ -95,7 +95,7 @@ namespace WCSevenX
 			{
 				btnActive.IsEnabled = false;
 				int nResult = 0;
-				string strLocalFileName = GetSystem().GetProduct().GetPath(ProductFolderID.PGD_ACTIVATION_FILE);
+				string strLocalFileName = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE);
 				nResult = RegActive.DoOfflineRegister_DoRegister(tbWabfile.Text, strLocalFileName);
 				if (1 == nResult)
 				{

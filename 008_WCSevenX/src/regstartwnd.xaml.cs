@@ -135,7 +135,7 @@ namespace WCSevenX
 
 			if (!CheckRegData()) return;
 
-			String strLocalFileName = GetSystem().GetProduct().GetPath(ProductFolderID.PGD_ACTIVATION_FILE);
+			String strLocalFileName = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_ACTIVE_FILE);
 			String folderName = Path.GetDirectoryName(strLocalFileName);
 			if (!Directory.Exists(folderName))
 			{
@@ -229,7 +229,7 @@ namespace WCSevenX
 
 		private void WriteActiveKey(String strSection, String strKey, String strValue)
 		{
-			String strLocalFileName = GetSystem().GetProduct().GetPath(WSBGlobal.ProductFolderID.PGD_DATA) + @"Active.setting";
+			String strLocalFileName = GetSystem().GetProduct().GetPath(WSBGlobal.ProductFolderID.WCPF_ACTIVE_FILE_PATH) + @"Active.setting";
 			try
 			{
 				WSBUtility.WCSetting.SetValue(strLocalFileName, strSection, strKey, strValue);

@@ -257,12 +257,12 @@ namespace WCSevenX
         {
             switch (e.state)
             {
-                case SQLCommandState.Prepare:
+                case SQLCommandState.SQLSTATE_BEGIN:
                     {
                         m_bCateRecordLoading = true;
                         break;
                     }
-                case SQLCommandState.Complete:
+                case SQLCommandState.SQLSTATE_COMMIT:
                     {
                         m_bCateRecordLoading = false;
                         UpdateCurrList();

@@ -103,7 +103,7 @@ namespace WSACategory
                     WSSystem.GetSystem().GetDB().InitialQueryCondiction();
                     WSSystem.GetSystem().GetDB().SetQueryLabelID(labelid);
                     WSField field = new WSField(WCFieldID.WSFIELD_RESERVE, WCSpecCategory.ConvertID2String(WCSpecCate.RECYCLED));
-                    QueryCondiction qc = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.LIKE_Char);
+                    QueryCondiction qc = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.like);
                     QueryCondiction qc1 = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(qc, false);
                     WSResult result = WSSystem.GetSystem().GetDB().GetCard(projectID, qc1, out _cards);
                     if (result.Success)

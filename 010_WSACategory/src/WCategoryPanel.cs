@@ -448,7 +448,7 @@ namespace WSACategory
                                     {
                                         int iRootCount = 0;
                                         WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID,
-                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), node.Name, out iRootCount);
+                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), node.Name, ref iRootCount);
                                         WCategoryButton rootBtn = new WCategoryButton();
                                         rootBtn.CategoryName = node.Text;
                                         rootBtn.CategoryID = node.Name;
@@ -462,7 +462,7 @@ namespace WSACategory
                                     {
                                         int iChildCount = 0;
                                         WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID,
-                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), childNode.Name, out iChildCount);
+                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), childNode.Name, ref iChildCount);
                                         aButton = new WCategoryButton();
                                         aButton.Count = iChildCount;
                                         aButton.gLeft.Width = 20;
@@ -497,7 +497,7 @@ namespace WSACategory
                                 List<Category> vCateLocal = new List<Category>();
 
                                 vButton.Sort();
-                                if (WSProduct.GetProductType() == ProductType.professional)
+                                if (WSProduct.GetProductType() == ProductType.PT_WCRETAIL)
                                 {
                                     foreach (WCategoryButton button in vButtonSpecial)
                                     {
@@ -1988,9 +1988,9 @@ namespace WSACategory
                                     if (WCSpecCategory.IsUnCheck(nowCate.ID))
                                     {
                                         List<QueryCondiction> lfQuery = new List<QueryCondiction>();
-                                        QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.IsCheck, "0", Compare_Condiction.EqualTo);
+                                        QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.IsCheck, "0", Compare_Condiction.EQUAL);
                                         lfQuery.Add(qcIsCheck);
-                                        WSSystem.GetSystem().GetDB().AdvanceSearch(ProjectID, lfQuery, out QueryID, Binding_Method.and, new DBLayer.ReturnGetCard(WSSystem.GetSystem().ReturnQueryCard));
+                                        WSSystem.GetSystem().GetDB().AdvanceSearch(ProjectID, lfQuery, out QueryID, Binding_Method.Binding_AND, new DBLayer.ReturnGetCard(WSSystem.GetSystem().ReturnQueryCard));
                                         WSSystem.GetSystem().GetGlobalObj().CardCollection.SetQueryID(QueryID);
                                     }
                                     else
@@ -2002,7 +2002,7 @@ namespace WSACategory
                                         {
                                             MiriVio.WSField field = new WSField(WCFieldID.category);
                                             field.SetStringFromDB(nowCate.ID);
-                                            QueryCondiction qc_Cate = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EqualTo);
+                                            QueryCondiction qc_Cate = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EQUAL);
                                             WSSystem.GetSystem().GetDB().SetQueryLabelID(WSSystem.GetSystem().GetDefaultLabel());
                                             qc = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(qc_Cate, false);
                                             WSSystem.GetSystem().GetGlobalObj().CardCollection.SetQueryID(QueryID);
@@ -2016,11 +2016,11 @@ namespace WSACategory
                                         {
                                             MiriVio.WSField field = new WSField(WCFieldID.IsCheck);
                                             field.SetStringFromDB(0.ToString());
-                                            QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EqualTo);
+                                            QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EQUAL);
                                             WSSystem.GetSystem().GetDB().SetQueryLabelID(WSSystem.GetSystem().GetDefaultLabel());
                                             List<QueryCondiction> lfQuery = new List<QueryCondiction>();
                                             lfQuery.Add(qcIsCheck);
-                                            Binding_Method binding = Binding_Method.and;
+                                            Binding_Method binding = Binding_Method.Binding_AND;
                                             WSSystem.GetSystem().GetDB().SuspendQuery(ProjectID, WSSystem.GetSystem().GetGlobalObj().CardCollection.GetQueryID());
 
                                             WSSystem.GetSystem().GetDB().AdvanceSearch(ProjectID, lfQuery, out QueryID, binding, new DBLayer.ReturnGetCard(WSSystem.GetSystem().ReturnQueryCard));
@@ -2177,7 +2177,7 @@ namespace WSACategory
                                     {
                                         int iCount = 0;
                                         WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID,
-                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), node.Name, out iCount);
+                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), node.Name, ref iCount);
                                         WCategoryButton test2 = new WCategoryButton();
                                         test2.CategoryName = node.Text;
                                         test2.CategoryID = node.Name;
@@ -2191,7 +2191,7 @@ namespace WSACategory
                                     {
                                         int iCount2 = 0;
                                         WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID,
-                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), Tmpnode.Name, out iCount2);
+                                                                    (int)WSSystem.GetSystem().GetDefaultLabel(), Tmpnode.Name, ref iCount2);
                                         aButton = new WCategoryButton();
                                         aButton.Count = iCount2;
                                         aButton.gLeft.Width = 20;
@@ -2225,7 +2225,7 @@ namespace WSACategory
                                 List<Category> vCateLocal = new List<Category>();
 
                                 vButton.Sort();
-                                if (WSProduct.GetProductType() == ProductType.professional)
+                                if (WSProduct.GetProductType() == ProductType.PT_WCRETAIL)
                                 {
                                     foreach (WCategoryButton button in vButtonSpecial)
                                     {
@@ -2972,11 +2972,11 @@ namespace WSACategory
         private void WCategoryPanel_OnGetCard(object sender, GetCardEventArgs e)
         {
 
-            if (e.state == SQLCommandState.Begin)
+            if (e.state == SQLCommandState.SQLSTATE_BEGIN)
             {
                 m_bGetCardFinish = false;
             }
-            else if (e.state == SQLCommandState.End)
+            else if (e.state == SQLCommandState.SQLSTATE_COMMIT)
             {
                 m_bGetCardFinish = true;
                 Dispatcher.BeginInvoke(new UpdateListContextMenuDelegate(UpdateListContextMenu), null);

@@ -1476,7 +1476,7 @@ namespace WSAEdit
             // Set filter for file extension and default file extension
             dlg.DefaultExt = ".jpg";
             dlg.Filter = "JPEG (.jpg)|*.jpg";
-            dlg.InitialDirectory = GetSystem().GetProduct().GetPath(ProductFolderID.XMLDir);
+            dlg.InitialDirectory = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_DEFAULT_EXPORT);
             Nullable<bool> result = dlg.ShowDialog();
             if (result == true)
             {
@@ -2731,7 +2731,7 @@ namespace WSAEdit
 
             switch (GetSystem().GetProduct().ProductType)
             {
-                case (ProductType.SharedCardCenter):
+                case (ProductType.PT_WCLINK):
                     return;
             }
 

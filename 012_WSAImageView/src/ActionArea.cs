@@ -27,7 +27,7 @@ namespace WSAImageView
                 GetSystem().GetEvent().OnClientViewUpdateUI += new WSBSystem.WSEvent.EventClientViewUpdateUI(ActionArea_OnClientViewUpdateUI);//Update畫面
                 GetSystem().GetEvent().OnCategoryChange += new WSBSystem.WSEvent.EventCategoryChange(ActionArea_OnCategoryChange);
                 GetSystem().GetEvent().OnCurrProjectChange += new WSBSystem.WSEvent.EventProjectChange(ActionArea_OnCurrProjectChange);
-                if (GetSystem().GetProduct().UILanguage == WCSQLDB.UI_LANGUAGE.CHINESECN)
+                if (GetSystem().GetProduct().UILanguage == MiriVio.WCUI_CharSet.CHS)
                 { //如果系統語系為簡體中文
                     //將新浪微博(中國)移至第1個位置
                     if (SocialStack.Children.Count >= 4)

@@ -285,7 +285,7 @@ namespace WSAImageView
                 switch (e.action)
                 {
                     case CardCollectionArgActions.Reset:
-                        if (e.state == SQLCommandState.end_referesh)
+                        if (e.state == SQLCommandState.SQLSTATE_COMMIT)
                         {
                             if (ListBoxConverter.Items.Count > 0)
                                 ListBoxConverter.SelectedIndex = 0;

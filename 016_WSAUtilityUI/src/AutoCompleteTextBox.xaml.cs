@@ -210,18 +210,18 @@ namespace WSAUtilityUI
                 QueryCondiction Div1_Neg_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiNickName, szKey, Compare_Condiction.SC_LIKE_HEAD);
                 QueryCondiction Div1_OB_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiCompanyName, szKey, Compare_Condiction.SC_LIKE_HEAD);
 
-                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Div1_Aihead_Condic, Div1_Ormid_Condic, Binding_Method.SQL_LAST_OR);
-                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Comhead_Condic, Binding_Method.SQL_LAST_OR);
-                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Gre_Condic, Binding_Method.SQL_LAST_OR);
-                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Neg_Condic, Binding_Method.SQL_LAST_OR);
-                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_OB_Condic, Binding_Method.SQL_LAST_OR);
+                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Div1_Aihead_Condic, Div1_Ormid_Condic, Binding_Method.Binding_OR);
+                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Comhead_Condic, Binding_Method.Binding_OR);
+                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Gre_Condic, Binding_Method.Binding_OR);
+                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Neg_Condic, Binding_Method.Binding_OR);
+                aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_OB_Condic, Binding_Method.Binding_OR);
 
                 // Middle-name and phonetic name fields are searched only when the product shows
                 // them.
                 if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName == true)
                 {
                     QueryCondiction Div1_Aimid_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.MiddleName, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Aimid_Condic, Binding_Method.SQL_LAST_OR);
+                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Aimid_Condic, Binding_Method.Binding_OR);
                 }
                 if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic == true ||
                     WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic == true)
@@ -229,9 +229,9 @@ namespace WSAUtilityUI
                     QueryCondiction Div1_Ruby_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiName, szKey, Compare_Condiction.SC_LIKE_HEAD);
                     QueryCondiction Div1_Kana_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiFirstname, szKey, Compare_Condiction.SC_LIKE_HEAD);
                     QueryCondiction Div1_Symbol_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiSurname, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Ruby_Condic, Binding_Method.SQL_LAST_OR);
-                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Kana_Condic, Binding_Method.SQL_LAST_OR);
-                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Symbol_Condic, Binding_Method.SQL_LAST_OR);
+                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Ruby_Condic, Binding_Method.Binding_OR);
+                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Kana_Condic, Binding_Method.Binding_OR);
+                    aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Symbol_Condic, Binding_Method.Binding_OR);
                 }
 
                 QueryCondiction Div2_MailAddress_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMail, szKey, Compare_Condiction.SC_LIKE_HEAD);
@@ -239,13 +239,13 @@ namespace WSAUtilityUI
 
                 // The e-mail conditions form one group, and the name conditions built above form
                 // the other.
-                QueryCondiction Div2_BindMail_Condic = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Div2_MailAddress_Condic, Div2_MailCC_Condic, Binding_Method.SQL_LAST_OR);
+                QueryCondiction Div2_BindMail_Condic = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Div2_MailAddress_Condic, Div2_MailCC_Condic, Binding_Method.Binding_OR);
 
                 aQueryList.Add(Div2_BindMail_Condic);
                 aQueryList.Add(aSearch1);
                 // The search answers through QueryReturn, and m_QueryID is replaced by the new
                 // query's ID before any result can be matched against it.
-                aResult = GetDB().AdvanceSearch(DBid, aQueryList, out m_QueryID, Binding_Method.SQL_LAST_OR, new DBLayer.ReturnGetCard(QueryReturn));
+                aResult = GetDB().AdvanceSearch(DBid, aQueryList, out m_QueryID, Binding_Method.Binding_OR, new DBLayer.ReturnGetCard(QueryReturn));
                 bSuccess = aResult.Success;
             }
             return bSuccess;

@@ -173,24 +173,24 @@ namespace WSAUtilityUI
                     var qcSNS = GetDB().SetQueryCondiction(WCFieldCateID.fcSNS, szKey, Compare_Condiction.like);
                     var qcCustom = GetDB().SetQueryCondiction(WCFieldCateID.fcCustom, szKey, Compare_Condiction.like);
 
-                    vmQc = GetDB().QueryCondictionBinding(qcName, qcNameFirst, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcNameLast, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcOrgCompany, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcEmailAddress, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcTelLabelNumber, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcOrganization, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcNickName, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcUrl, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcNote, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcOrgDepartment, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcIM, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcSNS, Binding_Method.or);
-                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcCustom, Binding_Method.or);
+                    vmQc = GetDB().QueryCondictionBinding(qcName, qcNameFirst, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcNameLast, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcOrgCompany, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcEmailAddress, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcTelLabelNumber, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcOrganization, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcNickName, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcUrl, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcNote, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcOrgDepartment, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcIM, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcSNS, Binding_Method.Binding_OR);
+                    vmQc = GetDB().QueryCondictionBinding(vmQc, qcCustom, Binding_Method.Binding_OR);
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName)
                     {
                         var qcNameMiddle = GetDB().SetQueryCondiction(WCFieldCateID.fcNameMiddle, szKey, Compare_Condiction.like);
-                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNameMiddle, Binding_Method.or);
+                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNameMiddle, Binding_Method.Binding_OR);
                     }
 
                     //Japan Name
@@ -202,13 +202,13 @@ namespace WSAUtilityUI
                         var qcNamePhonetic3 = GetDB().SetQueryCondiction(WCFieldCateID.fcNameLastPhonetic, szKey, Compare_Condiction.like);
                         var qcNamePhonetic4 = GetDB().SetQueryCondiction(WCFieldCateID.fcNameMiddlePhonetic, szKey, Compare_Condiction.like);
 
-                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic1, Binding_Method.or);
-                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic2, Binding_Method.or);
-                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic3, Binding_Method.or);
-                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic4, Binding_Method.or);
+                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic1, Binding_Method.Binding_OR);
+                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic2, Binding_Method.Binding_OR);
+                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic3, Binding_Method.Binding_OR);
+                        vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic4, Binding_Method.Binding_OR);
                     }
                     vQc.Add(vmQc);
-                    wsResult = GetDB().AdvanceSearch(DBid, vQc, out m_QueryID, Binding_Method.nil, QueryReturn);
+                    wsResult = GetDB().AdvanceSearch(DBid, vQc, out m_QueryID, Binding_Method.Binding_OR, QueryReturn);
                     bRet = wsResult.Success;
                 }
             }
@@ -270,13 +270,13 @@ namespace WSAUtilityUI
             HideWarringMessage();
             if (CommandID == m_QueryID)
             {
-                if (state == SQLCommandState.BEGIN)
+                if (state == SQLCommandState.SQLSTATE_BEGIN)
                     CardCollection.BeginEdit();
 
                 if (aCard != null)
                     CardCollection.Add(aCard);
 
-                if (state == SQLCommandState.END)
+                if (state == SQLCommandState.SQLSTATE_COMMIT)
                     CardCollection.CommitEdit();
             }
         }

@@ -246,16 +246,16 @@ namespace WSAUtilityUI
                     QueryCondiction aMLNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ML_FIRST, strKey);
                     QueryCondiction aMLLastNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ML_LAST, strKey);
                     QueryCondiction aNickNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.NICKNAME, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFamilyNameCondiction, aGivenNameCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFullNameCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLNameCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLLastNameCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aNickNameCondiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFamilyNameCondiction, aGivenNameCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFullNameCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLNameCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLLastNameCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aNickNameCondiction, Binding_Method.Binding_OR);
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName)
                     {
                         QueryCondiction aMiddleNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.MIDDLE, strKey);
-                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMiddleNameCondiction, Binding_Method.CONDICTION_OR);
+                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMiddleNameCondiction, Binding_Method.Binding_OR);
                     }
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic ||
@@ -264,31 +264,31 @@ namespace WSAUtilityUI
                         QueryCondiction aFullPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FULLNAME_PHONETIC, strKey);
                         QueryCondiction aFamilyPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FAMILY_PHONETIC, strKey);
                         QueryCondiction aGivenPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.GIVEN_PHONETIC, strKey);
-                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFullPhoneticCondiction, Binding_Method.CONDICTION_OR);
-                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFamilyPhoneticCondiction, Binding_Method.CONDICTION_OR);
-                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aGivenPhoneticCondiction, Binding_Method.CONDICTION_OR);
+                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFullPhoneticCondiction, Binding_Method.Binding_OR);
+                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFamilyPhoneticCondiction, Binding_Method.Binding_OR);
+                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aGivenPhoneticCondiction, Binding_Method.Binding_OR);
                     }
                     break;
                 case SHARE_GROUP.SG_COMPANY:
                     QueryCondiction aCompanyNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_0, strKey);
                     QueryCondiction aCompanyCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_1, strKey);
                     QueryCondiction aCompanySubCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_2, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aCompanyNameCondiction, aCompanyCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCompanySubCondiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aCompanyNameCondiction, aCompanyCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCompanySubCondiction, Binding_Method.Binding_OR);
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic ||
                         WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic)
                     {
                         QueryCondiction aCompanyPhoneticNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_PHONETIC, strKey);
-                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCompanyPhoneticNameCondiction, Binding_Method.CONDICTION_OR);
+                        aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCompanyPhoneticNameCondiction, Binding_Method.Binding_OR);
                     }
                     break;
                 case SHARE_GROUP.SG_EMAIL:
                     QueryCondiction aEmail1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMAIL_ADDR0, strKey);
                     QueryCondiction aEmail2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMAIL_ADDR1, strKey);
                     QueryCondiction aEmail3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMAIL_ADDR2, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aEmail1Condiction, aEmail2Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aEmail3Condiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aEmail1Condiction, aEmail2Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aEmail3Condiction, Binding_Method.Binding_OR);
                     break;
                 case SHARE_GROUP.SG_PHONE:
                     QueryCondiction aPhone1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK0, strKey);
@@ -299,13 +299,13 @@ namespace WSAUtilityUI
                     QueryCondiction aPhone6Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK5, strKey);
                     QueryCondiction aPhone7Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK6, strKey);
                     QueryCondiction aPhone8Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK7, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aPhone1Condiction, aPhone2Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone3Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone4Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone5Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone6Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone7Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone8Condiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aPhone1Condiction, aPhone2Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone3Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone4Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone5Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone6Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone7Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone8Condiction, Binding_Method.Binding_OR);
                     break;
 
                 case SHARE_GROUP.SG_ADDRESS:
@@ -319,15 +319,15 @@ namespace WSAUtilityUI
                     QueryCondiction aCityCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_CITY, strKey);
                     QueryCondiction aRegionCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_STATE, strKey);
                     QueryCondiction aMLAddrCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_ML, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aAddr1Condiction, aAddr2Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aState1Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aState2Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCountryCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aZipCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aNameCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCityCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aRegionCondiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLAddrCondiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aAddr1Condiction, aAddr2Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aState1Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aState2Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCountryCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aZipCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aNameCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCityCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aRegionCondiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLAddrCondiction, Binding_Method.Binding_OR);
                     break;
 
                 //Official
@@ -336,8 +336,8 @@ namespace WSAUtilityUI
                     QueryCondiction aDept1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.DEPARTMENT0, strKey);
                     QueryCondiction aPost1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.POST0, strKey);
 
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aTitle1Condiction, aDept1Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPost1Condiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aTitle1Condiction, aDept1Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPost1Condiction, Binding_Method.Binding_OR);
                     break;   
                 
                 //user define
@@ -348,18 +348,18 @@ namespace WSAUtilityUI
                     QueryCondiction aUerFeild4Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL3, strKey);
                     QueryCondiction aUerFeild5Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL4, strKey);
                     QueryCondiction aUerFeild6Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.USERFIELD5, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aUerFeild1Condiction, aUerFeild2Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild3Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild4Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild5Condiction, Binding_Method.CONDICTION_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild6Condiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aUerFeild1Condiction, aUerFeild2Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild3Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild4Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild5Condiction, Binding_Method.Binding_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild6Condiction, Binding_Method.Binding_OR);
                     break;
                     
                 //Local
                 case SHARE_GROUP.SG_LOCAL:
                     QueryCondiction aLocal1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.LOCAL, strKey);
                     QueryCondiction aLocal2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.LOCAL_EX, strKey);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aLocal1Condiction, aLocal2Condiction, Binding_Method.CONDICTION_OR);
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aLocal1Condiction, aLocal2Condiction, Binding_Method.Binding_OR);
                     break;
 
                 case SHARE_GROUP.SG_STOKECARD:
@@ -482,7 +482,7 @@ namespace WSAUtilityUI
             if (vCondiction != null && vCondiction.Count > 0)
             {
                 WSSystem.GetSystem().GetGlobalObj().CardCollection.SetQueryCondiction(szSearch);
-                Binding_Method aFieldBindingMethod = (AndBtn.IsChecked == true) ? Binding_Method.CONDICTION_AND : Binding_Method.CONDICTION_OR;
+                Binding_Method aFieldBindingMethod = (AndBtn.IsChecked == true) ? Binding_Method.Binding_AND : Binding_Method.Binding_OR;
                 Guid DBID = WSSystem.GetSystem().GetCurrProject().DBID;
                 Guid QueryID;
 

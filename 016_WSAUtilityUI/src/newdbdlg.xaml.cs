@@ -301,7 +301,7 @@ namespace WSAUtilityUI {
         private void MainWnd_Loaded(object sender, RoutedEventArgs e) {
             // The default user project folder is set first so UpdateDBName can search it. Setting
             // tbPath also raises tbPath_TextChanged, and the later change to tbName rechecks OK.
-            tbPath.Text = GetSystem().GetProduct().GetPath(ProductFolderID.USERPROJECTPATH);
+            tbPath.Text = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_DEFAULT_WORK_PROJECT);
             UpdateDBName();
             // Setting IsChecked to false when it is already false raises no Unchecked event, so
             // the password boxes are disabled directly here.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using WSBUtility;
 using MiriVio;
-using MiriVio.XGlobalStorage;
+using static MiriVio.XGlobalStorage;
 using WCSQLDB;
 using System.Xml.Serialization;
 using System.IO;
@@ -26,13 +26,13 @@ namespace WSBGlobal
 
         public AddressSearchKernel GetDefaultAddressSearchKernel()
         {
-            if (m_versionInfo.wcsLang == WCUI_CharSet.LANG_CHINESE_SIMPLIFIED_CS)
+            if (m_versionInfo.wcsLang == WCUI_CharSet.CHS)
             {
-                return AddressSearchKernel.AsKernel_CN;
+                return AddressSearchKernel.ASK_Baidu;
             }
             else
             {
-                return AddressSearchKernel.AsKernel_Server;
+                return AddressSearchKernel.ASK_Google;
             }
         }
 
@@ -43,10 +43,10 @@ namespace WSBGlobal
                 WCUI_CharSet lang = m_versionInfo.wcsLang;
                 switch (lang)
                 {
-                    case WCUI_CharSet.LANG_CHINESE_TRADITIONAL_CS:
-                    case WCUI_CharSet.LANG_CHINESE_SIMPLIFIED_CS:
-                    case WCUI_CharSet.LANG_JAPANESE_CS:
-                    case WCUI_CharSet.LANG_KOREAN_CS:
+                    case WCUI_CharSet.CHT:
+                    case WCUI_CharSet.CHS:
+                    case WCUI_CharSet.Japanese:
+                    case WCUI_CharSet.KOREAN:
                         return true;
                 }
                 return false;
@@ -99,7 +99,7 @@ namespace WSBGlobal
             {
                 if (m_ProductInfo != null)
                 {
-                    return m_ProductInfo.IsSupportScan;
+                    return m_ProductInfo.IsSupportOfflineScan;
                 }
                 else
                 {
@@ -171,7 +171,7 @@ namespace WSBGlobal
         public bool IsDislpayCorpateNum
         {
             get { 
-                if (m_versionInfo.wcsLang == WCUI_CharSet.LANG_CHINESE_TRADITIONAL_CS)
+                if (m_versionInfo.wcsLang == WCUI_CharSet.CHT)
                 {
                     return true;
                 }
@@ -189,10 +189,10 @@ namespace WSBGlobal
                 WCUI_CharSet lang = m_versionInfo.wcsLang;
                 switch (lang)
                 {
-                    case WCUI_CharSet.LANG_CHINESE_TRADITIONAL_CS:
-                    case WCUI_CharSet.LANG_CHINESE_SIMPLIFIED_CS:
-                    case WCUI_CharSet.LANG_JAPANESE_CS:
-                    case WCUI_CharSet.LANG_KOREAN_CS:
+                    case WCUI_CharSet.CHT:
+                    case WCUI_CharSet.CHS:
+                    case WCUI_CharSet.Japanese:
+                    case WCUI_CharSet.KOREAN:
                         return false;
                 }
                 return true;
@@ -203,7 +203,7 @@ namespace WSBGlobal
         {
             get 
             {
-                if (m_versionInfo.wcsLang == WCUI_CharSet.LANG_JAPANESE_CS)
+                if (m_versionInfo.wcsLang == WCUI_CharSet.Japanese)
                     return true;
                 else
                     return false;
@@ -215,7 +215,7 @@ namespace WSBGlobal
         {
             get
             {
-                if (m_versionInfo.wcsLang == WCUI_CharSet.LANG_KOREAN_CS)
+                if (m_versionInfo.wcsLang == WCUI_CharSet.KOREAN)
                     return true;
                 else
                     return false;
@@ -364,12 +364,12 @@ namespace WSBGlobal
         {
             switch (lID)
             {
-                case WCLabelID.LT2:
-                    return WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_UNFILED;
-                case WCLabelID.LT1:
-                    return WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL1_UNFILED;
+                case WCLabelID.LABEL_GOOGLE:
+                    return WCSpecCate.SPCATE_GOOGLE_OTHER;
+                case WCLabelID.LABEL_LOCAL:
+                    return WCSpecCate.SPCATE_LOCAL_UNFILED;
             }
-            return WCSpecCate.WCSC_CATEGORY_INVALID;
+            return WCSpecCate.SPCATE_EMPTY;
         }
 
         public DBLabel GetDBLabelByLabeID( WCLabelID nID)
@@ -377,49 +377,49 @@ namespace WSBGlobal
             DBLabel dbcat = new DBLabel( nID);
             switch (nID)
             {
-                case WCLabelID.LT1:
+                case WCLabelID.LABEL_LOCAL:
                     {
-                        WCSpecCategory cat = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL1_ALL );
+                        WCSpecCategory cat = new WCSpecCategory( WCSpecCate.SPCATE_LOCAL_ROOT );
                         cat.Name = "All";
                         dbcat.Add(cat);
 
-                        WCSpecCategory catrecycle = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL1_RECYCLE);
+                        WCSpecCategory catrecycle = new WCSpecCategory( WCSpecCate.SPCATE_LOCAL_RECYCLEBIN);
                         catrecycle.Name = "Recycle bin";
                         dbcat.Add(catrecycle);
 
-                        WCSpecCategory catunfield = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL1_UNFILED);
+                        WCSpecCategory catunfield = new WCSpecCategory( WCSpecCate.SPCATE_LOCAL_UNFILED);
                         catunfield.Name = "Unfied";
 
                         dbcat.Add(catunfield);
                     }
                     break;
-                case WCLabelID.LT2:
+                case WCLabelID.LABEL_GOOGLE:
                     {
-                        WCSpecCategory cat = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_ALL);
+                        WCSpecCategory cat = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_ROOT);
                         cat.Name = "All";
                         dbcat.Add(cat);
 
-                        WCSpecCategory cat1 = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_CATEGORY1);
+                        WCSpecCategory cat1 = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_COWORKER);
                         cat1.Name = "Coworker";
                         dbcat.Add(cat1);
 
-                        WCSpecCategory cat2 = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_CATEGORY2);
+                        WCSpecCategory cat2 = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_FAMILY);
                         cat2.Name = "Family";
                         dbcat.Add(cat2);
 
-                        WCSpecCategory cat3 = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_CATEGORY3);
+                        WCSpecCategory cat3 = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_FRIEND);
                         cat3.Name = "Friend";
                         dbcat.Add(cat3);
 
-                        WCSpecCategory cat4 = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_CATEGORY4);
+                        WCSpecCategory cat4 = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_MYCONTACT);
                         cat4.Name = "MyContant";
                         dbcat.Add(cat4);
 
-                        WCSpecCategory cat5 = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_UNFILED);
+                        WCSpecCategory cat5 = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_OTHER);
                         cat5.Name = "Other";
                         dbcat.Add(cat5);
 
-                        WCSpecCategory cat6 = new WCSpecCategory( WCSpecCate.WCSC_CATEGORY_WORLDCARD_LABEL2_RECYCLE);
+                        WCSpecCategory cat6 = new WCSpecCategory( WCSpecCate.SPCATE_GOOGLE_RECYCLE);
                         cat6.Name = "Recycle bin";
                         dbcat.Add(cat6);
                     }
@@ -430,79 +430,79 @@ namespace WSBGlobal
 
         public WRECOG_CharSet GetDefaultKernelCharset( bool bAuto = false)
         {
-            WRECOG_CharSet ch = WRECOG_CharSet.RECOG_ENGLISH;
+            WRECOG_CharSet ch = WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO;
             switch (m_versionInfo.wcsLang)
             {
 
-                case WCUI_CharSet.LANG_ARABIC_CS:
+                case WCUI_CharSet.Arabic:
                     {
-                        ch = WRECOG_CharSet.RECOG_ARABIC;
+                        ch = WRECOG_CharSet.PP_CHARSET_ARABIC;
                     }
                     break;
 
-                case WCUI_CharSet.LANG_CHINESE_SIMPLIFIED_CS:
+                case WCUI_CharSet.CHS:
                     {
                         if (bAuto)
                         { 
-                            ch = WRECOG_CharSet.RECOG_INVARIANT; 
+                            ch = WRECOG_CharSet.PP_CHARSET_CHINESE_AUTO; 
                         }
                         else
                         {
-                            ch = WRECOG_CharSet.RECOG_CHINESE_SIMPLIFIED;
+                            ch = WRECOG_CharSet.PP_CHARSET_CHINESE_PRC;
                         }
                     }
                     break;
                     
-                case WCUI_CharSet.LANG_FRENCH_SUPP_CS:
+                case WCUI_CharSet.FRENCH:
                     {
-                        ch = WRECOG_CharSet.RECOG_FRENCH;
+                        ch = WRECOG_CharSet.PP_CHARSET_FRENCH_AUTO;
                     }
                     break;
 
-                case WCUI_CharSet.LANG_GERMAN_SUPP_CS:
+                case WCUI_CharSet.GERMAN:
                     {
-                        ch = WRECOG_CharSet.RECOG_GERMAN;
+                        ch = WRECOG_CharSet.PP_CHARSET_GERMAN_AUTO;
                     }
                     break;
 
-                case WCUI_CharSet.LANG_ITALIAN_SUPP_CS:
+                case WCUI_CharSet.ITALIAN:
                     {
-                          ch = WRECOG_CharSet.RECOG_ITALIAN;
+                          ch = WRECOG_CharSet.PP_CHARSET_ITALIAN_AUTO;
                     }
                     break;
 
-                case WCUI_CharSet.LANG_SPANISH_SUPP_CS:
+                case WCUI_CharSet.SPANISH:
                     {
-                        ch = WRECOG_CharSet.RECOG_SPANISH;
+                        ch = WRECOG_CharSet.PP_CHARSET_SPANISH_AUTO;
                     }
                     break;
 
-                case WCUI_CharSet.LANG_PORTUGUESE_SUPP_CS:
+                case WCUI_CharSet.PORTUGUESE:
                     {
-                        ch = WRECOG_CharSet.RECOG_PORTUGUESE;
+                        ch = WRECOG_CharSet.PP_CHARSET_PORTUGUESE_AUTO;
                     }
                     break;
 
-                case WCUI_CharSet.LANG_JAPANESE_CS:
+                case WCUI_CharSet.Japanese:
                     {
-                        ch = WRECOG_CharSet.RECOG_JAPANESE;
+                        ch = WRECOG_CharSet.PP_CHARSET_JAPANESE;
                     }
                     break;
-                case WCUI_CharSet.LANG_CHINESE_TRADITIONAL_CS:
+                case WCUI_CharSet.CHT:
                     {
                         if (bAuto)
                         { 
-                            ch = WRECOG_CharSet.RECOG_INVARIANT; 
+                            ch = WRECOG_CharSet.PP_CHARSET_CHINESE_AUTO; 
                         }
                         else
                         { 
-                            ch = WRECOG_CharSet.RECOG_CHINESE_TRADITIONAL; 
+                            ch = WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN; 
                         }
                     }
                     break;
-                case WCUI_CharSet.LANG_KOREAN_CS:
+                case WCUI_CharSet.KOREAN:
                     { 
-                        ch = WRECOG_CharSet.RECOG_KOREAN;
+                        ch = WRECOG_CharSet.PP_CHARSET_KOREAN;
                     }
                     break;
 
@@ -555,14 +555,14 @@ namespace WSBGlobal
                 switch (GetProductType())
                 {
                     case ProductType.PT_WCLINK:
-                        return WCLabelID.LT2;
+                        return WCLabelID.LABEL_GOOGLE;
                     case ProductType.PT_WCRETAIL:
-                        return WCLabelID.LT1;
+                        return WCLabelID.LABEL_LOCAL;
                     case ProductType.PT_WCCLOUD:
-                        return WCLabelID.LT1;
+                        return WCLabelID.LABEL_LOCAL;
                 }
             }
-            return WCLabelID.LT_INVALID;
+            return WCLabelID.LABEL_ZERO;
         }
 
         public int GetAllContactLabel()
@@ -582,14 +582,14 @@ namespace WSBGlobal
                 switch (GetProductType())
                 {
                     case ProductType.PT_WCLINK:
-                        return WCLabelID.LT2;
+                        return WCLabelID.LABEL_GOOGLE;
                     case ProductType.PT_WCRETAIL:
-                        return WCLabelID.LT1;
+                        return WCLabelID.LABEL_LOCAL;
                     case ProductType.PT_WCCLOUD:
-                        return WCLabelID.LT1;
+                        return WCLabelID.LABEL_LOCAL;
                 }
             }
-            return WCLabelID.LT_INVALID;
+            return WCLabelID.LABEL_ZERO;
         }
 
         public void SaveMainSetting()
@@ -598,7 +598,7 @@ namespace WSBGlobal
             m_versionInfo.nSub = 1;
             m_versionInfo.strBuild = "a";
             m_versionInfo.strSpec = "oem";
-            m_versionInfo.wcsLang = WCUI_CharSet.LANG_CHINESE_TRADITIONAL_CS;
+            m_versionInfo.wcsLang = WCUI_CharSet.CHT;
             m_versionInfo.FullProductName = "Sollano ltd";
             m_versionInfo.ProductName = "WorldCard Cloud";
             m_versionInfo.CompanyName = "Sollano";
@@ -721,7 +721,7 @@ namespace WSBGlobal
                 if (m_versionInfo != null)
                     return m_versionInfo.wcsLang;
                 else
-                    return WCUI_CharSet.LANG_ENGLISH_US_CS;
+                    return WCUI_CharSet.ENGLISH;
             }
         }
 

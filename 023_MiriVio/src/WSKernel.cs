@@ -1177,7 +1177,7 @@ namespace MiriVio
                     {    wBinField.FromKernelString(stWhole, rCharset, true, this.CurrChineseOutput);  }
                     
                     WSField field = rCard.AddFieldFromRecog(wBinField, (KernelID)lType, rCharset, stWhole, null);
-                    if(lType == (int)KernelID.ICR_TELEPHON || lType == (int)KernelID.ICR_FAX || lType == (int)KernelID.ICR_CELL_PHONE || lType == (int)KernelID.ICR_EMAIL)
+                    if(lType == (int)KernelID.ICR_PHONE || lType == (int)KernelID.ICR_FAX || lType == (int)KernelID.ICR_MOBILE || lType == (int)KernelID.ICR_EMAIL)
                     {   rListField.Add(field);  }
                     if (field != null)
                     {
@@ -1187,7 +1187,7 @@ namespace MiriVio
                             rCard.SetFieldString(wFieldID, stWhole);
                         }
                         lastphoneticName = field;
-                        if (lType == (int)KernelID.ICR_TELEPHON)
+                        if (lType == (int)KernelID.ICR_PHONE)
                         {   break;  }
                     }
                 }

@@ -151,7 +151,8 @@ namespace MiriVio
     public enum CARD_STATUS
     {
         CC_UNREAD = 0,
-        CC_READ = 1
+        CC_READ = 1,
+        CC_NEW = 2
     }
 
     public enum FIELD_CONTENT_TYPE
@@ -237,6 +238,11 @@ namespace MiriVio
         ID_BCR_ENG_MiddleNAME = 5078,
         ICR_FIRST_NAME = 5082,				//(名稱)
         ICR_LAST_NAME = 5081,				//(名稱)
+        //User-defined fields: the engine reports the id that WCard_InsertUserDef gave (index + 1).
+        OCR_UserDefine = 1,
+        OCR_UserDefine_99 = 99,
+        CR_UserDefine = 101,
+        CR_UserDefine_99 = 199,
     }
     
     public enum FieldProp
@@ -337,5 +343,74 @@ namespace MiriVio
         VUFSUCCESS = 1,
         VUFNAMEEMPTY,
         VUFKEYEMPTY
+    }
+
+    public enum SPEC_UI_STRING_ID
+    {
+        CATEGORY_SETTING = 1,
+        CATEGORY_SEARCH_SETTING,
+        CONFIRM_DELETE_CATEGORY,
+        QUERY_CATEGORY_STRING,
+        ADD_CATEGORY_STRING,
+        MODIFY_CATEGORY_STRING,
+        QUERY_DELETE_STRING,
+        DELETE_CATEGORY_STRING,
+        CATEGORY_CHANGE,
+        COMPLETE_STRING,
+        NEW_CATEGORY,
+        DUPLIDATEDE_GROUP
+    }
+
+    /// <summary>
+    /// Return codes of the recognition engine \Object\WCardSDK.dll, one enum per entry point:
+    /// 0 is success and errors are negative.
+    /// </summary>
+    public enum WCARDSDK_RECODE
+    {
+        WSB_CS_SUCESS = 0,
+        WSB_CS_ERROR = -1,
+        WSB_CS_CHARSET_NOT_SUPPORT = -2,
+        WSB_CS_AUTHORIZE = -3,
+        WSB_CS_SERIAL_NOT_SEILALIZE = -4,
+        WSB_CS_SERIAL_NOT_IN_DUE = -5,
+        WSB_CS_IMAEG_NOTSET = -6,
+        WSB_CS_ICR_MGR_FIELD_INNER = -7,
+        WSB_CS_LAYOUT_MGR_ANALYSET_INNER = -8,
+        WSB_CS_CHECK_MGR_FIELD_INNER = -9,
+        WSB_CS_LAYOUT_MGR_LAYOUT_INNER = -10
+    }
+
+    public enum KERNEL_FFIR_RESULT
+    {
+        WSB_FIR_SUCESS = 0,
+        WSB_FIR_FILE_NOT_EXIST = -1,
+        WSB_FIR_READ_MEMORY_FAIL = -2,
+        WSB_FIR_FILE_FORMAT_ERROR = -3
+    }
+
+    public enum KERNEL_JPG_RESULT
+    {
+        WSB_JPG_SUCESS = 0
+    }
+
+    /// <summary>
+    /// JPEG quality handed to WCard_GetJPGImageFile.
+    /// </summary>
+    public enum ImageQaulitye
+    {
+        Color_HighQaulity = 90
+    }
+
+    public enum KERNEL_SN_RESULT
+    {
+        WSB_SN_SUCESS = 0,
+        WSB_SN_INTERNAL_ERROR = -1,
+        WSB_SN_DECODE_FAIL = -2,
+        WSB_SN_INVALIDATE_INPUT = -3
+    }
+
+    public enum PARSERNAME_RECODE
+    {
+        WSB_PN_SUCESS = 0
     }
 }

@@ -21,6 +21,13 @@ namespace WSBSystem
 	        BAIDU_ZH  = 11 
         }
 
+        public enum errStatus : int
+        {
+            WR_E_NEEDRESOURCE = 1,
+            WR_E_NETWORKFAIL = 2,
+            WR_E_NOTSUPPORT = 3
+        }
+
         const string foldername = "";
         const string BaiduEngine_Path = "BaiduEngine.dll";
 

@@ -138,7 +138,7 @@ namespace WSBSystem
 
                         if (m_ColumnDefList.Count == 0) //如果项目中没有对应的选项内容则认为是读取产品中保存的navigator格式信息。
                         {
-                            string xmlFile = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.PRD_ResourceFolder);
+                            string xmlFile = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_PRODUCT_SETTING);
                             xmlFile += "ColumnDef";
                             xmlFile = Path.ChangeExtension(xmlFile, ".SettingX");
 

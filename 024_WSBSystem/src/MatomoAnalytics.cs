@@ -583,7 +583,7 @@ namespace WSBSystem
         {
             try
             {
-                WSBUtility.WCSetting.GetValue(GetSystem().GetProduct().GetPath(WSBGlobal.ProductFolderID.SETTING) + stFileName, strSection, strKey, out strValue);
+                WSBUtility.WCSetting.GetValue(GetSystem().GetProduct().GetPath(WSBGlobal.ProductFolderID.WCPF_GLOBAL_SETTING) + stFileName, strSection, strKey, out strValue);
             }
             catch (Exception e)
             {
@@ -596,7 +596,7 @@ namespace WSBSystem
         {
             try
             {
-                WSBUtility.WCSetting.SetValue(GetSystem().GetProduct().GetPath(WSBGlobal.ProductFolderID.SETTING) + stFileName, strSection, strKey, strValue);
+                WSBUtility.WCSetting.SetValue(GetSystem().GetProduct().GetPath(WSBGlobal.ProductFolderID.WCPF_GLOBAL_SETTING) + stFileName, strSection, strKey, strValue);
             }
             catch (Exception e)
             {

@@ -745,7 +745,7 @@ namespace WSBSystem
 
         public void CopyTemplateFile()
         {
-            string strFrom = this.GetSystem().GetProduct().GetPath(ProductFolderID.WAPPSETTING) + "CSVTemplate.SettingX";
+            string strFrom = this.GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_PRODUCT_SETTING) + "CSVTemplate.SettingX";
             string strTo = this.GetPath(ProjectFolderID.WCP_SETTING) + "CSVTemplate.SettingX";
 
             try

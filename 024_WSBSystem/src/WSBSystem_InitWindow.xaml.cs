@@ -69,7 +69,7 @@ namespace WSBSystem
             {
                 switch (GetSystem().GetProduct().ProductType)
                 {
-                    case ProductType.WCL_Type:
+                    case ProductType.PT_WCLINK:
                         {
                             Uri uri = null; 
                             if (GetSystem().GetProduct().UILanguage == 0x0404 || GetSystem().GetProduct().UILanguage == 0x0804)
@@ -84,7 +84,7 @@ namespace WSBSystem
                             if (uri != null)
                                 this.tbLogo.Source = BitmapFrame.Create(uri);
                         } break;
-                    case ProductType.WCR_Type:
+                    case ProductType.PT_WCRETAIL:
                         {
                             Uri uri = null;
                             if (GetSystem().GetProduct().UILanguage == 0x0404 || GetSystem().GetProduct().UILanguage == 0x0804)
@@ -99,7 +99,6 @@ namespace WSBSystem
                             if (uri != null)
                                 this.tbLogo.Source = BitmapFrame.Create(uri);
                         } break;
-                    case ProductType.WC_UnknowType:
                     default:
                         break;
                 }
@@ -200,9 +199,9 @@ namespace WSBSystem
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             ER_InitSys pInitRes = (ER_InitSys)e.Result;
-            // Every result other than ER_IS_OK, ER_IS_EXIT included, is logged and yields
+            // Every result other than ER_IS_SUCESS, ER_IS_EXIT included, is logged and yields
             // DialogResult false.
-            if (pInitRes != ER_InitSys.ER_IS_OK)
+            if (pInitRes != ER_InitSys.ER_IS_SUCESS)
             {
                 WSSystem.GetSystem().WriteLog("startup", LOG_LEVEL.ERROR, "Init window completed error: " + pInitRes.ToString());
                 this.DialogResult = false;

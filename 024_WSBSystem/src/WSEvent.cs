@@ -100,7 +100,7 @@ namespace WSBSystem
     }
     public class CmdReciveEventArgs : EventArgs
     {
-        public CMDID ID=CMDID.CMD_NONE;
+        public CMDID ID=default(CMDID);
         public object Param;
         public object lParam;
     }
@@ -702,7 +702,7 @@ namespace WSBSystem
                 OnGetCard(sender, e);
             }
         }
-        public void NotifySwitchView(object sender, ViewMode CurrentvMode, ViewMode PreVMode,UI_DataRange dr = UI_DataRange.UIDR_Selected, EditCmd eCmd = EditCmd.ECMD_Null)
+        public void NotifySwitchView(object sender, ViewMode CurrentvMode, ViewMode PreVMode,UI_DataRange dr = UI_DataRange.UIDR_Selected, EditCmd eCmd = default(EditCmd))
         {
             if (OnViewModeSwitch != null)
             {

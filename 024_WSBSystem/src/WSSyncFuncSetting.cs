@@ -439,7 +439,7 @@ namespace WSBSystem
         {
             get
             {
-                if (WSBGlobal.WSSystem.GetSystem() != null)
+                if (WSSystem.GetSystem() != null)
                 {
                     return this.KeyName + "Sync.Setting";
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MiriVio;
-using WSSystem = MiriVio.WSBSystem;
 using WSBGlobal;
 using WSBUtility;
 using WCSQLDB;
@@ -283,7 +282,7 @@ namespace WSBSystem
         }
 
         private String GetFileFolder(){
-            return GetSystem().GetProduct().GetPath(ProductFolderID.PRODUCT_FOLDER_FILES);
+            return GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_MAIN);
         }
 
         public String GetVersionInfo(){
@@ -293,7 +292,7 @@ namespace WSBSystem
 
         public String GetUserLogInfo()
         {
-            return GetSystem().GetProduct().GetPath(ProductFolderID.PRODUCT_FOLDER_LOG);
+            return GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_LOG);
 
         }
 
@@ -446,7 +445,7 @@ namespace WSBSystem
             {
                 GetSystem().GetDB().InitialQueryCondiction();
                 GetSystem().GetDB().SetQueryLabelID(m_CurrLabelID);
-                QueryCondiction qc1 = GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.WCF_CATEGORY_ID, ca.CategoryID, Compare_Condiction.CC_EQUAL);
+                QueryCondiction qc1 = GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.WCF_CATEGORY_ID, ca.CategoryID, Compare_Condiction.EQUAL);
                 QueryCondiction qc = GetSystem().GetDB().CompleteQueryCondiction(qc1, false);
 
                 String strAll = WCSpecCategory.ToSpecString(WCSpecCategory.GetRoot(m_CurrLabelID));

@@ -317,4 +317,20 @@ namespace WSBSystem
         XSS_SYNCING,
         XSS_ERROR,
     }
+
+    // String ids in WSYSTEM.MLG
+    public enum WSSTRINGID
+    {
+        WSSTRID_ARCHIVING = (int)MLG_WSYSTEM.strID.ID_COMPRESS_ATTATCHMENT,
+        WSSTRID_COMPRESSCARD = (int)MLG_WSYSTEM.strID.ID_COMPRESSING,
+        WSSTRID_CARD = 59,
+        WSSTRID_COMPRESSFAILED = 60,
+    }
+
+    // String ids in MAINFRAME.MLG
+    public enum MAINFRAME
+    {
+        ID_COM_INFO = 1,
+        ID_ABOUT_PRODUCT_NAME,
+    }
 }

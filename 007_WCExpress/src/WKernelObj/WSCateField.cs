@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using XGlobalStorage;
+using static WKernelObj.XGlobalStorage;
 using System.Runtime.Serialization;
 
 namespace WKernelObj

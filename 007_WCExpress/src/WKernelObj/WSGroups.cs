@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using XGlobalStorage;
+using static WKernelObj.XGlobalStorage;
 using System.Runtime.Serialization;
 
 namespace WKernelObj

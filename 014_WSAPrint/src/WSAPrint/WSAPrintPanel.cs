@@ -51,7 +51,7 @@ namespace WSAPrint
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 2");
                     string strProjPath =  WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.COMMON);
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 3");
-                    string strProductPath = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.PRODUCT);
+                    string strProductPath = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_PRINT_TEMPLATE);
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 4");
                     m_TempletManager = new PrintTemplateManager(strProductPath, strProjPath, WSSystem.GetSystem().EnviObj);
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 5");

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices; //this is requred to call the DLL
 using System.Text;
+using WSBUtility;
 
 namespace WSBGlobal
 {
@@ -8,6 +9,12 @@ namespace WSBGlobal
     {
         //Define Functions of the PPMlangCS.DLL
         uint m_tlsID;
+        EnviObj m_EnviObj;
+
+        public MLGDLL(EnviObj enviObj)
+        {
+            m_EnviObj = enviObj;
+        }
 
         [DllImport("PPMlangCS.DLL")]
         private static extern uint InitializePPMlagTls();
@@ -37,7 +44,7 @@ namespace WSBGlobal
             }
             catch (Exception ex)
             {
-                WCExpress.DebugWriter.WriteLog("[PPMLang]InitMLG()... Error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "[PPMLang]InitMLG()... Error: " + ex.Message);
                 return false;
             }
 
@@ -54,7 +61,7 @@ namespace WSBGlobal
             }
             catch (Exception ex)
             {
-                WCExpress.DebugWriter.WriteLog("[PPMLang]UninitMLG()... Error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "[PPMLang]UninitMLG()... Error: " + ex.Message);
                 return false;
             }
         }
@@ -71,7 +78,7 @@ namespace WSBGlobal
             }
             catch (Exception ex)
             {
-                WCExpress.DebugWriter.WriteLog("[PPMLang]SetIniFileName()... Error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "[PPMLang]SetIniFileName()... Error: " + ex.Message);
                 return false;
             }
         }
@@ -88,7 +95,7 @@ namespace WSBGlobal
             }
             catch (Exception ex)
             {
-                WCExpress.DebugWriter.WriteLog("[PPMLang]SetMLGFile()... Error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "[PPMLang]SetMLGFile()... Error: " + ex.Message);
                 return false;
             }
         }
@@ -105,7 +112,7 @@ namespace WSBGlobal
             }
             catch (Exception ex)
             {
-                WCExpress.DebugWriter.WriteLog("[PPMLang]SetActLang()... Error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "[PPMLang]SetActLang()... Error: " + ex.Message);
                 return false;
             }
         }
@@ -123,7 +130,7 @@ namespace WSBGlobal
             }
             catch (Exception ex)
             {
-                WCExpress.DebugWriter.WriteLog("[PPMLang]GetString()... Error: " + ex.Message);
+                WSLog.WriteLog(m_EnviObj, "WSBGlobal", LOG_LEVEL.ERROR, "[PPMLang]GetString()... Error: " + ex.Message);
                 return false;
             }
         }
