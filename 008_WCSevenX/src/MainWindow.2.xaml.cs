@@ -327,7 +327,7 @@ namespace WCSevenX
 
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 11");
 
-                    if (GetSystem().GetProduct().UILanguage == (int)PRODUCTUI_LANGUAGE.LANG_ZH_CN)
+                    if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                     {
                         nuSocialnewwork.Items.Remove(MenuSweibo);
                         nuSocialnewwork.Items.Insert(0, MenuSweibo);

@@ -145,7 +145,7 @@ namespace WCSevenX
 
             if (GetSystem() != null)
             {
-                if (GetSystem().GetGlobalObj().IsGoogleSyncing || (ScanState == WSScan.SCAN_MSG.SCAN_MSG_XFERIMAGE))
+                if (GetSystem().GetGlobalObj().IsGoogleSyncing || (ScanState == WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_PROGRESS))
                 {
                     StopSyncGoogle();
                     if (m_TimerCanExit == null)
@@ -187,7 +187,7 @@ namespace WCSevenX
         private void m_TimerCanExit_Tick(object sender, EventArgs e)
         {
             if ((stSyncStatus.Status != XBSyncStatus.SS_WORKING)
-               && (ScanState != WSScan.SCAN_MSG.SCAN_MSG_XFERIMAGE)
+               && (ScanState != WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_PROGRESS)
             )
             {
                 m_TimerCanExit.Stop();
@@ -251,13 +251,13 @@ namespace WCSevenX
             ScanState = scanMessage;
             switch (scanMessage)
             {
-                case WSScan.SCAN_MSG.SCAN_MSG_XSCANSTATE: 
+                case WSScan.SCAN_MSG.SCAN_MSG_TYPE_STATUS: 
                     {
                         WSScan.SCAN_STATUS scanStatus = (WSScan.SCAN_STATUS)(int)lParam;
                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WSBScan.WSScan.SCAN_STATUS : " + scanStatus.ToString());
                         switch (scanStatus)
                         {
-                            case WSScan.SCAN_STATUS.SCAN_READY:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_READY:
                                 //parameter initial first time
                                 if (GetSystem().GetScan().IsNeedCalibrate() == true)
                                 {
@@ -277,26 +277,26 @@ namespace WCSevenX
                                     }
                                 }
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_DUPLEXPAPERDETECT:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_ADF_PAPER_ON:
                                 if (GetSystem().GetCurrProject() == null)
                                     return;
                                 if (!GetSystem().GetGlobalObj().IsLockAutoScan && IsFireball)
                                 {
                                     GetSystem().GetGlobalObj().IsLockAutoScan = true;
                                     GetSystem().GetGlobalObj().GetActiveCtrol().PlusCount();
-                                    if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_BOTH)
+                                    if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE)
                                         GetSystem().GetScan().ScanCardDuplex();
                                     else
                                         GetSystem().GetScan().ScanCardSingleFireball();
                                     GetSystem().GetGlobalObj().IsLockAutoScan = false;
                                 }
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_NOT_DECT:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_MACHINE_OFF:
                                 m_bOnLineScannerCnt = false;
                                 m_strOnLineScannerName = "";
                                 CheckScannerState();
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_DETECTED:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_MACHINE_ON:
                                 // enable the Appbar Button
                                 this.doScanWizardCommand.RaiseCanExecuteChanged();
                                 this.doCalibrateWizardCommand.RaiseCanExecuteChanged();
@@ -305,33 +305,33 @@ namespace WCSevenX
                                 m_strOnLineScannerName = GetSystem().GetScan().GetMachineName();
                                 CheckScannerState();
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_DUPLEXBACKSIDEDETECT: // Color scanner can scan the back side any time
-                                if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_BOTH)
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_DUPLEX_BACKSIDE_DETECT: // Color scanner can scan the back side any time
+                                if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE)
                                 {
-                                    m_LastScanSide = ScanSideLogo.SSL_BOTH;
-                                    GetSystem().GetScan().ShowLogo(ScanSideLogo.SSL_FRONT);
+                                    m_LastScanSide = ScanSideLogo.Side_Logo_FrontAndBack;
+                                    GetSystem().GetScan().ShowLogo(ScanSideLogo.Side_Logo_Front);
                                 }
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_BUSY:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_BUSY:
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_ABORT:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_ABORT:
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_SETUP:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_SETUP:
                                 break;
-                            case WSScan.SCAN_STATUS.SCAN_OFFLINE:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_CONNECTED_OFF:
                                 break;
                         }
                         break;
                     }
-                case WSScan.SCAN_MSG.SCAN_MSG_XSCANREQUEST:
+                case WSScan.SCAN_MSG.SCAN_MSG_TYPE_PRECHECK_RTN_VALUE:
                     break;
-                case WSScan.SCAN_MSG.SCAN_MSG_XSCANRETURN:
+                case WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_RTN_VALUE:
                     {
                         WSScan.XSCAN_RTN_VALUE scanRetunrn = (WSScan.XSCAN_RTN_VALUE)(int)lParam;
                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WSBScan.WSScan.XSCAN_RTN_VALUE : " + scanRetunrn.ToString());
                         switch (scanRetunrn)
                         {
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_OK:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SUCESS:
                                 if (GetSystem().GetGlobalObj().IsLockAutoScan)
                                 {
                                     //no card auto scanned pop up window for customer
@@ -355,9 +355,9 @@ namespace WCSevenX
 
                                 g_strLastCardFile = strCard;
                                 m_LastScanSide = GetCurrScanSide();
-                                if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_BOTH)
+                                if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE)
                                 {
-                                    if (m_LastScanSide == ScanSideLogo.SSL_FRONT)
+                                    if (m_LastScanSide == ScanSideLogo.Side_Logo_Front)
                                     {
                                         m_LastRecogIDs.Add(AddCurrCardToReg(strCard, m_LastScanSide, true, m_strOnLineScannerName));
                                     }
@@ -390,7 +390,7 @@ namespace WCSevenX
                                 m_TimerCheckScan.Stop();
                                 m_TimerCheckScan.Start();
                                 break;
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_ADFOK:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_FINISH_DUPLEX_CARD:
 
                                 if (GetSystem().GetGlobalObj().IsLockAutoScan)
                                 {
@@ -411,7 +411,7 @@ namespace WCSevenX
                                 else
                                 {
 
-                                    if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_BOTH)
+                                    if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE)
                                     {
                                         for (int i = 0; i < strCards.Length; i += 2)
                                         {
@@ -446,13 +446,13 @@ namespace WCSevenX
                                 m_TimerCheckScan.Start();
                                 }
                                 break;
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_SUCCESS:
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_CANCEL:
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_NO_CARD:
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_USER_ABORT:
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_INVALID_PARAM:
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_DESKEW_UNSUPPORT:
-                            case WSScan.XSCAN_RTN_VALUE.SCAN_MEMORY_NOT_ENOUGH:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_FINISH_IMAGE:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_CANCEL_BYUSER:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_PAPER_NOT_EXIST:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_USER_ABORT:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_PARAMETER_OUT_OF_RANGE:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_DESKEW_UNSUPPORT:
+                            case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_MEMORY_ALLOC_FAIL:
                                 break;
                                 
                             default:
@@ -462,9 +462,9 @@ namespace WCSevenX
                         }
                     }
                     break;
-                case WSScan.SCAN_MSG.SCAN_MSG_XEVENTDEVICE:
+                case WSScan.SCAN_MSG.SCAN_MSG_TYPE_MACHINE_ERROR:
                     break;
-                case WSScan.SCAN_MSG.SCAN_MSG_XFERIMAGE:
+                case WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_PROGRESS:
                     break;
             }
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "ScanMsg()...done");

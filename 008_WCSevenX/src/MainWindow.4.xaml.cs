@@ -131,7 +131,7 @@ namespace WCSevenX
                     {
                         WSCard Card = e.rCardList[0];
                         WSCard rOldCard = null;
-                        if ((m_lastRecogSide == ScanSideLogo.Side_Logo_Front) && (GetSystem().GetCurrProject().ScanSide == ScanSide.DOUBLE) && (!String.IsNullOrEmpty(m_lastScanCard)))
+                        if ((m_lastRecogSide == ScanSideLogo.Side_Logo_Front) && (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE) && (!String.IsNullOrEmpty(m_lastScanCard)))
                         {
                             if (e.CardSide == ScanSideLogo.Side_Logo_Back)
                             {
@@ -149,7 +149,7 @@ namespace WCSevenX
 
                             if (!GetSystem().GetGlobalObj().IsLockAutoScan && (e.IsDirectScan == true))
                             {
-                                if (GetSystem().GetCurrProject().ScanSide == ScanSide.DOUBLE) //双面
+                                if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE) //双面
                                 {
                                     if (IsScanExist())
                                     {
@@ -192,7 +192,7 @@ namespace WCSevenX
             }
             if (!GetSystem().GetGlobalObj().IsLockAutoScan && (e.IsDirectScan == true))
             {
-                if (GetSystem().GetCurrProject().ScanSide == ScanSide.DOUBLE) //双面
+                if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE) //双面
                 {
                     if (IsScanExist())
                     {
@@ -240,7 +240,7 @@ namespace WCSevenX
         {
             switch (GetSystem().GetCurrProject().ScanSide)
             {
-                case ScanSide.DOUBLE:
+                case ScanSide.SS_DOUBLE:
                     switch (m_LastScanSide)
                     {
                         case ScanSideLogo.Side_Logo_Front:
@@ -254,9 +254,9 @@ namespace WCSevenX
                         default:
                             return ScanSideLogo.Side_Logo_Front;
                     }
-                case ScanSide.SINGLE:
+                case ScanSide.SS_SINGLE:
                     return ScanSideLogo.Side_Logo_FrontAndBack;
-                case ScanSide.NONE:
+                case ScanSide.SS_NONE:
                     return ScanSideLogo.Side_Logo_FrontAndBack;
                 default:
                     return ScanSideLogo.Side_Logo_FrontAndBack;

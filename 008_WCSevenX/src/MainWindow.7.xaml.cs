@@ -338,16 +338,16 @@ namespace WCSevenX
             
             if (m_bFocusCate)
             {
-                GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIP_CATE;
+                GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIFP_CATEGORY;
             }
             else
             {
                 if (m_bFocusImage || m_bFocusList)
                 {
-                    GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIP_LCARD;
+                    GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIFP_LIST_OR_IMAGE;
                 }
                 else
-                    GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIP_NONE;
+                    GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIFP_OTHER;
             }
 
            

@@ -67,11 +67,11 @@ namespace WCSevenX
         // 上层窗口的句柄
         private System.IntPtr m_hWnd = (System.IntPtr)0;
 
-        private ScanSideLogo m_LastScanSide = ScanSideLogo.Default;
+        private ScanSideLogo m_LastScanSide = ScanSideLogo.Side_Logo_Nothing;
 
         private string m_lastScanCard = null;
 
-        private ScanSideLogo m_lastRecogSide = ScanSideLogo.Back;
+        private ScanSideLogo m_lastRecogSide = ScanSideLogo.Side_Logo_Back;
 
         private List<ulong> m_LastRecogIDs = new List<ulong>();
 

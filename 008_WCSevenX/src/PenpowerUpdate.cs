@@ -159,7 +159,7 @@ namespace WCSevenX
                                     {
                                         string message = iniClass.m_MessageLst.datas[0].memo;
 
-                                        LANG_TYPE languageID = GetSystem().GetProduct().UILanguage;
+                                        MiriVio.WCUI_CharSet languageID = GetSystem().GetProduct().UILanguage;
                                         int iLanguageID = (int)languageID;
                                         bool isLanguageFound = false;
 

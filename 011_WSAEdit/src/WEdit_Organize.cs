@@ -118,11 +118,11 @@ namespace WSAEdit
         private void WEdit_Organize_Loaded( object sender , RoutedEventArgs e )
         {
             #region
-            if( WSBGlobal.xGrobal.GetGlobal() != null )
+            if( xGrobal.GetGlobal() != null )
             {
-                WSBGlobal.xGrobal.GetGlobal().GetEvent().OnMsgPassTextFontChange += new xEvent.EvenPassEditPanel(this.OnTextFontChange);
-                WSBGlobal.xGrobal.GetGlobal().GetEvent().OnMsgPassClearData += new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassClearData );
-                WSBGlobal.xGrobal.GetGlobal().GetEvent().OnMsgPassCheckReadOnly +=new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassCheckReadOnly );
+                xGrobal.GetGlobal().GetEvent().OnMsgPassTextFontChange += new xEvent.EvenPassEditPanel(this.OnTextFontChange);
+                xGrobal.GetGlobal().GetEvent().OnMsgPassClearData += new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassClearData );
+                xGrobal.GetGlobal().GetEvent().OnMsgPassCheckReadOnly +=new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassCheckReadOnly );
             }
             #endregion
         }
@@ -130,11 +130,11 @@ namespace WSAEdit
         private void WEdit_Organize_UnLoaded( object sender , RoutedEventArgs e )
         {
             #region
-            if( WSBGlobal.xGrobal.GetGlobal() != null )
+            if( xGrobal.GetGlobal() != null )
             {
-                WSBGlobal.xGrobal.GetGlobal().GetEvent().OnMsgPassTextFontChange -= new xEvent.EvenPassEditPanel(this.OnTextFontChange);
-                WSBGlobal.xGrobal.GetGlobal().GetEvent().OnMsgPassClearData -= new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassClearData );
-                WSBGlobal.xGrobal.GetGlobal().GetEvent().OnMsgPassCheckReadOnly -=new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassCheckReadOnly );
+                xGrobal.GetGlobal().GetEvent().OnMsgPassTextFontChange -= new xEvent.EvenPassEditPanel(this.OnTextFontChange);
+                xGrobal.GetGlobal().GetEvent().OnMsgPassClearData -= new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassClearData );
+                xGrobal.GetGlobal().GetEvent().OnMsgPassCheckReadOnly -=new xEvent.EvenPassEditPanel( this.WEdit_Organize_OnMsgPassCheckReadOnly );
             }
             
             m_CurrentOrganizationGroup = null;
@@ -223,21 +223,21 @@ namespace WSAEdit
             #region
             if (m_CompanyField == null)
             {
-                WCFieldID newID = WSBGlobal.xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_COMPANY);
+                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_COMPANY);
                 m_CompanyField = new MiriVio.WSField(newID);
                 m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_COMPANY, ref m_CompanyField);
             }
 
             if (m_DepartmentField == null)
             {
-                WCFieldID newID = WSBGlobal.xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_DEPARTMENT);
+                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_DEPARTMENT);
                 m_DepartmentField = new MiriVio.WSField(newID);
                 m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_DEPARTMENT, ref m_DepartmentField);
             }
 
             if (m_PositionField == null)
             {
-                WCFieldID newID = WSBGlobal.xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_TITLE);
+                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_TITLE);
                 m_PositionField = new MiriVio.WSField(newID);
                 m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_TITLE, ref m_PositionField);
             }
@@ -251,7 +251,7 @@ namespace WSAEdit
             {
                 if (m_PronuCompanyField == null)
                 {
-                    WCFieldID newID = WSBGlobal.xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME);
+                    WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME);
                     m_PronuCompanyField = new MiriVio.WSField(newID);
                     m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME, ref m_PronuCompanyField);
                 }
@@ -492,7 +492,7 @@ namespace WSAEdit
                                         this.Pronu_Company.theCombo_Phonetic.Items.Add(ls_names[i]);
                                     }
 
-                                    if (WSBGlobal.xGrobal.GetGlobal().IsUpdateDataFinish)
+                                    if (xGrobal.GetGlobal().IsUpdateDataFinish)
                                         this.Pronu_Company.theCombo_Phonetic.SelectedIndex = m_iCompanyPhonetic_SelectIndex;
                                 }
                             }
@@ -532,8 +532,8 @@ namespace WSAEdit
         private void BN_Delete_Click( object sender , RoutedEventArgs e )
         {
             #region
-            if( WSBGlobal.xGrobal.GetGlobal() != null )
-            WSBGlobal.xGrobal.GetGlobal().EnableTextModify(true);
+            if( xGrobal.GetGlobal() != null )
+            xGrobal.GetGlobal().EnableTextModify(true);
             
             this.RaiseEvent( new RoutedEventArgs(WEdit_Organize.Company_DeleteEvent ));
             #endregion
@@ -556,8 +556,8 @@ namespace WSAEdit
         private void BN_GroupMovePre_Click( object sender , RoutedEventArgs e )
         {
             #region
-            if( WSBGlobal.xGrobal.GetGlobal() != null )
-            WSBGlobal.xGrobal.GetGlobal().EnableTextModify(true);
+            if( xGrobal.GetGlobal() != null )
+            xGrobal.GetGlobal().EnableTextModify(true);
             
             this.RaiseEvent( new RoutedEventArgs(WEdit_Organize.Orgainize_MovePreEvent ));
             #endregion
@@ -580,8 +580,8 @@ namespace WSAEdit
         private void BN_GroupMoveNext_Click( object sender , RoutedEventArgs e )
         {
             #region
-            if( WSBGlobal.xGrobal.GetGlobal() != null )
-            WSBGlobal.xGrobal.GetGlobal().EnableTextModify(true);
+            if( xGrobal.GetGlobal() != null )
+            xGrobal.GetGlobal().EnableTextModify(true);
             
             this.RaiseEvent( new RoutedEventArgs(WEdit_Organize.Orgainize_MoveNextEvent ));
             #endregion
@@ -693,9 +693,9 @@ namespace WSAEdit
         private void Group_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
             #region
-            if (WSBGlobal.xGrobal.GetGlobal() != null)
+            if (xGrobal.GetGlobal() != null)
             {
-                if (WSBGlobal.xGrobal.GetGlobal().TempCard != null)
+                if (xGrobal.GetGlobal().TempCard != null)
                 {
                     object obj = this.Parent;
                     if (obj.GetType() == typeof(StackPanel))
@@ -747,11 +747,11 @@ namespace WSAEdit
                         }
                     }
 
-                    if( WSBGlobal.xGrobal.GetGlobal().TempCard.Organization.Count == 1 )
+                    if( xGrobal.GetGlobal().TempCard.Organization.Count == 1 )
                     this.BN_GroupDelete.Visibility = System.Windows.Visibility.Hidden ;
                     else
                     {
-                        if( WSBGlobal.xGrobal.GetGlobal().IsReadOnly == false )
+                        if( xGrobal.GetGlobal().IsReadOnly == false )
                         {
                             this.BN_GroupDelete.Visibility = System.Windows.Visibility.Visible ;
 
@@ -770,7 +770,7 @@ namespace WSAEdit
                 }
                 else
                 {
-                    if (WSBGlobal.xGrobal.GetGlobal().IsReadOnly == false)
+                    if (xGrobal.GetGlobal().IsReadOnly == false)
                     {
                         this.BN_GroupDelete.Visibility = System.Windows.Visibility.Visible;
 

@@ -180,7 +180,7 @@ namespace WSAScanWzd
                 WSSystem.GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "wParam : " + eMsg);
                 switch (eMsg)
                 {                    
-                    case WSScan.SCAN_MSG.SCAN_MSG_SCAN_STATUS:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_STATUS:
 
                         eScan = (WSScan.SCAN_STATUS)((Int32)lParam);
                         WSSystem.GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "lParam : " + eScan);
@@ -226,7 +226,7 @@ namespace WSAScanWzd
                         }
                         break;
 
-                    case WSScan.SCAN_MSG.SCAN_MSG_PRE_SCAN_RTN:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_PRECHECK_RTN_VALUE:
                         // Zero means the pre-check passed and nothing is shown; any other code is
                         // mapped to a localized message.
                         if (((Int32)lParam) != 0)
@@ -238,24 +238,24 @@ namespace WSAScanWzd
                         break;
 
 
-                    case WSScan.SCAN_MSG.SCAN_MSG_SCAN_RESULT:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_RTN_VALUE:
                         eXScan = (WSScan.XSCAN_RTN_VALUE)((Int32)lParam);
                         WSSystem.GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "lParam : " + eXScan);
                         break;
 
-                    case WSScan.SCAN_MSG.SCAN_MSG_CALIBRATE_RTN:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_CALIBRATE_RTN:
                         eXCalibrate = (WSScan.XCALIBRATE_RTN_VALUE)((Int32)lParam);
                         WSSystem.GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "lParam : " + eXCalibrate);
                         // The result box is shown for every outcome, success included, before the
                         // window closes on success only.
                         GetSystem().ShowMessageBox(GetString(XScanUtility.GetCalibrateErr(eXCalibrate)), MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
-                        if (eXCalibrate == WSScan.XCALIBRATE_RTN_VALUE.XCALIBRATE_SUCCESS)
+                        if (eXCalibrate == WSScan.XCALIBRATE_RTN_VALUE.CALIBRATE_RTN_SUCESS)
                         {
                             Close();
                         }
                         break;
 
-                    case WSScan.SCAN_MSG.SCAN_MSG_AUTO_DETECT:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_AUTO_DETECT:
                         break;
 
                     default:

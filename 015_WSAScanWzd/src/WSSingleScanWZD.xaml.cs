@@ -348,7 +348,7 @@ namespace WSAScanWzd
                         {
                             switch (rtn)
                             {
-                                case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SUCCESS:
+                                case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SUCESS:
                                     // ADF scanner
                                     if (IsADFScanner)
                                     {
@@ -426,7 +426,7 @@ namespace WSAScanWzd
                                 // Duplex batch: files sharing the reported prefix are treated as
                                 // front/back pairs, so an odd count is logged and the batch is
                                 // skipped.
-                                case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SCAN_DUPLEX_CARD_OK:
+                                case WSScan.XSCAN_RTN_VALUE.SCAN_RTN_FINISH_DUPLEX_CARD:
                                     ChangeScanStatus(true);
                                     btnScan.IsEnabled = false;
 
@@ -522,8 +522,8 @@ namespace WSAScanWzd
                         {
                             // A result with no scan in progress is unexpected; success codes are
                             // logged as warnings and failure codes as errors.
-                            if (rtn == WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SUCCESS ||
-                                rtn == WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SCAN_DUPLEX_CARD_OK)
+                            if (rtn == WSScan.XSCAN_RTN_VALUE.SCAN_RTN_SUCESS ||
+                                rtn == WSScan.XSCAN_RTN_VALUE.SCAN_RTN_FINISH_DUPLEX_CARD)
                                 WSystem.WriteLog(LOGNAME, LOG_LEVEL.WARNING, "iscan response error " + smOpera.ToString() + " " + rtn.ToString());
                             else
                                 WSystem.WriteLog(LOGNAME, LOG_LEVEL.ERROR, "iscan response error " + smOpera.ToString() + " " + rtn.ToString());
@@ -809,9 +809,9 @@ namespace WSAScanWzd
             WSystem.GetCurrProject().LangFront = GetCharSet(true);
             WSystem.GetCurrProject().LangBack = GetCharSet(false);
             if( IsDoubleSide )
-                WSystem.GetCurrProject().ScanSide = WSBScan.ScanSide.ScanSide_Duplex;
+                WSystem.GetCurrProject().ScanSide = WSBScan.ScanSide.SS_DOUBLE;
             else
-                WSystem.GetCurrProject().ScanSide = WSBScan.ScanSide.ScanSide_Single;
+                WSystem.GetCurrProject().ScanSide = WSBScan.ScanSide.SS_SINGLE;
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace WSAUtilityUI
             {
                 if (WSSystem.GetSystem().GetDB() != null)
                 {
-                    WSBSystem.WSProject currProject = WSSystem.GetSystem().GetCurrProject();
+                    WSBSystem.WCProject currProject = WSSystem.GetSystem().GetCurrProject();
                     bool bSuccess = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel_ForSearch(currProject.DBID,
                                                    WCLabelID.eLabelIntroducedCard, out m_vWorldCardCategory);
 

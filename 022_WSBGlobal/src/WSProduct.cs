@@ -26,7 +26,7 @@ namespace WSBGlobal
 
         public AddressSearchKernel GetDefaultAddressSearchKernel()
         {
-            if (m_versionInfo.wcsLang == WCUI_CharSet.CHS)
+            if (m_versionInfo.wcsLang == WCUI_CharSet.CHINESE_SC)
             {
                 return AddressSearchKernel.ASK_Baidu;
             }
@@ -43,9 +43,9 @@ namespace WSBGlobal
                 WCUI_CharSet lang = m_versionInfo.wcsLang;
                 switch (lang)
                 {
-                    case WCUI_CharSet.CHT:
-                    case WCUI_CharSet.CHS:
-                    case WCUI_CharSet.Japanese:
+                    case WCUI_CharSet.CHINESE_TC:
+                    case WCUI_CharSet.CHINESE_SC:
+                    case WCUI_CharSet.JAPANESE:
                     case WCUI_CharSet.KOREAN:
                         return true;
                 }
@@ -171,7 +171,7 @@ namespace WSBGlobal
         public bool IsDislpayCorpateNum
         {
             get { 
-                if (m_versionInfo.wcsLang == WCUI_CharSet.CHT)
+                if (m_versionInfo.wcsLang == WCUI_CharSet.CHINESE_TC)
                 {
                     return true;
                 }
@@ -189,9 +189,9 @@ namespace WSBGlobal
                 WCUI_CharSet lang = m_versionInfo.wcsLang;
                 switch (lang)
                 {
-                    case WCUI_CharSet.CHT:
-                    case WCUI_CharSet.CHS:
-                    case WCUI_CharSet.Japanese:
+                    case WCUI_CharSet.CHINESE_TC:
+                    case WCUI_CharSet.CHINESE_SC:
+                    case WCUI_CharSet.JAPANESE:
                     case WCUI_CharSet.KOREAN:
                         return false;
                 }
@@ -203,7 +203,7 @@ namespace WSBGlobal
         {
             get 
             {
-                if (m_versionInfo.wcsLang == WCUI_CharSet.Japanese)
+                if (m_versionInfo.wcsLang == WCUI_CharSet.JAPANESE)
                     return true;
                 else
                     return false;
@@ -434,13 +434,13 @@ namespace WSBGlobal
             switch (m_versionInfo.wcsLang)
             {
 
-                case WCUI_CharSet.Arabic:
+                case WCUI_CharSet.ARABIC:
                     {
                         ch = WRECOG_CharSet.PP_CHARSET_ARABIC;
                     }
                     break;
 
-                case WCUI_CharSet.CHS:
+                case WCUI_CharSet.CHINESE_SC:
                     {
                         if (bAuto)
                         { 
@@ -483,12 +483,12 @@ namespace WSBGlobal
                     }
                     break;
 
-                case WCUI_CharSet.Japanese:
+                case WCUI_CharSet.JAPANESE:
                     {
                         ch = WRECOG_CharSet.PP_CHARSET_JAPANESE;
                     }
                     break;
-                case WCUI_CharSet.CHT:
+                case WCUI_CharSet.CHINESE_TC:
                     {
                         if (bAuto)
                         { 
@@ -598,7 +598,7 @@ namespace WSBGlobal
             m_versionInfo.nSub = 1;
             m_versionInfo.strBuild = "a";
             m_versionInfo.strSpec = "oem";
-            m_versionInfo.wcsLang = WCUI_CharSet.CHT;
+            m_versionInfo.wcsLang = WCUI_CharSet.CHINESE_TC;
             m_versionInfo.FullProductName = "Sollano ltd";
             m_versionInfo.ProductName = "WorldCard Cloud";
             m_versionInfo.CompanyName = "Sollano";

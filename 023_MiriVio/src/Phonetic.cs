@@ -255,7 +255,8 @@ namespace MiriVio
 
         /// <summary>
         /// Swedish index letter of the first character: Å, Ä and Ö keep their own letters, Æ and Ø
-        /// go with Ä and Ö, Ü with Y, and other accented letters with their base letter. nIndex
+        /// go with Ä and Ö, Ü with Y, W with V when IsWsortAsV is set (the index bar then has no
+        /// W), and other accented letters with their base letter. nIndex
         /// is the letter's place in Swedish_Index, or -1 with a null result.
         /// </summary>
         public static string GetSwedishIndex(string strInput, out int nIndex)
@@ -280,6 +281,12 @@ namespace MiriVio
                 case 'Å':
                 case 'Ä':
                 case 'Ö':
+                    break;
+                case 'W':
+                    if (XGlobalStorage.GetGlobalX() != null && XGlobalStorage.GetGlobalX().IsWsortAsV)
+                    {
+                        c = 'V';
+                    }
                     break;
                 default:
                     c = c.ToString().Normalize(NormalizationForm.FormD)[0];

@@ -49,6 +49,7 @@ namespace MiriVio
         Office_Web = 24,
         Home_Web = 25,
         Other_Web = 26,
+        Working_Web = 27,
         HomePage = 1587,
         Blog = 1588,
         PersonInfo = 1589,
@@ -68,6 +69,14 @@ namespace MiriVio
         Other_Date = 1590,
 
         Note = 528,
+
+        Twitter = 1591,
+        Facebook = 1592,
+        Flicker = 1593,
+        LinkedIn = 1594,
+        Myspace = 1595,
+        SinaWeibo = 1596,
+        OtherSocial = 1597,
 
         //Property fields.
         CategoryID = (5 * 256) + 16,
@@ -106,6 +115,23 @@ namespace MiriVio
 
         User_Custom_Head = 64,  //Custom define.
         User_Custom_Content = 65,
+        //One category per user-defined recognition field, in the order of KernelID 1 to 16.
+        User_Custom_Content_1 = 1601,
+        User_Custom_Content_2 = 1602,
+        User_Custom_Content_3 = 1603,
+        User_Custom_Content_4 = 1604,
+        User_Custom_Content_5 = 1605,
+        User_Custom_Content_6 = 1606,
+        User_Custom_Content_7 = 1607,
+        User_Custom_Content_8 = 1608,
+        User_Custom_Content_9 = 1609,
+        User_Custom_Content_10 = 1610,
+        User_Custom_Content_11 = 1611,
+        User_Custom_Content_12 = 1612,
+        User_Custom_Content_13 = 1613,
+        User_Custom_Content_14 = 1614,
+        User_Custom_Content_15 = 1615,
+        User_Custom_Content_16 = 1616,
 
         CardSideType = (5 * 256) + 30,
 

@@ -2673,13 +2673,13 @@ namespace MiriVio
         }
 
         /// <summary>
-        /// A missing field reads as DEFAULTLABEL; IsValidate rejects UNKNOWNLABEL for inserts.
+        /// A missing field reads as LABEL_LOCAL; IsValidate rejects LABEL_ZERO for inserts.
         /// </summary>
         public WCLabelID LabelID
         {
             get
             {
-                return (WCLabelID)GetIntField(WCFieldID.LabelID, (int)WCLabelID.DEFAULTLABEL);
+                return (WCLabelID)GetIntField(WCFieldID.LabelID, (int)WCLabelID.LABEL_LOCAL);
             }
             set
             {
@@ -4352,7 +4352,7 @@ namespace MiriVio
                         // IsBelongJAPAN_HIRAGANA reports for its first character.
                         if (!string.IsNullOrEmpty(strName))
                         {
-                            List<String> lpStr = Phonetic.ConvertToPhonetic(strName, Phonetic.Phonetic_Lang.HIRAGANA, bCompany);
+                            List<String> lpStr = Phonetic.ConvertToPhonetic(strName, Phonetic.Phonetic_Lang.Japan, bCompany);
                             string p = null;
                             if (lpStr.Count > 0)
                                 p = lpStr[0];
@@ -4626,7 +4626,7 @@ namespace MiriVio
             #region Generate IndexPhonetic
             if (XGlobalStorage.GetGlobalX().IsDisplayJapanPhonetic) //生成片假名的 取第一个
             {
-                Phonetic.Phonetic_Lang tl = Phonetic.Phonetic_Lang.HIRAGANA;
+                Phonetic.Phonetic_Lang tl = Phonetic.Phonetic_Lang.Japan;
                 for (int i = 0; i < Name.Count; i++)
                 {
                     WSNameGroup name = Name[i];
@@ -4647,7 +4647,7 @@ namespace MiriVio
             }
             if (XGlobalStorage.GetGlobalX().IsDisplayKoreanPhonetic) //生成生成谚文的 取第一个
             {
-                Phonetic.Phonetic_Lang tl = Phonetic.Phonetic_Lang.HANGUL;
+                Phonetic.Phonetic_Lang tl = Phonetic.Phonetic_Lang.Korean;
                 for (int i = 0; i < Name.Count; i++)
                 {
                     WSNameGroup name = Name[i];
@@ -4927,7 +4927,7 @@ namespace MiriVio
             {
                 case CARD_USE_FOR.CUF_INSTER_TO_DB://add
                     {
-                        if (LabelID == WCLabelID.UNKNOWNLABEL)
+                        if (LabelID == WCLabelID.LABEL_ZERO)
                             return false;
                         if (CardID.Length <= 0)
                             return false;

@@ -11,6 +11,7 @@ namespace MiriVio
         protected WSGroupShare m_gsAddr;
         protected WSCateField m_gsCate;
         protected WSGroupShare m_gsDate;
+        protected WSGroupShare m_gsSocial;
 
 
 

@@ -6,13 +6,14 @@ namespace MiriVio
 {
     public class WSGroup
     {
-        private FlowDirection mFlowDirections;
+        //Held as its number, so that the card model loads where WPF is absent (Mono).
+        private int mFlowDirections;
         protected List<WSField> m_rField;
 
         public FlowDirection FlowDirections
         {
-            get { return mFlowDirections; }
-            set { mFlowDirections = value; }
+            get { return (FlowDirection)mFlowDirections; }
+            set { mFlowDirections = (int)value; }
         }
 
         private Object thislock = new Object();

@@ -47,14 +47,18 @@ namespace MiriVio
 			}
 			return WSField.GetFieldID(nCate, n2);
 		}
-		public void MergeGroup( WSGroupShare otherWsgs, ref string strFullField)
+		/// <summary>
+		/// Adds the other group's fields whose value this group lacks; with bSameCateOnly a value
+		/// counts as present only in the same category. Fields past MaxCount go to strFullField.
+		/// </summary>
+		public void MergeGroup( WSGroupShare otherWsgs, ref string strFullField, bool bSameCateOnly = false)
 		{
 			foreach (WSField ws in otherWsgs.m_rField)
 			{ 
 				bool bSame = false;
 				foreach( WSField r in m_rField)
 				{
-					if( r.GetValue() == ws.GetValue() )
+					if( r.ToDBString() == ws.ToDBString() && (!bSameCateOnly || r.GetCateID() == ws.GetCateID()) )
 					{
 						bSame = true;
 						break;

@@ -660,6 +660,8 @@ namespace MiriVio
                         File.Delete(stImage);
                     }
                 }
+                if (rRegResultFront != ER_REG.ER_SUCESS)
+                {   return rRegResultFront;  }
 
                 if (strBackFileName != null && strBackFileName.Length > 0)
                 {
@@ -772,7 +774,7 @@ namespace MiriVio
                     case WRECOG_CharSet.PP_CHARSET_SPANISH_MEXICO:
                     case WRECOG_CharSet.PP_CHARSET_CHINESE_HK:
                         string locationCode = RegionHelper.GetLocationCode();  
-                        addressField.SetCountryCode(locationCode);
+                        addressField.SetCountryKey(locationCode);
                         break;
                     default:
                         WCUI_CharSet uiCharSet = RegCharsetToUICharset(recognitionCharSet);

@@ -67,6 +67,49 @@ namespace MiriVio
             get { return GetFieldString(WCFieldCateID.Name); }
             set { SetFieldString(WCFieldCateID.Name, value); }
         }
+
+        public string Prefix
+        {
+            get { return GetFieldString(WCFieldCateID.Prefix); }
+            set { SetFieldString(WCFieldCateID.Prefix, value); }
+        }
+
+        public string Suffix
+        {
+            get { return GetFieldString(WCFieldCateID.Suffix); }
+            set { SetFieldString(WCFieldCateID.Suffix, value); }
+        }
+
+        public string FirstNamePhonetic
+        {
+            get { return GetFieldString(WCFieldCateID.Pronu_First_Name); }
+            set { SetFieldString(WCFieldCateID.Pronu_First_Name, value); }
+        }
+
+        public string LastNamePhonetic
+        {
+            get { return GetFieldString(WCFieldCateID.Pronu_Last_Name); }
+            set { SetFieldString(WCFieldCateID.Pronu_Last_Name, value); }
+        }
+
+        public string NamePhonetic
+        {
+            get { return GetFieldString(WCFieldCateID.Pronu_Name); }
+            set { SetFieldString(WCFieldCateID.Pronu_Name, value); }
+        }
+
+        /// <summary>
+        /// Stores the name built from its parts (see Name) as the full name.
+        /// </summary>
+        public void SetFullName()
+        {
+            FullName = Name;
+        }
+
+        public bool IsNameEmpty()
+        {
+            return string.IsNullOrEmpty(Name);
+        }
         public string GetFullName( bool bAsia, XGlobalStorage.NAME_ARRAY na)
         {
             if (bAsia)

@@ -499,7 +499,7 @@ namespace MiriVio
                 byte[] bytearr = System.Text.Encoding.UTF8.GetBytes(strSource);
                 foreach (byte b in bytearr)
                 {
-                    string s = "%" + b.ToString("X").PadRight(2, 'O');
+                    string s = "%" + b.ToString("X2");
                     strResult += s;
                 }
             }
@@ -508,6 +508,32 @@ namespace MiriVio
                 return null;
             }
             return strResult;
+        }
+
+        /// <summary>
+        /// The address as one line for a map search.
+        /// </summary>
+        public string toGoogleAddress()
+        {
+            return KernelAddressPhone.GetGoogleMapAddress(Street, city, state, zip, country, Fmt);
+        }
+
+        public string ToGoogleURL()
+        {
+            return "https://www.google.com/maps/search/?api=1&query=" + GetUTF8(toGoogleAddress());
+        }
+
+        public string ToBaiduURL()
+        {
+            return "https://api.map.baidu.com/geocoder?output=html&address=" + GetUTF8(toGoogleAddress());
+        }
+
+        /// <summary>
+        /// The text stored in the database's value column: the whole address with zip and country.
+        /// </summary>
+        public string ToDBString()
+        {
+            return GetAddrStrByFmt(Fmt);
         }
 
         public override string ToString()

@@ -604,7 +604,7 @@ namespace WSBSystem
                 // last slot. Slots are read in order and the loop stops at the first empty one, so
                 // with slots 1 and 3 filled and slot 2 empty only slot 1 is written; every
                 // numbered loop below follows the same rule.
-                for (int i = (int)WCFieldID.WCF_EMAIL_1; i <= (int)WCFieldID.WCF_EMAIL_6; i++)
+                for (int i = (int)WCFieldID.Office_Email1; i <= (int)WCFieldID.Office_Email6; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
 
@@ -621,7 +621,7 @@ namespace WSBSystem
                         break;
                     }
                 }
-                for (int i = (int)WCFieldID.WCF_EMAIL_HM_1; i <= (int)WCFieldID.WCF_EMAIL_HM_6; i++)
+                for (int i = (int)WCFieldID.Home_Email1; i <= (int)WCFieldID.Home_Email6; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -635,7 +635,7 @@ namespace WSBSystem
                         break;
                     }
                 }
-                for (int i = (int)WCFieldID.WCF_OTHER_EMAIL_1; i <= (int)WCFieldID.WCF_OTHER_EMAIL_6; i++)
+                for (int i = (int)WCFieldID.Other_Email1; i <= (int)WCFieldID.Other_Email6; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -650,7 +650,7 @@ namespace WSBSystem
                     }
                 }
 
-                for (int i = (int)WCFieldID.WCF_TEL_OFF_1; i <= (int)WCFieldID.WCF_TEL_OFF_8; i++)
+                for (int i = (int)WCFieldID.Office_TEL1; i <= (int)WCFieldID.Office_TEL8; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -667,7 +667,7 @@ namespace WSBSystem
 
                 // The single company phone is written as TYPE=MAIN outside the loops, so it
                 // appears between the office and home numbers.
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_TEL_CO);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Company_Main_TEL1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "TEL;TYPE=MAIN;CHARSET=" + m_strEncoding + ":" + sz;
@@ -675,7 +675,7 @@ namespace WSBSystem
                     szLine = "";
                 }
 
-                for (int i = (int)WCFieldID.WCF_TEL_HM_1; i <= (int)WCFieldID.WCF_TEL_HM_8; i++)
+                for (int i = (int)WCFieldID.Home_TEL1; i <= (int)WCFieldID.Home_TEL8; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -690,7 +690,7 @@ namespace WSBSystem
                     }
                 }
 
-                for (int i = (int)WCFieldID.WCF_TEL_MB_1; i <= (int)WCFieldID.WCF_TEL_MB_8; i++)
+                for (int i = (int)WCFieldID.Mobile1; i <= (int)WCFieldID.Mobile8; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -705,7 +705,7 @@ namespace WSBSystem
                     }
                 }
 
-                for (int i = (int)WCFieldID.WCF_TEL_PG_1; i <= (int)WCFieldID.WCF_TEL_PG_8; i++)
+                for (int i = (int)WCFieldID.Pager1; i <= (int)WCFieldID.Pager8; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -720,7 +720,7 @@ namespace WSBSystem
                     }
                 }
 
-                for (int i = (int)WCFieldID.WCF_TEL_FAX_1; i <= (int)WCFieldID.WCF_TEL_FAX_8; i++)
+                for (int i = (int)WCFieldID.Office_FAX1; i <= (int)WCFieldID.Office_FAX8; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -737,7 +737,7 @@ namespace WSBSystem
 
                 // This range spans several enum values, all written with TYPE=VOICE, and it also
                 // stops at the first empty one.
-                for (int i = (int)WCFieldID.WCF_TEL_OFFAA; i <= (int)WCFieldID.WCF_TEL_OTHAA; i++)
+                for (int i = (int)WCFieldID.Other_TEL1; i <= (int)WCFieldID.Other_TEL16; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -775,7 +775,7 @@ namespace WSBSystem
 
                 // A non-null field is enough to emit a line; its binary info must be an address
                 // object, otherwise the cast throws and the outer catch ends this card.
-                for (int i = (int)WCFieldID.WCF_ADDR_1; i <= (int)WCFieldID.WCF_ADDR_6; i++)
+                for (int i = (int)WCFieldID.Office_Address1; i <= (int)WCFieldID.Office_Address6; i++)
                 {
                     WSField pfield = aCard.Field((WCFieldID)i);
                     if (pfield != null)
@@ -801,7 +801,7 @@ namespace WSBSystem
 
                 // Home and other addresses repeat the work pattern, differing only in the TYPE
                 // parameter, which other addresses omit.
-                for (int i = (int)WCFieldID.WCF_ADDR_HM_1; i <= (int)WCFieldID.WCF_ADDR_HM_6; i++)
+                for (int i = (int)WCFieldID.Home_Address1; i <= (int)WCFieldID.Home_Address6; i++)
                 {
                     WSField pfield = aCard.Field((WCFieldID)i);
                     if (pfield != null)
@@ -822,7 +822,7 @@ namespace WSBSystem
                     }
                 }
 
-                for (int i = (int)WCFieldID.WCF_ADDR_OT_1; i <= (int)WCFieldID.WCF_ADDR_OT_6; i++)
+                for (int i = (int)WCFieldID.Other_Address1; i <= (int)WCFieldID.Other_Address6; i++)
                 {
                     WSField pfield = aCard.Field((WCFieldID)i);
                     if (pfield != null)
@@ -846,7 +846,7 @@ namespace WSBSystem
 
                 // Web addresses follow the same first-gap rule in the order work, home, then the
                 // company list with no TYPE.
-                for (int i = (int)WCFieldID.WCF_WEB_OFF_1; i <= (int)WCFieldID.WCF_WEB_OFF_6; i++)
+                for (int i = (int)WCFieldID.Office_Web1; i <= (int)WCFieldID.Office_Web6; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
 
@@ -861,7 +861,7 @@ namespace WSBSystem
                         break;
                     }
                 }
-                for (int i = (int)WCFieldID.WCF_WEB_HM_1; i <= (int)WCFieldID.WCF_WEB_HM_6; i++)
+                for (int i = (int)WCFieldID.Home_Web1; i <= (int)WCFieldID.Home_Web6; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -876,7 +876,7 @@ namespace WSBSystem
                     }
                 }
 
-                for (int i = (int)WCFieldID.WCF_WEB_CO_1; i <= (int)WCFieldID.WCF_WEB_CO_6; i++)
+                for (int i = (int)WCFieldID.Other_Web1; i <= (int)WCFieldID.Other_Web6; i++)
                 {
                     sz = aCard.GetFieldString((WCFieldID)i);
                     if (!String.IsNullOrEmpty(sz))
@@ -894,7 +894,7 @@ namespace WSBSystem
                 // BDAY carries no CHARSET; the field's DateTime is formatted as yyyy-MM-dd with no
                 // time part.
                 DateTime dt = new DateTime();
-                WSField field = aCard.GetField((WCFieldID)WCFieldID.WCF_BIRTHDATE);
+                WSField field = aCard.GetField((WCFieldID)WCFieldID.Birthday);
                 if (field != null)
                 {
                     dt = field.ToDateTimeValue();
@@ -903,7 +903,7 @@ namespace WSBSystem
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_NOTE);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Note);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "NOTE;CHARSET=" + m_strEncoding + ":" + sz;
@@ -913,56 +913,56 @@ namespace WSBSystem
 
                 // Messenger identifiers go out as X- extension properties, each only when its
                 // field is non-empty.
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_SKYPE_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Skype1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-SKYPE;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_QQ_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.QQ1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-QQ;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_YAHOO_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.YahooMessage1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-YAHOO;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_MSN_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Msn1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-MSN;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_JABBER_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Jabber1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-JABBER;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_GG_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Google_Talk1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-GTALK;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_ICQ_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.ICQ1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-ICQ;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.WCF_AIM_UID);
+                sz = aCard.GetFieldString((WCFieldID)WCFieldID.AIM1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-AIM;CHARSET=" + m_strEncoding + ":" + sz;

@@ -8,7 +8,7 @@ namespace WSBSystem
     {
         public GoogleSetting(WCLabelID laDefaultID, UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CONFILTE);
@@ -32,7 +32,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(laDefaultID);
             m_TargetLabel = laDefaultID;
             // app info
-            m_AppID = APPID.APPID_GOOGLECONTACT;
+            m_AppID = APPID.Google;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
 

@@ -17,7 +17,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
 
             // app info
-            m_AppID = APPID.APPID_IMAGE;
+            m_AppID = APPID.Image;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
 

@@ -85,21 +85,21 @@ namespace WSBSystem
                         if (version == DBVersion.Ver_7_1 || version == DBVersion.Ver_7_2)
                         {
                             WSResult res;
-                            res = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel(DBID, WCLabelID.LocalLabel, out m_vLocalCategory);
+                            res = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel(DBID, WCLabelID.LABEL_LOCAL, out m_vLocalCategory);
                             if (!res.Success)
                             {
                                 WSSystem.GetSystem().WriteLog("LabelMerge", LOG_LEVEL.ERROR, "Return Code:" + res.RetCode + " Message" + res.RetMsg);
                                 return false;
                             }
                             
-                            res = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel(DBID, WCLabelID.GoogleLabel, out m_vGoogleCategory);
+                            res = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel(DBID, WCLabelID.LABEL_GOOGLE, out m_vGoogleCategory);
                             if (!res.Success)
                             {
                                 WSSystem.GetSystem().WriteLog("LabelMerge", LOG_LEVEL.ERROR, "Return Code:" + res.RetCode + " Message" + res.RetMsg);
                                 return false;
                             }
 
-                            WSSystem.GetSystem().GetDB().GetCardList(DBID, 1, WCSpecCategory.ConvertID2String(MiriVio.WCSpecCate.MERGE_FAIL_CATE), out m_vRecycleCardID);
+                            WSSystem.GetSystem().GetDB().GetCardList(DBID, 1, WCSpecCategory.ConvertID2String(MiriVio.WCSpecCate.SPCATE_LOCAL_RECYCLEBIN), out m_vRecycleCardID);
                             m_mergeBackWorker.DoWork += new DoWorkEventHandler(m_mergeBackWorker_DoWork);
                             m_mergeBackWorker.ProgressChanged += new ProgressChangedEventHandler(m_mergeBackWorker_ProgressChanged);
                             m_mergeBackWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(m_mergeBackWorker_RunWorkerCompleted);
@@ -183,7 +183,7 @@ namespace WSBSystem
                                 itemIndex++;
                                 // Every returned card gets the Google label, whether or not an
                                 // exactly matching entry is found below.
-                                card.LabelID = WCLabelID.GoogleLabel;
+                                card.LabelID = WCLabelID.LABEL_GOOGLE;
                                 for(int i=0;i < card.Category.Count;i++)
                                 {
                                     // Only the first exactly matching entry is removed and
@@ -218,11 +218,11 @@ namespace WSBSystem
                             // GetWCID is added under GOOGLE_UNDEFINECATE in the Google label's
                             // tree.
                             WCTreeView treeview;
-                            WSSystem.GetSystem().GetDB().GetDBTree(DBID, (int)WCLabelID.GoogleLabel, out treeview);
+                            WSSystem.GetSystem().GetDB().GetDBTree(DBID, (int)WCLabelID.LABEL_GOOGLE, out treeview);
                             Category cate = new Category(null, null);
                             cate.CategoryID = WSUtility.GetWCID();
-                            cate.LabelID = (int)WCLabelID.GoogleLabel;
-                            cate.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.GOOGLE_UNDEFINECATE);
+                            cate.LabelID = (int)WCLabelID.LABEL_GOOGLE;
+                            cate.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_GOOGLE_ROOT);
                             cate.CategoryName = item.CategoryName;
                             WSResult res = treeview.AddCategoryNode(cate, false);
                             // If adding the node fails, this category's cards are left untouched,
@@ -236,7 +236,7 @@ namespace WSBSystem
                                 foreach (var card in lstCard)
                                 {
                                     itemIndex++;
-                                    card.LabelID = WCLabelID.GoogleLabel;
+                                    card.LabelID = WCLabelID.LABEL_GOOGLE;
                                     for (int i = 0; i < card.Category.Count; i++)
                                     {
                                         if (card.Category[i].ID == item.CategoryID)
@@ -263,7 +263,7 @@ namespace WSBSystem
                     {
                         // The local uncategorized category maps to GOOGLE_NOTCATE, which is added
                         // with an empty name.
-                        if(item.CategoryID == WCSpecCategory.ConvertID2String(WCSpecCate.UNDEFINE_CATE))
+                        if(item.CategoryID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNFILED))
                         {
                             QueryCondiction condition = new QueryCondiction("CategoryID Like '%" + item.CategoryID.Replace("'", "''") + "%'");
                             List<WSCard> lstCard;
@@ -272,13 +272,13 @@ namespace WSBSystem
                             foreach (var card in lstCard)
                             {
                                 itemIndex++;
-                                card.LabelID = WCLabelID.GoogleLabel;
+                                card.LabelID = WCLabelID.LABEL_GOOGLE;
                                 for (int i = 0; i < card.Category.Count; i++)
                                 {
                                     if (card.Category[i].ID == item.CategoryID)
                                     {
                                         card.Category.RemoveItem(i);
-                                        card.Category.AddCate(WCSpecCategory.ConvertID2String(MiriVio.WCSpecCate.GOOGLE_NOTCATE), "");
+                                        card.Category.AddCate(WCSpecCategory.ConvertID2String(MiriVio.WCSpecCate.SPCATE_GOOGLE_OTHER), "");
                                         break;
                                     }
                                 }

@@ -28,46 +28,46 @@ namespace WSBSystem
         public List<ColumnDefine> GetDefaultOld()
         {
             m_ColumnDefList.Clear();
-            ColumnDefine thdef = new ColumnDefine(WCFieldID.COL_TITLE, 120);
+            ColumnDefine thdef = new ColumnDefine(WCFieldID.Name1, 120);
             m_ColumnDefList.Add(thdef);
 
-            ColumnDefine siglevel = new ColumnDefine(WCFieldID.COL_SIGLEV, 120);
+            ColumnDefine siglevel = new ColumnDefine(WCFieldID.Company1, 120);
             m_ColumnDefList.Add(siglevel);
 
-            ColumnDefine laytype = new ColumnDefine(WCFieldID.COL_LAYTYPE, 120);
+            ColumnDefine laytype = new ColumnDefine(WCFieldID.Position1, 120);
             m_ColumnDefList.Add(laytype);
 
-            ColumnDefine datatype = new ColumnDefine(WCFieldID.COL_DATATYPE, 140);
+            ColumnDefine datatype = new ColumnDefine(WCFieldID.Department1, 140);
             m_ColumnDefList.Add(datatype);
 
-            ColumnDefine goldenstandard = new ColumnDefine(WCFieldID.COL_GOLDENSTD, 140);
+            ColumnDefine goldenstandard = new ColumnDefine(WCFieldID.Office_TEL1, 140);
             m_ColumnDefList.Add(goldenstandard);
 
-            ColumnDefine wcpath = new ColumnDefine(WCFieldID.COL_PATH, 160);
+            ColumnDefine wcpath = new ColumnDefine(WCFieldID.Mobile1, 160);
             m_ColumnDefList.Add(wcpath);
 
-            ColumnDefine leftxspace = new ColumnDefine(WCFieldID.COL_LEFTXSPACE, 80);
+            ColumnDefine leftxspace = new ColumnDefine(WCFieldID.Office_FAX1, 80);
             m_ColumnDefList.Add(leftxspace);
 
-            ColumnDefine leftyspace = new ColumnDefine(WCFieldID.COL_LEFTYSPACE, 80);
+            ColumnDefine leftyspace = new ColumnDefine(WCFieldID.Office_Email1, 80);
             m_ColumnDefList.Add(leftyspace);
 
-            ColumnDefine repeatname = new ColumnDefine(WCFieldID.COL_REPEATNAME, 160);
+            ColumnDefine repeatname = new ColumnDefine(WCFieldID.Office_Address1, 160);
             m_ColumnDefList.Add(repeatname);
 
-            ColumnDefine detcrit = new ColumnDefine(WCFieldID.COL_DETCRIT, 140);
+            ColumnDefine detcrit = new ColumnDefine(WCFieldID.Office_Web1, 140);
             m_ColumnDefList.Add(detcrit);
 
-            ColumnDefine setfocusdef = new ColumnDefine(WCFieldID.COL_CAL_SET, 140);
+            ColumnDefine setfocusdef = new ColumnDefine(WCFieldID.Birthday, 140);
             m_ColumnDefList.Add(setfocusdef);
 
-            ColumnDefine cutpass = new ColumnDefine(WCFieldID.COL_CUTPASS, 120);
+            ColumnDefine cutpass = new ColumnDefine(WCFieldID.Note, 120);
             m_ColumnDefList.Add(cutpass);
 
-            ColumnDefine lockcolor = new ColumnDefine(WCFieldID.COL_LOCKCOLOR, 80);
+            ColumnDefine lockcolor = new ColumnDefine(WCFieldID.Crt_Time, 80);
             m_ColumnDefList.Add(lockcolor);
 
-            ColumnDefine unlockcolor = new ColumnDefine(WCFieldID.COL_UNLOCKCOLOR, 80);
+            ColumnDefine unlockcolor = new ColumnDefine(WCFieldID.Mdy_Time, 80);
             m_ColumnDefList.Add(unlockcolor);
 
             return m_ColumnDefList;
@@ -77,40 +77,40 @@ namespace WSBSystem
         public List<ColumnDefine> GetDefault()
         {
             m_DefaultColumnDefList.Clear();
-            ColumnDefine thdef = new ColumnDefine(WCFieldID.COL_TITLE, 120);
+            ColumnDefine thdef = new ColumnDefine(WCFieldID.Name1, 120);
             m_DefaultColumnDefList.Add(thdef);
 
-            ColumnDefine datatype = new ColumnDefine(WCFieldID.COL_DATATYPE, 140);
+            ColumnDefine datatype = new ColumnDefine(WCFieldID.Department1, 140);
             m_DefaultColumnDefList.Add(datatype);
 
-            ColumnDefine goldenstandard = new ColumnDefine(WCFieldID.COL_GOLDENSTD, 140);
+            ColumnDefine goldenstandard = new ColumnDefine(WCFieldID.Office_TEL1, 140);
             m_DefaultColumnDefList.Add(goldenstandard);
 
-            ColumnDefine wcpath = new ColumnDefine(WCFieldID.COL_PATH, 160);
+            ColumnDefine wcpath = new ColumnDefine(WCFieldID.Mobile1, 160);
             m_DefaultColumnDefList.Add(wcpath);
 
-            ColumnDefine leftxspace = new ColumnDefine(WCFieldID.COL_LEFTXSPACE, 80);
+            ColumnDefine leftxspace = new ColumnDefine(WCFieldID.Office_FAX1, 80);
             m_DefaultColumnDefList.Add(leftxspace);
 
-            ColumnDefine leftyspace = new ColumnDefine(WCFieldID.COL_LEFTYSPACE, 80);
+            ColumnDefine leftyspace = new ColumnDefine(WCFieldID.Office_Email1, 80);
             m_DefaultColumnDefList.Add(leftyspace);
 
-            ColumnDefine repeatname = new ColumnDefine(WCFieldID.COL_REPEATNAME, 160);
+            ColumnDefine repeatname = new ColumnDefine(WCFieldID.Office_Address1, 160);
             m_DefaultColumnDefList.Add(repeatname);
 
-            ColumnDefine detcrit = new ColumnDefine(WCFieldID.COL_DETCRIT, 140);
+            ColumnDefine detcrit = new ColumnDefine(WCFieldID.Office_Web1, 140);
             m_DefaultColumnDefList.Add(detcrit);
 
-            ColumnDefine setfocusdef = new ColumnDefine(WCFieldID.COL_CAL_SET, 140);
+            ColumnDefine setfocusdef = new ColumnDefine(WCFieldID.Birthday, 140);
             m_DefaultColumnDefList.Add(setfocusdef);
 
-            ColumnDefine cutpass = new ColumnDefine(WCFieldID.COL_CUTPASS, 120);
+            ColumnDefine cutpass = new ColumnDefine(WCFieldID.Note, 120);
             m_DefaultColumnDefList.Add(cutpass);
 
-            ColumnDefine lockcolor = new ColumnDefine(WCFieldID.COL_LOCKCOLOR, 80);
+            ColumnDefine lockcolor = new ColumnDefine(WCFieldID.Crt_Time, 80);
             m_DefaultColumnDefList.Add(lockcolor);
 
-            ColumnDefine unlockcolor = new ColumnDefine(WCFieldID.COL_UNLOCKCOLOR, 80);
+            ColumnDefine unlockcolor = new ColumnDefine(WCFieldID.Mdy_Time, 80);
             m_DefaultColumnDefList.Add(unlockcolor);
 
             return m_DefaultColumnDefList;

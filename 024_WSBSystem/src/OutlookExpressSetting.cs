@@ -8,7 +8,7 @@ namespace WSBSystem
     {
         public OutlookExpressSetting(UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CLEARSYNCMAP);
@@ -19,7 +19,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             // app info
-            m_AppID = APPID.APPID_MSOUTLOOKEXPRESS;
+            m_AppID = APPID.OutlookExpress;
             IsCheckDuplicate = false;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);

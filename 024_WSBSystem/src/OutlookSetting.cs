@@ -10,7 +10,7 @@ namespace WSBSystem
         {
             m_supportfunc.Add(SNSupportFunc.SF_EXPORT);
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CONFILTE);
@@ -28,7 +28,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_MSOUTLOOK;
+            m_AppID = APPID.Outlook;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
         }

@@ -14,7 +14,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             m_EnableOpt.Add(SNOpt.OP_EXPORTFIELDSETTING);
             // app info
-            m_AppID = APPID.APPID_PlainText;
+            m_AppID = APPID.Text;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             // general setting

@@ -180,11 +180,11 @@ namespace WSBSystem
             // than the two cases keeps first-name-first.
             switch (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray)
             {
-                case XGlobalStorage.NAME_ARRAY.FIRST_NAME_FIRST:
+                case XGlobalStorage.NAME_ARRAY.NA_FL:
                     sortByLastName = false;
                     break;
 
-                case XGlobalStorage.NAME_ARRAY.LAST_NAME_FIRST:
+                case XGlobalStorage.NAME_ARRAY.NA_LF:
                     sortByLastName = true;
                     break;
             }

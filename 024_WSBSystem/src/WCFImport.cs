@@ -245,7 +245,7 @@ namespace WSBSystem
 								{
 									WCV6CategoryMap aMap = new WCV6CategoryMap();
 									aMap.V6CategoryInfo = aCat;
-									aMap.szGuid = WCSpecCategory.ConvertID2String(WCSpecCate.WCV6_ROOT_ID);
+									aMap.szGuid = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
 									aMap.szName = aTree.GetCategoyName(aMap.szGuid);
 									tblCategoryMap.Add(aMap);
 								}
@@ -253,7 +253,7 @@ namespace WSBSystem
 								{
 									WCV6CategoryMap aMap = new WCV6CategoryMap();
 									aMap.V6CategoryInfo = aCat;
-									aMap.szGuid = WCSpecCategory.ConvertID2String(WCSpecCate.WCV6_UNFILLED_ID);
+									aMap.szGuid = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNFILED);
 									aMap.szName = aTree.GetCategoyName(aMap.szGuid);
 									tblCategoryMap.Add(aMap);
 								}
@@ -261,7 +261,7 @@ namespace WSBSystem
 								{
 									WCV6CategoryMap aMap = new WCV6CategoryMap();
 									aMap.V6CategoryInfo = aCat;
-									aMap.szGuid = WCSpecCategory.ConvertID2String(WCSpecCate.WCV6_RECYCLING_ID);
+									aMap.szGuid = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_RECYCLEBIN);
 									aMap.szName = aTree.GetCategoyName(aMap.szGuid);
 									tblCategoryMap.Add(aMap);
 								}
@@ -293,7 +293,7 @@ namespace WSBSystem
 											}
 										}
 									}
-									else if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_L2)
+									else if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
 									{
 										if (WSSystem.GetSystem().GetSyncSetting().WCFSetting.CategoryMergeMetohd == DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_KEEP_ROOT)
 										{
@@ -492,10 +492,10 @@ namespace WSBSystem
 							if (ppcdb.GetOneRecord(m_iDBid, lTableID, uuid, tblUserDef, out aCard, out aExtraField))
 							{
 								SetExtraField(ref aCard, aExtraField);
-								if (aCard.CardStauts == CARD_STATUS.CS_NEWCARD)
-									aCard.CardStauts = MiriVio.CARD_STATUS.CS_NEWCARD;
+								if (aCard.CardStauts == CARD_STATUS.CC_NEW)
+									aCard.CardStauts = MiriVio.CARD_STATUS.CC_NEW;
 								else
-									aCard.CardStauts = MiriVio.CARD_STATUS.CS_OLDCARD;
+									aCard.CardStauts = MiriVio.CARD_STATUS.CC_READ;
 
 								if (aCard.Category.Count > 0)
 								{
@@ -503,7 +503,7 @@ namespace WSBSystem
 									aCard.Category.RemoveAll();
 									foreach (WCV6CategoryMap aMap in tblCategoryMap)
 									{
-										if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_L1)
+										if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate)
 										{
 											// Need to add only one category if treemode is one-level
 											if (aCard.Category.Count > 0)
@@ -521,7 +521,7 @@ namespace WSBSystem
 
 								foreach (WCV6CategoryMap aMap in tblCategoryMap)
 								{
-									if (aMap.szGuid == WCSpecCategory.ConvertID2String(WCSpecCate.WCV6_ROOT_ID))
+									if (aMap.szGuid == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT))
 										continue;
 									if (aMap == pRootMap)
 										continue;
@@ -542,7 +542,7 @@ namespace WSBSystem
 											}
 											else
 											{
-												if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_L1)
+												if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate)
 												{
 													// Need to add only one category if treemode is one-level
 													if (aCard.Category.Count > 0)
@@ -719,7 +719,7 @@ namespace WSBSystem
                 if (extraField.Child != null && extraField.Child.Length > 0)
                     szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 23) + ":" + extraField.Child + "\n";
 
-                WSField aField = new WSField(WCFieldID.WCFID_Description, szOutput);
+                WSField aField = new WSField(WCFieldID.Note, szOutput);
 				aCard.SetField(ref aField);
 			}
 		}

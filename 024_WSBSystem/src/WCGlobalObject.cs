@@ -241,7 +241,7 @@ namespace WSBSystem
                     if (WSSystem.GetSystem().GetCurrProject() != null)
                     {
                         bool isNormal = !WSSystem.GetSystem().GetCurrProject().IsReadOnly;
-                        if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.ADVANCE_DB)
+                        if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate)
                         {
                             if (isNormal)
                             {

@@ -9,7 +9,6 @@ namespace WSBSystem
     using MiriVio;
     using WSBScan;
     using WSBUtility;
-    using WSBGlobal.Automation;
     using System.Windows.Controls;
 
     public class WCProject
@@ -256,16 +255,16 @@ namespace WSBSystem
         {
             get
             {
-                if (this.LangBack == WRECOG_CharSet.WCHAR_SET_AUTO)
+                if (this.LangBack == WRECOG_CharSet.PP_CHARSET_CHINESE_AUTO)
                 {
                     switch (Thread.CurrentThread.CurrentCulture.LCID)
                     {
-                        case 3076: return WRECOG_CharSet.WCHAR_SET_CHINESE_HONGKONG;
+                        case 3076: return WRECOG_CharSet.PP_CHARSET_CHINESE_HK;
 
-                        case 1028: return WRECOG_CharSet.WCHAR_SET_CHINESE_TRADITIONAL;
+                        case 1028: return WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN;
 
                         case 2052:
-                        default: return WRECOG_CharSet.WCHAR_SET_CHINESE_SIMPLIFIED;
+                        default: return WRECOG_CharSet.PP_CHARSET_CHINESE_PRC;
                     }
                 }
                 else return LangBack;
@@ -276,16 +275,16 @@ namespace WSBSystem
         {
             get
             {
-                if (this.LangFront == WRECOG_CharSet.WCHAR_SET_AUTO)
+                if (this.LangFront == WRECOG_CharSet.PP_CHARSET_CHINESE_AUTO)
                 {
                     switch (Thread.CurrentThread.CurrentCulture.LCID)
                     {
-                        case 3076: return WRECOG_CharSet.WCHAR_SET_CHINESE_HONGKONG;
+                        case 3076: return WRECOG_CharSet.PP_CHARSET_CHINESE_HK;
                         
-                        case 1028: return WRECOG_CharSet.WCHAR_SET_CHINESE_TRADITIONAL;
+                        case 1028: return WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN;
 
                         case 2052:
-                        default: return WRECOG_CharSet.WCHAR_SET_CHINESE_SIMPLIFIED;
+                        default: return WRECOG_CharSet.PP_CHARSET_CHINESE_PRC;
                     }
                 }
                 else return LangFront;
@@ -304,7 +303,7 @@ namespace WSBSystem
                 {
                     try
                     {
-                        if(value == WRECOG_CharSet.WCHAR_SET_UNDEFINE) return;
+                        if(value == WRECOG_CharSet.PP_NULL) return;
 
                         this.m_ProjectSetting.FrontRecogCharset = value;
                         WCSetting.SetValue(this.GetPath(WCProject.ProjectFolderID.WCP_SETTING) + "project.setting", "MainSetting", "FrontRecogCharset", this.m_ProjectSetting.FrontRecogCharset.ToString());
@@ -370,10 +369,10 @@ namespace WSBSystem
             }
 
             m_ProjectSetting.FrontRecogCharset = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
-            m_ProjectSetting.BackRecogCharset = WRECOG_CharSet.WCHAR_SET_ENGLISH;
+            m_ProjectSetting.BackRecogCharset = WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO;
             m_ProjectSetting.ProjectName = strProjectName;
-            m_ProjectSetting.ScanSide = ScanSide.SCAN_FRONT;
-            m_ProjectSetting.m_UITreeMode = UI_TREEMODE.THREE_LAYER_TREEMODE;
+            m_ProjectSetting.ScanSide = ScanSide.SS_SINGLE;
+            m_ProjectSetting.m_UITreeMode = UI_TREEMODE.UTM_MLayerSCate;
 
             try
             {
@@ -395,7 +394,7 @@ namespace WSBSystem
 
                 WCSetting.GetValue(strFile, "MainSetting", "UITreeMode", out strGet);
                 if (!Enum.TryParse<UI_TREEMODE>(strGet, out m_ProjectSetting.m_UITreeMode))
-                    m_ProjectSetting.m_UITreeMode = UI_TREEMODE.THREE_LAYER_TREEMODE;
+                    m_ProjectSetting.m_UITreeMode = UI_TREEMODE.UTM_MLayerSCate;
 
             }
             catch (Exception)
@@ -412,14 +411,14 @@ namespace WSBSystem
                 }
                 else
                 {
-                    XGlobalStorage.GetGlobalX().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LFML;
+                    XGlobalStorage.GetGlobalX().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LF;
                 }
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7");
             }
             catch (Exception)
             {
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8");
-                XGlobalStorage.GetGlobalX().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LFML;
+                XGlobalStorage.GetGlobalX().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LF;
             }
 
             try
@@ -432,14 +431,14 @@ namespace WSBSystem
                 }
                 else
                 {
-                    XGlobalStorage.GetGlobalX().AddressDisplay.Rule = COUNTRY_IN_ADDRESS_DISPLAY.NA_SHOW_COUNTRY;
+                    XGlobalStorage.GetGlobalX().AddressDisplay.Rule = COUNTRY_IN_ADDRESS_DISPLAY.CIAD_WITH_COUNTRY;
                 }
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7a");
             }
             catch (Exception)
             {
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8a");
-                XGlobalStorage.GetGlobalX().AddressDisplay.Rule = COUNTRY_IN_ADDRESS_DISPLAY.NA_SHOW_COUNTRY;
+                XGlobalStorage.GetGlobalX().AddressDisplay.Rule = COUNTRY_IN_ADDRESS_DISPLAY.CIAD_WITH_COUNTRY;
             }
 
             try
@@ -518,14 +517,14 @@ namespace WSBSystem
                 }
                 else
                 {
-                    GetProjectSetting().CurrentAddressSearchKernel = XGlobalStorage.AddressSearchKernel.COORDINATE_MAP;
+                    GetProjectSetting().CurrentAddressSearchKernel = XGlobalStorage.AddressSearchKernel.ASK_AUTO;
                 }
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 7D");
             }
             catch (Exception)
             {
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 8D");
-                GetProjectSetting().CurrentAddressSearchKernel = XGlobalStorage.AddressSearchKernel.COORDINATE_MAP;
+                GetProjectSetting().CurrentAddressSearchKernel = XGlobalStorage.AddressSearchKernel.ASK_AUTO;
             }
 
 
@@ -539,13 +538,13 @@ namespace WSBSystem
                     XGlobalStorage.GetGlobalX().unAsiaFullNameArray = (XGlobalStorage.NAME_ARRAY)Enum.Parse(typeof(XGlobalStorage.NAME_ARRAY), strGet);
                 }
                 else
-                    XGlobalStorage.GetGlobalX().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FLML;
+                    XGlobalStorage.GetGlobalX().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FL;
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 10");
             }
             catch (Exception)
             {
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 11");
-                XGlobalStorage.GetGlobalX().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FLML;
+                XGlobalStorage.GetGlobalX().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FL;
             }
 
             try
@@ -561,7 +560,7 @@ namespace WSBSystem
             catch (Exception)
             {
                 WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 14");
-                ChineseOutput = WRECOG_CharSet.WCHAR_SET_UNDEFINE;
+                ChineseOutput = WRECOG_CharSet.PP_NULL;
             }
 
             //FEATURE : For Generic Solution
@@ -643,7 +642,7 @@ namespace WSBSystem
                     }
                     else
                     {
-                        if (GetSystem().GetProduct().UILanguage != 2052)
+                        if (GetSystem().GetProduct().UILanguage != WCUI_CharSet.CHINESE_SC)
                             XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = true;
                         else XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = false;
                     }
@@ -652,7 +651,7 @@ namespace WSBSystem
                 catch (Exception )
                 {
                     WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 21");
-                    if (GetSystem().GetProduct().UILanguage != 2052)
+                    if (GetSystem().GetProduct().UILanguage != WCUI_CharSet.CHINESE_SC)
                         XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = true;
                     else XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = false;
                 }
@@ -667,7 +666,7 @@ namespace WSBSystem
                     }
                     else
                     {
-                        if (GetSystem().GetProduct().UILanguage == 2052)
+                        if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                             XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = true;
                         else XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = false;
                     }
@@ -676,7 +675,7 @@ namespace WSBSystem
                 catch (Exception)
                 {
                     WSLog.WriteLog(m_EnviObj, "Startup", LOG_LEVEL.DEBUG, "OpenProject 24");
-                    if (GetSystem().GetProduct().UILanguage == 2052)
+                    if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                         XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = true;
                     else XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = false;
                 }
@@ -725,8 +724,8 @@ namespace WSBSystem
                   WCSetting.SetValue(this.GetPath(WCProject.ProjectFolderID.WCP_SETTING) + "project.setting", "MainSetting", "ScanSide", this.ScanSide.ToString());
                   m_ProjectSetting.ScanSide = this.ScanSide;
 
-                  WCSetting.SetValue(this.GetPath(WCProject.ProjectFolderID.WCP_SETTING) + "project.setting", "MainSetting", "ProjectName", this.ProjectName.ToString());
-                  m_ProjectSetting.ProjectName = ProjectName;
+                  WCSetting.SetValue(this.GetPath(WCProject.ProjectFolderID.WCP_SETTING) + "project.setting", "MainSetting", "ProjectName", strName);
+                  m_ProjectSetting.ProjectName = strName;
 
                   this.UITreeMode = uimode;
 
@@ -1062,7 +1061,7 @@ namespace WSBSystem
             
             string strDegree = writer.ToString();
             
-            WSField field = new WSField(WCFieldID.WCF_DEGREE1);
+            WSField field = new WSField(WCFieldID.PersonInfo1);
             
             field.SetValue(writer.ToString());
             writer.Close();

@@ -11,7 +11,7 @@ namespace WSBSystem
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
             m_supportfunc.Add(SNSupportFunc.SF_EXPORT);
             m_EnableOpt.Add(SNOpt.OP_ISCHKDUPLICATE);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -21,7 +21,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_WCFILEFORMAT;
+            m_AppID = APPID.WCXF;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             // general setting

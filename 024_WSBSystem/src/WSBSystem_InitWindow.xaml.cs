@@ -72,7 +72,7 @@ namespace WSBSystem
                     case ProductType.PT_WCLINK:
                         {
                             Uri uri = null; 
-                            if (GetSystem().GetProduct().UILanguage == 0x0404 || GetSystem().GetProduct().UILanguage == 0x0804)
+                            if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC || GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                             {
                                 uri = new Uri("pack://application:,,,/Images/product/WCL/600x400_安裝畫面.bmp", UriKind.Absolute);
                             }
@@ -87,7 +87,7 @@ namespace WSBSystem
                     case ProductType.PT_WCRETAIL:
                         {
                             Uri uri = null;
-                            if (GetSystem().GetProduct().UILanguage == 0x0404 || GetSystem().GetProduct().UILanguage == 0x0804)
+                            if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC || GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                             {
                                 uri = new Uri("pack://application:,,,/Images/product/WCR/600x400_TCH.bmp", UriKind.Absolute);
                             }

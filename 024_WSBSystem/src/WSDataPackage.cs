@@ -245,7 +245,7 @@ namespace WSBSystem
             m_bSearch = bSearch;
             if (m_Index_info != null)
             {
-                m_Index_info.SetInfo(WSCard.IndexFiledSettingType.MAX, WSCard.IndexMarkSign.AGENT, "");
+                m_Index_info.SetInfo(default(WSCard.IndexFiledSettingType), default(WSCard.IndexMarkSign), "");
             }
             if (bSearch)
             {
@@ -482,7 +482,7 @@ namespace WSBSystem
                             }
                             else if (WCSpecCategory.IsFavorite(m_CurrentCate.ID))
                             {
-                                if (aCard.CardFavorite == CARD_FAVORITE.BOOKMARK)
+                                if (aCard.CardFavorite == CARD_FAVORITE.CF_TRUE)
                                 {
                                     m_CardCollection.Add(aCard);
                                     if (!String.IsNullOrEmpty(m_Index_info.szIndexKey))
@@ -500,7 +500,7 @@ namespace WSBSystem
                             }
                             else if (WCSpecCategory.IsUnCheck(m_CurrentCate.ID))
                             {
-                                if (aCard.CardStauts == CARD_STATUS.UNCHECK)
+                                if (aCard.CardStauts == CARD_STATUS.CC_UNREAD)
                                 {
                                     m_CardCollection.Add(aCard);
                                     if (!String.IsNullOrEmpty(m_Index_info.szIndexKey))
@@ -968,29 +968,29 @@ namespace WSBSystem
 
         public string GetCurrentAddCategoryID()
         {
-            if (m_CurrentLabel == WCLabelID.MAIN_WC)
+            if (m_CurrentLabel == WCLabelID.LABEL_LOCAL)
             {
                 if (m_CurrentCate != null)
                 {
-                    if (m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.MAIN_WC_KIOSK_ID) ||
-                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.MAIN_WC_COVER_ID))
+                    if (m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) ||
+                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_RECYCLEBIN))
                     {
-                        return WCSpecCategory.ConvertID2String(WCSpecCate.MAIN_WC_COMMON_ID);
+                        return WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNFILED);
                     }
                     else return m_CurrentCate.ID;
                 }
                 else return "";
             }
-            else if (m_CurrentLabel == WCLabelID.INSTRUCTION)
+            else if (m_CurrentLabel == WCLabelID.LABEL_GOOGLE)
             {
                 if (m_CurrentCate != null)
                 {
-                    if (m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.INST_KIOSK_ID) ||
-                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.INST_TPL_ID) ||
-                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.INST_PREVIEW_ID) ||
-                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.INST_COVER_ID))
+                    if (m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_GOOGLE_ROOT) ||
+                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_GOOGLE_RECYCLE) ||
+                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_GOOGLE_FAVORITE) ||
+                        m_CurrentCate.ID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_GOOGLE_MYCONTACT))
                     {
-                        return WCSpecCategory.ConvertID2String(WCSpecCate.INST_COMMON_ID);
+                        return WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_GOOGLE_OTHER);
                     }
                     else
                     {
@@ -1257,7 +1257,7 @@ namespace WSBSystem
 
             if (Card.Count == 1)
             {
-                if (Card[0].CardSideType == CARD_SIDE_TYPE.SINGLE) IsSeparateCard = true;
+                if (Card[0].CardSideType == CARD_SIDE_TYPE.CST_SINGLE) IsSeparateCard = true;
                 if (!IsOpenWeb)
                 {
                     if (Card[0].Web.Count > 0) IsOpenWeb = true;
@@ -1277,11 +1277,11 @@ namespace WSBSystem
             else IsSkypeable = false;
 
 
-            WCLabelID CurrentLabelID = WCLabelID.NONE;
+            WCLabelID CurrentLabelID = WCLabelID.LABEL_ZERO;
             bool bFlag = false;
             foreach (MiriVio.WSCard card in Card)
             {
-                if (CurrentLabelID == WCLabelID.NONE)
+                if (CurrentLabelID == WCLabelID.LABEL_ZERO)
                 {
                     CurrentLabelID = card.LabelID;
                 }
@@ -1297,7 +1297,7 @@ namespace WSBSystem
                 }
                 if (!IsMakeEdit)
                 {
-                    if (card.CardStauts == CARD_STATUS.UNCHECK)
+                    if (card.CardStauts == CARD_STATUS.CC_UNREAD)
                     {
                         IsMakeEdit = true;
                     }
@@ -1305,7 +1305,7 @@ namespace WSBSystem
 
                 if (!IsMakeUnEdit)
                 {
-                    if (card.CardStauts == CARD_STATUS.CHECK)
+                    if (card.CardStauts == CARD_STATUS.CC_READ)
                     {
                         IsMakeUnEdit = true;
                     }

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using MiriVio;
 using WSBUtility;
 using WSBGlobal;
-using WSBSystem.GlobleData;
 
 using WSBScan;
 
@@ -415,8 +414,8 @@ namespace WSBSystem
         }
         protected string m_strShortName = null;
         protected string m_strFullName = null;
-        protected WCLabelID m_TargetLabel = WCLabelID.CLS_ID;
-        protected APPID m_AppID = MiriVio.APPID.APP_GOOGLE;
+        protected WCLabelID m_TargetLabel = WCLabelID.LABEL_ZERO;
+        protected APPID m_AppID = MiriVio.APPID.Google;
 
         public APPID AppID
         {
@@ -786,7 +785,7 @@ namespace WSBSystem
 
             WSSystem.GetSystem().GetCurrProject().GetSettingValue(this.SettingFileName, "UserSetting", "RefreshToken", out this.RefreshToken);
 
-            if (AppID == APPID.APP_SALESFORCE || AppID == APPID.APP_SALESFORCELEAD)
+            if (AppID == APPID.SaleForce || AppID == APPID.SaleForceLead)
             {
                 WSSystem.GetSystem().GetCurrProject().GetSettingValue(this.SettingFileName, "UserSetting", "IsTrial", out strValue);
                 bool bvalue;
@@ -806,7 +805,7 @@ namespace WSBSystem
                 }
 
 
-                if (AppID == APPID.APP_SALESFORCE)
+                if (AppID == APPID.SaleForce)
                 {
                     WSSystem.GetSystem().GetCurrProject().GetSettingValue(this.SettingFileName, "UserSetting", "SFIdentityUrl", out SFIdentityUrl);
                     WSSystem.GetSystem().GetCurrProject().GetSettingValue(this.SettingFileName, "UserSetting", "SalesforceUseSandbox", out strValue);
@@ -884,6 +883,8 @@ namespace WSBSystem
 
 				string strValue = IsCheckDuplicate.ToString();
 			    WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "IsCheckDuplicate", strValue);
+			    strValue = IsKeepCategoryInfo.ToString();
+			    WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "IsKeepCategoryInfo", strValue);
 			    strValue = IsExportImage.ToString();
 			    WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "IsExportImage", strValue);
 			    strValue = CategoryMergeMetohd.ToString();
@@ -904,7 +905,7 @@ namespace WSBSystem
                 strValue = IsSupportGoogleDrive.ToString();
                 WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "IsSupportGoogleDrive", strValue);
 
-			    if (AppID == APPID.APP_SALESFORCE || AppID == APPID.APP_SALESFORCELEAD)
+			    if (AppID == APPID.SaleForce || AppID == APPID.SaleForceLead)
 			    {
 				    strValue = IsTrial.ToString();
 				    WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "IsTrial", strValue);
@@ -915,7 +916,7 @@ namespace WSBSystem
                     strValue = MaxCardLimit.ToString();
                     WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "MaxCardLimit", strValue);
 
-				    if (AppID == APPID.APP_SALESFORCE)
+				    if (AppID == APPID.SaleForce)
                     {
                         WSSystem.GetSystem().GetCurrProject().SetSettingValue(this.SettingFileName, "UserSetting", "SFIdentityUrl", SFIdentityUrl);
 

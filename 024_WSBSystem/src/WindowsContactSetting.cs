@@ -9,7 +9,7 @@ namespace WSBSystem
     {
         public WindowsContactSetting(UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CLEARSYNCMAP);
@@ -20,7 +20,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_WindowsContact;
+            m_AppID = APPID.WindowsContact;
             IsCheckDuplicate = false;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
@@ -37,7 +37,7 @@ namespace WSBSystem
     {
         public ACTSetting(UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CONFILTE);
@@ -58,7 +58,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_ACT;
+            m_AppID = APPID.ACT;
             IsCheckDuplicate = false;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
@@ -73,7 +73,7 @@ namespace WSBSystem
     {
         public LotusNoteSetting(UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CLEARSYNCMAP);
@@ -85,7 +85,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_LOTUSNOTE;
+            m_AppID = APPID.LotusNote;
             IsCheckDuplicate = false;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
@@ -108,7 +108,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             m_EnableOpt.Add(SNOpt.OP_EXPORTFIELDSETTING);
             // app info
-            m_AppID = APPID.APPID_Excel;
+            m_AppID = APPID.Excel;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
 
@@ -128,7 +128,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             m_EnableOpt.Add(SNOpt.OP_EXPORTFIELDSETTING);
             // app info
-            m_AppID = APPID.APPID_Access;
+            m_AppID = APPID.Access;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
 
@@ -151,7 +151,7 @@ namespace WSBSystem
             m_EnableOpt.Add(SNOpt.OP_EXPORTFIELDSETTING);
 
             // app info
-            m_AppID = APPID.APPID_CSV;
+            m_AppID = APPID.CSV;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             IsOptionable = true;
@@ -172,7 +172,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
 
             // app info
-            m_AppID = APPID.APPID_WSVCARD;
+            m_AppID = APPID.VCard;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
         }
@@ -185,7 +185,7 @@ namespace WSBSystem
     {
         public SaleForceSetting(UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 m_supportfunc.Add(SNSupportFunc.SF_SYNC);
                 m_EnableOpt.Add(SNOpt.OP_CONFILTE);
@@ -204,7 +204,7 @@ namespace WSBSystem
             // Target Label : By Label
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
-            m_AppID = APPID.APPID_SALESFORCE;
+            m_AppID = APPID.SaleForce;
             IsCheckDuplicate = false;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
@@ -219,7 +219,7 @@ namespace WSBSystem
     {
         public SaleForceLeadSetting(UI_TREEMODE uiTreeMode)
         {
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
             }
 
@@ -234,7 +234,7 @@ namespace WSBSystem
             m_EnableOpt.Add(SNOpt.OP_SECTORKEN); 
             m_EnableOpt.Add(SNOpt.OP_ISKEEPLOGIN);
 
-            m_AppID = APPID.APPID_SALESFORCE_LEAD;
+            m_AppID = APPID.SaleForceLead;
             IsCheckDuplicate = false;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
@@ -251,7 +251,7 @@ namespace WSBSystem
         {
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
             m_EnableOpt.Add(SNOpt.OP_ISIMPORTCATEINFO);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -259,7 +259,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_WCEFILEFORMAT;
+            m_AppID = APPID.WCF;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
 
@@ -276,7 +276,7 @@ namespace WSBSystem
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
             m_supportfunc.Add(SNSupportFunc.SF_EXPORT);
             m_EnableOpt.Add(SNOpt.OP_ISCHKDUPLICATE);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -285,7 +285,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_WCEDBANK;
+            m_AppID = APPID.Dbank;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             IsOptionable = false;
@@ -299,7 +299,7 @@ namespace WSBSystem
         {
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
             m_EnableOpt.Add(SNOpt.OP_ISCHKDUPLICATE);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -308,7 +308,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_DROPBOX;
+            m_AppID = APPID.Dropbox;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             IsOptionable = true;
@@ -321,7 +321,7 @@ namespace WSBSystem
         public Office365Setting(UI_TREEMODE uiTreeMode)
         {
             m_supportfunc.Add(SNSupportFunc.SF_EXPORT);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -334,7 +334,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
 
             // app info
-            m_AppID = APPID.APPID_OFFICE365;
+            m_AppID = APPID.Office365;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             IsOptionable = true;
@@ -348,11 +348,11 @@ namespace WSBSystem
                 switch (WSSystem.GetSystem().GetProduct().UILanguage)
                 {
 
-                    case WCUI_CharSet.WFSG_LANCODE_CHT_950:
+                    case WCUI_CharSet.CHINESE_TC:
                         // Buy Url
                         buyUrl = "https://store.example/tch/buy.asp";
                         break;
-                    case WCUI_CharSet.WFSG_LANCODE_CHS_936:
+                    case WCUI_CharSet.CHINESE_SC:
                         // Buy url
                         buyUrl = "https://store.example/sch/buy.asp";
                         break;
@@ -379,7 +379,7 @@ namespace WSBSystem
         {
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
             m_EnableOpt.Add(SNOpt.OP_ISCHKDUPLICATE);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -388,7 +388,7 @@ namespace WSBSystem
             m_supportTargetLabel.Add(WSSystem.GetSystem().GetDefaultLabel());
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
             // app info
-            m_AppID = APPID.APPID_ONEDRIVE;
+            m_AppID = APPID.OneDrive;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             IsOptionable = true;
@@ -404,7 +404,7 @@ namespace WSBSystem
         {
             m_supportfunc.Add(SNSupportFunc.SF_IMPORT);
             m_EnableOpt.Add(SNOpt.OP_ISCHKDUPLICATE);
-            if (uiTreeMode == UI_TREEMODE.UTM_BACKUPRESTORE)
+            if (uiTreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 m_EnableOpt.Add(SNOpt.OP_SHOW_CATEGORY_IMP_METHOD);
             else
                 CategoryMergeMetohd = DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_COMBINE; // default
@@ -414,7 +414,7 @@ namespace WSBSystem
             m_TargetLabel = WSSystem.GetSystem().GetDefaultLabel();
 
             // app info
-            m_AppID = APPID.APPID_GOOGLEDRIVE;
+            m_AppID = APPID.GoogleDrive;
             m_strFullName = WSSystem.GetSystem().GetDisplayCard().PIMFullName(m_AppID);
             m_strShortName = WSSystem.GetSystem().GetDisplayCard().PIMShortName(m_AppID);
             IsOptionable = true;

@@ -445,7 +445,7 @@ namespace WSBSystem
             {
                 GetSystem().GetDB().InitialQueryCondiction();
                 GetSystem().GetDB().SetQueryLabelID(m_CurrLabelID);
-                QueryCondiction qc1 = GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.WCF_CATEGORY_ID, ca.CategoryID, Compare_Condiction.EQUAL);
+                QueryCondiction qc1 = GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.CategoryID, ca.CategoryID, Compare_Condiction.EQUAL);
                 QueryCondiction qc = GetSystem().GetDB().CompleteQueryCondiction(qc1, false);
 
                 String strAll = WCSpecCategory.ToSpecString(WCSpecCategory.GetRoot(m_CurrLabelID));

@@ -336,6 +336,9 @@ namespace WCSQLDB
             {
                 WSField aField = new WSField((WCFieldID)int.Parse(row[0]));
                 aField.SetStringFromDB(row[1]);
+                // The database holds an address as its whole text; it comes back as the street.
+                if (aField.GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR)
+                    aField.GetBinInfo().Street = row[1];
                 aCard.SetField(ref aField);
             }
             aCard.CardID = strID;

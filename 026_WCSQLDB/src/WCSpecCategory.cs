@@ -26,7 +26,7 @@ namespace WCSQLDB
         public static readonly WCSpecCate spec_swap = (WCSpecCate)0x2E;
         public static readonly WCSpecCate spec_inbox = (WCSpecCate)0x2F;
 
-        internal readonly WCSpecCate SpecCate;
+        public readonly WCSpecCate SpecCate;
 
         /// <summary>Display name written to the Category table when the database is opened.</summary>
         public string Name { get; set; }
