@@ -180,9 +180,21 @@ namespace WSBSystem
                             ud.UserFor = userFor;
                         m_UserDefine.Add(ud);
                     }
+                    ShowUserDefine();
                 }
                 return m_UserDefine;
             }
+        }
+
+        /// <summary>
+        /// Gives the display card the names of the user-defined fields in use.
+        /// </summary>
+        private void ShowUserDefine()
+        {
+            WDisplayCard card = XGlobalStorage.GetGlobalX().DisplayCard;
+            card.ClearUserDefine();
+            foreach (WCUserDefine ud in m_UserDefine.FindAll(u => u.IsValidate()))
+                card.AddUserDefine(ud.FieldID, ud.Name);
         }
 
         public int UserDefineCount
@@ -228,6 +240,7 @@ namespace WSBSystem
                 Save(USERDEFINE_SECTION, ud.FieldID + "_Key", ud.Key ?? string.Empty);
                 Save(USERDEFINE_SECTION, ud.FieldID + "_UserFor", ud.UserFor);
             }
+            ShowUserDefine();
         }
     }
 }

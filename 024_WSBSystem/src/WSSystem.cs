@@ -50,6 +50,7 @@ namespace WSBSystem
         private MatomoAnalytics m_Matomo;
         private OnlineUpdate m_OnlineUpdate;
         private WSSystemInfo m_SystemInfo;
+        private readonly WSKernelSet[] m_KernelSet = new WSKernelSet[2];
         // the main window, kept untyped so that the hub loads where WPF is absent
         private object m_MainWnd;
         private ER_InitSys m_InitRtn = ER_InitSys.ER_IS_SUCESS;
@@ -553,11 +554,14 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// The recognition languages of the engine, named in the UI language; with bAuto the
-        /// automatic choice comes first.
+        /// The recognition languages of the engine, named in the UI language; the automatic
+        /// choices of a language are among them only with bAuto.
         /// </summary>
         public WSKernelSet GetKernelSet(bool bAuto)
         {
+            int nSet = bAuto ? 1 : 0;
+            if (m_KernelSet[nSet] != null)
+                return m_KernelSet[nSet];
             WSKernelSet set = new WSKernelSet();
             ushort[] aryCharSet = new ushort[0xFF];
             int nCount = WSKernel.GetAllCharSet(aryCharSet);
@@ -568,6 +572,7 @@ namespace WSBSystem
                     continue;
                 set.SetRegIDbyCharSetID(aryCharSet[i], GetUIString("WSBLANGUAGE.MLG", MLG_WSBLANGUAGE.GetIDByString(charSet.ToString())));
             }
+            m_KernelSet[nSet] = set;
             return set;
         }
 

@@ -10,7 +10,7 @@
  */
 using System;
 using System.ComponentModel;
-using WKernelObj;
+using MiriVio;
 
 namespace GlobalObj
 {

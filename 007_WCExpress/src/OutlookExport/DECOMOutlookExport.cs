@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WMSystem;
-using WKernelObj;
+using MiriVio;
 using System.ComponentModel;
 using WCExpress;
 

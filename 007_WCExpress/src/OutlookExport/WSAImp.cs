@@ -55,13 +55,13 @@ namespace OutlookExport
         }
 
         // Set contact by card.
-        public virtual bool SetContactByCard(string strID, WKernelObj.WSCard rCard, ref DateTime daUpdateTime, bool IsKeepImg)
+        public virtual bool SetContactByCard(string strID, MiriVio.WSCard rCard, ref DateTime daUpdateTime, bool IsKeepImg)
         {
             return false;
         }
 
         // Get contact by card.
-        public virtual bool GetContactByCard(string strID, ref WKernelObj.WSCard rCard, bool IsKeepCategoryInfo)
+        public virtual bool GetContactByCard(string strID, ref MiriVio.WSCard rCard, bool IsKeepCategoryInfo)
         {
             return false;
         }

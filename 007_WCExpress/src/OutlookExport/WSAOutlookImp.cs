@@ -4,8 +4,7 @@ using System.Linq;
 
 using System.Management.Automation;
 using Microsoft.Office.Interop.Outlook;
-using WKernelObj;
-using WSysUtility;
+using MiriVio;
 using System.Windows;
 using System.Runtime.InteropServices;
 using System.Threading;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
-using WKernelObj;
+using MiriVio;
 namespace WCExpress
 {
     public class PartitialRecogLang

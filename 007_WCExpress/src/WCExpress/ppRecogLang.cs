@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WReminder;
 
 namespace WCExpress
 {
@@ -65,7 +64,7 @@ namespace WCExpress
         }
 
 
-        public int GetSelectionIndexByCharSet(WKernelObj.WRECOG_CharSet charset)
+        public int GetSelectionIndexByCharSet(MiriVio.WRECOG_CharSet charset)
         {
             UInt16 uLangID = 0;
             if (m_partitalRecogLangID != null)
@@ -94,33 +93,33 @@ namespace WCExpress
                 m_partitalRecogLangID = new Dictionary<int, UInt16>();
             }
             m_partitalRecogLangID.Clear();
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CHINESE_CHINA)), (UInt16)WKernelObj.WRECOG_CharSet.CHINESE_CHINA);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CHINESE_TAIWAN)), (UInt16)WKernelObj.WRECOG_CharSet.CHINESE_TAIWAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CHINESE_HK)), (UInt16)WKernelObj.WRECOG_CharSet.CHINESE_HK);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_ENGLISH)), (UInt16)WKernelObj.WRECOG_CharSet.ENGLISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_GERMAN)), (UInt16)WKernelObj.WRECOG_CharSet.GERMAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_FRENCH)), (UInt16)WKernelObj.WRECOG_CharSet.FRENCH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_ITALIAN)), (UInt16)WKernelObj.WRECOG_CharSet.ITALIAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SPANISH)), (UInt16)WKernelObj.WRECOG_CharSet.SPANISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_NORWEGIAN)), (UInt16)WKernelObj.WRECOG_CharSet.NORWEGIAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_HUNGARIAN)), (UInt16)WKernelObj.WRECOG_CharSet.HUNGARIAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_POLISH)), (UInt16)WKernelObj.WRECOG_CharSet.POLISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SWEDISH)), (UInt16)WKernelObj.WRECOG_CharSet.SWEDISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_DANISH)), (UInt16)WKernelObj.WRECOG_CharSet.DANISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_FINNISH)), (UInt16)WKernelObj.WRECOG_CharSet.FINNISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_DUTCH)), (UInt16)WKernelObj.WRECOG_CharSet.DUTCH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_TURKISH)), (UInt16)WKernelObj.WRECOG_CharSet.TURKISH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_RUSSIAN)), (UInt16)WKernelObj.WRECOG_CharSet.RUSSIAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_PORTUGUESE)), (UInt16)WKernelObj.WRECOG_CharSet.PORTUGUESE);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_GREEK)), (UInt16)WKernelObj.WRECOG_CharSet.GREEK);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SPANISH_MEXICO)), (UInt16)WKernelObj.WRECOG_CharSet.SPANISH_MEXICO);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_PORTUGUESE_BRAZIL)), (UInt16)WKernelObj.WRECOG_CharSet.PORTUGUESE_BRAZIL);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CZECH)), (UInt16)WKernelObj.WRECOG_CharSet.CZECH);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SLOVAK)), (UInt16)WKernelObj.WRECOG_CharSet.SLOVAK);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_JAPANESE)), (UInt16)WKernelObj.WRECOG_CharSet.JAPANESE);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_KOREAN)), (UInt16)WKernelObj.WRECOG_CharSet.KOREAN);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_ARABIC)), (UInt16)WKernelObj.WRECOG_CharSet.ARABIC);
-            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_THAI)), (UInt16)WKernelObj.WRECOG_CharSet.THAI);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CHINESE_CHINA)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_CHINESE_PRC);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CHINESE_TAIWAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CHINESE_HK)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_CHINESE_HK);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_ENGLISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_GERMAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_GERMAN_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_FRENCH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_FRENCH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_ITALIAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_ITALIAN_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SPANISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_SPANISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_NORWEGIAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_NORWEGIAN_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_HUNGARIAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_HUNGARIAN_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_POLISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_POLISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SWEDISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_SWEDISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_DANISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_DANISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_FINNISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_FINNISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_DUTCH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_DUTCH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_TURKISH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_TURKISH_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_RUSSIAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_RUSSIAN);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_PORTUGUESE)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_PORTUGUESE_AUTO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_GREEK)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_GREEK);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SPANISH_MEXICO)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_SPANISH_MEXICO);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_PORTUGUESE_BRAZIL)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_PORTUGUESE_BRAZIL);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_CZECH)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_CZECH);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_SLOVAK)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_SLOVAK);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_JAPANESE)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_JAPANESE);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_KOREAN)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_KOREAN);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_ARABIC)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_ARABIC);
+            m_partitalRecogLangID.Add(((int)(RecogLangStr.IDS_PARTRECOG_THAI)), (UInt16)MiriVio.WRECOG_CharSet.PP_CHARSET_THAILAND);
         }
     }
 }

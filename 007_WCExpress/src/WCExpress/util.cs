@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 
-using ImportDLL;
 
 namespace WCExpress
 {

@@ -1,10 +1,11 @@
 using System.Windows;
-using WMScan;
-using WKernelObj;
+using WSBScan;
+using MiriVio;
 using WSBGlobal;
 using System.Drawing;
 using WCExpress;
 using System.Collections.Generic;
+using WSBUtility;
 
 namespace WMSystem
 {
@@ -79,11 +80,11 @@ namespace WMSystem
         /// 取得WScan的實體
         /// </summary>
         /// <returns></returns>
-        public WScan GetScan()
+        public WSScan GetScan()
         {
             if (m_WScan == null)
             {
-                m_WScan = new WScan();
+                m_WScan = new WSScan();
             }
             return m_WScan;
         }
@@ -92,7 +93,7 @@ namespace WMSystem
         /// 取得Kernel的實體
         /// </summary>
         /// <returns></returns>
-        public WKernel GetKernel()
+        public WSKernel GetKernel()
         {
             return m_WKernel;
         }
@@ -157,6 +158,14 @@ namespace WMSystem
         {
             DebugWriter.WriteLog("[WMSystem]Initial()...");
 
+            if (m_EnviObj == null)
+            {
+                m_EnviObj = new EnviObj();
+                m_EnviObj.ProgramPath = System.AppDomain.CurrentDomain.BaseDirectory + "..\\Bin\\";
+                m_EnviObj.TempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Penpower\\iScan2\\CardTemp\\";
+                System.IO.Directory.CreateDirectory(m_EnviObj.TempPath);
+            }
+
             //initial object information
             if (m_GlobalObj == null)
             {
@@ -178,7 +187,7 @@ namespace WMSystem
                 DebugWriter.WriteLog("[WMSystem]Initial m_Mlang...");
                 try
                 {
-                    m_Mlang = new WSMLangUIstr();
+                    m_Mlang = new WSMLangUIstr(m_EnviObj);
                     if(m_Mlang.Initial() == false)
                     {
                         DebugWriter.WriteLog("[WMSystem]m_Mlang == null");
@@ -195,7 +204,7 @@ namespace WMSystem
             if (m_WKernel == null)
             {
                 DebugWriter.WriteLog("[WMSystem]Initial m_WKernel...");
-                m_WKernel = new WKernel();
+                m_WKernel = new WSKernel(m_EnviObj);
 
                 //kernle init 包含serial check後切換爲togo, trial, pro等版本
                 InitialKernelLib();
@@ -205,7 +214,7 @@ namespace WMSystem
             if (m_XGlobal == null)
             {
                 DebugWriter.WriteLog("[WMSystem]Initial m_XGlobal...");
-                m_XGlobal = new XGlobalStorage();
+                m_XGlobal = new XGlobalStorage(m_EnviObj);
                 XGlobalStorage.SetGlobalX(m_XGlobal);
                 DebugWriter.WriteLog("[WMSystem]Initial m_XGlobal...done");
             }
@@ -265,17 +274,16 @@ namespace WMSystem
             ER_InitSys erRtn = ER_InitSys.ER_IS_SUCESS;
 
             //Kernel Get ready!
-            WKernel.ER_OPEN erRtnOpen = m_WKernel.Open();
+            WSKernel.ER_OPEN erRtnOpen = m_WSKernel.Open();
             switch (erRtnOpen)
             {
-                case WKernel.ER_OPEN.ER_SUCCESS:
+                case WSKernel.ER_OPEN.ER_SUCESS:
                     erRtn = ER_InitSys.ER_IS_SUCESS;
                     break;
-                case WKernel.ER_OPEN.ER_INIT_RECOG_LIB_FAIL:
-                case WKernel.ER_OPEN.ER_INIT_MEM_ALLOC_FAIL:
-                case WKernel.ER_OPEN.ER_INIT_DEP_LOAD_FAIL:
-                case WKernel.ER_OPEN.ER_INIT_LANGUAGE_ERROR:
-                case WKernel.ER_OPEN.ER_INIT_LOAD_KERNEL_DEPT_FAIL:
+                case WSKernel.ER_OPEN.ER_INTERNEL_ERROR:
+                case WSKernel.ER_OPEN.ER_LIBRARY_MISS:
+                case WSKernel.ER_OPEN.ER_OPENDB_FAIL:
+                case WSKernel.ER_OPEN.ER_CHRSET_FAIL:
                     {
                         DebugWriter.WriteLog("[WMSystem]Kernel Init Error, Error code: " + erRtnOpen.ToString());
                         erRtn = ER_InitSys.ER_IS_KERNEL_INIT_FAIL;
@@ -289,17 +297,15 @@ namespace WMSystem
             {
                 string serialNum = "YOUR_KERNEL_SERIAL_NUMBER";
                 
-                WKernel.ER_SS EResult1 = m_WKernel.SetSerialNumber(WSBUtility.WSUtility.UniStrToAnsiChar(serialNum));
+                WSKernel.ER_SS EResult1 = m_WSKernel.SetSerialNumber(WSBUtility.WSUtility.UniStrToAnsiChar(serialNum));
                 switch (EResult1)
                 {
-                    case WKernel.ER_SS.ER_SUCCESS:
-                    case WKernel.ER_SS.ER_NON_SERIAL:
-                    case WKernel.ER_SS.ER_EXCEED_NUMBER_LIMIT:
+                    case WSKernel.ER_SS.ER_SUCESS:
                         erRtn = ER_InitSys.ER_IS_SUCESS;
                         break;
-                    case WKernel.ER_SS.ER_INTRNAL_ERROR:
-                    case WKernel.ER_SS.ER_INVALIDATE_SR:
-                    case WKernel.ER_SS.ER_UNKNOWN_ERROR:
+                    case WSKernel.ER_SS.ER_INTERNEL_ERROR:
+                    case WSKernel.ER_SS.ER_DECODE_FAIL:
+                    case WSKernel.ER_SS.ER_INVALIDATE:
                         {
                             DebugWriter.WriteLog("[WMSystem]Kernel Init Error, Error code: " + EResult1.ToString());
                             erRtn = ER_InitSys.ER_IS_KERNEL_SERIAL_FAIL;
@@ -312,14 +318,14 @@ namespace WMSystem
             if (erRtn == ER_InitSys.ER_IS_SUCESS)
             {
                 ushort[] charSetList = new ushort[0xFF];
-                WKernel.GetAllCharSet(charSetList);
+                WSKernel.GetAllCharSet(charSetList);
                 for (int i = 0; i < charSetList.Length; ++i)
                 {
                     ushort[] nameRows = new ushort[0xFF], nameFields = new ushort[0xFF];
-                    if (WKernel.CheckRowCharsetIDValidate(charSetList[i]) != 0)
+                    if (WSKernel.CheckRowCharsetIDValidate(charSetList[i]) != 0)
                     {
-                        m_WKernel.GetRegionByCharSetID(charSetList[i], nameRows, true);
-                        m_WKernel.GetRegionByCharSetID(charSetList[i], nameFields, false);
+                        m_WSKernel.GetRegionByCharSetID(charSetList[i], nameRows, true);
+                        m_WSKernel.GetRegionByCharSetID(charSetList[i], nameFields, false);
 
                     }
                 }
@@ -360,15 +366,16 @@ namespace WMSystem
 
         #region private
 
-        private WScan m_WScan;
+        private WSScan m_WScan;
         private Window m_MainWnd;
 
-        private WKernel m_WKernel;
+        private WSKernel m_WKernel;
         private XGlobalStorage m_XGlobal;
         private WSCard m_RecogCard;
 
         private string m_UILang;
 
+        private EnviObj m_EnviObj;
         private WSMLangUIstr m_Mlang;
         private WCGlobalObject m_GlobalObj;
         private WSEvent m_Event;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using WKernelObj;
+using MiriVio;
 
 namespace WSBGlobal
 {

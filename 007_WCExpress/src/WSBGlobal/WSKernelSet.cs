@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WKernelObj;
+using MiriVio;
 
 namespace WSBGlobal
 {

@@ -9,12 +9,16 @@ namespace WSBGlobal
         private string strLastMsgFile;
         private uint lLastLangu;
 
-        public WSMLangUIstr()
-        { }
+        private WSBUtility.EnviObj m_EnviObj;
+
+        public WSMLangUIstr(WSBUtility.EnviObj enviObj)
+        {
+            m_EnviObj = enviObj;
+        }
 
         public bool Initial()
         {
-            mlgDll = new MLGDLL();
+            mlgDll = new MLGDLL(m_EnviObj);
             return mlgDll.InitMLG();
         }
 

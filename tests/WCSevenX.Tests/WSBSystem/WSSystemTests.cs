@@ -190,6 +190,7 @@ namespace WCSevenX.Tests.WSBSystem
             WCUserDefine plate = Assert.Single(setting.GetValidateUserDefine());
             Assert.Equal(WCFieldID.User_Define2, plate.FieldID);
             Assert.Equal("Licence plate", plate.Name);
+            Assert.Equal("Licence plate", XGlobalStorage.GetGlobalX().DisplayCard.FieldName(WCFieldID.User_Define2));
         }
     }
 }

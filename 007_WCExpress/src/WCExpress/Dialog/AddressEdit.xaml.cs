@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using WCExpress.WCEdit;
-using WKernelObj;
+using MiriVio;
 using WMSystem;
 using GlobalObj;
 
@@ -14,12 +14,12 @@ namespace WCExpress.Dialog
 
         Global g_GlobalObj = (Global)Application.Current.FindResource("Global");
 
-        private WKernelObj.WCFieldID fieldID;
+        private MiriVio.WCFieldID fieldID;
         private string fullAddress = "";
         private ComboBoxItem item1, item2, item3, item4, item5;
 
         /// <param name="fieldID"></param>
-        public AddressEdit(WKernelObj.WCFieldID fieldID)
+        public AddressEdit(MiriVio.WCFieldID fieldID)
         {
             DebugWriter.WriteLog("[AddressEdit]AddressEdit()...");
 

@@ -1,10 +1,9 @@
 using System;
 using System.Windows;
-using BindingObject = GlobalObj.BindingObject;
+using BindingObject = WCExpress.BindingObject;
 using Global = GlobalObj.Global;
 using WSBUtility;
-using WMToolTip;
-using WMScan;
+using WSBScan;
 
 namespace WCExpress.Dialog
 {
@@ -18,7 +17,7 @@ namespace WCExpress.Dialog
             return WMSystem.WSystem.GetSystem();
         }
 
-        private WScan WScan { get { return WMSystem.WSystem.GetSystem().GetScan(); } }
+        private WSScan WScan { get { return WMSystem.WSystem.GetSystem().GetScan(); } }
 
         private MLG_WCEXPRESS langConvertion;
         private Global g_GlobalObj = (Global)Application.Current.FindResource("Global");
@@ -55,57 +54,57 @@ namespace WCExpress.Dialog
                 int value = wParam.ToInt32();
                 int param = lParam.ToInt32();
 
-                switch ((WMScan.WScan.SCAN_MSG)value)
+                switch ((WSScan.SCAN_MSG)value)
                 {
-                    case WScan.SCAN_MSG.SCAN_MSG_TYPE_STATUS:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_STATUS:
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_STATUS...");
-                        switch ((WMScan.WScan.SCAN_STATUS)param)
+                        switch ((WSScan.SCAN_STATUS)param)
                         {
-                            case WScan.SCAN_STATUS.SCAN_STATUS_PAPER_ON:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_PAPER_ON:
                                 DebugWriter.WriteLog("[Calibrate]SCAN_STATUS_PAPER_ON...");
                                 CalibrateBtn.IsEnabled = true;
                                 DebugWriter.WriteLog("[Calibrate]SCAN_STATUS_PAPER_ON...done");
                                 break;
 
-                            case WScan.SCAN_STATUS.SCAN_STATUS_PAPER_OFF:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_PAPER_OFF:
                                 DebugWriter.WriteLog("[Calibrate]SCAN_STATUS_PAPER_OFF...");
                                 CalibrateBtn.IsEnabled = false;
                                 DebugWriter.WriteLog("[Calibrate]SCAN_STATUS_PAPER_OFF...done");
                                 break;
 
-                            case WScan.SCAN_STATUS.SCAN_STATUS_MACHINE_OFF:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_MACHINE_OFF:
                                 DebugWriter.WriteLog("[Calibrate]SCAN_STATUS_MACHINE_OFF...");
                                 CalibrateBtn.IsEnabled = false;
                                 DebugWriter.WriteLog("[Calibrate]SCAN_STATUS_MACHINE_OFF...done");
                                 break;
 
-                            case WScan.SCAN_STATUS.SCAN_STATUS_BUTTON_ON:
-                            case WScan.SCAN_STATUS.SCAN_STATUS_COLOR_BUTTON_ON:
-                            case WScan.SCAN_STATUS.SCAN_STATUS_CONNECTED_ON:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_BUTTON_ON:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_COLOR_BUTTON_ON:
+                            case WSScan.SCAN_STATUS.SCAN_STATUS_CONNECTED_ON:
                                 break;
                         }
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_STATUS...done");
                         break;
 
-                    case WScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_PROGRESS:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_PROGRESS:
                         break;
 
-                    case WScan.SCAN_MSG.SCAN_MSG_TYPE_PRECHECK_RTN_VALUE:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_PRECHECK_RTN_VALUE:
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_PRECHECK_RTN_VALUE...");
                         if (param != 0)
                         {
-                            WScan.SCAN_RTN_VALUE scanRtnValue = (WScan.SCAN_RTN_VALUE)param;
+                            WSScan.XSCAN_RTN_VALUE scanRtnValue = (WSScan.XSCAN_RTN_VALUE)param;
                         }
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_PRECHECK_RTN_VALUE...done");
                         break;
 
-                    case WScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_RTN_VALUE:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_RTN_VALUE:
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_SCAN_RTN_VALUE...");
-                        WScan.SCAN_RTN_VALUE scanRtnValue2 = (WScan.SCAN_RTN_VALUE)param;
+                        WSScan.XSCAN_RTN_VALUE scanRtnValue2 = (WSScan.XSCAN_RTN_VALUE)param;
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_SCAN_RTN_VALUE...done");
                         break;
 
-                    case WScan.SCAN_MSG.SCAN_MSG_TYPE_CALIBRATE_RTN:
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_CALIBRATE_RTN:
                         DebugWriter.WriteLog("[Calibrate]SCAN_MSG_TYPE_CALIBRATE_RTN...");
 
                         if (param == 0)

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using System.Windows;
-using BindingObject = GlobalObj.BindingObject;
-using PPIni = WMUtility.PPIni;
+using BindingObject = WCExpress.BindingObject;
+using PPIni = WCExpress.PPIni;
 
 namespace WCExpress.Dialog
 {
@@ -30,7 +30,7 @@ namespace WCExpress.Dialog
         private void OKBtn_Click(object sender, RoutedEventArgs e)
         {
             DebugWriter.WriteLog("[ChineseOption]OKBtn_Click()...");
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Penpower\iScan2\log\ScanWizard.pni";
+            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Sollano\iScan2\log\ScanWizard.pni";
             if (File.Exists(logPath))
             {
                 PPIni ppIni = new PPIni();
@@ -74,7 +74,7 @@ namespace WCExpress.Dialog
         private void Initial()
         {
             DebugWriter.WriteLog("[ChineseOption]Initial()...");
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Penpower\iScan2\log\ScanWizard.pni";
+            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Sollano\iScan2\log\ScanWizard.pni";
             if (File.Exists(logPath))
             {
                 PPIni ppIni = new PPIni();

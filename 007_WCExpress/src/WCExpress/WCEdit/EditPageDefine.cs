@@ -89,7 +89,7 @@ namespace WCExpress.WCEdit
         private Boolean m_bImgLogoModify;
         private static xGrobal s_Global;
 
-        private WKernelObj.WSCard m_currentCardTemp;
+        private MiriVio.WSCard m_currentCardTemp;
 
         private xEvent m_Event;
 
@@ -204,7 +204,7 @@ namespace WCExpress.WCEdit
         }
 
 
-        public WKernelObj.WSCard TempCard
+        public MiriVio.WSCard TempCard
         {
             get
             {

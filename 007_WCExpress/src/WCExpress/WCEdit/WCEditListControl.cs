@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using WKernelObj;
+using MiriVio;
 using System.Windows.Threading;
 
 namespace WCExpress.WCEdit

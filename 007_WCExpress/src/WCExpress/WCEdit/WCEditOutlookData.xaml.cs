@@ -3,12 +3,10 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
-using WKernelObj;
+using MiriVio;
 
 namespace WCExpress.WCEdit
 {
-    public delegate void SetFieldPositionDelegate(FieldControl control);
-    public delegate void SetCleanRectDelegate();
     /// <summary>
     /// Interaction logic for WCEditOutlookData.xaml
     /// </summary>

@@ -2,10 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WUtil;
 using WMSystem;
 using System.IO;
-using WKernelObj;
+using MiriVio;
 using Ini;
 using System.Windows.Threading;
 using GlobalObj;
@@ -234,7 +233,7 @@ namespace WCExpress.WCEdit
         private void SetControlHeight()
         {
             DebugWriter.WriteLog("[WCEditPanel]SetControlHeight()...");
-            string szModulePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Penpower\iScan2\log\Setup.ini";
+            string szModulePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Sollano\iScan2\log\Setup.ini";
             if (File.Exists(szModulePath))
             {
                 DebugWriter.WriteLog("[WCEditPanel]InitFile is Exist, filePath: " + szModulePath);

@@ -1,8 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WKernelObj;
-using WUtil;
+using MiriVio;
 using WMSystem;
 using GlobalObj;
 
@@ -56,12 +55,12 @@ namespace WCExpress.WCEdit
 
         private void Initial()
         {
-            WEditUintControl_TextBlock NickName = new WEditUintControl_TextBlock(true, WKernelObj.WCFieldID.Nick_Name);
+            WEditUintControl_TextBlock NickName = new WEditUintControl_TextBlock(true, MiriVio.WCFieldID.Nick_Name);
             NickName.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_NICK_NAME);
             NickName.SetTextBoxContent(g_GlobalObj.NickName);
             this.stackPanel.Children.Add(NickName);
 
-            WEditUintControl_TextBlock Spouse = new WEditUintControl_TextBlock(true, WKernelObj.WCFieldID.Spouse);
+            WEditUintControl_TextBlock Spouse = new WEditUintControl_TextBlock(true, MiriVio.WCFieldID.Spouse);
             Spouse.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_SPOUSE);
             Spouse.SetTextBoxContent(g_GlobalObj.Spouse);
             this.stackPanel.Children.Add(Spouse);

@@ -5,7 +5,7 @@ namespace WCExpress.WCEdit
 {
     public partial class WCEditRemark : UserControl
     {
-        WCExpress.WCEdit.MLG_WCEXPRESS langConvertion;
+        WCExpress.MLG_WCEXPRESS langConvertion;
         private static WCExpress.WCEdit.WCEditRemark m_Remark = null;
 
         private SetFieldPositionDelegate setFieldPosition;
@@ -40,7 +40,7 @@ namespace WCExpress.WCEdit
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            langConvertion = new WCExpress.WCEdit.MLG_WCEXPRESS(WMSystem.WSystem.GetSystem().UILang);
+            langConvertion = new WCExpress.MLG_WCEXPRESS(WMSystem.WSystem.GetSystem().UILang);
             g_BindingObj.EDITDLG_TITLE_NOTE = langConvertion.GetStringByID("IDS_UI_EDITDLG_NOTE");
         }
 

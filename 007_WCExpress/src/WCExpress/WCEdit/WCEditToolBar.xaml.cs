@@ -6,11 +6,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GlobalObj;
 using Ini;
-using WMCommSetting;
 
 namespace WCExpress.WCEdit
 {
-    public delegate void SetCleanRectDelegate();
     /// <summary>
     /// WCEditToolBar.xaml 的互動邏輯
     /// </summary>
@@ -73,111 +71,111 @@ namespace WCExpress.WCEdit
 
             if (g_GlobalObj.OutlookFullName != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Name1, g_GlobalObj.OutlookFullName);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Name1, g_GlobalObj.OutlookFullName);
             }
             if (g_GlobalObj.OutlookFirstName != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.First_Name1, g_GlobalObj.OutlookFirstName);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.First_Name1, g_GlobalObj.OutlookFirstName);
             }
             if (g_GlobalObj.OutlookLastName != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Last_Name1, g_GlobalObj.OutlookLastName);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Last_Name1, g_GlobalObj.OutlookLastName);
             }
             if (g_GlobalObj.OutlookPosition != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Position1, g_GlobalObj.OutlookPosition);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Position1, g_GlobalObj.OutlookPosition);
             }
             if (g_GlobalObj.OutlookCompany != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Company1, g_GlobalObj.OutlookCompany);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Company1, g_GlobalObj.OutlookCompany);
             }
             if (g_GlobalObj.OutlookDepartment != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Department1, g_GlobalObj.OutlookDepartment);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Department1, g_GlobalObj.OutlookDepartment);
             }
             if (g_GlobalObj.OutlookOffice_TEL1 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_TEL1, g_GlobalObj.OutlookOffice_TEL1);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_TEL1, g_GlobalObj.OutlookOffice_TEL1);
             }
             if (g_GlobalObj.OutlookOffice_TEL2 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_TEL2, g_GlobalObj.OutlookOffice_TEL2);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_TEL2, g_GlobalObj.OutlookOffice_TEL2);
             }
             if (g_GlobalObj.OutlookHome_TEL1 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Home_TEL1, g_GlobalObj.OutlookHome_TEL1);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Home_TEL1, g_GlobalObj.OutlookHome_TEL1);
             }
             if (g_GlobalObj.OutlookHome_TEL2 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Home_TEL2, g_GlobalObj.OutlookHome_TEL2);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Home_TEL2, g_GlobalObj.OutlookHome_TEL2);
             }
             if (g_GlobalObj.OutlookOther_TEL != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Other_TEL1, g_GlobalObj.OutlookOther_TEL);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Other_TEL1, g_GlobalObj.OutlookOther_TEL);
             }
             if (g_GlobalObj.OutlookCompany_Main_TEL != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Company_Main_TEL1, g_GlobalObj.OutlookCompany_Main_TEL);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Company_Main_TEL1, g_GlobalObj.OutlookCompany_Main_TEL);
             }
             if (g_GlobalObj.OutlookPrimary_TEL != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Primary_TEL1, g_GlobalObj.OutlookPrimary_TEL);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Primary_TEL1, g_GlobalObj.OutlookPrimary_TEL);
             }
             if (g_GlobalObj.OutlookOffice_FAX != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_FAX1, g_GlobalObj.OutlookOffice_FAX);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_FAX1, g_GlobalObj.OutlookOffice_FAX);
             }
             if (g_GlobalObj.OutlookHome_FAX != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Home_FAX1, g_GlobalObj.OutlookHome_FAX);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Home_FAX1, g_GlobalObj.OutlookHome_FAX);
             }
             if (g_GlobalObj.OutlookOther_FAX != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Other_FAX1, g_GlobalObj.OutlookOther_FAX);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Other_FAX1, g_GlobalObj.OutlookOther_FAX);
             }
             if (g_GlobalObj.OutlookMobile != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Mobile1, g_GlobalObj.OutlookMobile);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Mobile1, g_GlobalObj.OutlookMobile);
             }
             if (g_GlobalObj.OutlookPager != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Pager1, g_GlobalObj.OutlookPager);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Pager1, g_GlobalObj.OutlookPager);
             }
             if (g_GlobalObj.OutlookOffice_Address != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetAddressFieldString(WKernelObj.WCFieldID.Office_Address1, g_GlobalObj.OutlookOffice_Address_Street, g_GlobalObj.OutlookOffice_Address_City, g_GlobalObj.OutlookOffice_Address_State, g_GlobalObj.OutlookOffice_Address_Zip, g_GlobalObj.OutlookOffice_Address_Country, (WKernelObj.WRECOG_CharSet)g_GlobalObj.OutlookOffice_Address_CharSet);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetAddressFieldString(MiriVio.WCFieldID.Office_Address1, g_GlobalObj.OutlookOffice_Address_Street, g_GlobalObj.OutlookOffice_Address_City, g_GlobalObj.OutlookOffice_Address_State, g_GlobalObj.OutlookOffice_Address_Zip, g_GlobalObj.OutlookOffice_Address_Country, (MiriVio.WRECOG_CharSet)g_GlobalObj.OutlookOffice_Address_CharSet);
             }
             if (g_GlobalObj.OutlookHome_Address != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetAddressFieldString(WKernelObj.WCFieldID.Home_Address1, g_GlobalObj.OutlookHome_Address_Street, g_GlobalObj.OutlookHome_Address_City, g_GlobalObj.OutlookHome_Address_State, g_GlobalObj.OutlookHome_Address_Zip, g_GlobalObj.OutlookHome_Address_Country, (WKernelObj.WRECOG_CharSet)g_GlobalObj.OutlookHome_Address_CharSet);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetAddressFieldString(MiriVio.WCFieldID.Home_Address1, g_GlobalObj.OutlookHome_Address_Street, g_GlobalObj.OutlookHome_Address_City, g_GlobalObj.OutlookHome_Address_State, g_GlobalObj.OutlookHome_Address_Zip, g_GlobalObj.OutlookHome_Address_Country, (MiriVio.WRECOG_CharSet)g_GlobalObj.OutlookHome_Address_CharSet);
             }
             if (g_GlobalObj.OutlookOther_Address != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetAddressFieldString(WKernelObj.WCFieldID.Other_Address1, g_GlobalObj.OutlookOther_Address_Street, g_GlobalObj.OutlookOther_Address_City, g_GlobalObj.OutlookOther_Address_State, g_GlobalObj.OutlookOther_Address_Zip, g_GlobalObj.OutlookOther_Address_Country, (WKernelObj.WRECOG_CharSet)g_GlobalObj.OutlookOther_Address_CharSet);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetAddressFieldString(MiriVio.WCFieldID.Other_Address1, g_GlobalObj.OutlookOther_Address_Street, g_GlobalObj.OutlookOther_Address_City, g_GlobalObj.OutlookOther_Address_State, g_GlobalObj.OutlookOther_Address_Zip, g_GlobalObj.OutlookOther_Address_Country, (MiriVio.WRECOG_CharSet)g_GlobalObj.OutlookOther_Address_CharSet);
             }
             if (g_GlobalObj.OutlookOffice_Email1 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_Email1, g_GlobalObj.OutlookOffice_Email1);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_Email1, g_GlobalObj.OutlookOffice_Email1);
             }
             if (g_GlobalObj.OutlookOffice_Email2 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_Email2, g_GlobalObj.OutlookOffice_Email2);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_Email2, g_GlobalObj.OutlookOffice_Email2);
             }
             if (g_GlobalObj.OutlookOffice_Email3 != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_Email3, g_GlobalObj.OutlookOffice_Email3);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_Email3, g_GlobalObj.OutlookOffice_Email3);
             }
             if (g_GlobalObj.OutlookOffice_Web != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Office_Web1, g_GlobalObj.OutlookOffice_Web);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Office_Web1, g_GlobalObj.OutlookOffice_Web);
             }
             if (g_GlobalObj.NickName != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Nick_Name, g_GlobalObj.NickName);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Nick_Name, g_GlobalObj.NickName);
             }
             if (g_GlobalObj.Spouse != null)
             {
-                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(WKernelObj.WCFieldID.Spouse, g_GlobalObj.Spouse);
+                WMSystem.WSystem.GetSystem().RecogedCard.SetFieldString(MiriVio.WCFieldID.Spouse, g_GlobalObj.Spouse);
             }
             if (g_GlobalObj.Birthday_Year != null && g_GlobalObj.Birthday_Year.Length > 0 && g_GlobalObj.Birthday_Month != null &&
                 g_GlobalObj.Birthday_Month.Length > 0 && g_GlobalObj.Birthday_Day != null && g_GlobalObj.Birthday_Day.Length > 0)

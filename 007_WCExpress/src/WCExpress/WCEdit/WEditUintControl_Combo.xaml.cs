@@ -1,4 +1,4 @@
-using WKernelObj;
+using MiriVio;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -15,13 +15,13 @@ namespace WCExpress.WCEdit
         private MLG_WCEXPRESS langConvertion;
 
         private bool bCleaning = false;
-        private WKernelObj.WCFieldID fieldID;
+        private MiriVio.WCFieldID fieldID;
 
         private int Year = 0;
         private int Month = 0;
         private int Day = 0;
 
-        public WEditUintControl_Date(WKernelObj.WCFieldID fieldID)
+        public WEditUintControl_Date(MiriVio.WCFieldID fieldID)
         {
             this.fieldID = fieldID;
             InitializeComponent();
@@ -51,10 +51,10 @@ namespace WCExpress.WCEdit
 
                 switch (fieldID)
                 {
-                    case WKernelObj.WCFieldID.Birthday:
+                    case MiriVio.WCFieldID.Birthday:
                         g_GlobalObj.Birthday_Year = (Date_Now_Year - YearComboBox.SelectedIndex).ToString().PadLeft(4, '0');
                         break;
-                    case WKernelObj.WCFieldID.Anniversary1:
+                    case MiriVio.WCFieldID.Anniversary1:
                         g_GlobalObj.Anniversary_Year = (Date_Now_Year - YearComboBox.SelectedIndex).ToString().PadLeft(4, '0');
                         break;
                 }
@@ -77,10 +77,10 @@ namespace WCExpress.WCEdit
 
                 switch (fieldID)
                 {
-                    case WKernelObj.WCFieldID.Birthday:
+                    case MiriVio.WCFieldID.Birthday:
                         g_GlobalObj.Birthday_Month = (MonthComboBox.SelectedIndex + 1).ToString().PadLeft(2, '0');
                         break;
-                    case WKernelObj.WCFieldID.Anniversary1:
+                    case MiriVio.WCFieldID.Anniversary1:
                         g_GlobalObj.Anniversary_Month = (MonthComboBox.SelectedIndex + 1).ToString().PadLeft(2, '0');
                         break;
                 }
@@ -104,10 +104,10 @@ namespace WCExpress.WCEdit
 
                 switch (fieldID)
                 {
-                    case WKernelObj.WCFieldID.Birthday:
+                    case MiriVio.WCFieldID.Birthday:
                         g_GlobalObj.Birthday_Day = (DayComboBox.SelectedIndex + 1).ToString().PadLeft(2, '0');
                         break;
-                    case WKernelObj.WCFieldID.Anniversary1:
+                    case MiriVio.WCFieldID.Anniversary1:
                         g_GlobalObj.Anniversary_Day = (DayComboBox.SelectedIndex + 1).ToString().PadLeft(2, '0');
                         break;
                 }
@@ -229,12 +229,12 @@ namespace WCExpress.WCEdit
             bCleaning = true;
             switch (fieldID)
             {
-                case WKernelObj.WCFieldID.Birthday:
+                case MiriVio.WCFieldID.Birthday:
                     g_GlobalObj.Birthday_Year = "";
                     g_GlobalObj.Birthday_Month = "";
                     g_GlobalObj.Birthday_Day = "";
                     break;
-                case WKernelObj.WCFieldID.Anniversary1:
+                case MiriVio.WCFieldID.Anniversary1:
                     g_GlobalObj.Anniversary_Year = "";
                     g_GlobalObj.Anniversary_Month = "";
                     g_GlobalObj.Anniversary_Day = "";

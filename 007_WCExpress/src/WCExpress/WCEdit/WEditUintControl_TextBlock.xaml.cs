@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using WKernelObj;
+using MiriVio;
 using WMSystem;
 namespace WCExpress.WCEdit
 {

@@ -3,10 +3,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using WCExpress.GlobalObj;
-using WKernelObj;
+using GlobalObj;
+using MiriVio;
 using WMSystem;
-using static xEvent;
+using static WCExpress.WCEdit.xEvent;
 
 namespace WCExpress.WCEdit
 {
@@ -82,241 +82,241 @@ namespace WCExpress.WCEdit
             userControl.Clear();
             if ((g_GlobalObj.NotUseFullName1 != null) && (g_GlobalObj.NotUseFullName1.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Name2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Name2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FULL_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseFullName1);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Name2);
+                userControl.Add(item, MiriVio.WCFieldID.Name2);
             }
             if ((g_GlobalObj.NotUseFullName2 != null) && (g_GlobalObj.NotUseFullName2.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Name3);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Name3);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FULL_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseFullName2);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Name3);
+                userControl.Add(item, MiriVio.WCFieldID.Name3);
             }
             if ((g_GlobalObj.NotUseFullName3 != null) && (g_GlobalObj.NotUseFullName3.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Name4);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Name4);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FULL_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseFullName3);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Name4);
+                userControl.Add(item, MiriVio.WCFieldID.Name4);
             }
 
 
 
             if ((g_GlobalObj.NotUseFirstName1 != null) && (g_GlobalObj.NotUseFirstName1.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.First_Name2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.First_Name2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FIRST_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseFirstName1);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.First_Name2);
+                userControl.Add(item, MiriVio.WCFieldID.First_Name2);
             }
             if ((g_GlobalObj.NotUseFirstName2 != null) && (g_GlobalObj.NotUseFirstName2.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.First_Name3);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.First_Name3);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FIRST_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseFirstName2);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.First_Name3);
+                userControl.Add(item, MiriVio.WCFieldID.First_Name3);
             }
             if ((g_GlobalObj.NotUseFirstName3 != null) && (g_GlobalObj.NotUseFirstName3.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.First_Name4);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.First_Name4);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FIRST_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseFirstName3);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.First_Name4);
+                userControl.Add(item, MiriVio.WCFieldID.First_Name4);
             }
 
             if ((g_GlobalObj.NotUseLastName1 != null) && (g_GlobalObj.NotUseLastName1.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Last_Name2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Last_Name2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_LAST_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseLastName1);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Last_Name2);
+                userControl.Add(item, MiriVio.WCFieldID.Last_Name2);
             }
             if ((g_GlobalObj.NotUseLastName2 != null) && (g_GlobalObj.NotUseLastName2.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Last_Name3);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Last_Name3);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_LAST_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseLastName2);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Last_Name3);
+                userControl.Add(item, MiriVio.WCFieldID.Last_Name3);
             }
             if ((g_GlobalObj.NotUseLastName3 != null) && (g_GlobalObj.NotUseLastName3.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Last_Name4);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Last_Name4);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_LAST_NAME);
                 item.SetTextBoxContent(g_GlobalObj.NotUseLastName3);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Last_Name4);
+                userControl.Add(item, MiriVio.WCFieldID.Last_Name4);
             }
 
             if ((g_GlobalObj.NotUsePosition1 != null) && (g_GlobalObj.NotUsePosition1.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Position2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Position2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_POSITION);
                 item.SetTextBoxContent(g_GlobalObj.NotUsePosition1);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Position2);
+                userControl.Add(item, MiriVio.WCFieldID.Position2);
             }
             if ((g_GlobalObj.NotUsePosition2 != null) && (g_GlobalObj.NotUsePosition2.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Position3);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Position3);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_POSITION);
                 item.SetTextBoxContent(g_GlobalObj.NotUsePosition2);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Position3);
+                userControl.Add(item, MiriVio.WCFieldID.Position3);
             }
             if ((g_GlobalObj.NotUsePosition3 != null) && (g_GlobalObj.NotUsePosition3.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Position4);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Position4);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_POSITION);
                 item.SetTextBoxContent(g_GlobalObj.NotUsePosition3);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Position4);
+                userControl.Add(item, MiriVio.WCFieldID.Position4);
             }
             if ((g_GlobalObj.NotUsePosition4 != null) && (g_GlobalObj.NotUsePosition4.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Position5);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Position5);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_POSITION);
                 item.SetTextBoxContent(g_GlobalObj.NotUsePosition4);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Position5);
+                userControl.Add(item, MiriVio.WCFieldID.Position5);
             }
             if ((g_GlobalObj.NotUsePosition5 != null) && (g_GlobalObj.NotUsePosition5.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Position6);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Position6);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_POSITION);
                 item.SetTextBoxContent(g_GlobalObj.NotUsePosition5);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Position6);
+                userControl.Add(item, MiriVio.WCFieldID.Position6);
             }
             if ((g_GlobalObj.NotUseCompany1 != null) && (g_GlobalObj.NotUseCompany1.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Company2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Company2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_COMPANY);
                 item.SetTextBoxContent(g_GlobalObj.NotUseCompany1);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Company2);
+                userControl.Add(item, MiriVio.WCFieldID.Company2);
             }
             if ((g_GlobalObj.NotUseCompany2 != null) && (g_GlobalObj.NotUseCompany2.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Company3);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Company3);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_COMPANY);
                 item.SetTextBoxContent(g_GlobalObj.NotUseCompany2);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Company3);
+                userControl.Add(item, MiriVio.WCFieldID.Company3);
             }
             if ((g_GlobalObj.NotUseCompany3 != null) && (g_GlobalObj.NotUseCompany3.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Company4);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Company4);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_COMPANY);
                 item.SetTextBoxContent(g_GlobalObj.NotUseCompany3);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Company4);
+                userControl.Add(item, MiriVio.WCFieldID.Company4);
             }
             if ((g_GlobalObj.NotUseCompany4 != null) && (g_GlobalObj.NotUseCompany4.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Company5);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Company5);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_COMPANY);
                 item.SetTextBoxContent(g_GlobalObj.NotUseCompany4);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Company5);
+                userControl.Add(item, MiriVio.WCFieldID.Company5);
             }
             if ((g_GlobalObj.NotUseCompany5 != null) && (g_GlobalObj.NotUseCompany5.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Company6);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Company6);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_COMPANY);
                 item.SetTextBoxContent(g_GlobalObj.NotUseCompany5);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Company6);
+                userControl.Add(item, MiriVio.WCFieldID.Company6);
             }
             if ((g_GlobalObj.NotUseDepartment1 != null) && (g_GlobalObj.NotUseDepartment1.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Department2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Department2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_DEPARTMENT);
                 item.SetTextBoxContent(g_GlobalObj.NotUseDepartment1);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Department2);
+                userControl.Add(item, MiriVio.WCFieldID.Department2);
             }
             if ((g_GlobalObj.NotUseDepartment2 != null) && (g_GlobalObj.NotUseDepartment2.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Department3);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Department3);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_DEPARTMENT);
                 item.SetTextBoxContent(g_GlobalObj.NotUseDepartment2);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Department3);
+                userControl.Add(item, MiriVio.WCFieldID.Department3);
             }
             if ((g_GlobalObj.NotUseDepartment3 != null) && (g_GlobalObj.NotUseDepartment3.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Department4);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Department4);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_DEPARTMENT);
                 item.SetTextBoxContent(g_GlobalObj.NotUseDepartment3);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Department4);
+                userControl.Add(item, MiriVio.WCFieldID.Department4);
             }
             if ((g_GlobalObj.NotUseDepartment4 != null) && (g_GlobalObj.NotUseDepartment4.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Department5);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Department5);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_DEPARTMENT);
                 item.SetTextBoxContent(g_GlobalObj.NotUseDepartment4);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Department5);
+                userControl.Add(item, MiriVio.WCFieldID.Department5);
             }
             if ((g_GlobalObj.NotUseDepartment5 != null) && (g_GlobalObj.NotUseDepartment5.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Department6);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Department6);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_DEPARTMENT);
                 item.SetTextBoxContent(g_GlobalObj.NotUseDepartment5);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Department6);
+                userControl.Add(item, MiriVio.WCFieldID.Department6);
             }
             if ((g_GlobalObj.NotUseOffice_FAX != null) && (g_GlobalObj.NotUseOffice_FAX.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Office_FAX2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Office_FAX2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_FAX_OFFICE);
                 item.SetTextBoxContent(g_GlobalObj.NotUseOffice_FAX);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Office_FAX2);
+                userControl.Add(item, MiriVio.WCFieldID.Office_FAX2);
             }
             if ((g_GlobalObj.NotUseMobile != null) && (g_GlobalObj.NotUseMobile.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Mobile2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Mobile2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_MOBILE);
                 item.SetTextBoxContent(g_GlobalObj.NotUseMobile);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Mobile2);
+                userControl.Add(item, MiriVio.WCFieldID.Mobile2);
             }
             if ((g_GlobalObj.NotUsePager != null) && (g_GlobalObj.NotUsePager.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Pager2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Pager2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_PAGER);
                 item.SetTextBoxContent(g_GlobalObj.NotUsePager);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Pager2);
+                userControl.Add(item, MiriVio.WCFieldID.Pager2);
             }
             if ((g_GlobalObj.NotUseOffice_Address != null) && (g_GlobalObj.NotUseOffice_Address.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Office_Address2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Office_Address2);
                 item.SetAddressTextReadOnly();
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_ADDRESS_OFFICE);
                 item.SetTextBoxContent(g_GlobalObj.NotUseOffice_Address);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Office_Address2);
+                userControl.Add(item, MiriVio.WCFieldID.Office_Address2);
             }
             if ((g_GlobalObj.NotUseOffice_Web != null) && (g_GlobalObj.NotUseOffice_Web.Length > 0))
             {
-                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, WKernelObj.WCFieldID.Office_Web2);
+                WEditUintControl_TextBlock item = new WEditUintControl_TextBlock(false, MiriVio.WCFieldID.Office_Web2);
                 item.SetTextBlockContent(g_BindingObj.EDITDLG_ITEM_WEB);
                 item.SetTextBoxContent(g_GlobalObj.NotUseOffice_Web);
                 stackPanel.Children.Add(item);
-                userControl.Add(item, WKernelObj.WCFieldID.Office_Web2);
+                userControl.Add(item, MiriVio.WCFieldID.Office_Web2);
             }
         }
 
