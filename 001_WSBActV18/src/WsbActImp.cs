@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Microsoft.Win32;
 
-using Act.Framework.Accounts;
 using Act.Framework.Contacts;
 using Act.Framework.Groups;
 using Act.Framework.SupplementalFiles;
@@ -113,12 +112,12 @@ namespace WSBActV18
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.Init : Step 2");
                 m_ActFramework = new ActFramework();
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.Init : Step 3");
-                return WSBSystem.ActCommmon.eStatusMsg.OK;
+                return WSBSystem.ActCommmon.eStatusMsg.Success;
             }
             catch (Exception ex)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.Init(Exception)" + ex.Message);
-                return WSBSystem.ActCommmon.eStatusMsg.GenericError;
+                return WSBSystem.ActCommmon.eStatusMsg.AP_NotFound;
             }
         }
         /// <summary>
@@ -168,7 +167,7 @@ namespace WSBActV18
                 if (!File.Exists(strKey))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 3 - strKey is not exist");
-                    return WSBSystem.ActCommmon.eStatusMsg.ConnectionError;
+                    return WSBSystem.ActCommmon.eStatusMsg.Path_Not_Found;
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 4");
@@ -185,7 +184,7 @@ namespace WSBActV18
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 8");
                 m_DBPath = strKey;
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SignIn : Step 9");
-                return WSBSystem.ActCommmon.eStatusMsg.OK;
+                return WSBSystem.ActCommmon.eStatusMsg.Success;
             }
             catch (System.Exception ex)
             {
@@ -407,21 +406,21 @@ namespace WSBActV18
                 rCard.Organization[0].Position = FillFieldString(CurrentContact, "TBL_CONTACT.JOBTITLE");
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
 
-                rCard.SetFieldString(WCFieldID.OFFICE_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(WCFieldID.HOME_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(WCFieldID.MOBILE_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(WCFieldID.FAX_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(WCFieldID.PAGER_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(WCFieldID.OTHER_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(WCFieldID.Home_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(WCFieldID.Mobile1, this.FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_FAX1, this.FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(WCFieldID.Pager1, this.FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(WCFieldID.Other_TEL1, this.FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 8");
 
                 //修正狀況：比對軟體製造出欄位[office Address1]無法比對之問題
                 WSField fdAddress = null;
-                fdAddress = rCard.GetField(WCFieldID.OFFICE_ADDR1);
+                fdAddress = rCard.GetField(WCFieldID.Office_Address1);
                 if (fdAddress == null)
                 {
-                    fdAddress = new WSField(WCFieldID.OFFICE_ADDR1);
+                    fdAddress = new WSField(WCFieldID.Office_Address1);
                 }
 
                 if (fdAddress.GetBinInfo() != null)
@@ -441,10 +440,10 @@ namespace WSBActV18
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 9");
 
                 //修正狀況：比對軟體製造出欄位[home Address1]無法比對之問題
-                fdAddress = rCard.GetField(WCFieldID.HOME_ADDR1);
+                fdAddress = rCard.GetField(WCFieldID.Home_Address1);
                 if (fdAddress == null)
                 {
-                    fdAddress = new WSField(WCFieldID.HOME_ADDR1);
+                    fdAddress = new WSField(WCFieldID.Home_Address1);
                 }
 
                 if (fdAddress.GetBinInfo() != null)
@@ -461,10 +460,10 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 10");
-                rCard.SetFieldString(WCFieldID.OFFICE_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(WCFieldID.HOME_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
-                rCard.SetFieldString(WCFieldID.OFFICE_WEB1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
-                rCard.SetFieldString(WCFieldID.SKYPE1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(WCFieldID.Office_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Home_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(WCFieldID.Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 11");
                 DateTime birthday = this.FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");    //　生日
@@ -472,34 +471,34 @@ namespace WSBActV18
                 //將0001/01/01設為空白狀態
                 if (birthday.Year >= 4000 || (birthday.Year == 1 && birthday.Month == 1 && birthday.Day == 1))
                 {
-                    rCard.RemoveFieldByFieldID(WCFieldID.BIRTHDAY1);
+                    rCard.RemoveFieldByFieldID(WCFieldID.Birthday);
                 } 
                 else
                 {
-                    fdAddress = rCard.GetField(WCFieldID.BIRTHDAY1);
+                    fdAddress = rCard.GetField(WCFieldID.Birthday);
                     if (fdAddress != null)
                     {
                         fdAddress.SetValue(birthday);
                     }
                     else
                     {
-                        fdAddress = new WSField(WCFieldID.BIRTHDAY1);
+                        fdAddress = new WSField(WCFieldID.Birthday);
                         fdAddress.SetValue(birthday);
                         rCard.SetField(ref fdAddress);
                     }
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 12");
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(WCFieldID.USER_CUSTOM10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 13");
                 NoteList AllNotes;
@@ -521,7 +520,7 @@ namespace WSBActV18
                     }
                 }
 
-                rCard.SetFieldString(WCFieldID.NOTES, strNote);
+                rCard.SetFieldString(WCFieldID.Note, strNote);
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 14");
                 //============================Pic S========================================
@@ -558,7 +557,7 @@ namespace WSBActV18
                                     int picLength = tmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = tmpStr.Substring(picLength);
                                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
-                                    updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CARDIMG_CMPY);
+                                    updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CIT_LOGO);
                                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 22 - update logo rtn : " + updateok.ToString());
                                     if (updateok)
                                     {
@@ -577,7 +576,7 @@ namespace WSBActV18
                                     int picLength = tmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = tmpStr.Substring(picLength);
                                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
-                                    updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CARDIMG_FRONT);
+                                    updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CIT_FRONT);
                                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 26 - update FrontImage rtn : " + updateok.ToString());
                                     if (updateok)
                                     {
@@ -596,7 +595,7 @@ namespace WSBActV18
                                     int picLength = tmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = tmpStr.Substring(picLength);
                                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
-                                    updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CARDIMG_BACK);
+                                    updateok = rCard.UpdateImage(myAttachment.FileName, WSCard.CardImageType.CIT_BACK);
                                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 30 - update BackImage rtn : " + updateok.ToString());
                                     if (updateok)
                                     {
@@ -610,17 +609,17 @@ namespace WSBActV18
 
                 if (!bHasFrontPic)
                 {
-                    updateok = rCard.UpdateImage("", WSCard.CardImageType.CARDIMG_FRONT);//remove Front Pic;
+                    updateok = rCard.UpdateImage("", WSCard.CardImageType.CIT_FRONT);//remove Front Pic;
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + updateok.ToString());
                 }
                 if (!bHasBackPic)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.CARDIMG_BACK); //remove Back Pic;
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_BACK); //remove Back Pic;
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 32 - update BackPic to card, rtn : " + updateok.ToString());
                 }
                 if (!bHasLogoPic)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.CARDIMG_CMPY); //remove Logo Pic;
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO); //remove Logo Pic;
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 33 - update Logo to card, rtn : " + updateok.ToString());
                 }
                 //============================Pic E========================================
@@ -676,7 +675,7 @@ namespace WSBActV18
         {
             WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 1");
             if (FieldValue == null) return;
-            if (type == WSBSystem.ActCommmon.FieldType.Date)
+            if (type == WSBSystem.ActCommmon.FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime()) return;
             }
@@ -690,10 +689,10 @@ namespace WSBActV18
                     case ActCommmon.FieldType.Boolean:
                         cfd.SetValue(CurrentContact, (bool)FieldValue);
                         break;
-                    case ActCommmon.FieldType.Date:
+                    case ActCommmon.FieldType.DateTime:
                         cfd.SetValue(CurrentContact, (DateTime)FieldValue);
                         break;
-                    case ActCommmon.FieldType.Integer:
+                    case ActCommmon.FieldType.Int32:
                         cfd.SetValue(CurrentContact, (int)FieldValue);
                         break;
                     case ActCommmon.FieldType.String:
@@ -746,7 +745,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 4");
-                strValue = rCard.GetFieldString(WCFieldID.OFFICE_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Office_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
@@ -758,7 +757,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 6");
-                strValue = rCard.GetFieldString(WCFieldID.HOME_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Home_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
@@ -770,7 +769,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 8");
-                strValue = rCard.GetFieldString(WCFieldID.MOBILE_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
@@ -782,7 +781,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 10");
-                strValue = rCard.GetFieldString(WCFieldID.FAX_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
@@ -794,7 +793,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 12");
-                strValue = rCard.GetFieldString(WCFieldID.PAGER_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
@@ -806,7 +805,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 14");
-                strValue = rCard.GetFieldString(WCFieldID.OTHER_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
@@ -818,7 +817,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 16");
-                WSField field = rCard.Field(WCFieldID.OFFICE_ADDR1);            //公司住址
+                WSField field = rCard.Field(WCFieldID.Office_Address1);            //公司住址
                 if (rCard.Address.IsFull && field == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
@@ -858,7 +857,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 21");
-                field = rCard.Field(WCFieldID.HOME_ADDR1);                   //住家住址
+                field = rCard.Field(WCFieldID.Home_Address1);                   //住家住址
                 if (rCard.Address.IsFull && field == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
@@ -897,7 +896,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 26");
-                strValue = rCard.GetFieldString(WCFieldID.OFFICE_EMAIL1);        //公司email
+                strValue = rCard.GetFieldString(WCFieldID.Office_Email1);        //公司email
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
@@ -909,7 +908,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 28");
-                strValue = rCard.GetFieldString(WCFieldID.HOME_EMAIL1);          //住家email
+                strValue = rCard.GetFieldString(WCFieldID.Home_Email1);          //住家email
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
@@ -921,7 +920,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 30");
-                strValue = rCard.GetFieldString(WCFieldID.OFFICE_WEB1);          //網址
+                strValue = rCard.GetFieldString(WCFieldID.Office_Web1);          //網址
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
@@ -933,7 +932,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 32");
-                strValue = rCard.GetFieldString(WCFieldID.SKYPE1);               //skype
+                strValue = rCard.GetFieldString(WCFieldID.Skype1);               //skype
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
@@ -945,7 +944,7 @@ namespace WSBActV18
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 34");
-                field = rCard.GetField(WCFieldID.BIRTHDAY1);
+                field = rCard.GetField(WCFieldID.Birthday);
                 if (rCard.Date.IsFull && field == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
@@ -955,38 +954,38 @@ namespace WSBActV18
                     if (field != null)
                     {
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", field.ToDateTimeValue(), WSBSystem.ActCommmon.FieldType.Date);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", field.ToDateTimeValue(), WSBSystem.ActCommmon.FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 36");
                     }
                     else
                     {
                         const string unused_time = "0001/01/01";
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(unused_time), WSBSystem.ActCommmon.FieldType.Date);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(unused_time), WSBSystem.ActCommmon.FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 37");
                     }
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 38");
                 StrFieldName = "[User_Custom_Content1]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.USER_CUSTOM1), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.User_Custom_Content1), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content2]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.USER_CUSTOM2), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.User_Custom_Content2), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content3]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.USER_CUSTOM3), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.User_Custom_Content3), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content4]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.USER_CUSTOM4), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.User_Custom_Content4), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content5]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.USER_CUSTOM5), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.User_Custom_Content5), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content6]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.USER_CUSTOM6), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.User_Custom_Content6), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content7]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.USER_CUSTOM7), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.User_Custom_Content7), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content8]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.USER_CUSTOM8), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.User_Custom_Content8), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content9]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.USER_CUSTOM9), WSBSystem.ActCommmon.FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.User_Custom_Content9), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content10]";
-                this.UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.USER_CUSTOM10), WSBSystem.ActCommmon.FieldType.String);
+                this.UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), WSBSystem.ActCommmon.FieldType.String);
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 39");
                 //----------------刪除原來有的Notes S-------------
                 NoteList AllNotes;
@@ -1008,9 +1007,9 @@ namespace WSBActV18
                 //----------------刪除原來有的Notes E-------------
                 NoteType noteType = new NoteType(SystemNoteType.UserGenerated);
                 DateTime dtTime = DateTime.Now;
-                if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.NOTES)))
+                if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.Note)))
                 {
-                    rtbox.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.NOTES);
+                    rtbox.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.Note);
                     Note AllNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
                     AllNote.Update();
                 }
@@ -1052,7 +1051,7 @@ namespace WSBActV18
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 50 - WorldCard_Logo");
                         rtbox.Text = "[WorldCard_Logo]";
                         Note CurrentNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
-                        CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.MateNotes, rCard.Logo, "0", false);
+                        CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Logo, "0", false);
                         CurrentNote.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         CurrentNote.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 51 - WorldCard_Logo");
@@ -1063,7 +1062,7 @@ namespace WSBActV18
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 52 - WorldCard_FrontImage");
                         rtbox.Text = "[WorldCard_FrontImage]";
                         Note CurrentNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
-                        CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.MateNotes, rCard.Front_Pic, "0", false);
+                        CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Front_Pic, "0", false);
                         CurrentNote.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         CurrentNote.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 53 - WorldCard_FrontImage");
@@ -1074,7 +1073,7 @@ namespace WSBActV18
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 54 - WorldCard_BackImage");
                         rtbox.Text = "[WorldCard_BackImage]";
                         Note CurrentNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
-                        CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.MateNotes, rCard.Back_Pic, "0", false);
+                        CurrentNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Back_Pic, "0", false);
                         CurrentNote.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         CurrentNote.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 55 - WorldCard_BackImage");
@@ -1216,8 +1215,8 @@ namespace WSBActV18
             string Line = "______________________________________________________________________________";
             WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT));
             WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "WSBActV18.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG", (int)MLG_WSBCARDFIELD.strID.ID_CONTACT));
-            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CARDFIELD)) + @"{1}" + Environment.NewLine +
-                AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_SYNCACT)) + @"{2}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERRORMSG)) + @"{3}。" + Environment.NewLine +
+            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + @"{1}" + Environment.NewLine +
+                AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + @"{2}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + @"{3}。" + Environment.NewLine +
                 Line + Environment.NewLine;
         }
 
@@ -1265,11 +1264,11 @@ namespace WSBActV18
             {
                 Contact CurrentContact = GetContactByID(strID);
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.DeleteContact : Step 2");
-                if (CurrentContact.ContactType == ContactType.Local)
+                if (CurrentContact.ContactType == ContactType.Contact)
                 {
                     this.m_ActFramework.Contacts.DeleteContact(CurrentContact);
                     WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.DeleteContact(Success) : Step 3");
-                    return WSBSystem.ActCommmon.eStatusMsg.OK;
+                    return WSBSystem.ActCommmon.eStatusMsg.Success;
                 }
                 else
                 {

@@ -12,7 +12,6 @@ namespace WSBActV19
     using Act.Framework.Groups;
     using Act.Framework.Notes;
     using Act.Shared.Collections;
-    using Act.Framework.Entities;
     using Act.Framework.MutableEntities;
     using System.ComponentModel;
     using Act.Framework.SupplementalFiles;
@@ -103,12 +102,12 @@ namespace WSBActV19
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.Init : Step 2");
                 m_ActFramework = new ActFramework();
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.Init : Step 3");
-                return WSBSystem.ActCommmon.eStatusMsg.SUCCESS;
+                return WSBSystem.ActCommmon.eStatusMsg.Success;
             }
             catch (Exception ex)
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV19.Init(Exception)" + ex.Message);
-                return WSBSystem.ActCommmon.eStatusMsg.Failure;
+                return WSBSystem.ActCommmon.eStatusMsg.AP_NotFound;
             }
         }
 
@@ -158,7 +157,7 @@ namespace WSBActV19
                 if (!File.Exists(strKey))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SignIn : Step 3 - strKey is not exist");
-                    return WSBSystem.ActCommmon.eStatusMsg.ActDBIsNotExit;
+                    return WSBSystem.ActCommmon.eStatusMsg.Path_Not_Found;
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SignIn : Step 4");
                 if (m_ActFramework.IsLoggedOn == true)
@@ -172,19 +171,19 @@ namespace WSBActV19
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SignIn : Step 8");
                 m_DBPath = strKey;
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SignIn : Step 9");
-                return WSBSystem.ActCommmon.eStatusMsg.SUCCESS;
+                return WSBSystem.ActCommmon.eStatusMsg.Success;
             }
             catch (Exception ex)
             {
                 if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV19.SignIn (Wrong_ID_PW)" + ex.Message);
-                    return WSBSystem.ActCommmon.eStatusMsg.ActWrongUsernameOrPassword;
+                    return WSBSystem.ActCommmon.eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV19.SignIn(Other_Error)" + ex.Message);
-                    return WSBSystem.ActCommmon.eStatusMsg.OtherError;
+                    return WSBSystem.ActCommmon.eStatusMsg.Other_Error;
                 }
             }
         }
@@ -379,18 +378,18 @@ namespace WSBActV19
                 rCard.Organization[0].Position = FillFieldString(CurrentContact, "TBL_CONTACT.JOBTITLE");
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
                 // OfficeFax using WSCard OTHER_Fax1 Acted as business fax.
-                rCard.SetFieldString(WCFieldID.OTHER_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(WCFieldID.HOME_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(WCFieldID.MOBILE1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(WCFieldID.OTHER_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(WCFieldID.MOBILE2, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(WCFieldID.OTHER_TEL4, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(WCFieldID.Home_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(WCFieldID.Mobile1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(WCFieldID.Pager1, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(WCFieldID.Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 8");
                 WSField wsField = null;
-                wsField = rCard.GetField(WCFieldID.OFFICE_ADDR1);
+                wsField = rCard.GetField(WCFieldID.Office_Address1);
                 if (wsField == null)
                 {
-                    wsField = new WSField(WCFieldID.OFFICE_ADDR1);
+                    wsField = new WSField(WCFieldID.Office_Address1);
                 }
                 if (wsField.GetBinInfo() != null)
                 {
@@ -405,10 +404,10 @@ namespace WSBActV19
                 }
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 9");
-                wsField = rCard.GetField(WCFieldID.HOME_ADDR1);
+                wsField = rCard.GetField(WCFieldID.Home_Address1);
                 if (wsField == null)
                 {
-                    wsField = new WSField(WCFieldID.HOME_ADDR1);
+                    wsField = new WSField(WCFieldID.Home_Address1);
                 }
                 if (wsField.GetBinInfo() != null)
                 {
@@ -423,28 +422,28 @@ namespace WSBActV19
                 }
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 10");
-                rCard.SetFieldString(WCFieldID.OFFICE_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(WCFieldID.HOME_EMAIL, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
-                rCard.SetFieldString(WCFieldID.CUST_WEB_1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
-                rCard.SetFieldString(WCFieldID.SKYPE1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(WCFieldID.Office_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Home_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(WCFieldID.Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 11");
 
                 //Birthday1       
                 DateTime BirthDayDateTime = FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");
                 if ((BirthDayDateTime.Year >= 4000) || ((BirthDayDateTime.Year == 1) && (BirthDayDateTime.Month == 1) && (BirthDayDateTime.Day == 1)))
                 {
-                    rCard.RemoveFieldByFieldID(WCFieldID.DATE_1);
+                    rCard.RemoveFieldByFieldID(WCFieldID.Birthday);
                 }
                 else
                 {
-                    wsField = rCard.GetField(WCFieldID.DATE_1);
+                    wsField = rCard.GetField(WCFieldID.Birthday);
                     if (wsField != null)
                     {
                         wsField.SetValue(BirthDayDateTime);
                     }
                     else
                     {
-                        wsField = new WSField(WCFieldID.DATE_1);
+                        wsField = new WSField(WCFieldID.Birthday);
                         wsField.SetValue(BirthDayDateTime);
                         rCard.SetField(ref wsField);
                     }
@@ -452,16 +451,16 @@ namespace WSBActV19
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 12");
                 //User_Custom_Content1
-                rCard.SetFieldString(WCFieldID.DEPARTMENT1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(WCFieldID.DEPARTMENT10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
                 #region 讀取名片Note ---Start
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 13");
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
@@ -480,7 +479,7 @@ namespace WSBActV19
                         }
                     }
                 }
-                rCard.SetFieldString(WCFieldID.CUST_TXT_EXT1, CardNote);   //卡片資訊的Note部分
+                rCard.SetFieldString(WCFieldID.Note, CardNote);   //卡片資訊的Note部分
                 #endregion
                 #region 讀取名片的 Attachement 圖檔 ---Start
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 14");
@@ -516,7 +515,7 @@ namespace WSBActV19
                                     int Index = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(Index);
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
-                                    bRtn = rCard.UpdateImage(mAttach.FileName, WSCard.CardImageType.Logo);
+                                    bRtn = rCard.UpdateImage(mAttach.FileName, WSCard.CardImageType.CIT_LOGO);
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 22 - update logo rtn : " + bRtn.ToString());
                                     if (bRtn)
                                     {
@@ -535,7 +534,7 @@ namespace WSBActV19
                                     int Index = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(Index);
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
-                                    bRtn = rCard.UpdateImage(mAttach.FileName, WSCard.CardImageType.Front);
+                                    bRtn = rCard.UpdateImage(mAttach.FileName, WSCard.CardImageType.CIT_FRONT);
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 26 - update FrontImage rtn : " + bRtn.ToString());
                                     if (bRtn)
                                     {
@@ -554,7 +553,7 @@ namespace WSBActV19
                                     int Index = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(Index);
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
-                                    bRtn = rCard.UpdateImage(mAttach.FileName, WSCard.CardImageType.Back);
+                                    bRtn = rCard.UpdateImage(mAttach.FileName, WSCard.CardImageType.CIT_BACK);
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 30 - update BackImage rtn : " + bRtn.ToString());
                                     if (bRtn)
                                     {
@@ -574,17 +573,17 @@ namespace WSBActV19
 
                 if (bGetFrontOK == false)
                 {
-                    bRtn = rCard.UpdateImage("", WSCard.CardImageType.Front);
+                    bRtn = rCard.UpdateImage("", WSCard.CardImageType.CIT_FRONT);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + bRtn.ToString());
                 }
                 if (bGetBackOK == false)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.Back);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_BACK);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 32 - update BackPic to card, rtn : " + bRtn.ToString());
                 }
                 if (bGetLogoOK == false)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.Logo);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 33 - update Logo to card, rtn : " + bRtn.ToString());
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 34");
@@ -639,7 +638,7 @@ namespace WSBActV19
             if (FieldValue == null)
                 return;
 
-            if (type == ActCommmon.FieldType.FIELD_DATE)
+            if (type == ActCommmon.FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
                     return;
@@ -652,16 +651,16 @@ namespace WSBActV19
             {
                 switch (type)
                 {
-                    case ActCommmon.FieldType.FIELD_BOOL:
+                    case ActCommmon.FieldType.Boolean:
                         tmpContactfield.SetValue(CurrentContact, (bool)FieldValue);
                         break;
-                    case ActCommmon.FieldType.FIELD_DATE:
+                    case ActCommmon.FieldType.DateTime:
                         tmpContactfield.SetValue(CurrentContact, (DateTime)FieldValue);
                         break;
-                    case ActCommmon.FieldType.FIELD_INT:
+                    case ActCommmon.FieldType.Int32:
                         tmpContactfield.SetValue(CurrentContact, (int)FieldValue);
                         break;
-                    case ActCommmon.FieldType.FIELD_STRING:
+                    case ActCommmon.FieldType.String:
                         tmpContactfield.SetValue(CurrentContact, (string)FieldValue);
                         break;
                     default:
@@ -691,20 +690,20 @@ namespace WSBActV19
                 {
                     StrFieldName = "[FULLNAME]";
                     TmpStr = rCard.Name[0].FirstName + " " + rCard.Name[0].MiddleName + " " + rCard.Name[0].LastName;
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.FULLNAME", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.FULLNAME", TmpStr, ActCommmon.FieldType.String);
                 }
                 if (rCard.Organization.Count > 0)
                 {
                     StrFieldName = "[COMPANYNAME]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, ActCommmon.FieldType.String);
                     StrFieldName = "[DEPARTMENT]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, ActCommmon.FieldType.String);
                     StrFieldName = "[JOBTITLE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 4");
                 //處理 WSCard Officetel1
-                TmpStr = rCard.GetFieldString(WCFieldID.OTHER_TEL1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Office_TEL1);
                 if (rCard.Phone.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
@@ -712,11 +711,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[BUSINESS_PHONE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_PHONE", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_PHONE", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 6");
                 //處理 WSCard Hometel1
-                TmpStr = rCard.GetFieldString(WCFieldID.HOME_TEL1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Home_TEL1);
                 if (rCard.Phone.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
@@ -724,11 +723,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[HOME_PHONE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_PHONE", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_PHONE", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 8");
                 //處理 WSCard Mobile1
-                TmpStr = rCard.GetFieldString(WCFieldID.MOBILE1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
@@ -736,11 +735,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[MOBILE_PHONE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.MOBILE_PHONE", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.MOBILE_PHONE", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 10");
                 //處理 WSCard OFFFax1
-                TmpStr = rCard.GetFieldString(WCFieldID.OTHER_FAX1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
@@ -748,11 +747,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[FAX_PHONE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.FAX_PHONE", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.FAX_PHONE", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 12");
                 //處理 WSCard Mobile2
-                TmpStr = rCard.GetFieldString(WCFieldID.MOBILE2);
+                TmpStr = rCard.GetFieldString(WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
@@ -760,11 +759,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[PAGER_PHONE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.PAGER_PHONE", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.PAGER_PHONE", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 14");
                 //處理 WSCard OtherTel4
-                TmpStr = rCard.GetFieldString(WCFieldID.OTHER_TEL4);
+                TmpStr = rCard.GetFieldString(WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
@@ -772,11 +771,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[ALTERNATE_PHONE]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 16");
                 //處理 WSCARD Office_Address1
-                WSField wsField = rCard.Field(WCFieldID.OFFICE_ADDR1);
+                WSField wsField = rCard.Field(WCFieldID.Office_Address1);
                 if (rCard.Address.IsFull && (wsField == null))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
@@ -787,35 +786,35 @@ namespace WSBActV19
                     if ((wsField != null) && (wsField.GetBinInfo() != null))
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)wsField.GetBinInfo()).country, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)wsField.GetBinInfo()).country, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)wsField.GetBinInfo()).city, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)wsField.GetBinInfo()).city, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)wsField.GetBinInfo()).state, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)wsField.GetBinInfo()).state, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)wsField.GetBinInfo()).zip, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)wsField.GetBinInfo()).zip, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)wsField.GetBinInfo()).Street, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)wsField.GetBinInfo()).Street, ActCommmon.FieldType.String);
                     }
                     else
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.String);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 20");
                     }
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 21");
                 //處理 WSCARD Home_Address1
-                wsField = rCard.Field(WCFieldID.HOME_ADDR1);
+                wsField = rCard.Field(WCFieldID.Home_Address1);
                 if (rCard.Address.IsFull && (wsField == null))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
@@ -826,35 +825,35 @@ namespace WSBActV19
                     if ((wsField != null) && (wsField.GetBinInfo() != null))
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)wsField.GetBinInfo()).country, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)wsField.GetBinInfo()).country, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_CITY]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)wsField.GetBinInfo()).city, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)wsField.GetBinInfo()).city, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_STATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)wsField.GetBinInfo()).state, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)wsField.GetBinInfo()).state, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)wsField.GetBinInfo()).zip, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)wsField.GetBinInfo()).zip, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)wsField.GetBinInfo()).Street, ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)wsField.GetBinInfo()).Street, ActCommmon.FieldType.String);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 24");
                     }
                     else
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_CITY]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_CITY", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_CITY", "", ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_STATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_STATE", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_STATE", "", ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.FIELD_STRING);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.String);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 25");
                     }
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 26");
                 //處理 WSCard Email1
-                TmpStr = rCard.GetFieldString(WCFieldID.OFFICE_EMAIL1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Office_Email1);
                 if (rCard.EMail.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
@@ -862,11 +861,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[BUSINESS_EMAIL]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 28");
                 //處理 WSCard HOMEEmail
-                TmpStr = rCard.GetFieldString(WCFieldID.HOME_EMAIL);
+                TmpStr = rCard.GetFieldString(WCFieldID.Home_Email1);
                 if (rCard.EMail.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
@@ -874,11 +873,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[PERSONAL_EMAIL]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 30");
                 //處理 WSCard OFFWeb1
-                TmpStr = rCard.GetFieldString(WCFieldID.CUST_WEB_1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Office_Web1);
                 if (rCard.Web.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
@@ -886,11 +885,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[CONTACTWEBADDRESS]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 32");
                 //處理 WSCard SKYPE1
-                TmpStr = rCard.GetFieldString(WCFieldID.SKYPE1);
+                TmpStr = rCard.GetFieldString(WCFieldID.Skype1);
                 if (rCard.Ims.IsFull && (string.IsNullOrEmpty(TmpStr)))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
@@ -898,11 +897,11 @@ namespace WSBActV19
                 else
                 {
                     StrFieldName = "[INSTANTMSGID]";
-                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.INSTANTMSGID", TmpStr, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.INSTANTMSGID", TmpStr, ActCommmon.FieldType.String);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 34");
                 //處理 WSCARD  Birthday 
-                wsField = rCard.GetField(WCFieldID.DATE_1);
+                wsField = rCard.GetField(WCFieldID.Birthday);
                 if (rCard.Date.IsFull && (wsField == null))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
@@ -912,14 +911,14 @@ namespace WSBActV19
                     if (wsField != null)
                     {
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BIRTHDATE", wsField.ToDateTimeValue(), ActCommmon.FieldType.FIELD_DATE);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BIRTHDATE", wsField.ToDateTimeValue(), ActCommmon.FieldType.DateTime);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 36");
                     }
                     else
                     {
                         String m_Date = "0001/01/01";
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(m_Date), ActCommmon.FieldType.FIELD_DATE);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(m_Date), ActCommmon.FieldType.DateTime);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 37");
                     }
                 }
@@ -928,27 +927,27 @@ namespace WSBActV19
                 #region user define fields ---Start
                 //User_Custom_Content1
                 StrFieldName = "[User_Custom_Content1]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.DEPARTMENT1), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.User_Custom_Content1), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content2]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.DEPARTMENT2), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.User_Custom_Content2), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content3]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.DEPARTMENT3), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.User_Custom_Content3), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content4]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.DEPARTMENT4), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.User_Custom_Content4), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content5]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.DEPARTMENT5), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.User_Custom_Content5), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content6]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.DEPARTMENT6), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.User_Custom_Content6), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content7]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.DEPARTMENT7), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.User_Custom_Content7), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content8]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.DEPARTMENT8), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.User_Custom_Content8), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content9]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.DEPARTMENT9), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.User_Custom_Content9), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content10]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.DEPARTMENT10), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
                 StrFieldName = "[User_Custom_Content10]";
-                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.DEPARTMENT10), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 39");
                 #endregion
 
@@ -978,12 +977,12 @@ namespace WSBActV19
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 41");
                 NoteType NoteTypeWSB = new NoteType((SystemNoteType)100);
                 DateTime ActTime = DateTime.Now;
-                if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.CUST_TXT_EXT1)))
+                if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.Note)))
                 {
                     //give a tag "[WorldCard_Note]" in front of the note of the card record content, then these kind of notes can be recoginized when retrieving the notes of contact.
                     //This is to solve the late-in issue that several different notes can be contained in one note record.
                     //So when update the card content into WorldCard, the note in WorldCard can also be overwritten.
-                    RTB.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.CUST_TXT_EXT1);
+                    RTB.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.Note);
 
 
                     Note mNote = m_ActFramework.Notes.CreateNote(NoteTypeWSB, RTB.Rtf, ActTime, false, mCurrentContact);
@@ -1037,7 +1036,7 @@ namespace WSBActV19
                         Note myNote = m_ActFramework.Notes.CreateNote(NoteTypeWSB, RTB.Rtf, ActTime, false, mCurrentContact);
 
                         myNote.Attachment =
-                        m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.None, rCard.Logo, "0", false);
+                        m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Logo, "0", false);
                         myNote.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         myNote.Update();
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 51 - WorldCard_Logo");
@@ -1049,7 +1048,7 @@ namespace WSBActV19
                         //Insert the note and attachment into destination worldcard database
                         Note myNote = m_ActFramework.Notes.CreateNote(NoteTypeWSB, RTB.Rtf, ActTime, false, mCurrentContact);
                         myNote.Attachment =
-                        m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.None, rCard.Front_Pic, "0", false);
+                        m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Front_Pic, "0", false);
                         myNote.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         myNote.Update();
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 53 - WorldCard_FrontImage");
@@ -1061,7 +1060,7 @@ namespace WSBActV19
                         //Insert the note and attachment into destination worldcard database
                         Note myNote = m_ActFramework.Notes.CreateNote(NoteTypeWSB, RTB.Rtf, ActTime, false, mCurrentContact);
                         myNote.Attachment =
-                        m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.None, rCard.Back_Pic, "0", false);
+                        m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Back_Pic, "0", false);
                         myNote.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         myNote.Update();
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 55 - WorldCard_BackImage");
@@ -1199,9 +1198,9 @@ namespace WSBActV19
             GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV19.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT));
             GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV19.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG", (int)MLG_WSBCARDFIELD.strID.ID_CONTACT));
             return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine
-            + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELDNAME)) + "{1}" + Environment.NewLine
-           + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_DISCRIPTION)) + "{2}" + Environment.NewLine
-           + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_MESSAGE)) + "{3}。" + Environment.NewLine + split+Environment.NewLine;
+            + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine
+           + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + "{2}" + Environment.NewLine
+           + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine + split+Environment.NewLine;
         }
         private string AddBrackets(string strLanguage)
         {
@@ -1249,12 +1248,12 @@ namespace WSBActV19
                 Contact myContact = GetContactByID(strID);
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.DeleteContact : Step 2");
                 //make sure the permissiion to delete the contact
-                if (myContact.ContactType == ContactType.Person)
+                if (myContact.ContactType == ContactType.Contact)
                 {
                     // Delete the contact
                     m_ActFramework.Contacts.DeleteContact(myContact);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.DeleteContact(Success) : Step 3");
-                    return WSBSystem.ActCommmon.eStatusMsg.SUCCESS;
+                    return WSBSystem.ActCommmon.eStatusMsg.Success;
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.DeleteContact(InsufficientPermissions) : Step 4");
                 return WSBSystem.ActCommmon.eStatusMsg.InsufficientPermissions;
@@ -1262,7 +1261,7 @@ namespace WSBActV19
             catch (Exception ex)
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV19.DeleteContact(Exception) : " + ex.Message);
-                return WSBSystem.ActCommmon.eStatusMsg.OtherError;
+                return WSBSystem.ActCommmon.eStatusMsg.Other_Error;
             }
         }
     }

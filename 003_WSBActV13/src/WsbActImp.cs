@@ -7,7 +7,6 @@ using Act.Shared.Collections;
 using Act.Framework.Contacts;
 using Act.Framework.Notes;
 using Act.Framework.MutableEntities;
-using Act.Framework.Entities;
 using Act.Framework.Groups;
 using WSBUtility;
 using WSBGlobal;
@@ -99,22 +98,22 @@ namespace WSBActV13
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.Init : Step 2");
                 m_ActFramework = new ActFramework();
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.Init : Step 3");
-                return eStatusMsg.OK;
+                return eStatusMsg.Success;
             }
             catch (Exception e)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV13.Init(Exception)" + e.Message);
-                return eStatusMsg.Error;
+                return eStatusMsg.AP_NotFound;
             }
         }
 
         public String ACTErrorMsg()
         {
             string strLine = "______________________________________________________________________________";
-            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.WSBCARDFIELD_STR_ORIGIN_VERSION)) + @"{0}" + Environment.NewLine +
-                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.WSBCARDFIELD_STR_FIELDNAME)) + @"{1}" + Environment.NewLine +
-                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.WSBCARDFIELD_STR_ACT_RESPONSION_MESSAGE)) + @"{2}" + Environment.NewLine +
-                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.WSBCARDFIELD_STR_CONTACT_NAME)) + @"{3}。" + Environment.NewLine +
+            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + Environment.NewLine +
+                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + @"{1}" + Environment.NewLine +
+                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + @"{2}" + Environment.NewLine +
+                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + @"{3}。" + Environment.NewLine +
                    strLine + Environment.NewLine;
         }
 
@@ -157,7 +156,7 @@ namespace WSBActV13
                 if (!File.Exists(strKey))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SignIn : Step 3 - strKey is not exist");
-                    return eStatusMsg.WSBACT_DBPATH_ERROR;
+                    return eStatusMsg.Path_Not_Found;
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SignIn : Step 4");
@@ -174,19 +173,19 @@ namespace WSBActV13
                 m_DBPath = strKey;
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SignIn : Step 9");
 
-                return eStatusMsg.OK;
+                return eStatusMsg.Success;
             }
             catch (Exception ex)
             {
                 if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV13.SignIn (Wrong_ID_PW)" + ex.Message);
-                    return eStatusMsg.WSBACT_WRONG_ID_PW;
+                    return eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV13.SignIn(Other_Error)" + ex.Message);
-                    return eStatusMsg.WSBACT_OTHER_ERROR;
+                    return eStatusMsg.Other_Error;
                 }
             }
         }
@@ -347,21 +346,21 @@ namespace WSBActV13
                 rCard.Organization[0].Position = FillFieldString(CurrentContact, "TBL_CONTACT.JOBTITLE");
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
 
-                rCard.SetFieldString(WCFieldID.WCF_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(WCFieldID.WCF_TEL2, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(WCFieldID.WCF_TEL3, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(WCFieldID.WCF_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(WCFieldID.WCF_TEL5, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(WCFieldID.WCF_TEL6, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(WCFieldID.Home_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(WCFieldID.Mobile1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(WCFieldID.Pager1, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(WCFieldID.Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 8");
 
                 //for Address
                 WSField CurrField = null;
-                CurrField = rCard.GetField(WCFieldID.WCF_ADDRESS1);
+                CurrField = rCard.GetField(WCFieldID.Office_Address1);
                 if (CurrField == null)
                 {
-                    CurrField = new WSField(WCFieldID.WCF_ADDRESS1);
+                    CurrField = new WSField(WCFieldID.Office_Address1);
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
@@ -377,10 +376,10 @@ namespace WSBActV13
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 9");
-                CurrField = rCard.GetField(WCFieldID.WCF_ADDRESS2);
+                CurrField = rCard.GetField(WCFieldID.Home_Address1);
                 if (CurrField == null)
                 {
-                    CurrField = new WSField(WCFieldID.WCF_ADDRESS2);
+                    CurrField = new WSField(WCFieldID.Home_Address1);
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
@@ -396,43 +395,43 @@ namespace WSBActV13
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 10");
-                rCard.SetFieldString(WCFieldID.WCF_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(WCFieldID.WCF_EMAIL2, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
-                rCard.SetFieldString(WCFieldID.WCF_WEB1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
-                rCard.SetFieldString(WCFieldID.WCF_IM1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(WCFieldID.Office_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Home_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(WCFieldID.Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 11");
                 DateTime tmpDate = FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");
                 if ((tmpDate.Year >= 4000) || ((tmpDate.Year == 1) && (tmpDate.Month == 1) && (tmpDate.Day == 1)))
                 {
-                    rCard.RemoveFieldByFieldID(WCFieldID.WCF_BIRTHDAY);
+                    rCard.RemoveFieldByFieldID(WCFieldID.Birthday);
                 }
                 else
                 {
-                    CurrField = rCard.GetField(WCFieldID.WCF_BIRTHDAY);
+                    CurrField = rCard.GetField(WCFieldID.Birthday);
                     if (CurrField != null)
                     {
                         CurrField.SetValue(tmpDate);
                     }
                     else
                     {
-                        CurrField = new WSField(WCFieldID.WCF_BIRTHDAY);
+                        CurrField = new WSField(WCFieldID.Birthday);
                         CurrField.SetValue(tmpDate);
                         rCard.SetField(ref CurrField);
                     }
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 12");
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(WCFieldID.WCF_USER_DEFINED10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 13");
                 //精簡Note
@@ -452,7 +451,7 @@ namespace WSBActV13
                         }
                     }
                 } // for I
-                rCard.SetFieldString(WCFieldID.WCF_NOTES, NoteString);
+                rCard.SetFieldString(WCFieldID.Note, NoteString);
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 14");
                 //Transfer Images
@@ -490,7 +489,7 @@ namespace WSBActV13
                                     PicTmpStr = TmpStr.Substring(idx);                          //去除ACTID, 剩下實值檔名。
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
 
-                                    rtn_Update = rCard.UpdateImage(NoteAttachment.FileName, WSCard.CardImageType.LOGO);
+                                    rtn_Update = rCard.UpdateImage(NoteAttachment.FileName, WSCard.CardImageType.CIT_LOGO);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 22 - update logo rtn : " + rtn_Update.ToString());
                                     if (rtn_Update)
                                     {
@@ -512,7 +511,7 @@ namespace WSBActV13
                                     PicTmpStr = TmpStr.Substring(idx);                          //去除ACTID, 剩下實值檔名。
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
 
-                                    rtn_Update = rCard.UpdateImage(NoteAttachment.FileName, WSCard.CardImageType.FRONT);
+                                    rtn_Update = rCard.UpdateImage(NoteAttachment.FileName, WSCard.CardImageType.CIT_FRONT);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 26 - update FrontImage rtn : " + rtn_Update.ToString());
                                     if (rtn_Update)
                                     {
@@ -535,7 +534,7 @@ namespace WSBActV13
                                     PicTmpStr = TmpStr.Substring(idx);                          //去除ACTID, 剩下實值檔名。
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
 
-                                    rtn_Update = rCard.UpdateImage(NoteAttachment.FileName, WSCard.CardImageType.BACK);
+                                    rtn_Update = rCard.UpdateImage(NoteAttachment.FileName, WSCard.CardImageType.CIT_BACK);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 30 - update BackImage rtn : " + rtn_Update.ToString());
                                     if (rtn_Update)
                                     {
@@ -550,17 +549,17 @@ namespace WSBActV13
 
                 if (!Front_Updated)
                 {
-                    rtn_Update = rCard.UpdateImage("", WSCard.CardImageType.FRONT);
+                    rtn_Update = rCard.UpdateImage("", WSCard.CardImageType.CIT_FRONT);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + rtn_Update.ToString());
                 }
                 if (!Back_Updated)
                 {
-                    rtn_Update = rCard.UpdateImage("", WSCard.CardImageType.BACK);
+                    rtn_Update = rCard.UpdateImage("", WSCard.CardImageType.CIT_BACK);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 32 - update BackPic to card, rtn : " + rtn_Update.ToString());
                 }
                 if (!Logo_Updated)
                 {
-                    rtn_Update = rCard.UpdateImage("", WSCard.CardImageType.LOGO);
+                    rtn_Update = rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetContactByCard : Step 33 - update Logo to card, rtn : " + rtn_Update.ToString());
                 }
 
@@ -606,7 +605,7 @@ namespace WSBActV13
         {
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.UpdateFieldValue : Step 1");
             if (FieldValue == null) return;
-            if ((type == FieldType.DATETIME) && ((DateTime)FieldValue == default(DateTime))) return;
+            if ((type == FieldType.DateTime) && ((DateTime)FieldValue == default(DateTime))) return;
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.UpdateFieldValue : Step 2");
             ContactFieldDescriptor FieldDesc = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.UpdateFieldValue : Step 3");
@@ -614,16 +613,16 @@ namespace WSBActV13
             {
                 switch (type)
                 {
-                    case FieldType.BOOL:
+                    case FieldType.Boolean:
                         FieldDesc.SetValue(CurrentContact, (bool)FieldValue);
                         break;
-                    case FieldType.DATETIME:
+                    case FieldType.DateTime:
                         FieldDesc.SetValue(CurrentContact, (DateTime)FieldValue);
                         break;
-                    case FieldType.INTEGER:
+                    case FieldType.Int32:
                         FieldDesc.SetValue(CurrentContact, (int)FieldValue);
                         break;
-                    case FieldType.STRING:
+                    case FieldType.String:
                         FieldDesc.SetValue(CurrentContact, (String)FieldValue);
                         break;
                     default:
@@ -652,21 +651,21 @@ namespace WSBActV13
                 {
                     FieldErrMsg = "[Name]";
                     NewValue = rCard.Name[0].FirstName + " " + rCard.Name[0].MiddleName + " " + rCard.Name[0].LastName;
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FULLNAME", NewValue, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FULLNAME", NewValue, FieldType.String);
                 }
 
                 if (rCard.Organization.Count > 0)
                 {
                     FieldErrMsg = "[Organization]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, FieldType.STRING);
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, FieldType.STRING);
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, FieldType.String);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, FieldType.String);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 4");
                 //TEL
                 String ContactFieldStr;
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_TEL1);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Office_TEL1);
                 FieldErrMsg = "[Office_TEL1]";
                 if (rCard.Phone.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -675,11 +674,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 6");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_TEL2);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Home_TEL1);
                 FieldErrMsg = "[Home_TEL1]";
                 if (rCard.Phone.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -687,11 +686,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 8");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_TEL3);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Mobile1);
                 FieldErrMsg = "[Mobile1]";
                 if (rCard.Phone.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -699,23 +698,23 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 10");
                 FieldErrMsg = "[Office_FAX1]";
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_FAX1);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 12");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_TEL5);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Pager1);
                 FieldErrMsg = "[Pager1]";
                 if (rCard.Phone.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -723,11 +722,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 14");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_TEL6);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Other_TEL1);
                 FieldErrMsg = "[Other_TEL1]";
                 if (rCard.Phone.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -735,11 +734,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 16");
-                WSField CurrentField = rCard.Field(WCFieldID.WCF_ADDRESS1);
+                WSField CurrentField = rCard.Field(WCFieldID.Office_Address1);
                 FieldErrMsg = "[Office_Address1]";
                 if (rCard.Address.IsFull && (CurrentField == null))
                 {
@@ -750,26 +749,26 @@ namespace WSBActV13
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 18");
                     if ((CurrentField != null) && (CurrentField.GetBinInfo() != null))
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", (CurrentField.GetBinInfo() as WXAddressObject).country, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", (CurrentField.GetBinInfo() as WXAddressObject).city, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", (CurrentField.GetBinInfo() as WXAddressObject).state, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", (CurrentField.GetBinInfo() as WXAddressObject).zip, FieldType.STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", (CurrentField.GetBinInfo() as WXAddressObject).country, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", (CurrentField.GetBinInfo() as WXAddressObject).city, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", (CurrentField.GetBinInfo() as WXAddressObject).state, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", (CurrentField.GetBinInfo() as WXAddressObject).zip, FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", (CurrentField.GetBinInfo() as WXAddressObject).Street, FieldType.STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", (CurrentField.GetBinInfo() as WXAddressObject).Street, FieldType.String);
                     }
                     else
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", FieldType.STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 20");
                     }
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 21");
-                CurrentField = rCard.Field(WCFieldID.WCF_ADDRESS2);
+                CurrentField = rCard.Field(WCFieldID.Home_Address1);
                 FieldErrMsg = "[Home_Address1]";
                 if (rCard.Address.IsFull && (CurrentField == null))
                 {
@@ -780,26 +779,26 @@ namespace WSBActV13
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 23");
                     if ((CurrentField != null) && (CurrentField.GetBinInfo() != null))
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", (CurrentField.GetBinInfo() as WXAddressObject).country, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", (CurrentField.GetBinInfo() as WXAddressObject).city, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", (CurrentField.GetBinInfo() as WXAddressObject).state, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", (CurrentField.GetBinInfo() as WXAddressObject).zip, FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", (CurrentField.GetBinInfo() as WXAddressObject).Street, FieldType.STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", (CurrentField.GetBinInfo() as WXAddressObject).country, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", (CurrentField.GetBinInfo() as WXAddressObject).city, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", (CurrentField.GetBinInfo() as WXAddressObject).state, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", (CurrentField.GetBinInfo() as WXAddressObject).zip, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", (CurrentField.GetBinInfo() as WXAddressObject).Street, FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 24");
                     }
                     else
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", FieldType.STRING);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", FieldType.STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 25");
                     }
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 26");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_EMAIL1);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Office_Email1);
                 FieldErrMsg = "[Office_Email1]";
                 if (rCard.EMail.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -807,11 +806,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 28");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_EMAIL2);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Home_Email1);
                 FieldErrMsg = "[Home_Email1]";
                 if (rCard.EMail.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -819,11 +818,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 30");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_WEB1);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Office_Web1);
                 FieldErrMsg = "[Office_Web1]";
                 if (rCard.Web.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -831,11 +830,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 32");
-                ContactFieldStr = rCard.GetFieldString(WCFieldID.WCF_IM1);
+                ContactFieldStr = rCard.GetFieldString(WCFieldID.Skype1);
                 FieldErrMsg = "[Skype1]";
                 if (rCard.Ims.IsFull && (String.IsNullOrEmpty(ContactFieldStr)))
                 {
@@ -843,11 +842,11 @@ namespace WSBActV13
                 }
                 else
                 {
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", ContactFieldStr, FieldType.STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", ContactFieldStr, FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 34");
-                CurrentField = rCard.GetField(WCFieldID.WCF_BIRTHDAY);
+                CurrentField = rCard.GetField(WCFieldID.Birthday);
                 FieldErrMsg = "[Birthday]";
                 if (rCard.Date.IsFull && (CurrentField == null))
                 {
@@ -857,40 +856,40 @@ namespace WSBActV13
                 {
                     if (CurrentField != null)
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", CurrentField.ToDateTimeValue(), FieldType.DATETIME);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", CurrentField.ToDateTimeValue(), FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 36");
                     }
                     else
                     {
                         String tmpDateStr = "0001/01/01"; // 若箱子沒有Birthday, 則設定成0001-01-01
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(tmpDateStr), FieldType.DATETIME);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(tmpDateStr), FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 37");
                     }
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 38");
                 FieldErrMsg = "[User_Custom_Content1]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED1), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.User_Custom_Content1), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content2]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED2), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.User_Custom_Content2), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content3]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED3), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.User_Custom_Content3), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content4]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED4), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.User_Custom_Content4), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content5]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED5), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.User_Custom_Content5), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content6]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED6), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.User_Custom_Content6), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content7]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED7), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.User_Custom_Content7), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content8]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED8), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.User_Custom_Content8), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content9]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED9), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.User_Custom_Content9), FieldType.String);
                 FieldErrMsg = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED10), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), FieldType.String);
 
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.WCF_USER_DEFINED10), FieldType.STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), FieldType.String);
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 39");
                 //精簡Note
@@ -924,9 +923,9 @@ namespace WSBActV13
                 NoteType noteType = new NoteType(SystemNoteType.General);
                 DateTime _now = DateTime.Now;
                 FieldErrMsg = "[Note]";
-                if (!String.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.WCF_NOTES)))
+                if (!String.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.Note)))
                 {
-                    NoteRichTextBox.Text = @"[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.WCF_NOTES);
+                    NoteRichTextBox.Text = @"[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.Note);
                     Note Latest_Note = m_ActFramework.Notes.CreateNote(noteType, NoteRichTextBox.Rtf, _now, false, CurrentContact);
                     Latest_Note.Update();
                 }
@@ -978,7 +977,7 @@ namespace WSBActV13
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 50 - WorldCard_Logo");
                         NoteRichTextBox.Text = @"[WorldCard_Logo]";
                         Note Latest_Note = m_ActFramework.Notes.CreateNote(noteType, NoteRichTextBox.Rtf, _now, false, CurrentContact);
-                        Latest_Note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Unknown, rCard.Logo, "0", false);
+                        Latest_Note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Logo, "0", false);
                         Latest_Note.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         Latest_Note.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 51 - WorldCard_Logo");
@@ -989,7 +988,7 @@ namespace WSBActV13
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 52 - WorldCard_FrontImage");
                         NoteRichTextBox.Text = @"[WorldCard_FrontImage]";
                         Note Latest_Note = m_ActFramework.Notes.CreateNote(noteType, NoteRichTextBox.Rtf, _now, false, CurrentContact);
-                        Latest_Note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Unknown, rCard.Front_Pic, "0", false);
+                        Latest_Note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Front_Pic, "0", false);
                         Latest_Note.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         Latest_Note.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 53 - WorldCard_FrontImage");
@@ -1000,7 +999,7 @@ namespace WSBActV13
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 54 - WorldCard_BackImage");
                         NoteRichTextBox.Text = @"[WorldCard_BackImage]";
                         Note Latest_Note = m_ActFramework.Notes.CreateNote(noteType, NoteRichTextBox.Rtf, _now, false, CurrentContact);
-                        Latest_Note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Unknown, rCard.Back_Pic, "0", false);
+                        Latest_Note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Back_Pic, "0", false);
                         Latest_Note.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         Latest_Note.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 55 - WorldCard_BackImage");
@@ -1162,18 +1161,18 @@ namespace WSBActV13
                 {
                     m_ActFramework.Contacts.DeleteContact(CurrentContact);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.DeleteContact(Success) : Step 3");
-                    return eStatusMsg.OK;
+                    return eStatusMsg.Success;
                 }
                 else
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.DeleteContact(InsufficientPermissions) : Step 4");
-                    return eStatusMsg.WSBACT_INSUFFICIENT_PERMISSIONS;
+                    return eStatusMsg.InsufficientPermissions;
                 }
             }
             catch (Exception ex)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV13.DeleteContact(Exception) : " + ex.Message);
-                return eStatusMsg.WSBACT_OTHER_ERROR;
+                return eStatusMsg.Other_Error;
             }
         }
     }

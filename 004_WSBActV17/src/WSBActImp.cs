@@ -9,26 +9,18 @@ using System.Windows.Forms;
 using WCSQLDB;
 using MiriVio;
 using WSBSystem;
-using WSBSystem.ActCommmon;
+using static WSBSystem.ActCommmon;
 using Microsoft.Win32;
 using WSBUtility;
 using Act;
 using Act.Shared;
 using Act.Shared.Collections;
-using Act.Shared.Licensing;
-using Act.Shared.Utilities;
 using Act.Framework;
 using Act.Framework.Contacts;
-using Act.Framework.BusinessPartners;
-using Act.Framework.Entities;
 using Act.Framework.MutableEntities;
 using Act.Framework.Notes;
 using Act.Framework.Groups;
-using Act.Framework.Organizations;
-using Act.Framework.Queries;
 using Act.Framework.SupplementalFiles;
-using Act.Framework.Tasks;
-using Act.Framework.Opportunities;
 
 namespace WSBActV17
 {
@@ -144,7 +136,7 @@ namespace WSBActV17
             catch (Exception ex)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.Init(Exception)" + ex.Message);
-                return eStatusMsg.SysFail;
+                return eStatusMsg.AP_NotFound;
             }
 
         }
@@ -201,7 +193,7 @@ namespace WSBActV17
                 if (!File.Exists(strKey))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SignIn : Step 3 - strKey is not exist");
-                   return eStatusMsg.NoKey;
+                   return eStatusMsg.Path_Not_Found;
                 }
 
                 //ACT Sign out first（when ACT is already signing in to another db).
@@ -462,21 +454,21 @@ namespace WSBActV17
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
 
 
-                rCard.SetFieldString(WCFieldID.FIELD_OFFICE_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(WCFieldID.FIELD_HOME_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(WCFieldID.FIELD_MOBILE1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(WCFieldID.FIELD_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(WCFieldID.FIELD_SMS1, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(WCFieldID.FIELD_ADDITIONAL_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(WCFieldID.Home_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(WCFieldID.Mobile1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(WCFieldID.Pager1, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(WCFieldID.Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 8");
 
                 //Address
                 WSField fld = null;
-                fld = rCard.GetField(WCFieldID.FIELD_OFFICE_ADDRESS1);
+                fld = rCard.GetField(WCFieldID.Office_Address1);
                 if (fld == null)
                 {
-                    fld = new WSField(WCFieldID.FIELD_OFFICE_ADDRESS1);
+                    fld = new WSField(WCFieldID.Office_Address1);
                 }
                 if (fld.GetBinInfo() != null)
                 {
@@ -492,10 +484,10 @@ namespace WSBActV17
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 9");
 
-                fld = rCard.GetField(WCFieldID.FIELD_HOME_ADDRESS1);
+                fld = rCard.GetField(WCFieldID.Home_Address1);
                 if (fld == null)
                 {
-                    fld = new WSField(WCFieldID.FIELD_HOME_ADDRESS1);
+                    fld = new WSField(WCFieldID.Home_Address1);
                 }
                 if (fld.GetBinInfo() != null)
                 {
@@ -511,29 +503,29 @@ namespace WSBActV17
                 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 10");
 
-                rCard.SetFieldString(WCFieldID.FIELD_OFFICE_MAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(WCFieldID.FIELD_HOME_MAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Office_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Home_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
                
-                rCard.SetFieldString(WCFieldID.FIELD_WEB1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(WCFieldID.Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
 
-                rCard.SetFieldString(WCFieldID.FIELD_SKYPE_ID, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(WCFieldID.Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 11");
 
                 DateTime tmpDate = FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");
 
                 if (tmpDate.Year >= 4000 || (tmpDate.Year == 1 && tmpDate.Month == 1 && tmpDate.Day == 1))
-                    rCard.RemoveFieldByFieldID(WCFieldID.FIELD_BIRTHDAY);
+                    rCard.RemoveFieldByFieldID(WCFieldID.Birthday);
                 else
                 {
-                    fld = rCard.GetField(WCFieldID.FIELD_BIRTHDAY);
+                    fld = rCard.GetField(WCFieldID.Birthday);
                     if (fld != null)
                     {
                         fld.SetValue(tmpDate);
                     }
                     else
                     {
-                        fld = new WSField(WCFieldID.FIELD_BIRTHDAY);
+                        fld = new WSField(WCFieldID.Birthday);
                         fld.SetValue(tmpDate);
                         rCard.SetField(ref fld);
                     }
@@ -541,16 +533,16 @@ namespace WSBActV17
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 12");
 
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(WCFieldID.FIELD_CUSTOM_TEXT10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 13");
 
@@ -572,7 +564,7 @@ namespace WSBActV17
                     }
                 }
 
-                rCard.SetFieldString(WCFieldID.FIELD_NOTE_3, NoteTxBox_original);
+                rCard.SetFieldString(WCFieldID.Note, NoteTxBox_original);
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 14");
                 // get logo, front back images
@@ -608,7 +600,7 @@ namespace WSBActV17
                                     int PicPath = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(PicPath);//To delete network path
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
-                                    rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.typeLogo);
+                                    rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.CIT_LOGO);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 22 - update logo rtn : " + rtn.ToString());
                                     if (rtn)
                                     {
@@ -627,7 +619,7 @@ namespace WSBActV17
                                     int PicPath = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(PicPath);//To delete network path
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
-                                    rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.typeFrontImg);
+                                    rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.CIT_FRONT);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 26 - update FrontImage rtn : " + rtn.ToString());
                                     if (rtn)
                                     {
@@ -646,7 +638,7 @@ namespace WSBActV17
                                     int PicPath = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(PicPath);//To delete network path
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
-                                    rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.typeBackImg);
+                                    rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.CIT_BACK);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 30 - update BackImage rtn : " + rtn.ToString());
                                     if (rtn)
                                     {
@@ -660,19 +652,19 @@ namespace WSBActV17
              
                 if (!bFrontImgDownloaded)
                 {
-                    rtn = rCard.UpdateImage("", WSCard.CardImageType.typeFrontImg);
+                    rtn = rCard.UpdateImage("", WSCard.CardImageType.CIT_FRONT);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + rtn.ToString());
                 }
 
                 if (!bBackImgDownloaded)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.typeBackImg);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_BACK);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 32 - update BackPic to card, rtn : " + rtn.ToString());
                 }
 
                 if (!bLogoImgDownloaded)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.typeLogo);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 33 - update Logo to card, rtn : " + rtn.ToString());
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 34");
@@ -733,7 +725,7 @@ namespace WSBActV17
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.UpdateFieldValue : Step 1");
             if (FieldValue == null)
                 return;
-            if (type == FieldType.FIELDTYPE_DATETIME)
+            if (type == FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
                     return;
@@ -747,16 +739,16 @@ namespace WSBActV17
             {
                 switch (type)
                 {
-                    case FieldType.FIELDTYPE_Boolean:
+                    case FieldType.Boolean:
                         fileDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                         break;
-                    case FieldType.FIELDTYPE_DATETIME:
+                    case FieldType.DateTime:
                         fileDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
                         break;
-                    case FieldType.FIELDTYPE_INTEGER:
+                    case FieldType.Int32:
                         fileDescriptor.SetValue(CurrentContact, (int)FieldValue);
                         break;
-                    case FieldType.FIELDTYPE_STRING:
+                    case FieldType.String:
                         fileDescriptor.SetValue(CurrentContact, (string)FieldValue);
                         break;
                     default:
@@ -803,7 +795,7 @@ namespace WSBActV17
                     card_actBase_StrFieldName = "[FULLNAME]";
                     strTemp = rCard.Name[0].FirstName + " " + rCard.Name[0].MiddleName + " " + rCard.Name[0].LastName;
 
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FULLNAME", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FULLNAME", strTemp, FieldType.String);
                 }
             #endregion
                 
@@ -813,15 +805,15 @@ namespace WSBActV17
                 {
                     card_actBase_StrFieldName = "[COMPANYNAME]";
                     
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, FieldType.String);
                     
                     card_actBase_StrFieldName = "[DEPARTMENT]";
                     
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, FieldType.String);
                     
                     card_actBase_StrFieldName = "[JOBTITLE]";
                     
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, FieldType.String);
 
                 }
             #endregion                
@@ -829,7 +821,7 @@ namespace WSBActV17
             #region  Phone
                 //Phone
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 4");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_OFFICE_TEL1);
+                strTemp = rCard.GetFieldString(WCFieldID.Office_TEL1);
                 if(rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
@@ -837,12 +829,12 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[BUSINESS_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", strTemp, FieldType.String);
 
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 6");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_HOME_TEL1);
+                strTemp = rCard.GetFieldString(WCFieldID.Home_TEL1);
                 if(rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
@@ -850,12 +842,12 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[HOME_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", strTemp, FieldType.String);
 
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 8");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_MOBILE1);
+                strTemp = rCard.GetFieldString(WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
@@ -863,12 +855,12 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[MOBILE_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", strTemp, FieldType.String);
 
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 10");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_FAX1);
+                strTemp = rCard.GetFieldString(WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
@@ -876,12 +868,12 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[FAX_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", strTemp, FieldType.String);
 
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 12");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_SMS1);
+                strTemp = rCard.GetFieldString(WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
@@ -889,12 +881,12 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[PAGER_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", strTemp, FieldType.String);
 
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 14");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_ADDITIONAL_TEL1);
+                strTemp = rCard.GetFieldString(WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
@@ -902,7 +894,7 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[ALTERNATE_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", strTemp, FieldType.String);
                 }
                 
             #endregion
@@ -910,7 +902,7 @@ namespace WSBActV17
                 //Address
             #region  Address 1            
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 16");
-                WSField fld = rCard.Field(WCFieldID.FIELD_OFFICE_ADDRESS1);//Address0
+                WSField fld = rCard.Field(WCFieldID.Office_Address1);//Address0
 
                 if (rCard.Address.IsFull && fld == null)
                 {
@@ -924,44 +916,44 @@ namespace WSBActV17
                     {
                         card_actBase_StrFieldName = "[BUSINESS_COUNTRYNAME]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", fld.GetBinInfo().country, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", fld.GetBinInfo().country, FieldType.String);
                         
                         card_actBase_StrFieldName = "[BUSINESS_CITY]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", fld.GetBinInfo().city, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", fld.GetBinInfo().city, FieldType.String);
                         
                         card_actBase_StrFieldName = "[BUSINESS_STATE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", fld.GetBinInfo().state, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", fld.GetBinInfo().state, FieldType.String);
                         
                         card_actBase_StrFieldName = "[BUSINESS_POSTALCODE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", fld.GetBinInfo().zip, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", fld.GetBinInfo().zip, FieldType.String);
                         card_actBase_StrFieldName = "[BUSINESS_LINE1]";
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", fld.GetBinInfo().Street, FieldType.FIELDTYPE_STRING);                        
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", fld.GetBinInfo().Street, FieldType.String);                        
                     }
                     else
                     {
                         card_actBase_StrFieldName = "[BUSINESS_COUNTRYNAME]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", FieldType.String);
                        
                         card_actBase_StrFieldName = "[BUSINESS_CITY]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[BUSINESS_STATE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[BUSINESS_POSTALCODE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[BUSINESS_LINE1]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 20");
                     }      
                 }
@@ -969,7 +961,7 @@ namespace WSBActV17
             #endregion
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 21");
                 //Address 1(ONLY 2 addresses for business card)
-                fld = rCard.Field(WCFieldID.FIELD_HOME_ADDRESS1);//Address1
+                fld = rCard.Field(WCFieldID.Home_Address1);//Address1
 
                 if (rCard.Address.IsFull && fld == null)
                 {
@@ -983,23 +975,23 @@ namespace WSBActV17
                     
                         card_actBase_StrFieldName = "[HOME_COUNTRYNAME]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", fld.GetBinInfo().country, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", fld.GetBinInfo().country, FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_CITY]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", fld.GetBinInfo().city, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", fld.GetBinInfo().city, FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_STATE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", fld.GetBinInfo().state, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", fld.GetBinInfo().state, FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_POSTALCODE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", fld.GetBinInfo().zip, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", fld.GetBinInfo().zip, FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_LINE1]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", fld.GetBinInfo().Street, FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", fld.GetBinInfo().Street, FieldType.String);
 
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 24");
                     }
@@ -1007,23 +999,23 @@ namespace WSBActV17
                     {
                         card_actBase_StrFieldName = "[HOME_COUNTRYNAME]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_CITY]";
                        
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_STATE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_POSTALCODE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", FieldType.String);
                         
                         card_actBase_StrFieldName = "[HOME_LINE1]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", FieldType.FIELDTYPE_STRING);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 25");
                     }     
                 }
@@ -1031,7 +1023,7 @@ namespace WSBActV17
             #region Email
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 26");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_OFFICE_MAIL1);
+                strTemp = rCard.GetFieldString(WCFieldID.Office_Email1);
                 if (rCard.EMail.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
@@ -1039,12 +1031,12 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[BUSINESS_EMAIL]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", strTemp, FieldType.String);
 
                 }
               
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 28");
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_HOME_MAIL1);
+                strTemp = rCard.GetFieldString(WCFieldID.Home_Email1);
                 if (rCard.EMail.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
@@ -1052,7 +1044,7 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[PERSONAL_EMAIL]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", strTemp , FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", strTemp , FieldType.String);
 
                 }
                                                 
@@ -1060,7 +1052,7 @@ namespace WSBActV17
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 30");
             #region Web
 
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_WEB1);
+                strTemp = rCard.GetFieldString(WCFieldID.Office_Web1);
                 if (rCard.Web.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
@@ -1068,7 +1060,7 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[CONTACTWEBADDRESS]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", strTemp, FieldType.String);
 
                 }
 
@@ -1078,7 +1070,7 @@ namespace WSBActV17
 
             #region IM
 
-                strTemp = rCard.GetFieldString(WCFieldID.FIELD_SKYPE_ID);
+                strTemp = rCard.GetFieldString(WCFieldID.Skype1);
                 if (rCard.Ims.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
@@ -1086,7 +1078,7 @@ namespace WSBActV17
                 else
                 {
                     card_actBase_StrFieldName = "[INSTANTMSGID]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", strTemp, FieldType.FIELDTYPE_STRING);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", strTemp, FieldType.String);
 
                 }
                 
@@ -1094,7 +1086,7 @@ namespace WSBActV17
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 34");
             #region Birthday
               
-                fld = rCard.GetField(WCFieldID.FIELD_BIRTHDAY);
+                fld = rCard.GetField(WCFieldID.Birthday);
                 if (rCard.Date.IsFull && fld == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
@@ -1105,7 +1097,7 @@ namespace WSBActV17
                     {
                         card_actBase_StrFieldName = "[BIRTHDATE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", fld.ToDateTimeValue(), FieldType.FIELDTYPE_DATETIME);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", fld.ToDateTimeValue(), FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 36");
                     }
                     else
@@ -1113,7 +1105,7 @@ namespace WSBActV17
                         string strDate = "0001/01/01";
                         card_actBase_StrFieldName = "[BIRTHDATE]";
                         
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(strDate), FieldType.FIELDTYPE_DATETIME);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(strDate), FieldType.DateTime);
 
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 37");
 
@@ -1126,27 +1118,27 @@ namespace WSBActV17
             #region Custom
 
                 card_actBase_StrFieldName = "[User_Custom_Content1]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT1), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.User_Custom_Content1), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content2]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT2), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.User_Custom_Content2), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content3]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT3), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.User_Custom_Content3), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content4]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT4), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.User_Custom_Content4), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content5]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT5), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.User_Custom_Content5), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content6]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT6), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.User_Custom_Content6), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content7]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT7), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.User_Custom_Content7), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content8]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT8), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.User_Custom_Content8), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content9]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT9), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.User_Custom_Content9), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT10), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), FieldType.String);
                 card_actBase_StrFieldName = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.FIELD_CUSTOM_TEXT10), FieldType.FIELDTYPE_STRING);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), FieldType.String);
             #endregion
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 39");
                 //Notes
@@ -1171,9 +1163,9 @@ namespace WSBActV17
                 // Record named notes, because of need to update image.
                 NoteType noteType = new NoteType(SystemNoteType.Note);
                 DateTime dateNow = DateTime.Now;
-                if (!String.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.FIELD_NOTE_3)))
+                if (!String.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.Note)))
                 {
-                    NoteTxBox.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.FIELD_NOTE_3);
+                    NoteTxBox.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.Note);
                     Note noteupdated = m_ActFramework.Notes.CreateNote(noteType, NoteTxBox.Rtf, dateNow, false, CurrentContact);
                     noteupdated.Update();                    
                 }
@@ -1214,7 +1206,7 @@ namespace WSBActV17
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 50 - WorldCard_Logo");
                         NoteTxBox.Text = "[WorldCard_Logo]";
                         Note noteInserted = m_ActFramework.Notes.CreateNote(noteType, NoteTxBox.Rtf, dateNow, false, CurrentContact);
-                        noteInserted.Attachment = (Attachment)m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.AttachmentMateNote, rCard.Logo, "0", false);
+                        noteInserted.Attachment = (Attachment)m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Note, rCard.Logo, "0", false);
                         noteInserted.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         noteInserted.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 51 - WorldCard_Logo");
@@ -1226,7 +1218,7 @@ namespace WSBActV17
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 52 - WorldCard_FrontImage");
                         NoteTxBox.Text = "[WorldCard_FrontImage]";
                         Note noteInserted = m_ActFramework.Notes.CreateNote(noteType, NoteTxBox.Rtf, dateNow, false, CurrentContact);
-                        noteInserted.Attachment = (Attachment)m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.AttachmentMateNote, rCard.Front_Pic, "0", false);
+                        noteInserted.Attachment = (Attachment)m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Note, rCard.Front_Pic, "0", false);
                         noteInserted.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         noteInserted.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 53 - WorldCard_FrontImage");
@@ -1238,7 +1230,7 @@ namespace WSBActV17
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 54 - WorldCard_BackImage");
                         NoteTxBox.Text = "[WorldCard_BackImage]";
                         Note noteInserted = m_ActFramework.Notes.CreateNote(noteType, NoteTxBox.Rtf, dateNow, false, CurrentContact);
-                        noteInserted.Attachment = (Attachment)m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.AttachmentMateNote, rCard.Back_Pic, "0", false);
+                        noteInserted.Attachment = (Attachment)m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Note, rCard.Back_Pic, "0", false);
                         noteInserted.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         noteInserted.Update();
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 55 - WorldCard_BackImage");
@@ -1374,10 +1366,10 @@ namespace WSBActV17
         public string ACTErrorMsg()
         {
             string strLine = "______________________________________________________________________________";
-            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.contacts_BackName)) + "{0}" + Environment.NewLine +
-                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.contacts_StrFieldName)) + "{1}" + Environment.NewLine +
-                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.contacts_StrActVersion)) + "{2}" + Environment.NewLine +
-                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.contacts_ExMessage)) + "{3}。" + Environment.NewLine +
+            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine +
+                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine +
+                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + "{2}" + Environment.NewLine +
+                   AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine +
                    strLine + Environment.NewLine;
         }
 
@@ -1429,7 +1421,7 @@ namespace WSBActV17
             { 
                 Contact CurrentContact = GetContactByID(strID); 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.DeleteContact : Step 2");
-                if (CurrentContact.ContactType == ContactType.ContactTypeContact)
+                if (CurrentContact.ContactType == ContactType.Contact)
                 {
                     m_ActFramework.Contacts.DeleteContact(CurrentContact);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.DeleteContact(Success) : Step 3");

@@ -133,8 +133,8 @@ namespace WSAUtilityUI
 
             // Radio labels come from the display card's names for the two search kernels; the
             // other labels are UI strings looked up by id.
-            GMap.Content = WSSystem.GetSystem().GetDisplayCard().AddressSearchKernelName(XGlobalStorage.AddressSearchKernel.Google);
-            BMap.Content = WSSystem.GetSystem().GetDisplayCard().AddressSearchKernelName(XGlobalStorage.AddressSearchKernel.Baidu);
+            GMap.Content = WSSystem.GetSystem().GetDisplayCard().AddressSearchKernelName(XGlobalStorage.AddressSearchKernel.ASK_Google);
+            BMap.Content = WSSystem.GetSystem().GetDisplayCard().AddressSearchKernelName(XGlobalStorage.AddressSearchKernel.ASK_Baidu);
             AllCheck.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 85); 
             Addr1Btn.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 15);
             Addr2Btn.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 15);
@@ -158,7 +158,7 @@ namespace WSAUtilityUI
         /// </summary>
         public WSField GetAddressInfo(string szSetting)
         {
-            WSField newAddrFld = new WSField(WCFieldID.fidADDRESS);
+            WSField newAddrFld = new WSField(WCFieldID.Office_Address1);
             string szStreet = "";
             string szCity = "";
             string szState = "";

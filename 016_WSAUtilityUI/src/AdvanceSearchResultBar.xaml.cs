@@ -16,7 +16,6 @@ namespace WSAUtilityUI
     using MiriVio;
     using WSBSystem;
     using System.Runtime.InteropServices;
-    using Microsoft.WindowsAPICodePack.Shell;
     using WCSQLDB;
 
 	public partial class	AdvanceSearchResultBar : UserControl

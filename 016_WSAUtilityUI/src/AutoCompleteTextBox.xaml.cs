@@ -203,12 +203,12 @@ namespace WSAUtilityUI
                 QueryCondiction aSearch1 = null;
                 List<QueryCondiction> aQueryList = new List<QueryCondiction>();
 
-                QueryCondiction Div1_Aihead_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Surname, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                QueryCondiction Div1_Ormid_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FullName, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                QueryCondiction Div1_Comhead_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FirstName, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                QueryCondiction Div1_Gre_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.NickName, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                QueryCondiction Div1_Neg_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiNickName, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                QueryCondiction Div1_OB_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiCompanyName, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div1_Aihead_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Last_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div1_Ormid_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div1_Comhead_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.First_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div1_Gre_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Nick_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div1_Neg_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Nick_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div1_OB_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Company, szKey, Compare_Condiction.SC_LIKE_HEAD);
 
                 aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Div1_Aihead_Condic, Div1_Ormid_Condic, Binding_Method.Binding_OR);
                 aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Comhead_Condic, Binding_Method.Binding_OR);
@@ -220,22 +220,22 @@ namespace WSAUtilityUI
                 // them.
                 if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName == true)
                 {
-                    QueryCondiction Div1_Aimid_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.MiddleName, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                    QueryCondiction Div1_Aimid_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Middle_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
                     aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Aimid_Condic, Binding_Method.Binding_OR);
                 }
                 if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic == true ||
                     WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic == true)
                 {
-                    QueryCondiction Div1_Ruby_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiName, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                    QueryCondiction Div1_Kana_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiFirstname, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                    QueryCondiction Div1_Symbol_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YomiSurname, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                    QueryCondiction Div1_Ruby_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                    QueryCondiction Div1_Kana_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_First_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                    QueryCondiction Div1_Symbol_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Last_Name, szKey, Compare_Condiction.SC_LIKE_HEAD);
                     aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Ruby_Condic, Binding_Method.Binding_OR);
                     aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Kana_Condic, Binding_Method.Binding_OR);
                     aSearch1 = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aSearch1, Div1_Symbol_Condic, Binding_Method.Binding_OR);
                 }
 
-                QueryCondiction Div2_MailAddress_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMail, szKey, Compare_Condiction.SC_LIKE_HEAD);
-                QueryCondiction Div2_MailCC_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ExtendOption, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div2_MailAddress_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Email, szKey, Compare_Condiction.SC_LIKE_HEAD);
+                QueryCondiction Div2_MailCC_Condic = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Email, szKey, Compare_Condiction.SC_LIKE_HEAD);
 
                 // The e-mail conditions form one group, and the name conditions built above form
                 // the other.
@@ -315,6 +315,19 @@ namespace WSAUtilityUI
 			// so the work is posted to the dispatcher.
 			keypressTimer.Stop();
 			this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new TextChangedCallback(this.TextChanged));
+		}
+
+		/// <summary>
+		/// Searches the cards for the text typed so far once it reaches the threshold; shorter text
+		/// closes the suggestions.
+		/// </summary>
+		private void TextChanged()
+		{
+			mIsABort = false;
+			if (this.textBox.Text.Length >= searchThreshold && GetDB() != null)
+				QuickDBSearch(WSSystem.GetSystem().GetCurrProject().DBID, this.textBox.Text);
+			else
+				comboBox.IsDropDownOpen = false;
 		}
 
 		/// <summary>

@@ -44,9 +44,9 @@ namespace WSAUtilityUI
         string mResult = "";
         bool mIsTranslate = true;
         bool mTranslateNotSupport = true;
-        int mLangSource = (int)BaiduTranslation.LangList.zh_CN;
-        int mUILangId = (int)BaiduTranslation.LangList.zh_CN;
-        int mTranslateLang = (int)BaiduTranslation.LangList.zh_CN;
+        int mLangSource = (int)BaiduTranslation.LangList.BAIDU_ZH;
+        int mUILangId = (int)BaiduTranslation.LangList.BAIDU_ZH;
+        int mTranslateLang = (int)BaiduTranslation.LangList.BAIDU_ZH;
         IntPtr mTranslateResult = IntPtr.Zero;
         IntPtr mTranslateCopyRight = IntPtr.Zero;
         BaiduTranslation mTranslation = new BaiduTranslation();
@@ -74,14 +74,14 @@ namespace WSAUtilityUI
             SrcLangList.Items.Clear();
             WSBSystem.TranslateCharSet[] mCharSetList = null;
 
-            mCharSetList = new WSBSystem.TranslateCharSet[] { WSBSystem.TranslateCharSet.ChineseSimplified, WSBSystem.TranslateCharSet.English, WSBSystem.TranslateCharSet.Japanese,
-                WSBSystem.TranslateCharSet.Korean, WSBSystem.TranslateCharSet.German, WSBSystem.TranslateCharSet.Russian, WSBSystem.TranslateCharSet.French, WSBSystem.TranslateCharSet.Portuguese,
-                WSBSystem.TranslateCharSet.Thai, WSBSystem.TranslateCharSet.Spanish, WSBSystem.TranslateCharSet.Italian, WSBSystem.TranslateCharSet.Arabic };
+            mCharSetList = new WSBSystem.TranslateCharSet[] { WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_CHINESE_SIMPLIFIED, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ENGLISH, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_JAPANESE,
+                WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_KOREAN, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_GERMAN, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_RUSSIAN, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_FRENCH, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_PORTUGUESE,
+                WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_THAI, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_SPANISH, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ITALIAN, WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ARABIC };
 
             WSBSystem.BaiduTranslation.LangList[] mBIDList = new WSBSystem.BaiduTranslation.LangList[]
-            { WSBSystem.BaiduTranslation.LangList.zh_CN, WSBSystem.BaiduTranslation.LangList.en, WSBSystem.BaiduTranslation.LangList.jp, WSBSystem.BaiduTranslation.LangList.kor,
-              WSBSystem.BaiduTranslation.LangList.deu, WSBSystem.BaiduTranslation.LangList.ru, WSBSystem.BaiduTranslation.LangList.fra, WSBSystem.BaiduTranslation.LangList.pt,
-              WSBSystem.BaiduTranslation.LangList.th, WSBSystem.BaiduTranslation.LangList.spa, WSBSystem.BaiduTranslation.LangList.it, WSBSystem.BaiduTranslation.LangList.ara };
+            { WSBSystem.BaiduTranslation.LangList.BAIDU_ZH, WSBSystem.BaiduTranslation.LangList.BAIDU_EN, WSBSystem.BaiduTranslation.LangList.BAIDU_JP, WSBSystem.BaiduTranslation.LangList.BAIDU_KOR,
+              WSBSystem.BaiduTranslation.LangList.BAIDU_DE, WSBSystem.BaiduTranslation.LangList.BAIDU_RU, WSBSystem.BaiduTranslation.LangList.BAIDU_FRA, WSBSystem.BaiduTranslation.LangList.BAIDU_PT,
+              WSBSystem.BaiduTranslation.LangList.BAIDU_TH, WSBSystem.BaiduTranslation.LangList.BAIDU_SPA, WSBSystem.BaiduTranslation.LangList.BAIDU_IT, WSBSystem.BaiduTranslation.LangList.BAIDU_ARA };
 
             WSBSystem.BaiduCharSet py = null;
             for (int i = 0; i < mBIDList.Length; i++)
@@ -106,7 +106,7 @@ namespace WSAUtilityUI
                 {
                     bNoData = true;
 
-                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.NAME).ToString ()+ ": ";
+                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.Name).ToString ()+ ": ";
                     for (int i = 0; i < card.Name.Count; i++)
                     {
                         if (card.Name[i].Name.Length > 0)
@@ -127,7 +127,7 @@ namespace WSAUtilityUI
                 if (card.Organization != null && card.Organization.Count > 0)
                 {
                     bNoData = true;
-                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.COMPANY).ToString ()+ ": ";
+                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.Company).ToString ()+ ": ";
                    
                     for (int i = 0; i < card.Organization.Count; i++)
                     {
@@ -144,7 +144,7 @@ namespace WSAUtilityUI
                     }
                     //部門
                     bNoData = true;
-                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.DEPARTMENT).ToString ()+ ": ";
+                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.Department).ToString ()+ ": ";
                     for (int i = 0; i < card.Organization.Count; i++)
                     {
                         if (card.Organization[i].Department.Length > 0)
@@ -161,7 +161,7 @@ namespace WSAUtilityUI
 
                     //職業
                     bNoData = true;
-                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.JOB_TITLE).ToString ()+ ": ";
+                    szCategory = GetSystem().GetDisplayCard().CateName (MiriVio.WCFieldCateID.Position).ToString ()+ ": ";
                     for (int i = 0; i < card.Organization.Count; i++)
                     {
                         if (card.Organization[i].Position.Length > 0)
@@ -182,21 +182,21 @@ namespace WSAUtilityUI
                 bNoData = true;
                 if (card.Address != null && card.Address.Count > 0)
                 {
-                    string szHomeAddress = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.HOME_ADDRESS).ToString() + ": ";
-                    string szCompAddress = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.COMPANY_ADDRESS).ToString() + ": ";
-                    string szOtherAddress = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.OTHER_ADDRESS).ToString() + ": ";
+                    string szHomeAddress = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.Home_Address).ToString() + ": ";
+                    string szCompAddress = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.Office_Address).ToString() + ": ";
+                    string szOtherAddress = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.Other_Address).ToString() + ": ";
                     string szCategoryName = "";
                     for (int i = 0; i < card.Address.Count; i++)
                     {
                         switch (card.Address[i].CateID)
                         {
-                            case MiriVio.WCFieldCateID.HOME_ADDRESS:
+                            case MiriVio.WCFieldCateID.Home_Address:
                                 szCategoryName = szHomeAddress;
                                 break;
-                            case MiriVio.WCFieldCateID.COMPANY_ADDRESS:
+                            case MiriVio.WCFieldCateID.Office_Address:
                                 szCategoryName = szCompAddress;
                                 break;
-                            case MiriVio.WCFieldCateID.OTHER_ADDRESS:
+                            case MiriVio.WCFieldCateID.Other_Address:
                                 szCategoryName = szOtherAddress;
                                 break;
                         }
@@ -220,7 +220,7 @@ namespace WSAUtilityUI
 
                 bool bFind = false;
                 //Source Language
-                if (card.FrontRecogCharSet != MiriVio.WRECOG_CharSet.Unknown)
+                if (card.FrontRecogCharSet != MiriVio.WRECOG_CharSet.PP_NULL)
                 {
                     mTranslateLang = CharSetToBaiduCharSet(card.FrontRecogCharSet);
                     WSBSystem.BaiduCharSet py;
@@ -274,7 +274,7 @@ namespace WSAUtilityUI
                             {
                                 py = (WSBSystem.BaiduCharSet)SrcLangList.Items[cIndex];
                                 //Default is Simplified Chinese
-                                if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.zh_CN)
+                                if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ZH)
                                 {
                                     SrcLangList.SelectedIndex = cIndex;
                                     bFind = true;
@@ -289,7 +289,7 @@ namespace WSAUtilityUI
                 {
 
                     WSBSystem.BaiduCharSet py = (WSBSystem.BaiduCharSet)SrcLangList.SelectedItem;
-                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.ara)
+                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ARA)
                     {
                         SrcContentBox.FlowDirection = FlowDirection.RightToLeft;
                     }
@@ -328,7 +328,7 @@ namespace WSAUtilityUI
                                 {
                                     py = (WSBSystem.BaiduCharSet)SrcLangList.Items[cIndex];
                                     //Default is Simplified Chinese
-                                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.zh_CN)
+                                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ZH)
                                     {
                                         TranLangList.SelectedIndex = cIndex;
                                         break;
@@ -336,7 +336,7 @@ namespace WSAUtilityUI
                                 }
                             }
 
-                            mTranslateLang = (int)BaiduTranslation.LangList.zh_CN;
+                            mTranslateLang = (int)BaiduTranslation.LangList.BAIDU_ZH;
                         }
                     }
                 }
@@ -345,7 +345,7 @@ namespace WSAUtilityUI
                 {
 
                     WSBSystem.BaiduCharSet py = (WSBSystem.BaiduCharSet)TranLangList.SelectedItem;
-                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.ara)
+                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ARA)
                     {
                         TraContentBox.FlowDirection = FlowDirection.RightToLeft;
                     }
@@ -421,7 +421,7 @@ namespace WSAUtilityUI
                             mTranslateResult = IntPtr.Zero;
                             mTranslateCopyRight = IntPtr.Zero;
 
-                            if (mTranslateLang == (int)WSBSystem.BaiduTranslation.LangList.ara)
+                            if (mTranslateLang == (int)WSBSystem.BaiduTranslation.LangList.BAIDU_ARA)
                                 TraContentBox.FlowDirection = FlowDirection.RightToLeft;
                             else
                                 TraContentBox.FlowDirection = FlowDirection.LeftToRight;
@@ -444,7 +444,7 @@ namespace WSAUtilityUI
             gWaitPanel.Visibility = Visibility.Collapsed;
             this.Cursor = null;
 
-            if (mTranslateLang == (int)WSBSystem.BaiduTranslation.LangList.ara)
+            if (mTranslateLang == (int)WSBSystem.BaiduTranslation.LangList.BAIDU_ARA)
                 TraContentBox.FlowDirection = FlowDirection.RightToLeft;
             else
                 TraContentBox.FlowDirection = FlowDirection.LeftToRight;
@@ -457,10 +457,10 @@ namespace WSAUtilityUI
             {
                 switch (GetSystem().GetProduct().UILanguage)
                 {
-                    case MiriVio.WCUI_CharSet.CHT:
+                    case MiriVio.WCUI_CharSet.CHINESE_TC:
                         mCopyRightString = "翻譯內容來自百度.";
                         break;
-                    case MiriVio.WCUI_CharSet.CHS:
+                    case MiriVio.WCUI_CharSet.CHINESE_SC:
                         mCopyRightString = "翻译内容来自百度.";
                         break;
                     default:
@@ -503,32 +503,32 @@ namespace WSAUtilityUI
         {
             switch (aCharSet)
             {
-                case MiriVio.WRECOG_CharSet.Arabic:
-                    return (int)BaiduTranslation.LangList.ara;
-                case MiriVio.WRECOG_CharSet.German:
-                    return (int)BaiduTranslation.LangList.deu;
-                case MiriVio.WRECOG_CharSet.Cyrillic:
-                    return (int)BaiduTranslation.LangList.ru;
-                case MiriVio.WRECOG_CharSet.French:
-                    return (int)BaiduTranslation.LangList.fra;
-                case MiriVio.WRECOG_CharSet.Korean:
-                    return (int)BaiduTranslation.LangList.kor;
-                case MiriVio.WRECOG_CharSet.Portuguese:
-                case MiriVio.WRECOG_CharSet.Brazilian:
-                    return (int)BaiduTranslation.LangList.pt;
-                case MiriVio.WRECOG_CharSet.Japanese:
-                    return (int)BaiduTranslation.LangList.jp;
-                case MiriVio.WRECOG_CharSet.Spanish:
-                case MiriVio.WRECOG_CharSet.MexicanSpanish:
-                    return (int)BaiduTranslation.LangList.spa;
-                case MiriVio.WRECOG_CharSet.Italian:
-                    return (int)BaiduTranslation.LangList.it;
-                case MiriVio.WRECOG_CharSet.English:
-                    return (int)BaiduTranslation.LangList.en;
-                case MiriVio.WRECOG_CharSet.SChinese:
-                    return (int)BaiduTranslation.LangList.zh_CN;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_ARABIC:
+                    return (int)BaiduTranslation.LangList.BAIDU_ARA;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_GERMAN_GERMANY:
+                    return (int)BaiduTranslation.LangList.BAIDU_DE;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_RUSSIAN:
+                    return (int)BaiduTranslation.LangList.BAIDU_RU;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_FRENCH_FRANCE:
+                    return (int)BaiduTranslation.LangList.BAIDU_FRA;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_KOREAN:
+                    return (int)BaiduTranslation.LangList.BAIDU_KOR;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_PORTUGUESE_PORTUGAL:
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_PORTUGUESE_BRAZIL:
+                    return (int)BaiduTranslation.LangList.BAIDU_PT;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_JAPANESE:
+                    return (int)BaiduTranslation.LangList.BAIDU_JP;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_SPANISH_SPAIN:
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_SPANISH_MEXICO:
+                    return (int)BaiduTranslation.LangList.BAIDU_SPA;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_ITALIAN_ITALY:
+                    return (int)BaiduTranslation.LangList.BAIDU_IT;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_ENGLISH_USA:
+                    return (int)BaiduTranslation.LangList.BAIDU_EN;
+                case MiriVio.WRECOG_CharSet.PP_CHARSET_CHINESE_PRC:
+                    return (int)BaiduTranslation.LangList.BAIDU_ZH;
             }
-            return (int)BaiduTranslation.LangList.zh_CN;
+            return (int)BaiduTranslation.LangList.BAIDU_ZH;
         }
 
         int GetCopyRightCharSet()
@@ -536,9 +536,9 @@ namespace WSAUtilityUI
 
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case MiriVio.WCUI_CharSet.CHT:
+                case MiriVio.WCUI_CharSet.CHINESE_TC:
                     return 3;
-                case MiriVio.WCUI_CharSet.CHS:
+                case MiriVio.WCUI_CharSet.CHINESE_SC:
                     return 2;
                 case MiriVio.WCUI_CharSet.KOREAN:
                     return 5;
@@ -553,31 +553,31 @@ namespace WSAUtilityUI
         {
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case MiriVio.WCUI_CharSet.CHS:
-                    return (int)BaiduTranslation.LangList.zh_CN;
-                case MiriVio.WCUI_CharSet.ENU:
-                    return (int)BaiduTranslation.LangList.en;
+                case MiriVio.WCUI_CharSet.CHINESE_SC:
+                    return (int)BaiduTranslation.LangList.BAIDU_ZH;
+                case MiriVio.WCUI_CharSet.ENGLISH:
+                    return (int)BaiduTranslation.LangList.BAIDU_EN;
                 case MiriVio.WCUI_CharSet.KOREAN:
-                    return (int)BaiduTranslation.LangList.kor;
+                    return (int)BaiduTranslation.LangList.BAIDU_KOR;
                 case MiriVio.WCUI_CharSet.JAPANESE:
-                    return (int)BaiduTranslation.LangList.jp;
-                case MiriVio.WCUI_CharSet.FRA:
-                    return (int)BaiduTranslation.LangList.fra;
-                case MiriVio.WCUI_CharSet.DEU:
-                    return (int)BaiduTranslation.LangList.deu;
-                case MiriVio.WCUI_CharSet.ITA:
-                    return (int)BaiduTranslation.LangList.it;
-                case MiriVio.WCUI_CharSet.ESP:
-                    return (int)BaiduTranslation.LangList.spa;
-                case MiriVio.WCUI_CharSet.PTBR:
-                case MiriVio.WCUI_CharSet.PTPT:
-                    return (int)BaiduTranslation.LangList.pt;
-                case MiriVio.WCUI_CharSet.RUS:
-                    return (int)BaiduTranslation.LangList.ru;
-                case MiriVio.WCUI_CharSet.ARA:
-                    return (int)BaiduTranslation.LangList.ara;
+                    return (int)BaiduTranslation.LangList.BAIDU_JP;
+                case MiriVio.WCUI_CharSet.FRENCH:
+                    return (int)BaiduTranslation.LangList.BAIDU_FRA;
+                case MiriVio.WCUI_CharSet.GERMAN:
+                    return (int)BaiduTranslation.LangList.BAIDU_DE;
+                case MiriVio.WCUI_CharSet.ITALIAN:
+                    return (int)BaiduTranslation.LangList.BAIDU_IT;
+                case MiriVio.WCUI_CharSet.SPANISH:
+                    return (int)BaiduTranslation.LangList.BAIDU_SPA;
+                case MiriVio.WCUI_CharSet.PORTUGUESE_BZ:
+                case MiriVio.WCUI_CharSet.PORTUGUESE:
+                    return (int)BaiduTranslation.LangList.BAIDU_PT;
+                case MiriVio.WCUI_CharSet.RUSSIAN:
+                    return (int)BaiduTranslation.LangList.BAIDU_RU;
+                case MiriVio.WCUI_CharSet.ARABIC:
+                    return (int)BaiduTranslation.LangList.BAIDU_ARA;
                 default:
-                    return (int)BaiduTranslation.LangList.zh_CN;
+                    return (int)BaiduTranslation.LangList.BAIDU_ZH;
             }
         }
         #endregion
@@ -683,7 +683,7 @@ namespace WSAUtilityUI
                 if (lang == mLangSource)
                     return;
 
-                if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.ara)
+                if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ARA)
                     SrcContentBox.FlowDirection = FlowDirection.RightToLeft;
                 else
                     SrcContentBox.FlowDirection = FlowDirection.LeftToRight;

@@ -40,7 +40,7 @@ namespace WSAUtilityUI
         {
             InitializeComponent();
             m_bSearch = bSearch;
-            if ( WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.MULTILAYER )
+            if ( WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.UTM_SLayerMCate )
             {
                 this.Loaded += CategorySettingDialog_Loaded;
 
@@ -112,7 +112,7 @@ namespace WSAUtilityUI
                                 theItem.Name = aNode.CategoryName;
 
                                 this.Hide();
-                                ProgressDialog theDialog = new ProgressDialog(aCardVector, theItem, WCLabelID.NONE, false);
+                                ProgressDialog theDialog = new ProgressDialog(aCardVector, theItem, WCLabelID.LABEL_ZERO, false);
                                 theDialog.Owner = Window.GetWindow(this);
                                 theDialog.ShowDialog();
                                 this.Close();
@@ -283,8 +283,8 @@ namespace WSAUtilityUI
 
                             if (m_LabelID == WCLabelID.Calendar)
                                 aCategory.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.CALENDAR_CATEGORY);
-                            else if (m_LabelID == WCLabelID.Contact)
-                                aCategory.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.CATEGORY);
+                            else if (m_LabelID == WCLabelID.LABEL_LOCAL)
+                                aCategory.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                             aCategory.CategoryName = curInsert.CategoryName;
                             aCategory.LabelID = (int)m_LabelID;
 
@@ -1113,7 +1113,7 @@ namespace WSAUtilityUI
                             {
                                 aCheck = curCategory;
                             }
-                            else if (curCategory.CategoryID == WCSpecCategory.ToSpecString(WCSpecCate.FAVORITE))
+                            else if (curCategory.CategoryID == WCSpecCategory.ToSpecString(WCSpecCate.SPCATE_LOCAL_FAVORITE))
                             {
                                 aStar = curCategory;
                             }

@@ -214,7 +214,7 @@ namespace WSAUtilityUI
 
         bool CompressFile(FileStream filestream, FileInfo fi, string szDestFile, BackgroundWorker bkWorker)
         {
-            string szCurrPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WSA_ROOT_DIR);
+            string szCurrPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
             string szRelateView = "";
             if (szCurrPath.EndsWith(@"\")) {
                 szRelateView = szCurrPath.TrimEnd(new char[] { '\\' });
@@ -426,7 +426,7 @@ namespace WSAUtilityUI
             //傳進來的物件
             BackgroundWorker worker = sender as BackgroundWorker;
             //找到來源
-            string szSorDir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WSA_DB_DIR);
+            string szSorDir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DB_PATH);
             DirectoryInfo sourceDir = new DirectoryInfo(szSorDir);
 
             Guid zero = WSSystem.GetSystem().GetCurrProject().DBID;
@@ -544,7 +544,7 @@ namespace WSAUtilityUI
         private void BackupBtn_Click(object sender, RoutedEventArgs e)
         {
             //回備份界面 & 更新狀態       
-            string szSorDir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WSA_DB_DIR);
+            string szSorDir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DB_PATH);
             DirectoryInfo sourceDir = new DirectoryInfo(szSorDir);
 
             m_size = DirSize(sourceDir);
@@ -565,7 +565,7 @@ namespace WSAUtilityUI
 
             if (m_SetBackupGrid.BacukupText.Text.Length > 0)
             {
-                string szTargetFilePath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WSA_BACKUP_DIR)
+                string szTargetFilePath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_BACKUP)
                     + m_SetBackupGrid.BacukupText.Text + ".wcbk";
                 DirectoryInfo targetfile = null;
 

@@ -117,7 +117,7 @@ namespace WSAUtilityUI
                 m_SelectBackupGrid.Selectlabel.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 162);
                 m_SelectBackupGrid.Warringlabel.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 163);
 
-                string dirPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.BackupFolder);
+                string dirPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_BACKUP);
                 DirectoryInfo TheFolder = new DirectoryInfo(dirPath);
 
                 List<BackupFile> fileList = new List<BackupFile>();
@@ -307,7 +307,7 @@ namespace WSAUtilityUI
             }
             else
             {
-                string oldFolder = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.DBFolder);
+                string oldFolder = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DB_PATH);
                 string newFolder = "";
 
                 if (oldFolder.EndsWith("\\"))
@@ -395,7 +395,7 @@ namespace WSAUtilityUI
 
         void m_RestoreWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            string tmpDir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.DBFolder);
+            string tmpDir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DB_PATH);
             BackgroundWorker worker = sender as BackgroundWorker;
 
             string Folder = tmpDir;
@@ -445,7 +445,7 @@ namespace WSAUtilityUI
 
             UnCompress(m_SelectFile, m_TmpFolder, worker);
             
-            WSSystem.GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.ID_PWCR_PROJOP_RESTORE);
+            WSSystem.GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Recovery);
         }
 
         private bool checkIsCompress(string strFileName)
@@ -622,7 +622,7 @@ namespace WSAUtilityUI
 
         private void RestoreBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            string dirPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.BackupFolder);
+            string dirPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_BACKUP);
 
             // 先檢查目標位置容量是否足夠
             if (m_SelectBackupGrid.BackuplistBox.SelectedItem is string)
@@ -636,7 +636,7 @@ namespace WSAUtilityUI
                     return;
                 }
 
-                string targetPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.DBFolder);
+                string targetPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DB_PATH);
 
                 //計算DST磁傳剩餘容量
                 DirectoryInfo destdicInfo = new DirectoryInfo(targetPath);
@@ -727,7 +727,7 @@ namespace WSAUtilityUI
         {
             try
             {
-                string dirPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.BackupFolder);
+                string dirPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_BACKUP);
 
                 if (m_SelectBackupGrid.BackuplistBox.SelectedItem is string)
                 {

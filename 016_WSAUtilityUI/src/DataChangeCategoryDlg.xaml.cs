@@ -60,7 +60,7 @@ namespace WSAUtilityUI
         private List<WSCard> m_WCselectedCard = null;
         private string m_strDestCategory = "";
 
-        private WCLabelID m_TargetLabelID = WCLabelID.LabelID_None;
+        private WCLabelID m_TargetLabelID = WCLabelID.LABEL_ZERO;
 
         private List<string> m_list_strCateID = null;
         private int m_iSelectIndex = -1;
@@ -69,12 +69,12 @@ namespace WSAUtilityUI
             if (WSSystem.GetSystem() != null)
             {
                 Boolean bSameLabelID = true;
-                WCLabelID iLabelID = WCLabelID.LabelID_None;
+                WCLabelID iLabelID = WCLabelID.LABEL_ZERO;
 
                 List<WSCard> SelectCards = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetSelectCards(false);
                 foreach (WSCard cCard in SelectCards)
                 {
-                    if (iLabelID == WCLabelID.LabelID_None)
+                    if (iLabelID == WCLabelID.LABEL_ZERO)
                         iLabelID = cCard.LabelID;
                     else
                     {
@@ -88,8 +88,8 @@ namespace WSAUtilityUI
 
                 if (bSameLabelID) 
                 {
-                    if (iLabelID == WCLabelID.LabelID_Inbox)  m_TargetLabelID = WCLabelID.LabelID_Review;
-                    else m_TargetLabelID = WCLabelID.LabelID_Inbox;
+                    if (iLabelID == WCLabelID.LABEL_LOCAL)  m_TargetLabelID = WCLabelID.LABEL_GOOGLE;
+                    else m_TargetLabelID = WCLabelID.LABEL_LOCAL;
                 }
                  
                 String strLabelName = GetSystem().GetDisplayCard().LabelName(m_TargetLabelID);
@@ -131,7 +131,7 @@ namespace WSAUtilityUI
 
                 for (int i = 0; i < vCategory.Count; i++)
                 {
-                    if (vCategory[i].CategoryID == WCSpecCategory.ToSpecString(WCSpecCate.Virtual_UnProcessed))
+                    if (vCategory[i].CategoryID == WCSpecCategory.ToSpecString(WCSpecCate.SPCATE_LOCAL_UNCHECK))
                     {
                         CateUnProcess = vCategory[i];
                         vCategory.RemoveAt(i);

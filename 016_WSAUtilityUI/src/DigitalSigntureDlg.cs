@@ -124,15 +124,15 @@ namespace WSAUtilityUI
         {
             string pString = tbRecogText.Text;
 
-            MiriVio.WSCard legWSCard = new(MiriVio.CARD_USE_FOR.CARD_USE_FOR_EXCHANGE, GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID(),
-                GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel(), MiriVio.CARD_STATUS.FRONT_SIDE_ONLY, MiriVio.CARD_SIDE_TYPE.SIDE_TYPE_FRONT,
-                MiriVio.CARD_CREATE_TYPE.CREATE_TYPE_BIZ_SIGN);
+            MiriVio.WSCard legWSCard = new(MiriVio.CARD_USE_FOR.CUF_INSTER_TO_DB, GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID(),
+                GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel(), MiriVio.CARD_STATUS.CC_NEW, MiriVio.CARD_SIDE_TYPE.CST_SINGLE,
+                MiriVio.CARD_CREATE_TYPE.CCT_RECOG);
 
-            if (GetSystem().GetKernel().ParserWord(pString, ref legWSCard, GetSystem().GetCurrProject().GetProjectSetting().FrontRecogCharset) == MiriVio.WSKernel.ER_REG.ER_REG_SUCCESS)
+            if (GetSystem().GetKernel().ParserWord(pString, ref legWSCard, GetSystem().GetCurrProject().GetProjectSetting().FrontRecogCharset) == MiriVio.WSKernel.ER_REG.ER_SUCESS)
             {
                 if (GetSystem().AddCard(ref legWSCard, false, true, bSwitchCategoryToDefault: false, bAddToTop: true))
                 {
-                    GetSystem().GetMatomoAnalytics().TrackAddCardCount(MatomoAnalytics.PADD_CARD_SOURCE.AddCardSource_eSign, 1);
+                    GetSystem().GetMatomoAnalytics().TrackAddCardCount(MatomoAnalytics.PADD_CARD_SOURCE.EmailSignature, 1);
                     legWSCard.Note = pString;
                     GetSystem().ShowMessageBox(GetString(MLG_WOPTIONDLG.strID.ID_RECOG_SUCCESS), MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                     DialogResult = true;
@@ -161,73 +161,73 @@ namespace WSAUtilityUI
             string pURL = "";
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case MiriVio.WCUI_CharSet.WCUI_ARABIC:
+                case MiriVio.WCUI_CharSet.ARABIC:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/ARB/ARB_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_SIMP_CHINESE:
+                case MiriVio.WCUI_CharSet.CHINESE_SC:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/CHS/CHS_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_TRAD_CHINESE:
+                case MiriVio.WCUI_CharSet.CHINESE_TC:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/CHT/CHT_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_SPANISH:
+                case MiriVio.WCUI_CharSet.SPANISH:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/ESP/ESP_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_FRENCH:
+                case MiriVio.WCUI_CharSet.FRENCH:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/FRN/FRN_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_GERMAN:
+                case MiriVio.WCUI_CharSet.GERMAN:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/GER/GER_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_ITALIAN:
+                case MiriVio.WCUI_CharSet.ITALIAN:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/ITA/ITA_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_JAPANESE:
+                case MiriVio.WCUI_CharSet.JAPANESE:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/JPN/JPN_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_KOREAN:
+                case MiriVio.WCUI_CharSet.KOREAN:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/KOR/KOR_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_DUTCH:
+                case MiriVio.WCUI_CharSet.DUTCH:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/NDL/NDL_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_POLISH:
+                case MiriVio.WCUI_CharSet.POLISH:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/POL/POL_eSign.html";
                         break;
                     }
 
-                case MiriVio.WCUI_CharSet.WCUI_PORTUGUESE:
+                case MiriVio.WCUI_CharSet.PORTUGUESE:
                     {
                         pURL = "http://downloads.example/public/Download/manual/WorldCard/eSign/PRT/PRT_eSign.html";
                         break;

@@ -62,14 +62,14 @@ namespace WSAUtilityUI
                         QuickDelBtn.IsEnabled = true;
                         QuickMergeBtn.IsEnabled = true;
                         m_Type = tType;
-                        if (tType == DuplicateResultBarType.WCRESULT_BAR_TYPE_SYNC_CARD)
+                        if (tType == DuplicateResultBarType.SyncCard)
                             isCompareNameOnly = true;
                         else
                             isCompareNameOnly = false;
                     }
                     else
                     {
-                        if (tType == DuplicateResultBarType.WCRESULT_BAR_TYPE_SYNC_CARD)
+                        if (tType == DuplicateResultBarType.SyncCard)
                         {
                             CompareResult.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 209);
                         }
@@ -88,7 +88,7 @@ namespace WSAUtilityUI
         {
             string formatString = "";
 
-            if (type == DuplicateResultBarType.WCRESULT_BAR_TYPE_SYNC_CARD)
+            if (type == DuplicateResultBarType.SyncCard)
                 formatString = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 205);
             else
                 formatString = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 153);
@@ -98,7 +98,7 @@ namespace WSAUtilityUI
         }
 
         internal static bool isCompareNameOnly = false;
-        private DuplicateResultBarType m_Type = DuplicateResultBarType.WCRESULT_BAR_TYPE_NORMAL;
+        private DuplicateResultBarType m_Type = DuplicateResultBarType.None;
 
         private void CloseBtn_Click(object sender, RoutedEventArgs e)
         {
@@ -120,7 +120,7 @@ namespace WSAUtilityUI
                     bool isAckDialog = false;
                     var selectList = WSSystem.GetSystem().GetGlobalObj().CardCollection.CheckedCards;
 
-                    if (m_Type == DuplicateResultBarType.WCRESULT_BAR_TYPE_SYNC_CARD)
+                    if (m_Type == DuplicateResultBarType.SyncCard)
                     {
                         formatString = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 210);
                         schargeString = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 211);
@@ -141,7 +141,7 @@ namespace WSAUtilityUI
                         CateItem pCate = new();
                         pCate.ID = "1";
                         pCate.Name = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 20);
-                        WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.START_MERGING);
+                        WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
                         var localSelectList = MergeProc();
                         var dialog = new ProgressDialog();
                         if (dialog != null)
@@ -149,7 +149,7 @@ namespace WSAUtilityUI
                             dialog.Owner = Window.GetWindow(this);
                             dialog.ShowDialog();
                         }
-                        WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.END_MERGING);
+                        WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                         CateItem pCate1 = new();
                         pCate1.ID = WCSQLDB.WCSpecCategory.ConvertID2String(WCSQLDB.WCSpecCategory.GetRecycle(WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel()));
                         pCate1.Name = WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 16);
@@ -188,7 +188,7 @@ namespace WSAUtilityUI
                         var pMessageBox = "";
                         var pCharge = "";
                         var bIsAckDialog = false;
-                        if (m_Type == DuplicateResultBarType.WCRESULT_BAR_TYPE_SYNC_CARD)
+                        if (m_Type == DuplicateResultBarType.SyncCard)
                         {
                             bIsAckDialog = true;
                             pMessageBox = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 206);
@@ -207,14 +207,14 @@ namespace WSAUtilityUI
                             CateItem pCate = new();
                             pCate.ID = WCSQLDB.WCSpecCategory.ConvertID2String(WCSQLDB.WCSpecCategory.GetRecycle(WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel()));
                             pCate.Name = WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 16);
-                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.START_MERGING);
-                            var dlg = new ProgressDialog(selectList, pCate, WCLabelID.WC_LABEL_OWNER, false);
+                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
+                            var dlg = new ProgressDialog(selectList, pCate, WCLabelID.LABEL_ZERO, false);
                             if (dlg != null)
                             {
                                 dlg.Owner = Window.GetWindow(this);
                                 dlg.ShowDialog();
                             }
-                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.END_MERGING);
+                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                             CloseBtn_Click(this, null);
                         }
                     }

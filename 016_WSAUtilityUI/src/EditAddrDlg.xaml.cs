@@ -24,11 +24,11 @@ namespace WSAUtilityUI
             this.m_Name = szName;
             this.Title = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 15);
 
-            StreetName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.Street);
-            CityName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.City);
-            StateName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.State);
-            ZipName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.Zip);
-            CountryName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.Country);
+            StreetName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.ADDR_STREET);
+            CityName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.ADDR_CITY);
+            StateName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.ADDR_STATE);
+            ZipName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.ADDR_ZIP);
+            CountryName.Text = WSSystem.GetSystem().GetDisplayCard().AddrName(MiriVio.AddrID.ADDR_COUNTRY);
 
             OKBtn.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 34);
             CancelBtn.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 35);
@@ -44,7 +44,7 @@ namespace WSAUtilityUI
                 this.AddressName.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 178);
             this.CountryCombo.SelectionChanged += CountryCombo_SelectionChanged;
             this.FullAddrCombo.SelectionChanged += FullAddrCombo_SelectionChanged;
-            m_AddrField = new WSField(WCFieldID.MyAddress);
+            m_AddrField = new WSField(WCFieldID.Office_Address1);
             GetAddressInfo(m_Name);
 
             if (m_AddrField.GetBinInfo() != null)
@@ -271,7 +271,7 @@ namespace WSAUtilityUI
         private string m_State = "";
         private string m_ZipCode = "";
         private string m_CountryCode = "";
-        private MiriVio.ADDR_FMT m_FMT = MiriVio.ADDR_FMT.CSZ;
+        private MiriVio.ADDR_FMT m_FMT = MiriVio.ADDR_FMT.AF_USA;
         private int m_iSelectFmt = 0;
         private WSField m_AddrField = null;
 

@@ -237,7 +237,7 @@ namespace WSAUtilityUI
         private void EmptyWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker bkWorker = sender as BackgroundWorker;
-            String dir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.ROOT_FOLDER);
+            String dir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
             int cur = m_strDBfile.IndexOf(".db");
             String tempDBFile = m_strDBfile.Remove(cur) + String.Format("{0:yyyyMMdd}", System.DateTime.Now) + ".db";
             int iVerify = 1;
@@ -347,7 +347,7 @@ namespace WSAUtilityUI
                         }
                     }
                     //改存檔名
-                    string strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.ROOT_FOLDER);
+                    string strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
                     string strTmpPath = strPath;
                     if (strTmpPath.EndsWith("\\"))
                         strTmpPath = strTmpPath.TrimEnd('\\');
@@ -375,8 +375,8 @@ namespace WSAUtilityUI
 
                     m_ProgressGrid.InfoLabel.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 97);
                     CentergroupBox.Content = m_ProgressGrid;
-                    m_strDataFolder = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.DATA_FOLDER);
-                    m_strPicPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.PICTURE_FOLDER);
+                    m_strDataFolder = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DATA);
+                    m_strPicPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_PIC);
                     PreBtn.Visibility = Visibility.Hidden;
                     NextBtn.Visibility = Visibility.Hidden;
                     CancelBtn.Visibility = Visibility.Hidden;
@@ -404,7 +404,7 @@ namespace WSAUtilityUI
             }
             else if (m_Status == EMPTY_DB_STATUS.Backup_Finish)
             {
-                string strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.ROOT_FOLDER);
+                string strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
                 string strTmpPath = strPath;
                 if (strTmpPath.EndsWith("\\"))
                     strTmpPath = strTmpPath.TrimEnd('\\');
@@ -443,8 +443,8 @@ namespace WSAUtilityUI
                 m_ProgressGrid.InfoLabel.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 97);
                 CentergroupBox.Content = m_ProgressGrid;
                 Guid uid = WSSystem.GetSystem().GetCurrProject().DBID;
-                m_strDataFolder = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.DATA_FOLDER);
-                m_strPicPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.PICTURE_FOLDER);
+                m_strDataFolder = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_DATA);
+                m_strPicPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_PIC);
                 PreBtn.Visibility = Visibility.Hidden;
                 NextBtn.Visibility = Visibility.Hidden;
                 CancelBtn.Visibility = Visibility.Hidden;
@@ -468,7 +468,7 @@ namespace WSAUtilityUI
                     }
                 }
 
-                String strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.ROOT_FOLDER);
+                String strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
                 DirectoryInfo rootpath = new System.IO.DirectoryInfo(strPath);
                 m_size = DirSize(rootpath);
                 rootpath = null;
@@ -571,7 +571,7 @@ namespace WSAUtilityUI
 
         private bool CompressFile(System.IO.FileStream filestream, System.IO.FileInfo fi, String szDestFile, BackgroundWorker bkWorker)
         {
-            String strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.ROOT_FOLDER);
+            String strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
             String szTemp = "";
 
             if (strPath.EndsWith("\\"))
@@ -811,7 +811,7 @@ namespace WSAUtilityUI
         {
             BackgroundWorker bkWorker = sender as BackgroundWorker;
 
-            String dir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.ROOT_FOLDER);
+            String dir = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
             System.IO.DirectoryInfo rootpath = new System.IO.DirectoryInfo(dir);
 
             Guid dbUID = WSSystem.GetSystem().GetCurrProject().DBID;

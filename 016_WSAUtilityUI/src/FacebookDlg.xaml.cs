@@ -119,7 +119,7 @@ namespace WSAUtilityUI {
             sValue = WSUtility.GetUTF8(sValue);
             string sUrl = String.Format(m_sFacebookUrl, sValue);
             GetSystem().GoURL(sUrl);
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OP_FACEBOOK);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Facebook);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -193,7 +193,7 @@ namespace WSAUtilityUI {
         private void hp_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
             Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OP_FACEBOOK);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Facebook);
             e.Handled = true;
         }
 
@@ -216,10 +216,10 @@ namespace WSAUtilityUI {
             WSCard wsCard = GetSystem().GetGlobalObj().CardCollection.GetCurrentCard();
             if (wsCard != null)
             {
-                string sValue = wsCard.GetFieldString(WCFieldID.CARD_PRODUCT);
+                string sValue = wsCard.GetFieldString(WCFieldID.Company1);
                 if (String.IsNullOrEmpty(sValue))
                 {
-                    sValue = wsCard.GetFieldString(WCFieldID.CARD_JOB_TITLE);
+                    sValue = wsCard.GetFieldString(WCFieldID.Position1);
                 }
                 if (String.IsNullOrEmpty(sValue))
                 {

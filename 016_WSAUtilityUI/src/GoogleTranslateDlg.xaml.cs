@@ -36,9 +36,9 @@ namespace WSAUtilityUI
         private bool mTranslateNotSupport = true;
 
         int mTranslationErrorCode;
-        int mLangSource = (int)WSBSystem.TranslateCharSet.ZH_TW;
+        int mLangSource = (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_CHINESE_TRADITIONAL;
         int mUILangId = 1;
-        int mTranslateLang = (int)WSBSystem.TranslateCharSet.EN;
+        int mTranslateLang = (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ENGLISH;
         IntPtr mTranslateResult = IntPtr.Zero;
         IntPtr mTranslateCopyRight = IntPtr.Zero;
 
@@ -104,78 +104,78 @@ namespace WSAUtilityUI
             TranslateCharSet[] anType = null;
             anType = new TranslateCharSet[]
                 {
-                    TranslateCharSet.AF,
-                    TranslateCharSet.SQ,
-                    TranslateCharSet.AR,
-                    TranslateCharSet.BE,
-                    TranslateCharSet.BG,
-                    TranslateCharSet.CA,
-                    TranslateCharSet.ZH_CN,
-                    TranslateCharSet.ZH_TW,
-                    TranslateCharSet.HR,
-                    TranslateCharSet.CS,
-                    TranslateCharSet.DA,
-                    TranslateCharSet.NL,
-                    TranslateCharSet.EN,
-                    TranslateCharSet.ET,
-                    TranslateCharSet.TL,
-                    TranslateCharSet.FI,
-                    TranslateCharSet.FR,
-                    TranslateCharSet.GL,
-                    TranslateCharSet.DE,
-                    TranslateCharSet.EL,
-                    TranslateCharSet.HE,
-                    TranslateCharSet.HI,
-                    TranslateCharSet.HU,
-                    TranslateCharSet.IS,
-                    TranslateCharSet.ID,
-                    TranslateCharSet.GA,
-                    TranslateCharSet.IT,
-                    TranslateCharSet.JA,
-                    TranslateCharSet.KO,
-                    TranslateCharSet.LV,
-                    TranslateCharSet.LT,
-                    TranslateCharSet.MK,
-                    TranslateCharSet.MS,
-                    TranslateCharSet.MT,
-                    TranslateCharSet.NO,
-                    TranslateCharSet.FA,
-                    TranslateCharSet.PL,
-                    TranslateCharSet.PT,
-                    TranslateCharSet.RO,
-                    TranslateCharSet.RU,
-                    TranslateCharSet.SR,
-                    TranslateCharSet.SK,
-                    TranslateCharSet.SL,
-                    TranslateCharSet.ES,
-                    TranslateCharSet.SW,
-                    TranslateCharSet.SV,
-                    TranslateCharSet.TH,
-                    TranslateCharSet.TR,
-                    TranslateCharSet.UK,
-                    TranslateCharSet.VI,
-                    TranslateCharSet.CY,
-                    TranslateCharSet.YI,
-                    TranslateCharSet.AM,
-                    TranslateCharSet.HY,
-                    TranslateCharSet.AZ,
-                    TranslateCharSet.BN,
-                    TranslateCharSet.BS,
-                    TranslateCharSet.KA,
-                    TranslateCharSet.GU,
-                    TranslateCharSet.HT,
-                    TranslateCharSet.KN,
-                    TranslateCharSet.KK,
-                    TranslateCharSet.KM,
-                    TranslateCharSet.LO,
-                    TranslateCharSet.ML,
-                    TranslateCharSet.MR,
-                    TranslateCharSet.MN,
-                    TranslateCharSet.NE,
-                    TranslateCharSet.PA,
-                    TranslateCharSet.TA,
-                    TranslateCharSet.TE,
-                    TranslateCharSet.UR
+                    TranslateCharSet.PPTRANSLATION_LANG_AFRIKAANS,
+                    TranslateCharSet.PPTRANSLATION_LANG_ALBANIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_ARABIC,
+                    TranslateCharSet.PPTRANSLATION_LANG_BELARUSIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_BULGARIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_CATALAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_CHINESE_SIMPLIFIED,
+                    TranslateCharSet.PPTRANSLATION_LANG_CHINESE_TRADITIONAL,
+                    TranslateCharSet.PPTRANSLATION_LANG_CROATIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_CZECH,
+                    TranslateCharSet.PPTRANSLATION_LANG_DANISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_DUTCH,
+                    TranslateCharSet.PPTRANSLATION_LANG_ENGLISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_ESTONIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_FILIPINO,
+                    TranslateCharSet.PPTRANSLATION_LANG_FINNISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_FRENCH,
+                    TranslateCharSet.PPTRANSLATION_LANG_GALICIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_GERMAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_GREEK,
+                    TranslateCharSet.PPTRANSLATION_LANG_HEBREW,
+                    TranslateCharSet.PPTRANSLATION_LANG_HINDI,
+                    TranslateCharSet.PPTRANSLATION_LANG_HUNGARIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_ICELANDIC,
+                    TranslateCharSet.PPTRANSLATION_LANG_INDONESIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_IRISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_ITALIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_JAPANESE,
+                    TranslateCharSet.PPTRANSLATION_LANG_KOREAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_LATVIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_LITHUANIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_MACEDONIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_MALAY,
+                    TranslateCharSet.PPTRANSLATION_LANG_MALTESE,
+                    TranslateCharSet.PPTRANSLATION_LANG_NORWEGIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_PERSIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_POLISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_PORTUGUESE,
+                    TranslateCharSet.PPTRANSLATION_LANG_ROMANIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_RUSSIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_SERBIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_SLOVAK,
+                    TranslateCharSet.PPTRANSLATION_LANG_SLOVENIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_SPANISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_SWAHILI,
+                    TranslateCharSet.PPTRANSLATION_LANG_SWEDISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_THAI,
+                    TranslateCharSet.PPTRANSLATION_LANG_TURKISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_UKRAINIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_VIETNAMESE,
+                    TranslateCharSet.PPTRANSLATION_LANG_WELSH,
+                    TranslateCharSet.PPTRANSLATION_LANG_YIDDISH,
+                    TranslateCharSet.PPTRANSLATION_LANG_AMHARIC,
+                    TranslateCharSet.PPTRANSLATION_LANG_ARMENIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_AZERBAIJANI,
+                    TranslateCharSet.PPTRANSLATION_LANG_BENGALI,
+                    TranslateCharSet.PPTRANSLATION_LANG_BOSNIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_GEORGIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_GUJARATI,
+                    TranslateCharSet.PPTRANSLATION_LANG_HAITIANCREOLE,
+                    TranslateCharSet.PPTRANSLATION_LANG_KANNADA,
+                    TranslateCharSet.PPTRANSLATION_LANG_KAZAKH,
+                    TranslateCharSet.PPTRANSLATION_LANG_KHMER,
+                    TranslateCharSet.PPTRANSLATION_LANG_LAO,
+                    TranslateCharSet.PPTRANSLATION_LANG_MALAYALAM,
+                    TranslateCharSet.PPTRANSLATION_LANG_MARATHI,
+                    TranslateCharSet.PPTRANSLATION_LANG_MONGOLIAN,
+                    TranslateCharSet.PPTRANSLATION_LANG_NEPALI,
+                    TranslateCharSet.PPTRANSLATION_LANG_PUNJABI,
+                    TranslateCharSet.PPTRANSLATION_LANG_TAMIL,
+                    TranslateCharSet.PPTRANSLATION_LANG_TELUGU,
+                    TranslateCharSet.PPTRANSLATION_LANG_URDU
                 };
 
             GoogleCharSet oOneItem = null;
@@ -203,7 +203,7 @@ namespace WSAUtilityUI
                 if (oTempEditCard.Name != null && oTempEditCard.Name.Count > 0)
                 {
                     bFlag = true; //未支援時 欄位要顯示
-                    String sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_NAME) + ": ";
+                    String sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Name) + ": ";
 
                     for (i = 0; i < oTempEditCard.Name.Count;++i )
                     {
@@ -223,7 +223,7 @@ namespace WSAUtilityUI
                 if (oTempEditCard.Organization != null && oTempEditCard.Organization.Count > 0)
                 {
                     bFlag = true;
-                    String sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_ORG) + ": ";
+                    String sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Company) + ": ";
                     for (i = 0; i < oTempEditCard.Organization.Count;i++ )
                     {
                         if (oTempEditCard.Organization[i].Company.Length > 0)
@@ -240,7 +240,7 @@ namespace WSAUtilityUI
 
                     //添加Dep.
                     bFlag = true;
-                    sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_DEPARTMENT) + ": ";
+                    sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Department) + ": ";
                     for (i = 0; i < oTempEditCard.Organization.Count; ++i)
                     {
                         if (oTempEditCard.Organization[i].Department.Length > 0)
@@ -257,7 +257,7 @@ namespace WSAUtilityUI
 
                     //添加Title
                     bFlag = true;
-                    sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_TITLE) + ": ";
+                    sUTF16Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Position) + ": ";
                     for (i = 0; i < oTempEditCard.Organization.Count; ++i)
                     {
                         if (oTempEditCard.Organization[i].Position.Length > 0)
@@ -276,22 +276,22 @@ namespace WSAUtilityUI
                 bFlag = true;
                 if (oTempEditCard.Address != null && oTempEditCard.Address.Count > 0)
                 {
-                    String sUTF16Text_Work = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_WORK) + ": ";
-                    String sUTF16Text_Home = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_HOME) + ": ";
-                    String sUTF16Text_Mailing = GetSystem().GetDisplayCard().CateName(WCFieldCateID.EN_MAILING) + ": ";
+                    String sUTF16Text_Work = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Office_Address) + ": ";
+                    String sUTF16Text_Home = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Home_Address) + ": ";
+                    String sUTF16Text_Mailing = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Other_Address) + ": ";
 
                     String sCurrAdr = "";
                     for (i = 0; i < oTempEditCard.Address.Count;++i )
                     {
                         switch (oTempEditCard.Address[i].CateID)
                         {
-                            case WCFieldCateID.EN_WORK:
+                            case WCFieldCateID.Office_Address:
                                 sCurrAdr = sUTF16Text_Work;
                                 break;
-                            case WCFieldCateID.EN_HOME:
+                            case WCFieldCateID.Home_Address:
                                 sCurrAdr = sUTF16Text_Home;
                                 break;
-                            case WCFieldCateID.EN_MAILING:
+                            case WCFieldCateID.Other_Address:
                                 sCurrAdr = sUTF16Text_Mailing;
                                 break;
                         }
@@ -362,7 +362,7 @@ namespace WSAUtilityUI
                 if (SrcLangList.SelectedItem is WSCharSet)
                 {
                     WSCharSet oCurrCharSet = (WSCharSet)SrcLangList.SelectedItem;
-                    if (oCurrCharSet.uID == WRECOG_CharSet.AR_SA)
+                    if (oCurrCharSet.uID == WRECOG_CharSet.PP_CHARSET_ARABIC)
                     {
                         SrcContentBox.FlowDirection = FlowDirection.RightToLeft;
                     }
@@ -394,7 +394,7 @@ namespace WSAUtilityUI
                             if (TranLangList.Items[i] is GoogleCharSet)
                             {
                                 GoogleCharSet oCurrCharSet = (GoogleCharSet)SrcLangList.Items[i];
-                                if (oCurrCharSet.ID == TranslateCharSet.EN)
+                                if (oCurrCharSet.ID == TranslateCharSet.PPTRANSLATION_LANG_ENGLISH)
                                 {
                                     TranLangList.SelectedIndex = i;
                                     break;
@@ -402,14 +402,14 @@ namespace WSAUtilityUI
                             }
                         }
 
-                        mTranslateLang = (int)TranslateCharSet.EN; 
+                        mTranslateLang = (int)TranslateCharSet.PPTRANSLATION_LANG_ENGLISH; 
                     }
                 }
 
                 if (TranLangList.SelectedItem is GoogleCharSet)
                 {
                     GoogleCharSet oCurrCharSet = (GoogleCharSet)TranLangList.SelectedItem;
-                    if (oCurrCharSet.ID == TranslateCharSet.AR)
+                    if (oCurrCharSet.ID == TranslateCharSet.PPTRANSLATION_LANG_ARABIC)
                     {
                         TraContentBox.FlowDirection = FlowDirection.RightToLeft;
                     }
@@ -511,7 +511,7 @@ namespace WSAUtilityUI
             }
 
 
-            if (mTranslateLang == (int)TranslateCharSet.AR ||mTranslateLang == (int)TranslateCharSet.HE)
+            if (mTranslateLang == (int)TranslateCharSet.PPTRANSLATION_LANG_ARABIC ||mTranslateLang == (int)TranslateCharSet.PPTRANSLATION_LANG_HEBREW)
                 TraContentBox.FlowDirection = FlowDirection.RightToLeft;
             else
                 TraContentBox.FlowDirection = FlowDirection.LeftToRight;
@@ -568,57 +568,57 @@ namespace WSAUtilityUI
         {
             switch (aCharSet)
             {
-                case WRECOG_CharSet.ZH_TW:
-                case WRECOG_CharSet.ZH_HK:
-                    return (int)WSBSystem.TranslateCharSet.ZH_TW;
-                case WRECOG_CharSet.ZH_CN:
-                    return (int)WSBSystem.TranslateCharSet.ZH_CN;
-                case WRECOG_CharSet.EN_US:
-                    return (int)WSBSystem.TranslateCharSet.EN;
-                case WRECOG_CharSet.JA_JP:
-                    return (int)WSBSystem.TranslateCharSet.JA;
-                case WRECOG_CharSet.KO_KR:
-                    return (int)WSBSystem.TranslateCharSet.KO;
-                case WRECOG_CharSet.FR_FR:
-                    return (int)WSBSystem.TranslateCharSet.FR;
-                case WRECOG_CharSet.DE_DE:
-                    return (int)WSBSystem.TranslateCharSet.DE;
-                case WRECOG_CharSet.IT_IT:
-                    return (int)WSBSystem.TranslateCharSet.IT;
-                case WRECOG_CharSet.ES_ES:
-                case WRECOG_CharSet.ES_LA:
-                    return (int)WSBSystem.TranslateCharSet.ES;
-                case WRECOG_CharSet.PT_PT:
-                case WRECOG_CharSet.PT_BR:
-                    return (int)WSBSystem.TranslateCharSet.PT;
-                case WRECOG_CharSet.NL_NL:
-                    return (int)WSBSystem.TranslateCharSet.NL;
-                case WRECOG_CharSet.DA_DK:
-                    return (int)WSBSystem.TranslateCharSet.DA;
-                case WRECOG_CharSet.NB_NO:
-                    return (int)WSBSystem.TranslateCharSet.NO;
-                case WRECOG_CharSet.SV_SE:
-                    return (int)WSBSystem.TranslateCharSet.SV;
-                case WRECOG_CharSet.FI_FI:
-                    return (int)WSBSystem.TranslateCharSet.FI;
-                case WRECOG_CharSet.RU_RU:
-                    return (int)WSBSystem.TranslateCharSet.RU;
-                case WRECOG_CharSet.PL_PL:
-                    return (int)WSBSystem.TranslateCharSet.PL;
-                case WRECOG_CharSet.HU_HU:
-                    return (int)WSBSystem.TranslateCharSet.HU;
-                case WRECOG_CharSet.TR_TR:
-                    return (int)WSBSystem.TranslateCharSet.TR;
-                case WRECOG_CharSet.EL_GR:
-                    return (int)WSBSystem.TranslateCharSet.EL;
-                case WRECOG_CharSet.CS_CZ:
-                    return (int)WSBSystem.TranslateCharSet.CS;
-                case WRECOG_CharSet.SK_SK:
-                    return (int)WSBSystem.TranslateCharSet.SK;
-                case WRECOG_CharSet.AR_SA:
-                    return (int)WSBSystem.TranslateCharSet.AR;
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN:
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_HK:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_CHINESE_TRADITIONAL;
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_PRC:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_CHINESE_SIMPLIFIED;
+                case WRECOG_CharSet.PP_CHARSET_ENGLISH_USA:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ENGLISH;
+                case WRECOG_CharSet.PP_CHARSET_JAPANESE:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_JAPANESE;
+                case WRECOG_CharSet.PP_CHARSET_KOREAN:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_KOREAN;
+                case WRECOG_CharSet.PP_CHARSET_FRENCH_FRANCE:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_FRENCH;
+                case WRECOG_CharSet.PP_CHARSET_GERMAN_GERMANY:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_GERMAN;
+                case WRECOG_CharSet.PP_CHARSET_ITALIAN_ITALY:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ITALIAN;
+                case WRECOG_CharSet.PP_CHARSET_SPANISH_SPAIN:
+                case WRECOG_CharSet.PP_CHARSET_SPANISH_MEXICO:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_SPANISH;
+                case WRECOG_CharSet.PP_CHARSET_PORTUGUESE_PORTUGAL:
+                case WRECOG_CharSet.PP_CHARSET_PORTUGUESE_BRAZIL:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_PORTUGUESE;
+                case WRECOG_CharSet.PP_CHARSET_DUTCH_NETHERLAND:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_DUTCH;
+                case WRECOG_CharSet.PP_CHARSET_DANISH_DENMARK:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_DANISH;
+                case WRECOG_CharSet.PP_CHARSET_NORWEGIAN_NORWAY:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_NORWEGIAN;
+                case WRECOG_CharSet.PP_CHARSET_SWEDISH_SWEDEN:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_SWEDISH;
+                case WRECOG_CharSet.PP_CHARSET_FINNISH_FINLAND:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_FINNISH;
+                case WRECOG_CharSet.PP_CHARSET_RUSSIAN:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_RUSSIAN;
+                case WRECOG_CharSet.PP_CHARSET_POLISH_POLAND:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_POLISH;
+                case WRECOG_CharSet.PP_CHARSET_HUNGARIAN_HUNGARY:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_HUNGARIAN;
+                case WRECOG_CharSet.PP_CHARSET_TURKISH:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_TURKISH;
+                case WRECOG_CharSet.PP_CHARSET_GREEK:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_GREEK;
+                case WRECOG_CharSet.PP_CHARSET_CZECH:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_CZECH;
+                case WRECOG_CharSet.PP_CHARSET_SLOVAK:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_SLOVAK;
+                case WRECOG_CharSet.PP_CHARSET_ARABIC:
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_ARABIC;
                 default:
-                    return (int)WSBSystem.TranslateCharSet.AF;
+                    return (int)WSBSystem.TranslateCharSet.PPTRANSLATION_LANG_AFRIKAANS;
             }
         }
 
@@ -626,13 +626,13 @@ namespace WSAUtilityUI
         {
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case WCUI_CharSet.ZH_TW:
+                case WCUI_CharSet.CHINESE_TC:
                     return 3;
-                case WCUI_CharSet.ZH_CN:
+                case WCUI_CharSet.CHINESE_SC:
                     return 2;
-                case WCUI_CharSet.JA_JP:
+                case WCUI_CharSet.JAPANESE:
                     return 4;
-                case WCUI_CharSet.KO_KR:
+                case WCUI_CharSet.KOREAN:
                     return 5;
                 default:
                     return 1;
@@ -644,55 +644,55 @@ namespace WSAUtilityUI
 
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case WCUI_CharSet.ZH_TW:
-                    return (int)TranslateCharSet.ZH_TW;
-                case WCUI_CharSet.ZH_CN:
-                    return (int)TranslateCharSet.ZH_CN;
-                case WCUI_CharSet.EN_US:
-                    return (int)TranslateCharSet.EN;
-                case WCUI_CharSet.JA_JP:
-                    return (int)TranslateCharSet.JA;
-                case WCUI_CharSet.KO_KR:
-                    return (int)TranslateCharSet.KO;
-                case WCUI_CharSet.FR_FR:
-                    return (int)TranslateCharSet.FR;
-                case WCUI_CharSet.DE_DE:
-                    return (int)TranslateCharSet.DE;
-                case WCUI_CharSet.IT_IT:
-                    return (int)TranslateCharSet.IT;
-                case WCUI_CharSet.ES_ES:
-                    return (int)TranslateCharSet.ES;
-                case WCUI_CharSet.PT_BR:
-                case WCUI_CharSet.PT_PT:
-                    return (int)TranslateCharSet.PT;
-                case WCUI_CharSet.NL_NL:
-                    return (int)TranslateCharSet.NL;
-                case WCUI_CharSet.DA_DK:
-                    return (int)TranslateCharSet.DA;
-                case WCUI_CharSet.NB_NO:
-                    return (int)TranslateCharSet.NO;
-                case WCUI_CharSet.SV_SE:
-                    return (int)TranslateCharSet.SV;
-                case WCUI_CharSet.FI_FI:
-                    return (int)TranslateCharSet.FI;
-                case WCUI_CharSet.RU_RU:
-                    return (int)TranslateCharSet.RU;
-                case WCUI_CharSet.PL_PL:
-                    return (int)TranslateCharSet.PL;
-                case WCUI_CharSet.HU_HU:
-                    return (int)TranslateCharSet.HU;
-                case WCUI_CharSet.TR_TR:
-                    return (int)TranslateCharSet.TR;
-                case WCUI_CharSet.EL_GR:
-                    return (int)TranslateCharSet.EL;
-                case WCUI_CharSet.CS_CZ:
-                    return (int)TranslateCharSet.CS;
-                case WCUI_CharSet.SK_SK:
-                    return (int)TranslateCharSet.SK;
-                case WCUI_CharSet.AR_SA:
-                    return (int)TranslateCharSet.AR;
+                case WCUI_CharSet.CHINESE_TC:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_CHINESE_TRADITIONAL;
+                case WCUI_CharSet.CHINESE_SC:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_CHINESE_SIMPLIFIED;
+                case WCUI_CharSet.ENGLISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_ENGLISH;
+                case WCUI_CharSet.JAPANESE:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_JAPANESE;
+                case WCUI_CharSet.KOREAN:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_KOREAN;
+                case WCUI_CharSet.FRENCH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_FRENCH;
+                case WCUI_CharSet.GERMAN:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_GERMAN;
+                case WCUI_CharSet.ITALIAN:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_ITALIAN;
+                case WCUI_CharSet.SPANISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_SPANISH;
+                case WCUI_CharSet.PORTUGUESE_BZ:
+                case WCUI_CharSet.PORTUGUESE:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_PORTUGUESE;
+                case WCUI_CharSet.DUTCH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_DUTCH;
+                case WCUI_CharSet.DANISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_DANISH;
+                case WCUI_CharSet.NORWEGIAN:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_NORWEGIAN;
+                case WCUI_CharSet.SWEDISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_SWEDISH;
+                case WCUI_CharSet.FINNISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_FINNISH;
+                case WCUI_CharSet.RUSSIAN:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_RUSSIAN;
+                case WCUI_CharSet.POLISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_POLISH;
+                case WCUI_CharSet.HUNGARIAN:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_HUNGARIAN;
+                case WCUI_CharSet.TURKISH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_TURKISH;
+                case WCUI_CharSet.GREECE:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_GREEK;
+                case WCUI_CharSet.CZECH:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_CZECH;
+                case WCUI_CharSet.SLOVAK:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_SLOVAK;
+                case WCUI_CharSet.ARABIC:
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_ARABIC;
                 default:
-                    return (int)TranslateCharSet.EN;
+                    return (int)TranslateCharSet.PPTRANSLATION_LANG_ENGLISH;
             }
         }
 
@@ -700,54 +700,54 @@ namespace WSAUtilityUI
         {
             switch (aCharSet.uID)
             {
-                case WRECOG_CharSet.ZH_TW:
-                case WRECOG_CharSet.ZH_HK:
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN:
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_HK:
                     return 6;
-                case WRECOG_CharSet.ZH_CN:
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_PRC:
                     return 5;
-                case WRECOG_CharSet.EN_US:
+                case WRECOG_CharSet.PP_CHARSET_ENGLISH_USA:
                     return 11;
-                case WRECOG_CharSet.JA_JP:
+                case WRECOG_CharSet.PP_CHARSET_JAPANESE:
                     return 21;
-                case WRECOG_CharSet.KO_KR:
+                case WRECOG_CharSet.PP_CHARSET_KOREAN:
                     return 22;
-                case WRECOG_CharSet.FR_FR:
+                case WRECOG_CharSet.PP_CHARSET_FRENCH_FRANCE:
                     return 13;
-                case WRECOG_CharSet.DE_DE:
+                case WRECOG_CharSet.PP_CHARSET_GERMAN_GERMANY:
                     return 14;
-                case WRECOG_CharSet.IT_IT:
+                case WRECOG_CharSet.PP_CHARSET_ITALIAN_ITALY:
                     return 20;
-                case WRECOG_CharSet.ES_ES:
-                case WRECOG_CharSet.ES_LA:
+                case WRECOG_CharSet.PP_CHARSET_SPANISH_SPAIN:
+                case WRECOG_CharSet.PP_CHARSET_SPANISH_MEXICO:
                     return 33;
-                case WRECOG_CharSet.PT_PT:
-                case WRECOG_CharSet.PT_BR:
+                case WRECOG_CharSet.PP_CHARSET_PORTUGUESE_PORTUGAL:
+                case WRECOG_CharSet.PP_CHARSET_PORTUGUESE_BRAZIL:
                     return 28;
-                case WRECOG_CharSet.NL_NL:
+                case WRECOG_CharSet.PP_CHARSET_DUTCH_NETHERLAND:
                     return 10;
-                case WRECOG_CharSet.DA_DK:
+                case WRECOG_CharSet.PP_CHARSET_DANISH_DENMARK:
                     return 9;
-                case WRECOG_CharSet.NB_NO:
+                case WRECOG_CharSet.PP_CHARSET_NORWEGIAN_NORWAY:
                     return 26;
-                case WRECOG_CharSet.SV_SE:
+                case WRECOG_CharSet.PP_CHARSET_SWEDISH_SWEDEN:
                     return 35;
-                case WRECOG_CharSet.FI_FI:
+                case WRECOG_CharSet.PP_CHARSET_FINNISH_FINLAND:
                     return 12;
-                case WRECOG_CharSet.RU_RU:
+                case WRECOG_CharSet.PP_CHARSET_RUSSIAN:
                     return 30;
-                case WRECOG_CharSet.PL_PL:
+                case WRECOG_CharSet.PP_CHARSET_POLISH_POLAND:
                     return 27;
-                case WRECOG_CharSet.HU_HU:
+                case WRECOG_CharSet.PP_CHARSET_HUNGARIAN_HUNGARY:
                     return 17;
-                case WRECOG_CharSet.TR_TR:
+                case WRECOG_CharSet.PP_CHARSET_TURKISH:
                     return 36;
-                case WRECOG_CharSet.EL_GR:
+                case WRECOG_CharSet.PP_CHARSET_GREEK:
                     return 15;
-                case WRECOG_CharSet.CS_CZ:
+                case WRECOG_CharSet.PP_CHARSET_CZECH:
                     return 8;
-                case WRECOG_CharSet.SK_SK:
+                case WRECOG_CharSet.PP_CHARSET_SLOVAK:
                     return 32;
-                case WRECOG_CharSet.AR_SA:
+                case WRECOG_CharSet.PP_CHARSET_ARABIC:
                     return 3;
                 default:
                     return 1;
@@ -759,81 +759,81 @@ namespace WSAUtilityUI
         {
             switch (aCharSet.ID)
             {
-                case TranslateCharSet.AF:
+                case TranslateCharSet.PPTRANSLATION_LANG_AFRIKAANS:
                     return 1;
-                case TranslateCharSet.SQ:
+                case TranslateCharSet.PPTRANSLATION_LANG_ALBANIAN:
                     return 2;
-                case TranslateCharSet.AR:
+                case TranslateCharSet.PPTRANSLATION_LANG_ARABIC:
                     return 3;
-                case TranslateCharSet.CA:
+                case TranslateCharSet.PPTRANSLATION_LANG_CATALAN:
                     return 4;
-                case TranslateCharSet.ZH_CN:
+                case TranslateCharSet.PPTRANSLATION_LANG_CHINESE_SIMPLIFIED:
                     return 5;
-                case TranslateCharSet.ZH_TW:
+                case TranslateCharSet.PPTRANSLATION_LANG_CHINESE_TRADITIONAL:
                     return 6;
-                case TranslateCharSet.HR:
+                case TranslateCharSet.PPTRANSLATION_LANG_CROATIAN:
                     return 7;
-                case TranslateCharSet.CS:
+                case TranslateCharSet.PPTRANSLATION_LANG_CZECH:
                     return 8;
-                case TranslateCharSet.DA:
+                case TranslateCharSet.PPTRANSLATION_LANG_DANISH:
                     return 9;
-                case TranslateCharSet.NL:
+                case TranslateCharSet.PPTRANSLATION_LANG_DUTCH:
                     return 10;
-                case TranslateCharSet.EN:
+                case TranslateCharSet.PPTRANSLATION_LANG_ENGLISH:
                     return 11;
-                case TranslateCharSet.FI:
+                case TranslateCharSet.PPTRANSLATION_LANG_FINNISH:
                     return 12;
-                case TranslateCharSet.FR:
+                case TranslateCharSet.PPTRANSLATION_LANG_FRENCH:
                     return 13;
-                case TranslateCharSet.DE:
+                case TranslateCharSet.PPTRANSLATION_LANG_GERMAN:
                     return 14;
-                case TranslateCharSet.EL:
+                case TranslateCharSet.PPTRANSLATION_LANG_GREEK:
                     return 15;
-                case TranslateCharSet.HI:
+                case TranslateCharSet.PPTRANSLATION_LANG_HINDI:
                     return 16;
-                case TranslateCharSet.HU:
+                case TranslateCharSet.PPTRANSLATION_LANG_HUNGARIAN:
                     return 17;
-                case TranslateCharSet.IS:
+                case TranslateCharSet.PPTRANSLATION_LANG_ICELANDIC:
                     return 18;
-                case TranslateCharSet.ID:
+                case TranslateCharSet.PPTRANSLATION_LANG_INDONESIAN:
                     return 19;
-                case TranslateCharSet.IT:
+                case TranslateCharSet.PPTRANSLATION_LANG_ITALIAN:
                     return 20;
-                case TranslateCharSet.JA:
+                case TranslateCharSet.PPTRANSLATION_LANG_JAPANESE:
                     return 21;
-                case TranslateCharSet.KO:
+                case TranslateCharSet.PPTRANSLATION_LANG_KOREAN:
                     return 22;
-                case TranslateCharSet.LV:
+                case TranslateCharSet.PPTRANSLATION_LANG_LATVIAN:
                     return 23;
-                case TranslateCharSet.MK:
+                case TranslateCharSet.PPTRANSLATION_LANG_MACEDONIAN:
                     return 24;
-                case TranslateCharSet.MS:
+                case TranslateCharSet.PPTRANSLATION_LANG_MALAY:
                     return 25;
-                case TranslateCharSet.NO:
+                case TranslateCharSet.PPTRANSLATION_LANG_NORWEGIAN:
                     return 26;
-                case TranslateCharSet.PL:
+                case TranslateCharSet.PPTRANSLATION_LANG_POLISH:
                     return 27;
-                case TranslateCharSet.PT:
+                case TranslateCharSet.PPTRANSLATION_LANG_PORTUGUESE:
                     return 28;
-                case TranslateCharSet.RO:
+                case TranslateCharSet.PPTRANSLATION_LANG_ROMANIAN:
                     return 29;
-                case TranslateCharSet.RU:
+                case TranslateCharSet.PPTRANSLATION_LANG_RUSSIAN:
                     return 30;
-                case TranslateCharSet.SR:
+                case TranslateCharSet.PPTRANSLATION_LANG_SERBIAN:
                     return 31;
-                case TranslateCharSet.SK:
+                case TranslateCharSet.PPTRANSLATION_LANG_SLOVAK:
                     return 32;
-                case TranslateCharSet.ES:
+                case TranslateCharSet.PPTRANSLATION_LANG_SPANISH:
                     return 33;
-                case TranslateCharSet.SW:
+                case TranslateCharSet.PPTRANSLATION_LANG_SWAHILI:
                     return 34;
-                case TranslateCharSet.SV:
+                case TranslateCharSet.PPTRANSLATION_LANG_SWEDISH:
                     return 35;
-                case TranslateCharSet.TR:
+                case TranslateCharSet.PPTRANSLATION_LANG_TURKISH:
                     return 36;
-                case TranslateCharSet.VI:
+                case TranslateCharSet.PPTRANSLATION_LANG_VIETNAMESE:
                     return 37;
-                case TranslateCharSet.CY:
+                case TranslateCharSet.PPTRANSLATION_LANG_WELSH:
                     return 38;
                 default:
                     return -1;
@@ -950,7 +950,7 @@ namespace WSAUtilityUI
                 if (SrcLangList.SelectedItem is WSCharSet)
                 {
                     WSCharSet oCharSet = (WSCharSet)SrcLangList.SelectedItem;
-                    if (oCharSet.uID == WRECOG_CharSet.AR_SA)
+                    if (oCharSet.uID == WRECOG_CharSet.PP_CHARSET_ARABIC)
                         SrcContentBox.FlowDirection = FlowDirection.RightToLeft;
                     else
                         SrcContentBox.FlowDirection = FlowDirection.LeftToRight;

@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.WindowsAPICodePack.Shell;
 using WSBSystem;
 
 namespace WSAUtilityUI

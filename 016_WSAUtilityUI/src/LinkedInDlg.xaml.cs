@@ -112,7 +112,7 @@ namespace WSAUtilityUI
             // and the directory opens without a search.
             strUrl = string.Format(m_sLinkedinUrl, sArgument);
             GetSystem().GoURL(strUrl);
-            GetSystem().GetMatomoAnalytics().TrackOP(WSBSystem.MatomoAnalytics.PWCR_OP.OP_21);
+            GetSystem().GetMatomoAnalytics().TrackOP(WSBSystem.MatomoAnalytics.PWCR_OP.LinkedIn);
         }
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -179,7 +179,7 @@ namespace WSAUtilityUI
             // Hands the URL to the shell, which opens it in the default handler, usually the
             // browser.
             Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
-            GetSystem().GetMatomoAnalytics().TrackOP(WSBSystem.MatomoAnalytics.PWCR_OP.OP_21);
+            GetSystem().GetMatomoAnalytics().TrackOP(WSBSystem.MatomoAnalytics.PWCR_OP.LinkedIn);
             // Marks the click as handled so no further processing follows the external open.
             e.Handled = true;
         }

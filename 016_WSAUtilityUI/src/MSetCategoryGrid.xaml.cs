@@ -155,7 +155,7 @@ namespace WSAUtilityUI
             TreeView treeView = new TreeView();
             List<WCCheckNode> lstNodes = new List<WCCheckNode>();
             Dictionary<WCCheckNode, System.Windows.Forms.TreeNode> dicNodes = new Dictionary<WCCheckNode, System.Windows.Forms.TreeNode>();
-            foreach (var item in ((System.Windows.Forms.TreeView)categoryTree).Nodes)
+            foreach (var item in categoryTree.Nodes)
             {
                 if (item is System.Windows.Forms.TreeNode)
                 {

@@ -8,12 +8,8 @@ using System.Windows.Input;
 using MiriVio;
 using WSBUtility;
 using WSBSystem;
-using Gat.Controls;
 using WSBGlobal;
-using WCSBControls;
-using DialogHelper;
 using WCSQLDB;
-using WSASource;
 using WSAUtilityUI;
 
 namespace WSAUtilityUI
@@ -141,10 +137,10 @@ namespace WSAUtilityUI
         }
         private WSCard NewStringCard(string strData)
         {//  원래 카드형태가 아니었던 이메일의 경우 카드를 만들어 넣어줘야한다.
-            WSCard card = new WSCard(CARD_USE_FOR.E_USE_EMAIL);
-            card.SetFieldString(WCFieldID.WF_NAME_NAME, "");//name
-            card.SetFieldString(WCFieldID.WF_EMAIL_EMAIL, strData);//email
-            card.SetFieldString(WCFieldID.WF_ORGANIZATION_COMPANY, "");//company
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_MAIL_SELECT);
+            card.SetFieldString(WCFieldID.Name1, "");//name
+            card.SetFieldString(WCFieldID.Office_Email1, strData);//email
+            card.SetFieldString(WCFieldID.Company1, "");//company
             return card;
         }
 

@@ -138,11 +138,11 @@ namespace WSAUtilityUI
                         mailContent.bEdit = true;
                         mailContent.strShowUI = this.actbox.MailBox.Text;
                         mailContent.theCard = mailContent.theCard.Clone(false);
-                        mailContent.theCard.SetFieldString(WCFieldID.PrimaryEmailPtr, "");
-                        mailContent.theCard.SetFieldString(WCFieldID.EmailBox, actbox.MailBox.Text);
+                        mailContent.theCard.SetFieldString(WCFieldID.Home_Email1, "");
+                        mailContent.theCard.SetFieldString(WCFieldID.Office_Email1, actbox.MailBox.Text);
                         mailContent.theCard.Name.Clear();
                         mailContent.theCard.Organization.Clear();
-                        mailContent.theCard.SetFieldString(WCFieldID.SetAsPrimary, "");
+                        mailContent.theCard.SetFieldString(WCFieldID.Other_Email1, "");
                     }
                     else
                     {
@@ -152,10 +152,10 @@ namespace WSAUtilityUI
                             return;
                         }
                         System.Windows.Documents.Run newRun = new System.Windows.Documents.Run(this.actbox.MailBox.Text);
-                        WSCard card = new WSCard(CARD_USE_FOR.EC_CARD_USE_FOR_EMAIL);
-                        card.SetFieldString(WCFieldID.PrimaryEmailPtr, "");
-                        card.SetFieldString(WCFieldID.EmailBox, actbox.MailBox.Text);
-                        card.SetFieldString(WCFieldID.SetAsPrimary, "");
+                        WSCard card = new WSCard(CARD_USE_FOR.CUF_MAIL_SELECT);
+                        card.SetFieldString(WCFieldID.Home_Email1, "");
+                        card.SetFieldString(WCFieldID.Office_Email1, actbox.MailBox.Text);
+                        card.SetFieldString(WCFieldID.Other_Email1, "");
                         MailContent controlMemebr = new MailContent();
                         controlMemebr.theCard = card;
                         controlMemebr.strShowUI = this.actbox.MailBox.Text;
@@ -163,7 +163,7 @@ namespace WSAUtilityUI
                         newRun.Tag = controlMemebr;
                         if (AddMail != null) AddMail(newRun);
                     }
-                    m_EditRun.Style = (Style)this.FindResource("NormalDecorations");
+                    m_EditRun.Style = (Style)m_EditRun.FindResource("NormalDecorations");
                 }
             }
             else
@@ -174,10 +174,10 @@ namespace WSAUtilityUI
                     return;
                 }
                 System.Windows.Documents.Run newRun = new System.Windows.Documents.Run(this.actbox.MailBox.Text);
-                WSCard card = new WSCard(CARD_USE_FOR.EC_CARD_USE_FOR_EMAIL);
-                card.SetFieldString(WCFieldID.PrimaryEmailPtr, "");
-                card.SetFieldString(WCFieldID.EmailBox, actbox.MailBox.Text);
-                card.SetFieldString(WCFieldID.SetAsPrimary, "");
+                WSCard card = new WSCard(CARD_USE_FOR.CUF_MAIL_SELECT);
+                card.SetFieldString(WCFieldID.Home_Email1, "");
+                card.SetFieldString(WCFieldID.Office_Email1, actbox.MailBox.Text);
+                card.SetFieldString(WCFieldID.Other_Email1, "");
                 MailContent controlMemebr = new MailContent();
                 controlMemebr.theCard = card;
                 controlMemebr.strShowUI = this.actbox.MailBox.Text;

@@ -584,7 +584,7 @@ namespace WSAUtilityUI
                 // On .NET Framework Process.Start with a URL goes through the shell, so it opens
                 // the default browser; the analytics call and SetMap run only if it did not throw.
                 Process.Start(strUrl);
-                WSSystem.GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OP_MAP);
+                WSSystem.GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.RoutePlan);
                 m_AddrListGrid.SetMap(m_AddrListGrid.Map);
             }
             catch

@@ -65,12 +65,12 @@ namespace WSAUtilityUI
 
                             System.Windows.Controls.StackPanel fieldPanel = new StackPanel();
 
-                            if (groupIndex == (int)MiriVio.SHARE_GROUP.SHARE_USERDEF || groupIndex == 14)
+                            if (groupIndex == (int)MiriVio.SHARE_GROUP.SG_USERDEFINE || groupIndex == 14)
                             {
                                 continue;
                             }
 
-                            if (cateIDList.Count > 0 && cateIDList[0] == WCFieldCateID.USER_DEFINE_INFO)
+                            if (cateIDList.Count > 0 && cateIDList[0] == WCFieldCateID.User_Define)
                             {
                                 int nMaxCount = MiriVio.WSCard.GetFieldCateMaxCount(cateIDList[0]);
 
@@ -243,7 +243,7 @@ namespace WSAUtilityUI
                         {
                             WSListOptionItem pItem = CurrentFieldsList.Items[i] as WSListOptionItem;
 
-                            if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField)) == MiriVio.SHARE_GROUP.SHARE_USERDEF)
+                            if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField)) == MiriVio.SHARE_GROUP.SG_USERDEFINE)
                             {
                                 bool isHave = false;
                                 foreach (WCUserDefine data2 in userDefineList)
@@ -273,7 +273,7 @@ namespace WSAUtilityUI
                             {
                                 WSListOptionItem pItem = CurrentFieldsList.Items[i] as WSListOptionItem;
 
-                                if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField)) == MiriVio.SHARE_GROUP.SHARE_USERDEF)
+                                if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField)) == MiriVio.SHARE_GROUP.SG_USERDEFINE)
                                 {
                                     bool isHave = false;
                                     foreach (WCUserDefine data2 in userDefineList)
@@ -299,7 +299,7 @@ namespace WSAUtilityUI
                     int ii = 0;
                     foreach (WSBSystem.ColumnDefine data in m_ColumnDefList)
                     {
-                        if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(data.wcField)) == MiriVio.SHARE_GROUP.SHARE_USERDEF)
+                        if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(data.wcField)) == MiriVio.SHARE_GROUP.SG_USERDEFINE)
                         {
                             bool isHave = false;
                             foreach (WCUserDefine data2 in userDefineList)
@@ -324,7 +324,7 @@ namespace WSAUtilityUI
                         int j=0;
                         foreach (WSBSystem.ColumnDefine data in m_ColumnDefList)
                         {
-                            if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(data.wcField)) == MiriVio.SHARE_GROUP.SHARE_USERDEF)
+                            if (MiriVio.WSCard.GetShareGroupByCateID(MiriVio.WSField.GetCateID(data.wcField)) == MiriVio.SHARE_GROUP.SG_USERDEFINE)
                             {
                                 bool isHave = false;
                                 foreach (WCUserDefine data2 in userDefineList)
@@ -414,7 +414,7 @@ namespace WSAUtilityUI
                             CurrentFieldsList.SelectedIndex = CurrentFieldsList.Items.Count - 1;
                         }
 
-                        if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                        if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.User_Define)
                         {
                             MiriVio.WDisplayCard card = WSBSystem.WSSystem.GetSystem().GetDisplayCard();
                             foreach (UIElement element in this.AllFieldsList.Children)
@@ -422,7 +422,7 @@ namespace WSAUtilityUI
                                 if (element is System.Windows.Controls.Expander)
                                 {
                                     Expander hExpander = element as Expander;
-                                    if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SHARE_USERDEF_MAIL))
+                                    if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SG_USERCUSTOM))
                                     {
                                         if (hExpander.Content is Panel)
                                         {
@@ -434,7 +434,7 @@ namespace WSAUtilityUI
                                                 {
                                                     WSCheckField checkBox = element2 as WSCheckField;
 
-                                                    if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                                                    if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.Office_Email)
                                                     {
                                                         if (MiriVio.WSField.GetFieldSeq(checkBox.FieldID) == MiriVio.WSField.GetFieldSeq(eFieldId))
                                                         {
@@ -453,7 +453,7 @@ namespace WSAUtilityUI
                                                 WSListOptionItem item = null;
                                                 foreach (WSListOptionItem item2 in CurrentFieldsList.Items)
                                                 {
-                                                    if (MiriVio.WSField.GetCateID(item2.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                                                    if (MiriVio.WSField.GetCateID(item2.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                                                     {
                                                         if (MiriVio.WSField.GetFieldSeq(item2.ColumnDef.wcField) == MiriVio.WSField.GetFieldSeq(eFieldId))
                                                         {
@@ -471,7 +471,7 @@ namespace WSAUtilityUI
                                 }
                             }
                         }
-                        else if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                        else if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.Office_Email)
                         {
                             MiriVio.WDisplayCard card = WSBSystem.WSSystem.GetSystem().GetDisplayCard();
                             foreach (UIElement element in this.AllFieldsList.Children)
@@ -479,7 +479,7 @@ namespace WSAUtilityUI
                                 if (element is System.Windows.Controls.Expander)
                                 {
                                     Expander hExpander = element as Expander;
-                                    if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SHARE_USERDEF_MAIL))
+                                    if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SG_USERCUSTOM))
                                     {
 
                                         if (hExpander.Content is Panel)
@@ -492,7 +492,7 @@ namespace WSAUtilityUI
                                                 {
                                                     WSCheckField checkBox = element2 as WSCheckField;
 
-                                                    if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                                                    if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.User_Define)
                                                     {
                                                         if (MiriVio.WSField.GetFieldSeq(checkBox.FieldID) == MiriVio.WSField.GetFieldSeq(eFieldId))
                                                         {
@@ -511,7 +511,7 @@ namespace WSAUtilityUI
                                                 WSListOptionItem item = null;
                                                 foreach (WSListOptionItem item2 in CurrentFieldsList.Items)
                                                 {
-                                                    if (MiriVio.WSField.GetCateID(item2.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                                                    if (MiriVio.WSField.GetCateID(item2.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                                                     {
                                                         if (MiriVio.WSField.GetFieldSeq(item2.ColumnDef.wcField) == MiriVio.WSField.GetFieldSeq(eFieldId))
                                                         {
@@ -555,7 +555,7 @@ namespace WSAUtilityUI
                                     break;
                                 }
                             }
-                            if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                            if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.User_Define)
                             {
                                 MiriVio.WDisplayCard card = WSBSystem.WSSystem.GetSystem().GetDisplayCard();
                                 foreach (UIElement element in this.AllFieldsList.Children)
@@ -563,7 +563,7 @@ namespace WSAUtilityUI
                                     if (element is System.Windows.Controls.Expander)
                                     {
                                         Expander hExpander = element as Expander;
-                                        if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SHARE_USERDEF_MAIL))
+                                        if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SG_USERCUSTOM))
                                         {
                                             if (hExpander.Content is Panel)
                                             {
@@ -574,7 +574,7 @@ namespace WSAUtilityUI
                                                     {
                                                         WSCheckField checkBox = element2 as WSCheckField;
 
-                                                        if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                                                        if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.Office_Email)
                                                         {
                                                             if (MiriVio.WSField.GetFieldSeq(checkBox.FieldID) == MiriVio.WSField.GetFieldSeq(eFieldId))
                                                             {
@@ -589,7 +589,7 @@ namespace WSAUtilityUI
                                     }
                                 }
                             }
-                            if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                            if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.Office_Email)
                             {
                                 MiriVio.WDisplayCard card = WSBSystem.WSSystem.GetSystem().GetDisplayCard();
                                 foreach (UIElement element in this.AllFieldsList.Children)
@@ -597,7 +597,7 @@ namespace WSAUtilityUI
                                     if (element is System.Windows.Controls.Expander)
                                     {
                                         Expander hExpander = element as Expander;
-                                        if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SHARE_USERDEF_MAIL))
+                                        if ((string)hExpander.Header == card.GroupName(MiriVio.SHARE_GROUP.SG_USERCUSTOM))
                                         {
                                             if (hExpander.Content is Panel)
                                             {
@@ -608,7 +608,7 @@ namespace WSAUtilityUI
                                                     {
                                                         WSCheckField checkBox = element2 as WSCheckField;
 
-                                                        if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                                                        if (MiriVio.WSField.GetCateID(checkBox.FieldID) == MiriVio.WCFieldCateID.User_Define)
                                                         {
                                                             if (MiriVio.WSField.GetFieldSeq(checkBox.FieldID) == MiriVio.WSField.GetFieldSeq(eFieldId))
                                                             {
@@ -626,7 +626,7 @@ namespace WSAUtilityUI
                         }
 
                     }
-                    WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+                    WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
                 }
             }
         }
@@ -645,7 +645,7 @@ namespace WSAUtilityUI
                 {
                     int nIndex = ((System.Windows.Controls.ListBox)sender).SelectedIndex;
 
-                    if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                    if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                     {
                         if (((System.Windows.Controls.ListBox)sender).Items.Count > 2)
                         {
@@ -671,7 +671,7 @@ namespace WSAUtilityUI
                             DownBtn.IsEnabled = false;
                         }
                     }
-                    else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                    else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                     {
                         if (((System.Windows.Controls.ListBox)sender).Items.Count > 2)
                         {
@@ -761,7 +761,7 @@ namespace WSAUtilityUI
                         if (int.TryParse(pEditBox.Text, out nWidth))
                         {
                             pItem.ColumnDef.uWidth = uint.Parse(pEditBox.Text);
-                            WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+                            WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
                         }
                     }
                 }
@@ -917,11 +917,11 @@ namespace WSAUtilityUI
 
                     if (nIndex - 1 >= 0)
                     {
-                        if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                        if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                         {
                             WSListOptionItem pItem2 = (WSListOptionItem)CurrentFieldsList.Items.GetItemAt(nIndex - 2);
 
-                            if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                            if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                                 bFlag = true;
 
                             if (bFlag)
@@ -947,7 +947,7 @@ namespace WSAUtilityUI
                         {
                             WSListOptionItem pItem2 = (WSListOptionItem)CurrentFieldsList.Items.GetItemAt(nIndex - 1);
 
-                            if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                            if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                                 bFlag = true;
 
                             if (bFlag)
@@ -961,17 +961,17 @@ namespace WSAUtilityUI
                         }
                         // 메일 정보 필드인경우 User -> Mail
 
-                        WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+                        WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
                     }
 
-                    if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                    if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                     {
                         // User 정보인경우 매일 정보가 있는지 유무 검사
                         WSListOptionItem mailInfo = null;
                         int nFieldSeq = MiriVio.WSField.GetFieldSeq(pItem.ColumnDef.wcField);
                         foreach (WSListOptionItem item in CurrentFieldsList.Items)
                         {
-                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                             {
                                 if (MiriVio.WSField.GetFieldSeq(item.ColumnDef.wcField) == nFieldSeq)
                                 {
@@ -992,13 +992,13 @@ namespace WSAUtilityUI
                             CurrentFieldsList.Items.Insert(nIndex, mailInfo);
                         }
                     }
-                    else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                    else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                     {
                         WSListOptionItem userInfo = null;
                         int nFieldSeq = MiriVio.WSField.GetFieldSeq(pItem.ColumnDef.wcField);
                         foreach (WSListOptionItem item in CurrentFieldsList.Items)
                         {
-                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                             {
                                 if (MiriVio.WSField.GetFieldSeq(item.ColumnDef.wcField) == nFieldSeq)
                                 {
@@ -1042,14 +1042,14 @@ namespace WSAUtilityUI
 
                     if (nIndex + 1 <= CurrentFieldsList.Items.Count)
                     {
-                        if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                        if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                         {
                             if (nIndex + 2 <= CurrentFieldsList.Items.Count)
                             {
 
                                 WSListOptionItem pItem2 = (WSListOptionItem)CurrentFieldsList.Items.GetItemAt(nIndex + 1);
 
-                                if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                                if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                                 {
                                     CurrentFieldsList.Items.Insert(nIndex + 3, pItem);
                                     bFlag = true;
@@ -1064,7 +1064,7 @@ namespace WSAUtilityUI
                         {
                             WSListOptionItem pItem2 = (WSListOptionItem)CurrentFieldsList.Items.GetItemAt(nIndex);
 
-                            if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                            if (MiriVio.WSField.GetCateID(pItem2.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                             {
                                 CurrentFieldsList.Items.Insert(nIndex + 2, pItem);
                                 bFlag = true;
@@ -1073,17 +1073,17 @@ namespace WSAUtilityUI
                                 CurrentFieldsList.Items.Insert(nIndex + 1, pItem);
 
                         }
-                        WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+                        WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
                     }
 
-                    if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                    if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                     {
                         // User 정보인경우 매일 정보가 있는지 유무 검사
                         WSListOptionItem mailInfo = null;
                         int nFieldSeq = MiriVio.WSField.GetFieldSeq(pItem.ColumnDef.wcField);
                         foreach (WSListOptionItem item in CurrentFieldsList.Items)
                         {
-                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                             {
                                 if (MiriVio.WSField.GetFieldSeq(item.ColumnDef.wcField) == nFieldSeq)
                                 {
@@ -1100,13 +1100,13 @@ namespace WSAUtilityUI
                         else
                             CurrentFieldsList.Items.Insert(nIndex + 2, mailInfo);
                     }
-                    else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                    else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                     {
                         WSListOptionItem userInfo = null;
                         int nFieldSeq = MiriVio.WSField.GetFieldSeq(pItem.ColumnDef.wcField);
                         foreach (WSListOptionItem item in CurrentFieldsList.Items)
                         {
-                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                            if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                             {
                                 if (MiriVio.WSField.GetFieldSeq(item.ColumnDef.wcField) == nFieldSeq)
                                 {
@@ -1147,13 +1147,13 @@ namespace WSAUtilityUI
                 CurrentFieldsList.Items.Remove(pItem);
 
 
-                if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                 {
                     WSListOptionItem mailInfo = null;
                     int nFieldSeq = MiriVio.WSField.GetFieldSeq(pItem.ColumnDef.wcField);
                     foreach (WSListOptionItem item in CurrentFieldsList.Items)
                     {
-                        if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                        if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                         {
                             if (MiriVio.WSField.GetFieldSeq(item.ColumnDef.wcField) == nFieldSeq)
                             {
@@ -1165,13 +1165,13 @@ namespace WSAUtilityUI
 
                     CurrentFieldsList.Items.Remove(mailInfo);
                 }
-                else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.SHARE_MAIL_INFO)
+                else if (MiriVio.WSField.GetCateID(pItem.ColumnDef.wcField) == MiriVio.WCFieldCateID.Office_Email)
                 {
                     WSListOptionItem userInfo = null;
                     int nFieldSeq = MiriVio.WSField.GetFieldSeq(pItem.ColumnDef.wcField);
                     foreach (WSListOptionItem item in CurrentFieldsList.Items)
                     {
-                        if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.USER_DEFINE_INFO)
+                        if (MiriVio.WSField.GetCateID(item.ColumnDef.wcField) == MiriVio.WCFieldCateID.User_Define)
                         {
                             if (MiriVio.WSField.GetFieldSeq(item.ColumnDef.wcField) == nFieldSeq)
                             {
@@ -1208,7 +1208,7 @@ namespace WSAUtilityUI
                     }
                 }
 
-                WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+                WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
             }
         }
 
@@ -1248,7 +1248,7 @@ namespace WSAUtilityUI
 
             CurrentFieldsList.SelectedIndex = 0;
 
-            WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+            WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
         }
 
         private void Radio_Checked(object sender, RoutedEventArgs e)
@@ -1264,7 +1264,7 @@ namespace WSAUtilityUI
                 else
                     pItem.ColumnDef.colAlign = TextAlignment.Right;
 
-                WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.LISTCOLUMN_FIELD);
+                WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
             }
         }
     }

@@ -36,7 +36,7 @@ namespace WSAUtilityUI
 
 		BackgroundWorker backgroundWorker;
 
-		public ProgressDialog(List<WSCard> vCard, CateItem TargetCategory, WCLabelID aLabelID = WCLabelID.Lbl_none, bool bCopy = false)
+		public ProgressDialog(List<WSCard> vCard, CateItem TargetCategory, WCLabelID aLabelID = WCLabelID.LABEL_ZERO, bool bCopy = false)
 		{
 			InitializeComponent();
             m_Category = TargetCategory;
@@ -69,7 +69,7 @@ namespace WSAUtilityUI
 			backgroundWorker.ProgressChanged += new ProgressChangedEventHandler(backgroundWorker_ProgressChanged);
 			backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker_RunWorkerCompleted);
 
-			if (m_LabelID != WCLabelID.Lbl_none)
+			if (m_LabelID != WCLabelID.LABEL_ZERO)
 			{
 				if (m_bCopy)
 					theProgressControl.theAction.Text = strCopyToCategory;
@@ -134,7 +134,7 @@ namespace WSAUtilityUI
 
             WSSystem.GetSystem().GetGlobalObj().CardCollection.CardCollection.CommitEdit();
 
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.DUPLICATE)
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 WSSystem.GetSystem().GetEvent().NotifyUpdateAllCategoryNumber(sender, e);
             }
@@ -152,7 +152,7 @@ namespace WSAUtilityUI
             theProgressControl.theProgress.Value = 0;
 
 			IndexInfo indexInfo;
-            if (m_LabelID != WCLabelID.Lbl_none)
+            if (m_LabelID != WCLabelID.LABEL_ZERO)
             {
 				WSSystem.GetSystem().GetEvent().NotifySelectCards(m_vPasteCard);
 
@@ -162,7 +162,7 @@ namespace WSAUtilityUI
 					if (clipData is WSClipboardData)
 					{
 						WSClipboardData aClipData = clipData as WSClipboardData;
-						if (aClipData.status == WSCLIPDATA_STATUS.Cut)
+						if (aClipData.status == WSCLIPDATA_STATUS.CUT)
 							Clipboard.Clear();
 					}
 				}
@@ -228,7 +228,7 @@ namespace WSAUtilityUI
 					else
 					{
 						WSCard wcards = MergeTwoCards(dupCards[0], dupCards[j]);
-                        wcards.UserFor = CARD_USE_FOR.Update;
+                        wcards.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                         WSResult result = WSSystem.GetSystem().GetDB().SetCard(DB, wcards, false);
                         if (!result.Success)
                             WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, "DoWorkMergeDuplicate fail: " + result.RetCode.ToString());
@@ -378,7 +378,7 @@ namespace WSAUtilityUI
 				WSResult result;
 					int index = 0;
 					WSSystem.GetSystem().GetGlobalObj().CardCollection.GetMoveCard().Clear();
-					if (m_LabelID == WCLabelID.Lbl_none)
+					if (m_LabelID == WCLabelID.LABEL_ZERO)
 					{
 						// get the index of selected card
 						m_iSelect = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCardIndex();
@@ -421,7 +421,7 @@ namespace WSAUtilityUI
 						}
 						else if (m_Category.ID == "0")	// Restore
 						{
-                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Enter);
+                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
 							foreach (WSCard aCard in m_vCard)
 							{
@@ -457,14 +457,14 @@ namespace WSAUtilityUI
                                 }
 							}
 
-							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Exit);
+							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
 						}
 						else if(m_Category.ID == "1")	// Merge
 						{
 							List<WSCard> DuplicateCards = new List<WSCard>();
 							DuplicateCards = WSSystem.GetSystem().GetGlobalObj().CardCollection.CheckedCards;
 							m_Count = DuplicateCards.Count;
-							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Enter);
+							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 							foreach (WSCard item in m_vCard)
 							{
 								if (WSSystem.GetSystem().GetDB() != null)
@@ -478,12 +478,12 @@ namespace WSAUtilityUI
                                             bool bOnlyNameSimilar = false;
                                             switch (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray)
                                             {
-                                                case XGlobalStorage.NAME_ARRAY.LastMiddleFirst:     // asia list
+                                                case XGlobalStorage.NAME_ARRAY.NA_LF:     // asia list
                                                     {
                                                         bOnlyNameSimilar = false;
                                                         break;
                                                     }
-                                                case XGlobalStorage.NAME_ARRAY.FirstMiddleLast:     // other list
+                                                case XGlobalStorage.NAME_ARRAY.NA_FL:     // other list
                                                     {
                                                         bOnlyNameSimilar = true;
                                                         break;
@@ -501,7 +501,7 @@ namespace WSAUtilityUI
 												else
 												{
 													WSCard wcards = MergeCard(item, dupItem);
-													wcards.UserFor = CARD_USE_FOR.Restore;
+													wcards.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
 													result = WSSystem.GetSystem().GetDB().SetCard(DB, wcards, false);
 
 													double progress = (index * 100) / DuplicateCards.Count;
@@ -520,11 +520,11 @@ namespace WSAUtilityUI
 									WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
 								}
 							}
-							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Exit);
+							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
 						}
 						else if (WCSpecCategory.IsRecycle(m_Category.ID))	// Recycle bin
 						{
-							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Enter);
+							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
 							foreach (WSCard aCard in m_vCard)
 							{
@@ -558,11 +558,11 @@ namespace WSAUtilityUI
                                     }
                                 }
                             }
-                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Exit);
+                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                         }
                         else	// Move
                         {
-                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Enter);
+                            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
                             foreach (WSCard aCard in m_vCard)
                             {
@@ -611,10 +611,10 @@ namespace WSAUtilityUI
                                     WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.ERROR, "GetDB() null");
                                 }
                             }
-							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.Exit);
+							WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
 						}
 					}
-					else if (m_LabelID != WCLabelID.Lbl_none)
+					else if (m_LabelID != WCLabelID.LABEL_ZERO)
 					{
 						// Paste
                         WSCard aCard = null;
@@ -645,13 +645,13 @@ namespace WSAUtilityUI
                                 if (m_bCopy == true)
                                 {
                                      aCard = itor.Clone(true);
-                                     aCard.UserFor = CARD_USE_FOR.Add;
+                                     aCard.UserFor = CARD_USE_FOR.CUF_INSTER_TO_DB;
                                      result = WSSystem.GetSystem().GetDB().AddCard(DB, aCard, false);
                                 }
                                 else
                                 {
                                      aCard = itor;
-                                     aCard.UserFor = CARD_USE_FOR.Restore;
+                                     aCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                                      result = WSSystem.GetSystem().GetDB().SetCard(DB, aCard, false);
                                 }
                                 if (result.Success == false)

@@ -61,15 +61,15 @@ namespace WSAUtilityUI
 
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case WCUI_CharSet.UIC_TCT:
+                case WCUI_CharSet.CHINESE_TC:
                     m_strUrl = "http://mobile.vendor.example/cht/promo-ap/WCT/tw.asp";
                     break;
 
-                case WCUI_CharSet.UIC_SCT:
+                case WCUI_CharSet.CHINESE_SC:
                     m_strUrl = "http://mobile.vendor.example/chs/promo-ap/WCT/cn.asp";
                     break;
 
-                case WCUI_CharSet.UIC_JPT:
+                case WCUI_CharSet.JAPANESE:
                     m_strUrl = "http://mobile.vendor.example/jp/promo-ap/WCT/jp.asp";
                     break;
 
@@ -95,11 +95,11 @@ namespace WSAUtilityUI
                 webBrowser1.Source = new Uri(m_strUrl);
                 switch (GetSystem().GetProduct().UILanguage)
                 {
-                    case WCUI_CharSet.UIC_TCT:
+                    case WCUI_CharSet.CHINESE_TC:
                         strSite = "http://edm.vendor.example/edm/2014wce_tch/index.asp?IsEnabled=";
                         break;
 
-                    case WCUI_CharSet.UIC_SCT:
+                    case WCUI_CharSet.CHINESE_SC:
                         strSite = "http://edm.vendor.example/edm/2014wce_sch/index.asp?IsEnabled=";
                         break;
 
@@ -153,8 +153,8 @@ namespace WSAUtilityUI
                 {
                     // The card count is queried only for automatic runs; a user click leaves
                     // iTotalCount at 0 and relies on IsUseClick alone.
-                    string additionSpecSql = WCSpecCategory.ToSpecString(WCSpecCate.WSC_08);
-                    GetSystem().GetDB().GetCardNumber(GetSystem().GetCurrProject().DBID, (int)WPRJ_SEARCH_TYPE.WSR_ADVANSEARCH, additionSpecSql, ref iTotalCount);
+                    string additionSpecSql = WCSpecCategory.ToSpecString(WCSpecCate.SPCATE_LOCAL_ROOT);
+                    GetSystem().GetDB().GetCardNumber(GetSystem().GetCurrProject().DBID, (int)WCLabelID.LABEL_LOCAL, additionSpecSql, ref iTotalCount);
                 }
 
                 // Example: an automatic run with 49 matching cards leaves the window hidden, 50

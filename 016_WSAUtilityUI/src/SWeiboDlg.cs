@@ -116,7 +116,7 @@ namespace WSAUtilityUI
                 GetSystem().GoURL(sBuf );
 
 
-                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.PWCR_OP_WSWEIBO);
+                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.SinaWeibo);
             }
         }
 
@@ -136,7 +136,7 @@ namespace WSAUtilityUI
         {
 
             Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.PWCR_OP_WSWEIBO);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.SinaWeibo);
             // Marking the event handled keeps WPF from also trying to navigate the hyperlink
             // itself.
             e.Handled = true;

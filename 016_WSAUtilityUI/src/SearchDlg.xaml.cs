@@ -95,7 +95,7 @@ namespace WSAUtilityUI
                 {
                     WSBSystem.WCProject currProject = WSSystem.GetSystem().GetCurrProject();
                     bool bSuccess = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel_ForSearch(currProject.DBID,
-                                                   WCLabelID.eLabelIntroducedCard, out m_vWorldCardCategory);
+                                                   WCLabelID.LABEL_LOCAL, out m_vWorldCardCategory);
 
                     WDisplayCard DislplayCard = WSSystem.GetSystem().GetDisplayCard();
                     int iCnt = DislplayCard.GroupCount;
@@ -107,16 +107,15 @@ namespace WSAUtilityUI
                     {
                         switch (i)
                         {
-                            case (int)SHARE_GROUP.SG_SNS:
-                            case (int)SHARE_GROUP.SG_MEMO:
-                            case (int)SHARE_GROUP.SG_CATEGORY_NUMBER:
-                            case (int)SHARE_GROUP.SG_Corporate_Number:
-                            case (int)SHARE_GROUP.SG_Email:
+                            case (int)SHARE_GROUP.SG_SOCIAL:
+                            case (int)SHARE_GROUP.SG_NORMAL:
+                            case (int)SHARE_GROUP.SG_CATEGORY:
+                            case (int)SHARE_GROUP.SG_EMAIL:
                                 continue;
                         }
                         string sGroupName = DislplayCard.GroupName((SHARE_GROUP)i);
 
-                        if (i == (int)SHARE_GROUP.SG_ET)
+                        if (i == (int)SHARE_GROUP.SG_NONE)
                         {
                             if (WSField_Bname == null)
                             {
@@ -137,15 +136,15 @@ namespace WSAUtilityUI
                     if ( WSSystem.GetSystem().GetProduct().IsDislpayCorpateNum)
                     {
                         LShareGroup group = new LShareGroup();
-                        group.ID = (SHARE_GROUP)MiriVio.SHARE_GROUP.SG_Corporate_Number;
-                        group.Name = DislplayCard.FieldName(WCFieldID.Group_Corporate_Number, true);
+                        group.ID = (SHARE_GROUP)MiriVio.SHARE_GROUP.SG_NORMAL;
+                        group.Name = DislplayCard.FieldName(WCFieldID.Corpate_Number, true);
                         m_vGroup.Add(group);
                     }
 
                     {   //加上Email
                         LShareGroup group = new LShareGroup();
-                        group.ID = (SHARE_GROUP)SHARE_GROUP.SG_Email;
-                        group.Name = DislplayCard.FieldName(WCFieldID.Group_Email, true);
+                        group.ID = (SHARE_GROUP)SHARE_GROUP.SG_EMAIL;
+                        group.Name = DislplayCard.FieldName(WCFieldID.Office_Email1, true);
                         m_vGroup.Add(group);
                     }
 
@@ -180,7 +179,7 @@ namespace WSAUtilityUI
                     CategorycomboBox2.Items.Add(AllCategory);
                     foreach( WCSQLDB.Category cate in m_vWorldCardCategory )
                     {
-                        if (cate.CategoryID != WCSpecCategory.ConvertID2String(WCSpecCate.eFileCabinetSpecCate))
+                        if (cate.CategoryID != WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT))
                         {
                             CategorycomboBox2.Items.Add(cate);
                         }
@@ -190,19 +189,19 @@ namespace WSAUtilityUI
                     CategorycomboBox3.Items.Add(AllCategory);
                     foreach (WCSQLDB.Category cate in m_vWorldCardCategory)
                     {
-                        if (cate.CategoryID != WCSpecCategory.ConvertID2String(WCSpecCate.eFileCabinetSpecCate))
+                        if (cate.CategoryID != WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT))
                         {
                             CategorycomboBox3.Items.Add(cate);
                         }
                     }
                     
                     LFieldCate TimeAttr1 = new LFieldCate();
-                    TimeAttr1.ID = WCFieldCateID.eFieldCate_AddTime | WCFieldCateID.eFieldCate_DateTime;
-                    TimeAttr1.Name = DislplayCard.FieldName(WCFieldID.Group_AddTime, true); 
+                    TimeAttr1.ID = WCFieldCateID.Crt_Time | WCFieldCateID.NULL;
+                    TimeAttr1.Name = DislplayCard.FieldName(WCFieldID.Crt_Time, true); 
 
                     LFieldCate TimeAttr2 = new LFieldCate();
-                    TimeAttr2.ID = WCFieldCateID.eFieldCate_ModifyTime | WCFieldCateID.eFieldCate_DateTime;
-                    TimeAttr2.Name = DislplayCard.FieldName(WCFieldID.Group_ModifyTime, true); 
+                    TimeAttr2.ID = WCFieldCateID.Mdy_Time | WCFieldCateID.NULL;
+                    TimeAttr2.Name = DislplayCard.FieldName(WCFieldID.Mdy_Time, true); 
 
                     string szTip = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 152);
                     TimeTypeCombo.Items.Add(szTip);
@@ -214,7 +213,7 @@ namespace WSAUtilityUI
                     GetSearchCondiction(out m_Search_Condiction);
                     SetCondictionToUI();
 
-                    if( WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UI_TREEMODE_BUTTON ) 
+                    if( WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate ) 
                     {
                         m_CategoryGrid = new CategoryButtonGrid();
                         LabelGroupBox.Content = m_CategoryGrid;
@@ -225,7 +224,7 @@ namespace WSAUtilityUI
                         CancelBtn.Margin = new Thickness(0, 380, 14, 0);
                     }
 
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UI_TREEMODE_CLASSIC )
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate )
                     {
                         int iDefCategory = 0;
                         foreach (WCSQLDB.Category cate in m_vWorldCardCategory)
@@ -259,7 +258,7 @@ namespace WSAUtilityUI
                             {
                                 foreach (WCSQLDB.Category cateTmp in m_vWorldCardCategory)
                                 {
-                                    if (cateTmp.CategoryID == WCSpecCategory.ConvertID2String(WCSpecCate.eFileCabinetSpecCate))
+                                    if (cateTmp.CategoryID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT))
                                     {
                                         cate = cateTmp;
                                         m_CategoryGrid.SetCategory(cate);
@@ -381,41 +380,32 @@ namespace WSAUtilityUI
             {
                 case SHARE_GROUP.SG_PHONE:
                 {
-                    WCSQLDB.QueryCondiction Phone = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Phone, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Mobile = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Mobile, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Fax = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Fax, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Phone = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_TEL, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Mobile = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Mobile, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Fax = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_FAX, strKey, Compare_Condiction.EQUAL);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Phone, Mobile, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Fax, Binding_Method.Binding_OR);
                     break;
                 }
-                case SHARE_GROUP.SG_IPHONE:
+                case SHARE_GROUP.SG_WEB:
                 {
-                    WCSQLDB.QueryCondiction IPhone = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_IPhone, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction IMobile1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_IMobile1, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction IFax = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_IFax, strKey, Compare_Condiction.EQUAL);
-                    query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(IPhone, IMobile1, Binding_Method.Binding_OR);
-                    query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, IFax, Binding_Method.Binding_OR);
-                    break;
-                }
-                case SHARE_GROUP.SG_URL:
-                {
-                    WCSQLDB.QueryCondiction URL = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_URL, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Other_URL = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Other_URL, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction IURL = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_IURL, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction URL = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Web, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Other_URL = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Web, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction IURL = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Web, strKey, Compare_Condiction.EQUAL);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(URL, Other_URL, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, IURL, Binding_Method.Binding_OR);
                     break;
                 }
                 case SHARE_GROUP.SG_ADDRESS:
                 {
-                    WCSQLDB.QueryCondiction Address = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Address2_1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address2_1, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Address2_2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address2_2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Address3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address3, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Address2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Address3_1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address3_1, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Address3_2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Address3_2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Other_Address = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Other_Address, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address2_1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Address, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address2_2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_ZipCode, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Address, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Address, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address3_1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Address, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Address3_2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_ZipCode, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Other_Address = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Address, strKey, Compare_Condiction.EQUAL);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Address, Address2_1, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Address2_2, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Address3, Binding_Method.Binding_OR);
@@ -427,12 +417,12 @@ namespace WSAUtilityUI
                 }
                 case SHARE_GROUP.SG_EMAIL:
                 {
-                    WCSQLDB.QueryCondiction Email1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Email1, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Other_Email = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Other_Email, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Email2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Email2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Email3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Email3, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction IEmail = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_IEmail, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Email4 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Email4, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Email1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Email, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Other_Email = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Email, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Email2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Email, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Email3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Email, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction IEmail = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Email, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Email4 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Email, strKey, Compare_Condiction.EQUAL);
 
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Email1, Other_Email, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Email2, Binding_Method.Binding_OR);
@@ -443,12 +433,12 @@ namespace WSAUtilityUI
                 }
                 case SHARE_GROUP.SG_NAME:
                 {
-                    WCSQLDB.QueryCondiction First_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_First_Name, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Last_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Last_Name, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Name_Title1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Name_Title1, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Name_Title2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Name_Title2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Name_Suffix = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Name_Suffix, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Nick_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Nick_Name, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction First_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.First_Name, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Last_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Last_Name, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Name_Title1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Prefix, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Name_Title2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Prefix, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Name_Suffix = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Suffix, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Nick_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Nick_Name, strKey, Compare_Condiction.EQUAL);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(First_Name, Last_Name, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Name_Title1, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Name_Title2, Binding_Method.Binding_OR);
@@ -457,16 +447,16 @@ namespace WSAUtilityUI
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName)
                     {
-                        WCSQLDB.QueryCondiction queryTmp = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Middle_Name, strKey, Compare_Condiction.EQUAL);
+                        WCSQLDB.QueryCondiction queryTmp = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Middle_Name, strKey, Compare_Condiction.EQUAL);
                         query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, queryTmp, Binding_Method.Binding_OR);
                     }
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic ||
                         WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic)
                     {
-                        WCSQLDB.QueryCondiction Phonetic_Last_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Phonetic_Last_Name, strKey, Compare_Condiction.EQUAL);
-                        WCSQLDB.QueryCondiction Phonetic_First_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Phonetic_First_Name, strKey, Compare_Condiction.EQUAL);
-                        WCSQLDB.QueryCondiction Phonetic_Middle_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Phonetic_Middle_Name, strKey, Compare_Condiction.EQUAL);
+                        WCSQLDB.QueryCondiction Phonetic_Last_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Last_Name, strKey, Compare_Condiction.EQUAL);
+                        WCSQLDB.QueryCondiction Phonetic_First_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_First_Name, strKey, Compare_Condiction.EQUAL);
+                        WCSQLDB.QueryCondiction Phonetic_Middle_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Name, strKey, Compare_Condiction.EQUAL);
                         query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Phonetic_Last_Name, Binding_Method.Binding_OR);
                         query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Phonetic_First_Name, Binding_Method.Binding_OR);
                         query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Phonetic_Middle_Name, Binding_Method.Binding_OR);
@@ -474,23 +464,23 @@ namespace WSAUtilityUI
 
                     break;
                 }
-                case SHARE_GROUP.SG_Corporate_Number:
+                case SHARE_GROUP.SG_NORMAL:
                 {
-                    query_Key = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Corporate_number, strKey, Compare_Condiction.EQUAL);
+                    query_Key = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Corpate_Number, strKey, Compare_Condiction.EQUAL);
                     break;
                 }
                 case SHARE_GROUP.SG_COMPANY:
                 {
-                    WCSQLDB.QueryCondiction Company_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Company_Name, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Company2_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Company2_Name, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Company3_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Company3_Name, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Department = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Department, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Department2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Department2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Department3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Department3, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Title = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Title, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Title2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Title2, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Title3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Title3, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction Phonetic_Company_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Phonetic_Company_Name, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Company_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Company, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Company2_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Company, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Company3_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Company, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Department = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Department, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Department2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Department, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Department3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Department, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Title = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Position, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Title2 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Position, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Title3 = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Position, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction Phonetic_Company_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Company, strKey, Compare_Condiction.EQUAL);
 
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(Company_Name, Company2_Name, Binding_Method.Binding_OR);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Company3_Name, Binding_Method.Binding_OR);
@@ -503,16 +493,11 @@ namespace WSAUtilityUI
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(query_Key, Phonetic_Company_Name, Binding_Method.Binding_OR);
                     break;
                 }
-                case SHARE_GROUP.SG_ET:
+                case SHARE_GROUP.SG_NONE:
                 {
-                    WCSQLDB.QueryCondiction ET_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_ET_Name, strKey, Compare_Condiction.EQUAL);
-                    WCSQLDB.QueryCondiction ET_Sheet_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_ET_Sheet_Name, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction ET_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Name, strKey, Compare_Condiction.EQUAL);
+                    WCSQLDB.QueryCondiction ET_Sheet_Name = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Note, strKey, Compare_Condiction.EQUAL);
                     query_Key = WSSystem.GetSystem().GetDB().QueryCondictionBinding(ET_Name, ET_Sheet_Name, Binding_Method.Binding_OR);
-                    break;
-                }
-                case SHARE_GROUP.SG_Email:
-                {
-                    query_Key = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.eFieldCate_Email, strKey, Compare_Condiction.EQUAL);
                     break;
                 }
             }
@@ -593,7 +578,7 @@ namespace WSAUtilityUI
                 szMsg += ((LShareGroup)Field3combo.SelectedItem).Name + ":" + Field3text.Text + "  ";
             }
 
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UI_TREEMODE_CLASSIC )
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate )
             {
                 if (CategorycomboBox.SelectedIndex == 0 &&
                     CategorycomboBox2.SelectedIndex == 0 &&
@@ -769,16 +754,16 @@ namespace WSAUtilityUI
 
                     string szSearchMsg = "";
                     WSField timeAttr = null;
-                    if (((LFieldCate)TimeTypeCombo.SelectedItem).ID == (WCFieldCateID.eFieldCate_DateTime | WCFieldCateID.eFieldCate_AddTime))
+                    if (((LFieldCate)TimeTypeCombo.SelectedItem).ID == (WCFieldCateID.NULL | WCFieldCateID.Crt_Time))
                     {
-                        timeAttr = new WSField(WCFieldID.Group_AddTime);
-                        szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Group_AddTime, true);
+                        timeAttr = new WSField(WCFieldID.Crt_Time);
+                        szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Crt_Time, true);
 
                     }
                     else
                     {
-                        timeAttr = new WSField(WCFieldID.Group_ModifyTime);
-                        szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Group_ModifyTime, true);
+                        timeAttr = new WSField(WCFieldID.Mdy_Time);
+                        szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Mdy_Time, true);
                     }
                     
                     DateTime sSelectDay = datePicker1.SelectedDate.Value;
@@ -859,15 +844,15 @@ namespace WSAUtilityUI
                         DateTime UTC_Time = LocalTime.ToUniversalTime();
                         string datetime = UTC_Time.ToString("s");
 
-                        if (((LFieldCate)TimeTypeCombo.SelectedItem).ID == (WCFieldCateID.eFieldCate_DateTime | WCFieldCateID.eFieldCate_AddTime))
+                        if (((LFieldCate)TimeTypeCombo.SelectedItem).ID == (WCFieldCateID.NULL | WCFieldCateID.Crt_Time))
                         {
-                            timeAttr = new WSField(WCFieldID.Group_AddTime);
-                            szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Group_AddTime, true);
+                            timeAttr = new WSField(WCFieldID.Crt_Time);
+                            szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Crt_Time, true);
                         }
                         else
                         {
-                            timeAttr = new WSField(WCFieldID.Group_ModifyTime);
-                            szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Group_ModifyTime, true);
+                            timeAttr = new WSField(WCFieldID.Mdy_Time);
+                            szSearchMsg = WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Mdy_Time, true);
                         }
 
                         timeAttr.SetValue(LocalTime);
@@ -916,7 +901,7 @@ namespace WSAUtilityUI
                     WSSystem.GetSystem().GetDB().AdvanceSearch(ProjectID, vQuery_Keys, out QueryID, bm, WSSystem.GetSystem().ReturnQueryCard);
                     
                 WSSystem.GetSystem().GetGlobalObj().CardCollection.SetQueryID(QueryID);
-                WSSystem.GetSystem().GetEvent().NotifySearchDB(true, Searchtype.Search_advance, false);
+                WSSystem.GetSystem().GetEvent().NotifySearchDB(true, Searchtype.ST_ADVANCE, false);
 
                 UI2Condiction();
                 SaveCondiction(m_Search_Condiction);

@@ -158,20 +158,20 @@ namespace WSAUtilityUI
 
                 if (!string.IsNullOrEmpty(szKey))
                 {
-                    var qcName = GetDB().SetQueryCondiction(WCFieldCateID.fcName, szKey, Compare_Condiction.like);
-                    var qcNameFirst = GetDB().SetQueryCondiction(WCFieldCateID.fcNameFirst, szKey, Compare_Condiction.like);
-                    var qcNameLast = GetDB().SetQueryCondiction(WCFieldCateID.fcNameLast, szKey, Compare_Condiction.like);
-                    var qcOrgCompany = GetDB().SetQueryCondiction(WCFieldCateID.fcOrgCompany, szKey, Compare_Condiction.like);
-                    var qcEmailAddress = GetDB().SetQueryCondiction(WCFieldCateID.fcEmail, szKey, Compare_Condiction.like);
-                    var qcTelLabelNumber = GetDB().SetQueryCondiction(WCFieldCateID.fcTel, szKey, Compare_Condiction.like);
-                    var qcOrganization = GetDB().SetQueryCondiction(WCFieldCateID.fcOrganization, szKey, Compare_Condiction.like);
-                    var qcNickName = GetDB().SetQueryCondiction(WCFieldCateID.fcNickName, szKey, Compare_Condiction.like);
-                    var qcUrl = GetDB().SetQueryCondiction(WCFieldCateID.fcUrl, szKey, Compare_Condiction.like);
-                    var qcNote = GetDB().SetQueryCondiction(WCFieldCateID.fcNote, szKey, Compare_Condiction.like);
-                    var qcOrgDepartment = GetDB().SetQueryCondiction(WCFieldCateID.fcOrgDepartment, szKey, Compare_Condiction.like);
-                    var qcIM = GetDB().SetQueryCondiction(WCFieldCateID.fcIM, szKey, Compare_Condiction.like);
-                    var qcSNS = GetDB().SetQueryCondiction(WCFieldCateID.fcSNS, szKey, Compare_Condiction.like);
-                    var qcCustom = GetDB().SetQueryCondiction(WCFieldCateID.fcCustom, szKey, Compare_Condiction.like);
+                    var qcName = GetDB().SetQueryCondiction(WCFieldCateID.Name, szKey, Compare_Condiction.like);
+                    var qcNameFirst = GetDB().SetQueryCondiction(WCFieldCateID.First_Name, szKey, Compare_Condiction.like);
+                    var qcNameLast = GetDB().SetQueryCondiction(WCFieldCateID.Last_Name, szKey, Compare_Condiction.like);
+                    var qcOrgCompany = GetDB().SetQueryCondiction(WCFieldCateID.Company, szKey, Compare_Condiction.like);
+                    var qcEmailAddress = GetDB().SetQueryCondiction(WCFieldCateID.Office_Email, szKey, Compare_Condiction.like);
+                    var qcTelLabelNumber = GetDB().SetQueryCondiction(WCFieldCateID.Office_TEL, szKey, Compare_Condiction.like);
+                    var qcOrganization = GetDB().SetQueryCondiction(WCFieldCateID.Company, szKey, Compare_Condiction.like);
+                    var qcNickName = GetDB().SetQueryCondiction(WCFieldCateID.Nick_Name, szKey, Compare_Condiction.like);
+                    var qcUrl = GetDB().SetQueryCondiction(WCFieldCateID.Office_Web, szKey, Compare_Condiction.like);
+                    var qcNote = GetDB().SetQueryCondiction(WCFieldCateID.Note, szKey, Compare_Condiction.like);
+                    var qcOrgDepartment = GetDB().SetQueryCondiction(WCFieldCateID.Department, szKey, Compare_Condiction.like);
+                    var qcIM = GetDB().SetQueryCondiction(WCFieldCateID.Skype, szKey, Compare_Condiction.like);
+                    var qcSNS = GetDB().SetQueryCondiction(WCFieldCateID.OtherSocial, szKey, Compare_Condiction.like);
+                    var qcCustom = GetDB().SetQueryCondiction(WCFieldCateID.User_Define, szKey, Compare_Condiction.like);
 
                     vmQc = GetDB().QueryCondictionBinding(qcName, qcNameFirst, Binding_Method.Binding_OR);
                     vmQc = GetDB().QueryCondictionBinding(vmQc, qcNameLast, Binding_Method.Binding_OR);
@@ -189,7 +189,7 @@ namespace WSAUtilityUI
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName)
                     {
-                        var qcNameMiddle = GetDB().SetQueryCondiction(WCFieldCateID.fcNameMiddle, szKey, Compare_Condiction.like);
+                        var qcNameMiddle = GetDB().SetQueryCondiction(WCFieldCateID.Middle_Name, szKey, Compare_Condiction.like);
                         vmQc = GetDB().QueryCondictionBinding(vmQc, qcNameMiddle, Binding_Method.Binding_OR);
                     }
 
@@ -197,10 +197,10 @@ namespace WSAUtilityUI
                     if ((WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic)
                         || (WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic))
                     {
-                        var qcNamePhonetic1 = GetDB().SetQueryCondiction(WCFieldCateID.fcNamePhonetic, szKey, Compare_Condiction.like);
-                        var qcNamePhonetic2 = GetDB().SetQueryCondiction(WCFieldCateID.fcNameFirstPhonetic, szKey, Compare_Condiction.like);
-                        var qcNamePhonetic3 = GetDB().SetQueryCondiction(WCFieldCateID.fcNameLastPhonetic, szKey, Compare_Condiction.like);
-                        var qcNamePhonetic4 = GetDB().SetQueryCondiction(WCFieldCateID.fcNameMiddlePhonetic, szKey, Compare_Condiction.like);
+                        var qcNamePhonetic1 = GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Name, szKey, Compare_Condiction.like);
+                        var qcNamePhonetic2 = GetDB().SetQueryCondiction(WCFieldCateID.Pronu_First_Name, szKey, Compare_Condiction.like);
+                        var qcNamePhonetic3 = GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Last_Name, szKey, Compare_Condiction.like);
+                        var qcNamePhonetic4 = GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Name, szKey, Compare_Condiction.like);
 
                         vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic1, Binding_Method.Binding_OR);
                         vmQc = GetDB().QueryCondictionBinding(vmQc, qcNamePhonetic2, Binding_Method.Binding_OR);
@@ -319,16 +319,16 @@ namespace WSAUtilityUI
         {
             vDef.Clear();
 
-            ColumnDefine colDef = new ColumnDefine(WCFieldID.FID_NAME, 120);
+            ColumnDefine colDef = new ColumnDefine(WCFieldID.Name1, 120);
             vDef.Add(colDef);
 
-            colDef = new ColumnDefine(WCFieldID.FID_TEL_FIRST, 150);
+            colDef = new ColumnDefine(WCFieldID.Office_TEL1, 150);
             vDef.Add(colDef);
 
-            colDef = new ColumnDefine(WCFieldID.FID_EMAIL_FIRST, 150);
+            colDef = new ColumnDefine(WCFieldID.Office_Email1, 150);
             vDef.Add(colDef);
 
-            colDef = new ColumnDefine(WCFieldID.FID_ORG_TITLE, 200);
+            colDef = new ColumnDefine(WCFieldID.Position1, 200);
             vDef.Add(colDef);
         }
 
@@ -362,12 +362,12 @@ namespace WSAUtilityUI
                     title.SetValue(TextBlock.TextAlignmentProperty, def.colAlign);
                     string szField = "";
 
-                    if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcName)
+                    if (WSField.GetCateID(def.wcField) == WCFieldCateID.Name)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Name[" + nSequence.ToString() + "].Name";
                     }
-                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcOrganization)
+                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.Company)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Organization[" + nSequence.ToString() + "].Company";
@@ -397,12 +397,12 @@ namespace WSAUtilityUI
                     title.SetValue(TextBlock.TextAlignmentProperty, def.colAlign);
                     string szField = "";
 
-                    if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcName)
+                    if (WSField.GetCateID(def.wcField) == WCFieldCateID.Name)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Name[" + nSequence.ToString() + "].Name";
                     }
-                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcOrganization)
+                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.Company)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Organization[" + nSequence.ToString() + "].Company";
@@ -424,7 +424,7 @@ namespace WSAUtilityUI
                     WSlist.ItemsSource = CardCollection;
 
                 //sort by name
-                WSSystem.GetSystem().SortField = WCFieldID.FID_NAME;
+                WSSystem.GetSystem().SortField = WCFieldID.Name1;
                 ListCollectionView lcv = (ListCollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView(CardCollection);
                 lcv.CustomSort = new WSCardSort(System.ComponentModel.ListSortDirection.Ascending);
 
@@ -1320,29 +1320,29 @@ namespace WSAUtilityUI
                     title.SetValue(TextBlock.TextAlignmentProperty, def.colAlign);
                     string szField = "";
                    
-                    if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcName)
+                    if (WSField.GetCateID(def.wcField) == WCFieldCateID.Name)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Name[" + nSequence.ToString() + "].Name";
                     }
-                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcNamePhonetic)
+                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.Pronu_Name)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Name[" + nSequence.ToString() + "].NamePhonetic";
                     }
-                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcNameFirstPhonetic)
+                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.Pronu_First_Name)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Name[" + nSequence.ToString() + "].FirstNamePhonetic";
                     }
-                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcNameLastPhonetic)
+                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.Pronu_Last_Name)
                     {
                         int nSequence = WSField.GetFieldSeq(def.wcField);
                         szField = "Name[" + nSequence.ToString() + "].LastNamePhonetic";
                     }
 
-                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcAdd1 || WSField.GetCateID(def.wcField) == WCFieldCateID.fcAdd2 ||
-                        WSField.GetCateID(def.wcField) == WCFieldCateID.fcAdd3)
+                    else if (WSField.GetCateID(def.wcField) == WCFieldCateID.Office_Address || WSField.GetCateID(def.wcField) == WCFieldCateID.Home_Address ||
+                        WSField.GetCateID(def.wcField) == WCFieldCateID.Other_Address)
                     {
                         if (WSBSystem.WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsDisplayIndependZipCode)
                         {
@@ -1351,7 +1351,7 @@ namespace WSAUtilityUI
                         else
                             szField = "[" + ((int)def.wcField).ToString() + "]";
                     }
-                    else if ((int)WSField.GetCateID(def.wcField) == (int)WCFieldCateID.fcMail)
+                    else if ((int)WSField.GetCateID(def.wcField) == (int)WCFieldCateID.Office_Email)
                     {
                         szField = "Category";
                     }
@@ -1415,7 +1415,7 @@ namespace WSAUtilityUI
                                 }//end foreach
                                 ColumnDefine preDef = (vGridViewColumnCollection[e.NewStartingIndex - 1].Header as ColumnDefine);
                                 int square = 0;
-                                if (preDef != null && MiriVio.WSField.GetCateID(preDef.wcField) == WCFieldCateID.fcJapanKanji)
+                                if (preDef != null && MiriVio.WSField.GetCateID(preDef.wcField) == WCFieldCateID.Pronu_Name)
                                     square = e.NewStartingIndex + 1;
                                 else
                                     square = e.NewStartingIndex;
@@ -1452,13 +1452,13 @@ namespace WSAUtilityUI
                                             this.ColumnDefList.Insert(square, delDef);
                                     }
 
-                                    if (WSField.GetCateID(delDef.wcField) == WCFieldCateID.fcJapanKanji)
+                                    if (WSField.GetCateID(delDef.wcField) == WCFieldCateID.Pronu_Name)
                                     {
                                         ColumnDefine delZoneDef = null;
                                         int iSequence = WSField.GetFieldSeq(delDef.wcField);
                                         foreach (var def in this.ColumnDefList)
                                         {
-                                            if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcJapanKanjiZone)
+                                            if (WSField.GetCateID(def.wcField) == WCFieldCateID.Pronu_Company)
                                             {
                                                 if (WSField.GetFieldSeq(def.wcField) == iSequence)
                                                 {
@@ -1474,7 +1474,7 @@ namespace WSAUtilityUI
                                             int iKanjiPos = 0;
                                             foreach (var def in this.ColumnDefList)
                                             {
-                                                if (WSField.GetCateID(def.wcField) == WCFieldCateID.fcJapanKanji)
+                                                if (WSField.GetCateID(def.wcField) == WCFieldCateID.Pronu_Name)
                                                 {
                                                     if (WSField.GetFieldSeq(def.wcField) == iSequence)
                                                     {
@@ -1485,7 +1485,7 @@ namespace WSAUtilityUI
                                             }
                                             this.ColumnDefList.Insert(iKanjiPos + 1, delZoneDef);
                                         }
-                                    }//end if (WSField.GetCateID(delDef.wcField) == WCFieldCateID.fcJapanKanji)
+                                    }//end if (WSField.GetCateID(delDef.wcField) == WCFieldCateID.Pronu_Name)
 
                                 }//end if (delDef != null)
                             }//end if (e.OldStartingIndex >= 0)

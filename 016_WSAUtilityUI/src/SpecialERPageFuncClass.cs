@@ -67,7 +67,7 @@ namespace WSAUtilityUI
     public class FontStyleConverter : IValueConverter
     {
         /// <summary>
-        /// Cards still marked NEW_BIZCARD show bold; every other card, and any value that is not a
+        /// Cards still marked CC_NEW show bold; every other card, and any value that is not a
         /// WSCard, shows at normal weight.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -76,7 +76,7 @@ namespace WSAUtilityUI
             if (value is WSCard)
             {
                 WSCard wsCard = (WSCard)value;
-                if (wsCard.CardStauts == CARD_STATUS.NEW_BIZCARD)
+                if (wsCard.CardStauts == CARD_STATUS.CC_NEW)
                     return FontWeights.Bold;
                 else
                     return FontWeights.Normal;

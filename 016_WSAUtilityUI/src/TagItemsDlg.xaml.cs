@@ -46,11 +46,11 @@ namespace WSAUtilityUI
             if (value is WSCard)
             {
                 WSCard wscard = value as WSCard;
-                // A card with no names, or without a WCCF_NAME field, displays as an empty string.
+                // A card with no names, or without a Name1 field, displays as an empty string.
                 if (wscard.Name.Count > 0)
                 {
-                    if (wscard.Name.GetField(WCFieldID.WCCF_NAME) != null)
-                        resutl = wscard.Name.GetField(WCFieldID.WCCF_NAME).ToString();
+                    if (wscard.Name.GetField(WCFieldID.Name1) != null)
+                        resutl = wscard.Name.GetField(WCFieldID.Name1).ToString();
                 }
             }
             return resutl;

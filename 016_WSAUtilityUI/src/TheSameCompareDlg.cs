@@ -85,7 +85,7 @@ namespace WSAUtilityUI
             {
                 // Name-only mode also selects the SamePhoneEmailList result bar type; the other
                 // mode omits that argument.
-                m_Compare = new WSBSystem.TheSameCompare(m_bCompareNameOnly, WSBSystem.DuplicateResultBarType.DuplicateResultBarType_SamePhoneEmailList);
+                m_Compare = new WSBSystem.TheSameCompare(m_bCompareNameOnly, WSBSystem.DuplicateResultBarType.FindDuplicate);
             }
             else
             {

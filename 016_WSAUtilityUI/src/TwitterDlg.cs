@@ -139,7 +139,7 @@ namespace WSAUtilityUI
                 sStr = WSUtility.GetUTF8(sStr);
                 sStr = String.Format(m_TwitterUrl, sStr);
                 GetSystem().GoURL(sStr);
-                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.PWCR_OP_WSTWITTER);
+                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Twitter);
 
 
             }
@@ -215,7 +215,7 @@ namespace WSAUtilityUI
         {
 
             Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.PWCR_OP_WSTWITTER);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Twitter);
             // Handled stops WPF from also navigating the hyperlink itself.
             e.Handled = true;
         }

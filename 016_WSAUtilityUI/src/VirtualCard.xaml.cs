@@ -196,8 +196,8 @@ namespace WSAUtilityUI
                         {
                             switch (TheGroupShare[i].CateID)
                             {
-                                case WCFieldCateID.Phone:
-                                case WCFieldCateID.Fax:
+                                case WCFieldCateID.Office_TEL:
+                                case WCFieldCateID.Office_FAX:
                                     if (string.IsNullOrEmpty(strFax))
                                     {
                                         strFax = TheGroupShare[i].ToString();

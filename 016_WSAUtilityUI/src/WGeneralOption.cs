@@ -16,7 +16,7 @@ namespace WSAUtilityUI
             m_SettingUI = new WGeneralOptionUI(lParam);
             OptionUI = m_SettingUI;
             OptionCaption = GetString(MLG_WOPTIONDLG.strID.ID_OPT_GENERAL);
-            UFuncID = OptionID.WSGENERALPAGE;
+            UFuncID = OptionID.OPID_GENERAL;
         }
 
         public WGeneralOption()

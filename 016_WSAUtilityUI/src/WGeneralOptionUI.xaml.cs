@@ -56,11 +56,11 @@ namespace WSAUtilityUI
                 IsLoading = true;
                 switch (GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray)
                 { 
-                    case XGlobalStorage.NAME_ARRAY.name_fl:
+                    case XGlobalStorage.NAME_ARRAY.NA_FL:
                         radFLAsia.IsChecked = true;
                         radLFAsia.IsChecked = false;
                         break;
-                    case XGlobalStorage.NAME_ARRAY.name_lf:
+                    case XGlobalStorage.NAME_ARRAY.NA_LF:
                         radFLAsia.IsChecked = false;
                         radLFAsia.IsChecked = true;
                         break;
@@ -86,11 +86,11 @@ namespace WSAUtilityUI
 
                 switch (GetSystem().GetCurrProject().GetProjectSetting().unAsiaFullNameArray)
                 {
-                    case XGlobalStorage.NAME_ARRAY.name_fl:
+                    case XGlobalStorage.NAME_ARRAY.NA_FL:
                         radFLNoasia.IsChecked = true;
                         radLFNoasia.IsChecked = false;
                         break;
-                    case XGlobalStorage.NAME_ARRAY.name_lf:
+                    case XGlobalStorage.NAME_ARRAY.NA_LF:
                         radFLNoasia.IsChecked = false;
                         radLFNoasia.IsChecked = true;
                         break;
@@ -98,21 +98,21 @@ namespace WSAUtilityUI
 
                 switch (GetSystem().GetCurrProject().GetProjectSetting().AddressDisplay.Rule)
                 {
-                    case COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_NONCOUNTRY:
+                    case COUNTRY_IN_ADDRESS_DISPLAY.CIAD_NOCOUNTRY:
                         radDisplayCountry.IsChecked = false;
                         radNonDisplayCountry.IsChecked = true;
                         radOneCountryNonDisplay.IsChecked = false;
                         tbOneCountryNonDisplay.IsEnabled = false;
                         cbCountrySel.IsEnabled = false;
                         break;
-                    case COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_ONECOUNTRY_NONE:
+                    case COUNTRY_IN_ADDRESS_DISPLAY.CIAD_ONE_COUNTRY_NOT_DISPLAY:
                         radDisplayCountry.IsChecked = false;
                         radNonDisplayCountry.IsChecked = false;
                         radOneCountryNonDisplay.IsChecked = true;
                         tbOneCountryNonDisplay.IsEnabled = true;
                         cbCountrySel.IsEnabled = true;
                         break;
-                    case COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_ALLCONUTRY:
+                    case COUNTRY_IN_ADDRESS_DISPLAY.CIAD_WITH_COUNTRY:
                         radDisplayCountry.IsChecked = true;
                         radNonDisplayCountry.IsChecked = false;
                         radOneCountryNonDisplay.IsChecked = false;
@@ -162,27 +162,27 @@ namespace WSAUtilityUI
         void SaveSetting()
         {
             if (radFLNoasia.IsChecked == true)
-                GetSystem().GetCurrProject().GetProjectSetting().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.name_fl;
+                GetSystem().GetCurrProject().GetProjectSetting().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FL;
             else
-                GetSystem().GetCurrProject().GetProjectSetting().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.name_lf;
+                GetSystem().GetCurrProject().GetProjectSetting().unAsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LF;
 
             if (radFLAsia.IsChecked == true)
-                GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.name_fl;
+                GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_FL;
             else
-                GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.name_lf;
+                GetSystem().GetCurrProject().GetProjectSetting().AsiaFullNameArray = XGlobalStorage.NAME_ARRAY.NA_LF;
 
             ASK cASK = (ASK)cbAdressSearchKernel.SelectedItem;
             if (cASK != null)
                 GetSystem().GetCurrProject().GetProjectSetting().CurrentAddressSearchKernel = cASK.ask;
 
-            COUNTRY_IN_ADDRESS_DISPLAY eRule = COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_NONCOUNTRY;
+            COUNTRY_IN_ADDRESS_DISPLAY eRule = COUNTRY_IN_ADDRESS_DISPLAY.CIAD_NOCOUNTRY;
             MLG_COUNTRYCODE.strID cID = XCountryCode.GetDefaultCountryCodeByUI(GetSystem().GetProduct().UILanguage);
             if (radDisplayCountry.IsChecked == true)
-                eRule = COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_ALLCONUTRY;
+                eRule = COUNTRY_IN_ADDRESS_DISPLAY.CIAD_WITH_COUNTRY;
             else if (radNonDisplayCountry.IsChecked == true)
-                eRule = COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_NONCOUNTRY;
+                eRule = COUNTRY_IN_ADDRESS_DISPLAY.CIAD_NOCOUNTRY;
             else
-                eRule = COUNTRY_IN_ADDRESS_DISPLAY.DISPLAY_ONECOUNTRY_NONE;
+                eRule = COUNTRY_IN_ADDRESS_DISPLAY.CIAD_ONE_COUNTRY_NOT_DISPLAY;
 
             if (cbCountrySel.SelectedItem != null)
             {
@@ -248,76 +248,76 @@ namespace WSAUtilityUI
         private void cb_Unchecked(object sender, RoutedEventArgs e)
         {
             if(!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radFLAsia_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void cb_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radFLAsia_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radFLNoasia_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radFLAsia_Unchecked_1(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radLFAsia_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radFLNoasia_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radLFNoasia_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void chkDisplayIndevZipCode_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
             { 
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
         private void chkDisplayIndevZipCode_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         private void radOneCountryNonDisplay_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
                 cbCountrySel.IsEnabled = true;
             }
         }
@@ -326,7 +326,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -334,7 +334,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
 
                 cbCountrySel.IsEnabled = false;
             }
@@ -344,7 +344,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
 
             }
         }
@@ -353,7 +353,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
                 cbCountrySel.IsEnabled = false;
             }
         }
@@ -362,7 +362,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -370,7 +370,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -378,7 +378,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -386,7 +386,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -394,7 +394,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -402,7 +402,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -410,7 +410,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -418,7 +418,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -426,7 +426,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
 
             }
         }
@@ -435,7 +435,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -443,7 +443,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -451,7 +451,7 @@ namespace WSAUtilityUI
         {
             if (!IsLoading)
             {
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
             }
         }
 
@@ -467,13 +467,13 @@ namespace WSAUtilityUI
         private void chkSortMergeVW_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
         void chkSortMergeVW_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.WSGENERALPAGE);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_GENERAL);
         }
 
 

@@ -14,7 +14,7 @@ namespace WSAUtilityUI
             m_SettingUI = new WOnlineUpdateOptionUI(this.lParam);
             this.OptionUI = m_SettingUI;
             this.OptionCaption = GetString(MLG_WOPTIONDLG.strID.ID_ONLINEUPDATE);
-            this.UFuncID = OptionID.OPTIONID_ONLINEUPDATE;
+            this.UFuncID = OptionID.OPID_ONLINEUPDATE;
         }
 
         public WOnlineUpdateOption()

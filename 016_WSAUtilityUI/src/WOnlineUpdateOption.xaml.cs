@@ -82,7 +82,7 @@ namespace WSAUtilityUI
             {
                 System.Windows.Controls.CheckBox ele = (sender as System.Windows.Controls.CheckBox);
                 m_isAutoUpdate = (bool)ele.IsChecked;
-                GetSystem().GetEvent().NotifyOptionModify(this, WSBSystem.OptionID.OPTIONID_ONLINEUPDATE);
+                GetSystem().GetEvent().NotifyOptionModify(this, WSBSystem.OptionID.OPID_ONLINEUPDATE);
             }
         }
     }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WSBGlobal;
 using MiriVio;
+using WSBSystem;
 
 namespace WSAUtilityUI
 {
@@ -86,15 +87,15 @@ namespace WSAUtilityUI
                 cbBack.SelectedIndex = 0;
           
             WSCharSet ChS = new WSCharSet();
-            ChS.uID = WRECOG_CharSet.WRECOG_CHARSET_CHINESESIMPLIFIED;
+            ChS.uID = WRECOG_CharSet.PP_CHARSET_CHINESE_SIMPLIFIED;
             ChS.Name = GetSystem().GetUIString("WSBLANGUAGE.MLG",MLG_WSBLANGUAGE.GetIDByString(ChS.uID.ToString()));
             
             WSCharSet ChT = new WSCharSet();
-            ChT.uID = WRECOG_CharSet.WRECOG_CHARSET_CHINESETRADITIONAL;
+            ChT.uID = WRECOG_CharSet.PP_CHARSET_CHINESE_TRADITIONAL;
             ChT.Name = GetSystem().GetUIString("WSBLANGUAGE.MLG", MLG_WSBLANGUAGE.GetIDByString(ChT.uID.ToString()));
             cbChineseOpt.Items.Add(ChT);
             cbChineseOpt.Items.Add(ChS);
-            if (GetSystem().GetCurrProject().ChineseOutput == WRECOG_CharSet.WRECOG_CHARSET_CHINESESIMPLIFIED)
+            if (GetSystem().GetCurrProject().ChineseOutput == WRECOG_CharSet.PP_CHARSET_CHINESE_SIMPLIFIED)
                 cbChineseOpt.SelectedIndex = 1;
             else
                 cbChineseOpt.SelectedIndex = 0;
@@ -108,31 +109,31 @@ namespace WSAUtilityUI
         private void cbFront_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if(!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPTIONID_RECOG_OPTION);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_RECOG);
         }
 
         private void cbBack_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPTIONID_RECOG_OPTION);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_RECOG);
         }
 
         private void cbChineseOpt_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPTIONID_RECOG_OPTION);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_RECOG);
         }
 
         private void cbFirstCaption_Checked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPTIONID_RECOG_OPTION);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_RECOG);
         }
 
         private void cbFirstCaption_Unchecked(object sender, RoutedEventArgs e)
         {
             if (!IsLoading)
-                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPTIONID_RECOG_OPTION);
+                GetSystem().GetEvent().NotifyOptionModify(sender, OptionID.OPID_RECOG);
         }
     }
 }

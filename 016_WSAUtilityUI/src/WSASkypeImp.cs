@@ -289,7 +289,7 @@ namespace WSAUtilityUI
                 String strCMD = "Skype:" + strPhoneNumber + "?call";
                 Process.Start(strCMD);//拨打电话
 
-                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.WSOP_CALL_PHONE);
+                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.SkypeCall);
 
             }
             catch (System.Exception e)
@@ -341,7 +341,7 @@ namespace WSAUtilityUI
                 String strCMD = "Skype:" + strPhoneNumber + "?chat";
                 Process.Start(strCMD);
 
-                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.WSOP_SEND_MSG);
+                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.SkypeSMS);
 
             }
             catch (System.Exception e)

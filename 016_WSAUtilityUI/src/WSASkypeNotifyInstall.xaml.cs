@@ -2,15 +2,8 @@ using System.Windows.Controls;
 using System.Windows;
 using WSBSystem;
 using MiriVio;
-using WSBMail;
-using WSBUIXLS;
 using MiriVio;
-using WSBUIDelegate;
-using WSBINF;
-using WSBUIDLG;
-using WSBUIData;
 using WSBScan;
-using WSBDocument;
 
 namespace WSAUtilityUI
 {

@@ -3,16 +3,9 @@ using System.Windows.Controls;
 using System.Windows;
 using WSBSystem;
 using MiriVio;
-using WSBMail;
-using WSBUIXLS;
 using MiriVio;
-using WSBUIDelegate;
-using WSBINF;
-using WSBUIDLG;
-using WSBUIData;
 using WSBScan;
 using WSBUtility;
-using WSBDocument;
 
 namespace WSAUtilityUI
 {

@@ -4,12 +4,8 @@ using System.Windows;
 using System.ComponentModel;
 using System.Windows.Threading;
 using WSBSystem;
-using WSBINF;
 using MiriVio;
-using WSBMail;
-using WSBUIXLS;
 using MiriVio;
-using WSBUIDelegate;
 
 namespace WSAUtilityUI
 {

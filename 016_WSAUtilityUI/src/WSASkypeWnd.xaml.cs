@@ -314,10 +314,10 @@ namespace WSAUtilityUI
         {
             switch (m_SA)
             {
-                case SkypeAction.SA_CALLID:
+                case SkypeAction.SA_CALL_ID:
                     DoCallID();
                     break;
-                case SkypeAction.SA_CALLPHONE:
+                case SkypeAction.SA_CALL_PHONE:
                     DoCallPhone();
                     break;
                 case SkypeAction.SA_MSG:
@@ -479,7 +479,7 @@ namespace WSAUtilityUI
             }
 
 
-            m_SA = SkypeAction.SA_CALLPHONE;
+            m_SA = SkypeAction.SA_CALL_PHONE;
 
             GetSystem().WriteLog(
                         "sKYPE",
@@ -504,7 +504,7 @@ namespace WSAUtilityUI
 
             m_UIParent = wndParent;
 
-            m_SA = SkypeAction.SA_CALLID;
+            m_SA = SkypeAction.SA_CALL_ID;
             m_strUserName = strUserName;
 
             try
@@ -706,6 +706,11 @@ namespace WSAUtilityUI
 
         public delegate void CloseWEventHandler(object sender, EventArgs e);
         public event EventHandler OnCloseW;
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            Connect();
+        }
 
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {

@@ -226,35 +226,35 @@ namespace WSAUtilityUI
         }
         private void PrintPreviewItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSwitchViewMode(ViewMode.ViewMode_SprintPreView, EditCmd.EditCmd_None);
+            WSSystem.GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_PRINT_PREVIEW, EditCmd.EC_CURRENT_CARD_EDIT);
         }
 
         private void SetEndPointItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunRoutePlan(RoutePlanType.RoutePlan_ToHere);
+            WSSystem.GetSystem().GetCommand().RunRoutePlan(RoutePlanType.RPT_END);
         }
 
         private void SetSartPointItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunRoutePlan(RoutePlanType.RoutePlan_FromHere);
+            WSSystem.GetSystem().GetCommand().RunRoutePlan(RoutePlanType.RPT_START);
         }
         private void FindSWeiboItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_TYPE_SWEIBO);
+            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_SWEIBO);
         }
         private void FindLinkedInItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_TYPE_LINKEDIN);
+            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_LINKEDIN);
         }
 
         private void FindTwitterItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_TYPE_TWITTER);
+            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_TWITER);
         }
 
         private void FindFBItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_TYPE_FB);
+            WSSystem.GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_FACEBOOK);
         }
         private void MoveItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -276,22 +276,22 @@ namespace WSAUtilityUI
 
         private void AppendItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_ToAppend, UI_DataRange.DataRange_Card);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailattachment, UI_DataRange.UIDR_Selected);
         }
 
         private void ConfidentialItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_BCC, UI_DataRange.DataRange_Card);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailbcc, UI_DataRange.UIDR_Selected);
         }
 
         private void CCItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_CC, UI_DataRange.DataRange_Card);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailcc, UI_DataRange.UIDR_Selected);
         }
 
         private void ToItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_Default, UI_DataRange.DataRange_Card);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailto, UI_DataRange.UIDR_Selected);
         }
 
         private void SeparateItem_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -321,17 +321,17 @@ namespace WSAUtilityUI
 
         private void EditItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSwitchViewMode(ViewMode.ViewMode_Vcard, EditCmd.EditCmd_None);
+            WSSystem.GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_CURRENT_CARD_EDIT);
         }
 
         private void ExportItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunExportCard(UI_DataRange.DataRange_Card);
+            WSSystem.GetSystem().GetCommand().RunExportCard(UI_DataRange.UIDR_Selected);
         }
 
         private void SendMailItem_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_Default, UI_DataRange.DataRange_Card);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailto, UI_DataRange.UIDR_Selected);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace WSAUtilityUI
             if (WSSystem.GetSystem() != null)
 
             {
-                string text = WSSystem.GetSystem().GetUIString("MLG_WSAUTILITYUI.MLG", (int)sID);
+                string text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.MLG", (int)sID);
                 WSBUtility.WSUtility.ReplaceString(@"\r\n", "\r\n", ref text);
 
                 if (!String.IsNullOrEmpty(text))

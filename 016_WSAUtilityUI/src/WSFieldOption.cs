@@ -25,7 +25,7 @@ namespace WSAUtilityUI
             {
                 OptionCaption = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 136);
             }
-            UFuncID = OptionID.WSBOPT_WSUTILSYSTEM;
+            UFuncID = OptionID.OPID_DISPLAY_FIELD;
         }
 
         public override void OnApply()

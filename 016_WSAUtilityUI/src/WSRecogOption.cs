@@ -17,7 +17,7 @@ namespace WSAUtilityUI
             m_SettingUI = new WRecogSettingUI(this.lParam);
             this.OptionUI = m_SettingUI;
             this.OptionCaption = GetString(MLG_WOPTIONDLG.strID.ID_RECOG_OPT);
-            this.UFuncID = OptionID.OPTIONID_RECOG_OPTION;
+            this.UFuncID = OptionID.OPID_RECOG;
         }
 
         public WSRecogOption()

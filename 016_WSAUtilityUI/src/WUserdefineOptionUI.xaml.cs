@@ -117,29 +117,29 @@ namespace WSAUtilityUI
                 switch (cbCharset.SelectedIndex)
                 {
                     case 0:
-                        return WCUDUserfor.UDUF_CODE;
+                        return WCUDUserfor.UD_ASIA;
                     case 1:
-                        return WCUDUserfor.UDUF_CONTENT;
+                        return WCUDUserfor.UD_ALPHA;
                 }
             }
-            return WCUDUserfor.UDUF_NONE;
+            return WCUDUserfor.UD_UNRECOG;
         }
 
         void SetUserFor(WCUDUserfor userfor)
         {
             switch(userfor)
             {
-                case WCUDUserfor.UDUF_CODE:
+                case WCUDUserfor.UD_ASIA:
                     cbRecog.IsChecked = true;
                     cbCharset.SelectedIndex = 0;
                     tbKey.IsEnabled = true;
                     break;
-                case WCUDUserfor.UDUF_CONTENT:
+                case WCUDUserfor.UD_ALPHA:
                     cbRecog.IsChecked = true;
                     cbCharset.SelectedIndex = 1;
                     tbKey.IsEnabled = true;
                     break;
-                case WCUDUserfor.UDUF_NONE:
+                case WCUDUserfor.UD_UNRECOG:
                     cbRecog.IsChecked = false;
                     tbKey.IsEnabled = false;
                     break;
@@ -177,13 +177,13 @@ namespace WSAUtilityUI
         {
             switch (WCUserDefine.CheckValidate(tbName.Text, tbKey.Text, GetCurUsefor()))
             {
-                case ValidateUsefor.VUF_PARAM_KEY :
+                case ValidateUsefor.VUFKEYEMPTY :
                     GetSystem().ShowMessageBox(GetString(MLG_WOPTIONDLG.strID.ID_KEYWORD_NESSARY), MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                     break;
-                case ValidateUsefor.VUF_PARAM_NAME:
+                case ValidateUsefor.VUFNAMEEMPTY:
                     GetSystem().ShowMessageBox(GetString(MLG_WOPTIONDLG.strID.ID_NAME_NESSARY), MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                     break;
-                case ValidateUsefor.VUF_VALIDATE:
+                case ValidateUsefor.VUFSUCCESS:
                     if (GetCurrUserDefine() != null)
                     {
                         
@@ -249,7 +249,7 @@ namespace WSAUtilityUI
             {
                 define.FieldID = WSField.GetFieldID((WCFieldCateID)(48 + n), 0);
                 define.IsTemp = true;
-                define.UserFor = WCUDUserfor.UDUF_NONE;
+                define.UserFor = WCUDUserfor.UD_UNRECOG;
                 cbUsdefine.Items.Add(define);
                 cbUsdefine.SelectedItem = define;
                 m_curNew = define;

@@ -112,7 +112,7 @@ namespace WSAUtilityUI
         {
             bool bFix = false;
             string s = PhoneText.Text;
-            GetSystem().GetCommand().RunSkype(SkypeAction.SKA_CALL_ID, ref s, ref bFix);
+            GetSystem().GetCommand().RunSkype(SkypeAction.SA_CALL_ID, ref s, ref bFix);
             if (bFix)
             {
                 IsFix = true;
@@ -124,7 +124,7 @@ namespace WSAUtilityUI
         {
             bool bFix = false;
             string s = PhoneText.Text;
-            GetSystem().GetCommand().RunSkype(SkypeAction.SKA_MESSAGE, ref s, ref bFix);
+            GetSystem().GetCommand().RunSkype(SkypeAction.SA_MSG, ref s, ref bFix);
             if (bFix)
             {
                 IsFix = true;
@@ -136,7 +136,7 @@ namespace WSAUtilityUI
         {
             bool bFix = false;
             string s = PhoneText.Text;
-            GetSystem().GetCommand().RunSkype(SkypeAction.SKA_SMS, ref s, ref bFix);
+            GetSystem().GetCommand().RunSkype(SkypeAction.SA_SMS, ref s, ref bFix);
             if (bFix)
             {
                 IsFix = true;
@@ -153,7 +153,7 @@ namespace WSAUtilityUI
         {
             bool bFix = false;
             string s = PhoneText.Text;
-            GetSystem().GetCommand().RunSkype(SkypeAction.SKA_CALL_PHONE, ref s, ref bFix);
+            GetSystem().GetCommand().RunSkype(SkypeAction.SA_CALL_PHONE, ref s, ref bFix);
             if (bFix)
             {
                 IsFix = true;

@@ -109,7 +109,7 @@ namespace WSAUtilityUI
                 if (WSSystem.GetSystem().GetDB() != null)
                 {
                     Guid DBID = WSSystem.GetSystem().GetCurrProject().DBID;
-                    bool bRet = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel_ForSearch(DBID, WCLabelID.WORLDCARD, out m_vWorldCardCategory);
+                    bool bRet = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel_ForSearch(DBID, WCLabelID.LABEL_LOCAL, out m_vWorldCardCategory);
 
 
                     //Get the FieldCate
@@ -119,15 +119,15 @@ namespace WSAUtilityUI
                     LShareGroup aLocalGroup = null;
                     for (int i = (int)SHARE_GROUP.SG_NAME; i < nGroupCount; i++)
                     {
-                        if ((SHARE_GROUP)i == SHARE_GROUP.SG_COMMENT ||
-                            (SHARE_GROUP)i == SHARE_GROUP.SG_SPACE ||
-                            (SHARE_GROUP)i == SHARE_GROUP.SG_QR ||
-                            (SHARE_GROUP)i == SHARE_GROUP.SG_STOKECARD ||
-                            (SHARE_GROUP)i == SHARE_GROUP.SG_UNIT)
+                        if ((SHARE_GROUP)i == SHARE_GROUP.SG_NORMAL ||
+                            (SHARE_GROUP)i == SHARE_GROUP.SG_NONE ||
+                            (SHARE_GROUP)i == SHARE_GROUP.SG_IMAGEFILE ||
+                            (SHARE_GROUP)i == SHARE_GROUP.SG_NONE ||
+                            (SHARE_GROUP)i == SHARE_GROUP.SG_NONE)
                             continue;
 
                         string szGroupName = aDisplayCard.GroupName((SHARE_GROUP)i);
-                        if ((SHARE_GROUP)i == SHARE_GROUP.SG_LOCAL)
+                        if ((SHARE_GROUP)i == SHARE_GROUP.SG_NONE)
                         {
                             if (aLocalGroup == null)
                             {
@@ -146,8 +146,8 @@ namespace WSAUtilityUI
                     }
 
                     LShareGroup aMemoGroup = new LShareGroup();
-                    aMemoGroup.ID = SHARE_GROUP.SG_COMMENT;
-                    aMemoGroup.Name = aDisplayCard.FieldName(WCFieldID.MEMO, true);
+                    aMemoGroup.ID = SHARE_GROUP.SG_NORMAL;
+                    aMemoGroup.Name = aDisplayCard.FieldName(WCFieldID.Note, true);
                     m_vGroup.Add(aMemoGroup);
 
                     if (aLocalGroup != null)
@@ -166,11 +166,11 @@ namespace WSAUtilityUI
                     aAllCategory.CategoryID = "0";
                     aAllCategory.CategoryName = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 152);
                     LFieldCate CompanyName = new LFieldCate();
-                    CompanyName.ID = WCFieldCateID.COMPANYNAME;
-                    CompanyName.Name = aDisplayCard.FieldName(WCFieldID.COMPANYNAME, true);
+                    CompanyName.ID = WCFieldCateID.Company;
+                    CompanyName.Name = aDisplayCard.FieldName(WCFieldID.Company1, true);
                     LFieldCate BussinessName = new LFieldCate();
-                    BussinessName.ID = WCFieldCateID.COMPANY;
-                    BussinessName.Name = aDisplayCard.FieldName(WCFieldID.COMPANY, true);
+                    BussinessName.ID = WCFieldCateID.Company;
+                    BussinessName.Name = aDisplayCard.FieldName(WCFieldID.Company1, true);
                     string szAll = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 152);
 
                     
@@ -240,12 +240,12 @@ namespace WSAUtilityUI
             {
                 //Name
                 case SHARE_GROUP.SG_NAME:
-                    QueryCondiction aFamilyNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FAMILY, strKey);
-                    QueryCondiction aGivenNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.GIVEN, strKey);
-                    QueryCondiction aFullNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FULLNAME, strKey);
-                    QueryCondiction aMLNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ML_FIRST, strKey);
-                    QueryCondiction aMLLastNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ML_LAST, strKey);
-                    QueryCondiction aNickNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.NICKNAME, strKey);
+                    QueryCondiction aFamilyNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Last_Name, strKey);
+                    QueryCondiction aGivenNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.First_Name, strKey);
+                    QueryCondiction aFullNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Name, strKey);
+                    QueryCondiction aMLNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Name_Asia, strKey);
+                    QueryCondiction aMLLastNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Last_Name, strKey);
+                    QueryCondiction aNickNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Nick_Name, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFamilyNameCondiction, aGivenNameCondiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFullNameCondiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLNameCondiction, Binding_Method.Binding_OR);
@@ -254,51 +254,51 @@ namespace WSAUtilityUI
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName)
                     {
-                        QueryCondiction aMiddleNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.MIDDLE, strKey);
+                        QueryCondiction aMiddleNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Middle_Name, strKey);
                         aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMiddleNameCondiction, Binding_Method.Binding_OR);
                     }
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic ||
                         WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic)
                     {
-                        QueryCondiction aFullPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FULLNAME_PHONETIC, strKey);
-                        QueryCondiction aFamilyPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.FAMILY_PHONETIC, strKey);
-                        QueryCondiction aGivenPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.GIVEN_PHONETIC, strKey);
+                        QueryCondiction aFullPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Name, strKey);
+                        QueryCondiction aFamilyPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Last_Name, strKey);
+                        QueryCondiction aGivenPhoneticCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_First_Name, strKey);
                         aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFullPhoneticCondiction, Binding_Method.Binding_OR);
                         aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aFamilyPhoneticCondiction, Binding_Method.Binding_OR);
                         aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aGivenPhoneticCondiction, Binding_Method.Binding_OR);
                     }
                     break;
                 case SHARE_GROUP.SG_COMPANY:
-                    QueryCondiction aCompanyNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_0, strKey);
-                    QueryCondiction aCompanyCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_1, strKey);
-                    QueryCondiction aCompanySubCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_2, strKey);
+                    QueryCondiction aCompanyNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Company, strKey);
+                    QueryCondiction aCompanyCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Department, strKey);
+                    QueryCondiction aCompanySubCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Position, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aCompanyNameCondiction, aCompanyCondiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCompanySubCondiction, Binding_Method.Binding_OR);
 
                     if (WSSystem.GetSystem().GetProduct().IsDisplayJapanPhonetic ||
                         WSSystem.GetSystem().GetProduct().IsDisplayKoreanPhonetic)
                     {
-                        QueryCondiction aCompanyPhoneticNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ORGANIZATION_PHONETIC, strKey);
+                        QueryCondiction aCompanyPhoneticNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pronu_Company, strKey);
                         aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aCompanyPhoneticNameCondiction, Binding_Method.Binding_OR);
                     }
                     break;
                 case SHARE_GROUP.SG_EMAIL:
-                    QueryCondiction aEmail1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMAIL_ADDR0, strKey);
-                    QueryCondiction aEmail2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMAIL_ADDR1, strKey);
-                    QueryCondiction aEmail3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.EMAIL_ADDR2, strKey);
+                    QueryCondiction aEmail1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Email, strKey);
+                    QueryCondiction aEmail2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Email, strKey);
+                    QueryCondiction aEmail3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Email, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aEmail1Condiction, aEmail2Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aEmail3Condiction, Binding_Method.Binding_OR);
                     break;
                 case SHARE_GROUP.SG_PHONE:
-                    QueryCondiction aPhone1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK0, strKey);
-                    QueryCondiction aPhone2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK1, strKey);
-                    QueryCondiction aPhone3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK2, strKey);
-                    QueryCondiction aPhone4Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK3, strKey);
-                    QueryCondiction aPhone5Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK4, strKey);
-                    QueryCondiction aPhone6Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK5, strKey);
-                    QueryCondiction aPhone7Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK6, strKey);
-                    QueryCondiction aPhone8Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.TEL_NUMBER_BLANK7, strKey);
+                    QueryCondiction aPhone1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_TEL, strKey);
+                    QueryCondiction aPhone2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_TEL, strKey);
+                    QueryCondiction aPhone3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Mobile, strKey);
+                    QueryCondiction aPhone4Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_FAX, strKey);
+                    QueryCondiction aPhone5Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_FAX, strKey);
+                    QueryCondiction aPhone6Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Pager, strKey);
+                    QueryCondiction aPhone7Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_TEL, strKey);
+                    QueryCondiction aPhone8Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Company_Main_TEL, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aPhone1Condiction, aPhone2Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone3Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPhone4Condiction, Binding_Method.Binding_OR);
@@ -309,16 +309,16 @@ namespace WSAUtilityUI
                     break;
 
                 case SHARE_GROUP.SG_ADDRESS:
-                    QueryCondiction aAddr1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_1, strKey);
-                    QueryCondiction aAddr2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_2, strKey);
-                    QueryCondiction aState1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_ADDR1, strKey);
-                    QueryCondiction aState2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_ADDR2, strKey);
-                    QueryCondiction aCountryCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_COUNTRY, strKey);
-                    QueryCondiction aZipCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.POSTALCODE, strKey);
-                    QueryCondiction aNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_NAME, strKey);
-                    QueryCondiction aCityCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_CITY, strKey);
-                    QueryCondiction aRegionCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_STATE, strKey);
-                    QueryCondiction aMLAddrCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.ADDRESS_ML, strKey);
+                    QueryCondiction aAddr1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey);
+                    QueryCondiction aAddr2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Address, strKey);
+                    QueryCondiction aState1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey);
+                    QueryCondiction aState2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Home_Address, strKey);
+                    QueryCondiction aCountryCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey);
+                    QueryCondiction aZipCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_ZipCode, strKey);
+                    QueryCondiction aNameCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey);
+                    QueryCondiction aCityCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey);
+                    QueryCondiction aRegionCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Office_Address, strKey);
+                    QueryCondiction aMLAddrCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_Address, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aAddr1Condiction, aAddr2Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aState1Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aState2Condiction, Binding_Method.Binding_OR);
@@ -330,24 +330,14 @@ namespace WSAUtilityUI
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aMLAddrCondiction, Binding_Method.Binding_OR);
                     break;
 
-                //Official
-                case SHARE_GROUP.SG_OFFICIAL:
-                    QueryCondiction aTitle1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.YAKUSYOKU0, strKey);
-                    QueryCondiction aDept1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.DEPARTMENT0, strKey);
-                    QueryCondiction aPost1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.POST0, strKey);
-
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aTitle1Condiction, aDept1Condiction, Binding_Method.Binding_OR);
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aPost1Condiction, Binding_Method.Binding_OR);
-                    break;   
-                
                 //user define
                 case SHARE_GROUP.SG_USERDEFINE:
-                    QueryCondiction aUerFeild1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL0, strKey);
-                    QueryCondiction aUerFeild2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL1, strKey);
-                    QueryCondiction aUerFeild3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL2, strKey);
-                    QueryCondiction aUerFeild4Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL3, strKey);
-                    QueryCondiction aUerFeild5Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.URL4, strKey);
-                    QueryCondiction aUerFeild6Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.USERFIELD5, strKey);
+                    QueryCondiction aUerFeild1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.User_Define1, strKey);
+                    QueryCondiction aUerFeild2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.User_Define2, strKey);
+                    QueryCondiction aUerFeild3Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.User_Define3, strKey);
+                    QueryCondiction aUerFeild4Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.User_Define4, strKey);
+                    QueryCondiction aUerFeild5Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.User_Define5, strKey);
+                    QueryCondiction aUerFeild6Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.User_Define6, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aUerFeild1Condiction, aUerFeild2Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild3Condiction, Binding_Method.Binding_OR);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aFinalCondiction, aUerFeild4Condiction, Binding_Method.Binding_OR);
@@ -356,19 +346,15 @@ namespace WSAUtilityUI
                     break;
                     
                 //Local
-                case SHARE_GROUP.SG_LOCAL:
-                    QueryCondiction aLocal1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.LOCAL, strKey);
-                    QueryCondiction aLocal2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.LOCAL_EX, strKey);
+                case SHARE_GROUP.SG_NONE:
+                    QueryCondiction aLocal1Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Other_TEL, strKey);
+                    QueryCondiction aLocal2Condiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Company_Main_TEL, strKey);
                     aFinalCondiction = WSSystem.GetSystem().GetDB().QueryCondictionBinding(aLocal1Condiction, aLocal2Condiction, Binding_Method.Binding_OR);
                     break;
 
-                case SHARE_GROUP.SG_STOKECARD:
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.STOKECARD, strKey);
-                    break;
-
                 //Memo
-                case SHARE_GROUP.SG_COMMENT:
-                    aFinalCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.MEMO, strKey);
+                case SHARE_GROUP.SG_NORMAL:
+                    aFinalCondiction = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Note, strKey);
                     break;
 
             }
@@ -499,7 +485,7 @@ namespace WSAUtilityUI
 
         private void SendErrorToResultBar()
         {
-            WSSystem.GetSystem().GetEvent().NotifySearchDB(true, Searchtype.SEARCH_LOCAL, false);
+            WSSystem.GetSystem().GetEvent().NotifySearchDB(true, Searchtype.ST_ADVANCE, false);
         }
 
         private bool IsVaildString(string szKey)

@@ -39,7 +39,7 @@ namespace WSAUtilityUI {
         /// button starts checked. The mode passed on OK comes from the radio buttons, not from this
         /// field.
         /// </summary>
-        public UI_TREEMODE InitMode = UI_TREEMODE.UI_TREEMODE_MANUAL_ONLY;
+        public UI_TREEMODE InitMode = UI_TREEMODE.UTM_MLayerSCate;
 
         private MLG_WOPTIONDLG m_Mlg = new();
 
@@ -94,9 +94,9 @@ namespace WSAUtilityUI {
             // IsChecked is a nullable bool, so only an explicit true selects manual-only;
             // unchecked or indeterminate both give the auto-import mode.
             if (MLSC.IsChecked == true)
-                return UI_TREEMODE.UI_TREEMODE_MANUAL_ONLY;
+                return UI_TREEMODE.UTM_MLayerSCate;
             else
-                return UI_TREEMODE.UI_TREEMODE_SIMPLE_AUTOIMPORT_MANUAL_ASSIST;
+                return UI_TREEMODE.UTM_SLayerMCate;
         }
 
         /// <summary>
@@ -133,15 +133,15 @@ namespace WSAUtilityUI {
 
             bool isProc = false;
 
-            // Only ER_InitSys_NOERROR lets the dialog finish. ER_InitSys_NOT_EXIST_FILE shows the
+            // Only ER_IS_SUCESS lets the dialog finish. ER_IS_PROJECT_CANOT_CREATED shows the
             // localized failure text with the path and a closing parenthesis appended. Any other
             // result leaves the dialog open with no message.
             switch (ret) {
-            case ER_InitSys.ER_InitSys_NOERROR:
+            case ER_InitSys.ER_IS_SUCESS:
                 isProc = true;
                 break;
 
-            case ER_InitSys.ER_InitSys_NOT_EXIST_FILE:
+            case ER_InitSys.ER_IS_PROJECT_CANOT_CREATED:
                 GetSystem().ShowMessageBox(GetString(MLG_WOPTIONDLG.strID.ID_CREATEPRJ_FAIL) + strPath + ")", MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
                 break;
             }
@@ -157,9 +157,9 @@ namespace WSAUtilityUI {
                 XGlobalStorage.GetGlobalX().InitSettingValue();
 
                 // The translate flags are assigned after InitSettingValue, so whatever it set for
-                // them is replaced here. Only UI_LANGUAGE_CHS_CHINA gets IsUsingBaiduTranslate;
+                // them is replaced here. Only CHINESE_SC gets IsUsingBaiduTranslate;
                 // every other language gets IsUsingGoogleTranslate.
-                if (GetSystem().GetProduct().UILanguage != UI_LANGUAGE.UI_LANGUAGE_CHS_CHINA) {
+                if (GetSystem().GetProduct().UILanguage != WCUI_CharSet.CHINESE_SC) {
                     XGlobalStorage.GetGlobalX().IsUsingGoogleTranslate = true;
                     XGlobalStorage.GetGlobalX().IsUsingBaiduTranslate = false;
                 } else {
@@ -308,7 +308,7 @@ namespace WSAUtilityUI {
             ckPasswordEnable.IsChecked = false;
             tbPassword.IsEnabled = false;
             tbPassWordAgain.IsEnabled = false;
-            if (InitMode == UI_TREEMODE.UI_TREEMODE_MANUAL_ONLY) {
+            if (InitMode == UI_TREEMODE.UTM_MLayerSCate) {
                 MLSC.IsChecked = true;
                 SLMC.IsChecked = false;
             } else {

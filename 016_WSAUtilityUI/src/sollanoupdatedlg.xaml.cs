@@ -45,7 +45,7 @@ namespace WSAUtilityUI {
 
                 // Stored strings carry the two-character sequences backslash-r and backslash-n,
                 // which are turned here into a real line break.
-                string str = WSSystem.GetSystem().GetUIString("MLG_WSAUTILITYUI.MLG", (int)sID);
+                string str = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.MLG", (int)sID);
 
                 WSUtility.ReplaceString("\\r\\n", "\r\n", ref str);
 

@@ -83,13 +83,13 @@ namespace WSBActV14
 			{
 				// get a reference to the global Act! object 
 				m_ActFramework = new Act.Framework.ActFramework();
-				return WSBSystem.ActCommmon.eStatusMsg.AE_Sucess;
+				return WSBSystem.ActCommmon.eStatusMsg.Success;
 			}
 			catch(Exception e)
 			{
 				m_ActFramework = null;
                 WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.Init" + e.Message);
-                return WSBSystem.ActCommmon.eStatusMsg.AE_NeedStart;
+                return WSBSystem.ActCommmon.eStatusMsg.AP_NotFound;
             }
             
 		}
@@ -124,7 +124,7 @@ namespace WSBActV14
                 //20161128沒檢查檔案檢查
                 if (!File.Exists(strKey))
                 {
-                    return WSBSystem.ActCommmon.eStatusMsg.AE_FileMiss;
+                    return WSBSystem.ActCommmon.eStatusMsg.Path_Not_Found;
                 }
 
                 // log on to ACT! DB 先判斷是否登入其它database
@@ -133,19 +133,19 @@ namespace WSBActV14
 
                 m_DBPath = strKey;
 
-                return WSBSystem.ActCommmon.eStatusMsg.AE_Sucess;
+                return WSBSystem.ActCommmon.eStatusMsg.Success;
 			}
 			catch(Exception e)
 			{
                 if (e.ToString().IndexOf("Log on information is incorrect", System.StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
-                    return WSBSystem.ActCommmon.eStatusMsg.AE_LogonIncorrect;
+                    return WSBSystem.ActCommmon.eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
-                    return WSBSystem.ActCommmon.eStatusMsg.AE_FailCon;
+                    return WSBSystem.ActCommmon.eStatusMsg.Other_Error;
                 }
 			}
 		}
@@ -270,20 +270,20 @@ namespace WSBActV14
                 rCard.Organization[0].Department = FillFieldString(CurrentContact, "TBL_CONTACT.DEPARTMENT");
                 rCard.Organization[0].Position = FillFieldString(CurrentContact, "TBL_CONTACT.JOBTITLE");
 
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_COMPCO_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_PERSONAL_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_MOBILE1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_COMPCO_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_PAGER, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_OTHER_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Home_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Mobile1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Pager1, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
                 MiriVio.WSField field = null;
 
-                field = rCard.GetField(MiriVio.WCFieldID.WCF_COMPCO_ADD1);
+                field = rCard.GetField(MiriVio.WCFieldID.Office_Address1);
 
                 if (field == null)
                 {
-                    field = new MiriVio.WSField(MiriVio.WCFieldID.WCF_COMPCO_ADD1);
+                    field = new MiriVio.WSField(MiriVio.WCFieldID.Office_Address1);
                 }
                
                 if (field.GetBinInfo() != null)
@@ -301,11 +301,11 @@ namespace WSBActV14
                     rCard.SetField(ref field);
                 }
 
-                field = rCard.GetField(MiriVio.WCFieldID.WCF_PERSONAL_ADD1);
+                field = rCard.GetField(MiriVio.WCFieldID.Home_Address1);
 
                 if (field == null)
                 {
-                    field = new MiriVio.WSField(MiriVio.WCFieldID.WCF_PERSONAL_ADD1);
+                    field = new MiriVio.WSField(MiriVio.WCFieldID.Home_Address1);
                 }
                
 
@@ -325,44 +325,44 @@ namespace WSBActV14
                     rCard.SetField(ref field);
                 }
 
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_COMPCO_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_PERSONAL_EMAIL1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_OTHER_WEBSITE, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Home_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
 
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_SKYPE, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
 
                 DateTime tempDay = FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");
 
                 if (tempDay.Year >= 4000 || (tempDay.Year == 1 && tempDay.Month == 1 && tempDay.Day == 1))
                 {
-                    rCard.RemoveFieldByFieldID(MiriVio.WCFieldID.WCF_BIRTHDAY);
+                    rCard.RemoveFieldByFieldID(MiriVio.WCFieldID.Birthday);
                 }
                 else
                 {
-                    field = rCard.GetField(MiriVio.WCFieldID.WCF_BIRTHDAY);
+                    field = rCard.GetField(MiriVio.WCFieldID.Birthday);
                     if (field != null)
                     {
                         field.SetValue(tempDay);
                     }
                     else
                     {
-                        field = new MiriVio.WSField(MiriVio.WCFieldID.WCF_BIRTHDAY);
+                        field = new MiriVio.WSField(MiriVio.WCFieldID.Birthday);
                         field.SetValue(tempDay);
                         rCard.SetField(ref field);
                     }
 
                 }
 
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_USER10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
                 Act.Framework.Notes.NoteList noteList = m_ActFramework.Notes.GetNotes(null, CurrentContact);
                 RichTextBox SnippetsTextBox = new RichTextBox();
@@ -381,7 +381,7 @@ namespace WSBActV14
                     }
                 }
 
-                rCard.SetFieldString(MiriVio.WCFieldID.WCF_NOTE, Notes);
+                rCard.SetFieldString(MiriVio.WCFieldID.Note, Notes);
 
                 bool bIsFrontImage = false;
                 bool bIsBackImage = false;
@@ -406,7 +406,7 @@ namespace WSBActV14
                                     strDBpath = attach.FileName.Substring(2); // skip "S:" alike prefix
                                     int pos = strDBpath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
                                     strPath = strDBpath.Substring(pos);
-                                    rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.IMG_LOGO);
+                                    rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.CIT_LOGO);
                                     bIsLogoImage = true;
                                 }
 
@@ -419,7 +419,7 @@ namespace WSBActV14
                                     strDBpath = attach.FileName.Substring(2); // skip "S:" alike prefix
                                     int pos = strDBpath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
                                     strPath = strDBpath.Substring(pos);
-                                    rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.IMG_FRONT);
+                                    rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.CIT_FRONT);
                                     bIsFrontImage = true;
                                 }
                             }
@@ -431,7 +431,7 @@ namespace WSBActV14
                                     strDBpath = attach.FileName.Substring(2); // skip "S:" alike prefix
                                     int pos = strDBpath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
                                     strPath = strDBpath.Substring(pos);
-                                    rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.IMG_BACK);
+                                    rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.CIT_BACK);
                                     bIsBackImage = true;
                                 }
                             }
@@ -445,15 +445,15 @@ namespace WSBActV14
 
                 if (!bIsFrontImage)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.IMG_FRONT);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_FRONT);
                 }
                 if (!bIsBackImage)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.IMG_BACK);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_BACK);
                 }
                 if (!bIsLogoImage)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.IMG_LOGO);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_LOGO);
                 }
 
                 if (IsKeepCategoryInfo)
@@ -492,7 +492,7 @@ namespace WSBActV14
 
             if (FieldValue == null) return;
 
-            if (type == WSBSystem.ActCommmon.FieldType.FT_DATE)
+            if (type == WSBSystem.ActCommmon.FieldType.DateTime)
             {
                 if ((System.DateTime)FieldValue == System.DateTime.MinValue) return;
             }
@@ -502,16 +502,16 @@ namespace WSBActV14
 
             switch (type)
             {
-                case WSBSystem.ActCommmon.FieldType.FT_BOOLEAN:
+                case WSBSystem.ActCommmon.FieldType.Boolean:
                     FieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                     break;
-                case WSBSystem.ActCommmon.FieldType.FT_DATE:
+                case WSBSystem.ActCommmon.FieldType.DateTime:
                     FieldDescriptor.SetValue(CurrentContact, (System.DateTime)FieldValue);
                     break;
-                case WSBSystem.ActCommmon.FieldType.FT_LONG:
+                case WSBSystem.ActCommmon.FieldType.Int32:
                     FieldDescriptor.SetValue(CurrentContact, (int)FieldValue);
                     break;
-                case WSBSystem.ActCommmon.FieldType.FT_TEXT:
+                case WSBSystem.ActCommmon.FieldType.String:
                     FieldDescriptor.SetValue(CurrentContact, (string)FieldValue);
                     break;
                 default:
@@ -535,20 +535,20 @@ namespace WSBActV14
                 {
                     string strFullname = rCard.Name[0].FirstName + " " + rCard.Name[0].MiddleName + " " + rCard.Name[0].LastName;
                     StrFieldName = "[FULLNAME]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FULLNAME", strFullname, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FULLNAME", strFullname, WSBSystem.ActCommmon.FieldType.String);
                 }
                 if (rCard.Organization.Count > 0)
                 {
 
                     StrFieldName = "[COMPANYNAME]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, WSBSystem.ActCommmon.FieldType.String);
                     StrFieldName = "[DEPARTMENT]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, WSBSystem.ActCommmon.FieldType.String);
                     StrFieldName = "[JOBTITLE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String StrOffice_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_COMPCO_TEL1);
+                String StrOffice_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.Office_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrOffice_TEL1))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Office_TEL1 is not exist");
@@ -556,10 +556,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[BUSINESS_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", StrOffice_TEL1, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_PHONE", StrOffice_TEL1, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String StrHome_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_PERSONAL_TEL1);
+                String StrHome_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.Home_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrHome_TEL1))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Home_TEL1 is not exist");
@@ -567,10 +567,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[HOME_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", StrHome_TEL1, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_PHONE", StrHome_TEL1, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String StrMobile = rCard.GetFieldString(MiriVio.WCFieldID.WCF_MOBILE1);
+                String StrMobile = rCard.GetFieldString(MiriVio.WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrMobile))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
@@ -578,10 +578,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[MOBILE_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", StrMobile, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.MOBILE_PHONE", StrMobile, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String StrOffice_Fax = rCard.GetFieldString(MiriVio.WCFieldID.WCF_COMPCO_FAX1);
+                String StrOffice_Fax = rCard.GetFieldString(MiriVio.WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrOffice_Fax))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
@@ -589,10 +589,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[FAX_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", StrOffice_Fax, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.FAX_PHONE", StrOffice_Fax, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String StrPager = rCard.GetFieldString(MiriVio.WCFieldID.WCF_PAGER);
+                String StrPager = rCard.GetFieldString(MiriVio.WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrPager))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
@@ -600,10 +600,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[PAGER_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", StrPager, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PAGER_PHONE", StrPager, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String StrOther_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_OTHER_TEL1);
+                String StrOther_TEL1 = rCard.GetFieldString(MiriVio.WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(StrOther_TEL1))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Other_TEL1 is not exist");
@@ -611,11 +611,11 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[ALTERNATE_PHONE]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", StrOther_TEL1, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE", StrOther_TEL1, WSBSystem.ActCommmon.FieldType.String);
                 }
 
                 // 設置公司地址資訊
-                MiriVio.WSField field1 = rCard.Field(MiriVio.WCFieldID.WCF_COMPCO_ADD1);
+                MiriVio.WSField field1 = rCard.Field(MiriVio.WCFieldID.Office_Address1);
 
                 if (rCard.Address.IsFull && field1 == null)//三個皆是
                 {
@@ -626,34 +626,34 @@ namespace WSBActV14
                     if (field1 != null && field1.GetBinInfo() != null)
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((MiriVio.WXAddressObject)field1.GetBinInfo()).country, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((MiriVio.WXAddressObject)field1.GetBinInfo()).country, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((MiriVio.WXAddressObject)field1.GetBinInfo()).city, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((MiriVio.WXAddressObject)field1.GetBinInfo()).city, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).state, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).state, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((MiriVio.WXAddressObject)field1.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((MiriVio.WXAddressObject)field1.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.String);
                     }
                     else
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", "", WSBSystem.ActCommmon.FieldType.String);
 
                     }
                 }
 
                 //設置個人通訊資訊
-                field1 = rCard.Field(MiriVio.WCFieldID.WCF_PERSONAL_ADD1);
+                field1 = rCard.Field(MiriVio.WCFieldID.Home_Address1);
 
                 if (rCard.Address.IsFull && field1 == null)//三個皆是
                 {
@@ -664,33 +664,33 @@ namespace WSBActV14
                     if (field1 != null && field1.GetBinInfo() != null)
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((MiriVio.WXAddressObject)field1.GetBinInfo()).country, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((MiriVio.WXAddressObject)field1.GetBinInfo()).country, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_CITY]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", ((MiriVio.WXAddressObject)field1.GetBinInfo()).city, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", ((MiriVio.WXAddressObject)field1.GetBinInfo()).city, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_STATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).state, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).state, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((MiriVio.WXAddressObject)field1.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", ((MiriVio.WXAddressObject)field1.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", ((MiriVio.WXAddressObject)field1.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.String);
                     }
                     else
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_CITY]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_STATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", "", WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", "", WSBSystem.ActCommmon.FieldType.String);
 
                     }
                 }
 
-                String Office_Email1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_COMPCO_EMAIL1);
+                String Office_Email1 = rCard.GetFieldString(MiriVio.WCFieldID.Office_Email1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(Office_Email1))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Office_Email1 is not exist");
@@ -698,10 +698,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[BUSINESS_EMAIL]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", Office_Email1, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL", Office_Email1, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String Home_Email1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_PERSONAL_EMAIL1);
+                String Home_Email1 = rCard.GetFieldString(MiriVio.WCFieldID.Home_Email1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(Home_Email1))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Home_Email1 is not exist");
@@ -709,10 +709,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[PERSONAL_EMAIL]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", Home_Email1, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL", Home_Email1, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String Office_Web1 = rCard.GetFieldString(MiriVio.WCFieldID.WCF_OTHER_WEBSITE);
+                String Office_Web1 = rCard.GetFieldString(MiriVio.WCFieldID.Office_Web1);
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(Office_Web1))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardWeb is full && Office_Web1 is not exist");
@@ -720,10 +720,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[CONTACTWEBADDRESS]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", Office_Web1, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS", Office_Web1, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                String Skype = rCard.GetFieldString(MiriVio.WCFieldID.WCF_SKYPE);
+                String Skype = rCard.GetFieldString(MiriVio.WCFieldID.Skype1);
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(Skype))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardIm is full && Skype1 is not exist");
@@ -731,10 +731,10 @@ namespace WSBActV14
                 else
                 {
                     StrFieldName = "[INSTANTMSGID]";
-                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", Skype, WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                    UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.INSTANTMSGID", Skype, WSBSystem.ActCommmon.FieldType.String);
                 }
 
-                field1 = rCard.GetField(MiriVio.WCFieldID.WCF_BIRTHDAY);
+                field1 = rCard.GetField(MiriVio.WCFieldID.Birthday);
                 if (rCard.Date.IsFull && field1 == null)
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "Act.SetContactByCardDate is full && Birthday1 is not exist");
@@ -745,37 +745,37 @@ namespace WSBActV14
                     if (field1 != null)
                     {
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", field1.ToDateTimeValue(), WSBSystem.ActCommmon.FieldType.FT_DATE);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", field1.ToDateTimeValue(), WSBSystem.ActCommmon.FieldType.DateTime);
                     }
                     else
                     {
                         string tempDay = "0001/01/01";
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(tempDay), WSBSystem.ActCommmon.FieldType.FT_DATE);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(tempDay), WSBSystem.ActCommmon.FieldType.DateTime);
                     }
                 }
 
 
                 StrFieldName = "[USER1]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER1), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content1), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER2]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER2), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content2), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER3]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER3), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content3), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER4]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER4), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content4), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER5]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER5), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content5), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER6]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER6), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content6), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER7]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER7), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content7), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER8]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER8), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content8), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER9]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER9), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content9), WSBSystem.ActCommmon.FieldType.String);
                 StrFieldName = "[USER10]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.WCF_USER10), WSBSystem.ActCommmon.FieldType.FT_TEXT);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content10), WSBSystem.ActCommmon.FieldType.String);
 
 
                 //刪除聯絡人備註
@@ -805,9 +805,9 @@ namespace WSBActV14
                 System.DateTime now = System.DateTime.Now;
 
                 //新增Snippets               
-                if (!string.IsNullOrEmpty(rCard.GetFieldString(MiriVio.WCFieldID.WCF_NOTE)))
+                if (!string.IsNullOrEmpty(rCard.GetFieldString(MiriVio.WCFieldID.Note)))
                 {
-                    SnippetsTextBox.Text = "[WorldCard_Note]" + rCard.GetFieldString(MiriVio.WCFieldID.WCF_NOTE);
+                    SnippetsTextBox.Text = "[WorldCard_Note]" + rCard.GetFieldString(MiriVio.WCFieldID.Note);
                     Act.Framework.Notes.Note CreateMergeNote = m_ActFramework.Notes.CreateNote(mergeNoteType, SnippetsTextBox.Rtf, now, false, CurrentContact);
                     CreateMergeNote.Update();
                 }
@@ -847,7 +847,7 @@ namespace WSBActV14
                     {
                         SnippetsTextBox.Text = "[WorldCard_Logo]";
                         Act.Framework.Notes.Note CreateMergeNote = m_ActFramework.Notes.CreateNote(mergeNoteType, SnippetsTextBox.Rtf, now, false, CurrentContact);
-                        CreateMergeNote.Attachment =m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Notes,rCard.Logo, "0", false);
+                        CreateMergeNote.Attachment =m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Note,rCard.Logo, "0", false);
                         CreateMergeNote.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         CreateMergeNote.Update();
                     }
@@ -856,7 +856,7 @@ namespace WSBActV14
                     {
                         SnippetsTextBox.Text = "[WorldCard_FrontImage]";
                         Act.Framework.Notes.Note CreateMergeNote = m_ActFramework.Notes.CreateNote(mergeNoteType, SnippetsTextBox.Rtf, now, false, CurrentContact);
-                        CreateMergeNote.Attachment =m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Notes,rCard.Front_Pic, "0", false);
+                        CreateMergeNote.Attachment =m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Note,rCard.Front_Pic, "0", false);
                         CreateMergeNote.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         CreateMergeNote.Update();
                     }
@@ -864,7 +864,7 @@ namespace WSBActV14
                     {
                         SnippetsTextBox.Text = "[WorldCard_BackImage]";
                         Act.Framework.Notes.Note CreateMergeNote = m_ActFramework.Notes.CreateNote(mergeNoteType, SnippetsTextBox.Rtf, now, false, CurrentContact);
-                        CreateMergeNote.Attachment =m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Notes,rCard.Back_Pic, "0", false);
+                        CreateMergeNote.Attachment =m_ActFramework.SupplementalFileManager.CreateAttachment(Act.Framework.SupplementalFiles.AttachmentMate.Note,rCard.Back_Pic, "0", false);
                         CreateMergeNote.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         CreateMergeNote.Update();
                     }
@@ -881,7 +881,7 @@ namespace WSBActV14
                     Act.Framework.Groups.GroupList groupList = m_ActFramework.Groups.GetGroups(sc);
                     bool IsNewGroup = false;
 
-                    if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.NORMAL_MODE)
+                    if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.UTM_SLayerMCate)
                     {
                         for (int i = 0; i < rCard.Category.Count; i++)// 逐筆增加聯絡人
                         {
@@ -1020,10 +1020,10 @@ namespace WSBActV14
         public string ACTErrorMsg()
         {
             string strLine = "______________________________________________________________________________";
-            return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.IDS_ACTERR_CONTACT)) + "{0}" + Environment.NewLine
-                + AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.IDS_ACTERR_FIELD)) + "{1}" + Environment.NewLine
-                + AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.IDS_ACTERR_SOURCE)) + "{2}" + Environment.NewLine
-                + AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.IDS_ACTERR_MESSAGE)) + "{3}。" + Environment.NewLine
+            return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine
+                + AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine
+                + AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_VERSION)) + "{2}" + Environment.NewLine
+                + AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine
                 + strLine + Environment.NewLine;
         }
 
@@ -1041,14 +1041,14 @@ namespace WSBActV14
                 if (CurrentContact.ContactType == Act.Framework.Contacts.ContactType.Contact)
                 {
                     m_ActFramework.Contacts.DeleteContact(CurrentContact);
-                    return WSBSystem.ActCommmon.eStatusMsg.AE_Sucess;
+                    return WSBSystem.ActCommmon.eStatusMsg.Success;
                 }
-                return WSBSystem.ActCommmon.eStatusMsg.AE_Nodelete; //20150904                
+                return WSBSystem.ActCommmon.eStatusMsg.InsufficientPermissions; //20150904                
             }
             catch (Exception e)
             {
                 WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.ERROR, "ActImp.DeleteContact" + e.Message);
-                return WSBSystem.ActCommmon.eStatusMsg.AE_FailCon;
+                return WSBSystem.ActCommmon.eStatusMsg.Other_Error;
             }
         }
 	}

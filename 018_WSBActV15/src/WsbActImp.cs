@@ -8,7 +8,6 @@ using Microsoft.Win32;
 
 using Act.Shared;
 using Act.Framework;
-using Act.Framework.Entities;
 using Act.Framework.Contacts;
 using Act.Framework.Groups;
 using Act.Framework.Notes;
@@ -17,7 +16,7 @@ using Act.Framework.SupplementalFiles;
 using Act.Shared.Collections;
 
 using WSBSystem;
-using WSBSystem.ActCommmon;
+using static WSBSystem.ActCommmon;
 using WSBUtility;
 
 using System.IO;
@@ -115,12 +114,12 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.Init : Step 3");
 
-                return eStatusMsg.Pass;
+                return eStatusMsg.Success;
             }
             catch (Exception ex)
             {
                  GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.Init(Exception)" + ex.Message);
-                 return eStatusMsg.SyncExceptionErr;                    
+                 return eStatusMsg.AP_NotFound;                    
             }
         }
         /// <summary>
@@ -182,7 +181,7 @@ namespace WSBActV15
                 if(!File.Exists(strKey))
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 3 - strKey is not exist");
-                    return eStatusMsg.NotFindByID;
+                    return eStatusMsg.Path_Not_Found;
                 }
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 4");
@@ -206,19 +205,19 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SignIn : Step 9");
 
-                return eStatusMsg.Pass;
+                return eStatusMsg.Success;
             }
             catch (Exception ex)
             {
                 if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SignIn (Wrong_ID_PW)" + ex.Message);
-                    return eStatusMsg.SyncLoginErr_Wrong_ID_PW;
+                    return eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.SignIn(Other_Error)" + ex.Message);
-                    return eStatusMsg.SyncLoginErr_Other_Error;
+                    return eStatusMsg.Other_Error;
                 }
             }
         }
@@ -451,21 +450,21 @@ namespace WSBActV15
 
                 #region //電話欄位
                                
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Office_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Home_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Mobile1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Pager_Paging, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Home_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Mobile1, FillFieldString(CurrentContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_FAX1, FillFieldString(CurrentContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Pager1, FillFieldString(CurrentContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Other_TEL1, FillFieldString(CurrentContact, "TBL_CONTACT.ALTERNATE_PHONE"));
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 8");
 
                 #endregion
 
                 #region //地址欄位
-                tempField = rCard.GetField(MiriVio.WCFieldID.POI_Office_ADDR1);
+                tempField = rCard.GetField(MiriVio.WCFieldID.Office_Address1);
                 if (tempField == null)
                 {
-                    tempField = new MiriVio.WSField(MiriVio.WCFieldID.POI_Office_ADDR1);
+                    tempField = new MiriVio.WSField(MiriVio.WCFieldID.Office_Address1);
                 }
                 if (tempField.GetBinInfo() != null)
                 {
@@ -484,10 +483,10 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 9");
 
-                tempField = rCard.GetField(MiriVio.WCFieldID.POI_Home_ADDR1);
+                tempField = rCard.GetField(MiriVio.WCFieldID.Home_Address1);
                 if (tempField == null)
                 {
-                    tempField = new MiriVio.WSField(MiriVio.WCFieldID.POI_Home_ADDR1);
+                    tempField = new MiriVio.WSField(MiriVio.WCFieldID.Home_Address1);
                 }
 
                 if (tempField.GetBinInfo() != null)
@@ -509,24 +508,24 @@ namespace WSBActV15
                 #endregion
 
                 #region //其他欄位
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Office_EMail1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Home_EMail1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));                
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_IM_Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Home_Email1, FillFieldString(CurrentContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_Web1, FillFieldString(CurrentContact, "TBL_CONTACT.CONTACTWEBADDRESS"));                
+                rCard.SetFieldString(MiriVio.WCFieldID.Skype1, FillFieldString(CurrentContact, "TBL_CONTACT.INSTANTMSGID"));
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 11");
 
                 DateTime date = FillFieldDate(CurrentContact, "TBL_CONTACT.BIRTHDATE");
 
                 if(!(date.Year >= 4000 || (date.Year == 0001 && date.Month == 1 && date.Day == 1)))
                 {
-                    tempField = rCard.GetField(MiriVio.WCFieldID.FUI_Birth);
+                    tempField = rCard.GetField(MiriVio.WCFieldID.Birthday);
                     if (tempField != null)
                     {
                         tempField.SetValue(date);
                     }
                     else
                     {
-                        tempField = new MiriVio.WSField(MiriVio.WCFieldID.FUI_Birth);
+                        tempField = new MiriVio.WSField(MiriVio.WCFieldID.Birthday);
                         tempField.SetValue(date);
                         rCard.SetField(ref tempField);
                     }
@@ -534,20 +533,20 @@ namespace WSBActV15
                 }
                 else
                 {
-                    rCard.RemoveFieldByFieldID(MiriVio.WCFieldID.FUI_Birth);
+                    rCard.RemoveFieldByFieldID(MiriVio.WCFieldID.Birthday);
                 }
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 12");
 
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_User10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content1, FillFieldString(CurrentContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content2, FillFieldString(CurrentContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content3, FillFieldString(CurrentContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content4, FillFieldString(CurrentContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content5, FillFieldString(CurrentContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content6, FillFieldString(CurrentContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content7, FillFieldString(CurrentContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content8, FillFieldString(CurrentContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content9, FillFieldString(CurrentContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 13");
 
@@ -571,7 +570,7 @@ namespace WSBActV15
                     }
                 }
 
-                rCard.SetFieldString(MiriVio.WCFieldID.FUI_Notes, notestring);
+                rCard.SetFieldString(MiriVio.WCFieldID.Note, notestring);
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 14");
 
@@ -620,7 +619,7 @@ namespace WSBActV15
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
 
-                                    IsSuccess = rCard.UpdateImage( LogFile.FileName,  MiriVio.WSCard.CardImageType.CIT_CARD_LOGO);
+                                    IsSuccess = rCard.UpdateImage( LogFile.FileName,  MiriVio.WSCard.CardImageType.CIT_LOGO);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 22 - update logo rtn : " + IsSuccess.ToString());
 
@@ -648,7 +647,7 @@ namespace WSBActV15
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
 
-                                    IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_CARD_FRONT);
+                                    IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_FRONT);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 26 - update FrontImage rtn : " + IsSuccess.ToString());
 
@@ -677,7 +676,7 @@ namespace WSBActV15
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
 
-                                    IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_CARD_BACK);
+                                    IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_BACK);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 30 - update BackImage rtn : " + IsSuccess.ToString());
 
@@ -692,17 +691,17 @@ namespace WSBActV15
                 }
                 if (!IsExistFrontPic)
                 {
-                    IsSuccess = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_CARD_FRONT);
+                    IsSuccess = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_FRONT);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + IsSuccess.ToString());
                 }
                 if (!IsExistBackPic)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_CARD_BACK);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_BACK);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 32 - update BackPic to card, rtn : " + IsSuccess.ToString());
                 }
                 if (!IsExistLogoPic)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_CARD_LOGO);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_LOGO);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 33 - update Logo to card, rtn : " + IsSuccess.ToString());
                 }
 
@@ -869,7 +868,7 @@ namespace WSBActV15
 
 
                 #region //電話欄位
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_TEL1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Office_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
@@ -884,7 +883,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 6");
 
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Home_TEL1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Home_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))               
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
@@ -899,7 +898,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 8");
 
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Mobile1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
@@ -914,7 +913,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 10");
 
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_FAX1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
@@ -929,7 +928,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 12");
 
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Pager_Paging);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
@@ -944,7 +943,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 14");
 
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Other_TEL1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
@@ -963,7 +962,7 @@ namespace WSBActV15
 
                 #region //地址欄位
 
-                MiriVio.WSField tempField = rCard.Field(MiriVio.WCFieldID.POI_Office_ADDR1);
+                MiriVio.WSField tempField = rCard.Field(MiriVio.WCFieldID.Office_Address1);
                 if (rCard.Address.IsFull && tempField == null)
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
@@ -1018,7 +1017,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 21");
 
-                tempField = rCard.Field(MiriVio.WCFieldID.POI_Home_ADDR1);
+                tempField = rCard.Field(MiriVio.WCFieldID.Home_Address1);
                 if (rCard.Address.IsFull && tempField == null)
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
@@ -1074,7 +1073,7 @@ namespace WSBActV15
                 #endregion
 
                 #region //Email欄位
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_EMail1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Office_Email1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(ContactItemValue))            
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
@@ -1089,7 +1088,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 28");
 
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Home_EMail1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Home_Email1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
@@ -1107,7 +1106,7 @@ namespace WSBActV15
                 #endregion
 
                 #region //聯絡網站欄位
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_Office_Web1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Office_Web1);
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(ContactItemValue))                
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
@@ -1124,7 +1123,7 @@ namespace WSBActV15
                 #endregion
 
                 #region //IM帳號欄位
-                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.FUI_IM_Skype1);
+                ContactItemValue = rCard.GetFieldString(MiriVio.WCFieldID.Skype1);
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(ContactItemValue))            
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
@@ -1142,7 +1141,7 @@ namespace WSBActV15
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 34");
 
-                tempField = rCard.GetField(MiriVio.WCFieldID.FUI_Birth);
+                tempField = rCard.GetField(MiriVio.WCFieldID.Birthday);
                 if (rCard.Date.IsFull && tempField == null)
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
@@ -1176,37 +1175,37 @@ namespace WSBActV15
                 #region //其他自定義欄位
 
                 StrFieldName = "[User_Custom_Content1]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User1), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content1), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content2]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User2), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content2), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content3]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User3), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content3), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content4]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User4), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content4), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content5]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User5), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content5), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content6]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User6), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content6), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content7]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User7), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content7), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content8]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User8), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content8), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content9]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User9), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content9), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User10), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content10), FieldType.String);
 
                 StrFieldName = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.FUI_User10), FieldType.String);
+                UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content10), FieldType.String);
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 39");
 
@@ -1239,9 +1238,9 @@ namespace WSBActV15
 
                 #region //工商資訊
 
-                if (!string.IsNullOrEmpty(rCard.GetFieldString(MiriVio.WCFieldID.FUI_Notes)))
+                if (!string.IsNullOrEmpty(rCard.GetFieldString(MiriVio.WCFieldID.Note)))
                 {
-                    tempBox.Text = "[WorldCard_Note]" + rCard.GetFieldString(MiriVio.WCFieldID.FUI_Notes);
+                    tempBox.Text = "[WorldCard_Note]" + rCard.GetFieldString(MiriVio.WCFieldID.Note);
 
                     Note note = m_ActFramework.Notes.CreateNote(notetype, tempBox.Rtf, date, false, CurrentContact);
                     note.Update();
@@ -1357,7 +1356,7 @@ namespace WSBActV15
 
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 58");
 
-                    if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.UTM_MLayerMCate)
+                    if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == MiriVio.UI_TREEMODE.UTM_SLayerMCate)
                     {
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 59 - UTM_SLayerMCate");
 
@@ -1494,10 +1493,10 @@ namespace WSBActV15
         {
             string LINE = "______________________________________________________________________________";
 
-            return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID9014_CONTACT_BackName)) + @"{0}" + Environment.NewLine +
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID9015_CONTACT_StrFieldName)) + @"{1}" + Environment.NewLine +
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID9016_CONTACT_strActVersion)) + @"{2}" + Environment.NewLine +
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID9013_CONTACT_exMessage)) + @"{3}。" + Environment.NewLine + LINE + Environment.NewLine;
+            return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + Environment.NewLine +
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + @"{1}" + Environment.NewLine +
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_VERSION)) + @"{2}" + Environment.NewLine +
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + @"{3}。" + Environment.NewLine + LINE + Environment.NewLine;
            
         }
 
@@ -1554,20 +1553,20 @@ namespace WSBActV15
 
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.DeleteContact(Success) : Step 3");
 
-                    return eStatusMsg.Pass;
+                    return eStatusMsg.Success;
                 }
                 else
                 {
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.DeleteContact(InsufficientPermissions) : Step 4");
 
                     // 無權刪除聯絡人
-                    return eStatusMsg.SyncDeleteErr_InsufficientPermissions;
+                    return eStatusMsg.InsufficientPermissions;
                 }
             }
             catch (Exception ex)
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV15.DeleteContact(Exception) : " + ex.Message);
-                return eStatusMsg.SyncDeleteErr_Other_Error;
+                return eStatusMsg.Other_Error;
             }
         }
     }

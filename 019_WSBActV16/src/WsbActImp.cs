@@ -1,17 +1,10 @@
 using Act.Framework;
 using Act.Framework.Contacts;
-using Act.Framework.Contacts.Events;
-using Act.Framework.Entities;
-using Act.Framework.Events;
 using Act.Framework.Groups;
-using Act.Framework.Groups.Events;
 using Act.Framework.MutableEntities;
 using Act.Framework.Notes;
-using Act.Framework.Notes.Events;
 using Act.Framework.SupplementalFiles;
-using Act.Framework.SupplementalFiles.Events;
 using Act.Shared.Collections;
-using Act.Shared.Config;
 using Microsoft.Win32;
 using System;
 using System.ComponentModel;
@@ -97,12 +90,12 @@ namespace WSBActV16
             try
             {
                 m_ActFramework = new ActFramework();
-                return (ActCommmon.eStatusMsg.STSMSG_SUCCESS);
+                return (ActCommmon.eStatusMsg.Success);
             }
             catch (Exception e)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.Init" + e.Message);
-                return ActCommmon.eStatusMsg.STSMSG_FAIL;
+                return ActCommmon.eStatusMsg.AP_NotFound;
             }
         }
 
@@ -154,7 +147,7 @@ namespace WSBActV16
             {
                 if (!File.Exists(strKey))
                 {
-                    return ActCommmon.eStatusMsg.WSM_GENERAL_FILE_NOT_FOUND;
+                    return ActCommmon.eStatusMsg.Path_Not_Found;
                 }
 
                 if (m_ActFramework.IsLoggedOn)
@@ -164,17 +157,17 @@ namespace WSBActV16
 
                 m_ActFramework.LogOn(strKey, UserName, PassWord);
                 m_DBPath = strKey;
-                return ActCommmon.eStatusMsg.STSMSG_SUCCESS;
+                return ActCommmon.eStatusMsg.Success;
             }
             catch (Exception e)
             {
                 if (e.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
-                    return ActCommmon.eStatusMsg.STSMSG_CONFIG_LOGIN_FAIL;
+                    return ActCommmon.eStatusMsg.Wrong_ID_PW;
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.SignIn" + e.Message);
-                return ActCommmon.eStatusMsg.STSMSG_API_INIT_FAIL;
+                return ActCommmon.eStatusMsg.Other_Error;
             }
         }
 
@@ -341,21 +334,21 @@ namespace WSBActV16
 
 
                 // 電話
-                rCard.SetFieldString(WCFieldID.IDPHONE_OFFICE_TEL1, FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(WCFieldID.IDPHONE_HOME_TEL1, FillFieldString(SeletedContact, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(WCFieldID.IDPHONE_MOBILE1, FillFieldString(SeletedContact, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(WCFieldID.IDPHONE_OFFICE_FAX1, FillFieldString(SeletedContact, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(WCFieldID.IDPHONE_PAGER1, FillFieldString(SeletedContact, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(WCFieldID.IDPHONE_OTHER_TEL1, FillFieldString(SeletedContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_TEL1, FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(WCFieldID.Home_TEL1, FillFieldString(SeletedContact, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(WCFieldID.Mobile1, FillFieldString(SeletedContact, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(WCFieldID.Office_FAX1, FillFieldString(SeletedContact, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(WCFieldID.Pager1, FillFieldString(SeletedContact, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(WCFieldID.Other_TEL1, FillFieldString(SeletedContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
 
 
                 //Address
                 WSField CurrField = null;
-                CurrField = rCard.GetField(WCFieldID.IDADDRESS_OFFICE1);
+                CurrField = rCard.GetField(WCFieldID.Office_Address1);
                 if (CurrField == null)
                 {
-                    CurrField = new WSField(WCFieldID.IDADDRESS_OFFICE1);
+                    CurrField = new WSField(WCFieldID.Office_Address1);
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
@@ -369,10 +362,10 @@ namespace WSBActV16
                     rCard.SetField(ref CurrField);
                 }
 
-                CurrField = rCard.GetField(WCFieldID.IDADDRESS_HOME1);
+                CurrField = rCard.GetField(WCFieldID.Home_Address1);
                 if (CurrField == null)
                 {
-                    CurrField = new WSField(WCFieldID.IDADDRESS_HOME1);
+                    CurrField = new WSField(WCFieldID.Home_Address1);
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
@@ -386,20 +379,20 @@ namespace WSBActV16
                     rCard.SetField(ref CurrField);
                 }
 
-                rCard.SetFieldString(WCFieldID.IDEMAIL_OFFICE1, FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(WCFieldID.IDEMAIL_HOME1, FillFieldString(SeletedContact, "TBL_CONTACT.PERSONAL_EMAIL"));
-                rCard.SetFieldString(WCFieldID.IDWEB_OFFICE1, FillFieldString(SeletedContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
-                rCard.SetFieldString(WCFieldID.IDIM_SKYPE1, FillFieldString(SeletedContact, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(WCFieldID.Office_Email1, FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Home_Email1, FillFieldString(SeletedContact, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(WCFieldID.Office_Web1, FillFieldString(SeletedContact, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(WCFieldID.Skype1, FillFieldString(SeletedContact, "TBL_CONTACT.INSTANTMSGID"));
 
                 //Birthday
                 DateTime date = FillFieldDate(SeletedContact, "TBL_CONTACT.BIRTHDATE");
                 if ((date.Year >= 4000) || ((date.Year == 1) && (date.Month == 1) && (date.Day == 1)))
                 {
-                    rCard.RemoveFieldByFieldID(WCFieldID.IDDATE_BIRTHDAY1);
+                    rCard.RemoveFieldByFieldID(WCFieldID.Birthday);
                 }
                 else
                 {
-                    CurrField = rCard.GetField(WCFieldID.IDDATE_BIRTHDAY1);
+                    CurrField = rCard.GetField(WCFieldID.Birthday);
                     if (CurrField != null) // already has Date field
                     {
                         // set new value into the existing Date field
@@ -408,7 +401,7 @@ namespace WSBActV16
                     else //not exist
                     {
                         // create a new Date field
-                        CurrField = new WSField(WCFieldID.IDDATE_BIRTHDAY1);
+                        CurrField = new WSField(WCFieldID.Birthday);
                         // set value into the new Date field
                         CurrField.SetValue(date);
                         // add the new Date field to Card object
@@ -418,16 +411,16 @@ namespace WSBActV16
 
 
                 //User Define
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE1, FillFieldString(SeletedContact, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE2, FillFieldString(SeletedContact, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE3, FillFieldString(SeletedContact, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE4, FillFieldString(SeletedContact, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE5, FillFieldString(SeletedContact, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE6, FillFieldString(SeletedContact, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE7, FillFieldString(SeletedContact, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE8, FillFieldString(SeletedContact, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE9, FillFieldString(SeletedContact, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(WCFieldID.IDUSER_DEFINE10, FillFieldString(SeletedContact, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content1, FillFieldString(SeletedContact, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content2, FillFieldString(SeletedContact, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content3, FillFieldString(SeletedContact, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content4, FillFieldString(SeletedContact, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content5, FillFieldString(SeletedContact, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content6, FillFieldString(SeletedContact, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content7, FillFieldString(SeletedContact, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content8, FillFieldString(SeletedContact, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content9, FillFieldString(SeletedContact, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(SeletedContact, "TBL_CONTACT.USER10"));
 
                 NoteList notelist = m_ActFramework.Notes.GetNotes(null, SeletedContact);
                 RichTextBox rtfNote = new RichTextBox();
@@ -447,7 +440,7 @@ namespace WSBActV16
                         }
                     }
                 }
-                rCard.SetFieldString(WCFieldID.IDPQNOTE1, strNoteText);
+                rCard.SetFieldString(WCFieldID.Note, strNoteText);
 
 
 
@@ -475,7 +468,7 @@ namespace WSBActV16
                                     int iIndex = strWCImageName.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     string strWCImagePath = strWCImageName.Substring(iIndex);
                                     //set into rCard
-                                    rCard.UpdateImage(file.FileName, WSCard.CardImageType.CARD_IMAGE_LOGO);
+                                    rCard.UpdateImage(file.FileName, WSCard.CardImageType.CIT_LOGO);
                                     bHasLogo = true;
                                 }
 
@@ -492,7 +485,7 @@ namespace WSBActV16
                                     string strWCImagePath = strWCImageName.Substring(iIndex);
 
                                     //set into rCard
-                                    rCard.UpdateImage(file.FileName, WSCard.CardImageType.CARD_IMAGE_FRONT1);
+                                    rCard.UpdateImage(file.FileName, WSCard.CardImageType.CIT_FRONT);
 
                                     bHasFrontImage = true;
                                 }
@@ -508,7 +501,7 @@ namespace WSBActV16
                                     int iIndex = strWCImageName.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
                                     string strWCImagePath = strWCImageName.Substring(iIndex);
                                     //set into rCard
-                                    rCard.UpdateImage(file.FileName, WSCard.CardImageType.CARD_IMAGE_BACK1);
+                                    rCard.UpdateImage(file.FileName, WSCard.CardImageType.CIT_BACK);
 
                                     bHasBackImage = true;
                                 }
@@ -518,15 +511,15 @@ namespace WSBActV16
                 }
                 if (bHasFrontImage == false)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.CARD_IMAGE_FRONT1);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_FRONT);
                 }
                 if (bHasBackImage == false)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.CARD_IMAGE_BACK1);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_BACK);
                 }
                 if (bHasLogo == false)
                 {
-                    rCard.UpdateImage("", WSCard.CardImageType.CARD_IMAGE_LOGO);
+                    rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
                 }
 
                 if (IsKeepCategoryInfo)
@@ -572,7 +565,7 @@ namespace WSBActV16
             {
                 return;
             }
-            if (type == WSBSystem.ActCommmon.FieldType.FIELD_DATE)
+            if (type == WSBSystem.ActCommmon.FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
                 {
@@ -587,16 +580,16 @@ namespace WSBActV16
             }
             switch (type)
             {
-                case WSBSystem.ActCommmon.FieldType.FIELD_BOOL:
+                case WSBSystem.ActCommmon.FieldType.Boolean:
                     CurrentFieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                     break;
-                case WSBSystem.ActCommmon.FieldType.FIELD_DATE:
+                case WSBSystem.ActCommmon.FieldType.DateTime:
                     CurrentFieldDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
                     break;
-                case WSBSystem.ActCommmon.FieldType.FIELD_INTEGER:
+                case WSBSystem.ActCommmon.FieldType.Int32:
                     CurrentFieldDescriptor.SetValue(CurrentContact, (int)FieldValue);
                     break;
-                case WSBSystem.ActCommmon.FieldType.FIELD_STRING:
+                case WSBSystem.ActCommmon.FieldType.String:
                     CurrentFieldDescriptor.SetValue(CurrentContact, (String)FieldValue);
                     break;
                 default:
@@ -633,21 +626,21 @@ namespace WSBActV16
                 {
                     strValue = rCard.Name[0].FirstName + " " + rCard.Name[0].MiddleName + " " + rCard.Name[0].LastName;
                     SynString = "[FULLNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.FULLNAME", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.FULLNAME", strValue, ActCommmon.FieldType.String);
                 }
 
                 //單位與部門
                 if (rCard.Organization.Count > 0)
                 {
                     SynString = "[COMPANYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, ActCommmon.FieldType.String);
                     SynString = "[DEPARTMENT]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, ActCommmon.FieldType.String);
                     SynString = "[JOBTITLE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, ActCommmon.FieldType.String);
                 }
                 //3個電話:商務電話，住家電話，手機
-                strValue = rCard.GetFieldString(WCFieldID.IDPHONE_OFFICE_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Office_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Office_TEL1 is not exist");
@@ -655,10 +648,10 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[BUSINESS_PHONE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_PHONE", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_PHONE", strValue, ActCommmon.FieldType.String);
                 }
 
-                strValue = rCard.GetFieldString(WCFieldID.IDPHONE_HOME_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Home_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Home_TEL1 is not exist");
@@ -666,10 +659,10 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[HOME_PHONE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_PHONE", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_PHONE", strValue, ActCommmon.FieldType.String);
                 }
 
-                strValue = rCard.GetFieldString(WCFieldID.IDPHONE_MOBILE1);
+                strValue = rCard.GetFieldString(WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
@@ -677,10 +670,10 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[MOBILE_PHONE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.MOBILE_PHONE", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.MOBILE_PHONE", strValue, ActCommmon.FieldType.String);
                 }
                 //FAX
-                strValue = rCard.GetFieldString(WCFieldID.IDPHONE_OFFICE_FAX1);
+                strValue = rCard.GetFieldString(WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
@@ -688,11 +681,11 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[FAX_PHONE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.FAX_PHONE", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.FAX_PHONE", strValue, ActCommmon.FieldType.String);
                 }
 
                 //Pager
-                strValue = rCard.GetFieldString(WCFieldID.IDPHONE_PAGER1);
+                strValue = rCard.GetFieldString(WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Mobile1 is not exist");
@@ -700,11 +693,11 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[PAGER_PHONE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.PAGER_PHONE", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.PAGER_PHONE", strValue, ActCommmon.FieldType.String);
                 }
 
                 //OTHER
-                strValue = rCard.GetFieldString(WCFieldID.IDPHONE_OTHER_TEL1);
+                strValue = rCard.GetFieldString(WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardPhone is full && Other_TEL1 is not exist");
@@ -712,12 +705,12 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[ALTERNATE_PHONE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.ALTERNATE_PHONE", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.ALTERNATE_PHONE", strValue, ActCommmon.FieldType.String);
                 }
 
 
                 //Address
-                WSField CurrField = rCard.Field(WCFieldID.IDADDRESS_OFFICE1);
+                WSField CurrField = rCard.Field(WCFieldID.Office_Address1);
                 if (rCard.Address.IsFull && CurrField == null)
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardAddress1 is full&& Office_Address1 is not exist");
@@ -725,31 +718,31 @@ namespace WSBActV16
                 else if (CurrField != null && CurrField.GetBinInfo() != null)
                 {
                     SynString = "[BUSINESS_COUNTRYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)CurrField.GetBinInfo()).country, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)CurrField.GetBinInfo()).country, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_CITY]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)CurrField.GetBinInfo()).city, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)CurrField.GetBinInfo()).city, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_STATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)CurrField.GetBinInfo()).state, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)CurrField.GetBinInfo()).state, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_POSTALCODE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)CurrField.GetBinInfo()).zip, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)CurrField.GetBinInfo()).zip, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_LINE1]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)CurrField.GetBinInfo()).Street, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)CurrField.GetBinInfo()).Street, ActCommmon.FieldType.String);
                 }
                 else
                 {
                     SynString = "[BUSINESS_COUNTRYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_CITY]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_CITY", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_CITY", "", ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_STATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_STATE", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_STATE", "", ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_POSTALCODE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_LINE1]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.String);
                 }
 
-                CurrField = rCard.Field(WCFieldID.IDADDRESS_HOME1);
+                CurrField = rCard.Field(WCFieldID.Home_Address1);
 
                 if (rCard.Address.IsFull && CurrField == null)
                 {
@@ -758,32 +751,32 @@ namespace WSBActV16
                 else if (CurrField != null && CurrField.GetBinInfo() != null)
                 {
                     SynString = "[HOME_COUNTRYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)CurrField.GetBinInfo()).country, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)CurrField.GetBinInfo()).country, ActCommmon.FieldType.String);
                     SynString = "[HOME_CITY]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)CurrField.GetBinInfo()).city, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)CurrField.GetBinInfo()).city, ActCommmon.FieldType.String);
                     SynString = "[HOME_STATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)CurrField.GetBinInfo()).state, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)CurrField.GetBinInfo()).state, ActCommmon.FieldType.String);
                     SynString = "[HOME_POSTALCODE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)CurrField.GetBinInfo()).zip, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)CurrField.GetBinInfo()).zip, ActCommmon.FieldType.String);
                     SynString = "[HOME_LINE1]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)CurrField.GetBinInfo()).Street, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)CurrField.GetBinInfo()).Street, ActCommmon.FieldType.String);
                 }
                 else
                 {
                     SynString = "[HOME_COUNTRYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", ActCommmon.FieldType.String);
                     SynString = "[HOME_CITY]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_CITY", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_CITY", "", ActCommmon.FieldType.String);
                     SynString = "[HOME_STATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_STATE", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_STATE", "", ActCommmon.FieldType.String);
                     SynString = "[HOME_POSTALCODE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.String);
                     SynString = "[HOME_LINE1]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.String);
                 }
 
                 //Email
-                strValue = rCard.GetFieldString(WCFieldID.IDEMAIL_OFFICE1);
+                strValue = rCard.GetFieldString(WCFieldID.Office_Email1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Office_Email1 is not exist");
@@ -791,9 +784,9 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[BUSINESS_EMAIL]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_EMAIL", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_EMAIL", strValue, ActCommmon.FieldType.String);
                 }
-                strValue = rCard.GetFieldString(WCFieldID.IDEMAIL_HOME1);
+                strValue = rCard.GetFieldString(WCFieldID.Home_Email1);
                 if (rCard.EMail.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardEMail is full && Home_Email1 is not exist");
@@ -801,11 +794,11 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[PERSONAL_EMAIL]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.PERSONAL_EMAIL", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.PERSONAL_EMAIL", strValue, ActCommmon.FieldType.String);
                 }
 
                 //WEB
-                strValue = rCard.GetFieldString(WCFieldID.IDWEB_OFFICE1);
+                strValue = rCard.GetFieldString(WCFieldID.Office_Web1);
                 if (rCard.Web.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardWeb is full && Office_Web1 is not exist");
@@ -813,11 +806,11 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[CONTACTWEBADDRESS]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.CONTACTWEBADDRESS", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.CONTACTWEBADDRESS", strValue, ActCommmon.FieldType.String);
                 }
 
                 //IM
-                strValue = rCard.GetFieldString(WCFieldID.IDIM_SKYPE1);
+                strValue = rCard.GetFieldString(WCFieldID.Skype1);
                 if (rCard.Ims.IsFull && string.IsNullOrEmpty(strValue))
                 {
                     WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "Act.SetContactByCardIm is full && Skype1 is not exist");
@@ -825,11 +818,11 @@ namespace WSBActV16
                 else
                 {
                     SynString = "[INSTANTMSGID]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.INSTANTMSGID", strValue, ActCommmon.FieldType.FIELD_STRING);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.INSTANTMSGID", strValue, ActCommmon.FieldType.String);
                 }
 
                 //Birthday
-                CurrField = rCard.GetField(WCFieldID.IDDATE_BIRTHDAY1);
+                CurrField = rCard.GetField(WCFieldID.Birthday);
 
                 if (rCard.Date.IsFull && CurrField == null)
                 {
@@ -838,39 +831,39 @@ namespace WSBActV16
                 else if (CurrField != null)
                 {
                     SynString = "[BIRTHDATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BIRTHDATE", CurrField.ToDateTimeValue(), ActCommmon.FieldType.FIELD_DATE);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BIRTHDATE", CurrField.ToDateTimeValue(), ActCommmon.FieldType.DateTime);
                 }
                 else
                 {
                     SynString = "[BIRTHDATE]";
                     string strDateTime = "0001/01/01";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(strDateTime), ActCommmon.FieldType.FIELD_DATE);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(strDateTime), ActCommmon.FieldType.DateTime);
                 }
 
                 //User Define
                 SynString = "[USER1]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE1), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.User_Custom_Content1), ActCommmon.FieldType.String);
                 SynString = "[USER2]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE2), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.User_Custom_Content2), ActCommmon.FieldType.String);
                 SynString = "[USER3]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE3), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.User_Custom_Content3), ActCommmon.FieldType.String);
                 SynString = "[USER4]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE4), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.User_Custom_Content4), ActCommmon.FieldType.String);
                 SynString = "[USER5]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE5), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.User_Custom_Content5), ActCommmon.FieldType.String);
                 SynString = "[USER6]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE6), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.User_Custom_Content6), ActCommmon.FieldType.String);
                 SynString = "[USER7]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE7), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.User_Custom_Content7), ActCommmon.FieldType.String);
                 SynString = "[USER8]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE8), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.User_Custom_Content8), ActCommmon.FieldType.String);
                 SynString = "[USER9]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE9), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.User_Custom_Content9), ActCommmon.FieldType.String);
                 SynString = "[USER10]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE10), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
 
                 SynString = "[USER10]";
-                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.IDUSER_DEFINE10), ActCommmon.FieldType.FIELD_STRING);
+                UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
 
                 NoteList notelist = m_ActFramework.Notes.GetNotes(null, SeletedContact);
                 RichTextBox rtfNote = new RichTextBox();
@@ -889,11 +882,11 @@ namespace WSBActV16
 
                 NoteType noteType = new NoteType(SystemNoteType.Note);
                 DateTime currentTime = DateTime.Now;
-                string strWCNote = rCard.GetFieldString(WCFieldID.IDPQNOTE1);
+                string strWCNote = rCard.GetFieldString(WCFieldID.Note);
                 if (strWCNote != null && !string.IsNullOrEmpty(strWCNote))
                 {
                     //Note
-                    rtfNote.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.IDPQNOTE1);
+                    rtfNote.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.Note);
                     m_ActFramework.Notes.CreateNote(noteType, rtfNote.Rtf, currentTime, false, SeletedContact).Update();
                 }
 
@@ -929,7 +922,7 @@ namespace WSBActV16
                         // Logo
                         rtfNote.Text = "[WorldCard_Logo]";
                         Note note = m_ActFramework.Notes.CreateNote(noteType, rtfNote.Rtf, currentTime, false, SeletedContact);
-                        note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.OLECompoundFile, rCard.Logo, "0", false);
+                        note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Logo, "0", false);
                         note.Attachment.DisplayName = "WorldCard_Logo.jpg";
                         note.Update();
                     }
@@ -939,7 +932,7 @@ namespace WSBActV16
                         //frontimage
                         rtfNote.Text = "[WorldCard_FrontImage]";
                         Note note = m_ActFramework.Notes.CreateNote(noteType, rtfNote.Rtf, currentTime, false, SeletedContact);
-                        note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.OLECompoundFile, rCard.Front_Pic, "0", false);
+                        note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Front_Pic, "0", false);
                         note.Attachment.DisplayName = "WorldCard_FrontImage.jpg";
                         note.Update();
                     }
@@ -948,7 +941,7 @@ namespace WSBActV16
                         //BackImage
                         rtfNote.Text = "[WorldCard_BackImage]";
                         Note note = m_ActFramework.Notes.CreateNote(noteType, rtfNote.Rtf, currentTime, false, SeletedContact);
-                        note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.OLECompoundFile, rCard.Back_Pic, "0", false);
+                        note.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Back_Pic, "0", false);
                         note.Attachment.DisplayName = "WorldCard_BackImage.jpg";
                         note.Update();
                     }
@@ -965,7 +958,7 @@ namespace WSBActV16
                         ListSortDirection.Ascending)};
                     GroupList grouplist = m_ActFramework.Groups.GetGroups(criteria);
                     bool isSame = false;
-                    if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.TREEMODE_ALWAYSFLAT)
+                    if (WSBSystem.WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                     {
                         for (int i = 0; i < rCard.Category.Count; i++)
                         {
@@ -1065,9 +1058,9 @@ namespace WSBActV16
         {
             string strLine = "______________________________________________________________________________";
 
-            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.strFullName)) + "{0}" + Environment.NewLine +
-            AddBrackets(GetString(MLG_WSBCARDFIELD.strID.InputError_FieldName)) + "{1}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.CreateError_Version)) + "{2}" + Environment.NewLine +
-            AddBrackets(GetString(MLG_WSBCARDFIELD.strID.CreateError_Message)) + "{3}。" + Environment.NewLine + strLine + Environment.NewLine;
+            return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine +
+            AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + "{2}" + Environment.NewLine +
+            AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine + strLine + Environment.NewLine;
         }
 
         private string AddBrackets(string strLanguage)
@@ -1105,20 +1098,20 @@ namespace WSBActV16
             {
                 Contact SeletedContact = GetContactByID(strID);
 
-                if (SeletedContact.ContactType == ContactType.Person)
+                if (SeletedContact.ContactType == ContactType.Contact)
                 {
                     m_ActFramework.Contacts.DeleteContact(SeletedContact);
-                    return ActCommmon.eStatusMsg.STSMSG_SUCCESS;
+                    return ActCommmon.eStatusMsg.Success;
                 }
                 else
                 {
-                    return ActCommmon.eStatusMsg.WSM_ACT_LOG_CANTBE_DELETE;
+                    return ActCommmon.eStatusMsg.InsufficientPermissions;
                 }
             }
             catch (Exception e)
             {
                 WSBSystem.WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "ActImp.DeleteContact" + e.Message);
-                return ActCommmon.eStatusMsg.STSMSG_API_INIT_FAIL;
+                return ActCommmon.eStatusMsg.Other_Error;
             }
         }
     }

@@ -6,17 +6,10 @@ using System.Windows;
 using Microsoft.Win32;
 using IO = System.IO;
 using Act.Shared.Collections;
-using Act.Shared.Collections.Expressions;
 using Act.Framework;
-using Act.Framework.Administrative;
 using Act.Framework.Contacts;
-using Act.Framework.DynamicControl;
-using Act.Framework.Companies;
 using Act.Framework.Groups;
-using Act.Framework.Projects;
 using Act.Framework.Notes;
-using Act.Framework.Opportunities;
-using Act.Framework.SalesOpportunities;
 using Act.Framework.SupplementalFiles;
 using WSBSystem;
 using WSBUtility;
@@ -109,12 +102,12 @@ namespace WSBActV20
                 
                 m_ActFramework = new ActFramework();
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.Init : Step 3");
-                return ActCommmon.eStatusMsg.OP_SUCCESS;
+                return ActCommmon.eStatusMsg.Success;
             }
             catch (Exception e)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.Init(Exception)" + e.Message);
-                return ActCommmon.eStatusMsg.OP_ERROR;
+                return ActCommmon.eStatusMsg.AP_NotFound;
             }
         }
 
@@ -164,7 +157,7 @@ namespace WSBActV20
                 if (!IO.File.Exists(strKey))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 3 - strKey is not exist");
-                    return ActCommmon.eStatusMsg.ACTMSG_NO_DB_EXIST;
+                    return ActCommmon.eStatusMsg.Path_Not_Found;
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 4");
                 if (m_ActFramework.IsLoggedOn)
@@ -179,19 +172,19 @@ namespace WSBActV20
                 m_DBPath = strKey;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SignIn : Step 9");
-                return ActCommmon.eStatusMsg.OP_SUCCESS;
+                return ActCommmon.eStatusMsg.Success;
             }
             catch (Exception e)
             {
                 if (e.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SignIn (Wrong_ID_PW)"+ e.Message);
-                    return ActCommmon.eStatusMsg.ACTMSG_WRONG_ID_PW;
+                    return ActCommmon.eStatusMsg.Wrong_ID_PW;
                 }
                 else
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SignIn(Other_Error)" + e.Message);
-                    return ActCommmon.eStatusMsg.ACTMSG_OTHER_ERROR;
+                    return ActCommmon.eStatusMsg.Other_Error;
                 } 
             }
         }
@@ -371,20 +364,20 @@ namespace WSBActV20
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 7 - rCard.Organization[0].Company" +
                                                                                 rCard.Organization[0].Company);
                 //電話
-                rCard.SetFieldString(WSBCARDFIELD.ID_OFFICE_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.BUSINESS_PHONE"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_HOME_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.HOME_PHONE"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_MOBILE1, FillFieldString(CurrContactDetail, "TBL_CONTACT.MOBILE_PHONE"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_FAX1, FillFieldString(CurrContactDetail, "TBL_CONTACT.FAX_PHONE"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_PAGER1, FillFieldString(CurrContactDetail, "TBL_CONTACT.PAGER_PHONE"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_OTHER_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.ALTERNATE_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.BUSINESS_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Home_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.HOME_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Mobile1, FillFieldString(CurrContactDetail, "TBL_CONTACT.MOBILE_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_FAX1, FillFieldString(CurrContactDetail, "TBL_CONTACT.FAX_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Pager1, FillFieldString(CurrContactDetail, "TBL_CONTACT.PAGER_PHONE"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Other_TEL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.ALTERNATE_PHONE"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 8");
                 //公司地址
                 MiriVio.WSField wsf = null;
-                wsf = rCard.GetField(WSBCARDFIELD.ID_OFFICE_ADR1);
+                wsf = rCard.GetField(MiriVio.WCFieldID.Office_Address1);
                 if(wsf == null)
                 {
-                    wsf = new MiriVio.WSField(WSBCARDFIELD.ID_OFFICE_ADR1); 
+                    wsf = new MiriVio.WSField(MiriVio.WCFieldID.Office_Address1); 
                 }
                 if(wsf.GetBinInfo() != null)
                 {
@@ -399,10 +392,10 @@ namespace WSBActV20
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 9");
                 //住家地址
-                wsf = rCard.GetField(WSBCARDFIELD.ID_HOME_ADR1);
+                wsf = rCard.GetField(MiriVio.WCFieldID.Home_Address1);
                 if (wsf == null)
                 {
-                    wsf = new MiriVio.WSField(WSBCARDFIELD.ID_HOME_ADR1);
+                    wsf = new MiriVio.WSField(MiriVio.WCFieldID.Home_Address1);
                 }
                 if (wsf.GetBinInfo() != null)
                 {
@@ -417,27 +410,27 @@ namespace WSBActV20
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 10");
                 //Email
-                rCard.SetFieldString(WSBCARDFIELD.ID_OFFICE_EMAIL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.BUSINESS_EMAIL"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_HOME_EMAIL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.PERSONAL_EMAIL"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_Email1, FillFieldString(CurrContactDetail, "TBL_CONTACT.BUSINESS_EMAIL"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Home_Email1, FillFieldString(CurrContactDetail, "TBL_CONTACT.PERSONAL_EMAIL"));
                 //網站
-                rCard.SetFieldString(WSBCARDFIELD.ID_OFFICE_WEBURL1, FillFieldString(CurrContactDetail, "TBL_CONTACT.CONTACTWEBADDRESS"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Office_Web1, FillFieldString(CurrContactDetail, "TBL_CONTACT.CONTACTWEBADDRESS"));
                 //skype
-                rCard.SetFieldString(WSBCARDFIELD.ID_SKYPE1, FillFieldString(CurrContactDetail, "TBL_CONTACT.INSTANTMSGID"));
+                rCard.SetFieldString(MiriVio.WCFieldID.Skype1, FillFieldString(CurrContactDetail, "TBL_CONTACT.INSTANTMSGID"));
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 11");
                 //生日
                 DateTime dt = FillFieldDate(CurrContactDetail, "TBL_CONTACT.BIRTHDATE");
                 if (dt.Year >= 4000 || (dt.Year == 1 && dt.Month == 1 && dt.Day == 1))
-                    rCard.RemoveFieldByFieldID(WSBCARDFIELD.ID_WHEN_BIRTHDATE1);
+                    rCard.RemoveFieldByFieldID(MiriVio.WCFieldID.Birthday);
                 else
                 {
-                    wsf = rCard.GetField(WSBCARDFIELD.ID_WHEN_BIRTHDATE1);
+                    wsf = rCard.GetField(MiriVio.WCFieldID.Birthday);
                     if (wsf != null)
                     {
                         wsf.SetValue(dt);
                     }
                     else
                     {
-                        wsf = new MiriVio.WSField(WSBCARDFIELD.ID_WHEN_BIRTHDATE1);
+                        wsf = new MiriVio.WSField(MiriVio.WCFieldID.Birthday);
                         wsf.SetValue(dt);
                         rCard.SetField(ref wsf);
                     }
@@ -445,16 +438,16 @@ namespace WSBActV20
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 12");
                 //user自訂
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF1, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER1"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF2, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER2"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF3, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER3"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF4, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER4"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF5, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER5"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF6, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER6"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF7, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER7"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF8, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER8"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF9, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER9"));
-                rCard.SetFieldString(WSBCARDFIELD.ID_USER_DEF10, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER10"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content1, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER1"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content2, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER2"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content3, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER3"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content4, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER4"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content5, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER5"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content6, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER6"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content7, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER7"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content8, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER8"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content9, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER9"));
+                rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content10, FillFieldString(CurrContactDetail, "TBL_CONTACT.USER10"));
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 13");
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.GetContactByCard :GetNotes");
@@ -477,7 +470,7 @@ namespace WSBActV20
                     }
                 }
 
-                rCard.SetFieldString(MiriVio.WCFieldID.ID_QRCODE, strNote);
+                rCard.SetFieldString(MiriVio.WCFieldID.Note, strNote);
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 14");
                 //取出卡片暫存路徑
                 bool isCardImage = false;
@@ -519,7 +512,7 @@ namespace WSBActV20
                                     int iPos = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(iPos);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
-                                    isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.COMP_LOGO);
+                                    isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CIT_LOGO);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 22 - update logo rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
@@ -540,7 +533,7 @@ namespace WSBActV20
                                     int iPos = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(iPos);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
-                                    isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CARD_FRONT);
+                                    isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CIT_FRONT);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 26 - update FrontImage rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
@@ -561,7 +554,7 @@ namespace WSBActV20
                                     int iPos = TmpStr.IndexOf("\\", StringComparison.OrdinalIgnoreCase);
                                     PicTmpStr = TmpStr.Substring(iPos);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
-                                    isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CARD_BACK);
+                                    isCardImage = rCard.UpdateImage(CurAtt.FileName, MiriVio.WSCard.CardImageType.CIT_BACK);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 30 - update BackImage rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
@@ -576,21 +569,21 @@ namespace WSBActV20
                 //如果沒有尋找到image時
                 if (!isCardImage1)
                 {
-                    isCardImage = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CARD_FRONT);
+                    isCardImage = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_FRONT);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
                 //如果沒有尋找到image時
                 if (!isCardImage2)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CARD_BACK);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_BACK);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 32 - update BackPic to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
                 //如果沒有尋找到image時
                 if (!isCardImageLogo)
                 {
-                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.COMP_LOGO);
+                    rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_LOGO);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 33 - update Logo to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
@@ -634,7 +627,7 @@ namespace WSBActV20
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 1");
             if (FieldValue == null)
                 return;
-            if (type == ActCommmon.FieldType.DateTimeType)
+            if (type == ActCommmon.FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
                     return;
@@ -648,16 +641,16 @@ namespace WSBActV20
             {
                 switch (type)
                 {
-                    case ActCommmon.FieldType.BooleanType:
+                    case ActCommmon.FieldType.Boolean:
                         CurrPropDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                         break;
-                    case ActCommmon.FieldType.DateTimeType:
+                    case ActCommmon.FieldType.DateTime:
                         CurrPropDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
                         break;
-                    case ActCommmon.FieldType.DecimalType:
+                    case ActCommmon.FieldType.Int32:
                         CurrPropDescriptor.SetValue(CurrentContact, (int)FieldValue);
                         break;
-                    case ActCommmon.FieldType.StringType:
+                    case ActCommmon.FieldType.String:
                         CurrPropDescriptor.SetValue(CurrentContact, (string)FieldValue);
                         break;
                     default:
@@ -689,7 +682,7 @@ namespace WSBActV20
                 {
                     strACTField = "[FULLNAME]";
                     strTemp = rCard.Name[0].FirstName + " " + rCard.Name[0].MiddleName + " " + rCard.Name[0].LastName;
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.FULLNAME", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.FULLNAME", strTemp, ActCommmon.FieldType.String);
                 }
                 //組織
                 if (rCard.Organization.Count > 0)
@@ -697,17 +690,17 @@ namespace WSBActV20
 
 
                     strACTField = "[COMPANYNAME]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.COMPANYNAME", rCard.Organization[0].Company, ActCommmon.FieldType.String);
                     strACTField = "[DEPARTMENT]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.DEPARTMENT", rCard.Organization[0].Department, ActCommmon.FieldType.String);
                     strACTField = "[JOBTITLE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.JOBTITLE", rCard.Organization[0].Position, ActCommmon.FieldType.String);
                 }
 
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 4");
                 //電話
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OFFICE_TEL1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Office_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 5 , Phone is full && Office_TEL1 is not exist");
@@ -715,10 +708,10 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[BUSINESS_PHONE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_PHONE", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_PHONE", strTemp, ActCommmon.FieldType.String);
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 6");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_HOME_TEL1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Home_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 7 , Phone is full && Home_TEL1 is not exist");
@@ -726,11 +719,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[HOME_PHONE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_PHONE", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_PHONE", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 8");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_MOBILE1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Mobile1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 9 , Phone is full && Mobile1 is not exist");
@@ -738,11 +731,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[MOBILE_PHONE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.MOBILE_PHONE", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.MOBILE_PHONE", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 10");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_FAX1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Office_FAX1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 11 , Phone is full && Mobile1 is not exist");
@@ -750,11 +743,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[FAX_PHONE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.FAX_PHONE", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.FAX_PHONE", strTemp, ActCommmon.FieldType.String);
                 }
                 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 12");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_PAGER1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Pager1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 13 , Phone is full && Mobile1 is not exist");
@@ -762,11 +755,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[PAGER_PHONE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.PAGER_PHONE", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.PAGER_PHONE", strTemp, ActCommmon.FieldType.String);
                 }
                 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 14");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OTHER_TEL1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Other_TEL1);
                 if (rCard.Phone.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 15 , Phone is full && Other_TEL1 is not exist");
@@ -774,12 +767,12 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[ALTERNATE_PHONE]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.ALTERNATE_PHONE", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.ALTERNATE_PHONE", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 16");
                 //公司地址
-                MiriVio.WSField fd = rCard.Field(WSBCARDFIELD.ID_OFFICE_ADR1);
+                MiriVio.WSField fd = rCard.Field(MiriVio.WCFieldID.Office_Address1);
                 if (rCard.Address.IsFull && fd == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
@@ -790,35 +783,35 @@ namespace WSBActV20
                     if (fd != null && fd.GetBinInfo() != null)
                     {
                         strACTField = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((MiriVio.WXAddressObject)fd.GetBinInfo()).country, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((MiriVio.WXAddressObject)fd.GetBinInfo()).country, ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_CITY", ((MiriVio.WXAddressObject)fd.GetBinInfo()).city, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_CITY", ((MiriVio.WXAddressObject)fd.GetBinInfo()).city, ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_STATE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).state, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_STATE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).state, ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).zip, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).zip, ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_LINE1]";
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_LINE1", ((MiriVio.WXAddressObject)fd.GetBinInfo()).Street, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_LINE1", ((MiriVio.WXAddressObject)fd.GetBinInfo()).Street, ActCommmon.FieldType.String);
                     }
                     else
                     {
                         strACTField = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", "", ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_CITY", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_CITY", "", ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_STATE", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_STATE", "", ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_POSTALCODE", "", ActCommmon.FieldType.String);
                         strACTField = "[BUSINESS_LINE1]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_LINE1", "", ActCommmon.FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 20");
                     }
                 }
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 21");
                 //住家地址
-                fd = rCard.Field(WSBCARDFIELD.ID_HOME_ADR1);
+                fd = rCard.Field(MiriVio.WCFieldID.Home_Address1);
                 if (rCard.Address.IsFull && fd == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
@@ -829,29 +822,29 @@ namespace WSBActV20
                     if (fd != null && fd.GetBinInfo() != null)
                     {
                         strACTField = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((MiriVio.WXAddressObject)fd.GetBinInfo()).country, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((MiriVio.WXAddressObject)fd.GetBinInfo()).country, ActCommmon.FieldType.String);
                         strACTField = "[HOME_CITY]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_CITY", ((MiriVio.WXAddressObject)fd.GetBinInfo()).city, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_CITY", ((MiriVio.WXAddressObject)fd.GetBinInfo()).city, ActCommmon.FieldType.String);
                         strACTField = "[HOME_STATE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_STATE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).state, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_STATE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).state, ActCommmon.FieldType.String);
                         strACTField = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_POSTALCODE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).zip, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_POSTALCODE", ((MiriVio.WXAddressObject)fd.GetBinInfo()).zip, ActCommmon.FieldType.String);
                         strACTField = "[HOME_LINE1]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_LINE1", ((MiriVio.WXAddressObject)fd.GetBinInfo()).Street, ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_LINE1", ((MiriVio.WXAddressObject)fd.GetBinInfo()).Street, ActCommmon.FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 24");
                     }
                     else
                     {
                         strACTField = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_COUNTRYNAME", "", ActCommmon.FieldType.String);
                         strACTField = "[HOME_CITY]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_CITY", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_CITY", "", ActCommmon.FieldType.String);
                         strACTField = "[HOME_STATE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_STATE", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_STATE", "", ActCommmon.FieldType.String);
                         strACTField = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_POSTALCODE", "", ActCommmon.FieldType.String);
                         strACTField = "[HOME_LINE1]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.StringType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.HOME_LINE1", "", ActCommmon.FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 25");
                     }
                 }
@@ -859,7 +852,7 @@ namespace WSBActV20
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 26");
                 //Email
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OFFICE_EMAIL1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Office_Email1);
                 if (rCard.EMail.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 27 , Email is full && Office_Email1 is not exist");
@@ -867,11 +860,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[BUSINESS_EMAIL]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_EMAIL", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BUSINESS_EMAIL", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 28");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_HOME_EMAIL1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Home_Email1);
                 if (rCard.EMail.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 29 , EMail is full && Home_Email1 is not exist");
@@ -879,11 +872,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[PERSONAL_EMAIL]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.PERSONAL_EMAIL", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.PERSONAL_EMAIL", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 30");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_OFFICE_WEBURL1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Office_Web1);
                 if (rCard.Web.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 31 , Web is full && Office_Web1 is not exist");
@@ -891,11 +884,11 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[CONTACTWEBADDRESS]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.CONTACTWEBADDRESS", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.CONTACTWEBADDRESS", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 32");
-                strTemp = rCard.GetFieldString(WSBCARDFIELD.ID_SKYPE1);
+                strTemp = rCard.GetFieldString(MiriVio.WCFieldID.Skype1);
                 if (rCard.Ims.IsFull && String.IsNullOrEmpty(strTemp))
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 33 , Im is full && Skype1 is not exist");
@@ -903,12 +896,12 @@ namespace WSBActV20
                 else
                 {
                     strACTField = "[INSTANTMSGID]";
-                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.INSTANTMSGID", strTemp, ActCommmon.FieldType.StringType);
+                    UpdateFieldValue(ref CurrContact, "TBL_CONTACT.INSTANTMSGID", strTemp, ActCommmon.FieldType.String);
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 34");
                 //生日
-                fd = rCard.GetField(WSBCARDFIELD.ID_WHEN_BIRTHDATE1);
+                fd = rCard.GetField(MiriVio.WCFieldID.Birthday);
                 if (rCard.Date.IsFull && fd == null)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
@@ -918,7 +911,7 @@ namespace WSBActV20
                     if (fd != null)
                     {
                         strACTField = "[BIRTHDATE]";
-                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BIRTHDATE", fd.ToDateTimeValue(), ActCommmon.FieldType.DateTimeType);
+                        UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BIRTHDATE", fd.ToDateTimeValue(), ActCommmon.FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 36");
                     }
                     else
@@ -927,7 +920,7 @@ namespace WSBActV20
                         string strBirthDate = "0001/01/01";
                         strACTField = "[BIRTHDATE]";
                         UpdateFieldValue(ref CurrContact, "TBL_CONTACT.BIRTHDATE", 
-                                        Convert.ToDateTime(strBirthDate), ActCommmon.FieldType.DateTimeType);
+                                        Convert.ToDateTime(strBirthDate), ActCommmon.FieldType.DateTime);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 37");
                     }
                 }
@@ -936,30 +929,30 @@ namespace WSBActV20
                 //user自訂
                 strACTField = "[User_Custom_Content1]";
 
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF1), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER1", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content1), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content2]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF2), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER2", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content2), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content3]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF3), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER3", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content3), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content4]";
 
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF4), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER4", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content4), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content5]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF5), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER5", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content5), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content6]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF6), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER6", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content6), ActCommmon.FieldType.String);
 
                 strACTField = "[User_Custom_Content7]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF7), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER7", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content7), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content8]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF8), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER8", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content8), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content9]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF9), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER9", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content9), ActCommmon.FieldType.String);
                 strACTField = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF10), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
 
                 strACTField = "[User_Custom_Content10]";
-                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WSBCARDFIELD.ID_USER_DEF10), ActCommmon.FieldType.StringType);
+                UpdateFieldValue(ref CurrContact, "TBL_CONTACT.USER10", rCard.GetFieldString(MiriVio.WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 39");
 
                 //刪除舊的Note
@@ -982,9 +975,9 @@ namespace WSBActV20
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 41");
                 NoteType CurNoteType = new NoteType(SystemNoteType.SalesActivity);
                 DateTime dTime = DateTime.Now;
-                if(!String.IsNullOrEmpty( rCard.GetFieldString(MiriVio.WCFieldID.ID_QRCODE)))//如果有Qrcodestr
+                if(!String.IsNullOrEmpty( rCard.GetFieldString(MiriVio.WCFieldID.Note)))//如果有Qrcodestr
                 {
-                    CurNote.Text = "[WorldCard_Note]" + rCard.GetFieldString(MiriVio.WCFieldID.ID_QRCODE);
+                    CurNote.Text = "[WorldCard_Note]" + rCard.GetFieldString(MiriVio.WCFieldID.Note);
                     Note CurNoteImage = m_ActFramework.Notes.CreateNote(CurNoteType, CurNote.Rtf, dTime, false, CurrContact);
                     CurNoteImage.Update();
                 }
@@ -1204,9 +1197,9 @@ namespace WSBActV20
                                                                + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG" ,202));
 
             return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine +
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERR_MSG2)) + "{1}" + Environment.NewLine +
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERR_MSG3)) + "{2}" + Environment.NewLine +        
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERR_MSG1)) + "{3}。" + Environment.NewLine + szBinder + Environment.NewLine;
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine +
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_VERSION)) + "{2}" + Environment.NewLine +        
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine + szBinder + Environment.NewLine;
         }
 
         private string AddBrackets(string strLanguage)
@@ -1245,23 +1238,23 @@ namespace WSBActV20
             {
                 Contact CurrentContact = GetContactByID(strID);
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact : Step 2");
-                if (CurrentContact.ContactType == ContactType.Personal)
+                if (CurrentContact.ContactType == ContactType.Contact)
                 {
                     m_ActFramework.Contacts.DeleteContact(CurrentContact);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact(Success) : Step 3"); 
-                    return ActCommmon.eStatusMsg.OP_SUCCESS;
+                    return ActCommmon.eStatusMsg.Success;
                 }
                 else
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.DeleteContact(InsufficientPermissions) : Step 4"); 
-                    return ActCommmon.eStatusMsg.ACTMSG_INSUFFICIENT_PERMISSIONS;
+                    return ActCommmon.eStatusMsg.InsufficientPermissions;
                 }
                     
             }
             catch (Exception e)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.DeleteContact(Exception) : " + e.Message); 
-                return ActCommmon.eStatusMsg.ACTMSG_OTHER_ERROR;
+                return ActCommmon.eStatusMsg.Other_Error;
             }
         }
         

@@ -4,14 +4,11 @@ using System.Reflection;
 using WSBGlobal;
 using Microsoft.Win32;
 using Act.Framework;
-using Act.Framework.Entities;
 using Act.Framework.Contacts;
-using Act.Framework.Exceptions;
 using Act.Framework.Groups;
 using Act.Framework.MutableEntities;
 using Act.Framework.Notes;
 using Act.Framework.SupplementalFiles;
-using Act.Framework.Emails;
 using Act.Shared.Collections;
 using WSBUtility;
 using WSBSystem;
@@ -112,7 +109,7 @@ namespace WSBActV21
 			catch (Exception ex)
 			{
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.Init(Exception)" + ex.Message);
-				return ActCommmon.eStatusMsg.Fail;
+				return ActCommmon.eStatusMsg.AP_NotFound;
 			}
 		}
 
@@ -156,7 +153,7 @@ namespace WSBActV21
 				if(System.IO.File.Exists(strKey) == false)
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SignIn : Step 3 - strKey is not exist");
-					return ActCommmon.eStatusMsg.Fail_File;
+					return ActCommmon.eStatusMsg.Path_Not_Found;
 				}				
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SignIn : Step 4");
@@ -181,12 +178,12 @@ namespace WSBActV21
 				if (ex.ToString().IndexOf("Log on information is incorrect", StringComparison.OrdinalIgnoreCase) >= 0)
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.SignIn (Wrong_ID_PW)" + ex.Message);
-					return ActCommmon.eStatusMsg.Fail_Login;
+					return ActCommmon.eStatusMsg.Wrong_ID_PW;
 				}
 				else
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.SignIn(Other_Error)" + ex.Message);
-					return ActCommmon.eStatusMsg.Exception;
+					return ActCommmon.eStatusMsg.Other_Error;
 				}
 			}		
 		}
@@ -364,19 +361,19 @@ namespace WSBActV21
 				rCard.Organization[0].Position = FillFieldString(searchContact, "TBL_CONTACT.JOBTITLE");
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 7 - rCard.Organization[0].Company" + rCard.Organization[0].Company);
-				rCard.SetFieldString(WCFieldID.TB_IDX_PHONE_OFF_TEL1, FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_PHONE")); //Office_TEL1
-				rCard.SetFieldString(WCFieldID.TB_IDX_PHONE_HOME_TEL1, FillFieldString(searchContact, "TBL_CONTACT.HOME_PHONE")); //Home_TEL1
-				rCard.SetFieldString(WCFieldID.TB_IDX_PHONE_MOBILE_TEL1, FillFieldString(searchContact, "TBL_CONTACT.MOBILE_PHONE"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_PHONE_TEL3, FillFieldString(searchContact, "TBL_CONTACT.FAX_PHONE"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_PHONE_TEL5, FillFieldString(searchContact, "TBL_CONTACT.PAGER_PHONE"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_PHONE_OTHER_TEL1, FillFieldString(searchContact, "TBL_CONTACT.ALTERNATE_PHONE"));
+				rCard.SetFieldString(WCFieldID.Office_TEL1, FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_PHONE")); //Office_TEL1
+				rCard.SetFieldString(WCFieldID.Home_TEL1, FillFieldString(searchContact, "TBL_CONTACT.HOME_PHONE")); //Home_TEL1
+				rCard.SetFieldString(WCFieldID.Mobile1, FillFieldString(searchContact, "TBL_CONTACT.MOBILE_PHONE"));
+				rCard.SetFieldString(WCFieldID.Office_FAX1, FillFieldString(searchContact, "TBL_CONTACT.FAX_PHONE"));
+				rCard.SetFieldString(WCFieldID.Pager1, FillFieldString(searchContact, "TBL_CONTACT.PAGER_PHONE"));
+				rCard.SetFieldString(WCFieldID.Other_TEL1, FillFieldString(searchContact, "TBL_CONTACT.ALTERNATE_PHONE"));
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 8");
 				WSField rField = null;
-				rField = rCard.GetField(WCFieldID.TB_IDX_ADDR_OFFICE);
+				rField = rCard.GetField(WCFieldID.Office_Address1);
 				if (rField == null)
 				{
-					rField = new WSField(WCFieldID.TB_IDX_ADDR_OFFICE);
+					rField = new WSField(WCFieldID.Office_Address1);
 				}
 				if (rField.GetBinInfo() != null)
 				{
@@ -391,10 +388,10 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 9");
-				rField = rCard.GetField(WCFieldID.TB_IDX_ADDR_HOME);
+				rField = rCard.GetField(WCFieldID.Home_Address1);
 				if (rField == null)
 				{
-					rField = new WSField(WCFieldID.TB_IDX_ADDR_HOME);
+					rField = new WSField(WCFieldID.Home_Address1);
 				}
 				if (rField.GetBinInfo() != null)
 				{
@@ -409,43 +406,43 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 10");
-				rCard.SetFieldString(WCFieldID.TB_IDX_EMAIL_OFFICE, FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_EMAIL")); //Office_Email1
-				rCard.SetFieldString(WCFieldID.TB_IDX_EMAIL, FillFieldString(searchContact, "TBL_CONTACT.PERSONAL_EMAIL")); //Home_Email1
-				rCard.SetFieldString(WCFieldID.TB_IDX_WEB_OTHER, FillFieldString(searchContact, "TBL_CONTACT.CONTACTWEBADDRESS")); //Other_Web1
-				rCard.SetFieldString(WCFieldID.TB_IDX_IM_SKYPE, FillFieldString(searchContact, "TBL_CONTACT.INSTANTMSGID")); //Skype1
+				rCard.SetFieldString(WCFieldID.Office_Email1, FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_EMAIL")); //Office_Email1
+				rCard.SetFieldString(WCFieldID.Home_Email1, FillFieldString(searchContact, "TBL_CONTACT.PERSONAL_EMAIL")); //Home_Email1
+				rCard.SetFieldString(WCFieldID.Office_Web1, FillFieldString(searchContact, "TBL_CONTACT.CONTACTWEBADDRESS")); //Other_Web1
+				rCard.SetFieldString(WCFieldID.Skype1, FillFieldString(searchContact, "TBL_CONTACT.INSTANTMSGID")); //Skype1
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 11");
 				DateTime dt = FillFieldDate(searchContact, "TBL_CONTACT.BIRTHDATE");
 				if (dt.Year >= 4000 || (dt.Year == 1 && dt.Month == 1 && dt.Day == 1))
 				{
-					rCard.RemoveFieldByFieldID(WCFieldID.TB_IDX_DATE_BIRTH);//生日;
+					rCard.RemoveFieldByFieldID(WCFieldID.Birthday);//生日;
 				}
 				else
 				{
-					rField = rCard.GetField(WCFieldID.TB_IDX_DATE_BIRTH);
+					rField = rCard.GetField(WCFieldID.Birthday);
 					if (rField != null)
 					{
 						rField.SetValue(dt);
 					}
 					else
 					{
-						rField = new WSField(WCFieldID.TB_IDX_DATE_BIRTH);
+						rField = new WSField(WCFieldID.Birthday);
 						rField.SetValue(dt);
 						rCard.SetField(ref rField);
 					}
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 12");
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT1, FillFieldString(searchContact, "TBL_CONTACT.USER1"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT2, FillFieldString(searchContact, "TBL_CONTACT.USER2"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT3, FillFieldString(searchContact, "TBL_CONTACT.USER3"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT4, FillFieldString(searchContact, "TBL_CONTACT.USER4"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT5, FillFieldString(searchContact, "TBL_CONTACT.USER5"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT6, FillFieldString(searchContact, "TBL_CONTACT.USER6"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT7, FillFieldString(searchContact, "TBL_CONTACT.USER7"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT8, FillFieldString(searchContact, "TBL_CONTACT.USER8"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT9, FillFieldString(searchContact, "TBL_CONTACT.USER9"));
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT10, FillFieldString(searchContact, "TBL_CONTACT.USER10"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content1, FillFieldString(searchContact, "TBL_CONTACT.USER1"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content2, FillFieldString(searchContact, "TBL_CONTACT.USER2"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content3, FillFieldString(searchContact, "TBL_CONTACT.USER3"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content4, FillFieldString(searchContact, "TBL_CONTACT.USER4"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content5, FillFieldString(searchContact, "TBL_CONTACT.USER5"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content6, FillFieldString(searchContact, "TBL_CONTACT.USER6"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content7, FillFieldString(searchContact, "TBL_CONTACT.USER7"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content8, FillFieldString(searchContact, "TBL_CONTACT.USER8"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content9, FillFieldString(searchContact, "TBL_CONTACT.USER9"));
+				rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(searchContact, "TBL_CONTACT.USER10"));
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 13");
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
@@ -467,7 +464,7 @@ namespace WSBActV21
 					}
 				}
 
-				rCard.SetFieldString(WCFieldID.TB_IDX_CUST_CONT12, NoteTemp);
+				rCard.SetFieldString(WCFieldID.Note, NoteTemp);
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 14");
 
 				bool bIsFrontImg = false;
@@ -505,7 +502,7 @@ namespace WSBActV21
 									PicTmpStr = TmpStr.Substring(PicIndex);
 									GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
 
-									bIsLocked = rCard.UpdateImage(attachment.FileName, WSCard.CardImageType.IMAGETYPE_LOGO);
+									bIsLocked = rCard.UpdateImage(attachment.FileName, WSCard.CardImageType.CIT_LOGO);
 									GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 22 - update logo rtn : " + bIsLocked.ToString());
 
 									if (bIsLocked)
@@ -527,7 +524,7 @@ namespace WSBActV21
 									PicTmpStr = TmpStr.Substring(PicIndex);
 									GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
 
-									bIsLocked = rCard.UpdateImage(attachment.FileName, WSCard.CardImageType.IMAGETYPE_FRONT);
+									bIsLocked = rCard.UpdateImage(attachment.FileName, WSCard.CardImageType.CIT_FRONT);
 									GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 26 - update FrontImage rtn : " + bIsLocked.ToString());
 
 									if (bIsLocked)
@@ -548,7 +545,7 @@ namespace WSBActV21
 									PicTmpStr = TmpStr.Substring(PicIndex);
 									GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
 
-									bIsLocked = rCard.UpdateImage(attachment.FileName, WSCard.CardImageType.IMAGETYPE_BACK);
+									bIsLocked = rCard.UpdateImage(attachment.FileName, WSCard.CardImageType.CIT_BACK);
 									GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 30 - update BackImage rtn : " + bIsLocked.ToString());
 
 									if (bIsLocked)
@@ -563,17 +560,17 @@ namespace WSBActV21
 
 				if (!bIsFrontImg)
 				{
-					bIsLocked = rCard.UpdateImage("", WSCard.CardImageType.IMAGETYPE_FRONT);
+					bIsLocked = rCard.UpdateImage("", WSCard.CardImageType.CIT_FRONT);
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + bIsLocked.ToString());
 				}
 				if (!bIsBackImg)
 				{
-					rCard.UpdateImage("", WSCard.CardImageType.IMAGETYPE_BACK);
+					rCard.UpdateImage("", WSCard.CardImageType.CIT_BACK);
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 32 - update BackPic to card, rtn : " + bIsLocked.ToString());
 				}
 				if (!bIsLogo)
 				{
-					rCard.UpdateImage("", WSCard.CardImageType.IMAGETYPE_LOGO);
+					rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 33 - update Logo to card, rtn : " + bIsLocked.ToString());
 				}
 
@@ -626,7 +623,7 @@ namespace WSBActV21
 				return;
 			}
 
-			if (type == ActCommmon.FieldType.DataTime)
+			if (type == ActCommmon.FieldType.DateTime)
 			{
 				if ((DateTime)FieldValue == new DateTime())
 				{
@@ -643,10 +640,10 @@ namespace WSBActV21
 			{
 				switch (type)
 				{
-					case ActCommmon.FieldType.Bool:
+					case ActCommmon.FieldType.Boolean:
 						oContactFieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
 						break;
-					case ActCommmon.FieldType.DataTime:
+					case ActCommmon.FieldType.DateTime:
 						oContactFieldDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
 						break;
 					case ActCommmon.FieldType.Int32:
@@ -655,7 +652,6 @@ namespace WSBActV21
 					case ActCommmon.FieldType.String:
 						oContactFieldDescriptor.SetValue(CurrentContact, (string)FieldValue);
 						break;
-					case ActCommmon.FieldType.Unknown:
 					default:
 						oContactFieldDescriptor.SetValue(CurrentContact, FieldValue);
 						break;
@@ -700,7 +696,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 4");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_PHONE_OFF_TEL1);
+				NameTmp = rCard.GetFieldString(WCFieldID.Office_TEL1);
 
 				if (rCard.Phone.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -713,7 +709,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 6");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_PHONE_HOME_TEL1);
+				NameTmp = rCard.GetFieldString(WCFieldID.Home_TEL1);
 
 				if (rCard.Phone.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -726,7 +722,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 8");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_PHONE_MOBILE_TEL1);
+				NameTmp = rCard.GetFieldString(WCFieldID.Mobile1);
 
 				if (rCard.Phone.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -739,7 +735,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 10");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_PHONE_TEL3);
+				NameTmp = rCard.GetFieldString(WCFieldID.Office_FAX1);
 
 				if (rCard.Phone.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -752,7 +748,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 12");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_PHONE_TEL5);
+				NameTmp = rCard.GetFieldString(WCFieldID.Pager1);
 
 				if (rCard.Phone.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -765,7 +761,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 14");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_PHONE_OTHER_TEL1);
+				NameTmp = rCard.GetFieldString(WCFieldID.Other_TEL1);
 
 				if (rCard.Phone.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -778,7 +774,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 16");
-				WSField rField = rCard.Field(WCFieldID.TB_IDX_ADDR_OFFICE);
+				WSField rField = rCard.Field(WCFieldID.Office_Address1);
 				if (rCard.Address.IsFull && rField == null)
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 17 , Address1 is full&& Office_Address1 is not exist");
@@ -818,7 +814,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 21");
-				rField = rCard.Field(WCFieldID.TB_IDX_ADDR_HOME);
+				rField = rCard.Field(WCFieldID.Home_Address1);
 				if (rCard.Address.IsFull && rField == null)
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 22 , Address1 is full&& Home_Address1 is not exist");
@@ -858,7 +854,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 26");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_EMAIL_OFFICE);
+				NameTmp = rCard.GetFieldString(WCFieldID.Office_Email1);
 
 				if (rCard.EMail.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -871,7 +867,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 28");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_EMAIL);
+				NameTmp = rCard.GetFieldString(WCFieldID.Home_Email1);
 
 				if (rCard.EMail.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -884,7 +880,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 30");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_WEB_OTHER);
+				NameTmp = rCard.GetFieldString(WCFieldID.Office_Web1);
 
 				if (rCard.Web.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -897,7 +893,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 32");
-				NameTmp = rCard.GetFieldString(WCFieldID.TB_IDX_IM_SKYPE);
+				NameTmp = rCard.GetFieldString(WCFieldID.Skype1);
 
 				if (rCard.Ims.IsFull && string.IsNullOrEmpty(NameTmp))
 				{
@@ -910,7 +906,7 @@ namespace WSBActV21
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 34");
-				rField = rCard.GetField(WCFieldID.TB_IDX_DATE_BIRTH);
+				rField = rCard.GetField(WCFieldID.Birthday);
 				if (rCard.Date.IsFull && rField == null)
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 35 , Date is full && Birthday1 is not exist");
@@ -918,40 +914,40 @@ namespace WSBActV21
 				else if (rField != null)
 				{
 					strActCommaVersion = "[BIRTHDATE]";
-					UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BIRTHDATE", rField.ToDateTimeValue(), ActCommmon.FieldType.DataTime);
+					UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BIRTHDATE", rField.ToDateTimeValue(), ActCommmon.FieldType.DateTime);
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 36");					
 				}
 				else
 				{
 					string Default_DT = "0001/01/01";
 					strActCommaVersion = "[BIRTHDATE]";
-					UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(Default_DT), ActCommmon.FieldType.DataTime); 
+					UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(Default_DT), ActCommmon.FieldType.DateTime); 
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 37");
 				}
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 38");
 				strActCommaVersion = "[User_Custom_Content1]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT1), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER1", rCard.GetFieldString(WCFieldID.User_Custom_Content1), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content2]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT2), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER2", rCard.GetFieldString(WCFieldID.User_Custom_Content2), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content3]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT3), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER3", rCard.GetFieldString(WCFieldID.User_Custom_Content3), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content4]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT4), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER4", rCard.GetFieldString(WCFieldID.User_Custom_Content4), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content5]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT5), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER5", rCard.GetFieldString(WCFieldID.User_Custom_Content5), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content6]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT6), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER6", rCard.GetFieldString(WCFieldID.User_Custom_Content6), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content7]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT7), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER7", rCard.GetFieldString(WCFieldID.User_Custom_Content7), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content8]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT8), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER8", rCard.GetFieldString(WCFieldID.User_Custom_Content8), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content9]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT9), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER9", rCard.GetFieldString(WCFieldID.User_Custom_Content9), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content10]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT10), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
 				strActCommaVersion = "[User_Custom_Content10]";
-				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT10), ActCommmon.FieldType.String);
+				UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 39");
 				NoteList notes = m_ActFramework.Notes.GetNotes(null, oCurrentContact);
@@ -975,9 +971,9 @@ namespace WSBActV21
 				NoteType oNoteType = new NoteType(SystemNoteType.Note);
 				
 				DateTime TimeCreated = DateTime.Now; //Sets what time the note was created.
-				if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT12)))
+				if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.Note)))
 				{
-					oRichTextBox.Text = "[WorldCard_" + "Note]" + rCard.GetFieldString(WCFieldID.TB_IDX_CUST_CONT12);
+					oRichTextBox.Text = "[WorldCard_" + "Note]" + rCard.GetFieldString(WCFieldID.Note);
 					m_ActFramework.Notes.CreateNote(oNoteType, oRichTextBox.Rtf, TimeCreated, false, oCurrentContact).Update();
 				}
 
@@ -1016,7 +1012,7 @@ namespace WSBActV21
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 50 - WorldCard_Logo");
 						oRichTextBox.Text = "[WorldCard_" + "Logo]";
 						Note newNote = m_ActFramework.Notes.CreateNote(oNoteType, oRichTextBox.Rtf, TimeCreated, false, oCurrentContact);
-						newNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.File, rCard.Logo, "0", false);
+						newNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Logo, "0", false);
 						newNote.Attachment.DisplayName = "WorldCard_" + "Logo.jpg";
 						newNote.Update();
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 51 - WorldCard_Logo");
@@ -1026,7 +1022,7 @@ namespace WSBActV21
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 52 - WorldCard_FrontImage");
 						oRichTextBox.Text = "[WorldCard_" + "FrontImage]";
 						Note newNote = m_ActFramework.Notes.CreateNote(oNoteType, oRichTextBox.Rtf, TimeCreated, false, oCurrentContact);
-						newNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.File, rCard.Front_Pic, "0", false);
+						newNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Front_Pic, "0", false);
 						newNote.Attachment.DisplayName = "WorldCard_" + "FrontImage.jpg";
 						newNote.Update();
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 53 - WorldCard_FrontImage");
@@ -1036,7 +1032,7 @@ namespace WSBActV21
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 54 - WorldCard_BackImage");
 						oRichTextBox.Text = "[WorldCard_" + "BackImage]";
 						Note newNote = m_ActFramework.Notes.CreateNote(oNoteType, oRichTextBox.Rtf, TimeCreated, false, oCurrentContact);
-						newNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.File, rCard.Back_Pic, "0", false);
+						newNote.Attachment = m_ActFramework.SupplementalFileManager.CreateAttachment(AttachmentMate.Note, rCard.Back_Pic, "0", false);
 						newNote.Attachment.DisplayName = "WorldCard_" + "BackImage.jpg";
 						newNote.Update();
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 55 - WorldCard_BackImage");
@@ -1171,8 +1167,8 @@ namespace WSBActV21
 			
 			GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT));
 			GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetSystem().GetUIString("WSBCARDFIELD.MLG", (int)MLG_WSBCARDFIELD.strID.ID_CONTACT));
-			return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD)) + @"{1}" + System.Environment.NewLine
-				+ AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_UPLOAD_FIELD)) + @"{2}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_MSG)) + @"{3}。" + System.Environment.NewLine + ErrorMsgFt + System.Environment.NewLine;
+			return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + @"{1}" + System.Environment.NewLine
+				+ AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + @"{2}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + @"{3}。" + System.Environment.NewLine + ErrorMsgFt + System.Environment.NewLine;
 		}
 		private string AddBrackets(string strLanguage)
 		{
@@ -1213,7 +1209,7 @@ namespace WSBActV21
 			{
 				Act.Framework.Contacts.Contact DeleteContact = GetContactByID(strID);
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.DeleteContact : Step 2");
-				if (DeleteContact.ContactType == ContactType.PersonalContact)
+				if (DeleteContact.ContactType == ContactType.Contact)
 				{
 					m_ActFramework.Contacts.DeleteContact(DeleteContact);
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.DeleteContact(Success) : Step 3");
@@ -1222,13 +1218,13 @@ namespace WSBActV21
 				else
 				{
 					GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.DeleteContact(InsufficientPermissions) : Step 4");
-					return ActCommmon.eStatusMsg.Fail_InsufficientPermissions;
+					return ActCommmon.eStatusMsg.InsufficientPermissions;
 				}				
 			}
 			catch(Exception ex)
 			{
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.DeleteContact(Exception) : " + ex.Message);
-				return ActCommmon.eStatusMsg.Exception;
+				return ActCommmon.eStatusMsg.Other_Error;
 			}
 		}
 		#endregion

@@ -541,7 +541,10 @@ namespace MiriVio
         LABEL_GOOGLE = 2,
         LABEL_OUTLOOK = 4,
         LABEL_ACT = 8,
-        LABEL_PERSON = 16
+        LABEL_PERSON = 16,
+        Calendar = 32,
+        POBOX = 64,
+        ADDRESS = 128
     }
 
     public enum WCSpecCate
@@ -564,6 +567,13 @@ namespace MiriVio
         SPCATE_GOOGLE_FAMILY = 0x26,    //家人
         SPCATE_GOOGLE_COWORKER = 0x27,    //同事
         SPCATE_GOOGLE_FAVORITE = 0x29,
+        CALENDAR_CATEGORY = 0x31,
+        CURRENT = 0x32,
+        FUTURE = 0x33,
+        PAST = 0x34,
+        Virtual_Conflicted = 0x35,
+        Virtual_Reference = 0x36,
+        Virtual_ReadLater = 0x37,
     }
 
     public enum WRECOG_CharSet : ushort

@@ -2576,6 +2576,26 @@ namespace MiriVio
                 this.SetField(ref pField);
             }
         }
+        public DateTime Anniversary
+        {
+            get
+            {
+                WSField wf = this[WCFieldID.Anniversary1];
+                if (wf != null)
+                {
+                    return wf.ToDateTimeValue();
+                }
+                return new DateTime(0);
+            }
+            set
+            {
+                WSField wf = Field(WCFieldID.Anniversary1);
+                if (wf == null)
+                    wf = new WSField(WCFieldID.Anniversary1);
+                wf.SetValue(value);
+                SetField(ref wf);
+            }
+        }
         /// <summary>
         /// Reads DateTime(0) when the card has no modification time.
         /// </summary>
@@ -3596,6 +3616,37 @@ namespace MiriVio
                     field.SetValue(strValue);
                     this.SetField(ref field);
                 }
+            }
+        }
+
+        public void SetAddressFieldString(WCFieldID fid, string strStreet, string strCity, string strState, string strZip, string strCountry, WRECOG_CharSet charSet)
+        {
+            WSField wf = this.GetField(fid);
+            if (wf != null)
+            {
+                wf.SetBinInfo_CharSet(charSet);
+                wf.SetBinInfo(AddrID.ADDR_STREET, strStreet);
+
+                wf.SetBinInfo(AddrID.ADDR_CITY, strCity);
+
+                wf.SetBinInfo(AddrID.ADDR_STATE, strState);
+                wf.SetBinInfo(AddrID.ADDR_ZIP, strZip);
+                wf.SetBinInfo(AddrID.ADDR_COUNTRY, strCountry);
+            }
+            else
+            {
+                wf = new WSField(fid);
+                wf.SetBinInfo_CharSet(charSet);
+                wf.SetBinInfo(AddrID.ADDR_STREET, strStreet);
+
+                wf.SetBinInfo(AddrID.ADDR_CITY, strCity);
+
+                wf.SetBinInfo(AddrID.ADDR_STATE, strState);
+                wf.SetBinInfo(AddrID.ADDR_ZIP, strZip);
+                wf.SetBinInfo(AddrID.ADDR_COUNTRY, strCountry);
+
+
+                this.SetField(ref wf);
             }
         }
 

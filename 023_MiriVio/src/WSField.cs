@@ -271,6 +271,35 @@ namespace MiriVio
             return null;
         }
 
+        public void SetBinInfo(AddrID addrID, string value)
+        {
+            switch (addrID)
+            {
+                case AddrID.ADDR_STREET:
+                    m_rBinField.Street = value;
+                    break;
+                case AddrID.ADDR_CITY:
+                    m_rBinField.city = value;
+                    break;
+                case AddrID.ADDR_STATE:
+                    m_rBinField.state = value;
+                    break;
+                case AddrID.ADDR_ZIP:
+                    m_rBinField.zip = value;
+                    break;
+                case AddrID.ADDR_COUNTRY:
+                    m_rBinField.country = value;
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        public void SetBinInfo_CharSet(WRECOG_CharSet value)
+        {
+            m_rBinField.RegCharSet = value;
+        }
+
         #region Gets and Sets
         /// <summary>
         /// 获得FieldID

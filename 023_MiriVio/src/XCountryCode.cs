@@ -29,7 +29,7 @@ namespace MiriVio
         {
             get
             {
-                return Enum.GetValues(typeof(WCUI_CharSet)).Length;
+                return Enum.GetValues(typeof(WCUI_CharSet)).Length - 1;//-1是因為NULL
             }
         }
 

@@ -197,7 +197,8 @@ namespace WSBSystem
     {
         None = 0,
         FindDuplicate = 1,
-        FindTheSameName = 2
+        FindTheSameName = 2,
+        SyncCard = 3
     }
 
     public enum GoogleSyncWork
@@ -293,6 +294,12 @@ namespace WSBSystem
             PPTRANSLATION_LANG_TAMIL      ,
             PPTRANSLATION_LANG_TELUGU     ,
             PPTRANSLATION_LANG_URDU       ,
+            PPTRANSLATION_LANG_AMHARIC,
+            PPTRANSLATION_LANG_KAZAKH,
+            PPTRANSLATION_LANG_MALAYALAM,
+            PPTRANSLATION_LANG_MONGOLIAN,
+            PPTRANSLATION_LANG_NEPALI,
+            PPTRANSLATION_LANG_PUNJABI,
         };
   
     public enum EditCmd

@@ -43,6 +43,12 @@ namespace WCSQLDB
         Ver_7_2,
     }
 
+    /// <summary>A WSResult.RetCode set by the program itself rather than by SQLite.</summary>
+    public enum RETURN_TYPE
+    {
+        NAME_EXIST = -2,
+    }
+
     public enum DBType
     {
         SLMC,

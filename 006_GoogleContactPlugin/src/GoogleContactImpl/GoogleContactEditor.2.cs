@@ -98,15 +98,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 String strFV;
                 if (GetUserDefinestring(rContact, strValue, out strFN, out strFV))
                 {
-                    WCFieldID fieldIDname = WSField.GetFieldID(WCFieldCateID.FCI_USERDEFINE_NAME, nUserDefineCount);
-                    WCFieldID fieldIDvalue = WSField.GetFieldID(WCFieldCateID.FCI_USERDEFINE_VALUE, nUserDefineCount);
+                    WCFieldID fieldIDname = WSField.GetFieldID(WCFieldCateID.User_Custom_Head, nUserDefineCount);
+                    WCFieldID fieldIDvalue = WSField.GetFieldID(WCFieldCateID.User_Custom_Content, nUserDefineCount);
                     rCard.SetFieldString(fieldIDname, strFN);
                     rCard.SetFieldString(fieldIDvalue, strFV);               
                     nUserDefineCount++;
                 }    
             }
             String strCSN = GetUserDefineField(rContact, "[csn]");
-            rCard.CorprationNum = new WSField(WCFieldID.FID_CORPORATION_NUM, strCSN);
+            rCard.CorprationNum = new WSField(WCFieldID.Corpate_Number, strCSN);
             //-----Organization--------------
             nAddEmpty = 6 - rCard.Organization.Count;
             if (nAddEmpty > 0)
@@ -155,8 +155,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
 
             //-----CardFavorite
-            rCard.CardFavorite = CARD_FAVORITE.CF_NOTFAVORITE;
-            rCard.CardStauts = CARD_STATUS.CS_CLOSED;
+            rCard.CardFavorite = CARD_FAVORITE.CF_FALSE;
+            rCard.CardStauts = CARD_STATUS.CC_UNREAD;
             foreach (ExtendedProperty item in rContact.ExtendedProperties)
             {
                 if (item.Name != null)
@@ -170,13 +170,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (strTag.Length == 8)
                             {
                                 if (strTag[6] == '0')
-                                    rCard.CardFavorite = CARD_FAVORITE.CF_NOTFAVORITE;
+                                    rCard.CardFavorite = CARD_FAVORITE.CF_FALSE;
                                 else
-                                    rCard.CardFavorite = CARD_FAVORITE.CF_FAVORITE;
+                                    rCard.CardFavorite = CARD_FAVORITE.CF_TRUE;
                                 if (strTag[7] == '0')
-                                    rCard.CardStauts = CARD_STATUS.CS_CLOSED;
+                                    rCard.CardStauts = CARD_STATUS.CC_UNREAD;
                                 else
-                                    rCard.CardStauts = CARD_STATUS.CS_OPEN;
+                                    rCard.CardStauts = CARD_STATUS.CC_READ;
                             }
                             
                         }
@@ -194,22 +194,22 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 switch (i)
                                 {
                                     case 2:
-                                        fieldID = WCFieldID.FID_INSERT_NOTESAVE;
+                                        fieldID = WCFieldID.GoogleExtentField2;
                                         break;
                                     case 3:
-                                        fieldID = WCFieldID.FID_INSERT_SAVEDAY;
+                                        fieldID = WCFieldID.GoogleExtentField3;
                                         break;
                                     case 4:
-                                        fieldID = WCFieldID.FID_INSERT_UPDATEDAY;
+                                        fieldID = WCFieldID.GoogleExtentField4;
                                         break;
                                     case 5:
-                                        fieldID = WCFieldID.FID_INSERT_FETCHDAY;
+                                        fieldID = WCFieldID.GoogleExtentField5;
                                         break;
                                     case 6:
-                                        fieldID = WCFieldID.FID_INSERT_COMPANYID1;
+                                        fieldID = WCFieldID.GoogleExtentField6;
                                         break;
                                     case 7:
-                                        fieldID = WCFieldID.FID_INSERT_COMPANYID2;
+                                        fieldID = WCFieldID.GoogleExtentField7;
                                         break;
                                 }
                                 if (fieldID != 0)
@@ -238,29 +238,29 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     switch (item.Rel)
                     {
                         case "http://schemas.google.com/g/2005#work":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_WORK;
+                            fieldCateID = WCFieldCateID.Office_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#work_fax":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_WFAX;
+                            fieldCateID = WCFieldCateID.Office_FAX;
                             break;
                         case "http://schemas.google.com/g/2005#mobile":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_MOBILE;
+                            fieldCateID = WCFieldCateID.Mobile;
                             break;
                         case "http://schemas.google.com/g/2005#pager":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_PAGER;
+                            fieldCateID = WCFieldCateID.Pager;
                             break;
                         case "http://schemas.google.com/g/2005#company_main":
                         case "http://schemas.google.com/g/2005#main":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_COMPANY;
+                            fieldCateID = WCFieldCateID.Company_Main_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#other":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_OTHER;
+                            fieldCateID = WCFieldCateID.Other_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#home":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_HOME;
+                            fieldCateID = WCFieldCateID.Home_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#home_fax":
-                            fieldCateID = WCFieldCateID.FCI_PHONE_HFAX;
+                            fieldCateID = WCFieldCateID.Home_FAX;
                             break;
                     }
                 }
@@ -271,13 +271,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         switch (item.Label)
                         {
                             case "Other":
-                                fieldCateID = WCFieldCateID.FCI_PHONE_OTHER;
+                                fieldCateID = WCFieldCateID.Other_TEL;
                                 break;
                             case "iPhone":
-                                fieldCateID = WCFieldCateID.FCI_PHONE_AP_PHONE;
+                                fieldCateID = WCFieldCateID.IPhone;
                                 break;
                             case "grandcentral":
-                                fieldCateID = WCFieldCateID.FCI_PHONE_AP_GRANDCENTRAL;
+                                fieldCateID = WCFieldCateID.GoogleVoice;
                                 break;
                         }
                     }
@@ -288,7 +288,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (field.GetCateID() == fieldCateID)
                         nFieldAppend++;
                 }
-                if (fieldCateID != WCFieldCateID.FIC_UNKNOWN && item.Value != null)
+                if (fieldCateID != WCFieldCateID.NULL && item.Value != null)
                 {
                     WCFieldID fieldID = WSField.GetFieldID(fieldCateID, nFieldAppend);
                     WSField oldField = rCard.Phone.GetField(fieldID);
@@ -322,22 +322,22 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     switch (item.Rel)
                     {
                         case "home":
-                            fieldCateID = WCFieldCateID.FCI_WEB_HOME;
+                            fieldCateID = WCFieldCateID.Home_Web;
                             break;
                         case "work":
-                            fieldCateID = WCFieldCateID.FCI_WEB_WORK;
+                            fieldCateID = WCFieldCateID.Office_Web;
                             break;
                         case "other":
-                            fieldCateID = WCFieldCateID.FCI_WEB_OTHER;
+                            fieldCateID = WCFieldCateID.Other_Web;
                             break;
                         case "home-page":
-                            fieldCateID = WCFieldCateID.FCI_WEB_HOMEPAGE;
+                            fieldCateID = WCFieldCateID.HomePage;
                             break;
                         case "blog":
-                            fieldCateID = WCFieldCateID.FCI_WEB_BLOG;
+                            fieldCateID = WCFieldCateID.Blog;
                             break;
                         case "profile":
-                            fieldCateID = WCFieldCateID.FCI_WEB_PROFILE;
+                            fieldCateID = WCFieldCateID.PersonInfo;
                             break;
 
 
@@ -347,7 +347,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (item.Label != null) {
                         switch (item.Label) {
                             case "Other":
-                                fieldCateID = WCFieldCateID.FCI_WEB_OTHER; 
+                                fieldCateID = WCFieldCateID.Other_Web; 
                                 break;
 
                         }
@@ -361,7 +361,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (field.GetCateID() == fieldCateID)
                         nFieldAppend++;
                 }
-                if (fieldCateID != WCFieldCateID.FIC_UNKNOWN && item.Href != null)
+                if (fieldCateID != WCFieldCateID.NULL && item.Href != null)
                 {
                     WCFieldID fieldID = WSField.GetFieldID(fieldCateID, nFieldAppend);
                     WSField oldField = rCard.Web.GetField(fieldID);
@@ -448,13 +448,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 switch (item.Rel)
                 {
                     case "http://schemas.google.com/g/2005#home":
-                        fieldCateID = WCFieldCateID.FCI_EMAIL_HOME;
+                        fieldCateID = WCFieldCateID.Home_Email;
                         break;
                     case "http://schemas.google.com/g/2005#work":
-                        fieldCateID = WCFieldCateID.FCI_EMAIL_WORK;
+                        fieldCateID = WCFieldCateID.Office_Email;
                         break;
                     case "http://schemas.google.com/g/2005#other":
-                        fieldCateID = WCFieldCateID.FCI_EMAIL_OTHER;
+                        fieldCateID = WCFieldCateID.Other_Email;
                         break;
                 }
                 int nFieldAppend = 0;
@@ -463,7 +463,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (field.GetCateID() == fieldCateID)
                         nFieldAppend++;
                 }
-                if (fieldCateID != WCFieldCateID.FIC_UNKNOWN)
+                if (fieldCateID != WCFieldCateID.NULL)
                 {
                     if (item.Address != null)
                     {
@@ -498,28 +498,28 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 switch (item.Protocol)
                 {
                     case "http://schemas.google.com/g/2005#MSN":
-                        fieldCateID = WCFieldCateID.FCI_IM_MSN;
+                        fieldCateID = WCFieldCateID.Msn;
                         break;
                     case "http://schemas.google.com/g/2005#SKYPE":
-                        fieldCateID = WCFieldCateID.FCI_IM_SKYPE;
+                        fieldCateID = WCFieldCateID.Skype;
                         break;
                     case "http://schemas.google.com/g/2005#QQ":
-                        fieldCateID = WCFieldCateID.FCI_IM_QQ;
+                        fieldCateID = WCFieldCateID.QQ;
                         break;
                     case "http://schemas.google.com/g/2005#ICQ":
-                        fieldCateID = WCFieldCateID.FCI_IM_ICQ;
+                        fieldCateID = WCFieldCateID.ICQ;
                         break;
                     case "http://schemas.google.com/g/2005#YAHOO":
-                        fieldCateID = WCFieldCateID.FCI_IM_YIM;
+                        fieldCateID = WCFieldCateID.YahooMessage;
                         break;
                     case "http://schemas.google.com/g/2005#JABBER":
-                        fieldCateID = WCFieldCateID.FCI_IM_JABBER;
+                        fieldCateID = WCFieldCateID.Jabber;
                         break;
                     case "http://schemas.google.com/g/2005#GOOGLE_TALK":
-                        fieldCateID = WCFieldCateID.FCI_IM_GTALK;
+                        fieldCateID = WCFieldCateID.Google_Talk;
                         break;
                     case "http://schemas.google.com/g/2005#AIM":
-                        fieldCateID = WCFieldCateID.FCI_IM_AIM;
+                        fieldCateID = WCFieldCateID.AIM;
                         break;
                 }
                 int nFieldAppend = 0;
@@ -528,7 +528,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (field.GetCateID() == fieldCateID)
                         nFieldAppend++;
                 }
-                if (fieldCateID != WCFieldCateID.FIC_UNKNOWN)
+                if (fieldCateID != WCFieldCateID.NULL)
                 {
                     if (item.Address != null)
                     {
@@ -566,13 +566,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     switch (item.Rel)
                     {
                         case "http://schemas.google.com/g/2005#home":
-                            fieldCateID = WCFieldCateID.FCI_ADDR_HOME;
+                            fieldCateID = WCFieldCateID.Home_Address;
                             break;
                         case "http://schemas.google.com/g/2005#work":
-                            fieldCateID = WCFieldCateID.FCI_ADDR_WORK;
+                            fieldCateID = WCFieldCateID.Office_Address;
                             break;
                         case "http://schemas.google.com/g/2005#other":
-                            fieldCateID = WCFieldCateID.FCI_ADDR_OTHER;
+                            fieldCateID = WCFieldCateID.Other_Address;
                             break;
                     }
                 }
@@ -583,7 +583,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         switch (item.Label)
                         {
                             case "Other":
-                                fieldCateID = WCFieldCateID.FCI_ADDR_OTHER; 
+                                fieldCateID = WCFieldCateID.Other_Address; 
                                 break;
                             
                         }
@@ -596,7 +596,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (field.GetCateID() == fieldCateID)
                         nFieldAppend++;
                 }
-                if (fieldCateID != WCFieldCateID.FIC_UNKNOWN)
+                if (fieldCateID != WCFieldCateID.NULL)
                 {
                     WCFieldID fieldID = WSField.GetFieldID(fieldCateID, nFieldAppend);
                     WSField oldField = rCard.Address.GetField(fieldID);
@@ -634,7 +634,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             fieldlist.Clear();
             fieldWSlist.Clear();
             nFieldCount = 0;
-            rCard.SetFieldString(WCFieldID.FID_NICKNAME, rContact.Nickname);
+            rCard.SetFieldString(WCFieldID.Nick_Name, rContact.Nickname);
 
             if (rContact.Content != null)
             {
@@ -646,7 +646,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 try
                 {
-                    WSField dateField = new WSField(WCFieldID.FID_BIRTHDAY);
+                    WSField dateField = new WSField(WCFieldID.Birthday);
                     string fixDateStr = FixDate(rContact.Birthday);
                     dateField.SetValue(Convert.ToDateTime(fixDateStr, new DateTimeFormatInfo()));
 
@@ -670,7 +670,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     try
                     {
-                        WSField dateField = new WSField(WSField.GetFieldID(WCFieldCateID.FCI_DATE_ANNIVERSARY, AnnversaryCount));
+                        WSField dateField = new WSField(WSField.GetFieldID(WCFieldCateID.Anniversary, AnnversaryCount));
                         dateField.SetValue(Convert.ToDateTime(rEvent.When.StartTime, new DateTimeFormatInfo()));
                         rCard.Date.SetField(ref dateField);
                         WSDateCount++;
@@ -686,7 +686,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     try
                     {               
-                        WSField dateField = new WSField(WSField.GetFieldID(WCFieldCateID.FCI_DATE_OTHER_EVENT, WSAnnaCount));
+                        WSField dateField = new WSField(WSField.GetFieldID(WCFieldCateID.Other_Date, WSAnnaCount));
                         dateField.SetValue(Convert.ToDateTime(rEvent.When.StartTime, new DateTimeFormatInfo()));
                         rCard.Date.SetField(ref dateField);
                         WSDateCount++;
@@ -785,7 +785,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
  
 
                     strFilePath = strFilePath + Guid.NewGuid().ToString() + ".jpg";
-                    fileName = this.ParserContent(rCard.GetField(WCFieldID.FID_INSERT_NOTESAVE).ToDBString(), "FGDID");
+                    fileName = this.ParserContent(rCard.GetField(WCFieldID.GoogleExtentField2).ToDBString(), "FGDID");
                     if (!String.IsNullOrEmpty(fileName))
                     {
 
@@ -879,7 +879,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
            
 
                             strFilePath = strFilePath + Guid.NewGuid().ToString() + ".jpg";
-                        fileName = this.ParserContent(rCard.GetField(WCFieldID.FID_INSERT_NOTESAVE).ToDBString(), "BGDID");
+                        fileName = this.ParserContent(rCard.GetField(WCFieldID.GoogleExtentField2).ToDBString(), "BGDID");
                         if (!String.IsNullOrEmpty(fileName))
                         {
 
@@ -913,7 +913,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     ContactsRequest cr = new ContactsRequest(setting);
                     System.IO.Stream oStream = cr.Service.Query(rContact.PhotoUri);
                     System.Drawing.Image resizedImage = System.Drawing.Image.FromStream(oStream);
-                    string strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.PFID_SOURCE);
+                    string strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_TEMP);
                     string filepath = strPath + "gldownlogo.jpg";
                     resizedImage.Save(filepath);
                     rCard.UpdateImage(filepath, WSCard.CardImageType.CIT_LOGO);

@@ -4,7 +4,7 @@ using Google.GData.Contacts;
 using Google.GData.Photos;
 using GoogleContactPlugin.GoogleContactInterface;
 using Newtonsoft.Json;
-using PicasaAlbum;
+using static GoogleContactPlugin.GoogleContactImpl.PicasaAlbum;
 using System;
 using System.IO;
 using System.Runtime.Remoting.Channels;

@@ -36,7 +36,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             ref string strMsg)
         {
             WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Start To SetContactByCard Start" );
-            GoogleContactInterface.IGoogleContact volContact = new GoogleContactImpl.GoogleContact();
+            GoogleContactInterface.IGoogleContact volContact = new GoogleContact();
             if (!openedContacts.FindContact(strURI, ref volContact))
                 return RTN_SETCARD.RS_FAIL;
 
@@ -229,11 +229,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strTAGValue.Length == 8)
                     {
                         StringBuilder strBuilderTag = new StringBuilder(strTAGValue);
-                        if (rCard.CardFavorite == CARD_FAVORITE.FAVORITE_YES)
+                        if (rCard.CardFavorite == CARD_FAVORITE.CF_TRUE)
                             strBuilderTag[6] = '1';
                         else
                             strBuilderTag[6] = '0';
-                        if (rCard.CardStauts == CARD_STATUS.USE)
+                        if (rCard.CardStauts == CARD_STATUS.CC_READ)
                             strBuilderTag[7] = '1';
                         else
                             strBuilderTag[7] = '0';
@@ -245,11 +245,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 if (!bFirtTag)
                 {
                     strTAGValue = "000000";
-                    if (rCard.CardFavorite == CARD_FAVORITE.FAVORITE_YES)
+                    if (rCard.CardFavorite == CARD_FAVORITE.CF_TRUE)
                         strTAGValue += "1";
                     else
                         strTAGValue += "0";
-                    if (rCard.CardStauts == CARD_STATUS.USE)
+                    if (rCard.CardStauts == CARD_STATUS.CC_READ)
                         strTAGValue += "1";
                     else
                         strTAGValue += "0";
@@ -301,26 +301,26 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 for (int i = 2; i < 8; i++)
                 {
                     string strPPEXTi = "[ppext" + i.ToString() + "]";
-                    MiriVio.WCFieldID fieldID = WCFieldID.WCFIELD_INVALID;
+                    MiriVio.WCFieldID fieldID = WCFieldID.NULLFIELD;
                     switch (i)
                     {
                         case 2:
-                            fieldID = WCFieldID.WCFIELD_PPEXT2;
+                            fieldID = WCFieldID.GoogleExtentField2;
                             break;
                         case 3:
-                            fieldID = WCFieldID.WCFIELD_PPEXT3;
+                            fieldID = WCFieldID.GoogleExtentField3;
                             break;
                         case 4:
-                            fieldID = WCFieldID.WCFIELD_PPEXT4;
+                            fieldID = WCFieldID.GoogleExtentField4;
                             break;
                         case 5:
-                            fieldID = WCFieldID.WCFIELD_PPEXT5;
+                            fieldID = WCFieldID.GoogleExtentField5;
                             break;
                         case 6:
-                            fieldID = WCFieldID.WCFIELD_PPEXT6;
+                            fieldID = WCFieldID.GoogleExtentField6;
                             break;
                         case 7:
-                            fieldID = WCFieldID.WCFIELD_PPEXT7;
+                            fieldID = WCFieldID.GoogleExtentField7;
                             break;
                     }
                     string strPPEXTiValue = rCard.GetFieldString(fieldID);
@@ -410,8 +410,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 //
                 for (int i = 0; i < 16; ++i)
                 {
-                    WCFieldID udfid = WSField.GetFieldID(WCFieldCateID.WCFCATE_USERDEFINE1, i);
-                    WCFieldID udvid = WSField.GetFieldID(WCFieldCateID.WCFCATE_USERDEFINE1V, i);
+                    WCFieldID udfid = WSField.GetFieldID(WCFieldCateID.User_Custom_Head, i);
+                    WCFieldID udvid = WSField.GetFieldID(WCFieldCateID.User_Custom_Content, i);
                     string udfValue = rCard.GetFieldString(udfid);
                     string udvValue = rCard.GetFieldString(udvid);
 
@@ -437,34 +437,34 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string lab = null;
                     switch (rCard.Phone[i].CateID)
                     {
-                        case WCFieldCateID.CELLPHONE:
+                        case WCFieldCateID.Mobile:
                             rel = ContactsRelationships.IsMobile;
                             break;
-                        case WCFieldCateID.PAGERPHONE:
+                        case WCFieldCateID.Pager:
                             rel = ContactsRelationships.IsPager;
                             break;
-                        case WCFieldCateID.HOMEFAXPHONE:
+                        case WCFieldCateID.Home_FAX:
                             rel = ContactsRelationships.IsHomeFax;
                             break;
-                        case WCFieldCateID.OFFICEFAXPHONE:
+                        case WCFieldCateID.Office_FAX:
                             rel = ContactsRelationships.IsWorkFax;
                             break;
-                        case WCFieldCateID.OFFICEPHONE:
+                        case WCFieldCateID.Office_TEL:
                             rel = ContactsRelationships.IsWork;
                             break;
-                        case WCFieldCateID.MAINPHONE:
+                        case WCFieldCateID.Company_Main_TEL:
                             rel = ContactsRelationships.IsMain;
                             break;
-                        case WCFieldCateID.OTHERPHONE:
+                        case WCFieldCateID.Other_TEL:
                             rel = ContactsRelationships.IsOther;
                             break;
-                        case WCFieldCateID.HOMEPHONE:
+                        case WCFieldCateID.Home_TEL:
                             rel = ContactsRelationships.IsHome;
                             break;
-                        case WCFieldCateID.IPHONE:
+                        case WCFieldCateID.IPhone:
                             lab = "iPhone";
                             break;
-                        case WCFieldCateID.GRANDCENTRAL:
+                        case WCFieldCateID.GoogleVoice:
                             lab = "grandcentral";
                             break;
                     }
@@ -600,22 +600,22 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string rel = null;
                     switch (rCard.Web[i].CateID)
                     {
-                        case WCFieldCateID.HOME_PAGE:
+                        case WCFieldCateID.Home_Web:
                             rel = "home";
                             break;
-                        case WCFieldCateID.COMPANY_PAGE:
+                        case WCFieldCateID.Office_Web:
                             rel = "work";
                             break;
-                        case WCFieldCateID.OTHER_PAGE:
+                        case WCFieldCateID.Other_Web:
                             rel = "other";
                             break;
-                        case WCFieldCateID.BLOG:
+                        case WCFieldCateID.Blog:
                             rel = "blog";
                             break;
-                        case WCFieldCateID.HOMEPAGE:
+                        case WCFieldCateID.HomePage:
                             rel = "home-page";
                             break;
-                        case WCFieldCateID.PROFILE:
+                        case WCFieldCateID.PersonInfo:
                             rel = "profile";
                             break;
                     }
@@ -662,13 +662,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string rel = null;
                     switch (rCard.EMail[i].CateID)
                     {
-                        case WCFieldCateID.HOME_MAIL:
+                        case WCFieldCateID.Home_Email:
                             rel = ContactsRelationships.IsHome;
                             break;
-                        case WCFieldCateID.OFFICE_MAIL:
+                        case WCFieldCateID.Office_Email:
                             rel = ContactsRelationships.IsWork;
                             break;
-                        case WCFieldCateID.OTHER_MAIL:
+                        case WCFieldCateID.Other_Email:
                             rel = ContactsRelationships.IsOther;
                             break;
                     }
@@ -704,10 +704,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string protocol = null;
                     switch (rCard.Ims[i].CateID)
                     {
-                        case WCFieldCateID.MSN:
+                        case WCFieldCateID.Msn:
                             protocol = ContactsProtocols.IsMSN;
                             break;
-                        case WCFieldCateID.SKYPE:
+                        case WCFieldCateID.Skype:
                             protocol = ContactsProtocols.IsSkype;
                             break;
                         case WCFieldCateID.QQ:
@@ -716,13 +716,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         case WCFieldCateID.ICQ:
                             protocol = ContactsProtocols.IsICQ;
                             break;
-                        case WCFieldCateID.YAHOO:
+                        case WCFieldCateID.YahooMessage:
                             protocol = ContactsProtocols.IsYahoo;
                             break;
-                        case WCFieldCateID.JABBER:
+                        case WCFieldCateID.Jabber:
                             protocol = ContactsProtocols.IsJabber;
                             break;
-                        case WCFieldCateID.GOOGLE_TALK:
+                        case WCFieldCateID.Google_Talk:
                             protocol = ContactsProtocols.IsGoogleTalk;
                             break;
                         case WCFieldCateID.AIM:
@@ -755,7 +755,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 //
                 //  birthday
                 //
-                WSField birthdayField = rCard.GetField( WCFieldID.BIRTHDAY );
+                WSField birthdayField = rCard.GetField( WCFieldID.Birthday );
                 if (birthdayField != null)
                 {
                     DateTimeFormatInfo WCDateTimeFormatInfo = new DateTimeFormatInfo();
@@ -781,10 +781,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string rel = null;
                     switch (rCard.Date[i].CateID)
                     {
-                        case WCFieldCateID.ANNIVERSARY:
+                        case WCFieldCateID.Anniversary:
                             rel = "anniversary";
                             break;
-                        case WCFieldCateID.OTHERDATE:
+                        case WCFieldCateID.Other_Date:
                             rel = "other";
                             break;
                     }
@@ -826,13 +826,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string rel = null;
                     switch (rCard.Address[i].CateID)
                     {
-                        case WCFieldCateID.HOME_ADDRESS:
+                        case WCFieldCateID.Home_Address:
                             rel = ContactsRelationships.IsHome;
                             break;
-                        case WCFieldCateID.COMPANY_ADDRESS:
+                        case WCFieldCateID.Office_Address:
                             rel = ContactsRelationships.IsWork;
                             break;
-                        case WCFieldCateID.OTHERADDRESS:
+                        case WCFieldCateID.Other_Address:
                             rel = ContactsRelationships.IsOther;
                             break;
                     }

@@ -10,6 +10,7 @@ using Google.GData.Contacts;
 using Google.GData.Client;
 using WSBSystem;
 using System.Text.RegularExpressions;
+using Group = Google.Contacts.Group;
 using System.Globalization;
 namespace GoogleContactPlugin.GoogleContactImpl
 {
@@ -41,7 +42,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     if (ep.Name.IndexOf("[ppext2]") >= 0)
                     {
-                        WSField rOrganField = new WSField(WCFieldID.FI_EX_PlusProperties);
+                        WSField rOrganField = new WSField(WCFieldID.GoogleExtentField2);
                         rOrganField.SetValue(ep.Value);
                         rCard.SetField(ref rOrganField);
                     }
@@ -49,14 +50,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 switch (uploadResult)
                 {
                     case PicasaAlbum.AddPhotoFail.APF_FULL:
-                        return MiriVio.RTN_SETCARD.RS_IMAGEFULL;
+                        return RTN_SETCARD.RS_IMAGEFULL;
                     case PicasaAlbum.AddPhotoFail.APF_FAIL:
-                        return MiriVio.RTN_SETCARD.RS_FAIL;
+                        return RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_GOOGLE_DRIVE_NOT_ENOUGH_SPACE:
                         WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
-                        return MiriVio.RTN_SETCARD.RS_FAIL;
+                        return RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_CNTFAIL:
-                        return MiriVio.RTN_SETCARD.RS_CNTFAIL;
+                        return RTN_SETCARD.RS_CNTFAIL;
                     default:
                         WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Front Imgage");
                         break;
@@ -84,7 +85,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     if (ep.Name.IndexOf("[ppext2]") >= 0)
                     {
-                        WSField rOrganField = new WSField(WCFieldID.FI_EX_PlusProperties);
+                        WSField rOrganField = new WSField(WCFieldID.GoogleExtentField2);
                         rOrganField.SetValue(ep.Value);
                         rCard.SetField(ref rOrganField);
                     }
@@ -92,14 +93,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 switch (uploadResult)
                 {
                     case PicasaAlbum.AddPhotoFail.APF_FULL:
-                        return MiriVio.RTN_SETCARD.RS_IMAGEFULL;
+                        return RTN_SETCARD.RS_IMAGEFULL;
                     case PicasaAlbum.AddPhotoFail.APF_FAIL:
-                        return MiriVio.RTN_SETCARD.RS_FAIL;
+                        return RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_GOOGLE_DRIVE_NOT_ENOUGH_SPACE:
                         WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING, "Upload Front Imgage GOOGLE DRIVE NOT ENOUGH SPACE");
-                        return MiriVio.RTN_SETCARD.RS_FAIL;
+                        return RTN_SETCARD.RS_FAIL;
                     case PicasaAlbum.AddPhotoFail.APF_CNTFAIL:
-                        return MiriVio.RTN_SETCARD.RS_CNTFAIL;
+                        return RTN_SETCARD.RS_CNTFAIL;
                     default:
                         WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "Upload Back Imgage");
                         break;
@@ -261,10 +262,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strTag.Length == 8)
                     {
                         StringBuilder rbuilder = new StringBuilder(strTag);
-                        if (rCard.CardFavorite == CARD_FAVORITE.CF_FAVORITE)
+                        if (rCard.CardFavorite == CARD_FAVORITE.CF_TRUE)
                             rbuilder[6] = '1';
                         else rbuilder[6] = '0';
-                        if (rCard.CardStauts == CARD_STATUS.CS_MYCARD)
+                        if (rCard.CardStauts == CARD_STATUS.CC_UNREAD)
                             rbuilder[7] = '0';
                         else rbuilder[7] = '1';
                         foundTag = true;
@@ -274,10 +275,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 if (!foundTag)
                 {
                     strTag = "000000";
-                    if (rCard.CardFavorite == CARD_FAVORITE.CF_FAVORITE)
+                    if (rCard.CardFavorite == CARD_FAVORITE.CF_TRUE)
                         strTag += "1";
                     else strTag += "0";
-                    if (rCard.CardStauts == CARD_STATUS.CS_NORMAL)
+                    if (rCard.CardStauts == CARD_STATUS.CC_READ)
                         strTag += "1";
                     else strTag += "0";
                 }
@@ -322,26 +323,26 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 for (int extint = 2; extint < 8; extint++)
                 {
                     string hanpExtend = "[ppext" + extint.ToString() + "]";
-                    WCFieldID fieldextID = WCFieldID.FI_EX_PlusProperties;
+                    WCFieldID fieldextID = WCFieldID.GoogleExtentField2;
                     switch (extint)
                     {
                         case 2:
-                            fieldextID = WCFieldID.FI_EX_PlusProperties;
+                            fieldextID = WCFieldID.GoogleExtentField2;
                             break;
                         case 3:
-                            fieldextID = WCFieldID.FI_EX_PlusProperties2;
+                            fieldextID = WCFieldID.GoogleExtentField3;
                             break;
                         case 4:
-                            fieldextID = WCFieldID.FI_EX_PlusProperties3;
+                            fieldextID = WCFieldID.GoogleExtentField4;
                             break;
                         case 5:
-                            fieldextID = WCFieldID.FI_EX_PlusProperties4;
+                            fieldextID = WCFieldID.GoogleExtentField5;
                             break;
                         case 6:
-                            fieldextID = WCFieldID.FI_EX_PlusProperties5;
+                            fieldextID = WCFieldID.GoogleExtentField6;
                             break;
                         case 7:
-                            fieldextID = WCFieldID.FI_EX_PlusProperties6;
+                            fieldextID = WCFieldID.GoogleExtentField7;
                             break;
                     }
                     string strFieldValue = rCard.GetFieldString(fieldextID);
@@ -416,8 +417,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     WCFieldID fidx;
                     WCFieldID fidy;
-                    fidx = WSField.GetFieldID(WCFieldCateID.CI_USERDEFINE1, i);
-                    fidy = WSField.GetFieldID(WCFieldCateID.CI_USERDEFINE2, i);
+                    fidx = WSField.GetFieldID(WCFieldCateID.User_Custom_Head, i);
+                    fidy = WSField.GetFieldID(WCFieldCateID.User_Custom_Content, i);
                     string strud1 = rCard.GetFieldString(fidx);
                     string strud2 = rCard.GetFieldString(fidy);
                     string strhead = "[ud" + (i + 1).ToString() + "]";
@@ -435,34 +436,34 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string strLabel = null;
                     switch (rCard.Phone[i].CateID)
                     {
-                        case WCFieldCateID.FC_XPhoneMobile:
+                        case WCFieldCateID.Mobile:
                             strType = ContactsRelationships.IsMobile;
                             break;
-                        case WCFieldCateID.FC_XPhonePager:
+                        case WCFieldCateID.Pager:
                             strType = ContactsRelationships.IsPager;
                             break;
-                        case WCFieldCateID.FC_XPhoneHomeFax:
+                        case WCFieldCateID.Home_FAX:
                             strType = ContactsRelationships.IsHomeFax;
                             break;
-                        case WCFieldCateID.FC_XPhoneWorkFax:
+                        case WCFieldCateID.Office_FAX:
                             strType = ContactsRelationships.IsWorkFax;
                             break;
-                        case WCFieldCateID.FC_XPhoneWork:
+                        case WCFieldCateID.Office_TEL:
                             strType = ContactsRelationships.IsWork;
                             break;
-                        case WCFieldCateID.FC_XPhoneGeneral:
+                        case WCFieldCateID.Company_Main_TEL:
                             strType = ContactsRelationships.IsMain;
                             break;
-                        case WCFieldCateID.FC_XPhoneOther:
+                        case WCFieldCateID.Other_TEL:
                             strType = ContactsRelationships.IsOther;
                             break;
-                        case WCFieldCateID.FC_XPhoneHome:
+                        case WCFieldCateID.Home_TEL:
                             strType = ContactsRelationships.IsHome;
                             break;
-                        case WCFieldCateID.FC_XPhoneIPhone:
+                        case WCFieldCateID.IPhone:
                             strLabel = "iPhone";
                             break;
-                        case WCFieldCateID.FC_XPhoneGrandCentralNumber:
+                        case WCFieldCateID.GoogleVoice:
                             strLabel = "grandcentral";
                             break;
                     }
@@ -568,22 +569,22 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string strType = null;
                     switch (rCard.Web[i].CateID)
                     {
-                        case WCFieldCateID.FC_XWebHome:
+                        case WCFieldCateID.Home_Web:
                             strType = "home";
                             break;
-                        case WCFieldCateID.FC_XWebWork:
+                        case WCFieldCateID.Office_Web:
                             strType = "work";
                             break;
-                        case WCFieldCateID.FC_XWebOther:
+                        case WCFieldCateID.Other_Web:
                             strType = "other";
                             break;
-                        case WCFieldCateID.FC_XWebBlog:
+                        case WCFieldCateID.Blog:
                             strType = "blog";
                             break;
-                        case WCFieldCateID.FC_XWebHomePage:
+                        case WCFieldCateID.HomePage:
                             strType = "home-page";
                             break;
-                        case WCFieldCateID.FC_XWebProfile:
+                        case WCFieldCateID.PersonInfo:
                             strType = "profile";
                             break;
 
@@ -625,13 +626,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string strType = null;
                     switch (rCard.EMail[i].CateID)
                     {
-                        case WCFieldCateID.FC_XEmailHome:
+                        case WCFieldCateID.Home_Email:
                             strType = ContactsRelationships.IsHome;
                             break;
-                        case WCFieldCateID.FC_XEmailWork:
+                        case WCFieldCateID.Office_Email:
                             strType = ContactsRelationships.IsWork;
                             break;
-                        case WCFieldCateID.FC_XEmailOther:
+                        case WCFieldCateID.Other_Email:
                             strType = ContactsRelationships.IsOther;
                             break;
                     }
@@ -663,28 +664,28 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string strProtocol = null;
                     switch (rCard.Ims[i].CateID)
                     {
-                        case WCFieldCateID.FC_XIMMSN:
+                        case WCFieldCateID.Msn:
                             strProtocol = "http://schemas.google.com/g/2005#MSN";
                             break;
-                        case WCFieldCateID.FC_XIMSkype:
+                        case WCFieldCateID.Skype:
                             strProtocol = "http://schemas.google.com/g/2005#SKYPE";
                             break;
-                        case WCFieldCateID.FC_XIMQQ:
+                        case WCFieldCateID.QQ:
                             strProtocol = "http://schemas.google.com/g/2005#QQ";
                             break;
-                        case WCFieldCateID.FC_XIMIQQ:
+                        case WCFieldCateID.ICQ:
                             strProtocol = "http://schemas.google.com/g/2005#ICQ";
                             break;
-                        case WCFieldCateID.FC_XIMYahoo:
+                        case WCFieldCateID.YahooMessage:
                             strProtocol = "http://schemas.google.com/g/2005#YAHOO";
                             break;
-                        case WCFieldCateID.FC_XIMJAJJER:
+                        case WCFieldCateID.Jabber:
                             strProtocol = "http://schemas.google.com/g/2005#JABBER";
                             break;
-                        case WCFieldCateID.FC_XIMGoogleTalk:
+                        case WCFieldCateID.Google_Talk:
                             strProtocol = "http://schemas.google.com/g/2005#GOOGLE_TALK";
                             break;
-                        case WCFieldCateID.FC_XIMAIM:
+                        case WCFieldCateID.AIM:
                             strProtocol = "http://schemas.google.com/g/2005#AIM";
                             break;
 
@@ -713,7 +714,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 //===Birthday===
 
-                WSField tbirthdayField = rCard.GetField(WCFieldID.FI_XDATE_BIRTHDAY);
+                WSField tbirthdayField = rCard.GetField(WCFieldID.Birthday);
                 if (tbirthdayField != null)
                 {
                     DateTimeFormatInfo ftf = new DateTimeFormatInfo();
@@ -735,10 +736,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string strType = null;
                     switch (rCard.Date[i].CateID)
                     {
-                        case WCFieldCateID.FC_XDATE_ANNIVERSARY:
+                        case WCFieldCateID.Anniversary:
                             strType = "anniversary";
                             break;
-                        case WCFieldCateID.FC_XDATE_OTHER:
+                        case WCFieldCateID.Other_Date:
                             strType = "other";
                             break;
                     }
@@ -776,13 +777,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     string strRel = null;
                     switch (rCard.Address[i].CateID)
                     {
-                        case WCFieldCateID.FC_XADDRESS_HOME:
+                        case WCFieldCateID.Home_Address:
                             strRel = "http://schemas.google.com/g/2005#home";
                             break;
-                        case WCFieldCateID.FC_XADDRESS_WORK:
+                        case WCFieldCateID.Office_Address:
                             strRel = "http://schemas.google.com/g/2005#work";
                             break;
-                        case WCFieldCateID.FC_XADDRESS_OTHER:
+                        case WCFieldCateID.Other_Address:
                             strRel = "http://schemas.google.com/g/2005#other";
                             break;
                     }

@@ -2,9 +2,8 @@ using Google.Contacts;
 using Google.GData.Client;
 using Google.GData.Contacts;
 using Google.GData.Extensions;
-using GoogleLoginInfo;
 using GoogleContactPlugin.GoogleContactInterface;
-using PicasaAlbum;
+using static GoogleContactPlugin.GoogleContactImpl.PicasaAlbum;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,7 +20,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             GetContactRtn gcr = GetContactRtn.GCR_SUCCESS;
 
             WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.INFO, "Start To GetContactByCard Start");
-            GoogleContactPlugin.GoogleContactInterface.IGoogleContact _openedContact = new GoogleContactImpl.GoogleContact();
+            GoogleContactPlugin.GoogleContactInterface.IGoogleContact _openedContact = new GoogleContact();
 
             if (!openedContacts.FindContact(strURI, ref _openedContact))
                 return GetContactRtn.GCR_FAIL;
@@ -97,8 +96,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 string strContent = null;
                 if (GetUserDefinestring(GD_Contact, strSearch, out strTitle, out strContent))
                 {
-                    MiriVio.WCFieldID fTitle = WSField.GetFieldID(WCFieldCateID.FC_CUST_T, i_Count2);
-                    MiriVio.WCFieldID fContent = WSField.GetFieldID(WCFieldCateID.FC_CUST_C, i_Count2);
+                    MiriVio.WCFieldID fTitle = WSField.GetFieldID(WCFieldCateID.User_Custom_Head, i_Count2);
+                    MiriVio.WCFieldID fContent = WSField.GetFieldID(WCFieldCateID.User_Custom_Content, i_Count2);
                     rCard.SetFieldString(fTitle, strTitle);
                     rCard.SetFieldString(fContent, strContent);
                     i_Count2++;
@@ -106,7 +105,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
 
             string strPro = GetUserDefineField(GD_Contact, "[csn]");
-            rCard.CorprationNum = new WSField(WCFieldID.FLD_NONE1, strPro);
+            rCard.CorprationNum = new WSField(WCFieldID.Corpate_Number, strPro);
 
             i_Count = 6 - rCard.Organization.Count;
             if (i_Count > 0)
@@ -156,8 +155,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             bool bCheckFront = true;
             bool bCheckBack = true;
-            rCard.CardFavorite = CARD_FAVORITE.CARD_FAVORITE_NORMAL;
-            rCard.CardStauts = CARD_STATUS.CARD_STATUS_ACTIVE;
+            rCard.CardFavorite = CARD_FAVORITE.CF_FALSE;
+            rCard.CardStauts = CARD_STATUS.CC_UNREAD;
             foreach (ExtendedProperty ex in GD_Contact.ExtendedProperties)
             {
                 if (ex.Name != null)
@@ -190,20 +189,20 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             {
                                 if (PPTag[6] == '0')
                                 {
-                                    rCard.CardFavorite = CARD_FAVORITE.CARD_FAVORITE_NORMAL;
+                                    rCard.CardFavorite = CARD_FAVORITE.CF_FALSE;
                                 }
                                 else
                                 {
-                                    rCard.CardFavorite = CARD_FAVORITE.CARD_NOT_FAVORITE;
+                                    rCard.CardFavorite = CARD_FAVORITE.CF_TRUE;
                                 }
 
                                 if (PPTag[7] == '0')
                                 {
-                                    rCard.CardStauts = CARD_STATUS.CARD_STATUS_ACTIVE;
+                                    rCard.CardStauts = CARD_STATUS.CC_UNREAD;
                                 }
                                 else
                                 {
-                                    rCard.CardStauts = CARD_STATUS.CARD_STATUS_DEACTIVE;
+                                    rCard.CardStauts = CARD_STATUS.CC_READ;
                                 }
                             }
                         }
@@ -222,22 +221,22 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 switch (i)
                                 {
                                     case 2:
-                                        fId = WCFieldID.FI_MAttachment1_2;
+                                        fId = WCFieldID.GoogleExtentField2;
                                         break;
                                     case 3:
-                                        fId = WCFieldID.FI_MAttachment2_2;
+                                        fId = WCFieldID.GoogleExtentField3;
                                         break;
                                     case 4:
-                                        fId = WCFieldID.FI_MAttachment3_2;
+                                        fId = WCFieldID.GoogleExtentField4;
                                         break;
                                     case 5:
-                                        fId = WCFieldID.FI_MAttachment4_2;
+                                        fId = WCFieldID.GoogleExtentField5;
                                         break;
                                     case 6:
-                                        fId = WCFieldID.FI_MAttachment5_2;
+                                        fId = WCFieldID.GoogleExtentField6;
                                         break;
                                     case 7:
-                                        fId = WCFieldID.FI_MAttachment6_2;
+                                        fId = WCFieldID.GoogleExtentField7;
                                         break;
                                 }
 
@@ -302,29 +301,29 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     switch (pn.Rel)
                     {
                         case "http://schemas.google.com/g/2005#work":
-                            cateID = WCFieldCateID.FC_TEL_WORK;
+                            cateID = WCFieldCateID.Office_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#work_fax":
-                            cateID = WCFieldCateID.FC_TEL_WORK_FAX;
+                            cateID = WCFieldCateID.Office_FAX;
                             break;
                         case "http://schemas.google.com/g/2005#mobile":
-                            cateID = WCFieldCateID.FC_TEL_MOBILE;
+                            cateID = WCFieldCateID.Mobile;
                             break;
                         case "http://schemas.google.com/g/2005#pager":
-                            cateID = WCFieldCateID.FC_TEL_PAGER;
+                            cateID = WCFieldCateID.Pager;
                             break;
                         case "http://schemas.google.com/g/2005#company_main":
                         case "http://schemas.google.com/g/2005#main":
-                            cateID = WCFieldCateID.FC_TEL_COM_MAIN;
+                            cateID = WCFieldCateID.Company_Main_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#other":
-                            cateID = WCFieldCateID.FC_TEL_OTHER;
+                            cateID = WCFieldCateID.Other_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#home":
-                            cateID = WCFieldCateID.FC_TEL_HOME;
+                            cateID = WCFieldCateID.Home_TEL;
                             break;
                         case "http://schemas.google.com/g/2005#home_fax":
-                            cateID = WCFieldCateID.FC_TEL_HOME_FAX;
+                            cateID = WCFieldCateID.Home_FAX;
                             break;
                     }
                 }
@@ -335,15 +334,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         switch (pn.Label)
                         {
                             case "Other":
-                                cateID = WCFieldCateID.FC_TEL_OTHER;
+                                cateID = WCFieldCateID.Other_TEL;
                                 break;
 
                             case "iPhone":
-                                cateID = WCFieldCateID.FC_TEL_IPHONE;
+                                cateID = WCFieldCateID.IPhone;
                                 break;
 
                             case "grandcentral":
-                                cateID = WCFieldCateID.FC_TEL_GCENTRAL;
+                                cateID = WCFieldCateID.GoogleVoice;
                                 break;
                         }
                     }
@@ -394,27 +393,27 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     switch (ws.Rel)
                     {
                         case "home":
-                            cateID = WCFieldCateID.FC_WEB_HOME;
+                            cateID = WCFieldCateID.Home_Web;
                             break;
 
                         case "work":
-                            cateID = WCFieldCateID.FC_WEB_WORK;
+                            cateID = WCFieldCateID.Office_Web;
                             break;
 
                         case "other":
-                            cateID = WCFieldCateID.FC_WEB_OTHER;
+                            cateID = WCFieldCateID.Other_Web;
                             break;
 
                         case "home-page":
-                            cateID = WCFieldCateID.FC_WEB_OTHER_HOMEPAGE;
+                            cateID = WCFieldCateID.HomePage;
                             break;
 
                         case "blog":
-                            cateID = WCFieldCateID.FC_WEB_OTHER_BLOG;
+                            cateID = WCFieldCateID.Blog;
                             break;
 
                         case "profile":
-                            cateID = WCFieldCateID.FC_WEB_OTHER_PROFILE;
+                            cateID = WCFieldCateID.PersonInfo;
                             break;
                     }
                 }
@@ -425,7 +424,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         switch (ws.Label)
                         {
                             case "Other":
-                                cateID = WCFieldCateID.FC_WEB_OTHER;
+                                cateID = WCFieldCateID.Other_Web;
                                 break;
                         }
                     }
@@ -533,15 +532,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 switch (email.Rel)
                 {
                     case "http://schemas.google.com/g/2005#home":
-                        cateID = WCFieldCateID.FC_MAIL_HOME;
+                        cateID = WCFieldCateID.Home_Email;
                         break;
 
                     case "http://schemas.google.com/g/2005#work":
-                        cateID = WCFieldCateID.FC_MAIL_WORK;
+                        cateID = WCFieldCateID.Office_Email;
                         break;
 
                     case "http://schemas.google.com/g/2005#other":
-                        cateID = WCFieldCateID.FC_MAIL_OTHER;
+                        cateID = WCFieldCateID.Other_Email;
                         break;
                 }
 
@@ -591,35 +590,35 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 switch (im.Protocol)
                 {
                     case "http://schemas.google.com/g/2005#MSN":
-                        cateID = WCFieldCateID.FC_IM_MSN;
+                        cateID = WCFieldCateID.Msn;
                         break;
 
                     case "http://schemas.google.com/g/2005#SKYPE":
-                        cateID = WCFieldCateID.FC_IM_SKYPE;
+                        cateID = WCFieldCateID.Skype;
                         break;
 
                     case "http://schemas.google.com/g/2005#QQ":
-                        cateID = WCFieldCateID.FC_IM_QQ;
+                        cateID = WCFieldCateID.QQ;
                         break;
 
                     case "http://schemas.google.com/g/2005#ICQ":
-                        cateID = WCFieldCateID.FC_IM_ICQ;
+                        cateID = WCFieldCateID.ICQ;
                         break;
 
                     case "http://schemas.google.com/g/2005#YAHOO":
-                        cateID = WCFieldCateID.FC_IM_YAHOO;
+                        cateID = WCFieldCateID.YahooMessage;
                         break;
 
                     case "http://schemas.google.com/g/2005#JABBER":
-                        cateID = WCFieldCateID.FC_IM_JABBER;
+                        cateID = WCFieldCateID.Jabber;
                         break;
 
                     case "http://schemas.google.com/g/2005#GOOGLE_TALK":
-                        cateID = WCFieldCateID.FC_IM_GTALK;
+                        cateID = WCFieldCateID.Google_Talk;
                         break;
 
                     case "http://schemas.google.com/g/2005#AIM":
-                        cateID = WCFieldCateID.FC_IM_AIM;
+                        cateID = WCFieldCateID.AIM;
                         break;
                 }
 
@@ -671,15 +670,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     switch (add.Rel)
                     {
                         case "http://schemas.google.com/g/2005#home":
-                            cateID = WCFieldCateID.FC_ADD_HOME;
+                            cateID = WCFieldCateID.Home_Address;
                             break;
 
                         case "http://schemas.google.com/g/2005#work":
-                            cateID = WCFieldCateID.FC_ADD_WORK;
+                            cateID = WCFieldCateID.Office_Address;
                             break;
 
                         case "http://schemas.google.com/g/2005#other":
-                            cateID = WCFieldCateID.FC_ADD_OTHER;
+                            cateID = WCFieldCateID.Other_Address;
                             break;
                     }
                 }
@@ -690,7 +689,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         switch (add.Label)
                         {
                             case "Other":
-                                cateID = WCFieldCateID.FC_ADD_OTHER;
+                                cateID = WCFieldCateID.Other_Address;
                                 break;
                         }
                     }
@@ -741,7 +740,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             lstDeal.Clear();
             lstWsTemp.Clear();
 
-            rCard.SetFieldString(WCFieldID.FI_Nickname, GD_Contact.Nickname);
+            rCard.SetFieldString(WCFieldID.Nick_Name, GD_Contact.Nickname);
 
             if (GD_Contact.Content != null)
             {
@@ -756,7 +755,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 try
                 {
 
-                    WSField wTemp = new WSField(WCFieldID.FI_CARD_B);
+                    WSField wTemp = new WSField(WCFieldID.Birthday);
                     string strBir = FixDate(GD_Contact.Birthday);
                     wTemp.SetValue(Convert.ToDateTime(strBir, new System.Globalization.DateTimeFormatInfo()));
                     rCard.SetField(ref wTemp);
@@ -781,7 +780,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     try
                     {
 
-                        WSField wTemp = new WSField(WSField.GetFieldID(WCFieldCateID.FC_DATE_ANNI, nDate2));
+                        WSField wTemp = new WSField(WSField.GetFieldID(WCFieldCateID.Anniversary, nDate2));
                         wTemp.SetValue(Convert.ToDateTime(dateEvent.When.StartTime, new System.Globalization.DateTimeFormatInfo()));
                         rCard.Date.SetField(ref wTemp);
                         nDate++;
@@ -798,7 +797,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     try
                     {
 
-                        WSField wTemp = new WSField(WSField.GetFieldID(WCFieldCateID.FC_DATE_OTHER, nDate3));
+                        WSField wTemp = new WSField(WSField.GetFieldID(WCFieldCateID.Other_Date, nDate3));
                         wTemp.SetValue(Convert.ToDateTime(dateEvent.When.StartTime, new System.Globalization.DateTimeFormatInfo()));
                         rCard.Date.SetField(ref wTemp);
                         nDate++;
@@ -891,8 +890,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (!System.IO.Directory.Exists(FrontFile))
                         System.IO.Directory.CreateDirectory(FrontFile);
                     FrontFile = FrontFile + Guid.NewGuid().ToString() + ".jpg";
-                    if (rCard.GetField(WCFieldID.FI_MAttachment1_2) != null)
-                        strGoogleDriveID = ParserContent(rCard.GetField(WCFieldID.FI_MAttachment1_2).ToDBString(), "FGDID");
+                    if (rCard.GetField(WCFieldID.GoogleExtentField2) != null)
+                        strGoogleDriveID = ParserContent(rCard.GetField(WCFieldID.GoogleExtentField2).ToDBString(), "FGDID");
                     if (strGoogleDriveID != string.Empty)
                     {
                         var hRtnDriveRestApi = GoogleLoginInfo.TalteFen.DownloadFile(strGoogleDriveID, FrontFile);
@@ -986,8 +985,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (!System.IO.Directory.Exists(BackFile))
                         System.IO.Directory.CreateDirectory(BackFile);
                     BackFile = BackFile + Guid.NewGuid().ToString() + ".jpg";
-                    if (rCard.GetField(WCFieldID.FI_MAttachment1_2) != null)
-                        strGoogleDriveID = ParserContent(rCard.GetField(WCFieldID.FI_MAttachment1_2).ToDBString(), "BGDID");
+                    if (rCard.GetField(WCFieldID.GoogleExtentField2) != null)
+                        strGoogleDriveID = ParserContent(rCard.GetField(WCFieldID.GoogleExtentField2).ToDBString(), "BGDID");
                     if (strGoogleDriveID!=string.Empty)
                     {
                         var hRtnDriveRestApi = GoogleLoginInfo.TalteFen.DownloadFile(strGoogleDriveID, BackFile);
@@ -1016,7 +1015,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     var request = new ContactsRequest(GoogleLoginInfo.LoginInfo);
                     var stream = request.Service.Query(GD_Contact.PhotoUri);
                     var img = System.Drawing.Image.FromStream(stream);
-                    string str = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WC_PROJECT_GLDOWNLOGO) + @"gldownlogo.jpg";
+                    string str = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_TEMP) + @"gldownlogo.jpg";
                     img.Save(str);
                     rCard.UpdateImage(str, WSCard.CardImageType.CIT_LOGO);
                     return GetContactRtn.GCR_SUCCESS;

@@ -163,43 +163,43 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     if (userDef.Key.IndexOf("Social_Twitter") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_TWITTER, nTwitter, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.Twitter, nTwitter, userDef.Value);
                         socialFields.Add(wsFiled);
                         nTwitter++;
                     }
                     else if (userDef.Key.IndexOf("Social_Facebook") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_FACEBOOK, nFacebook, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.Facebook, nFacebook, userDef.Value);
                         socialFields.Add(wsFiled);
                         nFacebook++;
                     }
                     else if (userDef.Key.IndexOf("Social_Flicker") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_FLICKR, nFlickr, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.Flicker, nFlickr, userDef.Value);
                         socialFields.Add(wsFiled);
                         nFlickr++;
                     }
                     else if (userDef.Key.IndexOf("Social_LinkedIn") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_LINKEDIN, nLinkedIn, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.LinkedIn, nLinkedIn, userDef.Value);
                         socialFields.Add(wsFiled);
                         nLinkedIn++;
                     }
                     else if (userDef.Key.IndexOf("Social_Myspace") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_MYSPACE, nMyspace, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.Myspace, nMyspace, userDef.Value);
                         socialFields.Add(wsFiled);
                         nMyspace++;
                     }
                     else if (userDef.Key.IndexOf("Social_SinaWeibo") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_SINAWEIBO, nSinaWeibo, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.SinaWeibo, nSinaWeibo, userDef.Value);
                         socialFields.Add(wsFiled);
                         nSinaWeibo++;
                     }
                     else if (userDef.Key.IndexOf("Social_OtherSocial") >= 0)
                     {
-                        wsFiled = new WSField(WCFieldCateID.WC_F_CATE_ID_GOOGLE_SOCIAL_OTHERSOCIAL, nOther, userDef.Value);
+                        wsFiled = new WSField(WCFieldCateID.OtherSocial, nOther, userDef.Value);
                         socialFields.Add(wsFiled);
                         nOther++;
                     }

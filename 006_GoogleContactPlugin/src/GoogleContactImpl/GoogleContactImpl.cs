@@ -79,6 +79,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 RequestSettings settings = new RequestSettings("GOOGLE TEST", strMailAddress, strPassword);
                 settings.AutoPaging = true;
+                GoogleLoginInfo.LoginInfo = settings;
 
                 m_crContactRequest = new ContactsRequest(settings);
                 m_rGroup = m_crContactRequest.GetGroups();

@@ -10,7 +10,6 @@ using Google.GData.Client;
 using Google.GData.Contacts;
 using Google.GData.Extensions;
 using Google.Picasa;
-using HF.OAuth;
 using Newtonsoft.Json.Linq;
 using WSBSystem;
 using WSBUtility;

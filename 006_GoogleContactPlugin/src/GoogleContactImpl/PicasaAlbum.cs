@@ -548,7 +548,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                     if (string.IsNullOrEmpty(strAlbum))
                     {
-                        WSSystem.GetSystem().GetCurrProject().SetSettingValue("Sync.setting", MiriVio.APPID.GOOGLE.ToString(), "IsGoogleSync2drive", "true");
+                        WSSystem.GetSystem().GetCurrProject().SetSettingValue("Sync.setting", MiriVio.APPID.Google.ToString(), "IsGoogleSync2drive", "true");
                         return 1;
                     }
                     WSSystem.GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.TRACE, "GetorAddAlbum 3_2");

@@ -2408,5 +2408,129 @@ namespace GlobalObj
             NotUse_Zip = "";
             NotUse_Country = "";
         }
+
+        /// <summary>
+        /// Loads the values of a recognised card, the reverse of what the edit dialog saves back:
+        /// the first name, position, company, phone, address, mail and web fields go to the
+        /// Outlook values, the further ones to the NotUse values.
+        /// </summary>
+        public void SetCard(WSCard card)
+        {
+            Clear();
+            OutlookFullName = card.GetFieldString(WCFieldID.Name1);
+            OutlookFirstName = card.GetFieldString(WCFieldID.First_Name1);
+            OutlookLastName = card.GetFieldString(WCFieldID.Last_Name1);
+            OutlookPosition = card.GetFieldString(WCFieldID.Position1);
+            OutlookCompany = card.GetFieldString(WCFieldID.Company1);
+            OutlookDepartment = card.GetFieldString(WCFieldID.Department1);
+            OutlookOffice_TEL1 = card.GetFieldString(WCFieldID.Office_TEL1);
+            OutlookOffice_TEL2 = card.GetFieldString(WCFieldID.Office_TEL2);
+            OutlookHome_TEL1 = card.GetFieldString(WCFieldID.Home_TEL1);
+            OutlookHome_TEL2 = card.GetFieldString(WCFieldID.Home_TEL2);
+            OutlookOther_TEL = card.GetFieldString(WCFieldID.Other_TEL1);
+            OutlookCompany_Main_TEL = card.GetFieldString(WCFieldID.Company_Main_TEL1);
+            OutlookPrimary_TEL = card.GetFieldString(WCFieldID.Primary_TEL1);
+            OutlookOffice_FAX = card.GetFieldString(WCFieldID.Office_FAX1);
+            OutlookHome_FAX = card.GetFieldString(WCFieldID.Home_FAX1);
+            OutlookOther_FAX = card.GetFieldString(WCFieldID.Other_FAX1);
+            OutlookMobile = card.GetFieldString(WCFieldID.Mobile1);
+            OutlookPager = card.GetFieldString(WCFieldID.Pager1);
+            OutlookOffice_Email1 = card.GetFieldString(WCFieldID.Office_Email1);
+            OutlookOffice_Email2 = card.GetFieldString(WCFieldID.Office_Email2);
+            OutlookOffice_Email3 = card.GetFieldString(WCFieldID.Office_Email3);
+            OutlookOffice_Web = card.GetFieldString(WCFieldID.Office_Web1);
+
+            OutlookOffice_Address = card.GetFieldString(WCFieldID.Office_Address1);
+            WSBinField bin = card.GetField(WCFieldID.Office_Address1)?.GetBinInfo();
+            if (bin != null)
+            {
+                OutlookOffice_Address_Street = bin.Street;
+                OutlookOffice_Address_City = bin.city;
+                OutlookOffice_Address_State = bin.state;
+                OutlookOffice_Address_Zip = bin.zip;
+                OutlookOffice_Address_Country = bin.country;
+                OutlookOffice_Address_CharSet = (WCUI_CharSet)bin.RegCharSet;
+            }
+            OutlookHome_Address = card.GetFieldString(WCFieldID.Home_Address1);
+            bin = card.GetField(WCFieldID.Home_Address1)?.GetBinInfo();
+            if (bin != null)
+            {
+                OutlookHome_Address_Street = bin.Street;
+                OutlookHome_Address_City = bin.city;
+                OutlookHome_Address_State = bin.state;
+                OutlookHome_Address_Zip = bin.zip;
+                OutlookHome_Address_Country = bin.country;
+                OutlookHome_Address_CharSet = (WCUI_CharSet)bin.RegCharSet;
+            }
+            OutlookOther_Address = card.GetFieldString(WCFieldID.Other_Address1);
+            bin = card.GetField(WCFieldID.Other_Address1)?.GetBinInfo();
+            if (bin != null)
+            {
+                OutlookOther_Address_Street = bin.Street;
+                OutlookOther_Address_City = bin.city;
+                OutlookOther_Address_State = bin.state;
+                OutlookOther_Address_Zip = bin.zip;
+                OutlookOther_Address_Country = bin.country;
+                OutlookOther_Address_CharSet = (WCUI_CharSet)bin.RegCharSet;
+            }
+
+            NotUseFullName1 = card.GetFieldString(WCFieldID.Name2);
+            NotUseFullName2 = card.GetFieldString(WCFieldID.Name3);
+            NotUseFullName3 = card.GetFieldString(WCFieldID.Name4);
+            NotUseFirstName1 = card.GetFieldString(WCFieldID.First_Name2);
+            NotUseFirstName2 = card.GetFieldString(WCFieldID.First_Name3);
+            NotUseFirstName3 = card.GetFieldString(WCFieldID.First_Name4);
+            NotUseLastName1 = card.GetFieldString(WCFieldID.Last_Name2);
+            NotUseLastName2 = card.GetFieldString(WCFieldID.Last_Name3);
+            NotUseLastName3 = card.GetFieldString(WCFieldID.Last_Name4);
+            NotUsePosition1 = card.GetFieldString(WCFieldID.Position2);
+            NotUsePosition2 = card.GetFieldString(WCFieldID.Position3);
+            NotUsePosition3 = card.GetFieldString(WCFieldID.Position4);
+            NotUsePosition4 = card.GetFieldString(WCFieldID.Position5);
+            NotUsePosition5 = card.GetFieldString(WCFieldID.Position6);
+            NotUseCompany1 = card.GetFieldString(WCFieldID.Company2);
+            NotUseCompany2 = card.GetFieldString(WCFieldID.Company3);
+            NotUseCompany3 = card.GetFieldString(WCFieldID.Company4);
+            NotUseCompany4 = card.GetFieldString(WCFieldID.Company5);
+            NotUseCompany5 = card.GetFieldString(WCFieldID.Company6);
+            NotUseDepartment1 = card.GetFieldString(WCFieldID.Department2);
+            NotUseDepartment2 = card.GetFieldString(WCFieldID.Department3);
+            NotUseDepartment3 = card.GetFieldString(WCFieldID.Department4);
+            NotUseDepartment4 = card.GetFieldString(WCFieldID.Department5);
+            NotUseDepartment5 = card.GetFieldString(WCFieldID.Department6);
+            NotUseOffice_FAX = card.GetFieldString(WCFieldID.Office_FAX2);
+            NotUseMobile = card.GetFieldString(WCFieldID.Mobile2);
+            NotUsePager = card.GetFieldString(WCFieldID.Pager2);
+            NotUseOffice_Web = card.GetFieldString(WCFieldID.Office_Web2);
+            NotUseOffice_Address = card.GetFieldString(WCFieldID.Office_Address2);
+            bin = card.GetField(WCFieldID.Office_Address2)?.GetBinInfo();
+            if (bin != null)
+            {
+                NotUseOffice_Address_Street = bin.Street;
+                NotUseOffice_Address_City = bin.city;
+                NotUseOffice_Address_State = bin.state;
+                NotUseOffice_Address_Zip = bin.zip;
+                NotUseOffice_Address_Country = bin.country;
+                NotUseOffice_Address_CharSet = (WCUI_CharSet)bin.RegCharSet;
+            }
+
+            NickName = card.GetFieldString(WCFieldID.Nick_Name);
+            Spouse = card.GetFieldString(WCFieldID.Spouse);
+            Note = card.Note;
+            if (card.GetField(WCFieldID.Birthday) != null)
+            {
+                Birthday = card.Birthday;
+                Birthday_Year = Birthday.Year.ToString().PadLeft(4, '0');
+                Birthday_Month = Birthday.Month.ToString().PadLeft(2, '0');
+                Birthday_Day = Birthday.Day.ToString().PadLeft(2, '0');
+            }
+            if (card.GetField(WCFieldID.Anniversary1) != null)
+            {
+                Anniversary = card.Anniversary;
+                Anniversary_Year = Anniversary.Year.ToString().PadLeft(4, '0');
+                Anniversary_Month = Anniversary.Month.ToString().PadLeft(2, '0');
+                Anniversary_Day = Anniversary.Day.ToString().PadLeft(2, '0');
+            }
+        }
     }
 }

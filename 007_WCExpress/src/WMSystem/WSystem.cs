@@ -127,7 +127,7 @@ namespace WMSystem
         /// <returns></returns>
         public Window GetMainWnd(Window wMainWnd)
         {
-            return m_MainWnd;
+            return m_MainWnd as Window;
         }
 
         public WSCard RecogedCard
@@ -236,11 +236,11 @@ namespace WMSystem
                 WCUI_CharSet currentUI = xCC.GetUIByIdx(i);
                 MLG_COUNTRYCODELANG mlgCountryCode;
 
-                if(currentUI.ToString() == "PT")
+                if(currentUI.ToString() == "PORTUGUESE_BZ")
                 {
                     mlgCountryCode = new MLG_COUNTRYCODELANG("PORTUGUESE(PT)");
                 }
-                else if(currentUI.ToString() == "Russian")
+                else if(currentUI.ToString() == "RUSSIAN")
                 {
                     mlgCountryCode = new MLG_COUNTRYCODELANG("RUSSIA");
                 }
@@ -274,7 +274,7 @@ namespace WMSystem
             ER_InitSys erRtn = ER_InitSys.ER_IS_SUCESS;
 
             //Kernel Get ready!
-            WSKernel.ER_OPEN erRtnOpen = m_WSKernel.Open();
+            WSKernel.ER_OPEN erRtnOpen = m_WKernel.Open();
             switch (erRtnOpen)
             {
                 case WSKernel.ER_OPEN.ER_SUCESS:
@@ -297,7 +297,7 @@ namespace WMSystem
             {
                 string serialNum = "YOUR_KERNEL_SERIAL_NUMBER";
                 
-                WSKernel.ER_SS EResult1 = m_WSKernel.SetSerialNumber(WSBUtility.WSUtility.UniStrToAnsiChar(serialNum));
+                WSKernel.ER_SS EResult1 = m_WKernel.SetSerialNumber(WSBUtility.WSUtility.UniStrToAnsiChar(serialNum));
                 switch (EResult1)
                 {
                     case WSKernel.ER_SS.ER_SUCESS:
@@ -324,8 +324,8 @@ namespace WMSystem
                     ushort[] nameRows = new ushort[0xFF], nameFields = new ushort[0xFF];
                     if (WSKernel.CheckRowCharsetIDValidate(charSetList[i]) != 0)
                     {
-                        m_WSKernel.GetRegionByCharSetID(charSetList[i], nameRows, true);
-                        m_WSKernel.GetRegionByCharSetID(charSetList[i], nameFields, false);
+                        m_WKernel.GetRegionByCharSetID(charSetList[i], nameRows, true);
+                        m_WKernel.GetRegionByCharSetID(charSetList[i], nameFields, false);
 
                     }
                 }
@@ -367,7 +367,7 @@ namespace WMSystem
         #region private
 
         private WSScan m_WScan;
-        private Window m_MainWnd;
+        private object m_MainWnd;
 
         private WSKernel m_WKernel;
         private XGlobalStorage m_XGlobal;

@@ -60,7 +60,8 @@ namespace WSBGlobal
         public WSCard TempEditCard { get; set; }
 
         //用在有多層子視窗，要通知Parent關閉時，必須通知他的Child一起關閉，而Child有區分類型，因此使用Class全域承法
-        public Window TempWindow { get; set; }
+        public Window TempWindow { get { return m_TempWindow as Window; } set { m_TempWindow = value; } }
+        private object m_TempWindow;
 
         #region Queues
         public void AddToRecoging(XRecogParam aParam)

@@ -49,7 +49,7 @@ namespace WSBGlobal
         {
             if (m_aryCharSet == null) m_aryCharSet = new List<WSCharSet>();
             WSCharSet sCharSet = new WSCharSet();
-            sCharSet.uID = WKernel.CheckRowCharsetIDValidate(uCharSetID);
+            sCharSet.uID = WSKernel.CheckRowCharsetIDValidate(uCharSetID);
             if ((ushort)sCharSet.uID > 0)
             {
                 sCharSet.Name = strName;
@@ -64,7 +64,7 @@ namespace WSBGlobal
             int nIsValidCount = 0;
             for (int i = 0; i < aryAutoRegID.Length; i++)
             {
-                WRECOG_CharSet rRecog = WKernel.CheckRowCharsetIDValidate(aryAutoRegID[i]);
+                WRECOG_CharSet rRecog = WSKernel.CheckRowCharsetIDValidate(aryAutoRegID[i]);
                 if ((ushort)rRecog != 0)
                 {
                     rAry[nIsValidCount] = rRecog;

@@ -1,7 +1,9 @@
 using System;
 
-namespace WSBSystem.ActCommmon
+namespace WSBSystem
 {
+    public static class ActCommmon
+    {
     public enum FieldType
     {
         String,
@@ -22,4 +24,5 @@ namespace WSBSystem.ActCommmon
         Path_Not_Found = 6,
         DoNet_TooLow = 7,
     };
+    }
 }

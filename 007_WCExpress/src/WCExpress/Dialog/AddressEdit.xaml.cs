@@ -81,10 +81,10 @@ namespace WCExpress.Dialog
                 case WRECOG_CharSet.PP_CHARSET_CHINESE_AUTO:
                 case WRECOG_CharSet.PP_CHARSET_CHINESE_TAIWAN:
                 case WRECOG_CharSet.PP_CHARSET_CHINESE_HK:
-                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.CHT;
+                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.CHINESE_TC;
                     break;
                 case WRECOG_CharSet.PP_CHARSET_DANISH_AUTO:
-                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.Danish;
+                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.DANISH;
                     break;
                 case WRECOG_CharSet.PP_CHARSET_GERMAN_AUTO:
                     g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.GERMAN;
@@ -120,13 +120,13 @@ namespace WCExpress.Dialog
                     g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.PORTUGUESE;
                     break;
                 case WRECOG_CharSet.PP_CHARSET_PORTUGUESE_BRAZIL:
-                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.PT;
+                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.PORTUGUESE_BZ;
                     break;
                 case WRECOG_CharSet.PP_CHARSET_SWEDISH_AUTO:
-                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.Swedish;
+                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.SWEDISH;
                     break;
                 case WRECOG_CharSet.PP_CHARSET_TURKISH_AUTO:
-                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.Turkish;
+                    g_GlobalObj.AddressEditDlg_CharSet = WCUI_CharSet.TURKISH;
                     break;
             }
             #endregion

@@ -97,7 +97,7 @@ namespace WCExpress.WCEdit
         {
             switch (fieldID)
             {
-                case WCFieldID.PersonalTitle:
+                case WCFieldID.Prefix1:
                     break;
             }
         }

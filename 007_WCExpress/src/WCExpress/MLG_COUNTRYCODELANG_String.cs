@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace WCExpress
+{
+    /// <summary>
+    /// The string-table half of MLG_COUNTRYCODELANG. The tables are not in the repository, so
+    /// InitString starts an empty table and GetStringByID shows each key.
+    /// </summary>
+    public partial class MLG_COUNTRYCODELANG
+    {
+        private void InitString(string langIDStr)
+        {
+            m_LangStrings = new Dictionary<string, string>();
+        }
+    }
+}
