@@ -84,6 +84,8 @@ namespace Act.Framework
 
         public ActStore(string file)
         {
+            // The connectors name the database with a Windows path; elsewhere its backslashes separate folders too.
+            file = file.Replace('\\', Path.DirectorySeparatorChar);
             SQLitePCL.Batteries_V2.Init();
             connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false }.ToString());
             connection.Open();

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Newtonsoft.Json;
 
 namespace Google.GData.Client
 {
@@ -39,9 +38,6 @@ namespace Google.GData.Client
         public string Etag { get; set; }
         public DateTime Updated { get; set; }
 
-        [JsonIgnore]
-        internal Service Service { get; set; }
-
         public void Delete()
         {
             LocalStore.Delete(new Uri(EditUri.Content));
@@ -57,13 +53,10 @@ namespace Google.GData.Client
         public AtomFeed(string uri, Service service)
         {
             Uri = uri;
-            Service = service;
         }
 
         public string Uri { get; }
-        public Service Service { get; }
         public AtomEntryCollection Entries { get; } = new AtomEntryCollection();
-        public int TotalResults { get; internal set; }
     }
 
     /// <summary>A list of extension elements; Add answers the new element's index.</summary>
@@ -99,13 +92,11 @@ namespace Google.GData.Client
         public RequestSettings(string applicationName, string userName, string password)
         {
             Application = applicationName;
-            User = userName;
             Token = LocalStore.SignIn(userName, password);
         }
 
         public string Application { get; }
-        public string User { get; }
-        public string Token { get; }
+        internal string Token { get; }
         public bool AutoPaging { get; set; }
     }
 
@@ -184,10 +175,7 @@ namespace Google.GData.Client
 
     public enum GDataRequestType
     {
-        Query,
-        Insert,
-        Update,
-        Delete
+        Update
     }
 
     public class MediaFileSource
@@ -247,13 +235,7 @@ namespace Google.GData.Client
 
         protected AtomFeed Query(FeedQuery query, AtomFeed feed)
         {
-            List<AtomEntry> found = LocalStore.Query(query, out int total);
-            foreach (AtomEntry entry in found)
-            {
-                entry.Service = this;
-                feed.Entries.Add(entry);
-            }
-            feed.TotalResults = total;
+            feed.Entries.AddRange(LocalStore.Query(query, out int total));
             return feed;
         }
     }
