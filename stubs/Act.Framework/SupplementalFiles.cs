@@ -1,6 +1,5 @@
 // Stand-in for the contact manager SDK's supplemental files (Act.Framework.SupplementalFiles): an
-// attachment is a copy of a file in the folder beside the database, one sub-folder per attachment;
-// its FileName is relative to that folder (".\<attachment>\<file>").
+// attachment is a copy of a file in the folder beside the database, one sub-folder per attachment.
 using System;
 using System.IO;
 
@@ -25,9 +24,10 @@ namespace Act.Framework.SupplementalFiles
 
         public string DisplayName { get; set; }
 
+        /// <summary>The full path of the stored copy, in the Windows form that the connectors take apart.</summary>
         public string FileName
         {
-            get { return @".\" + StoredName.Replace('/', '\\'); }
+            get { return Path.Combine(folder, StoredName).Replace('/', '\\'); }
         }
 
         public string FileExtension

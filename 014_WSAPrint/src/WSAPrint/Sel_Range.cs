@@ -1,7 +1,6 @@
 #region USING
 using WSAPrintTemplate;
 using System.Windows.Controls;
-using WSABaseBean;
 using System.Windows;
 #endregion
 namespace WSAPrint

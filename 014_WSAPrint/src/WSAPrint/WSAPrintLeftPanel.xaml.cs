@@ -7,8 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using WSABaseUI;
 using WSBSystem;
-using MiriVio.WSBDesign;
-using MiriVio.WSBReport;
 
 namespace WSAPrint
 {

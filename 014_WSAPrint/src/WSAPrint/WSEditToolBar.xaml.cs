@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using WSABaseUI;
 using WSBGlobal;
 using MiriVio;
-using MiriVio.WSBDesign;
-using MiriVio.WSBReport;
 using WSBSystem;
 using WSBUtility;
 

@@ -1,5 +1,4 @@
 #region USING
-using WSABaseBean;
 using WSABaseUI;
 using WSAPrintTemplate;
 using System.Windows;

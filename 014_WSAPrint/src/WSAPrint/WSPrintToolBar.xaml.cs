@@ -1,7 +1,6 @@
 #region USING
 using System.Windows;
 using System.Windows.Controls;
-using WSABaseBean;
 using System.Windows.Resources;
 using System.Windows.Media.Animation;
 using WSBSystem;
