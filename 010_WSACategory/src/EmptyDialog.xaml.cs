@@ -111,7 +111,7 @@ namespace WSACategory
 
                 List<WSCard> CardList;
 
-                WSField field = new WSField(WCFieldID.WC_FIELD_ID_PRIV_LIST_Category, m_CategoryID);
+                WSField field = new WSField(WCFieldID.CategoryID, m_CategoryID);
                 QueryCondiction Q1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EQUAL);
                 QueryCondiction Q2 = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(Q1, false);
 

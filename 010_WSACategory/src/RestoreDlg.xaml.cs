@@ -102,7 +102,7 @@ namespace WSACategory
                     // condition must then be completed before GetCard can use it.
                     WSSystem.GetSystem().GetDB().InitialQueryCondiction();
                     WSSystem.GetSystem().GetDB().SetQueryLabelID(labelid);
-                    WSField field = new WSField(WCFieldID.WSFIELD_RESERVE, WCSpecCategory.ConvertID2String(WCSpecCate.RECYCLED));
+                    WSField field = new WSField(WCFieldID.CategoryID, WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_RECYCLEBIN));
                     QueryCondiction qc = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.like);
                     QueryCondiction qc1 = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(qc, false);
                     WSResult result = WSSystem.GetSystem().GetDB().GetCard(projectID, qc1, out _cards);

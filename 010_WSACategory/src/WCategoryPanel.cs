@@ -89,7 +89,7 @@ namespace WSACategory
             {
                 if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetCurrProject() != null)
                 {
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                         return m_GoogleFocus;
                     else
                     {
@@ -147,7 +147,7 @@ namespace WSACategory
             if (WSSystem.GetSystem() == null)
                 return;
 
-            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StopSync);
+            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
             foreach (WCategoryButton wcateButton in m_GoogleCategoryCollection)
             {
@@ -164,7 +164,7 @@ namespace WSACategory
             WCLabelID LabelID = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel();
             if (WSSystem.GetSystem().GetDB() != null && WSSystem.GetSystem().GetCurrProject() != null)
             {
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 {
                     #region new add for Google UI
                     if (m_GoogleTree != null)
@@ -177,7 +177,7 @@ namespace WSACategory
                             {
                                 WSSystem.GetSystem().WriteLog("WSACategoryPanel", LOG_LEVEL.ERROR, "DB Connection error");
                                 WSSystem.GetSystem().ShowMessageBox(treeResult.RetMsg, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
-                                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+                                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                 return;
                             }
                         }
@@ -258,7 +258,7 @@ namespace WSACategory
             {
                 WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "GetDB() null");
             }
-            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
         }
         #endregion //v8.7.6.5 [修改] : Category windows size becomes smaller after advance search. 20220810
 
@@ -268,9 +268,9 @@ namespace WSACategory
 
         public bool DeleteItem()
         {
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
-                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StopSync);
+                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
                 if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetCurrProject() != null)
                 {
                     int index = GoogleListBox.SelectedIndex;
@@ -294,14 +294,14 @@ namespace WSACategory
                                     if (index >= m_GoogleCategoryCollection.Count - 1)
                                         GoogleListBox.SelectedIndex = m_GoogleCategoryCollection.Count - 2;
                                     UpdateAllCategoryNumber();
-                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                     return true;
                                 }
                             }
                         }
                     }
                 }
-                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                 return false;
             }
             else
@@ -407,7 +407,7 @@ namespace WSACategory
                 try
                 {
                     WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Get DB");
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                     {
                         CategoryUpGrid.Children.Clear();
                         CategoryUpGrid.Children.Add(GoogleListBox);
@@ -431,7 +431,7 @@ namespace WSACategory
                                                                             + " LabelID = '"
                                                                             + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                             + "' and FieldID = '"
-                                                                            + ((int)WCFieldID.IsCheck).ToString()
+                                                                            + ((int)WCFieldID.Favorite).ToString()
                                                                             + "' and Value = '0';");
                                 WSSystem.GetSystem().WriteLog("WSACategory", LOG_LEVEL.DEBUG, "Get Favorite number");
                                 WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID, qcFavorite, out iFavoriteCount);
@@ -577,7 +577,7 @@ namespace WSACategory
                                                                         + " LabelID = '"
                                                                         + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                         + "' and FieldID = '"
-                                                                        + ((int)WCFieldID.hide).ToString()
+                                                                        + ((int)WCFieldID.Status).ToString()
                                                                         + "' and Value = '0';");
                             WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID, qcAllContact, out iAllCount);
                             allContactBtn.Count = iAllCount;
@@ -622,10 +622,10 @@ namespace WSACategory
             }
 
             List<WCLabelID> vLabels = new List<WCLabelID>();
-            if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LabelOne))
-                vLabels.Add(WCLabelID.LabelOne);
-            if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LabelTwo))
-                vLabels.Add(WCLabelID.LabelTwo);
+            if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LABEL_LOCAL))
+                vLabels.Add(WCLabelID.LABEL_LOCAL);
+            if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LABEL_GOOGLE))
+                vLabels.Add(WCLabelID.LABEL_GOOGLE);
 
             if (GoogleListBox != null)
             {
@@ -672,9 +672,9 @@ namespace WSACategory
 
         public void ModifyItem()
         {
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
-                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StopSync);
+                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
                 if (WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory() != null)
                 {
                     if (!WCSpecCategory.IsDefaultCategory(WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID))
@@ -725,7 +725,7 @@ namespace WSACategory
                 if (WSSystem.GetSystem().GetCurrProject() != null)
                 {
                     Guid DBGUID = WSSystem.GetSystem().GetCurrProject().DBID;
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                     {
                         CategoryThread thread = new CategoryThread();
                         List<string> vCategoryID = new List<string>();
@@ -787,7 +787,7 @@ namespace WSACategory
 
                 if (vCategoryID.Contains(WCSpecCategory.ConvertID2String(WCSpecCategory.spec_uncheck)))
                 {
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                         GoogleListBox.Dispatcher.BeginInvoke(new UpdateCategoryDelegate(UpdateUncheck));
                     else
                     {
@@ -804,7 +804,7 @@ namespace WSACategory
 
                 if (vCategoryID.Contains(WCSpecCategory.ConvertID2String(WCSpecCategory.spec_favorite)))
                 {
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                         GoogleListBox.Dispatcher.BeginInvoke(new UpdateCategoryDelegate(UpdateMyFavorite));
                     else
                     {
@@ -828,7 +828,7 @@ namespace WSACategory
 
         public void UpdateMyFavorite()
         {
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 int iFavoriteCount = 0;
                 if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetCurrProject() != null)
@@ -839,7 +839,7 @@ namespace WSACategory
                                                                 + " LabelID = '"
                                                                 + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                 + "' and FieldID = '"
-                                                                + ((int)WCFieldID.IsCheck).ToString()
+                                                                + ((int)WCFieldID.Favorite).ToString()
                                                                 + "' and Value = '0';");
                     if (WSSystem.GetSystem().GetDB() != null)
                     {
@@ -875,7 +875,7 @@ namespace WSACategory
         public void UpdateNumber(WCLabelID LabelID, string CategoryID, int number, string CategoryName,
             WCategoryPanel.CategroyAction action, bool bSort)
         {
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 if (bSort)
                 {
@@ -993,7 +993,7 @@ namespace WSACategory
 
         public void UpdateUncheck()
         {
-            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+            if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
             {
                 int iUncheckCount = 0;
                 if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetCurrProject() != null)
@@ -1004,7 +1004,7 @@ namespace WSACategory
                                                                 + " LabelID = '"
                                                                 + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                 + "' and FieldID = '"
-                                                                + ((int)WCFieldID.hide).ToString()
+                                                                + ((int)WCFieldID.Status).ToString()
                                                                 + "' and Value = '0';");
                     if (WSSystem.GetSystem().GetDB() != null)
                     {
@@ -1057,7 +1057,7 @@ namespace WSACategory
 
         private void AppendItem_Click(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.Append, UI_DataRange.category);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailattachment, UI_DataRange.UIDR_InCategory);
         }
 
         private void Bin_DragLeave(object sender, DragEventArgs e)
@@ -1106,13 +1106,13 @@ namespace WSACategory
                             WSSystem.GetSystem().GetGlobalObj().CardCollection.SetMoveTargetCate(test);
                             if (!WCSpecCategory.IsRecycle(currentCategory.ID))
                             {
-                                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StopSync);
+                                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
-                                ProgressDialog dlgProgress = new ProgressDialog(vCards, test, WCLabelID.unknow, false);
+                                ProgressDialog dlgProgress = new ProgressDialog(vCards, test, WCLabelID.LABEL_ZERO, false);
                                 dlgProgress.Owner = Window.GetWindow(this);
                                 dlgProgress.ShowDialog();
 
-                                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+                                WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                             }
                         }
                     }
@@ -1155,7 +1155,7 @@ namespace WSACategory
 
         private void CCItem_Click(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.CC, UI_DataRange.category);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailcc, UI_DataRange.UIDR_InCategory);
         }
 
         private void ClearItem_Click(object sender, RoutedEventArgs e)
@@ -1188,7 +1188,7 @@ namespace WSACategory
 
         private void ConfidentialItem_Click(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.Confidential, UI_DataRange.category);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailbcc, UI_DataRange.UIDR_InCategory);
         }
 
         private void DeleteItem_Click(object sender, RoutedEventArgs e)
@@ -1212,7 +1212,7 @@ namespace WSACategory
         #region    v8.6.9.9    20220729 [修改] : 修改 Category 的匯出
         private void ExportItem_Click(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunExportCard(UI_DataRange.category);
+            WSSystem.GetSystem().GetCommand().RunExportCard(UI_DataRange.UIDR_InCategory);
         }
         #endregion v8.6.9.9    20220729 [修改] : 修改 Category 的匯出
 
@@ -1362,26 +1362,26 @@ namespace WSACategory
                             {
                                 if (targetCategory.ID != WCSpecCategory.ConvertID2String(WCSpecCategory.spec_inbox))
                                 {
-                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StopSync);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
-                                    ProgressDialog dlgProgress = new ProgressDialog(vCards, targetCategory, WCLabelID.unknow, false);
+                                    ProgressDialog dlgProgress = new ProgressDialog(vCards, targetCategory, WCLabelID.LABEL_ZERO, false);
                                     dlgProgress.Owner = Window.GetWindow(this);
                                     dlgProgress.ShowDialog();
 
-                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                 }
                             }
                             else
                             {
                                 if (targetCategory.ID != WCSpecCategory.ConvertID2String(WCSpecCategory.spec_swap))
                                 {
-                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StopSync);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_STOP);
 
-                                    ProgressDialog dlgProgress = new ProgressDialog(vCards, targetCategory, WCLabelID.unknow, false);
+                                    ProgressDialog dlgProgress = new ProgressDialog(vCards, targetCategory, WCLabelID.LABEL_ZERO, false);
                                     dlgProgress.Owner = Window.GetWindow(this);
                                     dlgProgress.ShowDialog();
 
-                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                 }
                             }
                         }
@@ -1877,7 +1877,7 @@ namespace WSACategory
                     WSSystem.GetSystem().GetGlobalObj().IsCompareSearching = false;
                     WSSystem.GetSystem().GetGlobalObj().CardCollection.DuplicatedCollection.Clear();
                     WSSystem.GetSystem().GetGlobalObj().CardCollection.BrushCollection.Clear();
-                    WSSystem.GetSystem().GetEvent().NotifyShowDuplicatedResult(false, DuplicateResultBarType.none);
+                    WSSystem.GetSystem().GetEvent().NotifyShowDuplicatedResult(false, DuplicateResultBarType.None);
                     WSSystem.GetSystem().GetCommand().RunEnableCompareResult(false);
                 }
             }
@@ -1988,7 +1988,7 @@ namespace WSACategory
                                     if (WCSpecCategory.IsUnCheck(nowCate.ID))
                                     {
                                         List<QueryCondiction> lfQuery = new List<QueryCondiction>();
-                                        QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.IsCheck, "0", Compare_Condiction.EQUAL);
+                                        QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(WCFieldCateID.Status, "0", Compare_Condiction.EQUAL);
                                         lfQuery.Add(qcIsCheck);
                                         WSSystem.GetSystem().GetDB().AdvanceSearch(ProjectID, lfQuery, out QueryID, Binding_Method.Binding_AND, new DBLayer.ReturnGetCard(WSSystem.GetSystem().ReturnQueryCard));
                                         WSSystem.GetSystem().GetGlobalObj().CardCollection.SetQueryID(QueryID);
@@ -2000,7 +2000,7 @@ namespace WSACategory
                                         #region    v8.7.5.0 [修改] : All Contacts無法被 refresh到 20220812
                                         if (nowCate.ID != WCSpecCategory.ConvertID2String(WCSpecCategory.spec_favorite))
                                         {
-                                            MiriVio.WSField field = new WSField(WCFieldID.category);
+                                            MiriVio.WSField field = new WSField(WCFieldID.CategoryID);
                                             field.SetStringFromDB(nowCate.ID);
                                             QueryCondiction qc_Cate = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EQUAL);
                                             WSSystem.GetSystem().GetDB().SetQueryLabelID(WSSystem.GetSystem().GetDefaultLabel());
@@ -2014,7 +2014,7 @@ namespace WSACategory
                                         }
                                         else
                                         {
-                                            MiriVio.WSField field = new WSField(WCFieldID.IsCheck);
+                                            MiriVio.WSField field = new WSField(WCFieldID.Favorite);
                                             field.SetStringFromDB(0.ToString());
                                             QueryCondiction qcIsCheck = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.EQUAL);
                                             WSSystem.GetSystem().GetDB().SetQueryLabelID(WSSystem.GetSystem().GetDefaultLabel());
@@ -2030,7 +2030,7 @@ namespace WSACategory
                                     #endregion end All Contacts無法被 refresh到
                                 }
                             }
-                            WSSystem.GetSystem().GetEvent().NotifySearchDB(false, Searchtype.Recordsdb, true);
+                            WSSystem.GetSystem().GetEvent().NotifySearchDB(false, Searchtype.ST_SIMP, true);
                         }
                     }
                     else
@@ -2083,7 +2083,7 @@ namespace WSACategory
                     return;
                 if (m_bSearch)
                 {
-                    WSSystem.GetSystem().GetEvent().NotifySearchDB(false, Searchtype.Recordsdb, true);
+                    WSSystem.GetSystem().GetEvent().NotifySearchDB(false, Searchtype.ST_SIMP, true);
                 }
                 if (sender is ToggleButton)
                 {
@@ -2098,13 +2098,13 @@ namespace WSACategory
                     WSSystem.GetSystem().GetGlobalObj().IsCompareSearching = false;
                     WSSystem.GetSystem().GetGlobalObj().CardCollection.DuplicatedCollection.Clear();
                     WSSystem.GetSystem().GetGlobalObj().CardCollection.BrushCollection.Clear();
-                    WSSystem.GetSystem().GetEvent().NotifyShowDuplicatedResult(false, DuplicateResultBarType.none);
+                    WSSystem.GetSystem().GetEvent().NotifyShowDuplicatedResult(false, DuplicateResultBarType.None);
                     WSSystem.GetSystem().GetCommand().RunEnableCompareResult(false);
                 }
                 WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "SelectRecycleBin RecycleBin_Click");
                 SelectRecycleBin();
 
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.ExplorerTree)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate)
                 {
                     if (CategoryUpGrid.Children != null)
                     {
@@ -2138,7 +2138,7 @@ namespace WSACategory
 
             if (WSSystem.GetSystem().GetDB() != null)
             {
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 {
                     try
                     {
@@ -2163,7 +2163,7 @@ namespace WSACategory
                                                                             + " LabelID = '"
                                                                             + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                             + "' and FieldID = '"
-                                                                            + ((int)WCFieldID.IsCheck).ToString()
+                                                                            + ((int)WCFieldID.Favorite).ToString()
                                                                             + "' and Value = '0';");
                                 WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID, qcFavorite, out iFavoriteCount);
                                 favoriteBtn.Count = iFavoriteCount;
@@ -2323,7 +2323,7 @@ namespace WSACategory
                                                                         + " LabelID = '"
                                                                         + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                         + "' and FieldID = '"
-                                                                        + ((int)WCFieldID.hide).ToString()
+                                                                        + ((int)WCFieldID.Status).ToString()
                                                                         + "' and Value = '0';");
                             WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID, qcAllContact, out iNumber);
                             test3.Count = iNumber;
@@ -2418,7 +2418,7 @@ namespace WSACategory
                 WSSystem.GetSystem().GetGlobalObj().CardCollection.SetSearch(false);
 
                 GoogleListBox.SelectedIndex = -1;
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.ExplorerTree)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate)
                 {
                     if (CategoryUpGrid.Children != null)
                     {
@@ -2441,13 +2441,13 @@ namespace WSACategory
 
         private void SendMailItem_Click(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.To, UI_DataRange.category);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailto, UI_DataRange.UIDR_InCategory);
         }
 
         private void SetFieldFavoriteYesNo()
         {
-            m_FieldFavoriteYes = new WSField(WCFieldID.IsCheck);
-            m_FieldFavoriteNo = new WSField(WCFieldID.IsCheck);
+            m_FieldFavoriteYes = new WSField(WCFieldID.Favorite);
+            m_FieldFavoriteNo = new WSField(WCFieldID.Favorite);
             if (m_FieldFavoriteYes != null)
             {
                 m_FieldFavoriteYes.SetValue(0);
@@ -2540,7 +2540,7 @@ namespace WSACategory
                                                                         + " LabelID = '"
                                                                         + ((int)WSSystem.GetSystem().GetDefaultLabel()).ToString()
                                                                         + "' and FieldID = '"
-                                                                        + ((int)WCFieldID.IsCheck).ToString()
+                                                                        + ((int)WCFieldID.Favorite).ToString()
                                                                         + "' and Value = '0';");
                             Guid DBGUID = WSSystem.GetSystem().GetCurrProject().DBID;
                             WSSystem.GetSystem().GetDB().GetCardNumber(DBGUID, qcFavorite, out iFavoriteCount);
@@ -2685,7 +2685,7 @@ namespace WSACategory
 
         private void ToItem_Click(object sender, RoutedEventArgs e)
         {
-            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.To, UI_DataRange.category);
+            WSSystem.GetSystem().GetCommand().RunSendmail(SendMailType.mailto, UI_DataRange.UIDR_InCategory);
         }
 
         private void UpdateListContextMenu()
@@ -2726,13 +2726,13 @@ namespace WSACategory
         {
             List<WSField> vSource = m_lfFavoriteYes;
 
-            if (wsCard.CardFavorite == CARD_FAVORITE.have)
+            if (wsCard.CardFavorite == CARD_FAVORITE.CF_TRUE)
                 vSource = m_lfFavoriteNo;
 
             if (vSource != null)
             {
-                WSField test = new WSField(WCFieldID.IsCheck);
-                if (wsCard.CardFavorite == CARD_FAVORITE.none)
+                WSField test = new WSField(WCFieldID.Favorite);
+                if (wsCard.CardFavorite == CARD_FAVORITE.CF_FALSE)
                     test.SetValue(0);
                 else
                     test.SetValue(1);
@@ -2937,16 +2937,16 @@ namespace WSACategory
         {
             if ((object)WSSystem.GetSystem() != null && (object)WSSystem.GetSystem().GetCurrProject() != null)
             {
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 {
                     List<WCLabelID> vLabels = new List<WCLabelID>();
 
                     if ((object)WSSystem.GetSystem() != null && (object)WSSystem.GetSystem().GetCurrProject() != null)
                     {
-                        if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LabelOne))
-                            vLabels.Add(WCLabelID.LabelOne);
-                        if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LabelTwo))
-                            vLabels.Add(WCLabelID.LabelTwo);
+                        if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LABEL_LOCAL))
+                            vLabels.Add(WCLabelID.LABEL_LOCAL);
+                        if (WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LABEL_GOOGLE))
+                            vLabels.Add(WCLabelID.LABEL_GOOGLE);
 
                         m_FontSize = WSSystem.GetSystem().GetCurrProject().GetProjectSetting().LayoutFontSize;
 
@@ -3103,7 +3103,7 @@ namespace WSACategory
                     }
                 }
             }
-            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.StartSync);
+            WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
         }
 
         #endregion
@@ -3143,7 +3143,7 @@ namespace WSACategory
                     m_bSearch = false;
                     bool bFinded = false;
 
-                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                    if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                     {
                         WSSystem.GetSystem().WriteLog("WCACategory", LOG_LEVEL.DEBUG, "WCategoryPanel_OnSearchDB 877");
 
@@ -3226,7 +3226,7 @@ namespace WSACategory
             m_bDuplicatedCompare = bShow;
             if (bShow)
             {
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 {
                     GoogleListBox.SelectedIndex = -1;
                     Bin.IsChecked = new System.Nullable<bool>(false);
@@ -3249,7 +3249,7 @@ namespace WSACategory
             else
             {
                 int index = 0;
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.Google)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                 {
                     foreach (WCategoryButton btn in m_GoogleCategoryCollection)
                     {
@@ -3355,11 +3355,11 @@ namespace WSACategory
 
         private void WCategoryPanel_OnViewModeSwitch(object sender, SwitchModeEventArgs e)
         {
-            if (e.PreVM == ViewMode.dataview)
+            if (e.PreVM == ViewMode.VM_DETAIL)
             {
                 Dispatcher.BeginInvoke(new UpdateAllCategoryNumberDelegate(UpdateAllCategoryNumber), null);
             }
-            if (e.CurrentVM == ViewMode.dataview)
+            if (e.CurrentVM == ViewMode.VM_DETAIL)
             {
                 if (CategoryGrid.RowDefinitions.Count >= 2)
                 {

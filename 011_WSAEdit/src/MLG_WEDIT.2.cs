@@ -23,7 +23,7 @@ namespace WSAEdit
                   if (sToken == null)
                       return (base[sKey]);
                   Enum.TryParse<WCFieldCateID>(sToken, out wcfc);
-                  if (wcfc != WCFieldCateID.Unknown)
+                  if (wcfc != WCFieldCateID.NULL)
                       return GetSystem().GetDisplayCard().CateName(wcfc);
                   else
                       return (base[sKey]);

@@ -1158,7 +1158,7 @@ namespace WSAScanWzd
                 param.CateID = WSystem.GetGlobalObj().CardCollection.GetCurrentAddCategoryID();
                 param.LabelID = WSystem.GetGlobalObj().CardCollection.GetCurrentLabel();
                 param.Success = false;
-                param.AddCardSource = WSBSystem.MatomoAnalytics.PADD_CARD_SOURCE.hard_scan;
+                param.AddCardSource = WSBSystem.MatomoAnalytics.PADD_CARD_SOURCE.Scan;
                 param.SourceName = WScan.GetMachineName();
                 DeleteImage(true);
                 if (IsDoubleSide)

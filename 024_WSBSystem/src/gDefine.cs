@@ -98,7 +98,8 @@ namespace WSBSystem
         CMRoutePlan,
         CM_GoogleSyncWork,
         CM_ShowActionPanel,
-		CM_Translate
+		CM_Translate,
+        CMUpdateRecentlyList
 	};
 
     public enum ER_InitSys

@@ -119,7 +119,7 @@ namespace WSAListView
             {
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Name...");
                 //Name
-                string strName = GetSystem().GetDisplayCard().CateName(WCFieldCateID.eName).ToString() + ":";
+                string strName = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Name).ToString() + ":";
                 // The caption comes from the display card's name category, with the colon appended
                 // above instead of in the row code.
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, strName);
@@ -153,50 +153,50 @@ namespace WSAListView
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Company1...");
                 // Each call below hands the card's field, possibly null, to Normal, which decides
                 // whether a row appears.
-                Normal(aCard.GetField(WCFieldID.eCompany1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Company1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Company1...done");
 
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_TEL1...");
-                Normal(aCard.GetField(WCFieldID.eOffice_TEL1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Office_TEL1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_TEL1...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Email1...");
-                Normal(aCard.GetField(WCFieldID.eOffice_Email1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Office_Email1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Email1...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Department1...");
-                Normal(aCard.GetField(WCFieldID.eDepartment1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Department1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Department1...done");
 
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Position1...");
-                Normal(aCard.GetField(WCFieldID.ePosition1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Position1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Position1...done");
 
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Address1...");
-                Normal(aCard.GetField(WCFieldID.eOffice_Address1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Office_Address1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Address1...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_FAX1...");
-                Normal(aCard.GetField(WCFieldID.eOffice_FAX1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Office_FAX1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_FAX1...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mobile1...");
-                Normal(aCard.GetField(WCFieldID.eMobile1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Mobile1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mobile1...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Web1...");
-                Normal(aCard.GetField(WCFieldID.eOffice_Web1), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Office_Web1), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Office_Web1...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mdy_Time...");
-                Normal(aCard.GetField(WCFieldID.eMdy_Time), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Mdy_Time), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Mdy_Time...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Crt_Time...");
-                Normal(aCard.GetField(WCFieldID.eCrt_Time), stackPanel);
+                Normal(aCard.GetField(WCFieldID.Crt_Time), stackPanel);
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "Crt_Time...done");
 
                 GetSystem().WriteLog("ArabicTip", LOG_LEVEL.DEBUG, "UserCustom...");

@@ -27,11 +27,11 @@ namespace WSAListView
                 MiriVio.WSCard loWSCard = (MiriVio.WSCard)value;
                 try
                 {
-                    if (loWSCard.CardSideType == MiriVio.CARD_SIDE_TYPE.DOUBLE_SIDE)
+                    if (loWSCard.CardSideType == MiriVio.CARD_SIDE_TYPE.CST_DOUBLE)
                     {
                         loBitImg = doGetImageSourceFromResource("WSAListView", "images/名片單雙面標示icon_雙.png");
                     }
-                    else if(loWSCard.CardSideType == MiriVio.CARD_SIDE_TYPE.SINGLE_SIDE)
+                    else if(loWSCard.CardSideType == MiriVio.CARD_SIDE_TYPE.CST_SINGLE)
                     {
                         loBitImg = doGetImageSourceFromResource("WSAListView", "images/名片單雙面標示icon_單.png");
                     }

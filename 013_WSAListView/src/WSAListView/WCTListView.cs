@@ -14,6 +14,11 @@ namespace WSAListView
 {
   public class WCTListView : ListView
   {
+    public bool IsGetFocus
+    {
+      get { return IsKeyboardFocusWithin; }
+    }
+
     #region Select Items
     public void SelectItems(IEnumerable items)
     {

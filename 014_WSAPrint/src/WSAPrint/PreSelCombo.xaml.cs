@@ -52,13 +52,13 @@ namespace WSAPrint
                 switch (((PrintRangeItem)PrintRangeCombo.SelectedItem).Range)
                 {
                     case Sel_Range.SEL_ALL:
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.SEL_ALL);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRINT_ALL);
                         break;
                     case Sel_Range.SEL_CATEGORY:
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.SEL_CATEGORY);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRINT_SEL_CATEGORY);
                         break;
                     case Sel_Range.SEL_CURRENT:
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.SEL_CURRENT);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRINT_SEL_CURRENT);
                         break;
                 }
             }

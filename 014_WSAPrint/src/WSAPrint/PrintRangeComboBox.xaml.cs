@@ -65,12 +65,12 @@ namespace WSAPrint
                     if (aItem == itSelectItem)
                     {
                         nSelIdx = 0;
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.SELSECTION);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.PRINT_SEL_CURRENT);
                     }
                     else if (aItem == itSelectAll)
                     {
                         nSelIdx = 1;
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.ALLCARDS);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.PRINT_ALL);
                     }
                     if (aItem.HasContent)
                     {
@@ -116,11 +116,11 @@ namespace WSAPrint
                 {
                     if (aItem == itSelectItem)
                     {
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.SELSECTION);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.PRINT_SEL_CURRENT);
                     }
                     else if (aItem == itSelectAll)
                     {
-                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.ALLCARDS);
+                        WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(WSBSystem.PrintRange.PRINT_ALL);
                     }
                     if (aItem.HasContent)
                     {

@@ -91,7 +91,7 @@ namespace WSAPrint
 
         void TempletCategoryPanel_OnCmdRecive(object sender, CmdReciveEventArgs e)
         {
-            if (e.ID == CMDID.CMD_UPDATE_RECENTLYLIST)
+            if (e.ID == CMDID.CMUpdateRecentlyList)
             {
                 if (m_TempletManager != null && m_SelectedItem != null)
                 {

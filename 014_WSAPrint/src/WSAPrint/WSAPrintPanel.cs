@@ -49,7 +49,7 @@ namespace WSAPrint
                 if (WSSystem.GetSystem().GetCurrProject() != null)
                 {
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 2");
-                    string strProjPath =  WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.COMMON);
+                    string strProjPath =  WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_PRINT_TEMPLATE);
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 3");
                     string strProductPath = WSSystem.GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_PRINT_TEMPLATE);
                         WSSystem.GetSystem().WriteLog("Main", LOG_LEVEL.WARNING, "project change WSAPrintPanel_OnCurrProjectChange 4");
@@ -63,12 +63,12 @@ namespace WSAPrint
 
         private void WSAPrintPanel_OnViewModeSwitch(object sender, SwitchModeEventArgs e)
         {
-            if (e.CurrentVM == ViewMode.FORM)
+            if (e.CurrentVM == ViewMode.VM_PRINT_PREVIEW)
             {
-                if (e.dr == UI_DataRange.ALL)
-                    WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRE_RANGE);
+                if (e.dr == UI_DataRange.UIDR_InCategory)
+                    WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRINT_ALL);
                 else
-                    WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRE_CHECK);
+                    WSSystem.GetSystem().GetEvent().NotifyPrintRangeChange(PrintRange.PRINT_SEL_CURRENT);
             }
         }
     }

@@ -49,9 +49,9 @@ namespace WSAPrint
 
         void WSPrintToolBar_OnViewModeSwitch(object sender, SwitchModeEventArgs e)
         {
-            if (e.CurrentVM == ViewMode.EditPrintModel)
+            if (e.CurrentVM == ViewMode.VM_PRINT_TEMPLATE_EDIT)
             {
-                if (e.dr == UI_DataRange.CURRENT_CUR)
+                if (e.dr == UI_DataRange.UIDR_InCategory)
                 {
                     this.RangeComboButton.itSelectItem.IsSelected = false;
                     this.RangeComboButton.itSelectAll.IsSelected = true;

@@ -187,20 +187,20 @@ namespace WSAPrintTemplate
                 OutputItem outputItem = null;
                 switch (m_LSFieldModel[i].Field)
                 {
-                    case WCFieldID.front_pic:
+                    case WCFieldID.Front_Pic_Name:
                         if (bIsThumbImage)
                             outputItem = GetContentItem(m_LSFieldModel[i], m_aCard.Front_Pic_Thumb);
                         else
                             outputItem = GetContentItem(m_LSFieldModel[i], m_aCard.Front_Pic);
                         break;
-                    case WCFieldID.back_pic:
+                    case WCFieldID.Back_Pic_Name:
                         if (bIsThumbImage)
                             outputItem = GetContentItem(m_LSFieldModel[i], m_aCard.Back_Pic_Thumb);
                         else
                             outputItem = GetContentItem(m_LSFieldModel[i], m_aCard.Back_Pic);
                         break;
                     //圖片類
-                    case WCFieldID.com_logo:
+                    case WCFieldID.Logo_Pic_Name:
                         outputItem = GetContentItem(m_LSFieldModel[i], m_aCard.Logo);
                         break;
                     //文字類
@@ -371,19 +371,19 @@ namespace WSAPrintTemplate
                 {
                     switch (BinType)
                     {
-                        case WSBinField.SERIALTYPE.addr_city:
+                        case WSBinField.SERIALTYPE.ST_CITY:
                             Conntent = ((WXAddressObject)wsf.GetBinInfo()).city;
                             break;
-                        case WSBinField.SERIALTYPE.addr_country:
+                        case WSBinField.SERIALTYPE.ST_COUNTRY:
                             Conntent = ((WXAddressObject)wsf.GetBinInfo()).country;
                             break;
-                        case WSBinField.SERIALTYPE.addr_state:
+                        case WSBinField.SERIALTYPE.ST_STATE:
                             Conntent = ((WXAddressObject)wsf.GetBinInfo()).state;
                             break;
-                        case WSBinField.SERIALTYPE.addr_street:
+                        case WSBinField.SERIALTYPE.ST_STREET:
                             Conntent = ((WXAddressObject)wsf.GetBinInfo()).Street;
                             break;
-                        case WSBinField.SERIALTYPE.addr_zip:
+                        case WSBinField.SERIALTYPE.ST_ZIP:
                             Conntent = ((WXAddressObject)wsf.GetBinInfo()).zip;
                             break;
                     }
@@ -401,20 +401,20 @@ namespace WSAPrintTemplate
                 {
                     switch (BinType)
                     {
-                        case WSBinField.SERIALTYPE.addr_city:
-                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.city).ToString();
+                        case WSBinField.SERIALTYPE.ST_CITY:
+                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.addr_country:
-                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.country).ToString();
+                        case WSBinField.SERIALTYPE.ST_COUNTRY:
+                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.addr_state:
-                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.state).ToString();
+                        case WSBinField.SERIALTYPE.ST_STATE:
+                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.addr_street:
-                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.street).ToString();
+                        case WSBinField.SERIALTYPE.ST_STREET:
+                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.addr_zip:
-                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.zip).ToString();
+                        case WSBinField.SERIALTYPE.ST_ZIP:
+                            Conntent = WSBSystem.WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString();
                             break;
                     }
                 }
@@ -440,7 +440,7 @@ namespace WSAPrintTemplate
                     ImageItem imageItem = m_LSModelItems[i].ContentItem as ImageItem;
                     ListFieldElement item = new ListFieldElement();
                     item.Field = imageItem.image.FieldID;
-                    item.BinField = WSBinField.SERIALTYPE.normal;
+                    item.BinField = WSBinField.SERIALTYPE.ST_NULL;
                     ls.Add(item);
                 }
             }
@@ -449,7 +449,7 @@ namespace WSAPrintTemplate
 
         private OutputItem GetContentItem(ListFieldElement fieldElement, string strImagePath = "")
         {
-            WCFieldID m_wmID = WCFieldID.none;
+            WCFieldID m_wmID = WCFieldID.NULLFIELD;
             for (int j = 0; j < m_LSFieldModel.Count; j++)
             {
                 if (fieldElement.Field == m_LSFieldModel[j].Field)
@@ -468,7 +468,7 @@ namespace WSAPrintTemplate
                             case eItemSrc.FieldTitle:
                                 switch (wordItem.text.BFieldIDType)
                                 {
-                                    case WSBinField.SERIALTYPE.normal:
+                                    case WSBinField.SERIALTYPE.ST_NULL:
                                         strContent = m_aCard.GetFieldCateCaption(m_wmID);
                                         break;
                                     default:
@@ -477,7 +477,7 @@ namespace WSAPrintTemplate
                                 }
                                 break;
                             case eItemSrc.FieldValue:
-                                if (WSField.GetCateID(fieldElement.Field) == WCFieldCateID.name)
+                                if (WSField.GetCateID(fieldElement.Field) == WCFieldCateID.Name)
                                 {
                                     ushort cseq = WSField.GetFieldSeq(fieldElement.Field);
                                     if (cseq < m_aCard.Name.Count)
@@ -489,7 +489,7 @@ namespace WSAPrintTemplate
                                 {
                                     switch (wordItem.text.BFieldIDType)
                                     {
-                                        case WSBinField.SERIALTYPE.normal:
+                                        case WSBinField.SERIALTYPE.ST_NULL:
                                             if (m_aCard.GetField(m_wmID) != null)
                                                 strContent = m_aCard.GetField(m_wmID).ToString();
                                             break;
@@ -534,7 +534,7 @@ namespace WSAPrintTemplate
                     }
                 }
             }
-            if (m_wmID == WCFieldID.none)
+            if (m_wmID == WCFieldID.NULLFIELD)
                 return null;
             return null;
         }
@@ -690,14 +690,14 @@ namespace WSAPrintTemplate
 
         private OutputItem GetTitleItem(WCFieldID fieldID)
         {
-            WCFieldID m_wmID = WCFieldID.none;
+            WCFieldID m_wmID = WCFieldID.NULLFIELD;
             List<ListFieldElement> ContentField = GetContentFieldIDs();
             for (int j = 0; j < ContentField.Count; j++)
             {
                 if (ContentField[j].Field == fieldID)
                     m_wmID = fieldID;
             }
-            if (m_wmID == WCFieldID.none)
+            if (m_wmID == WCFieldID.NULLFIELD)
                 return null;
             string strimgPath = "";
             for (int j = 0; j < m_LSModelItems.Count; j++)
@@ -718,7 +718,7 @@ namespace WSAPrintTemplate
                         case eItemSrc.FieldTitle:
                             switch (wordItem.text.BFieldIDType)
                             {
-                                case WSBinField.SERIALTYPE.normal:
+                                case WSBinField.SERIALTYPE.ST_NULL:
                                     strContent = m_aCard.GetFieldCateCaption(m_wmID);
                                     break;
                                 default:

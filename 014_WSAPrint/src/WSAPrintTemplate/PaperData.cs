@@ -1181,7 +1181,7 @@ namespace WSAPrintTemplate
                 Color BackGroundColor = Color.FromArgb(0, 255, 255, 255);
                 Color ForeGroundColor = Color.FromArgb(255, 0, 0, 0);
                 ppBorder border = new ppBorder(0, border_color);
-                ppText ppText = new ppText( eItemSrc.PageIndex, WCFieldID.NULL, "", WSBinField.SERIALTYPE.CARDORDER);
+                ppText ppText = new ppText( eItemSrc.PageIndex, WCFieldID.NULLFIELD, "", WSBinField.SERIALTYPE.ST_NULL);
                 FontFamily ftService;
                 try
                 {
@@ -1194,7 +1194,7 @@ namespace WSAPrintTemplate
                 }
                 FontStyle fsService = FontStyles.Normal;
                 FontWeight fwService = FontWeights.Bold;
-                ppFont PPFont = new ppFont( ftService, fsService, 36.0f, fwService );
+                ppFont PPFont = new ppFont( ftService, fsService, 36.0f, fwService, null );
                 WordItem WordItem = new WordItem( 0, HorizontalAlignment.Center, VerticalAlignment.Bottom, BackGroundColor, ForeGroundColor, rect, eTextDirection.Horizontal, System.Windows.TextTrimming.WordEllipsis, System.Windows.TextWrapping.Wrap, border, ppText, PPFont );
                 m_objPageIndex = WordItem;
                 UpdatePageIndexPosition();

@@ -176,7 +176,7 @@ namespace WSAPrintTemplate
             List<TemplateName> pTemplateNames = new List<TemplateName>();
             TemplateName templateName = new TemplateName(charset, strTemplateName);
             pTemplateNames.Add(templateName);
-            TemplateName templateName2 = new TemplateName(WCUI_CharSet.English, strTemplateName);
+            TemplateName templateName2 = new TemplateName(WCUI_CharSet.ENGLISH, strTemplateName);
             pTemplateNames.Add(templateName2);
 
 
@@ -1405,7 +1405,7 @@ namespace WSAPrintTemplate
                         break;
                     }
 
-                    WCUI_CharSet charset = WCUI_CharSet.English;
+                    WCUI_CharSet charset = WCUI_CharSet.ENGLISH;
                     string strCharset = XmlFile.GetElementsByTagName("Header").Item(0).ChildNodes.Item(iLayerCounter).ChildNodes.Item(0).InnerText;
                     if (!string.IsNullOrEmpty(strCharset))
                     {
@@ -1413,7 +1413,7 @@ namespace WSAPrintTemplate
                     }
                     else
                     {
-                        charset = WCUI_CharSet.English;
+                        charset = WCUI_CharSet.ENGLISH;
                     }
 
                     string strName = XmlFile.GetElementsByTagName("Header").Item(0).ChildNodes.Item(iLayerCounter).ChildNodes.Item(1).InnerText;
@@ -1684,7 +1684,7 @@ namespace WSAPrintTemplate
                             {
                                 string strTemplateName = aTemplate.GetTemplateNameByCharSet(CharSet);
                                 if (string.IsNullOrEmpty(strTemplateName))
-                                    strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.English);
+                                    strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.ENGLISH);
                                 TempalteInfo pATemplateInfo = new TempalteInfo(pRecentlyTemplateInfo[i].CatID, pRecentlyTemplateInfo[i].FileName, strTemplateName, true);
                                 pATemplateInfos.Add(pATemplateInfo);
                             }
@@ -1724,7 +1724,7 @@ namespace WSAPrintTemplate
                                     {
                                         string strTemplateName = aTemplate.GetTemplateNameByCharSet(CharSet);
                                         if (string.IsNullOrEmpty(strTemplateName))
-                                            strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.English);
+                                            strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.ENGLISH);
                                         aTemplateInfo = new TempalteInfo(TemplateCat, TemplateNames[i], strTemplateName, true);
                                         pATemplateInfos.Add(aTemplateInfo);
                                     }
@@ -1765,7 +1765,7 @@ namespace WSAPrintTemplate
                                     {
                                         string strTemplateName = aTemplate.GetTemplateNameByCharSet(CharSet);
                                         if (string.IsNullOrEmpty(strTemplateName))
-                                            strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.English);
+                                            strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.ENGLISH);
                                         aTemplateInfo = new TempalteInfo(TemplateCat, TemplateNames[i], strTemplateName, false);
                                         pATemplateInfos.Add(aTemplateInfo);
                                     }

@@ -40,8 +40,8 @@ namespace WSAPrintTemplate
             }
         }
 
-        private WSBinField.SERIALTYPE m_BinType = WSBinField.SERIALTYPE.NONE;
-        private WCFieldID m_Field = WCFieldID.NO;
+        private WSBinField.SERIALTYPE m_BinType = WSBinField.SERIALTYPE.ST_NULL;
+        private WCFieldID m_Field = WCFieldID.NULLFIELD;
     }
 
     public class OutputImageItem : OutputItem
@@ -280,19 +280,19 @@ namespace WSAPrintTemplate
                 OutputItem aItem = null;
                 switch (m_LSFieldModel[i].Field)
                 {
-                    case WCFieldID.PIC_F:
+                    case WCFieldID.Front_Pic_Name:
                         if( bIsThumbImage )
                             aItem = GetContentItem(m_LSFieldModel[i], m_aCard.Front_Pic_Thumb);
                         else
                             aItem = GetContentItem(m_LSFieldModel[i], m_aCard.Front_Pic);
                         break;
-                    case WCFieldID.PIC_B:
+                    case WCFieldID.Back_Pic_Name:
                         if (bIsThumbImage)
                             aItem = GetContentItem(m_LSFieldModel[i], m_aCard.Back_Pic_Thumb);
                         else
                             aItem = GetContentItem(m_LSFieldModel[i], m_aCard.Back_Pic);
                         break;
-                    case WCFieldID.BRAND_LOGO:
+                    case WCFieldID.Logo_Pic_Name:
                         aItem = GetContentItem(m_LSFieldModel[i], m_aCard.Logo);
                         break;
                     default:
@@ -408,19 +408,19 @@ namespace WSAPrintTemplate
                 {
                     switch (BinType)
                     {
-                        case WSBinField.SERIALTYPE.CITY:
+                        case WSBinField.SERIALTYPE.ST_CITY:
                             result = (wsf.GetBinInfo() as WXAddressObject).city;
                             break;
-                        case WSBinField.SERIALTYPE.COUNTRY:
+                        case WSBinField.SERIALTYPE.ST_COUNTRY:
                             result = (wsf.GetBinInfo() as WXAddressObject).country;
                             break;
-                        case WSBinField.SERIALTYPE.PROVINCE:
+                        case WSBinField.SERIALTYPE.ST_STATE:
                             result = (wsf.GetBinInfo() as WXAddressObject).state;
                             break;
-                        case WSBinField.SERIALTYPE.STREET:
+                        case WSBinField.SERIALTYPE.ST_STREET:
                             result = (wsf.GetBinInfo() as WXAddressObject).Street;
                             break;
-                        case WSBinField.SERIALTYPE.ZIPCODE:
+                        case WSBinField.SERIALTYPE.ST_ZIP:
                             result = (wsf.GetBinInfo() as WXAddressObject).zip;
                             break;
                         default:
@@ -440,20 +440,20 @@ namespace WSAPrintTemplate
                 {
                     switch (BinType)
                     {
-                        case WSBinField.SERIALTYPE.CITY:
-                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.CITY).ToString();
+                        case WSBinField.SERIALTYPE.ST_CITY:
+                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.COUNTRY:
-                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.COUNTRY).ToString();
+                        case WSBinField.SERIALTYPE.ST_COUNTRY:
+                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.PROVINCE:
-                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.PROVINCE).ToString();
+                        case WSBinField.SERIALTYPE.ST_STATE:
+                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.STREET:
-                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.STREET).ToString();
+                        case WSBinField.SERIALTYPE.ST_STREET:
+                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString();
                             break;
-                        case WSBinField.SERIALTYPE.ZIPCODE:
-                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ZIPCODE).ToString();
+                        case WSBinField.SERIALTYPE.ST_ZIP:
+                            result = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString();
                             break;
                         default:
                             break;
@@ -465,7 +465,7 @@ namespace WSAPrintTemplate
 
         private OutputItem GetContentItem(ListFieldElement fieldElement, String strImagePath="")
         {
-            WCFieldID WMID = WCFieldID.NO;
+            WCFieldID WMID = WCFieldID.NULLFIELD;
 
             for (int i = 0; i < m_LSFieldModel.Count; i++)
             {
@@ -481,29 +481,29 @@ namespace WSAPrintTemplate
                         switch (aItem.text.Src)
                         {
                         case eItemSrc.Custom:
-                                if (WSSystem.GetSystem().GetProduct().UILanguage == WSStringResource.LANGUAGE.JAPANESE)
+                                if (WSSystem.GetSystem().GetProduct().UILanguage == WCUI_CharSet.JAPANESE)
                                     strText = "樣";
-                                else if (WSSystem.GetSystem().GetProduct().UILanguage == WSStringResource.LANGUAGE.KOREAN)
+                                else if (WSSystem.GetSystem().GetProduct().UILanguage == WCUI_CharSet.KOREAN)
                                     strText = "님께/귀하";
                             break;
                         case eItemSrc.FieldTitle:
                                 switch( aItem.text.BFieldIDType)
                                 {
-                                case WSBinField.SERIALTYPE.NONE:
+                                case WSBinField.SERIALTYPE.ST_NULL:
                                     strText = m_aCard.GetFieldCateCaption(WMID);
                                     break;
-                                case WSBinField.SERIALTYPE.CITY:
-                                case WSBinField.SERIALTYPE.COUNTRY:
-                                case WSBinField.SERIALTYPE.PROVINCE:
-                                case WSBinField.SERIALTYPE.STREET:
-                                case WSBinField.SERIALTYPE.ZIPCODE:
+                                case WSBinField.SERIALTYPE.ST_CITY:
+                                case WSBinField.SERIALTYPE.ST_COUNTRY:
+                                case WSBinField.SERIALTYPE.ST_STATE:
+                                case WSBinField.SERIALTYPE.ST_STREET:
+                                case WSBinField.SERIALTYPE.ST_ZIP:
                                         strText = GetBinFieldCat(m_aCard.GetField(WMID), aItem.text.BFieldIDType);
                                         break;
 
                                 }
                                 break;
                         case eItemSrc.FieldValue:
-                                if (WSField.GetCateID(fieldElement.Field) == WCFieldCateID.NAME_EXTRA)
+                                if (WSField.GetCateID(fieldElement.Field) == WCFieldCateID.Name)
                                 {
                                     UInt16 index = WSField.GetFieldSeq(fieldElement.Field);
                                     if (index < m_aCard.Name.Count)
@@ -515,7 +515,7 @@ namespace WSAPrintTemplate
                                 {
                                     switch (aItem.text.BFieldIDType)
                                     {
-                                        case WSBinField.SERIALTYPE.NONE:
+                                        case WSBinField.SERIALTYPE.ST_NULL:
                                             if (IsBelogZipCode(WMID))
                                             {
                                                 strText = m_aCard.GetZipCode(WMID);
@@ -542,11 +542,11 @@ namespace WSAPrintTemplate
                                                 }
                                             }
                                             break;
-                                        case WSBinField.SERIALTYPE.CITY:
-                                        case WSBinField.SERIALTYPE.COUNTRY:
-                                        case WSBinField.SERIALTYPE.PROVINCE:
-                                        case WSBinField.SERIALTYPE.STREET:
-                                        case WSBinField.SERIALTYPE.ZIPCODE:
+                                        case WSBinField.SERIALTYPE.ST_CITY:
+                                        case WSBinField.SERIALTYPE.ST_COUNTRY:
+                                        case WSBinField.SERIALTYPE.ST_STATE:
+                                        case WSBinField.SERIALTYPE.ST_STREET:
+                                        case WSBinField.SERIALTYPE.ST_ZIP:
                                             strText = GetBinFieldContent(m_aCard.GetField(WMID), aItem.text.BFieldIDType);
                                             break;
                                     }
@@ -706,7 +706,7 @@ namespace WSAPrintTemplate
                     ImageItem aItem = (m_Obj[i] as ImageItem);
                     ListFieldElement filedElement = new ListFieldElement();
                     filedElement.Field = aItem.image.FieldID;
-                    filedElement.BinField = WSBinField.SERIALTYPE.NONE;
+                    filedElement.BinField = WSBinField.SERIALTYPE.ST_NULL;
                     arrayFieldIDs.Add(filedElement);
                 }
             }
@@ -740,9 +740,9 @@ namespace WSAPrintTemplate
             bool bRet = false;
             switch (WSField.GetCateID(fieldID))
             {
-                case WCFieldCateID.ADDRL:
-                case WCFieldCateID.ADDRW:
-                case WCFieldCateID.ADDRH:
+                case WCFieldCateID.Other_Address:
+                case WCFieldCateID.Office_Address:
+                case WCFieldCateID.Home_Address:
                     bRet = true;
                     break;
                 default:
@@ -757,9 +757,9 @@ namespace WSAPrintTemplate
             bool bRet = false;
             switch (WSField.GetCateID(fieldID))
             {
-                case WCFieldCateID.ZIP_CODE_H:
-                case WCFieldCateID.ZIP_CODE_W:
-                case WCFieldCateID.ZIP_CODE:
+                case WCFieldCateID.Home_ZipCode:
+                case WCFieldCateID.Office_ZipCode:
+                case WCFieldCateID.Other_ZipCode:
                     bRet = true;
                     break;
                 default:

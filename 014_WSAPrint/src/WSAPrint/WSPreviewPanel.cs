@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace WSAPrint
+{
+    public class WSPreviewPanel : UserControl
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using WSAPrintTemplate;
+
+namespace WSAPrint
+{
+    /// <summary>
+    /// 列印模板變更事件的參數: 被選到的模板
+    /// </summary>
+    public class PrintTemplateChangeEventArgs : EventArgs
+    {
+        public TempalteInfo info;
+    }
+
+    /// <summary>
+    /// 列印模組內部的事件
+    /// </summary>
+    public class WSPrintEvent
+    {
+        public event EventPrintTemplateChange OnPrintTemplateChange;
+
+        public void NotifyPrintTemplateChange(PrintTemplateChangeEventArgs e)
+        {
+            if (OnPrintTemplateChange != null)
+            {
+                OnPrintTemplateChange(this, e);
+            }
+        }
+    }
+}
