@@ -30,7 +30,6 @@ using WSACategory;
 using System.Windows.Threading;
 using WSAImageView;
 using WSAListView;
-using WSAImageView.WindowsFormsControls;
 using WSBGlobal.Convert;
 
 namespace WCSevenX

@@ -27,7 +27,6 @@ using WSACategory;
 using System.Windows.Threading;
 using WSAImageView;
 using WSAListView;
-using WSAImageView.WindowsFormsControls;
 using WSBGlobal.Convert;
 
 namespace WCSevenX

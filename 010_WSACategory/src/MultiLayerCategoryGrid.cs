@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
 using MiriVio;
+using WSBGlobal;
 using WSBSystem;
 using WSBUtility;
 using WCSQLDB;
@@ -79,7 +80,7 @@ namespace WSACategory
 
         private void AddNode(ItemCollection items, TreeNode node, List<Category> vLocal)
         {
-            if (WCSpecCategory.IsRecycle(node.Name))
+            if (!IsShown(node.Name))
                 return;
             int nCount = 0;
             WSSystem.GetSystem().GetDB().GetCardNumber(WSSystem.GetSystem().GetCurrProject().DBID, (int)WSSystem.GetSystem().GetDefaultLabel(), node.Name, ref nCount);
@@ -93,6 +94,19 @@ namespace WSACategory
             {
                 AddNode(item.Items, child, vLocal);
             }
+        }
+
+        /// <summary>
+        /// Like the flat list: the root, unfiled and user categories; of the other special ones
+        /// only the four lists of the retail edition, and never the recycle bin.
+        /// </summary>
+        private static bool IsShown(string strID)
+        {
+            if (!WCSpecCategory.IsDefaultCategory(strID) || WCSpecCategory.IsRoot(strID) || WCSpecCategory.IsUnFiled(strID))
+                return true;
+            return WSProduct.GetProductType() == ProductType.PT_WCRETAIL
+                && Array.Exists(new[] { WCSpecCategory.spec_blacklist, WCSpecCategory.spec_blockedlist, WCSpecCategory.spec_sent, WCSpecCategory.spec_invalid },
+                                c => WCSpecCategory.ToSpecString(c) == strID);
         }
 
         private TreeViewItem NewItem(string strID, string strName, string strParentID, string strImage)
@@ -134,11 +148,18 @@ namespace WSACategory
         }
 
         /// <summary>
-        /// A new node stays only once its category is stored; either way the tree is read again.
+        /// A new node stays only once its category is stored; either way the tree is read again,
+        /// and a stored node is selected with its cards.
         /// </summary>
         private void Node_OnEdit(object sender)
         {
-            Dispatcher.BeginInvoke(new Action(ReloadCategoryTree));
+            string strID = ((WCTreeNode)sender).CategoryID;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                ReloadCategoryTree();
+                if (!string.IsNullOrEmpty(strID))
+                    Select(FindItem(m_Tree.Items, strID));
+            }));
         }
 
         private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
@@ -243,10 +264,13 @@ namespace WSACategory
         {
             object szOut = "";
             WSSystem.GetSystem().GetCurrProject().GetSettingValue("SelectCategoryID", ref szOut);
-            TreeViewItem item = FindItem(m_Tree.Items, szOut as string)
-                ?? FindItem(m_Tree.Items, WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot(WSSystem.GetSystem().GetDefaultLabel())));
-            if (item == null && m_Tree.Items.Count > 1)
-                item = (TreeViewItem)m_Tree.Items[1];
+            Select(FindItem(m_Tree.Items, szOut as string)
+                ?? FindItem(m_Tree.Items, WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot(WSSystem.GetSystem().GetDefaultLabel()))));
+        }
+
+        /// <summary>Selects the item anew, so that its cards are loaded even when it was selected.</summary>
+        private void Select(TreeViewItem item)
+        {
             if (item != null)
             {
                 SetSelectNull();

@@ -36,7 +36,7 @@ namespace WSAEdit
 
         private const int EDIT_UI_COUNT = 13;
         private WSCard m_aNewCard = null;
-        private WSBSystem.EditCmd m_EditCmd = EditCmd.Default;
+        private WSBSystem.EditCmd m_EditCmd = EditCmd.EC_CURRENT_CARD_EDIT;
         private bool m_bIsCatChangeStart = true;
         private BackgroundWorker backgroundWorker = null;
         private int MAX_NAME = 0;
@@ -74,8 +74,8 @@ namespace WSAEdit
                 
                 this.ScrollView_Group.ContextMenuOpening += ScrollView_Group_ContextMenuOpening;
                 WSSystem.GetSystem().GetEvent().OnGoogleSyncDone += new EventHandler(WEditPanel_OnGoogleSyncDone);
-                NameGroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.Name).ToString();
-                OrganGroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.Organization).ToString();
+                NameGroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_NAME).ToString();
+                OrganGroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_COMPANY).ToString();
             }
             if (xGrobal.GetGlobal() != null)
             {
@@ -141,11 +141,11 @@ namespace WSAEdit
                     if (WSSystem.GetSystem().GetDisplayCard() != null)
                     {
                         if ((ThePhonetic != xGrobal.Phonetic.PRONU_JP) &&
-                              (List_WCFieldCateID[i] == WCFieldCateID.PhoneticHandGiven_Jp ||
+                              (List_WCFieldCateID[i] == WCFieldCateID.Pronu_First_Name ||
                               (ThePhonetic != xGrobal.Phonetic.PRONU_KO) &&
-                              (List_WCFieldCateID[i] == WCFieldCateID.PhoneticFamily_Ja ||
-                              List_WCFieldCateID[i] == WCFieldCateID.PhoneticHandGiven_Ja ||
-                             List_WCFieldCateID[i] == WCFieldCateID.PhoneticCompany)))
+                              (List_WCFieldCateID[i] == WCFieldCateID.Pronu_Last_Name ||
+                              List_WCFieldCateID[i] == WCFieldCateID.Pronu_First_Name ||
+                             List_WCFieldCateID[i] == WCFieldCateID.Pronu_Company)))
                             continue;
 
                         string str = WSSystem.GetSystem().GetDisplayCard().CateName(List_WCFieldCateID[i]).ToString();
@@ -168,34 +168,34 @@ namespace WSAEdit
         {
             string strRight_MaxString = "";
             int iRight_MaxCount = 0;
-            string str = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Index_EMail);
+            string str = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Office_Email);
             iRight_MaxCount = str.Count();
             strRight_MaxString = str;
             if ((ThePhonetic == xGrobal.Phonetic.PRONU_JP) ||
                 (ThePhonetic == xGrobal.Phonetic.PRONU_KO))
             {
-                string strRight_IndexPhoneAnnounce = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.PhoneticCompany);
+                string strRight_IndexPhoneAnnounce = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_Company);
                 if (strRight_IndexPhoneAnnounce.Count() > iRight_MaxCount)
                 {
                     iRight_MaxCount = strRight_IndexPhoneAnnounce.Count();
                     strRight_MaxString = strRight_IndexPhoneAnnounce;
                 }
 
-                string strRight_IndexFurigana = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.PhoneticFamily_Ja);
+                string strRight_IndexFurigana = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_Last_Name);
                 if (strRight_IndexFurigana.Count() > iRight_MaxCount)
                 {
                     iRight_MaxCount = strRight_IndexFurigana.Count();
                     strRight_MaxString = strRight_IndexFurigana;
                 }
 
-                string strRight_IndexOrgIpa = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.PhoneticHandGiven_Ja);
+                string strRight_IndexOrgIpa = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_First_Name);
                 if (strRight_IndexOrgIpa.Count() > iRight_MaxCount)
                 {
                     iRight_MaxCount = strRight_IndexOrgIpa.Count();
                     strRight_MaxString = strRight_IndexOrgIpa;
                 }
 
-                string strRight_IndexHandGiven = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.PhoneticHandGiven_Jp);
+                string strRight_IndexHandGiven = WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_First_Name);
                 if (strRight_IndexHandGiven.Count() > iRight_MaxCount)
                 {
                     iRight_MaxCount = strRight_IndexHandGiven.Count();
@@ -215,31 +215,31 @@ namespace WSAEdit
 
             List<WCFieldCateID> List_WCFieldCateID = null;
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Name);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_NAME);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Organization);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_COMPANY);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Phone);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_PHONE);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Address);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_ADDRESS);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Imstant);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_IMS);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.UserCustom);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_USERCUSTOM);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Date);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_DATE);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Debug);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_WEB);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
-            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.Other);
+            List_WCFieldCateID = MiriVio.WSCard.GetCateIDbyShareGroup(MiriVio.SHARE_GROUP.SG_NORMAL);
             GetMaxStringByShareGroup(List_WCFieldCateID, ref iMaxWords, ref strMaxWords);
 
             return strMaxWords;
@@ -771,7 +771,7 @@ namespace WSAEdit
             }
             return -1;
         }
-        public int AddGroupData_Organization(WSOrgianGroup wsOrgianGroup, MiriVio.WCFieldCateID wcfc = WCFieldCateID.Unknown)
+        public int AddGroupData_Organization(WSOrgianGroup wsOrgianGroup, MiriVio.WCFieldCateID wcfc = WCFieldCateID.NULL)
         {
             for (int i = 0; i < MAX_ORGANIZATION; i++)
             {
@@ -785,7 +785,7 @@ namespace WSAEdit
                     m_WEdit_Organize = null;
                     CheckUIVisibility_Organize();
                     
-                    if (wcfc != MiriVio.WCFieldCateID.Unknown)
+                    if (wcfc != MiriVio.WCFieldCateID.NULL)
                     {
                         StackPanel_Organization.UpdateLayout();
                         SetAddList_OrganizationFocus(wcfc, i);
@@ -1276,7 +1276,7 @@ namespace WSAEdit
             StackPanel_Name_Up.Children.Add(m_WEdit_Name);
             m_WEdit_Name = null;
 
-            MAX_NAME = MiriVio.WSCard.GetFieldCateMaxCount(MiriVio.WCFieldCateID.Index_Name);                       
+            MAX_NAME = (int)SHARE_GROUP_MAX_COUNT.SGMC_NAME;                       
             for (int i = 0; i < (MAX_NAME - 1); i++)
             {
                 m_WEdit_Name = new WEdit_Name();
@@ -1291,7 +1291,7 @@ namespace WSAEdit
         }
         private void InitialEditUI_Organize()
         {
-            MAX_ORGANIZATION = MiriVio.WSCard.GetFieldCateMaxCount(MiriVio.WCFieldCateID.Index_Organization);
+            MAX_ORGANIZATION = (int)SHARE_GROUP_MAX_COUNT.SGMC_COMPANY;
             for (int i = 0; i < MAX_ORGANIZATION; i++)
             {
                 m_WEdit_Organize = new WEdit_Organize();
@@ -1626,7 +1626,7 @@ namespace WSAEdit
                     try
                     {
                         byte[] buffer = BufferFromTransformedImageSource(ImageLogo);
-                        aCard.UpdateImage(buffer, WSCard.CardImageType.Logo);
+                        aCard.UpdateImage(buffer, WSCard.CardImageType.CIT_LOGO);
                     }
                     catch (Exception e)
                     {
@@ -1635,7 +1635,7 @@ namespace WSAEdit
                 }
                 else
                 {
-                    aCard.UpdateImage("", WSCard.CardImageType.Logo);
+                    aCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
                 }
             }
         }
@@ -1708,7 +1708,7 @@ namespace WSAEdit
                             MiriVio.WSCard aCard = xGrobal.GetGlobal().TempCard.Clone(false);
                             aCard.CardID = xGrobal.GetGlobal().TempCard.CardID;
 
-                            aCard.UserFor = CARD_USE_FOR.RemoteServer;
+                            aCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                             aCard.UpdateTime(false, true, xGrobal.GetGlobal().IsImgLogoModifyed, xGrobal.GetGlobal().IsImgFrontModifyed, xGrobal.GetGlobal().IsImgBackModifyed);
 
                             if (xGrobal.GetGlobal().IsImgModifyed)
@@ -1720,14 +1720,14 @@ namespace WSAEdit
                             }
                            
                             MiriVio.WSCard aExistCard = null;
-                            if (m_EditCmd == WSBSystem.EditCmd.AddEmpty || m_EditCmd == WSBSystem.EditCmd.AddSameCompany)
+                            if (m_EditCmd == WSBSystem.EditCmd.EC_NEWCARD || m_EditCmd == WSBSystem.EditCmd.EC_NEW_SAME_COMPANY_CARD)
                             {
                                 aExistCard = m_aNewCard;
-                                if (m_EditCmd == WSBSystem.EditCmd.AddSameCompany)
-                                    WSSystem.GetSystem().GetMatomoAnalytics().TrackAddCardCount(MatomoAnalytics.PADD_CARD_SOURCE.OTHER, 1);
-                                else if (m_EditCmd == WSBSystem.EditCmd.AddEmpty)
-                                    WSSystem.GetSystem().GetMatomoAnalytics().TrackAddCardCount(MatomoAnalytics.PADD_CARD_SOURCE.BLANK, 1);
-                                m_EditCmd = WSBSystem.EditCmd.Default;
+                                if (m_EditCmd == WSBSystem.EditCmd.EC_NEW_SAME_COMPANY_CARD)
+                                    WSSystem.GetSystem().GetMatomoAnalytics().TrackAddCardCount(MatomoAnalytics.PADD_CARD_SOURCE.SameCompany, 1);
+                                else if (m_EditCmd == WSBSystem.EditCmd.EC_NEWCARD)
+                                    WSSystem.GetSystem().GetMatomoAnalytics().TrackAddCardCount(MatomoAnalytics.PADD_CARD_SOURCE.ManualAdd, 1);
+                                m_EditCmd = WSBSystem.EditCmd.EC_CURRENT_CARD_EDIT;
                             }
                             else
                             {
@@ -1785,17 +1785,17 @@ namespace WSAEdit
                                 GetSystem().GetEvent().NotifyCardCollectionChange(
                                     this,
                                     m_aNewCard,
-                                    CardCollectionArgActions.CalcelCardEdit);
+                                    CardCollectionArgActions.Delete_ACT, WCSQLDB.SQLCommandState.sqlDelete);
                             }
                             else
                             {
-                                if (m_EditCmd == WSBSystem.EditCmd.AddEmpty)
+                                if (m_EditCmd == WSBSystem.EditCmd.EC_NEWCARD)
                                 {
                                     bIsWasteCard = WasteNewCard();
                                     GetSystem().GetEvent().NotifyCardCollectionChange(
                                         this,
                                         m_aNewCard,
-                                        CardCollectionArgActions.CalcelCardEdit);
+                                        CardCollectionArgActions.Delete_ACT, WCSQLDB.SQLCommandState.sqlDelete);
                                 }
                                 else
                                 {
@@ -1808,7 +1808,7 @@ namespace WSAEdit
                                         GetSystem().GetEvent().NotifyCardCollectionChange(
                                             this,
                                             m_CurrentCardForSave,
-                                            CardCollectionArgActions.CalcelCardEdit);
+                                            CardCollectionArgActions.Delete_ACT, WCSQLDB.SQLCommandState.sqlDelete);
                                     }
                                     else
                                     {
@@ -1827,7 +1827,7 @@ namespace WSAEdit
                                 GetSystem().GetEvent().NotifyCardCollectionChange(
                                     this,
                                     m_aNewCard,
-                                    CardCollectionArgActions.CalcelCardEdit);
+                                    CardCollectionArgActions.Delete_ACT, WCSQLDB.SQLCommandState.sqlDelete);
                             }
                         }
 
@@ -1848,13 +1848,13 @@ namespace WSAEdit
             {
                 if (m_aNewCard != null)
                 {
-                    m_aNewCard.CardStauts = CARD_STATUS.Normal;
-                    m_aNewCard.UserFor = CARD_USE_FOR.RemoteServer;
+                    m_aNewCard.CardStauts = CARD_STATUS.CC_READ;
+                    m_aNewCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                     ret = WSBSystem.WSSystem.GetSystem().DeleteCard(m_aNewCard, false);
                     m_aNewCard = null;
                 }
                 WSBSystem.WSSystem.GetSystem().GetEvent().NotifyPassEventFieldToToolBarofEdit(this, xGrobal.wParamMem.CheckPage, null);
-                m_EditCmd = WSBSystem.EditCmd.Default;
+                m_EditCmd = WSBSystem.EditCmd.EC_CURRENT_CARD_EDIT;
                 xGrobal.GetGlobal().EnableTextModify(false);
                 xGrobal.GetGlobal().EnableImgModify(false);
             }
@@ -1867,13 +1867,13 @@ namespace WSAEdit
             {
                 if (m_CurrentCardForSave != null)
                 {
-                    xGrobal.GetGlobal().TempCard.CardStauts = CARD_STATUS.Normal;
-                    xGrobal.GetGlobal().TempCard.UserFor = CARD_USE_FOR.RemoteServer;
+                    xGrobal.GetGlobal().TempCard.CardStauts = CARD_STATUS.CC_READ;
+                    xGrobal.GetGlobal().TempCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                     ret = WSBSystem.WSSystem.GetSystem().DeleteCard(m_CurrentCardForSave, false);
                     xGrobal.GetGlobal().TempCard = null;
                 }
                 WSBSystem.WSSystem.GetSystem().GetEvent().NotifyPassEventFieldToToolBarofEdit(this, xGrobal.wParamMem.CheckPage, null);
-                m_EditCmd = WSBSystem.EditCmd.Default;
+                m_EditCmd = WSBSystem.EditCmd.EC_CURRENT_CARD_EDIT;
                 xGrobal.GetGlobal().EnableTextModify(false);
                 xGrobal.GetGlobal().EnableImgModify(false);
             }
@@ -1897,24 +1897,24 @@ namespace WSAEdit
 
             if (WSSystem.GetSystem().GetProduct().IsDisplayMiddleName)
             {
-                if (wsng[WCFieldCateID.Index_MiddleName] != null)
+                if (wsng[WCFieldCateID.Middle_Name] != null)
                 {
-                    aField = wsng[WCFieldCateID.Index_MiddleName];
-                    aNameGroup.SetField(WCFieldCateID.Index_MiddleName, ref aField);
+                    aField = wsng[WCFieldCateID.Middle_Name];
+                    aNameGroup.SetField(WCFieldCateID.Middle_Name, ref aField);
                 }
             }
             if (ThePhonetic == xGrobal.Phonetic.PRONU_JP ||
                 ThePhonetic == xGrobal.Phonetic.PRONU_KO)
             {
-                if (wsng[WCFieldCateID.PhoneticFamily_Ja] != null)
+                if (wsng[WCFieldCateID.Pronu_Last_Name] != null)
                 {
-                    WSField aField_Furigana_Hurigana = wsng[WCFieldCateID.PhoneticFamily_Ja];
-                    aNameGroup.SetField(WCFieldCateID.PhoneticFamily_Ja, ref aField_Furigana_Hurigana);
+                    WSField aField_Furigana_Hurigana = wsng[WCFieldCateID.Pronu_Last_Name];
+                    aNameGroup.SetField(WCFieldCateID.Pronu_Last_Name, ref aField_Furigana_Hurigana);
                 }
-                if (wsng[WCFieldCateID.PhoneticHandGiven_Ja] != null)
+                if (wsng[WCFieldCateID.Pronu_First_Name] != null)
                 {
-                    WSField aField_Furigana_HandGiven = wsng[WCFieldCateID.PhoneticHandGiven_Ja];
-                    aNameGroup.SetField(WCFieldCateID.PhoneticHandGiven_Ja, ref aField_Furigana_HandGiven);
+                    WSField aField_Furigana_HandGiven = wsng[WCFieldCateID.Pronu_First_Name];
+                    aNameGroup.SetField(WCFieldCateID.Pronu_First_Name, ref aField_Furigana_HandGiven);
                 }
             }
         }
@@ -1988,8 +1988,8 @@ namespace WSAEdit
                 if (xGrobal.GetGlobal().TempCard.Organization.Count > _i)
                 {
                     if (String.IsNullOrEmpty(xGrobal.GetGlobal().TempCard.Organization[_i].Company) && wsf.CateID == WCFieldCateID.Index_Company ||
-                       String.IsNullOrEmpty(xGrobal.GetGlobal().TempCard.Organization[_i].Department) && wsf.CateID == WCFieldCateID.Index_Department ||
-                       String.IsNullOrEmpty(xGrobal.GetGlobal().TempCard.Organization[_i].Position) && wsf.CateID == WCFieldCateID.Index_Position)
+                       String.IsNullOrEmpty(xGrobal.GetGlobal().TempCard.Organization[_i].Department) && wsf.CateID == WCFieldCateID.Department ||
+                       String.IsNullOrEmpty(xGrobal.GetGlobal().TempCard.Organization[_i].Position) && wsf.CateID == WCFieldCateID.Position)
                     {
                             WSGroup wsog = xGrobal.GetGlobal().TempCard.Organization[_i];
                             wsog.SetField(wsf.GetCateID(), ref wsf);
@@ -2179,15 +2179,15 @@ namespace WSAEdit
                                                 xGrobal.GetGlobal().EnableTextModify(true);
                                                 break;
                                             }
-                                        case WCFieldCateID.CellPhone:
-                                        case WCFieldCateID.CompanyPhone:
-                                        case WCFieldCateID.DirectPhone:
-                                        case WCFieldCateID.Fax:
-                                        case WCFieldCateID.HomePhone:
-                                        case WCFieldCateID.Other2Phone:
-                                        case WCFieldCateID.Other3Phone:
-                                        case WCFieldCateID.Other4Phone:
-                                        case WCFieldCateID.OtherPhone:
+                                        case WCFieldCateID.Mobile:
+                                        case WCFieldCateID.Company_Main_TEL:
+                                        case WCFieldCateID.Office_TEL:
+                                        case WCFieldCateID.Office_FAX:
+                                        case WCFieldCateID.Home_TEL:
+                                        case WCFieldCateID.Home_FAX:
+                                        case WCFieldCateID.Other_FAX:
+                                        case WCFieldCateID.Primary_TEL:
+                                        case WCFieldCateID.Other_TEL:
                                         case WCFieldCateID.Pager:
                                             {
                                                 if (xGrobal.GetGlobal().TempCard.Phone.Count < xGrobal.GetGlobal().TempCard.Phone.MaxCount)
@@ -2198,9 +2198,9 @@ namespace WSAEdit
                                                 }
                                                 break;
                                             }
-                                        case WCFieldCateID.Address:
-                                        case WCFieldCateID.AddressHome:
-                                        case WCFieldCateID.AddressOther:
+                                        case WCFieldCateID.Office_Address:
+                                        case WCFieldCateID.Home_Address:
+                                        case WCFieldCateID.Other_Address:
                                             {
                                                 if (xGrobal.GetGlobal().TempCard.Address.Count < xGrobal.GetGlobal().TempCard.Address.MaxCount)
                                                 {
@@ -2210,9 +2210,9 @@ namespace WSAEdit
                                                 }
                                                 break;
                                             }
-                                        case WCFieldCateID.Email:
-                                        case WCFieldCateID.EmailHome:
-                                        case WCFieldCateID.EmailWork:
+                                        case WCFieldCateID.Other_Email:
+                                        case WCFieldCateID.Home_Email:
+                                        case WCFieldCateID.Office_Email:
                                             {
                                                 if (xGrobal.GetGlobal().TempCard.EMail.Count < xGrobal.GetGlobal().TempCard.EMail.MaxCount)
                                                 {
@@ -2222,12 +2222,12 @@ namespace WSAEdit
                                                 }
                                                 break;
                                             }
-                                        case WCFieldCateID.Web:
-                                        case WCFieldCateID.WebHome:
-                                        case WCFieldCateID.WebOther:
-                                        case WCFieldCateID.WebRSS:
-                                        case WCFieldCateID.WebSchedule:
-                                        case WCFieldCateID.WebWork:
+                                        case WCFieldCateID.HomePage:
+                                        case WCFieldCateID.Home_Web:
+                                        case WCFieldCateID.Other_Web:
+                                        case WCFieldCateID.Blog:
+                                        case WCFieldCateID.PersonInfo:
+                                        case WCFieldCateID.Office_Web:
                                             {
                                                 if (xGrobal.GetGlobal().TempCard.Web.Count < xGrobal.GetGlobal().TempCard.Web.MaxCount)
                                                 {
@@ -2237,14 +2237,14 @@ namespace WSAEdit
                                                 }
                                                 break;
                                             }
-                                        case WCFieldCateID.IM:
-                                        case WCFieldCateID.IMHome:
-                                        case WCFieldCateID.IMWork:
-                                        case WCFieldCateID.MSN:
+                                        case WCFieldCateID.YahooMessage:
+                                        case WCFieldCateID.ICQ:
+                                        case WCFieldCateID.Google_Talk:
+                                        case WCFieldCateID.Msn:
                                         case WCFieldCateID.QQ:
-                                        case WCFieldCateID.Skypee:
-                                        case WCFieldCateID.Wechat:
-                                        case WCFieldCateID.Weibo:
+                                        case WCFieldCateID.Skype:
+                                        case WCFieldCateID.Jabber:
+                                        case WCFieldCateID.AIM:
                                             {
                                                 if (xGrobal.GetGlobal().TempCard.Ims.Count < xGrobal.GetGlobal().TempCard.Ims.MaxCount)
                                                 {
@@ -2254,7 +2254,7 @@ namespace WSAEdit
                                                 }
                                                 break;
                                             }
-                                        case WCFieldCateID.CorporationNum:
+                                        case WCFieldCateID.Corpate_Number:
                                             {
                                                 xGrobal.GetGlobal().TempCard.CorprationNum.Update(aField);
                                                 m_WEdit_Other.SetUintData_CN(ref aField, true);
@@ -2314,10 +2314,10 @@ namespace WSAEdit
 
         private void CroppedImgSetNameGroupNewCatID(ref WSNameGroup rGroup)
         {
-            if (rGroup[WCFieldCateID.Index_Name] != null)
+            if (rGroup[WCFieldCateID.Name] != null)
             {
                 if (xGrobal.GetGlobal().TempCard.Name.Count < xGrobal.GetGlobal().TempCard.Name.MaxCount)
-                    rGroup[WCFieldCateID.Index_Name].ChangeFieldID(xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Index_Name));
+                    rGroup[WCFieldCateID.Name].ChangeFieldID(xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Name));
             }
 
             if (rGroup[WCFieldCateID.Index_FirstName] != null)
@@ -2328,10 +2328,10 @@ namespace WSAEdit
 
            
 
-            if (rGroup[WCFieldCateID.Index_MiddleName] != null)
+            if (rGroup[WCFieldCateID.Middle_Name] != null)
             {
                 if (xGrobal.GetGlobal().TempCard.Name.Count < xGrobal.GetGlobal().TempCard.Name.MaxCount)
-                    rGroup[WCFieldCateID.Index_MiddleName].ChangeFieldID(xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Index_MiddleName));
+                    rGroup[WCFieldCateID.Middle_Name].ChangeFieldID(xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Middle_Name));
             }
 
           
@@ -2377,9 +2377,9 @@ namespace WSAEdit
 
             if (xGrobal.GetGlobal().IsEditView)
             {
-                if (CardCollectionChangeArg.action == CardCollectionArgActions.Edit)
+                if (CardCollectionChangeArg.action == CardCollectionArgActions.ADD_SELECT_ACT)
                 {
-                    if (m_EditCmd == WSBSystem.EditCmd.AddSameCompany || m_EditCmd == WSBSystem.EditCmd.AddEmpty)                    
+                    if (m_EditCmd == WSBSystem.EditCmd.EC_NEW_SAME_COMPANY_CARD || m_EditCmd == WSBSystem.EditCmd.EC_NEWCARD)                    
                     {                        
                         if (WSBSystem.WSSystem.GetSystem() != null)
                         {
@@ -2468,53 +2468,53 @@ namespace WSAEdit
                 switch (m_ProjReadyIdleTimes)
                 {
                     case 0:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);                        
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);                        
                         InitialEditUI_Name();
                         break;
                     case 1:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         InitialEditUI_Organize();
                         break;
                     case 2:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Phone.InitialUIElements();
                         break;
                     case 3:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Address.InitialUIElements();
                         break;
                     case 4:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Email.InitialUIElements();
                         break;
                     case 5:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Web.InitialUIElements();
                         break;
                     case 6:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Ims.InitialUIElements();
                         break;
                     case 7:
                         break;
                     case 8:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Date.InitialUIElements();
                         break;
                     case 9:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_Other.InitialUIElements();
                         break;
                     case 10:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);
                         m_WEdit_UserCustom.InitialUIElements();
                         break;
                     case 11:
                         m_WEdit_Note.InitialUIElements();
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, "");                        
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, "");                        
                         break;
                     case 12:
-                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.SHOW_IDE_HINTMSG, Text["ID_EDITREADYING"]);                        
+                        GetSystem().GetEvent().NotifyCommand(this, WSBSystem.CMDID.CMShowHint, Text["ID_EDITREADYING"]);                        
                         m_MaxFieldString = GeMaxCateString();
                         m_MaxRightFieldString = GetMaxStringByRightCatName();
                         SentFontChangeMsg();
@@ -2527,7 +2527,7 @@ namespace WSAEdit
         private void OnViewModeSwitch(object sender, SwitchModeEventArgs e)
         {
             //WEdit
-            if (e.CurrentVM == ViewMode.LargeTree)
+            if (e.CurrentVM == ViewMode.VM_DETAIL)
             {
                 AddRestInitialUIElement();
 
@@ -2545,18 +2545,18 @@ namespace WSAEdit
                         MiriVio.WSCard newCard = null;
                         switch (e.Cmd)
                         {
-                            case EditCmd.AddEmpty:
+                            case EditCmd.EC_NEWCARD:
                                 {
-                                    if (e.PreVM == ViewMode.LargeTree)
+                                    if (e.PreVM == ViewMode.VM_DETAIL)
                                         SaveCard();
-                                    newCard = new WSCard(CARD_USE_FOR.Local,
+                                    newCard = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB,
                                            GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID(),
                                            GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel(),
-                                           CARD_STATUS.Normal,
-                                           CARD_SIDE_TYPE.Null, CARD_CREATE_TYPE.Manual);
+                                           CARD_STATUS.CC_READ,
+                                           CARD_SIDE_TYPE.CST_NOCARD, CARD_CREATE_TYPE.CCT_TYPE);
                                 }
                                 break;
-                            case EditCmd.AddSameCompany:
+                            case EditCmd.EC_NEW_SAME_COMPANY_CARD:
                                 if (GetSystem().GetGlobalObj().CardCollection.GetCurrentCard() != null)
                                 {
                                     newCard = GetSystem().GetGlobalObj().CardCollection.GetCurrentCard().CloneSameCompany();
@@ -2564,23 +2564,23 @@ namespace WSAEdit
                                     newCard.Category.AddCate(GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID());
                                 }
                                 else
-                                    newCard = new WSCard(CARD_USE_FOR.Local,
+                                    newCard = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB,
                                            GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID(),
                                            GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel(),
-                                           CARD_STATUS.Normal,
-                                           CARD_SIDE_TYPE.Null, CARD_CREATE_TYPE.Manual);
+                                           CARD_STATUS.CC_READ,
+                                           CARD_SIDE_TYPE.CST_NOCARD, CARD_CREATE_TYPE.CCT_TYPE);
                                 break;
-                            case EditCmd.Modify:
+                            case EditCmd.EC_CURRENT_CARD_EDIT:
                                 break;
                         }
-                            if (e.PreVM == ViewMode.LargeTree && e.Cmd != EditCmd.AddEmpty)
+                            if (e.PreVM == ViewMode.VM_DETAIL && e.Cmd != EditCmd.EC_NEWCARD)
                                 SaveCard();
 
                         switch (e.Cmd)
                         {
                            
-                            case EditCmd.AddEmpty:
-                            case EditCmd.AddSameCompany:
+                            case EditCmd.EC_NEWCARD:
+                            case EditCmd.EC_NEW_SAME_COMPANY_CARD:
                                 {
                                     m_aNewCard = newCard;
                                     xGrobal.GetGlobal().TempCard = m_aNewCard.Clone(false);
@@ -2602,7 +2602,7 @@ namespace WSAEdit
                                     WSBSystem.WSSystem.GetSystem().GetEvent().NotifyPassEventFieldToToolBarofEdit(this, xGrobal.wParamMem.AddData, xGrobal.lParamMem.End);
                                 }
                                 break;
-                            case EditCmd.Modify:
+                            case EditCmd.EC_CURRENT_CARD_EDIT:
                                 break;
                         }
 
@@ -2684,13 +2684,13 @@ namespace WSAEdit
         {
             if (aGroup != null && xGrobal.GetGlobal().TempCard != null)
             {
-                if (xGrobal.GetGlobal().TempCard.FrontRecogCharSet == 1025 &&
-                     aGroup.CardSide == CARDSIDE.Front)
+                if (xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC &&
+                     aGroup.CardSide == CARDSIDE.CS_FRONT)
                 {
                     aGroup.FlowDirections = FlowDirection.RightToLeft;
                 }
-                else if (xGrobal.GetGlobal().TempCard.BackRecogCharSet == 1025 &&
-                    aGroup.CardSide == CARDSIDE.Back)
+                else if (xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC &&
+                    aGroup.CardSide == CARDSIDE.CS_BACK)
                 {
                     aGroup.FlowDirections = FlowDirection.RightToLeft;
                 }
@@ -2702,14 +2702,14 @@ namespace WSAEdit
             {
                 if (m_CurrentCardForSave != null)
                 {
-                    if (m_CurrentCardForSave.CardStauts != CARD_STATUS.New)
+                    if (m_CurrentCardForSave.CardStauts != CARD_STATUS.CC_NEW)
                     {
 
-                        WSField TempField = new WSField(WCFieldID.Tag3);
+                        WSField TempField = new WSField(WCFieldID.Status);
                         TempField.SetValue(1);
                         List<WSField> lstTempField = new List<WSField>();
                         lstTempField.Add(TempField);
-                        m_CurrentCardForSave.CardStauts = CARD_STATUS.New;
+                        m_CurrentCardForSave.CardStauts = CARD_STATUS.CC_NEW;
                         m_CurrentCardForSave.UpdateTime(false, true, false, false, false);
                         WSBSystem.WSSystem.GetSystem().GetEvent().NotifyPassEventFieldToTagofEdit(this, xGrobal.wParamMem.Save, null);
                         GetSystem().GetGlobalObj().CardCollection.Update(m_CurrentCardForSave);

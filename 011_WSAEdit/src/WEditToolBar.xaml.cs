@@ -70,10 +70,10 @@ namespace WSAEdit
 
         private void OnViewModeSwitch(object sender, SwitchModeEventArgs e)
         {
-            if (e.CurrentVM == ViewMode.CollectInvoiceField)
+            if (e.CurrentVM == ViewMode.VM_DETAIL)
             {
                 BN_NewSameCompanyCard.IsEnabled = false;
-                if (e.PreVM != ViewMode.CollectInvoiceField)
+                if (e.PreVM != ViewMode.VM_DETAIL)
                     m_PreViewMode = e.PreVM;
             }
         }
@@ -138,7 +138,7 @@ namespace WSAEdit
         private void BN_NewCard_Click(object sender, RoutedEventArgs e)
         {
             if (GetSystem() != null)
-                GetSystem().GetCommand().RunSwitchViewMode(ViewMode.CollectInvoiceField, EditCmd.NewCard);
+                GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_NEWCARD);
         }
 
         private void BN_NewSameCompanyCard_Click(object sender, RoutedEventArgs e)
@@ -146,7 +146,7 @@ namespace WSAEdit
             if (GetSystem() != null)
             {
                 BN_NewSameCompanyCard.IsEnabled = false;
-                GetSystem().GetCommand().RunSwitchViewMode(ViewMode.CollectInvoiceField, EditCmd.AddSameCompanyCard);
+                GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_NEW_SAME_COMPANY_CARD);
             }
         }
 
@@ -182,8 +182,8 @@ namespace WSAEdit
                 if (xGrobal.GetGlobal().IsBackVM)
                 {
 
-                    GetSystem().GetCommand().RunSwitchViewMode(m_PreViewMode, EditCmd.None);
-                    GetSystem().GetEvent().NotifyCommand(this, CMDID.ModifyFlag, "", null);
+                    GetSystem().GetCommand().RunSwitchViewMode(m_PreViewMode, EditCmd.EC_CURRENT_CARD_EDIT);
+                    GetSystem().GetEvent().NotifyCommand(this, CMDID.CMMakeUnEdit, "", null);
                 }
             }
         }

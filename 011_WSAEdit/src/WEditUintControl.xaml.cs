@@ -18,7 +18,7 @@ namespace WSAEdit
     public partial class WEditUintControl : Grid
     {
         private WSField m_wsf = null;
-        private SHARE_GROUP m_CurrentSharGroup = SHARE_GROUP.GENERAL_CONTACT_NOIMAGE;
+        private SHARE_GROUP m_CurrentSharGroup = SHARE_GROUP.SG_NONE;
 
         #region 输入法事件
 
@@ -153,7 +153,7 @@ namespace WSAEdit
                 {
                     this.theText.Text = m_wsf.ToString();
                 }
-                if (m_CurrentSharGroup != SHARE_GROUP.CATEGORY_CUSTOMIZED_FIELD05_IMG)
+                if (m_CurrentSharGroup != SHARE_GROUP.SG_IMAGEFILE)
                     this.theCombo.SelectedIndex =
      this.theCombo.Items.IndexOf(WSSystem.GetSystem().GetDisplayCard().CateName(m_wsf.GetCateID()).ToString());
                 else
@@ -226,7 +226,7 @@ namespace WSAEdit
                                 xGrobal.wParamMem.SetImageSide,
                                 m_wsf.GetBinInfo().Side);
 
-                        if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_A)
+                        if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_FRONT)
                         {
                             if (xGrobalCanvasTip.GetxGrobalCanvasTip().GetSourceImageFront() != null)
                             {
@@ -237,7 +237,7 @@ namespace WSAEdit
                             }
                             else return -1;
                         }
-                        else if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_B)
+                        else if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_BACK)
                         {
                             if (xGrobalCanvasTip.GetxGrobalCanvasTip().GetSourceImageBack() != null)
                             {
@@ -292,12 +292,12 @@ namespace WSAEdit
 
                                 bool bToShow = false;
 
-                                if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_A
+                                if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_FRONT
                                     && xGrobalCanvasTip.GetxGrobalCanvasTip().IsShowFront)
                                 {
                                     bToShow = true;
                                 }
-                                else if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_B
+                                else if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_BACK
                                     && xGrobalCanvasTip.GetxGrobalCanvasTip().IsShowBack)
                                 {
                                     bToShow = true;

@@ -165,32 +165,32 @@ namespace WSAEdit
 
                 theText.FlowDirection = aFlowDirection;
 
-                if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.StreetAddr1).ToString())
+                if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString())
                 {
                     this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).Street.ToString();
-                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.StreetAddr1).ToString();
+                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString();
                 }
-                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.Country).ToString())
+                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
                 {
                     this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).country;
-                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.Country).ToString();
+                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString();
                 }
-                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.City).ToString())
+                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString())
                 {
                     this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).city.ToString();
-                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.City).ToString();
+                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString();
                 }
-                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.State).ToString())
+                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString())
                 {
                     this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).state.ToString();
 
-                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.State).ToString();
+                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString();
                 }
-                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.Zip).ToString())
+                else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString())
                 {
                     this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).zip.ToString();
 
-                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.Zip).ToString();
+                    this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString();
                 }
             }
             else
@@ -214,19 +214,19 @@ namespace WSAEdit
             {
                 if (m_wsf != null)
                 {
-                    if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.StreetAddr1).ToString())
+                    if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString())
                     {
                         ((WXAddressObject)m_wsf.GetBinInfo()).Street = this.theText.Text;
                     }
-                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.City).ToString())
+                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString())
                     {
                         ((WXAddressObject)m_wsf.GetBinInfo()).city = this.theText.Text;
                     }
-                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.State).ToString())
+                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString())
                     {
                         ((WXAddressObject)m_wsf.GetBinInfo()).state = this.theText.Text;
                     }
-                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.Zip).ToString())
+                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString())
                     {
                         ((WXAddressObject)m_wsf.GetBinInfo()).zip = this.theText.Text;
                     }
@@ -275,7 +275,7 @@ namespace WSAEdit
                                 xGrobal.wParamMem.SetImageSide,
                                 m_wsf.GetBinInfo().Side);
 
-                        if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_A)
+                        if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_FRONT)
                         {
                             if (xGrobalCanvasTip.GetxGrobalCanvasTip().GetSourceImageFront() != null)
                             {
@@ -286,7 +286,7 @@ namespace WSAEdit
                             }
                             else return -1;
                         }
-                        else if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_B)
+                        else if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_BACK)
                         {
                             if (xGrobalCanvasTip.GetxGrobalCanvasTip().GetSourceImageBack() != null)
                             {
@@ -333,12 +333,12 @@ namespace WSAEdit
 
                             bool bToShow = false;
 
-                            if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_A
+                            if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_FRONT
                                 && xGrobalCanvasTip.GetxGrobalCanvasTip().IsShowFront)
                             {
                                 bToShow = true;
                             }
-                            else if (m_wsf.GetBinInfo().Side == CARDSIDE.CARD_SIDE_B
+                            else if (m_wsf.GetBinInfo().Side == CARDSIDE.CS_BACK
                                 && xGrobalCanvasTip.GetxGrobalCanvasTip().IsShowBack)
                             {
                                 bToShow = true;

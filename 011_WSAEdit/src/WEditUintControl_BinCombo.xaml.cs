@@ -99,7 +99,7 @@ namespace WSAEdit
                 theLabel.FlowDirection = aFlowDirection;
                 theCombo.FlowDirection = aFlowDirection;
 
-                if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.COUNTRY).ToString())
+                if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
                 {
                     if (null != (m_wsf.GetBinInfo() as WXAddressObject).country)
                     {
@@ -124,7 +124,7 @@ namespace WSAEdit
                             }
                         }
                     }
-                    theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.COUNTRY).ToString();
+                    theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString();
                 }
             }
             else
@@ -142,7 +142,7 @@ namespace WSAEdit
         {
             if (m_wsf != null)
             {
-                if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.COUNTRY).ToString())
+                if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
                 {
                     if (!(theCombo.SelectedIndex == -1))
                     {

@@ -32,7 +32,7 @@ namespace WSAEdit
 
         private bool m_bPreLoaded = false;
         private TextBox m_CombTextBox = null;
-        private SHARE_GROUP m_CurrentSharGroup = SHARE_GROUP.NONE;
+        private SHARE_GROUP m_CurrentSharGroup = SHARE_GROUP.SG_NONE;
         private WSField m_wsf = null;
 
         #region Common Functions
@@ -123,7 +123,7 @@ namespace WSAEdit
 
 
 
-                if (m_CurrentSharGroup != SHARE_GROUP.SHARE_GROUP_ADDR)
+                if (m_CurrentSharGroup != SHARE_GROUP.SG_ADDRESS)
                     theCombo.SelectedIndex = theCombo.Items.IndexOf(WSSystem.GetSystem().GetDisplayCard().CateName(m_wsf.GetCateID()).ToString());
             }
             else

@@ -18,7 +18,7 @@ namespace WSAEdit
         #region Member Data
 
         private bool m_bIsFocused;
-        private SHARE_GROUP m_CurrentSharGroup = SHARE_GROUP.NONE;
+        private SHARE_GROUP m_CurrentSharGroup = SHARE_GROUP.SG_NONE;
         private List<WCFieldCateID> m_List_WCFieldCateID = null;
         private MLG_WEDIT m_Mlg = new MLG_WEDIT();
         private string m_strID = "";
@@ -118,7 +118,7 @@ namespace WSAEdit
         public void SetCurrentShareGroup(SHARE_GROUP SharGroup)
         {
             m_CurrentSharGroup = SharGroup;
-            m_List_WCFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.USERDEFINE);
+            m_List_WCFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.SG_USERDEFINE);
             SetUserCustomHeader();
         }
 

@@ -89,13 +89,13 @@ namespace WSAEdit
         {
             if (aField != null && xGrobal.GetGlobal().TempCard != null)
             {
-                if ((WRECOG_CharSet)xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.js_SLIM_EXPRESS_ARABIC
-                    && aField.Side == CARDSIDE.Front)
+                if ((WRECOG_CharSet)xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC
+                    && aField.Side == CARDSIDE.CS_FRONT)
                 {
                     return FlowDirection.RightToLeft;
                 }
-                else if ((WRECOG_CharSet)xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.js_SLIM_EXPRESS_ARABIC
-                    && aField.Side == CARDSIDE.Back)
+                else if ((WRECOG_CharSet)xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC
+                    && aField.Side == CARDSIDE.CS_BACK)
                 {
                     return FlowDirection.RightToLeft;
                 }
@@ -110,13 +110,13 @@ namespace WSAEdit
         /// </summary>
         public void InitialUIElements()
         {
-            int iMaxCount = WSCard.GetFieldCateMaxCount(WCFieldCateID.fcAddress);
+            int iMaxCount = (int)SHARE_GROUP_MAX_COUNT.SGMC_ADDRESS;
             for (int i = 0; i < iMaxCount; i++)
             {
                 m_WEditUintData_Address = new WEditUintData_Address();
                 m_WEditUintData_Address.Address_Delete += new
                     RoutedEventHandler(UserControl_Address_Delete);
-                m_WEditUintData_Address.SetCurrentShareGroup(SHARE_GROUP.Address);
+                m_WEditUintData_Address.SetCurrentShareGroup(SHARE_GROUP.SG_ADDRESS);
                 StackPanelData.Children.Add(m_WEditUintData_Address);
                 m_WEditUintData_Address = null;
             }
@@ -125,7 +125,7 @@ namespace WSAEdit
             {
                 if (WSSystem.GetSystem().GetDisplayCard() != null)
                 {
-                    GroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.Address).ToString();
+                    GroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_ADDRESS).ToString();
                 }
             }
         }
@@ -137,14 +137,14 @@ namespace WSAEdit
 
         private void AddressAdd(bool bFocus = false)
         {
-            WCFieldCateID groupID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.Address)[0];
+            WCFieldCateID groupID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.SG_ADDRESS)[0];
             WCFieldID uint_id = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(groupID);
             WSField wsField = new WSField(uint_id, "");
-            wsField.Side = CARDSIDE.WXSIDEEXTRAFIELD;
+            wsField.Side = CARDSIDE.CS_NOLINK;
 
             WXAddressObject tempRecData = (WXAddressObject)wsField.GetBinInfo();
 
-            if (tempRecData.RegCharSet == WRECOG_CharSet.EMPTY)
+            if (tempRecData.RegCharSet == WRECOG_CharSet.PP_NULL)
                 tempRecData.RegCharSet = WSSystem.GetSystem().GetProduct().GetDefaultKernelCharset(false);
 
             if (string.IsNullOrEmpty(tempRecData.country))
@@ -205,7 +205,7 @@ namespace WSAEdit
                     m_WEditUintData_Address = new WEditUintData_Address();
                     m_WEditUintData_Address.Address_Delete += new
                         RoutedEventHandler(UserControl_Address_Delete);  
-                    m_WEditUintData_Address.SetCurrentShareGroup(SHARE_GROUP.Address);
+                    m_WEditUintData_Address.SetCurrentShareGroup(SHARE_GROUP.SG_ADDRESS);
                     m_WEditUintData_Address.Visibility = Visibility.Collapsed;
                     StackPanelData.Children.Add(m_WEditUintData_Address);
                     m_WEditUintData_Address = null;
@@ -231,7 +231,7 @@ namespace WSAEdit
 
                 if (xGrobal.GetGlobal().TempCard != null)
                 {
-                    int iMaxCount = WSCard.GetFieldCateMaxCount(WCFieldCateID.fcAddress);
+                    int iMaxCount = (int)SHARE_GROUP_MAX_COUNT.SGMC_ADDRESS;
                     if (xGrobal.GetGlobal().TempCard.Address.Count < iMaxCount)
                     {
                         if (!xGrobal.GetGlobal().IsReadOnly)

@@ -41,7 +41,7 @@ namespace WSAEdit
             {
                 if (WSBSystem.WSSystem.GetSystem().GetDisplayCard() != null)
                 {
-                    GroupTitle.Content = WSBSystem.WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.EMAIL).ToString();
+                    GroupTitle.Content = WSBSystem.WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_EMAIL).ToString();
                 }
             }
         }
@@ -95,9 +95,9 @@ namespace WSAEdit
         {
             if ((aField != null) && (xGrobal.GetGlobal().TempCard != null))
             {
-                if ((aField.Side == CARDSIDE.SIDE_0) && xGrobal.GetGlobal().TempCard.FrontRecogCharSet == FIELD_CHARSET.Arabic)
+                if ((aField.Side == CARDSIDE.CS_FRONT) && xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC)
                     return FlowDirection.RightToLeft;
-                if ((aField.Side == CARDSIDE.SIDE_1) && xGrobal.GetGlobal().TempCard.BackRecogCharSet == FIELD_CHARSET.Arabic)
+                if ((aField.Side == CARDSIDE.CS_BACK) && xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC)
                     return FlowDirection.RightToLeft;
             }
             return FlowDirection.LeftToRight;
@@ -105,11 +105,11 @@ namespace WSAEdit
 
         public void InitialUIElements()
         {
-            for (int i = 0; i < WSCard.GetFieldCateMaxCount(WCFieldCateID.EMail); i++)
+            for (int i = 0; i < (int)SHARE_GROUP_MAX_COUNT.SGMC_EMAIL; i++)
             {
                 m_WEditUintData_Normal = new WEditUintData_Normal();
                 m_WEditUintData_Normal.DataDelete += UserControl_DataDelete;
-                m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.EMAIL);
+                m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.SG_EMAIL);
                 StackPanelData.Children.Add(m_WEditUintData_Normal);
                 m_WEditUintData_Normal = null;
             }
@@ -149,10 +149,10 @@ namespace WSAEdit
         private void FieldAdd(bool bFocus = false)
         {
             string szAddress = "";
-            WCFieldCateID aFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.EMAIL)[0];
+            WCFieldCateID aFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.SG_EMAIL)[0];
             WCFieldID aFieldID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(aFieldCateID);
             WSField aField = new WSField(aFieldID, szAddress);
-            aField.Side = CARDSIDE.SIDE_UNKNOWN;
+            aField.Side = CARDSIDE.CS_NOLINK;
             AddUintData(ref aField, bFocus);
         }
 
@@ -168,7 +168,7 @@ namespace WSAEdit
 
                     m_WEditUintData_Normal = new WEditUintData_Normal();
                     m_WEditUintData_Normal.DataDelete += UserControl_DataDelete;
-                    m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.EMAIL);
+                    m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.SG_EMAIL);
                     m_WEditUintData_Normal.Visibility = Visibility.Collapsed;
                     StackPanelData.Children.Add(m_WEditUintData_Normal);
                     m_WEditUintData_Normal = null;
@@ -191,7 +191,7 @@ namespace WSAEdit
             {
                 if (xGrobal.GetGlobal().TempCard != null)
                 {
-                    if (xGrobal.GetGlobal().TempCard.EMail.Count < WSCard.GetFieldCateMaxCount(WCFieldCateID.LABEL_OF_E_MAIL))
+                    if (xGrobal.GetGlobal().TempCard.EMail.Count < (int)SHARE_GROUP_MAX_COUNT.SGMC_EMAIL)
                     {
                         BN_GroupAdder.Visibility = Visibility.Visible;
                     }

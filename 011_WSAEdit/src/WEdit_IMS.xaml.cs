@@ -95,9 +95,9 @@ namespace WSAEdit
         {
             if ((aField != null) && (xGrobal.GetGlobal().TempCard != null))
             {
-                if ((aField.Side == CARDSIDE.SIDE_0) && xGrobal.GetGlobal().TempCard.FrontRecogCharSet == FIELD_CHARSET.Arabic)
+                if ((aField.Side == CARDSIDE.CS_FRONT) && xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC)
                     return FlowDirection.RightToLeft;
-                if ((aField.Side == CARDSIDE.SIDE_1) && xGrobal.GetGlobal().TempCard.BackRecogCharSet == FIELD_CHARSET.Arabic)
+                if ((aField.Side == CARDSIDE.CS_BACK) && xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC)
                     return FlowDirection.RightToLeft;
             }
             return FlowDirection.LeftToRight;
@@ -152,7 +152,7 @@ namespace WSAEdit
             WCFieldCateID aFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.SG_IMS)[0];
             WCFieldID aFieldID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(aFieldCateID);
             WSField aField = new WSField(aFieldID, szAddress);
-            aField.Side = CARDSIDE.SIDE_UNKNOWN;
+            aField.Side = CARDSIDE.CS_NOLINK;
             AddUintData(ref aField, bFocus);
         }
 

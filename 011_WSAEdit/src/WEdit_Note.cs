@@ -53,7 +53,7 @@ namespace WSAEdit
             this.Note.theText.AcceptsReturn = true;
             this.Note.theText.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
             this.Note.theText.MouseWheel += new System.Windows.Input.MouseWheelEventHandler(theText_MouseWheel);
-            this.GroupTitle.Content = GetSystem().GetDisplayCard().CateName(WCFieldCateID.WC_CATE_META).ToString();
+            this.GroupTitle.Content = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Note).ToString();
             
             this.Note.theCombo.Visibility = Visibility.Collapsed;
             this.Note.theCombo.IsReadOnly = true;
@@ -70,7 +70,7 @@ namespace WSAEdit
                 this.Note.theText.FontWeight = FontWeights.Bold;
                 this.Note.theText.IsReadOnly = true;
             }
-            Note.SetCurrentShareGroup(SHARE_GROUP.SHARE_NULL);
+            Note.SetCurrentShareGroup(SHARE_GROUP.SG_NONE);
 
             Note.Grid_DataFrame.ColumnDefinitions[0].Width = new GridLength(0, GridUnitType.Pixel);
         }
@@ -84,11 +84,11 @@ namespace WSAEdit
                 Note.Grid_DataFrame.ColumnDefinitions[0].Width = new GridLength(0);
             /* update the data */
             
-            WSField wsField = xGrobal.GetGlobal().TempCard.GetField(WCFieldID.WC_FIELD_META_NOTE);
+            WSField wsField = xGrobal.GetGlobal().TempCard.GetField(WCFieldID.Note);
             if (wsField == null)
             {
                 /* there is no data in card, to create a new empty data for UI show */
-                wsField = new WSField(WCFieldID.WC_FIELD_META_NOTE);
+                wsField = new WSField(WCFieldID.Note);
                 xGrobal.GetGlobal().TempCard.SetField(ref wsField);
                 Note.SetCurrentField(ref wsField);
             }
@@ -103,7 +103,7 @@ namespace WSAEdit
         public void SetUintData_Note(ref WSField wsField, bool bToFocus = false)
         {
             /* set share group */
-            this.Note.SetCurrentShareGroup(SHARE_GROUP.SHARE_NULL);
+            this.Note.SetCurrentShareGroup(SHARE_GROUP.SG_NONE);
             this.Note.SetCurrentField(ref wsField);
         }
 

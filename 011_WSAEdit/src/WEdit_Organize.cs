@@ -10,7 +10,6 @@ namespace WSAEdit
     using System.Windows.Media.Animation;
     using System.Diagnostics;
     using MiriVio;
-    using xEvent;
     using WSBScan;
     using WSBUtility;
     using System.Reflection;
@@ -223,23 +222,23 @@ namespace WSAEdit
             #region
             if (m_CompanyField == null)
             {
-                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_COMPANY);
+                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Company);
                 m_CompanyField = new MiriVio.WSField(newID);
-                m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_COMPANY, ref m_CompanyField);
+                m_CurrentOrganizationGroup.SetField(WCFieldCateID.Company, ref m_CompanyField);
             }
 
             if (m_DepartmentField == null)
             {
-                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_DEPARTMENT);
+                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Department);
                 m_DepartmentField = new MiriVio.WSField(newID);
-                m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_DEPARTMENT, ref m_DepartmentField);
+                m_CurrentOrganizationGroup.SetField(WCFieldCateID.Department, ref m_DepartmentField);
             }
 
             if (m_PositionField == null)
             {
-                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_TITLE);
+                WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Position);
                 m_PositionField = new MiriVio.WSField(newID);
-                m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_TITLE, ref m_PositionField);
+                m_CurrentOrganizationGroup.SetField(WCFieldCateID.Position, ref m_PositionField);
             }
             #endregion
         }
@@ -251,9 +250,9 @@ namespace WSAEdit
             {
                 if (m_PronuCompanyField == null)
                 {
-                    WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME);
+                    WCFieldID newID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Pronu_Company);
                     m_PronuCompanyField = new MiriVio.WSField(newID);
-                    m_CurrentOrganizationGroup.SetField(WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME, ref m_PronuCompanyField);
+                    m_CurrentOrganizationGroup.SetField(WCFieldCateID.Pronu_Company, ref m_PronuCompanyField);
                 }
             }
             #endregion
@@ -267,13 +266,13 @@ namespace WSAEdit
 
             if (this.m_CurrentOrganizationGroup != null)
             {
-                this.m_CompanyField = this.m_CurrentOrganizationGroup[WCFieldCateID.WF_CATEGORY_COMPANY];
-                this.m_DepartmentField = this.m_CurrentOrganizationGroup[WCFieldCateID.WF_CATEGORY_DEPARTMENT];
-                this.m_PositionField = this.m_CurrentOrganizationGroup[WCFieldCateID.WF_CATEGORY_TITLE];
+                this.m_CompanyField = this.m_CurrentOrganizationGroup[WCFieldCateID.Company];
+                this.m_DepartmentField = this.m_CurrentOrganizationGroup[WCFieldCateID.Department];
+                this.m_PositionField = this.m_CurrentOrganizationGroup[WCFieldCateID.Position];
 
                 if (ThePhonetic == xGrobal.Phonetic.PRONU_JP || ThePhonetic == xGrobal.Phonetic.PRONU_KO)
                 {
-                    this.m_PronuCompanyField = this.m_CurrentOrganizationGroup[WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME];
+                    this.m_PronuCompanyField = this.m_CurrentOrganizationGroup[WCFieldCateID.Pronu_Company];
 
                     AllocNullField_OrganizationPhonetic();
                     SetInitalPronuCompany();
@@ -320,15 +319,15 @@ namespace WSAEdit
             {
                 switch (wsf.GetCateID())
                 {
-                    case WCFieldCateID.WF_CATEGORY_COMPANY:
+                    case WCFieldCateID.Company:
                         this.Company.SetCurrentField(ref wsf, fd);
                         this.Company.theText.Focus();
                         break;
-                    case WCFieldCateID.WF_CATEGORY_DEPARTMENT:
+                    case WCFieldCateID.Department:
                         this.Department.SetCurrentField(ref wsf, fd);
                         this.Department.theText.Focus();
                         break;
-                    case WCFieldCateID.WF_CATEGORY_TITLE:
+                    case WCFieldCateID.Position:
                         this.Position.SetCurrentField(ref wsf, fd);
                         this.Position.theText.Focus();
                         break;
@@ -348,9 +347,9 @@ namespace WSAEdit
                     List<String> ls_CompanyPhonetic = new List<string>();
                     
                     if (ThePhonetic == xGrobal.Phonetic.PRONU_JP)
-                        ls_CompanyPhonetic = MiriVio.Phonetic.ConvertToPhonetic(this.m_CompanyField.ToString(), MiriVio.Phonetic.Phonetic_Lang.Phonetic_JP, true);
+                        ls_CompanyPhonetic = MiriVio.Phonetic.ConvertToPhonetic(this.m_CompanyField.ToString(), MiriVio.Phonetic.Phonetic_Lang.Japan, true);
                     else if (ThePhonetic == xGrobal.Phonetic.PRONU_KO)
-                        ls_CompanyPhonetic = MiriVio.Phonetic.ConvertToPhonetic(this.m_CompanyField.ToString(), MiriVio.Phonetic.Phonetic_Lang.Phonetic_KO, true);
+                        ls_CompanyPhonetic = MiriVio.Phonetic.ConvertToPhonetic(this.m_CompanyField.ToString(), MiriVio.Phonetic.Phonetic_Lang.Korean, true);
                             
                     if (ls_CompanyPhonetic.Count > 0)
                     {
@@ -370,7 +369,7 @@ namespace WSAEdit
             #endregion
         }
 
-        private void OnTextFontChange( object sender , xEvent.EditViewInnerPassingEventArgs e )
+        private void OnTextFontChange( object sender , EditViewInnerPassingEventArgs e )
         {
             #region
             this.SetTextFont((int)e.wParam);
@@ -418,13 +417,13 @@ namespace WSAEdit
                 this.CompanyElement.ColumnDefinitions[1].Width = this.gl_0;
             }
 
-            this.Company.theTextBlock.Text = this.GetSystem().GetDisplayCard().CateName( WCFieldCateID.WF_CATEGORY_COMPANY ).ToString();
-            this.Department.theTextBlock.Text = this.GetSystem().GetDisplayCard().CateName(WCFieldCateID.WF_CATEGORY_DEPARTMENT).ToString();
-            this.Position.theTextBlock.Text = this.GetSystem().GetDisplayCard().CateName(WCFieldCateID.WF_CATEGORY_TITLE).ToString();
+            this.Company.theTextBlock.Text = this.GetSystem().GetDisplayCard().CateName( WCFieldCateID.Company ).ToString();
+            this.Department.theTextBlock.Text = this.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Department).ToString();
+            this.Position.theTextBlock.Text = this.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Position).ToString();
 
             if (ThePhonetic == xGrobal.Phonetic.PRONU_JP || ThePhonetic == xGrobal.Phonetic.PRONU_KO)
             {
-                this.Pronu_Company.theCombo.Items.Add(WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME).ToString());
+                this.Pronu_Company.theCombo.Items.Add(WSSystem.GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_Company).ToString());
                 this.Pronu_Company.theCombo.SelectedIndex = 0;
             }
             #endregion
@@ -468,16 +467,16 @@ namespace WSAEdit
                     List<string> ls_names = new List<string>();
                     switch (wsf.CateID)
                     {
-                        case WCFieldCateID.WF_CATEGORY_PRONU_COMPANYNAME:
+                        case WCFieldCateID.Pronu_Company:
                             str = this.m_CompanyField.ToString();
                             if (m_iCompanyPhonetic_SelectIndex >= 0)
                             {
                                 try
                                 {
                                     if (ThePhonetic == xGrobal.Phonetic.PRONU_JP)
-                                        ls_names = MiriVio.Phonetic.ConvertToPhonetic(str, MiriVio.Phonetic.Phonetic_Lang.Phonetic_JP, true);
+                                        ls_names = MiriVio.Phonetic.ConvertToPhonetic(str, MiriVio.Phonetic.Phonetic_Lang.Japan, true);
                                     else
-                                        ls_names = MiriVio.Phonetic.ConvertToPhonetic(str, MiriVio.Phonetic.Phonetic_Lang.Phonetic_KO, true);
+                                        ls_names = MiriVio.Phonetic.ConvertToPhonetic(str, MiriVio.Phonetic.Phonetic_Lang.Korean, true);
                                 }
                                 catch (Exception ex)
                                 {

@@ -50,7 +50,7 @@ namespace WSAEdit
             {
                 if (WSSystem.GetSystem().GetDisplayCard() != null)
                 {
-                    GroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.USER_CUSTOM).ToString();
+                    GroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_USERCUSTOM).ToString();
                 }
             }
         }
@@ -66,11 +66,11 @@ namespace WSAEdit
 
         public void InitialUIElements()
         {
-            for (int i = 0; i < WSCard.GetFieldCateMaxCount(WCFieldCateID.USERCUSTOM); i++)
+            for (int i = 0; i < (int)SHARE_GROUP_MAX_COUNT.SGMC_USERCUSTOM; i++)
             {
                 m_WEditUintData_UserCustom = new WEditUintData_UserCustom();
                 m_WEditUintData_UserCustom.UserCustomDelete += new RoutedEventHandler(UserControl_UserCustom_Delete);
-                m_WEditUintData_UserCustom.SetCurrentShareGroup(SHARE_GROUP.USER_CUSTOM);
+                m_WEditUintData_UserCustom.SetCurrentShareGroup(SHARE_GROUP.SG_USERCUSTOM);
                 StackPanelData.Children.Add(m_WEditUintData_UserCustom);
                 m_WEditUintData_UserCustom = null;
             }
@@ -84,13 +84,13 @@ namespace WSAEdit
                 {
                     m_WEditUintData_UserCustom = StackPanelData.Children[i] as WEditUintData_UserCustom;
                     m_WEditUintData_UserCustom.Visibility = Visibility.Visible;
-                    WSField theHeadField = WSUCG[WCFieldCateID.USERCUSTOM];
-                    WSField theContentField = WSUCG[WCFieldCateID.USERCUSTOM + 1];
+                    WSField theHeadField = WSUCG[WCFieldCateID.User_Custom_Head];
+                    WSField theContentField = WSUCG[WCFieldCateID.User_Custom_Head + 1];
 
                     if (theHeadField == null && theContentField != null)
                     {
                         int seq = theContentField.GetSeq();
-                        WSField theUsrCusHeadField = new WSField(WCFieldCateID.USERCUSTOM, seq, "");
+                        WSField theUsrCusHeadField = new WSField(WCFieldCateID.User_Custom_Head, seq, "");
                         theHeadField = theUsrCusHeadField;
                         xGrobal.GetGlobal().TempCard.UserCustom.SetField(ref theHeadField);
                     }
@@ -131,19 +131,19 @@ namespace WSAEdit
             string strFieldName = "";
             string strFieldValue = "";
             WSUserCustomGroup usrDefineGrp = new WSUserCustomGroup();
-            WCFieldID fieldIDName = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.USERCUSTOM);
+            WCFieldID fieldIDName = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.User_Custom_Head);
             WSField fieldName = new WSField(fieldIDName, strFieldName);
-            WCFieldID fieldIDValue = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.USERCUSTOM + 1);
+            WCFieldID fieldIDValue = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.User_Custom_Head + 1);
             WSField fieldValue = new WSField(fieldIDValue, strFieldValue);
-            usrDefineGrp.SetField(WCFieldCateID.USERCUSTOM, ref fieldName);
-            usrDefineGrp.SetField(WCFieldCateID.USERCUSTOM + 1, ref fieldValue);
+            usrDefineGrp.SetField(WCFieldCateID.User_Custom_Head, ref fieldName);
+            usrDefineGrp.SetField(WCFieldCateID.User_Custom_Head + 1, ref fieldValue);
             xGrobal.GetGlobal().TempCard.UserCustom.Add(usrDefineGrp);
             AddUintData(ref usrDefineGrp, bToFocus);
         }
         private WCFieldCateID ConvertStringToFieldCatID(string strCurrentFieldCatID)
         {
-            List<WCFieldCateID> aList = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.USER_CUSTOM);
-            WCFieldCateID retID = WCFieldCateID.USERCUSTOM + 1;
+            List<WCFieldCateID> aList = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.SG_USERCUSTOM);
+            WCFieldCateID retID = WCFieldCateID.User_Custom_Head + 1;
             for (int i = 0; i < aList.Count; i++)
             {
                 if (strCurrentFieldCatID == GetSystem().GetDisplayCard().CateName(aList[i]).ToString())
@@ -165,7 +165,7 @@ namespace WSAEdit
                     StackPanelData.Children.RemoveAt(indx);
                     m_WEditUintData_UserCustom = new WEditUintData_UserCustom();
                     m_WEditUintData_UserCustom.UserCustomDelete += new RoutedEventHandler(UserControl_UserCustom_Delete);
-                    m_WEditUintData_UserCustom.SetCurrentShareGroup(SHARE_GROUP.USER_CUSTOM);
+                    m_WEditUintData_UserCustom.SetCurrentShareGroup(SHARE_GROUP.SG_USERCUSTOM);
                     m_WEditUintData_UserCustom.Visibility = Visibility.Hidden;
                     StackPanelData.Children.Add(m_WEditUintData_UserCustom);
                     m_WEditUintData_UserCustom = null;
@@ -188,13 +188,13 @@ namespace WSAEdit
                 {
                     if (i < xGrobal.GetGlobal().TempCard.UserCustom.Count)
                     {
-                        WSField theHeadField = xGrobal.GetGlobal().TempCard.UserCustom.GetField(WSField.GetFieldID(WCFieldCateID.USERCUSTOM, i));
-                        WSField theContentField = xGrobal.GetGlobal().TempCard.UserCustom.GetField(WSField.GetFieldID(WCFieldCateID.USERCUSTOM + 1, i));
+                        WSField theHeadField = xGrobal.GetGlobal().TempCard.UserCustom.GetField(WSField.GetFieldID(WCFieldCateID.User_Custom_Head, i));
+                        WSField theContentField = xGrobal.GetGlobal().TempCard.UserCustom.GetField(WSField.GetFieldID(WCFieldCateID.User_Custom_Head + 1, i));
 
                         if (theHeadField == null && theContentField != null)
                         {
                             int seq = theContentField.GetSeq();
-                            WSField theUsrCusHeadField = new WSField(WCFieldCateID.USERCUSTOM, seq, "");
+                            WSField theUsrCusHeadField = new WSField(WCFieldCateID.User_Custom_Head, seq, "");
                             theHeadField = theUsrCusHeadField;
                             xGrobal.GetGlobal().TempCard.UserCustom.SetField(ref theHeadField);
                         }
@@ -232,7 +232,7 @@ namespace WSAEdit
             {
                 if (xGrobal.GetGlobal().TempCard != null)
                 {
-                    if (xGrobal.GetGlobal().TempCard.UserCustom.Count < WSCard.GetFieldCateMaxCount(WCFieldCateID.USERCUSTOM))
+                    if (xGrobal.GetGlobal().TempCard.UserCustom.Count < (int)SHARE_GROUP_MAX_COUNT.SGMC_USERCUSTOM)
                     {
                         BN_GroupAdder.Visibility = Visibility.Visible;
                     }

@@ -53,13 +53,13 @@ namespace WSAEdit
 
         public void InitialUIElements()
         {
-            GroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.USER_DEFINE).ToString();
+            GroupTitle.Content = WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_USERDEFINE).ToString();
             if (!xGrobal.GetGlobal().IsReadOnly)
             {
                 GroupTitle.Visibility = Visibility.Visible;
                 BorderUserDefine.Visibility = Visibility.Visible;
             }
-            for (int i = 0; i < WSCard.GetFieldCateMaxCount(WCFieldCateID.USER_DEFINE); i++)
+            for (int i = 0; i < (int)SHARE_GROUP_MAX_COUNT.SGMC_USERDEFINE; i++)
             {
                 m_WEditUintControl = new WEditUintControl();
                 if (!xGrobal.GetGlobal().IsReadOnly)
@@ -77,7 +77,7 @@ namespace WSAEdit
                 {                
                     if (i < lstWCU.Count) m_WEditUintControl.theCombo.Items.Add(lstWCU[i].ToString());
                     m_WEditUintControl.theCombo.SelectedIndex = 0;
-                    m_WEditUintControl.SetCurrentShareGroup(SHARE_GROUP.USER_DEFINE);
+                    m_WEditUintControl.SetCurrentShareGroup(SHARE_GROUP.SG_USERDEFINE);
                     StackPanelData.Children.Add(m_WEditUintControl);
                 }
                 m_WEditUintControl = null;
@@ -171,7 +171,7 @@ namespace WSAEdit
             }
             m_WEditUintControl.Grid_DataFrame.ColumnDefinitions[0].Width = xGrobal.GetGlobal().GL_LeftFieldCate;
             if (m_WEditUintControl.theCombo.Items.Count == 0) m_WEditUintControl.theCombo.Items.Add(strWCdefName);
-            m_WEditUintControl.SetCurrentShareGroup(SHARE_GROUP.USER_DEFINE);
+            m_WEditUintControl.SetCurrentShareGroup(SHARE_GROUP.SG_USERDEFINE);
             m_WEditUintControl.SetCurrentField(ref wsField);
             StackPanelData.Children.Add(m_WEditUintControl);
             m_WEditUintControl = null;

@@ -49,7 +49,7 @@ namespace WSAEdit
             {
                 if (WSBSystem.WSSystem.GetSystem().GetDisplayCard() != null)
                 {
-                    GroupTitle.Content = WSBSystem.WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.WEB).ToString();
+                    GroupTitle.Content = WSBSystem.WSSystem.GetSystem().GetDisplayCard().GroupName(SHARE_GROUP.SG_WEB).ToString();
                 }
             }
         }
@@ -117,12 +117,12 @@ namespace WSAEdit
         {
             if (aField != null && xGrobal.GetGlobal().TempCard != null)
             {
-                if (xGrobal.GetGlobal().TempCard.FrontRecogCharSet == 0x0401 && aField.Side == CARDSIDE.FRONT)
+                if (xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC && aField.Side == CARDSIDE.CS_FRONT)
                 {
                     return FlowDirection.RightToLeft;
                 }
                 
-                if (xGrobal.GetGlobal().TempCard.BackRecogCharSet == 0x0401 && aField.Side == CARDSIDE.BACK)
+                if (xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC && aField.Side == CARDSIDE.CS_BACK)
                 {
                     return FlowDirection.RightToLeft;
                 }
@@ -134,11 +134,11 @@ namespace WSAEdit
 
         public void InitialUIElements()
         {
-            for( int i=0; i < WSCard.GetFieldCateMaxCount(WCFieldCateID.WebAddr); i++ )
+            for( int i=0; i < (int)SHARE_GROUP_MAX_COUNT.SGMC_WEB; i++ )
             {
                 m_WEditUintData_Normal = new WEditUintData_Normal();
                 m_WEditUintData_Normal.DataDelete += UserControl_DataDelete;
-                m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.WEB);
+                m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.SG_WEB);
 
                 StackPanelData.Children.Add(m_WEditUintData_Normal);
 
@@ -189,10 +189,10 @@ namespace WSAEdit
         private void FieldAdd(bool bFocus = false)
         {
             string strFieldText = "";
-            WCFieldCateID wFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.WEB)[0];
+            WCFieldCateID wFieldCateID = WSCard.GetCateIDbyShareGroup(SHARE_GROUP.SG_WEB)[0];
             WCFieldID wCateID = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(wFieldCateID);
             WSField aField = new WSField(wCateID, strFieldText);
-            aField.Side = CARDSIDE.DUAL; //預設雙面，使用者可自行修改
+            aField.Side = CARDSIDE.CS_NOLINK; //預設雙面，使用者可自行修改
 
             AddUintData(ref aField, bFocus);
         }
@@ -210,7 +210,7 @@ namespace WSAEdit
 
                     m_WEditUintData_Normal = new WEditUintData_Normal();
                     m_WEditUintData_Normal.DataDelete += UserControl_DataDelete;
-                    m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.WEB);
+                    m_WEditUintData_Normal.SetCurrentShareGroup(SHARE_GROUP.SG_WEB);
                     m_WEditUintData_Normal.Visibility = Visibility.Collapsed;
 
                     StackPanelData.Children.Add(m_WEditUintData_Normal);
@@ -235,7 +235,7 @@ namespace WSAEdit
             {
                 if (xGrobal.GetGlobal().TempCard != null)
                 {
-                    if (xGrobal.GetGlobal().TempCard.Web.Count < WSCard.GetFieldCateMaxCount(WCFieldCateID.WebAddr))
+                    if (xGrobal.GetGlobal().TempCard.Web.Count < (int)SHARE_GROUP_MAX_COUNT.SGMC_WEB)
                     {
                         BN_GroupAdder.Visibility = Visibility.Visible;
                     }

@@ -499,7 +499,7 @@ namespace WSAEdit
         /// </summary>
         private void TagView_OnViewModeSwitch(object sender, SwitchModeEventArgs e)
         {
-            if (e.CurrentVM == ViewMode.Edit)
+            if (e.CurrentVM == ViewMode.VM_DETAIL)
             {
                 m_bIsEditView = true;
                 InitialElement(true);
@@ -587,14 +587,14 @@ namespace WSAEdit
             WRECOG_CharSet defaultCharSet = WSSystem.GetSystem().GetProduct().GetDefaultKernelCharset(false);
             switch (defaultCharSet)
             {
-                case WRECOG_CharSet.KS_CHARSET_EUROPE_SW:
-                case WRECOG_CharSet.KS_CHARSET_JTKK:
-                case WRECOG_CharSet.KS_CHARSET_KOREA:
-                case WRECOG_CharSet.KS_CHARSET_CH_BIG5:
-                case WRECOG_CharSet.KS_CHARSET_CH:
+                case WRECOG_CharSet.PP_CHARSET_SWEDISH_AUTO:
+                case WRECOG_CharSet.PP_CHARSET_KOREAN:
+                case WRECOG_CharSet.PP_CHARSET_ENGLISH_KOREA:
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_TRADITIONAL:
+                case WRECOG_CharSet.PP_CHARSET_CHINESE_SIMPLIFIED:
                     m_MaxString = "12345678";
                     break;
-                case WRECOG_CharSet.KS_CHARSET_JTK:
+                case WRECOG_CharSet.PP_CHARSET_JAPANESE:
                     m_MaxString = "1234567890";
                     break;
                 default:

@@ -180,7 +180,7 @@ namespace WSAEdit
                 Middle.Visibility = Visibility.Hidden;
             else
             {
-                if (WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.FIELD_MiddleName, true).ToString() == "")
+                if (WSSystem.GetSystem().GetDisplayCard().FieldName(WCFieldID.Middle_Name1, true).ToString() == "")
                     Middle.Visibility = Visibility.Hidden;
                 else
                     Middle.Visibility = Visibility.Visible;
@@ -228,19 +228,19 @@ namespace WSAEdit
             Prefix.TextChanged2 += new System.Windows.Controls.TextChangedEventHandler(theText_TextChanged_Prefix);
             Suffix.TextChanged2 += new System.Windows.Controls.TextChangedEventHandler(theText_TextChanged_Suffix);
 
-            Full.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_FullName).ToString();
-            First.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_FirstName).ToString();
-            Middle.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_MiddleName).ToString();
-            Last.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_LastName).ToString();
-            Prefix.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_Prefix).ToString();
-            Suffix.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_Suffix).ToString();
+            Full.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Name).ToString();
+            First.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.First_Name).ToString();
+            Middle.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Middle_Name).ToString();
+            Last.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Last_Name).ToString();
+            Prefix.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Prefix).ToString();
+            Suffix.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Suffix).ToString();
 
             if (ThePhonetic == xGrobal.Phonetic.PRONU_JP || ThePhonetic == xGrobal.Phonetic.PRONU_KO)
             {
-                Pronu_Full.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_PhoneticFullName).ToString();
-                Pronu_First.theCombo.Items.Add(GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_PhoneticFirstName).ToString());
+                Pronu_Full.theTextBlock.Text = GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_Name).ToString();
+                Pronu_First.theCombo.Items.Add(GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_First_Name).ToString());
                 Pronu_First.theCombo.SelectedIndex = 0;
-                Pronu_Last.theCombo.Items.Add(GetSystem().GetDisplayCard().CateName(WCFieldCateID.CATE_PhoneticLastName).ToString());
+                Pronu_Last.theCombo.Items.Add(GetSystem().GetDisplayCard().CateName(WCFieldCateID.Pronu_Last_Name).ToString());
                 Pronu_Last.theCombo.SelectedIndex = 0;
             }
         }
@@ -328,33 +328,33 @@ namespace WSAEdit
         {
             if (m_FirtstField == null)
             {
-                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_FirstName);
+                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.First_Name);
                 m_FirtstField = new WSField(ifd);
-                m_CurrentNameGroup.SetField(WCFieldCateID.CATE_FirstName, ref m_FirtstField);
+                m_CurrentNameGroup.SetField(WCFieldCateID.First_Name, ref m_FirtstField);
             }
             if (m_MiddleField == null)
             {
-                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_MiddleName);
+                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Middle_Name);
                 m_MiddleField = new WSField(ifd);
-                m_CurrentNameGroup.SetField(WCFieldCateID.CATE_MiddleName, ref m_MiddleField);
+                m_CurrentNameGroup.SetField(WCFieldCateID.Middle_Name, ref m_MiddleField);
             }
             if (m_LastField == null)
             {
-                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_LastName);
+                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Last_Name);
                 m_LastField = new WSField(ifd);
-                m_CurrentNameGroup.SetField(WCFieldCateID.CATE_LastName, ref m_LastField);
+                m_CurrentNameGroup.SetField(WCFieldCateID.Last_Name, ref m_LastField);
             }
             if (m_PrefixField == null)
             {
-                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_Prefix);
+                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Prefix);
                 m_PrefixField = new WSField(ifd);
-                m_CurrentNameGroup.SetField(WCFieldCateID.CATE_Prefix, ref m_PrefixField);
+                m_CurrentNameGroup.SetField(WCFieldCateID.Prefix, ref m_PrefixField);
             }
             if (m_SuffixField == null)
             {
-                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_Suffix);
+                WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Suffix);
                 m_SuffixField = new WSField(ifd);
-                m_CurrentNameGroup.SetField(WCFieldCateID.CATE_Suffix, ref m_SuffixField);
+                m_CurrentNameGroup.SetField(WCFieldCateID.Suffix, ref m_SuffixField);
             }
         }
         private void AllocNullField_NamePhonetic()
@@ -363,15 +363,15 @@ namespace WSAEdit
             {
                 if (m_Pronu_First_Name == null)
                 {
-                    WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_PhoneticFirstName);
+                    WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Pronu_First_Name);
                     m_Pronu_First_Name = new WSField(ifd);
-                    m_CurrentNameGroup.SetField(WCFieldCateID.CATE_PhoneticFirstName, ref m_Pronu_First_Name);
+                    m_CurrentNameGroup.SetField(WCFieldCateID.Pronu_First_Name, ref m_Pronu_First_Name);
                 }
                 if (m_Pronu_Last_Name == null)
                 {
-                    WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.CATE_PhoneticLastName);
+                    WCFieldID ifd = xGrobal.GetGlobal().TempCard.GetNewIDbyCate(WCFieldCateID.Pronu_Last_Name);
                     m_Pronu_Last_Name = new WSField(ifd);
-                    m_CurrentNameGroup.SetField(WCFieldCateID.CATE_PhoneticLastName, ref m_Pronu_Last_Name);
+                    m_CurrentNameGroup.SetField(WCFieldCateID.Pronu_Last_Name, ref m_Pronu_Last_Name);
                 }
             }
         }
@@ -380,15 +380,15 @@ namespace WSAEdit
             m_CurrentNameGroup = wsGroup;
             if (m_CurrentNameGroup != null)
             {
-                m_FirtstField = m_CurrentNameGroup[WCFieldCateID.CATE_FirstName];
-                m_MiddleField = m_CurrentNameGroup[WCFieldCateID.CATE_MiddleName];
-                m_LastField = m_CurrentNameGroup[WCFieldCateID.CATE_LastName];
-                m_PrefixField = m_CurrentNameGroup[WCFieldCateID.CATE_Prefix];
-                m_SuffixField = m_CurrentNameGroup[WCFieldCateID.CATE_Suffix];
+                m_FirtstField = m_CurrentNameGroup[WCFieldCateID.First_Name];
+                m_MiddleField = m_CurrentNameGroup[WCFieldCateID.Middle_Name];
+                m_LastField = m_CurrentNameGroup[WCFieldCateID.Last_Name];
+                m_PrefixField = m_CurrentNameGroup[WCFieldCateID.Prefix];
+                m_SuffixField = m_CurrentNameGroup[WCFieldCateID.Suffix];
                 if (ThePhonetic == xGrobal.Phonetic.PRONU_JP || ThePhonetic == xGrobal.Phonetic.PRONU_KO)
                 {
-                    m_Pronu_First_Name = m_CurrentNameGroup[WCFieldCateID.CATE_PhoneticFirstName];
-                    m_Pronu_Last_Name = m_CurrentNameGroup[WCFieldCateID.CATE_PhoneticLastName];
+                    m_Pronu_First_Name = m_CurrentNameGroup[WCFieldCateID.Pronu_First_Name];
+                    m_Pronu_Last_Name = m_CurrentNameGroup[WCFieldCateID.Pronu_Last_Name];
                     AllocNullField_NamePhonetic();
                     SetInitalPronuFullName();
                 }
@@ -688,7 +688,7 @@ namespace WSAEdit
                     case xGrobal.Phonetic.PRONU_JP:
                         switch (wsf.CateID)
                         {
-                            case WCFieldCateID.CATE_PhoneticFirstName:
+                            case WCFieldCateID.Pronu_First_Name:
                                 strName = m_FirtstField.ToString();
                                 if (m_iFirstPhonetic_SelectIndex >= 0)
                                 {
@@ -712,7 +712,7 @@ namespace WSAEdit
                                     }
                                 }
                                 break;
-                            case WCFieldCateID.CATE_PhoneticLastName:
+                            case WCFieldCateID.Pronu_Last_Name:
                                 strName = m_LastField.ToString();
                                 if (m_iLastPhonetic_SelectIndex >= 0)
                                 {
@@ -741,7 +741,7 @@ namespace WSAEdit
                     case xGrobal.Phonetic.PRONU_KO:
                         switch (wsf.CateID)
                         {
-                            case WCFieldCateID.CATE_PhoneticFirstName:
+                            case WCFieldCateID.Pronu_First_Name:
                                 strName = m_FirtstField.ToString();
                                 contentList = MiriVio.Phonetic.ConvertToPhonetic(strName, MiriVio.Phonetic.Phonetic_Lang.Korean, false);
                                 if (contentList.Count > 0)
@@ -757,7 +757,7 @@ namespace WSAEdit
                                         Pronu_First.theCombo_Phonetic.Text = "";
                                 }
                                 break;
-                            case WCFieldCateID.CATE_PhoneticLastName:
+                            case WCFieldCateID.Pronu_Last_Name:
                                 strName = m_LastField.ToString();
                                 contentList = MiriVio.Phonetic.ConvertToPhonetic(strName, MiriVio.Phonetic.Phonetic_Lang.Korean, false);
                                 if (contentList.Count > 0)

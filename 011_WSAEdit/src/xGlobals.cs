@@ -34,7 +34,7 @@ namespace WSAEdit
         /// the handlers synchronously on the caller's thread, in subscription order, and a throwing
         /// handler stops the ones after it.
         /// </summary>
-        public void NotifyPassEventCheckReadOnly(object sender, object wParam, object lParam)
+        public void NotifyPassEventCheckReadOnly(object sender, object wParam, object lParam = null)
         {
             if (OnMsgPassCheckReadOnly != null)
             {
@@ -62,7 +62,7 @@ namespace WSAEdit
         /// Raises OnMsgPassTextFontChange, the event WEditGroupTitle handles by setting its font
         /// size from wParam.
         /// </summary>
-        public void NotifyPassEventGridLengthChange(object sender, object wParam, object lParam)
+        public void NotifyPassEventGridLengthChange(object sender, object wParam, object lParam = null)
         {
             if (OnMsgPassTextFontChange != null)
             {
@@ -74,7 +74,7 @@ namespace WSAEdit
             }
         }
 
-        public void NotifyUintTextFocusEvent(object sender, object wParam, object lParam)
+        public void NotifyUintTextFocusEvent(object sender, object wParam, object lParam = null)
         {
             if(OnMsgPassUintTextFocusEvent != null)
             {

@@ -27,7 +27,7 @@ namespace WSAImageView
                 GetSystem().GetEvent().OnClientViewUpdateUI += new WSBSystem.WSEvent.EventClientViewUpdateUI(ActionArea_OnClientViewUpdateUI);//Update畫面
                 GetSystem().GetEvent().OnCategoryChange += new WSBSystem.WSEvent.EventCategoryChange(ActionArea_OnCategoryChange);
                 GetSystem().GetEvent().OnCurrProjectChange += new WSBSystem.WSEvent.EventProjectChange(ActionArea_OnCurrProjectChange);
-                if (GetSystem().GetProduct().UILanguage == MiriVio.WCUI_CharSet.CHS)
+                if (GetSystem().GetProduct().UILanguage == MiriVio.WCUI_CharSet.CHINESE_SC)
                 { //如果系統語系為簡體中文
                     //將新浪微博(中國)移至第1個位置
                     if (SocialStack.Children.Count >= 4)
@@ -112,9 +112,9 @@ namespace WSAImageView
         /// <param name="e"></param>
         private void ActionArea_OnViewModeSwitch(object sender, WSBSystem.SwitchModeEventArgs e)
         {
-            //當為ViewMode.Preview and ViewMode.Backstage時，更新畫面
-            if ((e.CurrentVM == WSBSystem.ViewMode.Preview)
-                || (e.CurrentVM == WSBSystem.ViewMode.Backstage))
+            //當為ViewMode.VM_LIST and ViewMode.Backstage時，更新畫面
+            if ((e.CurrentVM == WSBSystem.ViewMode.VM_LIST)
+                || (e.CurrentVM == WSBSystem.ViewMode.VM_IMAGE))
             {
                 UpdateActionView();
             }
@@ -197,7 +197,7 @@ namespace WSAImageView
                 {
                     CurrentCard.Note = dlg.ResponseText;
                     CurrentCard.UpdateTime(false, true, false, false, false);
-                    CurrentCard.UserFor = MiriVio.CARD_USE_FOR.SYSTEM;
+                    CurrentCard.UserFor = MiriVio.CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                     WCSQLDB.WSResult db_result = this.GetSystem().GetDB().SetCard(GetSystem().GetCurrProject().DBID, CurrentCard, true);
                     this.GetSystem().GetGlobalObj().CardCollection.Update(CurrentCard);
                 }
@@ -254,31 +254,31 @@ namespace WSAImageView
                     {
                         switch (MiriVio.WSCard.GetShareGroupByCateID(wsf.CateID))//CateIDExt
                         {
-                            case MiriVio.SHARE_GROUP.Internet:
+                            case MiriVio.SHARE_GROUP.SG_EMAIL:
                                 LS_WSFEmail.Add(wsf);
                                 break;
-                            case MiriVio.SHARE_GROUP.Address:
+                            case MiriVio.SHARE_GROUP.SG_ADDRESS:
                                 LS_WSFAddr.Add(wsf);
                                 break;
-                            case MiriVio.SHARE_GROUP.Phone:
+                            case MiriVio.SHARE_GROUP.SG_PHONE:
                                 if (MiriVio.WSField.IsBelongSkype(wsf.CateID) == true)
                                 {
                                     LS_WSFCall.Add(wsf);
                                     LS_WSFSMS.Add(wsf);
                                 }
                                 break;
-                            case MiriVio.SHARE_GROUP.SKYPE:
+                            case MiriVio.SHARE_GROUP.SG_IMS:
                                 if (MiriVio.WSField.IsBelongSkype(wsf.CateID) == true)
                                 {
                                     LS_WSFCallID.Add(wsf);
                                     LS_WSFMSGID.Add(wsf);
                                 }
                                 break;
-                            case MiriVio.SHARE_GROUP.Web:
+                            case MiriVio.SHARE_GROUP.SG_WEB:
                                 LS_WSFWebsite.Add(wsf);
                                 break;
                             default:
-                                if (wsf.CateID == MiriVio.WCFieldCateID.NOTE) //舊note的Tag
+                                if (wsf.CateID == MiriVio.WCFieldCateID.Note) //舊note的Tag
                                 {
                                     TextNote.Text = wsf.ToString();
                                 }

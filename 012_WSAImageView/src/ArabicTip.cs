@@ -80,7 +80,7 @@ namespace WSAImageView
 
             if (aCard != null)
             {
-                string nameType = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.NAME).ToString() + ":";
+                string nameType = GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.Name).ToString() + ":";
                 if (aCard.Name[0] != null && !string.IsNullOrEmpty(aCard.Name[0].Name))
                 {
                     StackPanel smallpanel = new StackPanel();
@@ -104,27 +104,27 @@ namespace WSAImageView
                 }
 
                 //職
-                Normal(aCard.GetField(MiriVio.WCFieldID.SOCIAL), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Position1), tipMainPanel);
                 //部
-                Normal(aCard.GetField(MiriVio.WCFieldID.GROUP), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Department1), tipMainPanel);
                 //單位
-                Normal(aCard.GetField(MiriVio.WCFieldID.JOB_DESCRIPT), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Department2), tipMainPanel);
                 //公司
-                Normal(aCard.GetField(MiriVio.WCFieldID.COMPANY), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Company1), tipMainPanel);
                 //電子信箱
-                Normal(aCard.GetField(MiriVio.WCFieldID.EMAIL1), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Office_Email1), tipMainPanel);
                 //信箱
-                Normal(aCard.GetField(MiriVio.WCFieldID.ADDRESS_WORK), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Office_Address1), tipMainPanel);
                 //電話
-                Normal(aCard.GetField(MiriVio.WCFieldID.TEL1), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Office_TEL1), tipMainPanel);
                 //個人信箱
-                Normal(aCard.GetField(MiriVio.WCFieldID.ADDRESS_HOME), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Home_Address1), tipMainPanel);
                 //私人電話
-                Normal(aCard.GetField(MiriVio.WCFieldID.TEL4), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Home_TEL1), tipMainPanel);
                 //地區
-                Normal(aCard.GetField(MiriVio.WCFieldID.CITY), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Other_Address1), tipMainPanel);
                 //備註
-                Normal(aCard.GetField(MiriVio.WCFieldID.NOTE), tipMainPanel);
+                Normal(aCard.GetField(MiriVio.WCFieldID.Note), tipMainPanel);
 
                 if (!string.IsNullOrEmpty(aCard.UserCustom.ToText()))
                 {

@@ -203,14 +203,14 @@ namespace WSAImageView
         #region Public Method
         private void SetFieldFavoriteYesNo()
         {
-            m_FieldFavoriteYes = new WSField(WCFieldID.CA_FAVORITE);
-            m_FieldFavoriteNo = new WSField(WCFieldID.CA_FAVORITE);
-            m_FieldFavoriteYesMdy = new WSField(WCFieldID.CA_FAVORITEDATE);
-            m_FieldFavoriteNoMdy = new WSField(WCFieldID.CA_FAVORITEDATE);
+            m_FieldFavoriteYes = new WSField(WCFieldID.Favorite);
+            m_FieldFavoriteNo = new WSField(WCFieldID.Favorite);
+            m_FieldFavoriteYesMdy = new WSField(WCFieldID.Mdy_Time);
+            m_FieldFavoriteNoMdy = new WSField(WCFieldID.Mdy_Time);
 
             if (m_FieldFavoriteYes != null)
             {
-                m_FieldFavoriteYes.SetValue((int)CARD_FAVORITE.NO);
+                m_FieldFavoriteYes.SetValue((int)CARD_FAVORITE.CF_FALSE);
                 m_lfFavoriteYes = new List<WSField>();
                 if (m_lfFavoriteYes != null)
                 {
@@ -220,7 +220,7 @@ namespace WSAImageView
             }
             if (m_FieldFavoriteNo != null)
             {
-                m_FieldFavoriteNo.SetValue((int)CARD_FAVORITE.YES);
+                m_FieldFavoriteNo.SetValue((int)CARD_FAVORITE.CF_TRUE);
                 m_lfFavoriteNo = new List<WSField>();
                 if (m_lfFavoriteNo != null)
                 {
@@ -284,14 +284,14 @@ namespace WSAImageView
             {
                 switch (e.action)
                 {
-                    case CardCollectionArgActions.Reset:
+                    case CardCollectionArgActions.ADD_ACT:
                         if (e.state == SQLCommandState.SQLSTATE_COMMIT)
                         {
                             if (ListBoxConverter.Items.Count > 0)
                                 ListBoxConverter.SelectedIndex = 0;
                         }
                         break;
-                    case CardCollectionArgActions.Reshow:
+                    case CardCollectionArgActions.ADD_SELECT_ACT:
                         {
                             WSCard aCard = e.Card;
                             if (aCard != null)
@@ -310,7 +310,7 @@ namespace WSAImageView
         private void ImageAllView_OnViewModeSwitch(object sender, WSBSystem.SwitchModeEventArgs e)
         {
 
-            if (e.CurrentVM == ViewMode.Photo)
+            if (e.CurrentVM == ViewMode.VM_IMAGE)
             {
                 UpdateBufferFlag.Clear();
                 IsPhotoView = true;
@@ -322,13 +322,13 @@ namespace WSAImageView
                 else
                     return;
 
-                if (e.PreVM == ViewMode.Edit)
+                if (e.PreVM == ViewMode.VM_DETAIL)
                 {
                     if (WCSpecCategory.IsUnCheck(WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID))
                     {
                         foreach (var tmpCard in aCardList)
                         {
-                            if (tmpCard.CardStauts == CARD_STATUS.NEW)
+                            if (tmpCard.CardStauts == CARD_STATUS.CC_NEW)
                             {
                                 WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.Delete(tmpCard);
                             }
@@ -399,7 +399,7 @@ namespace WSAImageView
             if (WSSystem.GetSystem().GetGlobalObj() != null)
             {
                 CateItem category = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
-                if (category.ID == WCSpecCategory.ToSpecString(WCSpecCate.FAVORITE))
+                if (category.ID == WCSpecCategory.ToSpecString(WCSpecCate.SPCATE_GOOGLE_FAVORITE))
                 {
                     IsFavoriteEnable = false;
                 }
@@ -1025,7 +1025,7 @@ namespace WSAImageView
                     }
                     else
                     {
-                        if (ImageStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE || ImageStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT)
+                        if (ImageStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_H || ImageStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_V)
                         {
                             multiValueConverter.Bindings.Add(new System.Windows.Data.Binding() { Path = new System.Windows.PropertyPath("Back_Pic_Thumb") });
                         }
@@ -1040,7 +1040,7 @@ namespace WSAImageView
                     if (resetFlipedFlag[index])
                     {
 
-                        if (ImageStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE || ImageStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT)
+                        if (ImageStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_H || ImageStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_V)
                         {
                             multiValueConverter.Bindings.Add(new System.Windows.Data.Binding() { Path = new System.Windows.PropertyPath("Back_Pic_Thumb") });
                         }
@@ -1096,7 +1096,7 @@ namespace WSAImageView
                     Image ppImage = (Image)aDataTemplate.FindName("ImageName", contentPresenter);
 
                     Button aFlipBtn = (Button)aDataTemplate.FindName("FGbtn", contentPresenter);
-                    if (wsCard.CardSideType == CARD_SIDE_TYPE.FRONT_NONE || wsCard.CardSideType == CARD_SIDE_TYPE.BACK_FRONT)
+                    if (wsCard.CardSideType == CARD_SIDE_TYPE.CST_NOCARD || wsCard.CardSideType == CARD_SIDE_TYPE.CST_SINGLE)
                     {
                         aFlipBtn.Visibility = Visibility.Collapsed;
                     }
@@ -1122,19 +1122,19 @@ namespace WSAImageView
 
                     if (wsCard != null)
                     {
-                        if (wsCard.CardSideType != CARD_SIDE_TYPE.FRONT_NONE)
+                        if (wsCard.CardSideType != CARD_SIDE_TYPE.CST_NOCARD)
                         {
                             // 顯示整張
-                            if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.NOSPLIT_RIGHT || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_NONE_NONE
-                           || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE)
+                            if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_H_BACK_H || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H
+                           || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_H)
                                 ppImage.Stretch = Stretch.Fill;
-                            else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.NOSPLIT_WRONG || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT
-                              || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT)
+                            else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_V_BACK_V || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V
+                              || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_V)
                             {
                                 ppImage.Stretch = Stretch.Uniform;
                                 aBorder.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
                             }
-                            else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_LEFT)
+                            else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_H_BACK_V)
                             {
                                 try
                                 {
@@ -1169,7 +1169,7 @@ namespace WSAImageView
                                 }
                                 catch { }
                             }
-                            else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT)
+                            else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_V_BACK_H)
                             {
                                 try
                                 {
@@ -1412,17 +1412,17 @@ namespace WSAImageView
                     switch (CardSide)
                     {
                         case SideStatus.FrontPic:
-                            if (aCard.CardPicStatus == WSCard.IMAGESTATUS.NOSPLIT_RIGHT || aCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_LEFT
-                                || aCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE || aCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_NONE_NONE ||
-                                aCard.CardPicStatus == WSCard.IMAGESTATUS.NULL)
+                            if (aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_H_BACK_H || aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_H_BACK_V
+                                || aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_H || aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H ||
+                                aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_NONE)
                                 _adorner = new DragAdorner(DragScope, HideListView, true, 0.5, listboxItem.ActualWidth, listboxItem.ActualHeight);
                             else
                                 _adorner = new DragAdorner(DragScope, HideListView, true, 0.5, listboxItem.ActualHeight, listboxItem.ActualWidth);
                             break;
 
                         case SideStatus.BackPic:
-                            if (aCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT || aCard.CardPicStatus == WSCard.IMAGESTATUS.NOSPLIT_WRONG ||
-                                aCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT || aCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT)
+                            if (aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_V_BACK_H || aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_V_BACK_V ||
+                                aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_V || aCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V)
                                 _adorner = new DragAdorner(DragScope, HideListView, true, 0.5, listboxItem.ActualHeight, listboxItem.ActualWidth);
                             else
                                 _adorner = new DragAdorner(DragScope, HideListView, true, 0.5, listboxItem.ActualWidth, listboxItem.ActualHeight);
@@ -1446,9 +1446,9 @@ namespace WSAImageView
                         {
                             String DragFile = "";
                             if (!String.IsNullOrEmpty(aCard.FrontName))
-                                DragFile = WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.ExportTemp) + "F_" + aCard.FrontName + ".jpg";
+                                DragFile = WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.WCP_TEMP) + "F_" + aCard.FrontName + ".jpg";
                             else
-                                DragFile = WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.ExportTemp) + "F_" + GetSystem().GetUIString("WSAIMAGEVIEW.MLG", (int)WSAIMAGEVIEW.WCSAIMAGEVIEW.WS_CARD_EXCAHNGE) + ".jpg";
+                                DragFile = WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.WCP_TEMP) + "F_" + GetSystem().GetUIString("WSAIMAGEVIEW.MLG", (int)WSAIMAGEVIEW.WCSAIMAGEVIEW.WS_CARD_EXCAHNGE) + ".jpg";
 
                             try
                             {
@@ -1471,9 +1471,9 @@ namespace WSAImageView
                         {
                             String DragFile = "";
                             if (!String.IsNullOrEmpty(aCard.BackName))
-                                DragFile = WSBSystem.WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.ExportTemp) + "B_" + aCard.BackName + ".jpg";
+                                DragFile = WSBSystem.WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.WCP_TEMP) + "B_" + aCard.BackName + ".jpg";
                             else
-                                DragFile = WSBSystem.WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.ExportTemp) + "B_" + GetSystem().GetUIString("WSAIMAGEVIEW.MLG", (int)WSAIMAGEVIEW.WCSAIMAGEVIEW.WS_CARD_EXCAHNGE) + ".jpg";
+                                DragFile = WSBSystem.WSSystem.GetSystem().GetCurrProject().GetPath(WSBSystem.WCProject.ProjectFolderID.WCP_TEMP) + "B_" + GetSystem().GetUIString("WSAIMAGEVIEW.MLG", (int)WSAIMAGEVIEW.WCSAIMAGEVIEW.WS_CARD_EXCAHNGE) + ".jpg";
                             try
                             {
                                 System.IO.File.Copy(aCard.Back_Pic, DragFile, true);
@@ -1666,11 +1666,11 @@ namespace WSAImageView
 
                 switch (aCard.CardSideType)
                 {
-                    case CARD_SIDE_TYPE.FRONT_NONE:
+                    case CARD_SIDE_TYPE.CST_NOCARD:
                         originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Horizontal)-F.png", UriKind.RelativeOrAbsolute));
                         return originalImage;
 
-                    case CARD_SIDE_TYPE.BACK_FRONT:
+                    case CARD_SIDE_TYPE.CST_SINGLE:
 
                         switch (CardSide)
                         {
@@ -1681,15 +1681,15 @@ namespace WSAImageView
 
                                     switch (aCard.CardPicStatus)
                                     {
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Horizontal)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Straight)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_H:
                                             if (aCard.Back_Pic_Thumb != "")
                                                 ImageURI = aCard.Back_Pic_Thumb.ToString();
                                             else
@@ -1699,7 +1699,7 @@ namespace WSAImageView
                                             }
                                             break;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_V:
                                             if (aCard.Back_Pic_Thumb != "")
                                                 ImageURI = aCard.Back_Pic_Thumb.ToString();
                                             else
@@ -1716,7 +1716,7 @@ namespace WSAImageView
                                 {
                                     switch (aCard.CardPicStatus)
                                     {
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H:
                                             if (aCard.Front_Pic_Thumb != "") ImageURI = aCard.Front_Pic_Thumb.ToString();
                                             else
                                             {
@@ -1726,7 +1726,7 @@ namespace WSAImageView
                                             }
                                             break;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V:
                                             if (aCard.Front_Pic_Thumb != "") ImageURI = aCard.Front_Pic_Thumb.ToString();
                                             else
                                             {
@@ -1735,11 +1735,11 @@ namespace WSAImageView
                                             }
 
                                             break;
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_H:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Horizontal)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_V:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Straight)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
@@ -1753,15 +1753,15 @@ namespace WSAImageView
 
                                     switch (aCard.CardPicStatus)
                                     {
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Horizontal)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Straight)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_H:
                                             if (aCard.Back_Pic_Thumb != "")
                                                 ImageURI = aCard.Back_Pic_Thumb.ToString();
                                             else
@@ -1771,7 +1771,7 @@ namespace WSAImageView
                                             }
                                             break;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_V:
                                             if (aCard.Back_Pic_Thumb != "")
                                                 ImageURI = aCard.Back_Pic_Thumb.ToString();
                                             else
@@ -1788,7 +1788,7 @@ namespace WSAImageView
                                 {
                                     switch (aCard.CardPicStatus)
                                     {
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H:
                                             if (aCard.Front_Pic_Thumb != "") ImageURI = aCard.Front_Pic_Thumb.ToString();
                                             else
                                             {
@@ -1798,7 +1798,7 @@ namespace WSAImageView
                                             }
                                             break;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V:
                                             if (aCard.Front_Pic_Thumb != "") ImageURI = aCard.Front_Pic_Thumb.ToString();
                                             else
                                             {
@@ -1807,11 +1807,11 @@ namespace WSAImageView
                                             }
 
                                             break;
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_H:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Horizontal)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
-                                        case WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT:
+                                        case WSCard.IMAGESTATUS.IS_SINGLE_BACK_V:
                                             originalImage = new BitmapImage(new Uri("pack://application:,,,/WSAImageView;component/Images/BusCard(Straight)-F.png", UriKind.RelativeOrAbsolute));
                                             return originalImage;
 
@@ -1822,7 +1822,7 @@ namespace WSAImageView
                         }
                         break;
 
-                    case CARD_SIDE_TYPE.SPLIT:
+                    case CARD_SIDE_TYPE.CST_DOUBLE:
                         switch (CardSide)
                         {
                             case SideStatus.FrontPic:
@@ -1899,7 +1899,7 @@ namespace WSAImageView
 
                 Button MyFavoriteYes = (Button)aDataTemplate.FindName("MyFavoriteYes", contentPresenter);
                 Button MyFavoriteNo = (Button)aDataTemplate.FindName("MyFavoriteNo", contentPresenter);
-                if (wsCard.CardFavorite == CARD_FAVORITE.NO)
+                if (wsCard.CardFavorite == CARD_FAVORITE.CF_FALSE)
                 {
                     MyFavoriteYes.Visibility = Visibility.Visible;
                 }
@@ -1908,19 +1908,19 @@ namespace WSAImageView
                     MyFavoriteNo.Visibility = Visibility.Visible;
                 }
 
-                if (wsCard.CardSideType != CARD_SIDE_TYPE.FRONT_NONE)
+                if (wsCard.CardSideType != CARD_SIDE_TYPE.CST_NOCARD)
                 {
                     // 顯示整張
-                    if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.NOSPLIT_RIGHT || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_NONE_NONE
-                   || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_NONE)
+                    if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_H_BACK_H || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_FRONT_H
+                   || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_H)
                         ppImage.Stretch = Stretch.Fill;
-                    else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.NOSPLIT_WRONG || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_NONE_RIGHT
-                      || wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT_RIGHT)
+                    else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_V_BACK_V || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_FRONT_V
+                      || wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_SINGLE_BACK_V)
                     {
                         ppImage.Stretch = Stretch.Uniform;
                         aBorder.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
                     }
-                    else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_LEFT)
+                    else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_H_BACK_V)
                     {
                         if (CardSide == SideStatus.FrontPic)
                         {
@@ -1932,7 +1932,7 @@ namespace WSAImageView
                             aBorder.Margin = new Thickness(0.0, 0.0, 0.0, 0.0);
                         }
                     }
-                    else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.SPLIT_RIGHT)
+                    else if (wsCard.CardPicStatus == WSCard.IMAGESTATUS.IS_DOUBLE_FRONT_V_BACK_H)
                     {
                         if (CardSide == SideStatus.FrontPic)
                         {
@@ -1977,11 +1977,11 @@ namespace WSAImageView
             if (ppBtn == null) return;
             Button aFavoriteBtn = (Button)aDataTemplate.FindName("MyFavoriteYes", contentPresenter);
             Button aNFavoriteBtn = (Button)aDataTemplate.FindName("MyFavoriteNo", contentPresenter);
-            if (ppBtn.CardFavorite == CARD_FAVORITE.NO)
+            if (ppBtn.CardFavorite == CARD_FAVORITE.CF_FALSE)
             {
                 CateItem category = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
-                ppBtn.CardFavorite = CARD_FAVORITE.YES;
-                if (category.ID == WCSpecCategory.ToSpecString(WCSpecCate.NOT_FAVORITE))
+                ppBtn.CardFavorite = CARD_FAVORITE.CF_TRUE;
+                if (category.ID == WCSpecCategory.ToSpecString(WCSpecCate.SPCATE_GOOGLE_NOT_FAVORITE))
                 {
                     WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.Delete(ppBtn);
 
@@ -1998,7 +1998,7 @@ namespace WSAImageView
             }
             else
             {
-                ppBtn.CardFavorite = CARD_FAVORITE.NO;
+                ppBtn.CardFavorite = CARD_FAVORITE.CF_FALSE;
                 m_FavoriteClickCard = ppBtn;
             }
 
@@ -2009,7 +2009,7 @@ namespace WSAImageView
 
         private void SetMyMyFavorite(CARD_FAVORITE CardFavorite, ref Button MyFavoriteYes, ref Button MyFavoriteNo)
         {
-            if (CardFavorite == CARD_FAVORITE.NO)
+            if (CardFavorite == CARD_FAVORITE.CF_FALSE)
             {
                 MyFavoriteNo.Visibility = Visibility.Collapsed;
                 MyFavoriteYes.Visibility = Visibility.Visible;
@@ -2027,18 +2027,18 @@ namespace WSAImageView
         {
 
             List<WSField> lField = m_lfFavoriteYes;
-            if (wsCard.CardFavorite == CARD_FAVORITE.YES) lField = m_lfFavoriteNo;
+            if (wsCard.CardFavorite == CARD_FAVORITE.CF_TRUE) lField = m_lfFavoriteNo;
 
             WSResult wsresult;
 
             if (lField != null)
             {
-                WSField field = new WSField(WCFieldID.CA_FAVORITE);
-                if (wsCard.CardFavorite == CARD_FAVORITE.NO) field.SetValue((int)CARD_FAVORITE.NO);
-                else field.SetValue((int)CARD_FAVORITE.YES);
+                WSField field = new WSField(WCFieldID.Favorite);
+                if (wsCard.CardFavorite == CARD_FAVORITE.CF_FALSE) field.SetValue((int)CARD_FAVORITE.CF_FALSE);
+                else field.SetValue((int)CARD_FAVORITE.CF_TRUE);
                 lField = new List<WSField>();
                 lField.Add(field);
-                WSField fieldMdy = new WSField(WCFieldID.CA_FAVORITEDATE);
+                WSField fieldMdy = new WSField(WCFieldID.Mdy_Time);
                 fieldMdy.SetValue(DateTime.Now);
                 wsCard.SetField(ref fieldMdy);
                 lField.Add(fieldMdy);
@@ -2120,7 +2120,7 @@ namespace WSAImageView
                             }
 
                             if (!IsControl)
-                                WSBSystem.WSSystem.GetSystem().GetCommand().RunSwitchViewMode(ViewMode.Edit, EditCmd.Profile);
+                                WSBSystem.WSSystem.GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_CURRENT_CARD_EDIT);
 
                         }
 

@@ -203,4 +203,51 @@ namespace WSAImageView
         }
     }
     #endregion
+    #region ImageConverter_multi
+    /// <summary>
+    /// Converter of a photo view tile. The values are the side's picture path, the front width and
+    /// height, the back width and height, IsVisibleForPhotoView, CardPicStatus and then the fields
+    /// the tile stands for (Logo, Name, Organization, Address, Phone, EMail, Web), which only make it
+    /// convert again when they change. The parameter "F" or "B" names the side whose shape counts.
+    /// A tile out of view, or a side without a readable picture, gets the placeholder of its shape.
+    /// </summary>
+    public class ImageConverter_multi : System.Windows.Data.IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
+        {
+            bool bBack = parameter != null && parameter.ToString() == "B";
+            int width = values[bBack ? 3 : 1] is int ? (int)values[bBack ? 3 : 1] : 0;
+            int height = values[bBack ? 4 : 2] is int ? (int)values[bBack ? 4 : 2] : 0;
+            string path = values[0] as string;
+            if (values[5] is bool && (bool)values[5] && !string.IsNullOrEmpty(path) && System.IO.File.Exists(path))
+            {
+                try
+                {
+                    BitmapImage photo = new BitmapImage();
+                    using (System.IO.FileStream fileStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        photo.BeginInit();
+                        photo.StreamSource = fileStream;
+                        photo.CacheOption = BitmapCacheOption.OnLoad;
+                        photo.DecodePixelWidth = 500;
+                        photo.EndInit();
+                    }
+                    photo.Freeze();
+                    return photo;
+                }
+                catch (Exception ex)
+                {
+                    WSBSystem.WSSystem.GetSystem().WriteLog("ImageConverter_multi", WSBUtility.LOG_LEVEL.ERROR, "Error Message:" + ex.ToString());
+                }
+            }
+            return new BitmapImage(new Uri(height > width ? "pack://application:,,,/WSAImageView;component/Images/BusCard(Straight)-F.png"
+                : "pack://application:,,,/WSAImageView;component/Images/BusCard(Horizontal)-F.png", UriKind.Absolute));
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, Object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+    #endregion
 }

@@ -33,7 +33,7 @@ namespace WSAImageView
             InitializeComponent();
             ResponseTextBox.Focus();
 
-            Title = WSBSystem.WSSystem.GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.NOTE).ToString();
+            Title = WSBSystem.WSSystem.GetSystem().GetDisplayCard().CateName(MiriVio.WCFieldCateID.Note).ToString();
         }
         #endregion
 

@@ -205,7 +205,7 @@ namespace WSAImageView
                 case ViewAction.SkypeCallPhone:
                     // The Skype cases differ only in the SkypeAction passed; each then runs the
                     // same save-on-edit steps.
-                    GetSystem().GetCommand().RunSkype(SkypeAction.SearchPhone, ref sUserName, ref bModify);
+                    GetSystem().GetCommand().RunSkype(SkypeAction.SA_CALL_PHONE, ref sUserName, ref bModify);
                     // An edit is kept only when the project is writable; otherwise the returned
                     // value is dropped and the card stays as it was.
                     if (bModify &&
@@ -221,7 +221,7 @@ namespace WSAImageView
                     }
                     break;
                 case ViewAction.SkypeCallID:
-                    GetSystem().GetCommand().RunSkype(SkypeAction.SearchSkypeID, ref sUserName, ref bModify);
+                    GetSystem().GetCommand().RunSkype(SkypeAction.SA_CALL_ID, ref sUserName, ref bModify);
                     if (bModify &&
                         IsProjReadOnly == false)
                     {
@@ -231,7 +231,7 @@ namespace WSAImageView
                     }
                     break;
                 case ViewAction.SkypeMSG:
-                    GetSystem().GetCommand().RunSkype(SkypeAction.SendMsg, ref sUserName, ref bModify);
+                    GetSystem().GetCommand().RunSkype(SkypeAction.SA_MSG, ref sUserName, ref bModify);
                     if (bModify &&
                         IsProjReadOnly == false)
                     {
@@ -241,7 +241,7 @@ namespace WSAImageView
                     }
                     break;
                 case ViewAction.SkypeSMS:
-                    GetSystem().GetCommand().RunSkype(SkypeAction.SendSMS, ref sUserName, ref bModify);
+                    GetSystem().GetCommand().RunSkype(SkypeAction.SA_SMS, ref sUserName, ref bModify);
                     if (bModify &&
                         IsProjReadOnly == false)
                     {
@@ -256,16 +256,16 @@ namespace WSAImageView
                     break;
                 case ViewAction.Facebook:
                     // The social searches ignore ppContent and pass only the network type.
-                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.FACEBOOK);
+                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_FACEBOOK);
                     break;
                 case ViewAction.Twitter:
-                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.TWITTER);
+                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_TWITER);
                     break;
                 case ViewAction.LinkedIn:
-                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.LINKEDIN);
+                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_LINKEDIN);
                     break;
                 case ViewAction.SWeibo:
-                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.WEIBO);
+                    GetSystem().GetCommand().RunSearchSocialNetwork(SN_TYPE.SN_SWEIBO);
                     break;
             }
         }
@@ -409,7 +409,7 @@ namespace WSAImageView
                     ppContent = wsfNew.ToString();
                     m_CurrentCard.UpdateTime(false, true, false, false, false);
                     // The card is marked AUTO_SAVE before it is written.
-                    m_CurrentCard.UserFor = MiriVio.CARD_USE_FOR.AUTO_SAVE;
+                    m_CurrentCard.UserFor = MiriVio.CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                     // Writes to the current project's database; the result is not checked, so the
                     // steps below run either way.
                     WCSQLDB.WSResult oResult = GetSystem().GetDB().SetCard(WSBSystem.WSSystem.GetSystem().GetCurrProject().DBID, m_CurrentCard, true);

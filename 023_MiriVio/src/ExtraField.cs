@@ -144,7 +144,7 @@ namespace MiriVio
         /// </summary>
         /// <param name="strID"></param>
         /// <param name="strName"></param>
-        public void AddCate(string strID, string strName)
+        public void AddCate(string strID, string strName = "")
         {
             CateItem item = new CateItem();
             item.ID = strID;

@@ -566,6 +566,7 @@ namespace MiriVio
         SPCATE_GOOGLE_FRIEND = 0x25,    //朋友
         SPCATE_GOOGLE_FAMILY = 0x26,    //家人
         SPCATE_GOOGLE_COWORKER = 0x27,    //同事
+        SPCATE_GOOGLE_NOT_FAVORITE = 0x28,
         SPCATE_GOOGLE_FAVORITE = 0x29,
         CALENDAR_CATEGORY = 0x31,
         CURRENT = 0x32,

@@ -1964,7 +1964,7 @@ namespace MiriVio
         /// Clears this card while keeping its ID and creation time, copies the other card's fields
         /// and, when asked, its images, then normalizes the result.
         /// </summary>
-        public void ReplaceCard(WSCard otherCard, bool bUpdateImage)
+        public void ReplaceCard(WSCard otherCard, bool bUpdateImage = false)
         {
             // bClearID false keeps Card_ID and Crt_Time, so the card keeps its identity while its
             // content is replaced.

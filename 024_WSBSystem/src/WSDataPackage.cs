@@ -904,7 +904,7 @@ namespace WSBSystem
         {
             return m_CurrentCard;
         }
-        public bool SetSelectCards(List<MiriVio.WSCard> vCard, int index)
+        public bool SetSelectCards(List<MiriVio.WSCard> vCard, int index = 0)
         {
             if (vCard != null)
             {

@@ -458,7 +458,7 @@ namespace WSBSystem
             }
         }
         //  Field 2 ToolBar
-        public void NotifyPassEventFieldToToolBarofEdit(object sender, object wParam, object lParam)
+        public void NotifyPassEventFieldToToolBarofEdit(object sender, object wParam, object lParam = null)
         {
             if (OnMsgPassFieldtoToolBarofEdit != null)
             {
@@ -491,7 +491,7 @@ namespace WSBSystem
             }
         }
         //  Field 2 Image
-        public void NotifyPassEventFieldToImageofEdit(object sender, object wParam, object lParam)
+        public void NotifyPassEventFieldToImageofEdit(object sender, object wParam, object lParam = null)
         {
             if (OnMsgPassFieldtoImageofEdit != null)
             {
@@ -502,7 +502,7 @@ namespace WSBSystem
             }
         }
         //  Field 2 Tag
-        public void NotifyPassEventFieldToTagofEdit(object sender, object wParam, object lParam)
+        public void NotifyPassEventFieldToTagofEdit(object sender, object wParam, object lParam = null)
         {
             if (OnMsgPassFieldtoTagofEdit != null)
             {
@@ -735,7 +735,7 @@ namespace WSBSystem
         }
         public delegate void EventCmdRecive(object sender,CmdReciveEventArgs e);
         public event EventCmdRecive OnCmdRecive;
-        public void NotifyCommand(object sender,CMDID nid,object CmdParam,object lParam)
+        public void NotifyCommand(object sender,CMDID nid,object CmdParam,object lParam = null)
         {
             if (OnCmdRecive != null)
             {

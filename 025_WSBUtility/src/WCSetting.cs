@@ -1,15 +1,17 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Xml;
 
 namespace WSBUtility
 {
     /// <summary>
-    /// The program's .setting files: text files of [section] headers and key=value lines
+    /// The program's .setting files: XML with a Configuration root, one element per section and,
+    /// inside it, one element per key holding the value as text
     /// </summary>
     public static class WCSetting
     {
+        private const string ROOT = "Configuration";
         private static object m_sLockFlag = new object();
 
         /// <summary>
@@ -22,10 +24,11 @@ namespace WSBUtility
             {
                 if (!File.Exists(strFile))
                     return;
-                List<string> lines = new List<string>(File.ReadAllLines(strFile, Encoding.UTF8));
-                int index = FindKey(lines, strSection, strKey, out int iSectionEnd);
-                if (index >= 0)
-                    strValue = lines[index].Substring(lines[index].IndexOf('=') + 1);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(strFile);
+                XmlNode key = doc.DocumentElement?.SelectSingleNode(XmlConvert.EncodeLocalName(strSection) + "/" + XmlConvert.EncodeLocalName(strKey));
+                if (key != null)
+                    strValue = key.InnerText;
             }
         }
 
@@ -36,52 +39,33 @@ namespace WSBUtility
         {
             lock (m_sLockFlag)
             {
-                List<string> lines = File.Exists(strFile) ? new List<string>(File.ReadAllLines(strFile, Encoding.UTF8)) : new List<string>();
-                string strLine = strKey + "=" + strValue;
-                int index = FindKey(lines, strSection, strKey, out int iSectionEnd);
-                if (index >= 0)
-                    lines[index] = strLine;
-                else if (iSectionEnd >= 0)
-                    lines.Insert(iSectionEnd, strLine);
+                XmlDocument doc = new XmlDocument();
+                if (File.Exists(strFile))
+                    doc.Load(strFile);
                 else
                 {
-                    lines.Add("[" + strSection + "]");
-                    lines.Add(strLine);
+                    string strDir = Path.GetDirectoryName(strFile);
+                    if (!String.IsNullOrEmpty(strDir))
+                        Directory.CreateDirectory(strDir);
+                    doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
+                    doc.AppendChild(doc.CreateElement(ROOT));
                 }
-                string strDir = Path.GetDirectoryName(strFile);
-                if (!String.IsNullOrEmpty(strDir))
-                    Directory.CreateDirectory(strDir);
-                File.WriteAllLines(strFile, lines, Encoding.UTF8);
+                XmlElement section = Child(doc, doc.DocumentElement, XmlConvert.EncodeLocalName(strSection));
+                Child(doc, section, XmlConvert.EncodeLocalName(strKey)).InnerText = strValue ?? String.Empty;
+                using (XmlTextWriter writer = new XmlTextWriter(strFile, new UTF8Encoding(false)))
+                {
+                    writer.Formatting = Formatting.Indented;
+                    doc.Save(writer);
+                }
             }
         }
 
-        /// <summary>
-        /// Line index of key in section, or -1; iSectionEnd is the index after the section's last key line, or -1 without the section
-        /// </summary>
-        private static int FindKey(List<string> lines, string strSection, string strKey, out int iSectionEnd)
+        private static XmlElement Child(XmlDocument doc, XmlElement parent, string strName)
         {
-            iSectionEnd = -1;
-            bool bInSection = false;
-            for (int i = 0; i < lines.Count; i++)
-            {
-                string strLine = lines[i].Trim();
-                if (strLine.StartsWith("[") && strLine.EndsWith("]"))
-                {
-                    bInSection = String.Equals(strLine.Substring(1, strLine.Length - 2).Trim(), strSection, StringComparison.OrdinalIgnoreCase);
-                    if (bInSection)
-                        iSectionEnd = i + 1;
-                    continue;
-                }
-                if (!bInSection)
-                    continue;
-                int pos = strLine.IndexOf('=');
-                if (pos < 0)
-                    continue;
-                if (String.Equals(strLine.Substring(0, pos).Trim(), strKey, StringComparison.OrdinalIgnoreCase))
-                    return i;
-                iSectionEnd = i + 1;
-            }
-            return -1;
+            XmlElement child = parent[strName];
+            if (child == null)
+                child = (XmlElement)parent.AppendChild(doc.CreateElement(strName));
+            return child;
         }
     }
 }

@@ -1138,7 +1138,7 @@ namespace WSAPrintTemplate
                             case eShowTtitle.OnePage:                                                                   //((((A-a'+1-1)/a)+1)+1)
                                 if(m_iTotalData-iFirstDataNum>0)
                                 {
-                                    iPageNum = (int)(Math.Ceiling((double)(m_iTotalData - iFirstDataNum) / iNonFirstDataNum)); //5-3=2=>1, 3-3=0=>1
+                                    iPageNum = (int)(Math.Ceiling((double)(m_iTotalData - iFirstDataNum) / iNonFirstDataNum)) + 1; //5-3=2=>1+1, 3-3=0=>1
                                 }
                                 else
                                 {

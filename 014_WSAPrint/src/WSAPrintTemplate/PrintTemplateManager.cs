@@ -236,9 +236,18 @@ namespace WSAPrintTemplate
             }
             return iReturn;
         }
-        public int ExportTemplate()
+        public int ExportTemplate(TempalteInfo TemplateInfo, string strPath)
         {
             int iReturn = 0;
+            try
+            {
+                File.Copy(GetTemplatePath(TemplateInfo), strPath, true);
+            }
+            catch (Exception ex)
+            {
+                WSLog.WriteLog(m_envobj, "WSAPrint", LOG_LEVEL.ERROR, "ExportTemplate fail with Path" + strPath + "\r\n" + ex.Message);
+                return 3;
+            }
             return iReturn;
         }
         public Template GetTemplate(TempalteInfo TemplateInfo)
@@ -251,6 +260,12 @@ namespace WSAPrintTemplate
         public Template ImportTemplate(string strPath)
         {
             Template aTemplate = null;
+            aTemplate = ReadXMLFile(strPath);
+            if (aTemplate != null)
+            {
+                TempalteInfo TemplateInfo = new TempalteInfo(eTemplateCat.TC_USERDEFINE, Path.GetFileName(strPath), "", false);
+                File.Copy(strPath, GetTemplatePath(TemplateInfo), true);
+            }
             return aTemplate;
         }
         public int TemplateSaveAs(TempalteInfo TemplateInfo, Template aTemplate)
