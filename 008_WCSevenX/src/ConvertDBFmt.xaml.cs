@@ -307,9 +307,9 @@ namespace WCSevenX
 
                         rCard.UpdateIndexing();
 
-                        WSField vQ = rCard.GetField(WCFieldID.CARD_ENAME);
-                        WSField vQ2 = rCard.GetField(WCFieldID.CARD_FNAME);
-                        WSField vQ3 = rCard.GetField(WCFieldID.CARD_CNAME);
+                        WSField vQ = rCard.GetField(WCFieldID.Index_LastName);
+                        WSField vQ2 = rCard.GetField(WCFieldID.Index_FirstName);
+                        WSField vQ3 = rCard.GetField(WCFieldID.Index_Company);
 
 
                         List<WSField> vSeq = new List<WSField>();

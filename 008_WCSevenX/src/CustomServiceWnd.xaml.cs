@@ -120,7 +120,7 @@ namespace WCSevenX
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            MailRecipient toMsg = new MailRecipient("support@vendor.example", "", MailRecipient.MailRecipientType.olTo);
+            MailRecipient toMsg = new MailRecipient("support@vendor.example", "", MailRecipient.MailRecipientType.RECIPIENT_TO);
             toMsg._displayName = null;
             List<MailRecipient> mailToList = new List<MailRecipient>();
             mailToList.Add(toMsg);

@@ -5,18 +5,11 @@ using System.Windows.Input;
 using WSBSystem;
 using MiriVio;
 using WSBUtility;
-using WCGlobal;
-using WSCategoryEdit;
 using WSABaseUI;
 using System.Windows.Controls.Primitives;
 using WSAListView;
-using Sollano.Update;
-using WSEdit;
 
-using WSACategoryExpend;
-using CategoriesExpend;
 
-using WorldCard.Controls;
 using System.Windows.Threading;
 
 namespace WCSevenX
@@ -86,28 +79,28 @@ namespace WCSevenX
             string[] pAry2 = null;
             switch (m_curIMS)
             {
-                case WSCard.IndexMarkSign.MS_CHINESE_ZHU:
+                case WSCard.IndexMarkSign.IMS_ZY:
                     pArray = Phonetic.vZuhyin;
                     break;
-                case WSCard.IndexMarkSign.MS_CHINESE_STROKE:
+                case WSCard.IndexMarkSign.IMS_STOKE:
                     pAry2 = Phonetic.vStoke;
                     break;
-                case WSCard.IndexMarkSign.MS_SWEDISH:
+                case WSCard.IndexMarkSign.IMS_SWEDISH:
                     if (GetSystem().GetCurrProject().GetProjectSetting().IsWsortAsV)
                         pArray = Phonetic.Swedish_Index_Without_W;
                     else
                         pArray = Phonetic.Swedish_Index;
                     break;
-                case WSCard.IndexMarkSign.MS_CHINESE_PINYIN:
+                case WSCard.IndexMarkSign.IMS_HANPAN:
                     pArray = Phonetic.English_INDEX;
                     break;
-                case WSCard.IndexMarkSign.MS_JAPANESE_HIRAGANA:
+                case WSCard.IndexMarkSign.IMS_JAPAN:
                     pArray = Phonetic.vJAPAN_HIRAGANA;
                     break;
-                case WSCard.IndexMarkSign.MS_KOREAN:
+                case WSCard.IndexMarkSign.IMS_KOREAN:
                     pArray = Phonetic.vJamo;
                     break;
-                case WSCard.IndexMarkSign.MS_ENGLISH:
+                case WSCard.IndexMarkSign.IMS_ENGLISH:
                 default:
                     pArray = Phonetic.English_INDEX;
                     break;
@@ -214,7 +207,7 @@ namespace WCSevenX
 
         private void ChangeIFTButton(MiriVio.WSCard.IndexFiledSettingType ift)
         {
-            if (ift == MiriVio.WSCard.IndexFiledSettingType.IFST_COMPANY)
+            if (ift == MiriVio.WSCard.IndexFiledSettingType.IFST_Company)
             {
                 btnCurIFST.Content = BtnCompany.Content;
                 btnCurIFST.ToolTip = BtnCompany.ToolTip;
@@ -330,14 +323,14 @@ namespace WCSevenX
             EnableAllBtn(false);
             foreach (WSCard card in GetSystem().GetGlobalObj().CardCollection.CurrentCardCollection)
             {
-                if (m_curIFT == WSCard.IndexFiledSettingType.IFST_FULLNAME)
+                if (m_curIFT == WSCard.IndexFiledSettingType.IFST_Name)
                 {
-                    string strKey = card.GetIndexBelong(m_curIMS, WSCard.IndexFiledSettingType.IFST_FULLNAME);
+                    string strKey = card.GetIndexBelong(m_curIMS, WSCard.IndexFiledSettingType.IFST_Name);
                     EnableBtn(strKey);
                 }
                 else
                 {
-                    string strKey = card.GetIndexBelong(m_curIMS, WSCard.IndexFieldType.IFT_COMPANY);
+                    string strKey = card.GetIndexBelong(m_curIMS, WSCard.IndexFieldType.IFT_Company);
                     EnableBtn(strKey);
                 }
             }
@@ -400,19 +393,19 @@ namespace WCSevenX
             switch (strContent)
             {
                 case "12..":
-                    return WSCard.IndexMarkSign.MS_CHINESE_STROKE;
+                    return WSCard.IndexMarkSign.IMS_STOKE;
                 case "注":
-                    return WSCard.IndexMarkSign.MS_CHINESE_ZHU;
+                    return WSCard.IndexMarkSign.IMS_ZY;
                 case "拼":
-                    return WSCard.IndexMarkSign.MS_CHINESE_PINYIN;
+                    return WSCard.IndexMarkSign.IMS_HANPAN;
                 case "SW":
-                    return WSCard.IndexMarkSign.MS_SWEDISH;
+                    return WSCard.IndexMarkSign.IMS_SWEDISH;
                 case "한":
-                    return WSCard.IndexMarkSign.MS_KOREAN;
+                    return WSCard.IndexMarkSign.IMS_KOREAN;
                 case "日":
-                    return WSCard.IndexMarkSign.MS_JAPANESE_HIRAGANA;
+                    return WSCard.IndexMarkSign.IMS_JAPAN;
             }
-            return WSCard.IndexMarkSign.MS_ENGLISH;
+            return WSCard.IndexMarkSign.IMS_ENGLISH;
         }
 
         private WSSystem GetSystem()
@@ -445,9 +438,9 @@ namespace WCSevenX
             if (btn != null)
             {
                 if (btn == btnName)
-                    m_curIFT = MiriVio.WSCard.IndexFiledSettingType.IFST_FULLNAME;
+                    m_curIFT = MiriVio.WSCard.IndexFiledSettingType.IFST_Name;
                 else
-                    m_curIFT = MiriVio.WSCard.IndexFiledSettingType.IFST_COMPANY;
+                    m_curIFT = MiriVio.WSCard.IndexFiledSettingType.IFST_Company;
                 m_strkey = null;
                 WSBSystem.WSSystem.GetSystem().GetEvent().NotifyIndexChange(this, m_curIFT, m_curIMS, m_strkey);
 
@@ -513,7 +506,7 @@ namespace WCSevenX
 
         private void IndexBar_OnViewModeSwitch(object sender, WSBSystem.SwitchModeEventArgs e)
         {
-            if (e.PreVM == WSBSystem.ViewMode.VIEW_CARD)
+            if (e.PreVM == WSBSystem.ViewMode.VM_DETAIL)
             {
                 CheckAvilabeBtn();
             }
@@ -629,8 +622,8 @@ namespace WCSevenX
         #endregion Func
         bool bAddEvent = false;
 
-        MiriVio.WSCard.IndexFiledSettingType m_curIFT = MiriVio.WSCard.IndexFiledSettingType.IFST_FULLNAME;
-        MiriVio.WSCard.IndexMarkSign m_curIMS = MiriVio.WSCard.IndexMarkSign.MS_ENGLISH;
+        MiriVio.WSCard.IndexFiledSettingType m_curIFT = MiriVio.WSCard.IndexFiledSettingType.IFST_Name;
+        MiriVio.WSCard.IndexMarkSign m_curIMS = MiriVio.WSCard.IndexMarkSign.IMS_ENGLISH;
 
         string m_strkey = null;
         string[] m_pAry = null;

@@ -243,12 +243,12 @@ namespace WCSevenX
         void OnSendMailTO(object sender, EventArgs e)
         {
             XSendMailCombobox.SEND_MAIL_FROM eType = tbSendMail.GetSendFrom();
-            UI_DataRange range = UI_DataRange.DATA_SignCard;
+            UI_DataRange range = UI_DataRange.UIDR_Selected;
             if (eType == XSendMailCombobox.SEND_MAIL_FROM.SMF_CATE)
             {
-                range = UI_DataRange.DATA_SignCategory;
+                range = UI_DataRange.UIDR_InCategory;
             }
-            GetSystem().GetCommand().RunSendmail(SendMailType.MT_TO, range);
+            GetSystem().GetCommand().RunSendmail(SendMailType.mailto, range);
         }
         /// <summary>
         /// Same mapping as OnSendMailTO, but the recipients go in CC.
@@ -256,12 +256,12 @@ namespace WCSevenX
         void OnSendMailCC(object sender, EventArgs e)
         {
             XSendMailCombobox.SEND_MAIL_FROM eType = tbSendMail.GetSendFrom();
-            UI_DataRange range = UI_DataRange.DATA_SignCard;
+            UI_DataRange range = UI_DataRange.UIDR_Selected;
             if (eType == XSendMailCombobox.SEND_MAIL_FROM.SMF_CATE)
             {
-                range = UI_DataRange.DATA_SignCategory;
+                range = UI_DataRange.UIDR_InCategory;
             }
-            GetSystem().GetCommand().RunSendmail(SendMailType.MT_CC, range);
+            GetSystem().GetCommand().RunSendmail(SendMailType.mailcc, range);
         }
         /// <summary>
         /// Same mapping as OnSendMailTO, but the recipients go in BCC.
@@ -269,12 +269,12 @@ namespace WCSevenX
         void OnSendMailBCC(object sender, EventArgs e)
         {
             XSendMailCombobox.SEND_MAIL_FROM eType = tbSendMail.GetSendFrom();
-            UI_DataRange range = UI_DataRange.DATA_SignCard;
+            UI_DataRange range = UI_DataRange.UIDR_Selected;
             if (eType == XSendMailCombobox.SEND_MAIL_FROM.SMF_CATE)
             {
-                range = UI_DataRange.DATA_SignCategory;
+                range = UI_DataRange.UIDR_InCategory;
             }
-            GetSystem().GetCommand().RunSendmail(SendMailType.MT_BCC, range);
+            GetSystem().GetCommand().RunSendmail(SendMailType.mailbcc, range);
         }
         /// <summary>
         /// Same mapping as OnSendMailTO with MT_ATT as the mail type.
@@ -282,12 +282,12 @@ namespace WCSevenX
         void OnSendMailATT(object sender, EventArgs e)
         {
             XSendMailCombobox.SEND_MAIL_FROM eType = tbSendMail.GetSendFrom();
-            UI_DataRange range = UI_DataRange.DATA_SignCard;
+            UI_DataRange range = UI_DataRange.UIDR_Selected;
             if (eType == XSendMailCombobox.SEND_MAIL_FROM.SMF_CATE)
             {
-                range = UI_DataRange.DATA_SignCategory;
+                range = UI_DataRange.UIDR_InCategory;
             }
-            GetSystem().GetCommand().RunSendmail(SendMailType.MT_ATT, range);
+            GetSystem().GetCommand().RunSendmail(SendMailType.mailattachment, range);
         }
         /// <summary>
         /// Opens a map for the one selected card. If the card has exactly one address, that
@@ -312,7 +312,7 @@ namespace WCSevenX
                         if (sUrl != null && sUrl.Length > 0)
                         {
                             GetSystem().GoURL(sUrl);
-                            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.GoogleMap);
+                            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.ShowMap);
                         }
                     }
                     else
@@ -341,7 +341,7 @@ namespace WCSevenX
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnOpenWebSite()...");
             // Tracking happens before the selection is checked, so it is counted even when nothing
             // ends up being opened.
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.GotoWeb);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OpenWebSite);
 
             if (GetSystem() != null)
             {
@@ -386,24 +386,24 @@ namespace WCSevenX
             // value.
             switch (WSSystem.GetSystem().GetProduct().OSLanguage)
             {
-                case (int)WCUI_CharSet.WCUI_CHT:
+                case (int)WCUI_CharSet.CHINESE_TC:
                     sUrl = "http://www.vendor-tw.example/faq.asp";
                     break;
-                case (int)WCUI_CharSet.WCUI_CHS:
+                case (int)WCUI_CharSet.CHINESE_SC:
                     sUrl = "http://www.vendor-cn.example/faq.asp";
                     break;
 
-                case (int)WCUI_CharSet.WCUI_HK:
+                case (int)WCSystem_CharSet.CHINESE_HK:
                     sUrl = "http://www.vendor-hk.example/faq.asp";
                     break;
-                case (int)WCUI_CharSet.WCUI_SG:
+                case (int)WCSystem_CharSet.CHINESE_SG:
                     sUrl = "http://sg.vendor.example/faq.asp";
                     break;
-                case (int)WCUI_CharSet.WCUI_USA:
+                case (int)WCUI_CharSet.ENGLISH:
                     sUrl = "http://www.vendor-inc.example/faq.asp";
                     break;
                 default:
-                    if (WSSystem.GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHT)
+                    if (WSSystem.GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC)
                     {
                         sUrl = "http://www.vendor-tw.example/faq.asp";
                     }
@@ -424,56 +424,56 @@ namespace WCSevenX
         /// </summary>
         void OnManual(object sender, EventArgs e)
         {
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.WebHelp);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Manual);
             switch (WSProduct.GetProductType())
             {
                 case ProductType.PT_WCRETAIL:
-                    if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHS)
+                    if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_CHS.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHT)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_CHT.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_KOR)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.KOREAN)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_KOR.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_JPN)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.JAPANESE)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_JPN.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_DTSCH)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.GERMAN)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_GER.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_FRA)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.FRENCH)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_FRN.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_ITA)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.ITALIAN)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_ITA.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_ESP)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.SPANISH)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_ESP.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_PTB ||
-                        GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_PTG)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.PORTUGUESE_BZ ||
+                        GetSystem().GetProduct().UILanguage == WCUI_CharSet.PORTUGUESE)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_PRT.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_NLD)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.DUTCH)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_NDL.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_PLK)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.POLISH)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_POL.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_ARA)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.ARABIC)
                     {
                         GetSystem().GoURL("http://ftp.vendor.example/public/Download/manual/WorldCard/WorldCard_v8_ARB.pdf");
                     }
@@ -490,19 +490,19 @@ namespace WCSevenX
                 // and JPN have their own manuals here; every other language gets the English file.
                 case ProductType.PT_WCLINK:
                 default:
-                    if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHS)
+                    if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                     {
                         GetSystem().GoURL("ftp://ftp.vendor.example/public/Download/WorldCard_Link/WorldCardlink_v2_chs.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_CHT)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC)
                     {
                         GetSystem().GoURL("ftp://ftp.vendor.example/public/Download/WorldCard_Link/WorldCardlink_v2_cht.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_KOR)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.KOREAN)
                     {
                         GetSystem().GoURL("ftp://ftp.vendor.example/public/Download/WorldCard_Link/WorldCardlink_v2_kr.pdf");
                     }
-                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.WCUI_JPN)
+                    else if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.JAPANESE)
                     {
                         GetSystem().GoURL("ftp://ftp.vendor.example/public/Download/WorldCard_Link/WorldCardlink_v2_jp.pdf");
                     }
@@ -549,11 +549,11 @@ namespace WCSevenX
             // CHT and CHS each have their own page; every other UI language uses the default one.
             switch (GetSystem().GetProduct().UILanguage)
             {
-                case WCUI_CharSet.WCUI_CHT:
+                case WCUI_CharSet.CHINESE_TC:
                     sQuery = "http://www.vendor.example/Userdativ/tc/ppwcwn/remove.asp";
                     break;
 
-                case WCUI_CharSet.WCUI_CHS:
+                case WCUI_CharSet.CHINESE_SC:
                     sQuery = "http://www.vendor.example/Userdativ/sc/ppwcwn/remove.asp";
                     break;
 
@@ -644,13 +644,13 @@ namespace WCSevenX
         /// </summary>
         void OnAboutProduct(object sender, EventArgs e)
         {
-            GoogleSyncCmd(GoogleSyncWork.SyncWorkStop);           
+            GoogleSyncCmd(GoogleSyncWork.GSW_STOP);           
             AboutProductWnd oAbout = new AboutProductWnd();
             oAbout.Owner = this;
             oAbout.ShowInTaskbar = false;
             oAbout.ShowDialog();
             oAbout = null;
-            GoogleSyncCmd(GoogleSyncWork.SyncWorkStart);           
+            GoogleSyncCmd(GoogleSyncWork.GSW_START);           
         }
         #endregion
 

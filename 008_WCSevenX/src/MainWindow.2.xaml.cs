@@ -53,9 +53,9 @@ namespace WCSevenX
                 {
                     // status
                     if (GetSystem().GetSyncSetting().GoogleSetting.IsBackGroundSync)
-                        SetsSyncStatus(XBSyncStatus.Syncing, GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_WORKING));
+                        SetsSyncStatus(XBSyncStatus.XSS_STANDBY, GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_WORKING));
                     else
-                        SetsSyncStatus(XBSyncStatus.Warning, GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_NOT_ACTIVE));
+                        SetsSyncStatus(XBSyncStatus.XSS_DISABLE, GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_NOT_ACTIVE));
 
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "CheckGoogleSync IsBackGroundSync");
                     if (GetSystem().GetSyncSetting().GoogleSetting.IsBackGroundSync
@@ -179,10 +179,10 @@ namespace WCSevenX
                 EnableCompareResult(false);
             }
 
-            if (e.stType == Searchtype.ST_SEARCHTYPE_NOMAL)
+            if (e.stType == Searchtype.ST_SIMP)
                 m_bNormalSearch = e.bEnableSearch;
 
-            if (e.bEnableSearch && e.stType == Searchtype.ST_SEARCHTYPE_ADVSEARCH)
+            if (e.bEnableSearch && e.stType == Searchtype.ST_ADVANCE)
             {
                 m_bShowAdvSearch = true;
                 EnableSearchResult(true);
@@ -265,7 +265,7 @@ namespace WCSevenX
                 cbViewMode.SelectedIndex = 0;
 
                 // Track Time
-                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OP_APP_START);
+                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Launch);
 
                 if (CheckProjectInit(GetSystem().GetInitRtn()))
                 {
@@ -336,12 +336,12 @@ namespace WCSevenX
                     if (m_PenPowerUpdate != null)
                     {
                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 13");
-                        String sUpdateXMLPath = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_MAIN);
+                        String sUpdateXMLPath = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_UPDATE);
                         if (sUpdateXMLPath != null)
                         {
-                            String strConfig = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_UPDATE);
+                            String strConfig = GetSystem().GetProduct().GetPath(ProductFolderID.WCPF_MAIN);
                             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 14");
-                            m_PenPowerUpdate.RunUpdate(sUpdateXMLPath, strConfig, new PenPowerUpdate.UpdateReturnDelegate(UpdateReturn));
+                            m_PenPowerUpdate.RunUpdate(strConfig, sUpdateXMLPath, new PenPowerUpdate.UpdateReturnDelegate(UpdateReturn));
                             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "Window_Loaded 15");
                         }
                     }
@@ -374,10 +374,10 @@ namespace WCSevenX
             tbIES.SwitchMode(GetSystem().GetCurrProject().UITreeMode);
             switch (GetSystem().GetCurrProject().UITreeMode)
             {
-                case UI_TREEMODE.TREEMODE_MLSC:
+                case UI_TREEMODE.UTM_MLayerSCate:
                     muSync.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case UI_TREEMODE.TREEMODE_SLMC:
+                case UI_TREEMODE.UTM_SLayerMCate:
                     muSync.Visibility = System.Windows.Visibility.Collapsed;
                     break;
                 default:
@@ -394,7 +394,7 @@ namespace WCSevenX
                 {
                     if (GetSystem().GetCurrProject() != null)
                     {
-                        if (GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.TREEMODE_SLMC)
+                        if (GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                             Title = GetSystem().GetProduct().ProductName + " - " + GetSystem().GetCurrProject().ProjectName + " (" + GetString(MLG_MAINFRAME.strID.ID_DBTYPE_MLSC) + ")";
                         else
                             Title = GetSystem().GetProduct().ProductName + " - " + GetSystem().GetCurrProject().ProjectName + " (" + GetString(MLG_MAINFRAME.strID.ID_DBTYPE_SLMC) + ")";

@@ -16,6 +16,7 @@ using WSBSystem;
 using WSBScan;
 using WSAEdit;
 using WSAScanWzd;
+using WSBSync;
 using WSBSyncAPP;
 
 using System.Windows.Threading;
@@ -32,10 +33,8 @@ using WSAUtilityUI;
 using Path = System.IO.Path;
 
 
-using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Prism.Commands;
 using WSBUtility;
-using WCSevenX.RightPanel;
 
 
 
@@ -49,7 +48,7 @@ namespace WCSevenX
         #region Private Method OK
         private void BackCategory()
         {
-            if ((m_ViewMode == ViewMode.VM_BROWSE) || (m_ViewMode == ViewMode.VM_LIST))
+            if ((m_ViewMode == ViewMode.VM_IMAGE) || (m_ViewMode == ViewMode.VM_LIST))
                 if (GetSystem().GetDB() != null)
                 {
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "init Category begin");
@@ -68,7 +67,7 @@ namespace WCSevenX
         private void RunScanWizard()
         {
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "RunScanWizard()...");
-            if (((m_ViewMode == ViewMode.VM_BROWSE) || (m_ViewMode == ViewMode.VM_LIST)) && (m_PrintViewMode != ViewMode.VM_PRINTPREVIEW))
+            if (((m_ViewMode == ViewMode.VM_IMAGE) || (m_ViewMode == ViewMode.VM_LIST)) && (m_PrintViewMode != ViewMode.VM_PRINT_PREVIEW))
             {
                 StopSyncGoogle();
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "HideLogo()...");
@@ -77,16 +76,16 @@ namespace WCSevenX
                 GetSystem().GetGlobalObj().IsLockAutoScan = true;
                 switch (this.ScanFunc)
                 {
-                    case ScanFuncType.ScannerOnline:
+                    case ScanFuncType.SFT_ONLINE:
                         ScanOnline();
                         break;
-                    case ScanFuncType.ScannerOffLine:
+                    case ScanFuncType.SFT_OFFLINE:
                         ScanOffLine();
                         break;
-                    case ScanFuncType.ScannerIdle:
+                    case ScanFuncType.SFT_NONE:
                         GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.IDS_PLEASE_PLUG_SCANNER), MessageBoxButton.OK, null, MessageBoxImage.Information);
                         break;
-                    case ScanFuncType.ScannerMixed:
+                    case ScanFuncType.SFT_BOTH:
                         ScannerSelectDlg scannerSelectDlg = new ScannerSelectDlg();
                         scannerSelectDlg.Owner = this;
                         scannerSelectDlg.ShowDialog();
@@ -186,7 +185,7 @@ namespace WCSevenX
 
         private void m_TimerCanExit_Tick(object sender, EventArgs e)
         {
-            if ((stSyncStatus.Status != XBSyncStatus.SS_WORKING)
+            if ((stSyncStatus.Status != XBSyncStatus.XSS_SYNCING)
                && (ScanState != WSScan.SCAN_MSG.SCAN_MSG_TYPE_SCAN_PROGRESS)
             )
             {
@@ -368,7 +367,7 @@ namespace WCSevenX
                                 {
                                     m_LastRecogIDs.Add(AddCurrCardToReg(strCard, m_LastScanSide, true, m_strOnLineScannerName));
                                 }
-                                if ((m_ViewMode == ViewMode.VM_BROWSE) || (m_ViewMode == ViewMode.VM_LIST))
+                                if ((m_ViewMode == ViewMode.VM_IMAGE) || (m_ViewMode == ViewMode.VM_LIST))
                                     if (GetSystem().GetDB() != null)
                                     {
                                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "init Category begin");
@@ -423,7 +422,7 @@ namespace WCSevenX
                                         m_LastRecogIDs.Add(AddCurrCardToReg(strCards.Last(), m_LastScanSide, true, m_strOnLineScannerName));
                                     }                                
                                 
-                                    if (m_ViewMode == ViewMode.VM_BROWSE || m_ViewMode == ViewMode.VM_LIST)
+                                    if (m_ViewMode == ViewMode.VM_IMAGE || m_ViewMode == ViewMode.VM_LIST)
                                     {
                                         if (GetSystem().GetDB() != null)
                                         {
@@ -481,19 +480,19 @@ namespace WCSevenX
         {
             switch (m_SyncType)
             {
-                case APPID.APP_GOOGLE:
+                case APPID.Google:
                     breakGoogle();
                     break;
-                case APPID.APP_ACT:
+                case APPID.ACT:
                     breakAct();
                     break;
-                case APPID.APP_LOTUS:
+                case APPID.LotusNote:
                     breakLotus();
                     break;
-                case APPID.APP_OUTLOOK:
+                case APPID.Outlook:
                     breakOutlook();
                     break;
-                case APPID.APP_SALE_FORCE:
+                case APPID.SaleForce:
                     breakSaleForce();
                     break;
                 default:

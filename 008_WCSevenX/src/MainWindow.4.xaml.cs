@@ -1,5 +1,4 @@
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Events;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -14,11 +13,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using WCSevenX.uctrl;
 using WCSQLDB;
 using WSABaseUI;
 using WSACategory;
-using WSAdProgress;
 using WSAImageView;
 using WSAListView;
 using WSAScanWzd;
@@ -29,10 +26,6 @@ using WSBScan;
 using WSBSync;
 using WSBSystem;
 using WSBUtility;
-using WSATaskNotify;
-using MiriVio.MainData;
-using WSCapture;
-using WSBSync.WPD;
 namespace WCSevenX
 {
 	public partial class MainWindow : Window
@@ -265,7 +258,7 @@ namespace WCSevenX
 
         private static ulong AddCurrCardToReg(string strFileName, ScanSideLogo ScanSide, bool bInsertToDB,string scannerName)
         {
-            XRecogParam RecogParam = new XRecogParam();
+            WSBSystem.XRecogParam RecogParam = new WSBSystem.XRecogParam();
             RecogParam.ScanSideLogo = ScanSide;
             RecogParam.FrontFile = strFileName;
             RecogParam.BackFile = "";
@@ -279,13 +272,13 @@ namespace WCSevenX
             RecogParam.CateID = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID();
             RecogParam.LabelID = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel();
             RecogParam.Success = false;
-            RecogParam.AddCardSource= MatomoAnalytics.PADD_CARD_SOURCE.DIRECT_SCAN;
+            RecogParam.AddCardSource= MatomoAnalytics.PADD_CARD_SOURCE.Scan;
             RecogParam.SourceName = scannerName;
             return WSSystem.GetSystem().AutoRecogCardtoDB(RecogParam, false);
         }
         private static ulong AddCurrCardToReg(string frontFile, string backFile,string scannerName)
         {
-            XRecogParam RecogParam = new XRecogParam();
+            WSBSystem.XRecogParam RecogParam = new WSBSystem.XRecogParam();
 
             RecogParam.FrontFile = frontFile;
             RecogParam.BackFile = backFile;
@@ -297,12 +290,12 @@ namespace WCSevenX
             RecogParam.Success = false;
             RecogParam.CateID = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID();
             RecogParam.LabelID = WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel();
-            RecogParam.AddCardSource = MatomoAnalytics.PADD_CARD_SOURCE.EMAIL;
+            RecogParam.AddCardSource = MatomoAnalytics.PADD_CARD_SOURCE.ScanADF;
             RecogParam.SourceName = scannerName;
 
             return WSSystem.GetSystem().AutoRecogCardtoDB(RecogParam, false);
         }
-        private void MainWindow_OnCardSelectedChange(object sender, CardSelectChangeEventArgs e)
+        private void MainWindow_OnCardSelectedChange(object sender, WSBSystem.CardSelectChangeEventArgs e)
         {
             DetermentEnableSatus();
         }
@@ -333,17 +326,17 @@ namespace WCSevenX
         {
             switch (e.ID)
             {
-                case CMDID.CMD_SEND_MAIL:
+                case CMDID.CMSendMail:
                     {
                    
-                        GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.SEND_MAIL);
+                        GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.SendMail);
 
                         SendMailType mailType = (SendMailType)e.Param;
                         UI_DataRange range= (UI_DataRange)e.lParam;
                         List<MiriVio.WSCard> vcard= null;
                         switch (range)
                         {
-                            case UI_DataRange.SELECTED_RANGE:
+                            case UI_DataRange.UIDR_Selected:
                                 vcard = GetSystem().GetGlobalObj().CardCollection.GetSelectCards(false);
                                 break;
                             default:
@@ -368,73 +361,73 @@ namespace WCSevenX
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "e.ID : " + e.ID.ToString());
             switch (e.ID)
             {
-                case CMDID.CMD_SWITCH_VIEW_MODE: //編輯模式
+                case CMDID.CMSWitchView: //編輯模式
                     {
                         ViewMode Mode = (ViewMode)e.Param;
                         SwitchViewMode(Mode, (EditCmd)e.lParam);
                     }
                     break;
-                case CMDID.CMD_GOOGLE_MAP: //見面圖
+                case CMDID.CMOpenGoogleAddress: //見面圖
                     OnGoogleMap(sender, e);
                     break;
-                case CMDID.CMD_SEND_MAIL:
+                case CMDID.CMSendMail:
                     {
                         m_recCmd = e;
                         Thread etdbThread = new Thread(ThreadToCmd);
                         etdbThread.Start();
                     }
                     break;
-                case CMDID.CMD_BROWSE_CARD: //上網找
+                case CMDID.CMOpenWeb: //上網找
                     OnOpenWebSite(sender, e);
                     break;
-                case CMDID.CMD_SEND_TO_SKYPE://傳到skype
+                case CMDID.CMSkype://傳到skype
                     Skype_Click(this, null);
                     break;
-                case CMDID.CMD_POST_CARD:
+                case CMDID.CMRoutePlan:
                     {
                         MultiPathWizard dlg = new MultiPathWizard();
                         dlg.Owner = this;
                         dlg.ShowDialog();
                     }
                     break;
-                case CMDID.CMD_MERGE_CARD: //合併名片
+                case CMDID.CMMergeCard: //合併名片
                     OnMergeCard(sender, e);
                     break;
-                case CMDID.CMD_SEPARATE_CARD: //拆開名片
+                case CMDID.CMSeparateCard: //拆開名片
                     OnSeparateCard(sender, e);
                     break;
-                case CMDID.CMD_BACKUP_TO_EXCEL: //資料轉 Excel
+                case CMDID.CMExportCard: //資料轉 Excel
                     UI_DataRange Range = (UI_DataRange)e.Param;
-                    OnDataExchange(SNSupportFunc.Storage_EXCEL, Range);
+                    OnDataExchange(SNSupportFunc.SF_EXPORT, Range);
                     break;
-                case CMDID.CMD_DELETE_CARD: //刪除名片
+                case CMDID.CMDeleteCard: //刪除名片
                     OnDeleteCard(sender, e);
                     break;
-                case CMDID.CMD_PASTE_CARD: //黏貼名片 
+                case CMDID.CMPasteCard: //黏貼名片 
                     OnPasteCard(sender, e);
                     break;
-                case CMDID.CMD_RESTORE_CARD:
+                case CMDID.CMRestoreCard:
                     OnRestoreCard(sender, e);
                     break;
-                case CMDID.CMD_MAKE_UNEDIT: //打包名片
+                case CMDID.CMMakeUnEdit: //打包名片
                     OnMakeUnEdit(sender, e);
                     break;
-                case CMDID.CMD_MAKE_EDIT:  //取消打包
+                case CMDID.CMMakeEdit:  //取消打包
                     OnMakeEdit(sender, e);
                     break;
-                case CMDID.CMD_SETTING: // 設定
+                case CMDID.CMDDisplayOpt: // 設定
                     DislpayOption((OptionID)e.Param, e.lParam);
                     break;
-                case CMDID.CMD_GOOGLE_SETTING: // Google設定
+                case CMDID.CMGoogleSetting: // Google設定
                     e.Param = DisplayGoogleSetting(false);
                     break;
-                case CMDID.CMD_CATEGORY_SETTING: //   列別設定
+                case CMDID.CMSetCategory: //   列別設定
                     SetCategory();
                     break;
-                case CMDID.CMD_CHANGE_LABEL:
+                case CMDID.CMChangeLabel:
                     ChangeLabel();
                     break;
-                case CMDID.CMD_SWITCH_DB:
+                case CMDID.CMPrjoectOperate:
                     {
                         if ((Boolean)e.Param) // close
                         {
@@ -448,75 +441,75 @@ namespace WCSevenX
                         }
                     }
                     break;
-                case CMDID.CMD_DEVICE_INIT:
+                case CMDID.CMCheckProject:
                     StartGetDeviceRegisterstatus();
                     break;
-                case CMDID.CMD_SN_SUPPORT:
+                case CMDID.CMSearchSocialNetwork:
                     SN_TYPE sn_type = (SN_TYPE)e.Param;
                     switch (sn_type)
                     {
-                        case SN_TYPE.SN_TYPE_FACEBOOK:
+                        case SN_TYPE.SN_FACEBOOK:
                             OnSearchFacebook(this, null);
                             break;
-                        case SN_TYPE.SN_TYPE_LINKIN:
+                        case SN_TYPE.SN_LINKEDIN:
                             OnSearchLinkin(this, null);
                             break;
-                        case SN_TYPE.SN_TYPE_TWITTER:
+                        case SN_TYPE.SN_TWITER:
                             OnSearchTwitter(this, null);
                             break;
-                        case SN_TYPE.SN_TYPE_SINA_WEIBO:
+                        case SN_TYPE.SN_SWEIBO:
                             OnSearchSWeibo(this, null);
                             break;
                     }
                     break;
-                case CMDID.CMD_GO_MAIN_VIEW:
+                case CMDID.CMBackMainView:
                     OnBackMainView();
                     break;
-                case CMDID.CMD_GOTO_SCAN_WIZARD:
+                case CMDID.CMScanWizard:
                     ScanFuncType scanType = (ScanFuncType)e.Param;
                     RunScanWizard();
                     break;
-                case CMDID.CMD_HIDE_LOGO:
+                case CMDID.CMHideScanLogo:
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "HideLogo()...");
                     HideLogo();
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "HideLogo()...done");
                     break;
-                case CMDID.CMD_SYNC_FUNCTION:
+                case CMDID.CMRunSync:
                     bool bAutoStart = (bool)e.lParam;
                     m_SyncType = (APPID)e.Param;
                     switch ((APPID)e.Param)
                     {
-                        case APPID.AP_ID_GOOGLE_CONTACT:
+                        case APPID.Google:
                             SyncingGoogle(bAutoStart);
                             if (Userchanging)
                             {
                                 UserChangingCloseWnd();
                             }
                             break;
-                        case APPID.AP_ID_OUTLOOK:
+                        case APPID.Outlook:
                             OnFileSyncOutlook(this, null);
                             break;
-                        case APPID.AP_ID_ACT: // ACT 同步
+                        case APPID.ACT: // ACT 同步
                             OnFileSyncAct(this, null);
                             break;
-                        case APPID.AP_ID_NOTE: // Lotus Note 同步
+                        case APPID.LotusNote: // Lotus Note 同步
                             OnFileSyncLotusNote(this, null);
                             break;
-                        case APPID.AP_ID_SALEFORCE:
+                        case APPID.SaleForce:
                             OnFileSyncSaleForce(this, null);
                             break;
                         
                        
                     }
                     break;
-                case CMDID.CMD_SHOW_MESSAGE:
+                case CMDID.CMShowHint:
                     string strtip = e.Param as string;
                     if (strtip != null)
                         stHint.Content = strtip;
                     else
                         stHint.Content = "";
                     break;
-                case CMDID.CMD_SET_SYNC_STATUS:
+                case CMDID.CMUpdateSyncStatus:
                     XBSyncStatus xss = (XBSyncStatus)e.Param;
                     string strTip = e.lParam as string;
                     EventSyncStatusArgs eArgs = new EventSyncStatusArgs();
@@ -524,31 +517,31 @@ namespace WCSevenX
                     eArgs.strMsg = strTip;
                     this.Dispatcher.Invoke(OnSyncStatusChange, this, eArgs);
                     break;
-                case CMDID.CMD_CHECK_GOOGLE_SYNC_STATUS:
+                case CMDID.CMCheckGoogleSyncEnable:
                     {
                         CheckGoogleSync();
                     }
                     break;
-                case CMDID.CMD_GOOGLE_SYNC_WORK:
+                case CMDID.CM_GoogleSyncWork:
                     {
                         GoogleSyncWork work = (GoogleSyncWork)e.Param;
                         GoogleSyncCmd(work);
                     }
                     break;
-                case CMDID.CMD_UPDATE_COMPARE_STATUS:
+                case CMDID.CMEnableCompareResult:
                     {
                         bool bEnable = (bool)e.Param;
                         EnableCompareResult(bEnable);
                     }
                     break;
-                case CMDID.CMD_SHOW_ACTIONPANEL:
+                case CMDID.CM_ShowActionPanel:
                     {
                         bool bEnable = (bool)e.Param;
                         IsShowActionPanel = bEnable;
                         UpdateActionPanel();
                     }
                     break;
-                case CMDID.CMD_EXEC_SKYPE_ACTION:
+                case CMDID.CMSkypeAction:
                     {
                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "CMSkypeAction 1");
                         SkypeActionParam parm = (SkypeActionParam)e.Param;
@@ -561,18 +554,18 @@ namespace WCSevenX
                             break;
                         switch (parm.act) // 執行動作
                         {
-                            case SkypeAction.CALL_NUMBER_ACTION:
+                            case SkypeAction.SA_CALL_ID:
                                 Skype.CallID(parm.strPhoneID);
                                 break;
-                            case SkypeAction.CALL_PHONENUM_ACTION:
+                            case SkypeAction.SA_CALL_PHONE:
                                 Skype.CallPhone(ref data, ref bFix);
                                 parm.bFix = bFix;
                                 parm.strPhoneFix = data;
                                 break;
-                            case SkypeAction.SEND_MESSAGE_ACTION:
+                            case SkypeAction.SA_MSG:
                                 Skype.SendMsg(parm.strPhoneID);
                                 break;
-                            case SkypeAction.SEND_SMS_ACTION:
+                            case SkypeAction.SA_SMS:
                                 Skype.SendSMS(ref data, ref bFix);
                                 parm.bFix = bFix;
                                 parm.strPhoneFix = data;
@@ -592,12 +585,12 @@ namespace WCSevenX
             
             switch(xss)
             {
-                case XBSyncStatus.XB_SYNC_ERROR:
-                case XBSyncStatus.XB_SYNC_OK:
-                case XBSyncStatus.XB_SYNC_OFF:
+                case XBSyncStatus.XSS_ERROR:
+                case XBSyncStatus.XSS_STANDBY:
+                case XBSyncStatus.XSS_DISABLE:
                     GetSystem().GetGlobalObj().IsGoogleSyncing = false;
                     break;
-                case XBSyncStatus.XB_SYNC_WAITING:
+                case XBSyncStatus.XSS_SYNCING:
                     GetSystem().GetGlobalObj().IsGoogleSyncing = true;
                     break;
             }
@@ -611,7 +604,7 @@ namespace WCSevenX
             if (!GetSystem().CheckDiskFreeSpace(Window.GetWindow(this)))
                 return;
             
-		    GetSystem().GetCommand().RunSwitchViewMode(ViewMode.CREATE_CARD, EditCmd.NOTHING);
+		    GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_NEWCARD);
 		}
         private void OnFileDigitalSignture(object sender, EventArgs e)
         {
@@ -635,7 +628,7 @@ namespace WCSevenX
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "OnFileDigitalSignture_Step3");
             if (dlg.DialogResult == true)
             {
-                SwitchViewMode(ViewMode.CREATE_CARD, EditCmd.EMAIL_PASTE);
+                SwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_CURRENT_CARD_EDIT);
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "OnFileDigitalSignture_Step4");
             }
             else
@@ -650,7 +643,7 @@ namespace WCSevenX
             if (!GetSystem().CheckDiskFreeSpace(Window.GetWindow(this)))
                 return;
             
-		    GetSystem().GetCommand().RunSwitchViewMode(ViewMode.CREATE_CARD, EditCmd.SAME_COMPANY);
+		    GetSystem().GetCommand().RunSwitchViewMode(ViewMode.VM_DETAIL, EditCmd.EC_NEW_SAME_COMPANY_CARD);
 		}
 
         private void OnFileNewCategory(object sender, EventArgs e)
@@ -679,11 +672,11 @@ namespace WCSevenX
 
         private void OnDBCreateNewMLSC(object sender, EventArgs e)
         {
-            CreateProject(UI_TREEMODE.MLSC, true);
+            CreateProject(UI_TREEMODE.UTM_MLayerSCate, true);
         }
         private void OnDBCreateNewSLMC(object sender, EventArgs e)
         {
-            CreateProject(UI_TREEMODE.SLMC, true);
+            CreateProject(UI_TREEMODE.UTM_SLayerMCate, true);
         }
         private void OnDBSaveAs(object sender, EventArgs e)
         {

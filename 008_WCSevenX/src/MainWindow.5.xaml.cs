@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using Sollano;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -19,10 +18,9 @@ using WSBGlobal;
 using MiriVio;
 using WSBSync;
 using WSBSyncAPP;
+using OutlookExport;
 using WSBSystem;
-using WSBUpdate;
 using WSBUtility;
-using WSGLOBAL;
 using Timer = System.Timers.Timer;
 
 namespace WCSevenX
@@ -178,10 +176,10 @@ namespace WCSevenX
         GoogleaDlg.ShowDialog();
         GoogleaDlg = null;
         if(GetSystem().GetSyncSetting().GoogleSetting.IsBackGroundSync)
-          SetsSyncStatus(XBSyncStatus.SYNCING,
+          SetsSyncStatus(XBSyncStatus.XSS_STANDBY,
                          GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_WORKING));
         else
-          SetsSyncStatus(XBSyncStatus.NOT_SYNC,
+          SetsSyncStatus(XBSyncStatus.XSS_DISABLE,
                          GetString(MLG_MAINFRAME.strID.ID_GOOGLE_SYNC_NOT_ACTIVE));
       }
 
@@ -324,7 +322,7 @@ namespace WCSevenX
             }
             else
             {
-                if(WSBSyncAPP.WSAOutlookImp.IsOutlookUwpExist()) GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Installed UWP outlook!");
+                if(WSAOutlookImp.IsOutlookUwpExist()) GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Installed UWP outlook!");
                 strMsg = GetSystem().GetUIString("WSYNC.MLG", 280);
                 var str_Contacts = GetSystem().GetUIString("WSBCARDFIELD.MLG", 153);
                 strMsg = string.Format(strMsg, str_Contacts);
@@ -360,7 +358,7 @@ namespace WCSevenX
 
     #region OnData...
 
-    private void OnDataExchange(SNSupportFunc suf,UI_DataRange DefaultRange = UI_DataRange.ALLCARD)
+    private void OnDataExchange(SNSupportFunc suf,UI_DataRange DefaultRange = UI_DataRange.UIDR_Label)
     {
         const string cmdMsg = nameof(OnDataExchange) + "()...";
         const string succMsg = nameof(OnDataExchange) + "()...done";
@@ -373,7 +371,7 @@ namespace WCSevenX
       StopSyncGoogle();
       switch(suf)
       {
-        case SNSupportFunc.F_EXPORT:
+        case SNSupportFunc.SF_EXPORT:
           {
             string categoryID=WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot(WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel()));
             int nCardNumber=0;
@@ -392,7 +390,7 @@ namespace WCSevenX
             }
             break;
           }
-        case SNSupportFunc.F_IMPORT:
+        case SNSupportFunc.SF_IMPORT:
           {
             PimSelWnd wndSel=new PimSelWnd();
             wndSel.Owner=this;
@@ -403,9 +401,9 @@ namespace WCSevenX
             {
               if(wndSel.SelectAP!=null)
               {
-                if(wndSel.SelectAP.AppID == APPID.AP_CSV)
+                if(wndSel.SelectAP.AppID == APPID.CSV)
                 {
-                    GetSystem().GetMatomoAnalytics().TrackImport(MatomoAnalytics.PWCR_Import_OP.OP_IAP_CSV_IMPORT);
+                    GetSystem().GetMatomoAnalytics().TrackImport(MatomoAnalytics.PWCR_Import_OP.CsvImport);
                     DLGCSVImport wndCSVImport=new DLGCSVImport();
                   wndCSVImport.Owner=this;
                   wndCSVImport.ShowDialog();
@@ -414,12 +412,12 @@ namespace WCSevenX
             }
             break;
           }
-        case SNSupportFunc.F_SYNC:
+        case SNSupportFunc.SF_SYNC:
           {
             PimSelWnd wndSel=new PimSelWnd();
             wndSel.Owner=this;
             wndSel.CurrSupportFunc=suf;
-            wndSel.DefaultDataRange=UI_DataRange.DISPLAYED;
+            wndSel.DefaultDataRange=UI_DataRange.UIDR_InView;
             wndSel.ShowDialog();
           }
           break;
@@ -433,25 +431,25 @@ namespace WCSevenX
     private void OnFileSync(object sender, EventArgs e)
     {
       if(m_bFocusCate)
-        OnDataExchange(SNSupportFunc.F_SYNC, UI_DataRange.SELECTION);
+        OnDataExchange(SNSupportFunc.SF_SYNC, UI_DataRange.UIDR_InCategory);
       else
-        OnDataExchange(SNSupportFunc.F_SYNC, UI_DataRange.ALLCARD);
+        OnDataExchange(SNSupportFunc.SF_SYNC, UI_DataRange.UIDR_Label);
     }
 
     private void OnFileImport(object sender, EventArgs e)
     {
       if(m_bFocusCate)
-        OnDataExchange(SNSupportFunc.F_IMPORT, UI_DataRange.SELECTION);
+        OnDataExchange(SNSupportFunc.SF_IMPORT, UI_DataRange.UIDR_InCategory);
       else
-        OnDataExchange(SNSupportFunc.F_IMPORT, UI_DataRange.ALLCARD);
+        OnDataExchange(SNSupportFunc.SF_IMPORT, UI_DataRange.UIDR_Label);
     }
 
     private void OnFileExport(object sender, EventArgs e)
     {
       if(m_bFocusCate)
-        OnDataExchange(SNSupportFunc.F_EXPORT, UI_DataRange.SELECTION);
+        OnDataExchange(SNSupportFunc.SF_EXPORT, UI_DataRange.UIDR_InCategory);
       else
-        OnDataExchange(SNSupportFunc.F_EXPORT, UI_DataRange.ALLCARD);
+        OnDataExchange(SNSupportFunc.SF_EXPORT, UI_DataRange.UIDR_Label);
     }
     #endregion
 
@@ -495,7 +493,7 @@ namespace WCSevenX
         const string cmdMsg = nameof(SetCategory) + "()...";
         const string succMsg = nameof(SetCategory) + "()...done";
         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, cmdMsg);
-        GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.OP_IAP_CATEGORY_EDIT_MODE);
+        GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.ChangeCategory);
         StopSyncGoogle();
         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, nameof(HideLogo) + "()...");
         HideLogo();
@@ -618,7 +616,7 @@ namespace WCSevenX
         if(data is WSClipboardData)
         {
           WSClipboardData cldata=data as WSClipboardData;
-          if(cldata.status==WSCLIPDATA_STATUS.CUTED)
+          if(cldata.status==WSCLIPDATA_STATUS.CUT)
           {
             if(cldata.data is int)
             {
@@ -696,21 +694,21 @@ namespace WCSevenX
 
     private bool IsCurrentListMode()
     {
-      if (m_ViewMode == ViewMode.TABLEVIEW)
+      if (m_ViewMode == ViewMode.VM_LIST)
         return false;
 
       return true;
     }
     private bool IsCurrentImageMode()
     {
-      if (m_ViewMode == ViewMode.IMAGEMODE)
+      if (m_ViewMode == ViewMode.VM_IMAGE)
         return false;
 
       return true;
     }
     private bool IsCurrentDetailMode()
     {
-      if (m_ViewMode == ViewMode.DETAILMODE)
+      if (m_ViewMode == ViewMode.VM_DETAIL)
         return false;
 
       return true;
@@ -722,7 +720,7 @@ namespace WCSevenX
 
         switch (nCur)
         {
-            case ViewMode.TABLEVIEW:
+            case ViewMode.VM_LIST:
                 {
                         tbViewMode.SetSel(0);
                         cbViewMode.IsEnabled = true;
@@ -734,7 +732,7 @@ namespace WCSevenX
                     lvCardList.Focus();
                     break;
                 }
-            case ViewMode.IMAGEMODE:
+            case ViewMode.VM_IMAGE:
                 {
                         tbViewMode.SetSel(1);
                         cbViewMode.IsEnabled = true;
@@ -745,12 +743,12 @@ namespace WCSevenX
                     else cbViewMode.SelectedIndex = 1;
                     break;
                 }
-            case ViewMode.DETAILMODE:
+            case ViewMode.VM_DETAIL:
                 {
                     OnDetailMode(nid);
                     break;
                 }
-            case ViewMode.PRINTPREVIEW:
+            case ViewMode.VM_PRINT_PREVIEW:
                 {
                     OnPrintPreview(this, null);
                     break;
@@ -768,10 +766,10 @@ namespace WCSevenX
         switch(cb.nSelIdx)
         {
         case 0:
-          OnDataExchange(SNSupportFunc.F_IMPORT);
+          OnDataExchange(SNSupportFunc.SF_IMPORT);
         break;
         case 1:
-          OnDataExchange(SNSupportFunc.F_EXPORT);
+          OnDataExchange(SNSupportFunc.SF_EXPORT);
         break;
         }
       }

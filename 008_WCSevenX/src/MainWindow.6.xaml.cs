@@ -17,12 +17,8 @@ using System.Windows.Interop;
 using System.Windows.Input;
 using System.Diagnostics;
 using WSBSystem;
-using WCSevenX.UI;
-using WCUpdate;
-using NA_OnlineUpdateTool;
 using WSABaseUI;
 using WSAUtilityUI;
-using WCSync;
 using WSBUtility;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
@@ -44,19 +40,19 @@ namespace WCSevenX
                 switch (combobox.nSelIdx)
                 {
                     case 1:
-                        OnDataExchange(SNSupportFunc.Supp_EXPORT, UI_DataRange.UIDR_ALL);
+                        OnDataExchange(SNSupportFunc.SF_EXPORT, UI_DataRange.UIDR_Label);
                         break;
                     case 2:
                         if (m_bFocusCate)
-                            OnDataExchange(SNSupportFunc.Supp_IMPORT, UI_DataRange.UIDR_CATE);
+                            OnDataExchange(SNSupportFunc.SF_IMPORT, UI_DataRange.UIDR_InCategory);
                         else
-                            OnDataExchange(SNSupportFunc.Supp_IMPORT, UI_DataRange.UIDR_ALL);
+                            OnDataExchange(SNSupportFunc.SF_IMPORT, UI_DataRange.UIDR_Label);
                         break;
                     case 0:
                         if (m_bFocusCate)
-                            OnDataExchange(SNSupportFunc.Supp_DEXCHANGE, UI_DataRange.UIDR_CATE);
+                            OnDataExchange(SNSupportFunc.SF_SYNC, UI_DataRange.UIDR_InCategory);
                         else
-                            OnDataExchange(SNSupportFunc.Supp_DEXCHANGE, UI_DataRange.UIDR_ALL);
+                            OnDataExchange(SNSupportFunc.SF_SYNC, UI_DataRange.UIDR_Label);
                         break;
                 }
             }
@@ -65,13 +61,13 @@ namespace WCSevenX
         {
             XSendMailCombobox combobox = sender as XSendMailCombobox;
             var sendfrom = combobox.GetSendFrom();
-            var uiDataRange = UI_DataRange.UIDR_MAIN;
+            var uiDataRange = UI_DataRange.UIDR_Selected;
             if (sendfrom == XSendMailCombobox.SEND_MAIL_FROM.SMF_CATE)
             {
-                uiDataRange = UI_DataRange.UIDR_CATE;
+                uiDataRange = UI_DataRange.UIDR_InCategory;
             }
 
-            SendMailType mailType = SendMailType.SendMailType_OutlookForPC;
+            SendMailType mailType = SendMailType.mailto;
 
             if (combobox != null)
             {
@@ -83,16 +79,16 @@ namespace WCSevenX
                 switch (e.nCurrSel)
                 {
                     case 0:
-                        GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_OutlookForPC, uiDataRange);
+                        GetSystem().GetCommand().RunSendmail(SendMailType.mailto, uiDataRange);
                         break;
                     case 1:
-                        GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_Other, uiDataRange);
+                        GetSystem().GetCommand().RunSendmail(SendMailType.mailcc, uiDataRange);
                         break;
                     case 2:
-                        GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_OutlookForMac, uiDataRange);
+                        GetSystem().GetCommand().RunSendmail(SendMailType.mailbcc, uiDataRange);
                         break;
                     case 3:
-                        GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_GoogleMail, uiDataRange);
+                        GetSystem().GetCommand().RunSendmail(SendMailType.mailattachment, uiDataRange);
                         break;
                 }
             }
@@ -137,17 +133,17 @@ namespace WCSevenX
 
             if (WSBSystem.WSSystem.GetSystem() != null && WSBSystem.WSSystem.GetSystem().GetEvent() != null)
             {
-                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_PrintViewMode, UI_DataRange.UIDR_MAIN, EditCmd.ENone);
+                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_PrintViewMode, UI_DataRange.UIDR_Selected, default(EditCmd));
             }
 
-            m_PrintViewMode = ViewMode.ViewList;
+            m_PrintViewMode = ViewMode.VM_LIST;
             UpdateRightMaxWidth();
         }
         private void OnPrintPreview(object sender, RoutedEventArgs e)
         {
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnPrintPreview()...");
             // GA
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.TRACK_ID_PRINT_PREVIEW);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Print);
 
             ResumeSyncGoogle();
 
@@ -168,15 +164,15 @@ namespace WCSevenX
             grMainPrintPreView.Visibility = Visibility.Visible;
             grMainPrintEdit.Visibility = Visibility.Hidden;
 
-            m_PrintViewMode = ViewMode.ViewPrintPreView;
+            m_PrintViewMode = ViewMode.VM_PRINT_PREVIEW;
             clEdit.MinWidth = 0;
 
             if (WSBSystem.WSSystem.GetSystem() != null && WSBSystem.WSSystem.GetSystem().GetEvent() != null)
             {
                 if (m_bFocusCate)
-                    WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.ViewPrintPreView, m_ViewMode, UI_DataRange.UIDR_CATE, EditCmd.ENone);
+                    WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.VM_PRINT_PREVIEW, m_ViewMode, UI_DataRange.UIDR_InCategory, default(EditCmd));
                 else
-                    WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.ViewPrintPreView, m_ViewMode, UI_DataRange.UIDR_MAIN, EditCmd.ENone);
+                    WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.VM_PRINT_PREVIEW, m_ViewMode, UI_DataRange.UIDR_Selected, default(EditCmd));
             }
             UpdateRightMaxWidth();
 
@@ -201,11 +197,11 @@ namespace WCSevenX
             grMainClient.Visibility = Visibility.Hidden;
             grMainPrintEdit.Visibility = Visibility.Visible;
             grMainPrintPreView.Visibility = Visibility.Hidden;
-            m_PrintViewMode = ViewMode.ViewPrintEdit;
+            m_PrintViewMode = ViewMode.VM_PRINT_TEMPLATE_EDIT;
             clEdit.MinWidth = 0;
 
             if (WSBSystem.WSSystem.GetSystem() != null && WSBSystem.WSSystem.GetSystem().GetEvent() != null)
-                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.ViewPrintEdit, m_ViewMode, UI_DataRange.UIDR_MAIN, EditCmd.ENone);
+                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, ViewMode.VM_PRINT_TEMPLATE_EDIT, m_ViewMode, UI_DataRange.UIDR_Selected, default(EditCmd));
             UpdateRightMaxWidth();
 
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnPrintEdit()...done");
@@ -218,13 +214,13 @@ namespace WCSevenX
         /// <param name="e"></param>
         private void OnViewModeList(object sender, RoutedEventArgs e)
         {
-            if (m_ViewMode == ViewMode.ViewList) return;
+            if (m_ViewMode == ViewMode.VM_LIST) return;
 
-            if (m_ViewMode == ViewMode.ViewEdit)
+            if (m_ViewMode == ViewMode.VM_DETAIL)
             {
                 m_fLastRightWidth = grMainClient.ColumnDefinitions[2].ActualWidth;
             }
-            if (m_ViewMode == ViewMode.ViewEdit || m_ViewMode == ViewMode.ViewPrintPreView || m_ViewMode == ViewMode.ViewPrintEdit)
+            if (m_ViewMode == ViewMode.VM_DETAIL || m_ViewMode == ViewMode.VM_PRINT_PREVIEW || m_ViewMode == ViewMode.VM_PRINT_TEMPLATE_EDIT)
             {
                 ResumeSyncGoogle();
                 GetSystem().GetGlobalObj().IsLockAutoScan = false;
@@ -253,7 +249,7 @@ namespace WCSevenX
             clEdit.MinWidth = 100;
 
             m_preVM = m_ViewMode;//保留前一顯示
-            m_ViewMode = ViewMode.ViewList;
+            m_ViewMode = ViewMode.VM_LIST;
 
             EnableSplitter(ref gLeft, false);
             EnableSplitter(ref gMiddle, true);
@@ -275,7 +271,7 @@ namespace WCSevenX
             }
 
             // 加回左邊寬度
-            if (grMainClient.ColumnDefinitions.Count >= 1 && m_fMainLeftWidth >= 0 && m_preVM == ViewMode.ViewEdit)
+            if (grMainClient.ColumnDefinitions.Count >= 1 && m_fMainLeftWidth >= 0 && m_preVM == ViewMode.VM_DETAIL)
             {
                 GridLength gridLength = new GridLength(m_fMainLeftWidth, GridUnitType.Pixel);
                 m_fEditLeftWidth = grMainClient.ColumnDefinitions[0].ActualWidth;
@@ -302,7 +298,7 @@ namespace WCSevenX
             DetermentEnableSatus();
 
             if (WSBSystem.WSSystem.GetSystem() != null && WSBSystem.WSSystem.GetSystem().GetEvent() != null)
-                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_preVM, UI_DataRange.UIDR_MAIN, EditCmd.ENone);
+                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_preVM, UI_DataRange.UIDR_Selected, default(EditCmd));
 
             this.gList.Focus();
             idxBar.Visibility = Visibility.Visible;
@@ -320,7 +316,7 @@ namespace WCSevenX
         {
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "OnDetailMode()...");
             // GA
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.TRACK_ID_DETAIL_MODE);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.EditCard);
 
             StopSyncGoogle();
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
@@ -328,7 +324,7 @@ namespace WCSevenX
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...done");
             GetSystem().GetGlobalObj().IsLockAutoScan = true;
 
-            if (m_ViewMode == ViewMode.ViewPic || m_ViewMode == ViewMode.ViewList)
+            if (m_ViewMode == ViewMode.VM_IMAGE || m_ViewMode == ViewMode.VM_LIST)
             {
                 m_fActionWidth = grMainClient.ColumnDefinitions[2].ActualWidth;
             }
@@ -340,7 +336,7 @@ namespace WCSevenX
             }
             cbViewMode.IsEnabled = false;
             m_preVM = m_ViewMode;
-            m_ViewMode = ViewMode.ViewEdit;
+            m_ViewMode = ViewMode.VM_DETAIL;
 
             SetLeftButtomVisible(true, true);//設定左邊按鈕是否可見(紅X)
             SetMiddleButtomVisible(false);//設定中段按鈕是否可見(加編輯、影像多合一修改)
@@ -404,7 +400,7 @@ namespace WCSevenX
             DetermentEnableSatus();
 
             if (WSBSystem.WSSystem.GetSystem() != null && WSBSystem.WSSystem.GetSystem().GetEvent() != null)
-                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_preVM, UI_DataRange.UIDR_MAIN, nmd);
+                WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_preVM, UI_DataRange.UIDR_Selected, nmd);
 
             this.idxBar.Visibility = Visibility.Hidden;
 
@@ -421,12 +417,12 @@ namespace WCSevenX
 
         private void OnViewModePic(object sender, RoutedEventArgs e)
         {
-            if (m_ViewMode == ViewMode.ViewPic) return;
-            if (m_ViewMode == ViewMode.ViewEdit)
+            if (m_ViewMode == ViewMode.VM_IMAGE) return;
+            if (m_ViewMode == ViewMode.VM_DETAIL)
             {
                 m_fLastRightWidth = grMainClient.ColumnDefinitions[2].ActualWidth;
             }
-            if (m_ViewMode == ViewMode.ViewEdit || m_ViewMode == ViewMode.ViewPrintPreView || m_ViewMode == ViewMode.ViewPrintEdit)
+            if (m_ViewMode == ViewMode.VM_DETAIL || m_ViewMode == ViewMode.VM_PRINT_PREVIEW || m_ViewMode == ViewMode.VM_PRINT_TEMPLATE_EDIT)
             {
                 ResumeSyncGoogle();
                 GetSystem().GetGlobalObj().IsLockAutoScan = false;
@@ -456,7 +452,7 @@ namespace WCSevenX
 
 
             m_preVM = m_ViewMode;//保留前一顯示
-            m_ViewMode = ViewMode.ViewPic;
+            m_ViewMode = ViewMode.VM_IMAGE;
 
             //直接顯示圖片
             gEdit.Visibility = Visibility.Collapsed;
@@ -484,7 +480,7 @@ namespace WCSevenX
             }
 
             // 加回左邊寬度
-            if (grMainClient.ColumnDefinitions.Count >= 1 && m_fMainLeftWidth >= 0 && m_preVM == ViewMode.ViewEdit)
+            if (grMainClient.ColumnDefinitions.Count >= 1 && m_fMainLeftWidth >= 0 && m_preVM == ViewMode.VM_DETAIL)
             {
                 GridLength gridLength = new GridLength(m_fMainLeftWidth, GridUnitType.Pixel);
                 m_fEditLeftWidth = grMainClient.ColumnDefinitions[0].ActualWidth;
@@ -502,17 +498,16 @@ namespace WCSevenX
 
             DetermentEnableSatus();
 
-            WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_preVM, UI_DataRange.UIDR_MAIN, EditCmd.ENone);
+            WSBSystem.WSSystem.GetSystem().GetEvent().NotifySwitchView(this, m_ViewMode, m_preVM, UI_DataRange.UIDR_Selected, default(EditCmd));
             DetermineIndexBarHeight();
             idxBar.Visibility = Visibility.Visible;
 
             UpdateRightMaxWidth();
 
             // GA
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.TRACK_ID_IMAGE_MODE);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.ImageView);
         }
 
-        private ICommand doListMode;
         public ICommand DoListMode
         {
             get
@@ -524,7 +519,6 @@ namespace WCSevenX
                 return doListMode;
             }
         }
-        private ICommand doImageMode;
         public ICommand DoImageMode
         {
             get
@@ -567,42 +561,42 @@ namespace WCSevenX
         #region WorldCard Option Event
         private void Option_General_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.Gerenal);
+            DislpayOption(OptionID.OPID_GENERAL);
         }
         private void Option_Userdefine_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.Category);
+            DislpayOption(OptionID.OPID_USERDEFINE);
         }
         private void Option_Display_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.Display);
+            DislpayOption(OptionID.OPID_DISPLAY_FIELD);
         }
         private void Option_Sync_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.Sync);
+            DislpayOption(OptionID.OPID_DATAEXCHANGE);
         }
         private void Option_Recog_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.Recog);
+            DislpayOption(OptionID.OPID_RECOG);
         }
 
         private void Option_Scan_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.Scan);
+            DislpayOption(OptionID.OPID_SCAN);
         }
         //選項
         private void Option_Click(object sender, RoutedEventArgs e)
         {
             string strSetting = "";
-            OptionID optionID = OptionID.Gerenal;
+            OptionID optionID = OptionID.OPID_GENERAL;
             try
             {
                 //讀取上次操作的選項
                 //Project.setting
-                WSBUtility.WCSetting.GetValue(GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.TempFolder) + "project.setting", "OperationRec", "LastOpt", out strSetting);
+                WSBUtility.WCSetting.GetValue(GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_TEMP) + "project.setting", "OperationRec", "LastOpt", out strSetting);
                 if (strSetting == null || strSetting.Length == 0)
                 {
-                    optionID = OptionID.Gerenal;
+                    optionID = OptionID.OPID_GENERAL;
                 }
                 else
                 {
@@ -612,12 +606,12 @@ namespace WCSevenX
             catch (Exception ex)
             {
                 GetSystem().WriteLog("WMain", LOG_LEVEL.WARNING, "Main.Option_Click Exception : " + ex.Message);
-                optionID = OptionID.Gerenal;
+                optionID = OptionID.OPID_GENERAL;
             }
 
             OptionID ID = DislpayOption(optionID);
 
-            WSBUtility.WCSetting.SetValue(GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.TempFolder) + "project.setting", "OperationRec", "LastOpt", ID.ToString());
+            WSBUtility.WCSetting.SetValue(GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_TEMP) + "project.setting", "OperationRec", "LastOpt", ID.ToString());
 
         }
         private bool DisplayGoogleSetting(bool showUi)
@@ -664,7 +658,6 @@ namespace WCSevenX
         }
         #endregion
 
-        private ICommand doScanWizardCommand;
         public ICommand DoScanWizardCommand
         {
             get
@@ -677,7 +670,6 @@ namespace WCSevenX
             }
         }
 
-        private ICommand doCalibrateWizardCommand;
         public ICommand DoCalibrateWizardCommand
         {
             get
@@ -690,7 +682,6 @@ namespace WCSevenX
             }
         }
 
-        private ICommand doOptionCommand;
         public ICommand DoOptionCommand
         {
             get
@@ -702,7 +693,6 @@ namespace WCSevenX
                 return doOptionCommand;
             }
         }
-        private ICommand doExportCommand;
         public ICommand DoExportCommand
         {
             get
@@ -715,7 +705,6 @@ namespace WCSevenX
             }
         }
 
-        private ICommand doImportCommand;
         public ICommand DoImportCommand
         {
             get
@@ -728,7 +717,6 @@ namespace WCSevenX
             }
         }
 
-        private ICommand doSyncCommand;
         public ICommand DoSyncCommand
         {
             get
@@ -741,7 +729,6 @@ namespace WCSevenX
             }
         }
 
-        private ICommand doGoogleSyncCommand;
         public ICommand DoGoogleSyncCommand
         {
             get
@@ -754,7 +741,6 @@ namespace WCSevenX
             }
         }
 
-        private ICommand doFindCommand;
         public ICommand DoFindCommand
         {
             get
@@ -794,7 +780,7 @@ namespace WCSevenX
                                     bPopWindow = true;
                                 }
                                 break;
-                            case CARD_SIDE_TYPE.CST_VERSO:
+                            case CARD_SIDE_TYPE.CST_DOUBLE:
                                 break;
                             case CARD_SIDE_TYPE.CST_BACK:
                                 if (cards[1].CardSideType == CARD_SIDE_TYPE.CST_FRONT)

@@ -17,11 +17,7 @@ using WSAListView;
 using WSAImageView;
 using WSAUtilityUI;
 using WSAScanWzd;
-using Sollano;
-using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Prism;
 using System.Timers;
-using Microsoft.Practices.Prism.ViewModel;
 using System.Windows.Forms;
 using WSBScan;
 using WSBSync;
@@ -58,9 +54,9 @@ namespace WCSevenX
             }
             
             if (m_bShowAdvSearch)
-                GetSystem().GetEvent().NotifySearchDB(false, Searchtype.AdvSearch, false);
+                GetSystem().GetEvent().NotifySearchDB(false, Searchtype.ST_ADVANCE, false);
             if (m_bNormalSearch)
-                GetSystem().GetEvent().NotifySearchDB(false, Searchtype.NormalSearch, false);
+                GetSystem().GetEvent().NotifySearchDB(false, Searchtype.ST_SIMP, false);
         }
 
         private void AdvanceSearch_Click(object sender, RoutedEventArgs e)
@@ -76,7 +72,7 @@ namespace WCSevenX
 
         private void FindDuplicateMarge_Click(object sender, RoutedEventArgs e)
         {
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Select_Enable_Find_Duplicated_Cards);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.FindDuplicate);
             initFindDuplicateSetting();
             GetSystem().GetGlobalObj().IsFindDuplicateMerging = true;
             TheSameCompareDlg dlg = new TheSameCompareDlg(false);
@@ -93,7 +89,7 @@ namespace WCSevenX
         }
         private void FindDuplicateDelete_Click(object sender, RoutedEventArgs e)
         {
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Select_Enable_Find_Duplicated_Cards);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.FindDuplicate);
             initFindDuplicateSetting();
             GetSystem().GetGlobalObj().IsFindDuplicateDeleting = true;
             TheSameCompareDlg dlg = new TheSameCompareDlg(false);
@@ -338,16 +334,16 @@ namespace WCSevenX
             
             if (m_bFocusCate)
             {
-                GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIFP_CATEGORY;
+                GetSystem().GetGlobalObj().UIFocusPanel = WSBSystem.UI_Focus_Panel.UIFP_CATEGORY;
             }
             else
             {
                 if (m_bFocusImage || m_bFocusList)
                 {
-                    GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIFP_LIST_OR_IMAGE;
+                    GetSystem().GetGlobalObj().UIFocusPanel = WSBSystem.UI_Focus_Panel.UIFP_LIST_OR_IMAGE;
                 }
                 else
-                    GetSystem().GetGlobalObj().UIFocusPanel = UI_Focus_Panel.UIFP_OTHER;
+                    GetSystem().GetGlobalObj().UIFocusPanel = WSBSystem.UI_Focus_Panel.UIFP_OTHER;
             }
 
            
@@ -359,7 +355,7 @@ namespace WCSevenX
 
         private void FindTheSameNameDelete_Click(object sender, RoutedEventArgs e)
         {
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Select_Enable_Find_Duplicated_Cards_By_Name);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.FindTheSameName);
             initFindDuplicateSetting();
             GetSystem().GetGlobalObj().IsFindDuplicateDeleting = true;
             TheSameCompareDlg dlg = new TheSameCompareDlg(true);
@@ -370,7 +366,7 @@ namespace WCSevenX
 
         private void FindTheSameNameMarge_Click(object sender, RoutedEventArgs e)
         {
-            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Select_Enable_Find_Duplicated_Cards_By_Name);
+            GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.FindTheSameName);
             initFindDuplicateSetting();
             GetSystem().GetGlobalObj().IsFindDuplicateMerging = true;
             TheSameCompareDlg dlg = new TheSameCompareDlg(true);
@@ -423,12 +419,12 @@ namespace WCSevenX
         private void SendMailItem_Click(object sender, RoutedEventArgs e)
         {
             XSendMailCombobox.SEND_MAIL_FROM sendFrom = tbSendMail.GetSendFrom();
-            UI_DataRange range = UI_DataRange.UI_DATA_RANGE_FILTERED;
+            UI_DataRange range = UI_DataRange.UIDR_InView;
             if (sendFrom == XSendMailCombobox.SEND_MAIL_FROM.SMF_CATE)
             {
-                range = UI_DataRange.UI_DATA_RANGE_CATE;
+                range = UI_DataRange.UIDR_InCategory;
             }
-            GetSystem().GetCommand().RunSendmail(SendMailType.SendMailType_Use_WCEmail, range);
+            GetSystem().GetCommand().RunSendmail(SendMailType.mailto, range);
         }
 
         //SollaNo Update Function
@@ -453,7 +449,7 @@ namespace WCSevenX
 
         private void Option_Update_Click(object sender, RoutedEventArgs e)
         {
-            DislpayOption(OptionID.ID_OPTION_UPDATE, null);
+            DislpayOption(OptionID.OPID_ONLINEUPDATE, null);
         }
     }
 }

@@ -10,18 +10,14 @@ using System.Windows.Threading;
 
 
 using WSAUtilityUI;
-using WSAWorldCard;
 using WSBGlobal;
 using MiriVio;
 using WSBSystem;
-using WSSUTILITY;
 using WSAScanWzd;
 
 using WSBUtility;
 using Microsoft.Win32;
 using WCSQLDB;
-using WCPenPalSync;
-using Sollano;
 
 namespace WCSevenX
 {
@@ -36,18 +32,18 @@ namespace WCSevenX
                 if (GetSystem().GetScan() != null)
                 {
                     if (m_bOnLineScannerCnt)
-                        ScanFunc = ScanFuncType.CONNECT_SCANNER;
-                    else ScanFunc = ScanFuncType.NO_SCANNER;
+                        ScanFunc = ScanFuncType.SFT_ONLINE;
+                    else ScanFunc = ScanFuncType.SFT_NONE;
                 }
                 else
                 {
-                    ScanFunc = ScanFuncType.NO_SCANNER;
+                    ScanFunc = ScanFuncType.SFT_NONE;
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "GetSystem().GetScan() is null !!!");
                 }
             }
             else
             {
-                ScanFunc = ScanFuncType.NO_SCANNER;
+                ScanFunc = ScanFuncType.SFT_NONE;
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "IsDataBaseReady is false!!!");
             }
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "ScanFunc :" + ScanFunc.ToString());
@@ -432,8 +428,8 @@ namespace WCSevenX
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.DEBUG, "ScanFunc : " + ScanFunc.ToString());
                 switch(ScanFunc)
                 {
-                    case ScanFuncType.CONNECT_SCANNER:
-                    case ScanFuncType.FAKE_SCAN:
+                    case ScanFuncType.SFT_ONLINE:
+                    case ScanFuncType.SFT_BOTH:
                         try
                         {
                             Thread.Sleep(155);
@@ -445,14 +441,14 @@ namespace WCSevenX
                         }
                         
                         break;
-                    case ScanFuncType.OFF_LINE_SCAN:
+                    case ScanFuncType.SFT_OFFLINE:
                         stMachineName.Content = GetString(MLG_MAINFRAME.strID.ID_SCANNER_CNT_OFFLINE);
                         break;
-                    case ScanFuncType.NO_SCANNER:
+                    case ScanFuncType.SFT_NONE:
                         stMachineName.Content = GetString(MLG_MAINFRAME.strID.ID_SCANNER_NOT_CNT);
                         break;
                 }
-                if (ScanFunc == ScanFuncType.NO_SCANNER)
+                if (ScanFunc == ScanFuncType.SFT_NONE)
                 {
                     menu_Scanwizard.IsEnabled = false;
                     menu_Caliscanner.IsEnabled = false;
@@ -472,7 +468,7 @@ namespace WCSevenX
             {
                 if (WSSystem.GetSystem().GetCurrProject() != null)
                 {
-                    return WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.WC_LABEL_LOCALE_QUICK);
+                    return WSSystem.GetSystem().GetCurrProject().GetProjectSetting().IsLabelDisplayed(WCLabelID.LABEL_LOCAL);
                 }
             }
             return false;
@@ -507,8 +503,8 @@ namespace WCSevenX
                 IsDeleteRecyclebin = GetSystem().GetGlobalObj().IsCleanRecycleBin;
                 switch (m_ViewMode)
                 {
-                    case ViewMode.NORMAL_SHOW:
-                    case ViewMode.DETAIL_SHOW:
+                    case ViewMode.VM_LIST:
+                    case ViewMode.VM_IMAGE:
                         WSDataPackage objData = GetSystem().GetGlobalObj().CardCollection;
                         if (IsBelongRecycle())
                         {
@@ -610,7 +606,7 @@ namespace WCSevenX
                             IsPrintViewable = false;
                         }
                         break;
-                    case ViewMode.CATE_MANAGE_SHOW:
+                    case ViewMode.VM_DETAIL:
                         IsMakeEdit = false;
                         IsMakeUnEdit = false;
                         IsGoogleAddress = false;
@@ -695,8 +691,8 @@ namespace WCSevenX
             StopSyncGoogle();
             switch (GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel())
             {
-                case WCLabelID.WC_LABEL_GOOGLE:OnFileSyncGoogle(sender, null);break;
-                case WCLabelID.WC_LABEL_OUTLOOK:OnFileSyncOutlook(sender, null);break;
+                case WCLabelID.LABEL_GOOGLE:OnFileSyncGoogle(sender, null);break;
+                case WCLabelID.LABEL_OUTLOOK:OnFileSyncOutlook(sender, null);break;
             }
             ResumeSyncGoogle();
         }
@@ -826,26 +822,26 @@ namespace WCSevenX
 
         private void RunOption()
         {
-            if ((m_ViewMode == ViewMode.NORMAL_SHOW || m_ViewMode == ViewMode.DETAIL_SHOW) && m_PrintViewMode != ViewMode.PRINT_SHOW)
-                DislpayOption(OptionID.ID_OPTION);
+            if ((m_ViewMode == ViewMode.VM_LIST || m_ViewMode == ViewMode.VM_IMAGE) && m_PrintViewMode != ViewMode.VM_PRINT_PREVIEW)
+                DislpayOption(OptionID.OPID_GENERAL);
         }
 
         private void RunExport()
         {
-            if ((m_ViewMode == ViewMode.NORMAL_SHOW || m_ViewMode == ViewMode.DETAIL_SHOW) && m_PrintViewMode != ViewMode.PRINT_SHOW)
-                OnDataExchange(SNSupportFunc.SUPPORT_EXPORT_FUNC);
+            if ((m_ViewMode == ViewMode.VM_LIST || m_ViewMode == ViewMode.VM_IMAGE) && m_PrintViewMode != ViewMode.VM_PRINT_PREVIEW)
+                OnDataExchange(SNSupportFunc.SF_EXPORT);
         }
 
         private void RunSync()
         {
-            if ((m_ViewMode == ViewMode.NORMAL_SHOW || m_ViewMode == ViewMode.DETAIL_SHOW) && m_PrintViewMode != ViewMode.PRINT_SHOW)
-                OnDataExchange(SNSupportFunc.SUPPORT_SYNCHRONOUSLY_FUNC);
+            if ((m_ViewMode == ViewMode.VM_LIST || m_ViewMode == ViewMode.VM_IMAGE) && m_PrintViewMode != ViewMode.VM_PRINT_PREVIEW)
+                OnDataExchange(SNSupportFunc.SF_SYNC);
         }
 
         private void RunImport()
         {
-            if ((m_ViewMode == ViewMode.NORMAL_SHOW || m_ViewMode == ViewMode.DETAIL_SHOW) && m_PrintViewMode != ViewMode.PRINT_SHOW)
-                OnDataExchange(SNSupportFunc.SUPPORT_IMPORT_FUNC);
+            if ((m_ViewMode == ViewMode.VM_LIST || m_ViewMode == ViewMode.VM_IMAGE) && m_PrintViewMode != ViewMode.VM_PRINT_PREVIEW)
+                OnDataExchange(SNSupportFunc.SF_IMPORT);
         }
 
         #endregion

@@ -26,16 +26,13 @@ using WSAListView;
 using WSAScanWzd;
 using WSBScan;
 using System.ComponentModel;
-using WSBDB;
 using Microsoft.Win32.SafeHandles;
 using System.Security;
 using System.Data.Common;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using System.Security.Permissions;
-using LMBSearch;
 using System.Runtime.CompilerServices;
-using PenPower.Update;
 using MessageBox = System.Windows.MessageBox;
 
 namespace WCSevenX
@@ -81,11 +78,11 @@ namespace WCSevenX
 
         private int m_nRegMsg = 0;
 
-        private WSBSystem.ViewMode m_ViewMode = WSBSystem.ViewMode.ListMode;
+        private WSBSystem.ViewMode m_ViewMode = WSBSystem.ViewMode.VM_LIST;
 
         private WSBSystem.ViewMode m_preVM;
 
-        private WSBSystem.ViewMode m_PrintViewMode = WSBSystem.ViewMode.ImageMode;
+        private WSBSystem.ViewMode m_PrintViewMode = WSBSystem.ViewMode.VM_IMAGE;
 
         private bool m_bShowLastRight = true;
 
@@ -288,13 +285,13 @@ namespace WCSevenX
 
                 switch (GetSystem().GetProduct().UILanguage)
                 {
-                    case WCUI_CharSet.TChinese:
-                    case WCUI_CharSet.German:
-                    case WCUI_CharSet.English:
-                    case WCUI_CharSet.Spanish:
-                    case WCUI_CharSet.Italian:
-                    case WCUI_CharSet.Korean:
-                    case WCUI_CharSet.SChinese:
+                    case WCUI_CharSet.CHINESE_TC:
+                    case WCUI_CharSet.GERMAN:
+                    case WCUI_CharSet.ENGLISH:
+                    case WCUI_CharSet.SPANISH:
+                    case WCUI_CharSet.ITALIAN:
+                    case WCUI_CharSet.KOREAN:
+                    case WCUI_CharSet.CHINESE_SC:
                         gColCate.MinWidth = 200.0;
                         break;
                     default:
@@ -412,10 +409,10 @@ namespace WCSevenX
             bool bSuccess = false;
             switch (nRtn)
             {
-                case ER_InitSys.ER_IS_OK:
+                case ER_InitSys.ER_IS_SUCESS:
                     switch (GetSystem().GetScanInitRtn())
                     {
-                        case ER_InitSys.ER_IS_SCANNER_INIT_FAIL:
+                        case ER_InitSys.ER_IS_SCAN_INITFAIL:
                             GetSystem().ShowMessageBox(GetSystem().GetUIString("WSASCAN.MLG", 44), MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
                             break;
                         case ER_InitSys.ER_IS_SCANPRODUCT_NOT_SUPPORT:
@@ -432,16 +429,16 @@ namespace WCSevenX
                     }
                     bSuccess = true;
                     break;
-                case ER_InitSys.ER_IS_KERNEL_FAIL:
+                case ER_InitSys.ER_IS_KERNEL_INIT_FAIL:
                     GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_KERNEL_FAIL) + string.Format(" ({0})", nRtn), MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
                     break;
                 case ER_InitSys.ER_IS_KERNEL_SERIAL_FAIL:
                     GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_KERNEL_SERIAL_FAIL) + string.Format(" ({0})", nRtn), MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
                     break;
-                case ER_InitSys.ER_IS_OBJECT_FAIL:
+                case ER_InitSys.ER_IS_OBJECT_INFO_INITFAIL:
                     GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_OBJECT_FAIL) + string.Format(" ({0})", nRtn), MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
                     break;
-                case ER_InitSys.ER_IS_OPEN_PRJ_FAIL:
+                case ER_InitSys.ER_IS_PROJECT_CANNT_OPEND:
                     if (GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_OPENFAIL_MSG) + GetSystem().GetLastPrjPath() + GetString(MLG_MAINFRAME.strID.ID_SELPRJ_CHECK), MessageBoxButton.YesNo, this, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
                     {
                         bSuccess = OpenProject(true, true, null);
@@ -451,19 +448,19 @@ namespace WCSevenX
                         OnFlieClose(this, null);
                     }
                     break;
-                case ER_InitSys.ER_IS_CREATE_PRJ_FAIL:
+                case ER_InitSys.ER_IS_PROJECT_CANOT_CREATED:
                     if (GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_CREATE_FAIL) + GetSystem().GetLastPrjPath() + GetString(MLG_MAINFRAME.strID.ID_SELPRJRIGHT_CHECK), MessageBoxButton.YesNo, this, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
                     {
-                        bSuccess = CreateProject(UI_TREEMODE.TM_CATEGORY, false);
+                        bSuccess = CreateProject(UI_TREEMODE.UTM_MLayerSCate, false);
                     }
                     break;
-                case ER_InitSys.ER_IS_PRJ_NOT_EXIST:
+                case ER_InitSys.ER_IS_PROJECT_INIT_FAIL:
                     if (GetSystem().ShowMessageBox(GetString(MLG_MAINFRAME.strID.ID_OPENEXIST_CHK) + GetSystem().GetLastPrjPath() + GetString(MLG_MAINFRAME.strID.ID_SELPRJ_CRT_CHK), MessageBoxButton.YesNo, this, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
                     {
-                        bSuccess = CreateProject(UI_TREEMODE.TM_CATEGORY, false);
+                        bSuccess = CreateProject(UI_TREEMODE.UTM_MLayerSCate, false);
                     }
                     break;
-                case ER_InitSys.ER_IS_NO_PROJECT:
+                case ER_InitSys.ER_IS_EXIT:
                     CloseProject();
                     DetermentEnableSatus();
                     break;
@@ -530,14 +527,14 @@ namespace WCSevenX
             GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "GoogleSyncCmd()...");
             switch (gsw)
             {
-                case GoogleSyncWork.Pause:
+                case GoogleSyncWork.GSW_STOP:
                     StopSyncGoogle();
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
                     HideLogo();
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "HideLogo()...");
                     GetSystem().GetGlobalObj().IsLockAutoScan = true;
                     break;
-                case GoogleSyncWork.Resume:
+                case GoogleSyncWork.GSW_START:
                     GetSystem().GetGlobalObj().IsLockAutoScan = false;
                     ResumeSyncGoogle();
                     break;

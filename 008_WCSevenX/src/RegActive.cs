@@ -20,6 +20,11 @@ namespace WCSevenX
         public const int PPREG_HARDWARE_INFO_DEVNAME            = 3;
         public const int PPREG_HARDWARE_INFO_ALL_MAC            = 4;
 
+        public enum HARDWARE_TYPE
+        {
+            TYPE_COMPUTER_NAME = PPREG_HARDWARE_INFO_DEVNAME,
+        }
+
         public const int PPREG_CODE_REGISTER_OK = 1;
         public const int PPREG_CODE_QUERY_OK = 1;
         public const int PPREG_CODE_CREATELINCENSE_OK = 1;

@@ -61,19 +61,19 @@ namespace WCSevenX
 					this.BtnOffline.Visibility = Visibility.Collapsed;
 					this.BtnOnline.Visibility = Visibility.Collapsed;
                     break;
-				case ScanFuncType.SFT_SCAN_BOTH:
+				case ScanFuncType.SFT_BOTH:
 					this.BtnNone.Visibility = Visibility.Collapsed;
 					this.BtnBoth.Visibility = Visibility.Visible;
 					this.BtnOffline.Visibility = Visibility.Collapsed;
 					this.BtnOnline.Visibility = Visibility.Collapsed;
 					break;
-				case ScanFuncType.SFT_SCAN_OFFLINE:
+				case ScanFuncType.SFT_OFFLINE:
 					this.BtnNone.Visibility = Visibility.Collapsed;
 					this.BtnBoth.Visibility = Visibility.Collapsed;
 					this.BtnOffline.Visibility = Visibility.Visible;
 					this.BtnOnline.Visibility = Visibility.Collapsed;
 					break;
-				case ScanFuncType.SFT_SCAN_ONLINE:
+				case ScanFuncType.SFT_ONLINE:
 					this.BtnNone.Visibility = Visibility.Collapsed;
 					this.BtnBoth.Visibility = Visibility.Collapsed;
 					this.BtnOffline.Visibility = Visibility.Collapsed;

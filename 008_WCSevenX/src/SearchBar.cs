@@ -70,7 +70,7 @@ namespace WCSevenX
                     this.ClearResult();
                 else
                 {
-                    if (e.stType != SEARCH_TYPE.STT_KEY)
+                    if (e.stType != Searchtype.ST_SIMP)
                         ClearBtn_Click(this, null);
                 }
 
@@ -108,13 +108,13 @@ namespace WCSevenX
         {
             if (tbSearch.Text != null)
             {
-                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UT_THUMNAIL)
+                if (WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
                     WSSystem.GetSystem().QuickDBSearch(WSSystem.GetSystem().GetCurrProject().DBID, null, false);
                 else
                     WSSystem.GetSystem().QuickDBSearch(WSSystem.GetSystem().GetCurrProject().DBID, "", true);
                 m_strLastSearch = null;
                 ClearResult();
-                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.PWCR_VIEW_SEARCH_RESULT_ALL);
+                GetSystem().GetMatomoAnalytics().TrackOP(MatomoAnalytics.PWCR_OP.Search);
             }
         }
 
@@ -352,10 +352,10 @@ namespace WCSevenX
         {
             if (WSSystem.GetSystem() != null)
             {
-                WSSystem.GetSystem().GetEvent().OnSearchDB += new WSEvent.EventSearchDB(OnSearchDB);
+                WSSystem.GetSystem().GetEvent().OnSearchDB += new WSBSystem.WSEvent.EventSearchDB(OnSearchDB);
                 WSSystem.GetSystem().GetEvent().OnSearchHistoryInsert += new EventHandler(SearchBar_OnSearchHistoryInsert);
                 WSSystem.GetSystem().GetEvent().OnGeneralOptionModify += new EventHandler(SearchBar_OnGeneralOptionModify);
-                WSSystem.GetSystem().GetEvent().OnCurrProjectChange += new WSEvent.EventProjectChange(SearchBar_OnCurrProjectChange);
+                WSSystem.GetSystem().GetEvent().OnCurrProjectChange += new WSBSystem.WSEvent.EventProjectChange(SearchBar_OnCurrProjectChange);
 
                 TextCompositionManager.AddPreviewTextInputHandler(tbSearch, OnPreviewTextInput);
                 TextCompositionManager.AddPreviewTextInputStartHandler(tbSearch, OnPreviewTextInputStart);

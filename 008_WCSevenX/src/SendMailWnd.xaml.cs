@@ -38,7 +38,7 @@ namespace WCSevenX
         {
             switch (nType)
             {
-                case MailRecipient.MailRecipientType.MailTo:
+                case MailRecipient.MailRecipientType.RECIPIENT_TO:
                     foreach (WSCard card in rList)
                     {
                         XMailCtrl mc = new XMailCtrl();
@@ -54,7 +54,7 @@ namespace WCSevenX
                         wpTo.Children.Add(label);
                     }
                     break;
-                case MailRecipient.MailRecipientType.MailBCC:
+                case MailRecipient.MailRecipientType.RECIPIENT_BCC:
                     foreach (WSCard card in rList)
                     {
                         XMailCtrl mc = new XMailCtrl();
@@ -69,7 +69,7 @@ namespace WCSevenX
                         wpbcc.Children.Add(label);
                     }
                     break;
-                case MailRecipient.MailRecipientType.MailCC:
+                case MailRecipient.MailRecipientType.RECIPIENT_CC:
                     foreach (WSCard card in rList)
                     {
                         XMailCtrl mc = new XMailCtrl();
@@ -84,7 +84,7 @@ namespace WCSevenX
                         wpcc.Children.Add(label);
                     }
                     break;
-                case MailRecipient.MailRecipientType.MailATTACH:
+                case MailRecipient.MailRecipientType.RECIPIENT_FORWARD:
                     foreach (WSCard card in rList)
                     {
                         XMailCtrl mc = new XMailCtrl();

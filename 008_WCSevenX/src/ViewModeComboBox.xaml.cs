@@ -52,7 +52,7 @@ namespace WCSevenX
         {
             if (WSBSystem.WSSystem.GetSystem() != null)
             {
-                return WSSystem.GetSystem().GetUIString("MLG_MAINFRAME.MLG", (Int32)sID);
+                return WSSystem.GetSystem().GetUIString("MAINFRAME.MLG", (Int32)sID);
             }
             else
             {

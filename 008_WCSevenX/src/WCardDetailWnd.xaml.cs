@@ -136,7 +136,7 @@ namespace WCSevenX
                     // The card is read again here rather than kept from load time.
                     WSCard crd = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCard();
                     if (crd != null)
-                        crd.UpdateImage(dlg.FileName, WSCard.CardImageType.Thumb);
+                        crd.UpdateImage(dlg.FileName, WSCard.CardImageType.CIT_FRONT);
                 }
             }
         }

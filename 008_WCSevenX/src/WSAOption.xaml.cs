@@ -121,7 +121,7 @@ namespace WCSevenX
             lbOpList.Items.Add(optionOnlineUpdate);
             spOpClient.Children.Add(optionOnlineUpdate.OptionUI);
 
-			WSystem.GetEvent().OnOptionModify += new WSEvent.EventOptionModify(OnOptionModify);
+			WSystem.GetEvent().OnOptionModify += new WSBSystem.WSEvent.EventOptionModify(OnOptionModify);
 			// Apply starts disabled and is enabled only by a modification or a reset to defaults.
 			SetApplyEnable(false);
 

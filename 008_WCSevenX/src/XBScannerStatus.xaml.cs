@@ -31,25 +31,25 @@ namespace WCSevenX
             // visible image. A type outside the four cases changes nothing.
             switch (sft)
             {
-                case ScanFuncType.off:
+                case ScanFuncType.SFT_OFFLINE:
                     ImgOffline.Visibility = Visibility.Visible;
                     ImgOnline.Visibility = Visibility.Collapsed;
                     ImgBoth.Visibility = Visibility.Collapsed;
                     ImgUnConnect.Visibility = Visibility.Collapsed;
                     break;
-                case ScanFuncType.on:
+                case ScanFuncType.SFT_ONLINE:
                     ImgOffline.Visibility = Visibility.Collapsed;
                     ImgOnline.Visibility = Visibility.Visible;
                     ImgBoth.Visibility = Visibility.Collapsed;
                     ImgUnConnect.Visibility = Visibility.Collapsed;
                     break;
-                case ScanFuncType.both:
+                case ScanFuncType.SFT_BOTH:
                     ImgOffline.Visibility = Visibility.Collapsed;
                     ImgOnline.Visibility = Visibility.Collapsed;
                     ImgBoth.Visibility = Visibility.Visible;
                     ImgUnConnect.Visibility = Visibility.Collapsed;
                     break;
-                case ScanFuncType.unConnect:
+                case ScanFuncType.SFT_NONE:
                     ImgOffline.Visibility = Visibility.Collapsed;
                     ImgOnline.Visibility = Visibility.Collapsed;
                     ImgBoth.Visibility = Visibility.Collapsed;

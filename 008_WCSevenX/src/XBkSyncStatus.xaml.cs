@@ -32,7 +32,7 @@ namespace WCSevenX
         public XBkSyncStatus()
         {
             InitializeComponent();
-            SetStatus(XBSyncStatus.xbSyncDisable, "");
+            SetStatus(XBSyncStatus.XSS_DISABLE, "");
         }
 
         public XBSyncStatus Status
@@ -66,25 +66,25 @@ namespace WCSevenX
             TipMsg = strMsgTip;
             switch (xss)
             {
-                case XBSyncStatus.xbSyncDisable: 
+                case XBSyncStatus.XSS_DISABLE: 
                     ImgDisable.Visibility = Visibility.Visible;
                     ImgError.Visibility = Visibility.Hidden;
                     ImgSnycing.Visibility = Visibility.Hidden;
                     ImgStandby.Visibility = Visibility.Hidden;
                     break;
-                case XBSyncStatus.xbSyncError:
+                case XBSyncStatus.XSS_ERROR:
                     ImgDisable.Visibility = Visibility.Hidden;
                     ImgError.Visibility = Visibility.Visible;
                     ImgSnycing.Visibility = Visibility.Hidden;
                     ImgStandby.Visibility = Visibility.Hidden;
                     break;
-                case XBSyncStatus.xbSyncStandby:
+                case XBSyncStatus.XSS_STANDBY:
                     ImgDisable.Visibility = Visibility.Hidden;
                     ImgError.Visibility = Visibility.Hidden;
                     ImgSnycing.Visibility = Visibility.Hidden;
                     ImgStandby.Visibility = Visibility.Visible;
                     break;
-                case XBSyncStatus.xbSyncSyncing:
+                case XBSyncStatus.XSS_SYNCING:
                     ImgDisable.Visibility = Visibility.Hidden;
                     ImgError.Visibility = Visibility.Hidden;
                     ImgSnycing.Visibility = Visibility.Visible;

@@ -55,7 +55,7 @@ namespace WCSevenX
             // Looks up the UI string table by the id's integer value, and returns an empty string
             // while no system object exists.
             if (WSBSystem.WSSystem.GetSystem() != null)
-                return WSBSystem.WSSystem.GetSystem().GetUIString("MLG_MAINFRAME.MLG", (int)sID);
+                return WSBSystem.WSSystem.GetSystem().GetUIString("MAINFRAME.MLG", (int)sID);
             else
                 return "";
         }

@@ -54,7 +54,7 @@ namespace WCSevenX
         public string GetString(MLG_MAINDLG.strID sID)
         {
             if (WSBSystem.WSSystem.GetSystem() != null)
-                return WSBSystem.WSSystem.GetSystem().GetUIString("MLG_MAINFRAME.MLG", (int)sID);
+                return WSBSystem.WSSystem.GetSystem().GetUIString("MAINFRAME.MLG", (int)sID);
             else
                 return "";
         }

@@ -203,10 +203,10 @@ namespace WCSevenX
 						string removeDevice = string.Format("http://activation.example/userdativ/en/product/remove.asp?sn={0}", m_CurrRegData.strActiveCode);
 						switch (GetSystem().GetProduct().UILanguage)
 						{
-							case WCUI_CharSet.WCL_TAIWAN:
+							case WCUI_CharSet.CHINESE_TC:
 								removeDevice = string.Format("http://activation.example/userdativ/tc/product/remove.asp?sn={0}", m_CurrRegData.strActiveCode);
 								break;
-							case WCUI_CharSet.WCL_CHINA:
+							case WCUI_CharSet.CHINESE_SC:
 								removeDevice = string.Format("http://activation.example/userdativ/sc/product/remove.asp?sn={0}", m_CurrRegData.strActiveCode);
 								break;
 							default:
@@ -279,10 +279,10 @@ namespace WCSevenX
 			string url;
 			switch (GetSystem().GetProduct().UILanguage)
 			{ 
-				case WCUI_CharSet.WCL_TAIWAN:
+				case WCUI_CharSet.CHINESE_TC:
 					url = "http://activation.example/activation/tc/product/original.asp";
 					break;
-				case WCUI_CharSet.WCL_CHINA:
+				case WCUI_CharSet.CHINESE_SC:
 					url = "http://activation.example/activation/sc/product/original.asp";
 					break;
 				default:

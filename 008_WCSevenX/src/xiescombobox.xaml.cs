@@ -24,13 +24,10 @@ using Microsoft.Practices.Prism.Commands;
 using Penpower.Update;
 using WSAEdit;
 using WCSQLDB;
-using WSABaseUI.Misc;
-using WCSevenX.Util;
 using WSACategory;
 using System.Windows.Threading;
 using WSAImageView;
 using WSAListView;
-using WSBGlobal.Convert;
 
 namespace WCSevenX
 {
@@ -66,14 +63,14 @@ namespace WCSevenX
         }
 
         /// <summary>
-        /// Converts the id to int and looks it up in the MLG_MAINFRAME.MLG table; returns an empty
+        /// Converts the id to int and looks it up in the MAINFRAME.MLG table; returns an empty
         /// string when no WSSystem instance exists.
         /// </summary>
         public string GetString(MLG_MAINDLG.strID sID)
         {
             WSBSystem.WSSystem xSys = WSBSystem.WSSystem.GetSystem();
             if (xSys != null)
-                return WSBSystem.WSSystem.GetSystem().GetUIString("MLG_MAINFRAME.MLG", (int)sID);
+                return WSBSystem.WSSystem.GetSystem().GetUIString("MAINFRAME.MLG", (int)sID);
             return "";
         }
         private WSBSystem.WSSystem GetSystem()
@@ -125,13 +122,13 @@ namespace WCSevenX
         {
             switch (uiMode)
             {
-                case MiriVio.UI_TREEMODE.UIMODE_MANAGEMENT:
+                case MiriVio.UI_TREEMODE.UTM_SLayerMCate:
                     {
                         this.itSync.Visibility = Visibility.Collapsed;
                         this.UpdateMainBtnNoCommand(1);
                         break;
                     }
-                case MiriVio.UI_TREEMODE.UIMODE_NORMAL:
+                case MiriVio.UI_TREEMODE.UTM_MLayerSCate:
                     {
                         this.itSync.Visibility = Visibility.Visible;
                         this.UpdateMainBtnNoCommand(0);

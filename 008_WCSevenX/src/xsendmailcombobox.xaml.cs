@@ -21,13 +21,10 @@ using Microsoft.Practices.Prism.Commands;
 using Penpower.Update;
 using WSAEdit;
 using WCSQLDB;
-using WSABaseUI.Misc;
-using WCSevenX.Util;
 using WSACategory;
 using System.Windows.Threading;
 using WSAImageView;
 using WSAListView;
-using WSBGlobal.Convert;
 
 namespace WCSevenX
 {
@@ -77,14 +74,14 @@ namespace WCSevenX
             UpdateCurrList();
         }
         /// <summary>
-        /// Converts the id to int and looks it up in the MLG_MAINFRAME.MLG string table; returns an
+        /// Converts the id to int and looks it up in the MAINFRAME.MLG string table; returns an
         /// empty string when no WSSystem instance exists.
         /// </summary>
         public string GetString(MLG_MAINFRAME.strID sID)
         {
             WSBSystem.WSSystem xSys = WSBSystem.WSSystem.GetSystem();
             if (xSys != null)
-                return WSBSystem.WSSystem.GetSystem().GetUIString("MLG_MAINFRAME.MLG", (int)sID);
+                return WSBSystem.WSSystem.GetSystem().GetUIString("MAINFRAME.MLG", (int)sID);
             return "";
         }
 

@@ -729,6 +729,8 @@ namespace MiriVio
         CHINESE_AUTO = 4,
         CHINESE_SC = 2052,
         CHINESE_TC = 1028,
+        CHINESE_HK = 3076,
+        CHINESE_SG = 4100,
         CROATIAN = 1050,
         CZECH = 1029,
         DANISH = 1030,

@@ -136,7 +136,9 @@ namespace MiriVio
     {
         CST_NOCARD = 0,
         CST_SINGLE = 1,
-        CST_DOUBLE = 2
+        CST_DOUBLE = 2,
+        CST_FRONT = 3,
+        CST_BACK = 4
     }
 
     public enum CARD_FAVORITE

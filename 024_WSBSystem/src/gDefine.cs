@@ -118,6 +118,8 @@ namespace WSBSystem
         ER_IS_EXIT,
         ER_IS_DB_NEEDPASSWORD,
         ER_IS_OS_CORRUPTED,
+        ER_IS_SELECT_PROJECT,
+        ER_IS_SCANNER_DRIVER_FAIL,
     }
 
     public enum UI_Focus_Panel

@@ -4,6 +4,7 @@ using WMSystem;
 using MiriVio;
 using System.ComponentModel;
 using WCExpress;
+using WSBSyncAPP;
 
 namespace OutlookExport
 {

@@ -9,8 +9,10 @@ using System.Windows;
 using System.Runtime.InteropServices;
 using System.Threading;
 using WCExpress;
+using OutlookExport;
 
-namespace OutlookExport
+// The main program names the mail client's connector in the sync host's namespace.
+namespace WSBSyncAPP
 {
     public class WSAOutlookImp : WSAImp
     {
@@ -825,7 +827,48 @@ namespace OutlookExport
                 return false; // failed
             }
         }
-        public static bool IsOutlookExist()
+        /// <summary>
+        /// Reads the contact into the card: the name, organisation and the fields that
+        /// SetContactByCard writes, each under the same card field.
+        /// </summary>
+        public override bool GetContactByCard(string strID, ref WSCard rCard, bool IsKeepCategoryInfo)
+        {
+            try
+            {
+                ContactItem item = m_Created.FirstOrDefault(c => c != null && c.EntryID == strID);
+                if (item == null && m_CurrFolder != null)
+                    item = m_CurrFolder.Items.OfType<ContactItem>().FirstOrDefault(c => c.EntryID == strID);
+                if (item == null)
+                    return false;
+                var vField = new Dictionary<WCFieldID, string>
+                {
+                    { WCFieldID.First_Name1, item.FirstName }, { WCFieldID.Last_Name1, item.LastName }, { WCFieldID.Company1, item.CompanyName },
+                    { WCFieldID.Position1, item.JobTitle }, { WCFieldID.Department1, item.Department },
+                    { WCFieldID.Office_TEL1, item.BusinessTelephoneNumber }, { WCFieldID.Office_TEL2, item.Business2TelephoneNumber },
+                    { WCFieldID.Home_TEL1, item.HomeTelephoneNumber }, { WCFieldID.Home_TEL2, item.Home2TelephoneNumber },
+                    { WCFieldID.Other_TEL1, item.OtherTelephoneNumber }, { WCFieldID.Company_Main_TEL1, item.CompanyMainTelephoneNumber },
+                    { WCFieldID.Primary_TEL1, item.PrimaryTelephoneNumber }, { WCFieldID.Office_FAX1, item.BusinessFaxNumber },
+                    { WCFieldID.Home_FAX1, item.HomeFaxNumber }, { WCFieldID.Other_FAX1, item.OtherFaxNumber }, { WCFieldID.Pager1, item.PagerNumber },
+                    { WCFieldID.Mobile1, item.MobileTelephoneNumber }, { WCFieldID.Office_Email1, item.Email1Address },
+                    { WCFieldID.Office_Email2, item.Email2Address }, { WCFieldID.Office_Email3, item.Email3Address }, { WCFieldID.Skype1, item.IMAddress },
+                    { WCFieldID.Office_Web1, item.BusinessHomePage }, { WCFieldID.Home_Web1, item.PersonalHomePage }, { WCFieldID.Nick_Name, item.NickName },
+                    { WCFieldID.Prefix1, item.Title }, { WCFieldID.User_Custom_Content1, item.User1 }, { WCFieldID.User_Custom_Content2, item.User2 },
+                    { WCFieldID.User_Custom_Content3, item.User3 }, { WCFieldID.User_Custom_Content4, item.User4 },
+                    { WCFieldID.Note, item.Body?.TrimEnd('\r', '\n') }, { WCFieldID.Spouse, item.Spouse },
+                };
+                foreach (var field in vField)
+                    if (!string.IsNullOrEmpty(field.Value))
+                        rCard.SetFieldString(field.Key, field.Value);
+                return true;
+            }
+            catch (System.Exception ex)
+            {
+                DebugWriter.WriteLog("[OutlookExport]" + "Outlook.GetContactByCard, Error Msg: " + ex.Message);
+                return false;
+            }
+        }
+
+        public static bool IsOutlookExist(out string strStatus)
         {
             DebugWriter.WriteLog("[OutlookExport]" + "IsOutlookExist()...");
             try
@@ -833,13 +876,31 @@ namespace OutlookExport
                 Microsoft.Office.Interop.Outlook.Application app = (Microsoft.Office.Interop.Outlook.Application)
                        Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("0006F03A-0000-0000-C000-000000000046")));
                 DebugWriter.WriteLog("[OutlookExport]" + "IsOutlookExist()...done, Outlook is Exist");
+                strStatus = app.Version;
                 return true;
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
                 DebugWriter.WriteLog("[OutlookExport]" + "IsOutlookExist()...done, Outlook is not Exist");
+                strStatus = ex.Message;
                 return false;
             }
+        }
+
+        /// <summary>The versions of the mail client that the registry lists as installed, such as 16.0.</summary>
+        public static List<string> GetInstalledOutlookVersions()
+        {
+            List<string> vVersion = new List<string>();
+            using (Microsoft.Win32.RegistryKey office = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Office"))
+            {
+                if (office == null)
+                    return vVersion;
+                foreach (string strVersion in office.GetSubKeyNames())
+                    using (Microsoft.Win32.RegistryKey root = office.OpenSubKey(strVersion + @"\Outlook\InstallRoot"))
+                        if (root != null && root.GetValue("Path") != null)
+                            vVersion.Add(strVersion);
+            }
+            return vVersion;
         }
 
         public static bool IsOutlookUwpExist()

@@ -43,6 +43,10 @@ namespace WSABaseUI
             = DependencyProperty.Register("HoverImage", typeof(string), typeof(XImageButton),
             new FrameworkPropertyMetadata("", FrameworkPropertyMetadataOptions.AffectsRender, new PropertyChangedCallback(XImageButton.ImageSourceChanged)));
 
+        public static readonly DependencyProperty ForeImageProperty
+            = DependencyProperty.Register("ForeImage", typeof(string), typeof(XImageButton),
+            new FrameworkPropertyMetadata("", FrameworkPropertyMetadataOptions.AffectsRender));
+
         /// <summary>
         /// Width and height each default to 30 device-independent units.
         /// </summary>
@@ -103,6 +107,19 @@ namespace WSABaseUI
             set
             {
                 SetValue(HoverImageProperty, value);
+            }
+        }
+
+        public string ForeImage
+        {
+            get
+            {
+                return (string)GetValue(ForeImageProperty);
+            }
+
+            set
+            {
+                SetValue(ForeImageProperty, value);
             }
         }
 

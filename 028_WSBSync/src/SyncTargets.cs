@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ForceWrapper;
+using GoogleContactPlugin.GoogleContactImpl;
+using GoogleContactPlugin.GoogleContactInterface;
+using MiriVio;
+using WSBSystem;
+using WSBUtility;
+
+namespace WSBSync
+{
+    /// <summary>
+    /// The contacts of a connector with the Init, SignIn, GetContactCount … DeleteContact contract:
+    /// the contact manager's WsbActImp of each SDK version, or the mail client's WSAOutlookImp. The
+    /// versions share no type, so the connector is called through dynamic binding.
+    /// </summary>
+    public class ImpSyncTarget : SyncTarget
+    {
+        private readonly dynamic m_Imp;
+        private readonly AppSetting m_Setting;
+        public string LastError = "";
+
+        public ImpSyncTarget(object imp, AppSetting setting)
+        {
+            m_Imp = imp;
+            m_Setting = setting;
+        }
+
+        /// <summary>
+        /// The connector of the installed SDK version: the newest whose SDK in ActLib\SDK_NN beside
+        /// the program loads and starts; null when none does.
+        /// </summary>
+        public static object CreateActImp(out int nVersion)
+        {
+            for (nVersion = 21; nVersion >= 13; nVersion--)
+            {
+                string strDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ActLib", "SDK_" + nVersion);
+                if (!File.Exists(Path.Combine(strDir, "Act.Framework.dll")))
+                    continue;
+                try
+                {
+                    // Loaded here first: Mono's loader doesn't map the Windows path of the connector's resolve handler.
+                    foreach (string strSDK in new[] { "Act.Framework.dll", "Act.Shared.Collections.dll" })
+                        Assembly.LoadFrom(Path.Combine(strDir, strSDK));
+                    dynamic imp = Activator.CreateInstance(Type.GetType("WSBActV" + nVersion + ".WsbActImp, WSBActV" + nVersion, true));
+                    if ((int)imp.Init() == (int)ActCommmon.eStatusMsg.Success)
+                        return imp;
+                }
+                catch (Exception e)
+                {
+                    WSSystem.GetSystem().WriteLog("WSBSync", LOG_LEVEL.WARNING, "SDK " + nVersion + ": " + e.Message);
+                }
+            }
+            nVersion = 0;
+            return null;
+        }
+
+        public override Dictionary<string, DateTime> GetContacts()
+        {
+            int nCount;
+            if (!m_Imp.GetContactCount(out nCount))
+                return null;
+            Dictionary<string, DateTime> vContact = new Dictionary<string, DateTime>();
+            for (int i = 0; i < nCount; i++)
+            {
+                string strID;
+                DateTime dtUpdate;
+                if (m_Imp.GetContactIDByIndex(i, out strID, out dtUpdate))
+                    vContact[strID] = dtUpdate;
+            }
+            return vContact;
+        }
+
+        public override WSCard ReadContact(string strID)
+        {
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
+            return m_Imp.GetContactByCard(strID, ref card, m_Setting.IsKeepCategoryInfo) ? card : null;
+        }
+
+        public override string WriteContact(string strID, WSCard rCard)
+        {
+            if (strID == null && !m_Imp.CreateContact(out strID))
+                return null;
+            DateTime dtUpdate = DateTime.MinValue;
+            string strError = "";
+            int nError = 0;
+            // The mail client's connector takes four parameters, the contact manager's five or six.
+            bool bDone;
+            switch (((object)m_Imp).GetType().GetMethod("SetContactByCard").GetParameters().Length)
+            {
+                case 4: bDone = m_Imp.SetContactByCard(strID, rCard, ref dtUpdate, m_Setting.IsExportImage); break;
+                case 5: bDone = m_Imp.SetContactByCard(strID, rCard, ref dtUpdate, m_Setting.IsExportImage, ref strError); break;
+                default: bDone = m_Imp.SetContactByCard(strID, rCard, ref dtUpdate, m_Setting.IsExportImage, ref strError, ref nError); break;
+            }
+            LastError = strError;
+            return bDone ? strID : null;
+        }
+
+        public override bool DeleteContact(string strID)
+        {
+            return (int)m_Imp.DeleteContact(strID) == (int)ActCommmon.eStatusMsg.Success;
+        }
+    }
+
+    /// <summary>
+    /// The contacts of a signed-in Google account, through GoogleContactImpl. The back end lists the
+    /// account's contacts once for its life, so a sync takes a new one, and the times of the contacts
+    /// that it writes come from the writes.
+    /// </summary>
+    public class GoogleSyncTarget : SyncTarget
+    {
+        private readonly GoogleContactImpl m_Google;
+        private XBackgroundWorkerEX m_Worker;
+        private readonly Dictionary<string, DateTime> m_vSaved = new Dictionary<string, DateTime>();
+
+        public GoogleSyncTarget(GoogleContactImpl google, XBackgroundWorkerEX worker)
+        {
+            m_Google = google;
+            m_Worker = worker ?? new XBackgroundWorkerEX();
+        }
+
+        public override Dictionary<string, DateTime> GetContacts()
+        {
+            int nCount;
+            if (!m_Google.GetContactCount(out nCount, false, DateTime.MinValue))
+                return null;
+            Dictionary<string, DateTime> vContact = new Dictionary<string, DateTime>();
+            for (int i = 0; i < nCount; i++)
+            {
+                string strURI;
+                DateTime dtUpdate;
+                bool bDeleted;
+                if (m_Google.GetContactURIByIndex(i, out strURI, out dtUpdate, out bDeleted, ref m_Worker) && !bDeleted)
+                    vContact[strURI] = dtUpdate;
+            }
+            foreach (KeyValuePair<string, DateTime> saved in m_vSaved)
+                vContact[saved.Key] = saved.Value;
+            return vContact;
+        }
+
+        public override WSCard ReadContact(string strID)
+        {
+            if (!m_Google.OpenContactByURI(strID))
+                return null;
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
+            bool bWithCate = false;
+            string strFront = "", strBack = "";
+            DateTime dtFront = default(DateTime), dtBack = default(DateTime);
+            GetContactRtn rtn = m_Google.GetContactByCard(strID, ref card, ref bWithCate, ref strFront, ref strBack, ref dtFront, ref dtBack);
+            m_Google.CloseContact(strID);
+            // Groups are not the project's categories: the card keeps its own.
+            card.Category.RemoveAll();
+            return rtn == GetContactRtn.GCR_SUCCESS ? card : null;
+        }
+
+        public override string WriteContact(string strID, WSCard rCard)
+        {
+            bool bNew = strID == null;
+            if (bNew ? !m_Google.CreateContact(out strID) : !m_Google.OpenContactByURI(strID))
+                return null;
+            string strFront = "", strBack = "", strMsg = "", strEtag = "", strRealURI = null;
+            DateTime dtFront = default(DateTime), dtBack = default(DateTime), dtUpdate = default(DateTime);
+            // A side with no image has nothing to upload.
+            if (string.IsNullOrEmpty(rCard.Front_Pic))
+                rCard.LastImgFrontModifytime = dtFront;
+            if (string.IsNullOrEmpty(rCard.Back_Pic))
+                rCard.LastImgBackModifytime = dtBack;
+            // The card's named categories go to the account's groups of the same name.
+            WSCateField vCate = rCard.Category;
+            List<CateItem> vKeep = Enumerable.Range(0, vCate.Count).Select(i => vCate[i]).ToList();
+            vCate.RemoveAll();
+            List<GoogleGroup> vGroup = m_Google.GetGoogleGroup();
+            foreach (CateItem item in vKeep.Where(c => !string.IsNullOrEmpty(c.Name)))
+            {
+                string strGroup = vGroup.Where(g => g.Name == item.Name).Select(g => g.ID).FirstOrDefault();
+                DateTime dtGroup;
+                if (strGroup != null || m_Google.CreateGroup(out strGroup, item.Name, out dtGroup))
+                    vCate.AddCate(strGroup, item.Name);
+            }
+            bool bDone = m_Google.SetContactByCard(strID, ref rCard, ref strFront, ref strBack, ref dtFront, ref dtBack, ref m_Worker, false, ref strMsg) == RTN_SETCARD.RS_SUCCESS
+                && m_Google.SaveContact(strID, out strRealURI, bNew, ref dtUpdate, ref strEtag);
+            vCate.RemoveAll();
+            foreach (CateItem item in vKeep)
+                vCate.AddCate(item.ID, item.Name);
+            m_Google.CloseContact(strID);
+            if (!bDone)
+                return null;
+            if (bNew)
+                strID = strRealURI;
+            m_vSaved[strID] = dtUpdate;
+            return strID;
+        }
+
+        public override bool DeleteContact(string strID)
+        {
+            m_vSaved.Remove(strID);
+            return m_Google.DeleteContact(strID);
+        }
+    }
+
+    /// <summary>
+    /// The contacts of a signed-in Salesforce org, through SalesforceManager. While the setting is a
+    /// trial (or its subscription has expired), no more than MaxCardLimit cards go to new contacts.
+    /// </summary>
+    public class SalesforceSyncTarget : SyncTarget
+    {
+        private readonly SalesforceManager m_Manager;
+        private readonly AppSetting m_Setting;
+        private Dictionary<string, ForceContact> m_vContact = new Dictionary<string, ForceContact>();
+
+        private static readonly WCFieldID[] s_vField = { WCFieldID.First_Name1, WCFieldID.Last_Name1, WCFieldID.Position1, WCFieldID.Department1,
+            WCFieldID.Office_Email1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1, WCFieldID.Home_TEL1, WCFieldID.Note };
+
+        public SalesforceSyncTarget(SalesforceManager manager, AppSetting setting)
+        {
+            m_Manager = manager;
+            m_Setting = setting;
+        }
+
+        private static string[] Values(ForceContact c)
+        {
+            return new[] { c.FirstName, c.LastName, c.Title, c.Department, c.Email, c.Phone, c.MobilePhone, c.Fax, c.HomePhone, c.Description };
+        }
+
+        private static void SetValues(ForceContact c, string[] v)
+        {
+            c.FirstName = v[0]; c.LastName = v[1]; c.Title = v[2]; c.Department = v[3]; c.Email = v[4];
+            c.Phone = v[5]; c.MobilePhone = v[6]; c.Fax = v[7]; c.HomePhone = v[8]; c.Description = v[9];
+        }
+
+        private bool IsLimited
+        {
+            get { return m_Setting.IsTrial || (m_Setting.SubscriptionExpiredUnixTime > 0 && DateTimeOffset.FromUnixTimeSeconds(m_Setting.SubscriptionExpiredUnixTime) < DateTimeOffset.UtcNow); }
+        }
+
+        public override Dictionary<string, DateTime> GetContacts()
+        {
+            var result = m_Manager.GetAllAsync<ForceContact>().GetAwaiter().GetResult();
+            if (result.Item1 != ForceError.OK)
+                return null;
+            m_vContact = result.Item2.ToDictionary(c => c.Id);
+            return m_vContact.Values.ToDictionary(c => c.Id, c => (c.LastModifiedDate ?? DateTime.MinValue).ToLocalTime());
+        }
+
+        public override WSCard ReadContact(string strID)
+        {
+            ForceContact contact;
+            if (!m_vContact.TryGetValue(strID, out contact))
+                return null;
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
+            string[] v = Values(contact);
+            for (int i = 0; i < s_vField.Length; i++)
+                if (!string.IsNullOrEmpty(v[i]))
+                    card.SetFieldString(s_vField[i], v[i]);
+            return card;
+        }
+
+        public override string WriteContact(string strID, WSCard rCard)
+        {
+            ForceContact contact = new ForceContact { Id = strID };
+            SetValues(contact, s_vField.Select(f => rCard.GetFieldString(f)).ToArray());
+            if (string.IsNullOrEmpty(contact.LastName))
+                contact.LastName = rCard.GetFieldString(WCFieldID.Company1);
+            if (strID != null)
+                return m_Manager.UpdateAsync(contact).GetAwaiter().GetResult() == ForceError.OK ? strID : null;
+            if (IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
+                return null;
+            var result = m_Manager.CreateAsync(contact).GetAwaiter().GetResult();
+            if (result.Item1 != ForceError.OK)
+                return null;
+            m_Setting.CurrentCardNumber++;
+            return result.Item2;
+        }
+
+        public override bool DeleteContact(string strID)
+        {
+            return m_Manager.DeleteAsync<ForceContact>(strID).GetAwaiter().GetResult() == ForceError.OK;
+        }
+    }
+}
