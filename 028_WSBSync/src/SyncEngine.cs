@@ -171,6 +171,36 @@ namespace WSBSync
             return !(m_Worker != null && m_Worker.CancellationPending);
         }
 
+        /// <summary>The one-way import: each contact becomes a new card of the label; false when cancelled or unreadable.</summary>
+        public bool Import()
+        {
+            Dictionary<string, DateTime> vContacts = m_Target.GetContacts();
+            if (vContacts == null)
+                return false;
+            int nDone = 0;
+            foreach (string strID in vContacts.Keys)
+            {
+                Report(nDone++, vContacts.Count);
+                if (IsCancel)
+                    return false;
+                ToCard(strID, null);
+            }
+            return true;
+        }
+
+        /// <summary>The one-way export: each card becomes a new contact; false when cancelled.</summary>
+        public bool Export(List<WSCard> vCard)
+        {
+            for (int i = 0; i < vCard.Count; i++)
+            {
+                Report(i, vCard.Count);
+                if (IsCancel)
+                    return false;
+                ToContact(null, vCard[i]);
+            }
+            return true;
+        }
+
         private string ToContact(string strID, WSCard card)
         {
             string strNew = m_Target.WriteContact(strID, card);

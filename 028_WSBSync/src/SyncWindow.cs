@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
@@ -26,6 +27,10 @@ namespace WSBSync
         private readonly PROGRESS_STATUS m_psRunning, m_psDone;
 
         protected AppSetting Setting { get; set; }
+
+        /// <summary>What the Sync button runs: the sync, or, opened from PimSelWnd, a one-way import or an export of ExportCards.</summary>
+        public SNSupportFunc Func { get; set; } = SNSupportFunc.SF_SYNC;
+        public List<WSCard> ExportCards { get; set; }
 
         protected SyncWindow(AppSetting setting, PROGRESS_STATUS psRunning = PROGRESS_STATUS.PROGRESS_STATUS_CANCEL, PROGRESS_STATUS psDone = PROGRESS_STATUS.PROGRESS_STATUS_DONE)
         {
@@ -61,7 +66,8 @@ namespace WSBSync
             m_Worker.DoWork += (s, e) =>
             {
                 SyncEngine engine = (SyncEngine)e.Argument;
-                e.Result = engine.Run() ? engine : null;
+                bool bDone = Func == SNSupportFunc.SF_IMPORT ? engine.Import() : Func == SNSupportFunc.SF_EXPORT ? engine.Export(ExportCards) : engine.Run();
+                e.Result = bDone ? engine : null;
             };
             m_Worker.ProgressChanged += (s, e) => m_Progress.Value = e.ProgressPercentage;
             m_Worker.RunWorkerCompleted += OnCompleted;
