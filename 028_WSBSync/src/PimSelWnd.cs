@@ -110,6 +110,7 @@ namespace WSBSyncAPP
                 case APPID.ACT: return new WAActSync();
                 case APPID.LotusNote: return new WALotusNoteSync();
                 case APPID.SaleForce: return new SalesforceSyncer();
+                case APPID.SaleForceLead: return new SalesforceSyncer(WSSystem.GetSystem().GetSyncSetting().SaleForceLeadSetting);
             }
             return null;
         }

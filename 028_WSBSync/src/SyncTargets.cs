@@ -207,8 +207,8 @@ namespace WSBSync
     /// </summary>
     public class SalesforceSyncTarget : SyncTarget
     {
-        private readonly SalesforceManager m_Manager;
-        private readonly AppSetting m_Setting;
+        protected readonly SalesforceManager m_Manager;
+        protected readonly AppSetting m_Setting;
         private Dictionary<string, ForceContact> m_vContact = new Dictionary<string, ForceContact>();
 
         private static readonly WCFieldID[] s_vField = { WCFieldID.First_Name1, WCFieldID.Last_Name1, WCFieldID.Position1, WCFieldID.Department1,
@@ -231,7 +231,7 @@ namespace WSBSync
             c.Phone = v[5]; c.MobilePhone = v[6]; c.Fax = v[7]; c.HomePhone = v[8]; c.Description = v[9];
         }
 
-        private bool IsLimited
+        protected bool IsLimited
         {
             get { return m_Setting.IsTrial || (m_Setting.SubscriptionExpiredUnixTime > 0 && DateTimeOffset.FromUnixTimeSeconds(m_Setting.SubscriptionExpiredUnixTime) < DateTimeOffset.UtcNow); }
         }
@@ -278,6 +278,38 @@ namespace WSBSync
         public override bool DeleteContact(string strID)
         {
             return m_Manager.DeleteAsync<ForceContact>(strID).GetAwaiter().GetResult() == ForceError.OK;
+        }
+    }
+
+    /// <summary>
+    /// The leads of a signed-in Salesforce org, for the one-way export: each card becomes a new lead,
+    /// under the same trial limit as the contacts.
+    /// </summary>
+    public class SalesforceLeadTarget : SalesforceSyncTarget
+    {
+        public SalesforceLeadTarget(SalesforceManager manager, AppSetting setting) : base(manager, setting)
+        {
+        }
+
+        public override string WriteContact(string strID, WSCard rCard)
+        {
+            if (IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
+                return null;
+            ForceLead lead = new ForceLead
+            {
+                FirstName = rCard.GetFieldString(WCFieldID.First_Name1), LastName = rCard.GetFieldString(WCFieldID.Last_Name1),
+                Company = rCard.GetFieldString(WCFieldID.Company1), Title = rCard.GetFieldString(WCFieldID.Position1),
+                Email = rCard.GetFieldString(WCFieldID.Office_Email1), Phone = rCard.GetFieldString(WCFieldID.Office_TEL1),
+                MobilePhone = rCard.GetFieldString(WCFieldID.Mobile1), Fax = rCard.GetFieldString(WCFieldID.Office_FAX1),
+                Website = rCard.GetFieldString(WCFieldID.Office_Web1), Description = rCard.GetFieldString(WCFieldID.Note),
+            };
+            if (string.IsNullOrEmpty(lead.LastName))
+                lead.LastName = lead.Company;
+            var result = m_Manager.CreateAsync(lead).GetAwaiter().GetResult();
+            if (result.Item1 != ForceError.OK)
+                return null;
+            m_Setting.CurrentCardNumber++;
+            return result.Item2;
         }
     }
 }

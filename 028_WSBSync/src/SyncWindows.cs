@@ -107,7 +107,8 @@ namespace WSBSyncAPP
 
         public XBackgroundWorkerEX backgroundWorker { get { return m_Worker; } }
 
-        public SalesforceSyncer() : base(WSSystem.GetSystem().GetSyncSetting().SaleForceSetting)
+        /// <summary>The contacts, or with the leads' setting the leads, of the org.</summary>
+        public SalesforceSyncer(AppSetting setting = null) : base(setting ?? WSSystem.GetSystem().GetSyncSetting().SaleForceSetting)
         {
         }
 
@@ -126,7 +127,7 @@ namespace WSBSyncAPP
                 ShowStatus("Sign-in to Salesforce failed: " + result);
                 return null;
             }
-            return new SalesforceSyncTarget(m_Manager, Setting);
+            return Setting.AppID == APPID.SaleForceLead ? new SalesforceLeadTarget(m_Manager, Setting) : new SalesforceSyncTarget(m_Manager, Setting);
         }
 
         protected override void Disconnect()

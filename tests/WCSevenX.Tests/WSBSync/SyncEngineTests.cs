@@ -218,5 +218,22 @@ namespace WCSevenX.Tests.WSBSync
             Assert.Equal(1, setting.CurrentCardNumber);
             Assert.Single(manager.GetAllAsync<ForceContact>().Result.Item2);
         }
+
+        [Fact]
+        public void ALeadExportSendsOneLeadACardUpToTheTrialLimit()
+        {
+            Environment.SetEnvironmentVariable("SALESFORCE_LOCAL_ORG", Path.Combine(folder, "org"));
+            var manager = new SalesforceManager(null);
+            var login = typeof(SalesforceManager).GetMethods().First(m => m.Name == "LoginAsync" && TakesStrings(m));
+            Assert.Equal(LoginResponce.Success, ((Task<LoginResponce>)login.Invoke(manager, new object[] { "ann@example.org", "pw", "token" })).Result);
+            SaleForceLeadSetting setting = system.GetSyncSetting().SaleForceLeadSetting;
+            setting.IsTrial = true;
+            setting.MaxCardLimit = 1;
+            setting.CurrentCardNumber = 0;
+            SyncEngine engine = new SyncEngine(setting, new SalesforceLeadTarget(manager, setting));
+            Assert.True(engine.Export(new List<WSCard> { AddCard("Bob", "Smith"), AddCard("Eve", "Jones") }));
+            Assert.Equal(1, engine.Failed);
+            Assert.Equal("Smith", Assert.Single(manager.GetAllAsync<ForceLead>().Result.Item2).LastName);
+        }
     }
 }
