@@ -28,16 +28,10 @@ namespace WSBSyncAPP
             SizeToContent = SizeToContent.Height;
             ResizeMode = ResizeMode.NoResize;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            Button btnImport = new Button() { Content = "Import", MinWidth = 80, IsDefault = true, Margin = new Thickness(0, 0, 8, 0) };
-            Button btnCancel = new Button() { Content = "Cancel", MinWidth = 80, IsCancel = true };
-            StackPanel buttons = new StackPanel() { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 8, 0, 0) };
-            buttons.Children.Add(btnImport);
-            buttons.Children.Add(btnCancel);
             StackPanel panel = new StackPanel() { Margin = new Thickness(12) };
             panel.Children.Add(new ScrollViewer() { Content = m_Columns, MaxHeight = 400 });
-            panel.Children.Add(buttons);
+            panel.Children.Add(PimSelWnd.ButtonRow("Import", OnImport));
             Content = panel;
-            btnImport.Click += (s, e) => OnImport();
             Loaded += (s, e) => OnLoaded();
         }
 

@@ -33,19 +33,27 @@ namespace WSBSyncAPP
             SizeToContent = SizeToContent.Height;
             ResizeMode = ResizeMode.NoResize;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            Button btnOK = new Button() { Content = "OK", MinWidth = 80, IsDefault = true, Margin = new Thickness(0, 0, 8, 0) };
-            Button btnCancel = new Button() { Content = "Cancel", MinWidth = 80, IsCancel = true };
-            StackPanel buttons = new StackPanel() { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 8, 0, 0) };
-            buttons.Children.Add(btnOK);
-            buttons.Children.Add(btnCancel);
             StackPanel panel = new StackPanel() { Margin = new Thickness(12) };
             panel.Children.Add(m_Apps);
             panel.Children.Add(m_Range);
-            panel.Children.Add(buttons);
+            panel.Children.Add(ButtonRow("OK", OnOK));
             Content = panel;
             m_Apps.MouseDoubleClick += (s, e) => OnOK();
-            btnOK.Click += (s, e) => OnOK();
             Loaded += (s, e) => Fill();
+        }
+
+        /// <summary>
+        /// The dialog's default button and a Cancel button, right-aligned under its content
+        /// </summary>
+        internal static StackPanel ButtonRow(string strDefault, Action onDefault)
+        {
+            Button btnDefault = new Button() { Content = strDefault, MinWidth = 80, IsDefault = true, Margin = new Thickness(0, 0, 8, 0) };
+            Button btnCancel = new Button() { Content = "Cancel", MinWidth = 80, IsCancel = true };
+            StackPanel buttons = new StackPanel() { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 8, 0, 0) };
+            buttons.Children.Add(btnDefault);
+            buttons.Children.Add(btnCancel);
+            btnDefault.Click += (s, e) => onDefault();
+            return buttons;
         }
 
         private void Fill()
