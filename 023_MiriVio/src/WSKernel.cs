@@ -1249,6 +1249,10 @@ namespace MiriVio
                 }
                
             }
+            else if (rtnName == (int)WCARDSDK_RECODE.WSB_CS_AUTHORIZE || rtnName == (int)WCARDSDK_RECODE.WSB_CS_SERIAL_NOT_SEILALIZE || rtnName == (int)WCARDSDK_RECODE.WSB_CS_SERIAL_NOT_IN_DUE)
+            {   return ER_REG.ER_SERIAL_ERROR;  }
+            else
+            {   return ER_REG.ER_KERNEL_FAIL;  }
             return ER_REG.ER_SUCESS;
         }
 

@@ -838,9 +838,11 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// Queues the images for recognition and returns the recognition's id; the card is
-        /// recognised on a worker (at once with bWait), added to the database when the
-        /// parameter says so, and announced with NotifyCardRecoged.
+        /// Queues the images for recognition and returns the recognition's id. The queue's cards
+        /// are recognised one after another on a worker; with bWait this card is recognised at
+        /// once, after the recognition that is running. A card is added to the database when the
+        /// parameter says so and announced with NotifyCardInserted, every result with
+        /// NotifyCardRecoged.
         /// </summary>
         public ulong AutoRecogCardtoDB(XRecogParam param, bool bWait)
         {
@@ -848,17 +850,27 @@ namespace WSBSystem
             m_GlobalObj.AddToRecoging(param);
             if (bWait)
             {
-                RecogCard(param);
+                lock (m_Kernel)
+                    RecogCard(param);
                 FinishRecog(param);
             }
-            else
-            {
-                BackgroundWorker worker = new BackgroundWorker();
-                worker.DoWork += (sender, e) => RecogCard(param);
-                worker.RunWorkerCompleted += (sender, e) => FinishRecog(param);
-                worker.RunWorkerAsync();
-            }
+            else if (m_GlobalObj.RecogingCount == 1)
+                RecogNext();
             return param.RecogID;
+        }
+
+        /// <summary>
+        /// Recognises the first card of the queue on a worker, and when it is done the next one.
+        /// </summary>
+        private void RecogNext()
+        {
+            XRecogParam param = m_GlobalObj.GetUnRecogParam();
+            if (param == null)
+                return;
+            BackgroundWorker worker = new BackgroundWorker();
+            worker.DoWork += (sender, e) => { lock (m_Kernel) RecogCard(param); };
+            worker.RunWorkerCompleted += (sender, e) => { FinishRecog(param); RecogNext(); };
+            worker.RunWorkerAsync();
         }
 
         private void RecogCard(XRecogParam param)
@@ -869,6 +881,8 @@ namespace WSBSystem
             if (erReg != WSKernel.ER_REG.ER_SUCESS)
             {
                 WriteLog(LOGNAME, LOG_LEVEL.ERROR, "Recognition error: " + erReg);
+                card.UpdateImage("", WSCard.CardImageType.CIT_FRONT);
+                card.UpdateImage("", WSCard.CardImageType.CIT_BACK);
                 param.RecogRtn = XRecogParam.RecogAddRtn.RAR_FAIL;
                 return;
             }
@@ -896,6 +910,8 @@ namespace WSBSystem
             m_GlobalObj.FinishRecogParam(param);
             if (param.Success && param.AddCardSource.HasValue)
                 GetMatomoAnalytics().TrackAddCardCount(param.AddCardSource.Value, 1, param.SourceName);
+            if (param.Success && param.IsInsertToDB)
+                m_Event.NotifyCardInserted(this, param.Card, param.RecogID, param.ScanSideLogo, param.IsDirectScan);
             m_Event.NotifyCardRecoged(this, param.Success ? param.Card : null, param.RecogID, param.ScanSideLogo, param.IsDirectScan);
             m_Event.NotifyAutoRecogCompleted(this);
         }

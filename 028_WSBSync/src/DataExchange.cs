@@ -138,7 +138,8 @@ namespace WSBSync
                         return card;
                     }));
                 case APPID.Image:
-                    XRecogParam param = new XRecogParam() { FrontFile = strPath, LabelID = m_Setting.CurrTargetLabel, IsInsertToDB = true, IsAutoRecog = true };
+                    XRecogParam param = new XRecogParam() { FrontFile = strPath, FrontCharset = WSSystem.GetSystem().GetCurrProject().LangFront, CateID = CurrentAddCategoryID(),
+                        LabelID = m_Setting.CurrTargetLabel, IsInsertToDB = true, IsAutoRecog = true };
                     WSSystem.GetSystem().AutoRecogCardtoDB(param, true);
                     return param.RecogRtn == XRecogParam.RecogAddRtn.RAR_FAIL ? 0 : 1;
                 case APPID.Dropbox:
@@ -157,6 +158,12 @@ namespace WSBSync
                     return nAdded;
             }
             throw new NotSupportedException(m_Setting.FullName);
+        }
+
+        /// <summary>The category chosen in the main window, which new cards go to (kept apart: the card collection needs WPF).</summary>
+        private static string CurrentAddCategoryID()
+        {
+            return WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentAddCategoryID();
         }
 
         private static APPID OfExtension(string strExt)

@@ -4,7 +4,8 @@
  * force: WCard_SetSerialNumber refuses every serial it is given, so the recognition entry points
  * (auto, manual and single-clip recognition, the text parser) answer "not serialised" and find no
  * field. The other entry points answer plainly from their input: the image file that was set, the
- * user-defined fields that were inserted. Codes are those of MiriVio's result enums (globaltype.cs).
+ * user-defined fields that were inserted, the recognition languages listed into the caller's array.
+ * Codes are those of MiriVio's result enums (globaltype.cs).
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -170,10 +171,25 @@ int WCard_AllocUserDefMem(void **pHMem)
 
 int WCard_FreeUserDefMem(void) { return 0; }
 
-/* The stand-in recognises no language. */
+/* The recognition languages of MiriVio's WRECOG_CharSet table, those that the kernel maps to a
+ * recognition language (WSCard.GetKernelLangIDbyRecogID); the two Chinese scripts are output
+ * settings, not languages. */
+static const uint16_t g_charSets[] = {
+    0x0004, 0x0404, 0x0804, 0x0C04, 0x0009, 0x0411, 0x0412, 0x000C, 0x0007, 0x0010, 0x000A, 0x080A, 0x0016, 0x0416,
+    0x0013, 0x0006, 0x0014, 0x001D, 0x000B, 0x0419, 0x0015, 0x000E, 0x001F, 0x0408, 0x0405, 0x041B, 0x0401,
+};
+
+/* Fills the caller's array with the languages and sets their number; -11 when the array is short. */
 int WCard_GetAllCharSet(uint16_t *pwCharSetID, int nLength, uint16_t *pwCharSetNumber)
 {
-    *pwCharSetNumber = 0;
+    int n = (int)(sizeof g_charSets / sizeof g_charSets[0]);
+    *pwCharSetNumber = (uint16_t)n;
+    if (nLength < n) {
+        return -11;
+    }
+    for (int i = 0; i < n; i++) {
+        pwCharSetID[i] = g_charSets[i];
+    }
     return 0;
 }
 
