@@ -750,7 +750,7 @@ namespace WCSevenX
             DetermentEnableSatus();
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
             ResumeSyncGoogle();
-            return false;
+            return ndlg.DialogResult == true;
         }
 
         public void HideClient()

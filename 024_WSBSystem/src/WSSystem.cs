@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows;
+using Microsoft.Win32;
 using MiriVio;
 using WCSQLDB;
 using WSBGlobal;
@@ -151,6 +152,9 @@ namespace WSBSystem
             }
             if (m_GlobalObj == null)
                 m_GlobalObj = new WCGlobalObject();
+            string strActivePath = m_Product.GetPath(ProductFolderID.WCPF_ACTIVE_FILE_PATH);
+            Directory.CreateDirectory(strActivePath);
+            m_GlobalObj.GetActiveCtrol().Initial(strActivePath);
             worker.ReportProgress(10);
 
             m_XGlobal.ProductUICharSet = m_Product.UILanguage;
@@ -256,7 +260,9 @@ namespace WSBSystem
         private ER_InitSys OpenLastProject(BackgroundWorker worker, InitWindow initWnd)
         {
             string strFolder = GetLastPrjPath();
-            if (string.IsNullOrEmpty(strFolder) || !IsProjectValidate(strFolder))
+            if (string.IsNullOrEmpty(strFolder))
+                return CreateDefaultProject();
+            if (!IsProjectValidate(strFolder))
                 return ER_InitSys.ER_IS_PROJECT_INIT_FAIL;
 
             string strPassword = null;
@@ -277,6 +283,19 @@ namespace WSBSystem
                     return ER_InitSys.ER_IS_EXIT;
                 strPassword = InputedPassword;
             }
+        }
+
+        /// <summary>
+        /// A first start, with no project recorded: creates a project in the product's folder for a
+        /// new project and records it as the last one first, so that a failure names its path.
+        /// </summary>
+        public ER_InitSys CreateDefaultProject()
+        {
+            string strFolder = m_Product.GetPath(ProductFolderID.WCPF_DEFAULT_NEW_WORK_PROJECT);
+            // the product's key is missing for a user who never ran the program, and the list is written only into it
+            Registry.CurrentUser.CreateSubKey(WSProduct.GetProductRegisterRoot(false)).Close();
+            SystemRegKey.WriteLastProjectR(strFolder);
+            return CreateProject(strFolder, SystemRegKey.GetProjectNameByPath(strFolder), null, UI_TREEMODE.UTM_MLayerSCate);
         }
 
         public void LogSystemStatus()
