@@ -255,7 +255,8 @@ namespace WSBSystem
 
         /// <summary>
         /// Opens the last project of the registry list, asking the splash window for the password
-        /// when its database has one; the window's ExitProc says the user gave none.
+        /// when its database has one; the window's ExitProc says the user gave none. With no project
+        /// recorded, it is a first start.
         /// </summary>
         private ER_InitSys OpenLastProject(BackgroundWorker worker, InitWindow initWnd)
         {
@@ -292,7 +293,7 @@ namespace WSBSystem
         public ER_InitSys CreateDefaultProject()
         {
             string strFolder = m_Product.GetPath(ProductFolderID.WCPF_DEFAULT_NEW_WORK_PROJECT);
-            // the product's key is missing for a user who never ran the program, and the list is written only into it
+            // a user who never ran the program has no product key, and the project list is written only into it
             Registry.CurrentUser.CreateSubKey(WSProduct.GetProductRegisterRoot(false)).Close();
             SystemRegKey.WriteLastProjectR(strFolder);
             return CreateProject(strFolder, SystemRegKey.GetProjectNameByPath(strFolder), null, UI_TREEMODE.UTM_MLayerSCate);
