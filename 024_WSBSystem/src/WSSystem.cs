@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows;
+using Microsoft.Win32;
 using MiriVio;
 using WCSQLDB;
 using WSBGlobal;
@@ -151,6 +152,9 @@ namespace WSBSystem
             }
             if (m_GlobalObj == null)
                 m_GlobalObj = new WCGlobalObject();
+            string strActivePath = m_Product.GetPath(ProductFolderID.WCPF_ACTIVE_FILE_PATH);
+            Directory.CreateDirectory(strActivePath);
+            m_GlobalObj.GetActiveCtrol().Initial(strActivePath);
             worker.ReportProgress(10);
 
             m_XGlobal.ProductUICharSet = m_Product.UILanguage;
@@ -251,12 +255,15 @@ namespace WSBSystem
 
         /// <summary>
         /// Opens the last project of the registry list, asking the splash window for the password
-        /// when its database has one; the window's ExitProc says the user gave none.
+        /// when its database has one; the window's ExitProc says the user gave none. With no project
+        /// recorded, it is a first start.
         /// </summary>
         private ER_InitSys OpenLastProject(BackgroundWorker worker, InitWindow initWnd)
         {
             string strFolder = GetLastPrjPath();
-            if (string.IsNullOrEmpty(strFolder) || !IsProjectValidate(strFolder))
+            if (string.IsNullOrEmpty(strFolder))
+                return CreateDefaultProject();
+            if (!IsProjectValidate(strFolder))
                 return ER_InitSys.ER_IS_PROJECT_INIT_FAIL;
 
             string strPassword = null;
@@ -277,6 +284,19 @@ namespace WSBSystem
                     return ER_InitSys.ER_IS_EXIT;
                 strPassword = InputedPassword;
             }
+        }
+
+        /// <summary>
+        /// A first start, with no project recorded: creates a project in the product's folder for a
+        /// new project and records it as the last one first, so that a failure names its path.
+        /// </summary>
+        public ER_InitSys CreateDefaultProject()
+        {
+            string strFolder = m_Product.GetPath(ProductFolderID.WCPF_DEFAULT_NEW_WORK_PROJECT);
+            // a user who never ran the program has no product key, and the project list is written only into it
+            Registry.CurrentUser.CreateSubKey(WSProduct.GetProductRegisterRoot(false)).Close();
+            SystemRegKey.WriteLastProjectR(strFolder);
+            return CreateProject(strFolder, SystemRegKey.GetProjectNameByPath(strFolder), null, UI_TREEMODE.UTM_MLayerSCate);
         }
 
         public void LogSystemStatus()
