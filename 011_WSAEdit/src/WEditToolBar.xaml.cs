@@ -182,8 +182,8 @@ namespace WSAEdit
                 if (xGrobal.GetGlobal().IsBackVM)
                 {
 
-                    GetSystem().GetCommand().RunSwitchViewMode(m_PreViewMode, EditCmd.EC_CURRENT_CARD_EDIT);
-                    GetSystem().GetEvent().NotifyCommand(this, CMDID.CMMakeUnEdit, "", null);
+                    GetSystem().GetCommand().RunSwitchViewMode(m_PreViewMode, default(EditCmd));
+                    GetSystem().GetEvent().NotifyCardModify(this, GetSystem().GetGlobalObj().CardCollection.GetCurrentCard());
                 }
             }
         }
