@@ -336,12 +336,14 @@ namespace WCSQLDB
             {
                 WSField aField = new WSField((WCFieldID)int.Parse(row[0]));
                 aField.SetStringFromDB(row[1]);
-                // The database holds an address as its whole text; it comes back as the street.
+                // The database holds an address as its whole text; it stands as the street until
+                // RestoreExtraInfo below gives the address its parts back.
                 if (aField.GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR)
                     aField.GetBinInfo().Street = row[1];
                 aCard.SetField(ref aField);
             }
             aCard.CardID = strID;
+            aCard.RestoreExtraInfo();
             string strCategory = (string)db.Scalar("Select CategoryID From Contact Where ContactID = " + P(strID));
             foreach (string strCate in strCategory.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -566,6 +568,7 @@ namespace WCSQLDB
 
         private static void WriteCard(DBObject db, WSCard aCard, int nDelete)
         {
+            aCard.PackExtraInfo();
             string strID = P(aCard.CardID);
             db.Execute("Insert Into Contact (ContactID, LabelID, CategoryID, bDelete) Values (" + strID + ", " + P((int)aCard.LabelID) + ", "
                 + P(CategoryString(aCard)) + ", " + nDelete + ") On Conflict (ContactID) Do Update Set LabelID = excluded.LabelID,"
