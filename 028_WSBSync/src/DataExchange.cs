@@ -134,7 +134,7 @@ namespace WSBSync
                     {
                         WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
                         foreach (XElement f in e.Elements("Field"))
-                            card.SetFieldString((WCFieldID)Enum.Parse(typeof(WCFieldID), (string)f.Attribute("ID")), f.Value);
+                            SetField(card, (WCFieldID)Enum.Parse(typeof(WCFieldID), (string)f.Attribute("ID")), f.Value);
                         return card;
                     }));
                 case APPID.Image:
@@ -224,7 +224,7 @@ namespace WSBSync
                     case "TEL": Put(card, bCell ? WCFieldID.Mobile1 : bFax ? WCFieldID.Office_FAX1 : bHome ? WCFieldID.Home_TEL1 : WCFieldID.Office_TEL1, v[0]); break;
                     case "EMAIL": Put(card, bHome ? WCFieldID.Home_Email1 : WCFieldID.Office_Email1, v[0]); break;
                     case "URL": Put(card, WCFieldID.Office_Web1, string.Join(";", v)); break;
-                    case "ADR": Put(card, WCFieldID.Office_Address1, string.Join(" ", v.Where(a => a.Length > 0))); break;
+                    case "ADR": Put(card, bHome ? WCFieldID.Home_Address1 : WCFieldID.Office_Address1, string.Join(" ", v.Where(a => a.Length > 0)), v.Skip(2).ToArray()); break;
                     case "NOTE": Put(card, WCFieldID.Note, string.Join(";", v)); break;
                 }
             }
@@ -237,17 +237,35 @@ namespace WSBSync
             return str.Length > 1 && str[0] == '"' && str[str.Length - 1] == '"' ? str.Substring(1, str.Length - 2) : str;
         }
 
-        /// <summary>Sets the first empty field of fid's kind, from fid on.</summary>
-        private static void Put(WSCard card, WCFieldID fid, string strValue)
+        /// <summary>Sets the first empty field of fid's kind, from fid on; an address takes its parts from vPart.</summary>
+        private static void Put(WSCard card, WCFieldID fid, string strValue, string[] vPart = null)
         {
             if (string.IsNullOrEmpty(strValue))
                 return;
             for (WCFieldID f = fid; WSField.GetCateID(f) == WSField.GetCateID(fid); f++)
                 if (string.IsNullOrEmpty(card.GetFieldString(f)))
                 {
-                    card.SetFieldString(f, strValue);
+                    SetField(card, f, strValue, vPart);
                     return;
                 }
+        }
+
+        /// <summary>
+        /// Sets a field from imported text. SetFieldString leaves address fields alone, so an address
+        /// goes through SetAddressFieldString: vPart holds street, city, state, zip and country, and
+        /// without it the whole text is the street.
+        /// </summary>
+        private static void SetField(WSCard card, WCFieldID fid, string strValue, string[] vPart = null)
+        {
+            if (new WSField(fid).GetContentType() != FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR)
+            {
+                card.SetFieldString(fid, strValue);
+                return;
+            }
+            vPart = vPart ?? new[] { strValue };
+            Func<int, string> part = i => i < vPart.Length ? vPart[i] : "";
+            card.SetAddressFieldString(fid, part(0), part(1), part(2), part(3), part(4),
+                WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage));
         }
 
         /// <summary>Copies each card's front and back image into strFolder as &lt;n&gt;_F.jpg and &lt;n&gt;_B.jpg.</summary>
@@ -352,7 +370,7 @@ namespace WSBSync
                 for (int i = 0; i < row.Length && i < vColumn.Length; i++)
                     if (vColumn[i] != WCFieldID.NULLFIELD && !string.IsNullOrEmpty(row[i]))
                     {
-                        card.SetFieldString(vColumn[i], row[i]);
+                        SetField(card, vColumn[i], row[i]);
                         bEmpty = false;
                     }
                 if (!bEmpty && WSSystem.GetSystem().AddCard(ref card, false))
