@@ -258,7 +258,8 @@ namespace WSAEdit
         }
 
         /// <summary>
-        /// Recognises the card's images again and puts the result's fields into the card being edited.
+        /// Recognises the card's images again and puts the result's fields into the card being edited;
+        /// when the kernel reports an error the card stays as it was.
         /// </summary>
         private void RecognizeAgain()
         {
@@ -268,10 +269,15 @@ namespace WSAEdit
                 return;
             NotifyImageToField(xGrobal.wParamMem.RecognitionAgain, xGrobal.lParamMem.Start);
             WSCard result = new WSCard(CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB);
-            system.GetKernel().AutoRecogCard(card.Front_Pic, card.Back_Pic, system.GetCurrProject().LangFront, system.GetCurrProject().LangBack,
+            WSKernel.ER_REG rtn = system.GetKernel().AutoRecogCard(card.Front_Pic, card.Back_Pic, system.GetCurrProject().LangFront, system.GetCurrProject().LangBack,
                                              ref result, system.GetCurrProject().GetProjectSetting().GetValidateUserDefine());
-            card.ReplaceCard(result);
-            xGrobal.GetGlobal().EnableTextModify(true);
+            if (rtn == WSKernel.ER_REG.ER_SUCESS)
+            {
+                card.ReplaceCard(result);
+                xGrobal.GetGlobal().EnableTextModify(true);
+            }
+            else
+                system.WriteLog("WEdit.log", LOG_LEVEL.WARNING, "ImageEdit RecognizeAgain: " + rtn);
             NotifyImageToField(xGrobal.wParamMem.RecognitionAgain, xGrobal.lParamMem.End);
             ShowSide(IsFront);
         }
