@@ -121,6 +121,7 @@ namespace WCSevenX
             grtbMain.Visibility = Visibility.Visible;
             grtbPreviewPrint.Visibility = Visibility.Hidden;
             grtbEdit.Visibility = Visibility.Hidden;
+            grtbPrintEdit.Visibility = Visibility.Hidden;
 
             menuMain.Visibility = Visibility.Visible;
             menuPrintPreView.Visibility = Visibility.Hidden;
@@ -128,6 +129,7 @@ namespace WCSevenX
 
             grMainClient.Visibility = Visibility.Visible;
             grMainPrintPreView.Visibility = Visibility.Hidden;
+            grMainPrintEdit.Visibility = Visibility.Hidden;
 
             GetSystem().GetGlobalObj().IsLockAutoScan = false;
 
@@ -237,6 +239,7 @@ namespace WCSevenX
             grtbEdit.Visibility = Visibility.Hidden;
             grtbMain.Visibility = Visibility.Visible;
             grtbPreviewPrint.Visibility = Visibility.Hidden;
+            grtbPrintEdit.Visibility = Visibility.Hidden;
 
             menuEdit.Visibility = Visibility.Hidden;
             menuMain.Visibility = Visibility.Visible;
@@ -244,6 +247,7 @@ namespace WCSevenX
 
             grMainClient.Visibility = Visibility.Visible;
             grMainPrintPreView.Visibility = Visibility.Hidden;
+            grMainPrintEdit.Visibility = Visibility.Hidden;
 
             // 可編輯區的最小寬度
             clEdit.MinWidth = 100;
@@ -439,6 +443,7 @@ namespace WCSevenX
             grtbEdit.Visibility = Visibility.Hidden;
             grtbMain.Visibility = Visibility.Visible;
             grtbPreviewPrint.Visibility = Visibility.Hidden;
+            grtbPrintEdit.Visibility = Visibility.Hidden;
 
             menuEdit.Visibility = Visibility.Hidden;
             menuMain.Visibility = Visibility.Visible;
@@ -446,6 +451,7 @@ namespace WCSevenX
 
             grMainClient.Visibility = Visibility.Visible;
             grMainPrintPreView.Visibility = Visibility.Hidden;
+            grMainPrintEdit.Visibility = Visibility.Hidden;
 
             // 可編輯區的最小寬度
             clEdit.MinWidth = 100;

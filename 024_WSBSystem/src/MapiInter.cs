@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Interop;
+using WSBUtility;
 
 namespace WSBSystem
 {
@@ -30,15 +32,16 @@ namespace WSBSystem
     }
 
     /// <summary>
-    /// A new message in the user's mail program, with subject, body and addressees, that the user
-    /// completes and sends there. It opens through a mailto: URI, so whichever mail program the
-    /// system has for mail (Notes too, when the user sends by Notes) receives it. Such a URI carries
-    /// no attachment, so files to attach are left to the user.
+    /// A new message in the user's mail program, with subject, body, addressees and attached
+    /// files, that the user completes and sends there. It goes through the system's simple mail
+    /// interface (SimpleMapi), which hands it to whichever mail program the system has for mail
+    /// (Notes too, when the user sends by Notes). Where no mail program answers, the user is told.
     /// </summary>
     public class MapiInter
     {
         private readonly string m_Subject;
         private readonly string m_Body;
+        private readonly List<string> m_AttachFiles;
         private readonly List<MailRecipient> m_Recipients;
         private readonly Window m_Owner;
 
@@ -46,28 +49,31 @@ namespace WSBSystem
         {
             m_Subject = strSubject;
             m_Body = strBody;
+            m_AttachFiles = vAttachFiles ?? new List<string>();
             m_Recipients = vRecipients ?? new List<MailRecipient>();
             m_Owner = owner;
         }
 
         /// <summary>
-        /// Opens the message; a failure is told to the user.
+        /// Opens the message; false when the user cancels it or it fails, and a failure is told to
+        /// the user.
         /// </summary>
         public bool ShowDialog()
         {
-            List<string> to = new List<string>(), cc = new List<string>(), bcc = new List<string>();
-            foreach (MailRecipient recipient in m_Recipients)
+            string strError;
+            try
             {
-                if (recipient._recipientType == MailRecipient.MailRecipientType.RECIPIENT_CC)
-                    cc.Add(recipient._address);
-                else if (recipient._recipientType == MailRecipient.MailRecipientType.RECIPIENT_BCC)
-                    bcc.Add(recipient._address);
-                else
-                    to.Add(recipient._address);
+                int iResult = SimpleMapi.SendMail(m_Owner == null ? IntPtr.Zero : new WindowInteropHelper(m_Owner).Handle, m_Subject, m_Body, m_Recipients, m_AttachFiles);
+                if (iResult == SimpleMapi.SUCCESS_SUCCESS || iResult == SimpleMapi.MAPI_USER_ABORT)
+                    return iResult == SimpleMapi.SUCCESS_SUCCESS;
+                strError = "MAPI error " + iResult;
             }
-            string strError = MailToUtility.SendMailToURI(to, cc, bcc, m_Subject, m_Body);
-            if (string.IsNullOrEmpty(strError))
-                return true;
+            catch (Exception ex)
+            {
+                // No MAPI32.DLL or no MAPISendMail in it: no mail program is installed.
+                strError = ex.Message;
+            }
+            WSSystem.GetSystem().WriteLog("MapiInter", LOG_LEVEL.ERROR, "SendMail: " + strError);
             WSSystem.GetSystem().ShowMessageBox(WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_SENDMAIL_FAIL) + Environment.NewLine + strError,
                 MessageBoxButton.OK, m_Owner, MessageBoxImage.Asterisk);
             return false;

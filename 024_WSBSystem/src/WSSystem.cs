@@ -704,38 +704,40 @@ namespace WSBSystem
         /// <summary>
         /// Opens a message to the cards' e-mail addresses in the mail program. Cards to attach
         /// are first written as vCards into a zip file (ANSI or Unicode as bAnsi says) in the
-        /// project's temp folder, and the message opens once the file is ready.
+        /// project's temp folder, and the message opens with that file attached once it is ready.
         /// </summary>
         public bool SendMail(List<WSCard> rTo, List<WSCard> rCC, List<WSCard> rBCC, List<WSCard> rAttach, bool bAnsi)
         {
             if (rAttach == null || rAttach.Count == 0)
-                return OpenMail(rTo, rCC, rBCC);
+                return OpenMail(rTo, rCC, rBCC, null);
             CardToZIPFileDlg dlg = new CardToZIPFileDlg(rAttach, bAnsi);
-            dlg.Finish = strZipFile => OpenMail(rTo, rCC, rBCC);
+            dlg.Finish = strZipFile => OpenMail(rTo, rCC, rBCC, new List<string> { strZipFile });
             dlg.ShowDialog();
             return true;
         }
 
-        private bool OpenMail(List<WSCard> rTo, List<WSCard> rCC, List<WSCard> rBCC)
+        private bool OpenMail(List<WSCard> rTo, List<WSCard> rCC, List<WSCard> rBCC, List<string> vAttachFiles)
         {
-            string strError = MailToUtility.SendMailToURI(GetMails(rTo), GetMails(rCC), GetMails(rBCC), string.Empty, string.Empty);
-            if (string.IsNullOrEmpty(strError))
-                return true;
-            WriteLog(LOGNAME, LOG_LEVEL.ERROR, "SendMail: " + strError);
-            ShowMessageBox(GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_SENDMAIL_FAIL) + Environment.NewLine + strError, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
-            return false;
+            List<MailRecipient> vRecipients = GetMails(rTo, MailRecipient.MailRecipientType.RECIPIENT_TO);
+            vRecipients.AddRange(GetMails(rCC, MailRecipient.MailRecipientType.RECIPIENT_CC));
+            vRecipients.AddRange(GetMails(rBCC, MailRecipient.MailRecipientType.RECIPIENT_BCC));
+            return new MapiInter(false, string.Empty, string.Empty, vAttachFiles, vRecipients, null).ShowDialog();
         }
 
-        private static List<string> GetMails(List<WSCard> rCards)
+        /// <summary>
+        /// Each card's address is the one the mail boxes accepted it for and show: its chosen
+        /// e-mail (MailSent), whichever e-mail field holds it.
+        /// </summary>
+        internal static List<MailRecipient> GetMails(List<WSCard> rCards, MailRecipient.MailRecipientType nType)
         {
-            List<string> rMails = new List<string>();
+            List<MailRecipient> rMails = new List<MailRecipient>();
             if (rCards == null)
                 return rMails;
             foreach (WSCard card in rCards)
             {
-                string strMail = card.GetFieldString(WCFieldID.Office_Email1);
+                string strMail = card.MailSent;
                 if (!string.IsNullOrEmpty(strMail))
-                    rMails.Add(strMail);
+                    rMails.Add(new MailRecipient(strMail, card.Tag, nType));
             }
             return rMails;
         }

@@ -25,6 +25,7 @@ namespace WSAPrint
         {
             InitializeComponent();
             this.TempletTree.SelectedItemChanged += TempletTree_SelectedItemChanged;
+            GetPrintEvent().OnTemplateListChange += TempletCategoryPanel_OnTemplateListChange;
 
             m_vCategory = new List<TemplateCatgory>();
             if (WSSystem.GetSystem() != null)
@@ -127,6 +128,14 @@ namespace WSAPrint
         void TempletCategoryPanel_OnCurrProjectChange(object sender, ProjectChangeEventArgs e)
         {
             m_iLoaded = 0;
+            UserControl_Loaded(this, null);
+        }
+
+        // The tree is built again with the current template kept selected.
+        void TempletCategoryPanel_OnTemplateListChange(object sender, System.EventArgs e)
+        {
+            TempletCategoryPanel_OnCloseApp(this, e);
+            TempletCategoryPanel_OnCurrProjectChange(this, null);
         }
 
 

@@ -53,7 +53,10 @@ namespace WSAPrint
             if (manager == null || m_TemplateInfo == null) return;
             string strName = Microsoft.VisualBasic.Interaction.InputBox(RenameButton.ToolTip.ToString(), RenameButton.ToolTip.ToString(), m_TemplateInfo.TemplateName);
             if (!string.IsNullOrEmpty(strName))
+            {
                 manager.ChangeTemplateName(m_TemplateInfo, WSSystem.GetSystem().GetProduct().UILanguage, strName);
+                TempletCategoryPanel.GetPrintEvent().NotifyTemplateListChange();
+            }
         }
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e)
@@ -64,14 +67,16 @@ namespace WSAPrint
                 int iResult = manager.DeleteTemplate(m_TemplateInfo);
                 if (iResult != 0)
                     WSSystem.GetSystem().WriteLog("WSEditToolBar", LOG_LEVEL.WARNING, "DeleteTemplate " + m_TemplateInfo.FileName + " returns " + iResult);
+                else
+                    TempletCategoryPanel.GetPrintEvent().NotifyTemplateListChange();
             }
         }
 
         private void ImportButton_Click(object sender, RoutedEventArgs e)
         {
             Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { Filter = "*.template|*.template" };
-            if (WSAPrintPanel.GetPrintManager() != null && dialog.ShowDialog() == true)
-                WSAPrintPanel.GetPrintManager().ImportTemplate(dialog.FileName);
+            if (WSAPrintPanel.GetPrintManager() != null && dialog.ShowDialog() == true && WSAPrintPanel.GetPrintManager().ImportTemplate(dialog.FileName) != null)
+                TempletCategoryPanel.GetPrintEvent().NotifyTemplateListChange();
         }
 
         private void ExportButton_Click(object sender, RoutedEventArgs e)

@@ -25,5 +25,18 @@ namespace WSAPrint
                 OnPrintTemplateChange(this, e);
             }
         }
+
+        /// <summary>
+        /// A template was imported, deleted or renamed: the template tree is built again.
+        /// </summary>
+        public event EventHandler OnTemplateListChange;
+
+        public void NotifyTemplateListChange()
+        {
+            if (OnTemplateListChange != null)
+            {
+                OnTemplateListChange(this, EventArgs.Empty);
+            }
+        }
     }
 }

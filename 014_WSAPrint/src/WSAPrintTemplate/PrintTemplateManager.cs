@@ -275,7 +275,7 @@ namespace WSAPrintTemplate
 
             Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
             saveFileDialog.DefaultExt = "*" + TEMPLATEEXTENSIONNAME;
-            saveFileDialog.Filter = "*" + TEMPLATEEXTENSIONNAME;
+            saveFileDialog.Filter = "*" + TEMPLATEEXTENSIONNAME + "|*" + TEMPLATEEXTENSIONNAME;
 
             bool? bRetDialog = saveFileDialog.ShowDialog();
 
@@ -1700,7 +1700,7 @@ namespace WSAPrintTemplate
                                 string strTemplateName = aTemplate.GetTemplateNameByCharSet(CharSet);
                                 if (string.IsNullOrEmpty(strTemplateName))
                                     strTemplateName = aTemplate.GetTemplateNameByCharSet(WCUI_CharSet.ENGLISH);
-                                TempalteInfo pATemplateInfo = new TempalteInfo(pRecentlyTemplateInfo[i].CatID, pRecentlyTemplateInfo[i].FileName, strTemplateName, true);
+                                TempalteInfo pATemplateInfo = new TempalteInfo(pRecentlyTemplateInfo[i].CatID, pRecentlyTemplateInfo[i].FileName, strTemplateName, pRecentlyTemplateInfo[i].IsDefultRoot);
                                 pATemplateInfos.Add(pATemplateInfo);
                             }
                             else
