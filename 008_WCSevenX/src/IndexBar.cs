@@ -461,6 +461,8 @@ namespace WCSevenX
 
         private void IndexBar_OnCardCollectionChange(object sender, CardCollectionChangeEventArgs e)
         {
+            if (e.state == WCSQLDB.SQLCommandState.SQLSTATE_COMMIT)
+                CheckAvilabeBtn();
         }
 
         private void IndexBar_OnCurrProjectChange(object sender, ProjectChangeEventArgs e)

@@ -778,6 +778,7 @@ namespace WCSevenX
             if (GetSystem().GetDB() != null)
             {
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 6");
+                GetSystem().GetGlobalObj().CardCollection.SortedCardCollection = lvCardList.Items;
                 plCategory.InitialCategory();
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "ShowClient 7");
             }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using MiriVio;
+using WCSQLDB;
 using WSBSystem;
 
 namespace WCSevenX
@@ -33,6 +34,57 @@ namespace WCSevenX
         private void lvCardList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             GetSystem().GetGlobalObj().CardCollection.SetSelectCards(lvCardList.SelectedItems.Cast<WSCard>().ToList());
+        }
+
+        /// <summary>
+        /// A card added to the database goes into the open view when the card collection finds it
+        /// belongs there (the recycle bin shows deleted cards only); one to select is handed to the
+        /// views that select it.
+        /// </summary>
+        private void MainWindow_OnCardAddedToView(object sender, CardEventArgs e)
+        {
+            OnViewThread(() =>
+            {
+                WSDataPackage cards = GetSystem().GetGlobalObj().CardCollection;
+                if (cards.GetCurrentCategory() == null || WCSpecCategory.IsRecycle(cards.GetCurrentCategory().ID))
+                    return;
+                foreach (WSCard card in e.rCardList)
+                    cards.Add(card);
+                if (e.IsNeedSelect)
+                    GetSystem().GetEvent().NotifyCardCollectionChange(this, e.rCardList[0], CardCollectionArgActions.ADD_SELECT_ACT, SQLCommandState.sqlNew);
+            });
+        }
+
+        private void MainWindow_OnCardModify(object sender, CardEventArgs e)
+        {
+            OnViewThread(() => e.rCardList.ForEach(card => GetSystem().GetGlobalObj().CardCollection.Update(card)));
+        }
+
+        private void MainWindow_OnCardDeleted(object sender, CardEventArgs e)
+        {
+            OnViewThread(() => e.rCardList.ForEach(card => GetSystem().GetGlobalObj().CardCollection.Delete(card)));
+        }
+
+        /// <summary>The views' lists belong to this window's thread: a change made on another one waits for it.</summary>
+        private void OnViewThread(Action change)
+        {
+            if (Dispatcher.CheckAccess())
+                change();
+            else
+                Dispatcher.BeginInvoke(change);
+        }
+
+        /// <summary>
+        /// The open view is read again: the recycle bin's cards, or the categories with their counts
+        /// and the cards of the one selected.
+        /// </summary>
+        private void MainWindow_OnListViewReloadData(object sender, ReloadDataEventArgs e)
+        {
+            CateItem cate = GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
+            if (cate != null && WCSpecCategory.IsRecycle(cate.ID))
+                GetSystem().GetEvent().NotitySelectRecycleBin();
+            else
+                plCategory.InitialCategory();
         }
 
         public static readonly DependencyProperty DataBaseObjProperty = DependencyProperty.Register("DataBaseObj", typeof(Visibility), typeof(MainWindow), new PropertyMetadata(Visibility.Visible));

@@ -507,6 +507,10 @@ namespace WCSevenX
             GetSystem().GetEvent().OnShowDuplicatedResult += MainWindow_OnShowDuplicatedResult;
             GetSystem().GetEvent().OnCardRecoged += MainWindow_OnCardRecoged;
             GetSystem().GetEvent().OnCardInserted += MainWindow_OnCardInserted;
+            GetSystem().GetEvent().OnCardInserted += MainWindow_OnCardAddedToView;
+            GetSystem().GetEvent().OnCardModify += MainWindow_OnCardModify;
+            GetSystem().GetEvent().OnCardDeleted += MainWindow_OnCardDeleted;
+            GetSystem().GetEvent().OnListViewReloadData += MainWindow_OnListViewReloadData;
         }
 
         private void MainWindow_OnShowDuplicatedResult(object sender, bool bShow, WSBSystem.DuplicateResultBarType tType)

@@ -109,6 +109,7 @@ namespace WSBSystem
             m_EnviObj.LogPath = m_Product.GetPath(ProductFolderID.WCPF_LOG);
             m_EnviObj.LogLevel = SystemRegKey.GetLogLevel();
             bool bRtn = m_Product.Initial();
+            WCSpecCategory.Label = GetDefaultLabel();
 
             try
             {
@@ -765,6 +766,27 @@ namespace WSBSystem
         public void ReturnQueryCard(Guid commandID, ref WSCard aCard, SQLCommandState state, bool bUpdate)
         {
             m_Event.NotifyGetCard(this, commandID, aCard, state, bUpdate);
+            if (m_MainWnd != null)
+                FileQueryCard(commandID, aCard, state);
+        }
+
+        /// <summary>
+        /// Files a card of the card collection's current query into the collection, which decides
+        /// whether it belongs to the view, and tells the views (ADD_ACT with the query's state). It
+        /// runs on the main window's thread, the one the views' lists belong to; the cards of a
+        /// query that a newer one has replaced are dropped there.
+        /// </summary>
+        private void FileQueryCard(Guid commandID, WSCard aCard, SQLCommandState state)
+        {
+            GetMainWnd().Dispatcher.BeginInvoke(new Action(() =>
+            {
+                WSDataPackage collection = m_GlobalObj.CardCollection;
+                if (commandID != collection.GetQueryID())
+                    return;
+                if (state == SQLCommandState.SQLSTATE_NONE)
+                    collection.Add(aCard);
+                m_Event.NotifyCardCollectionChange(this, aCard, CardCollectionArgActions.ADD_ACT, state);
+            }));
         }
 
         /// <summary>

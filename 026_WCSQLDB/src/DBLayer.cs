@@ -342,6 +342,7 @@ namespace WCSQLDB
                 aCard.SetField(ref aField);
             }
             aCard.CardID = strID;
+            aCard.RestoreExtraInfo();
             string strCategory = (string)db.Scalar("Select CategoryID From Contact Where ContactID = " + P(strID));
             foreach (string strCate in strCategory.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -564,8 +565,11 @@ namespace WCSQLDB
             return db.Run(() => WriteCard(db, aCard, Convert.ToInt32(nDelete)));
         }
 
+        /// <summary>Stores the card with its full names, index letters and recognition records
+        /// made anew (WSCard.PackExtraInfo).</summary>
         private static void WriteCard(DBObject db, WSCard aCard, int nDelete)
         {
+            aCard.PackExtraInfo();
             string strID = P(aCard.CardID);
             db.Execute("Insert Into Contact (ContactID, LabelID, CategoryID, bDelete) Values (" + strID + ", " + P((int)aCard.LabelID) + ", "
                 + P(CategoryString(aCard)) + ", " + nDelete + ") On Conflict (ContactID) Do Update Set LabelID = excluded.LabelID,"

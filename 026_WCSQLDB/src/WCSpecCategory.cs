@@ -6,19 +6,22 @@ namespace WCSQLDB
 {
     /// <summary>
     /// A label's special category (root, unfiled, recycle bin, the preset ones). Its category ID is
-    /// "SPEC_" and the hex value of its WCSpecCate, so the ID alone tells which special category
-    /// it is.
+    /// the value of its WCSpecCate as ten hex digits (the unfiled category of the local label is
+    /// "0000000012"), so the ID alone tells which special category it is.
     /// </summary>
     public class WCSpecCategory
     {
-        private const string SPEC_PREFIX = "SPEC_";
+        private const int ID_LENGTH = 10;
 
-        // The category panel's special categories; the last six have no WCSpecCate name.
-        public static readonly WCSpecCate spec_root = WCSpecCate.SPCATE_GOOGLE_ROOT;
-        public static readonly WCSpecCate spec_unfiled = WCSpecCate.SPCATE_GOOGLE_OTHER;
-        public static readonly WCSpecCate spec_recycle = WCSpecCate.SPCATE_GOOGLE_RECYCLE;
+        /// <summary>The label whose categories the program shows; the hub sets it to the product's label.</summary>
+        public static WCLabelID Label { get; set; } = WCLabelID.LABEL_LOCAL;
+
+        // The category panel's special categories, those of Label; the last six have no WCSpecCate name.
+        public static WCSpecCate spec_root { get { return GetRoot(Label); } }
+        public static WCSpecCate spec_unfiled { get { return GetUnFiled(Label); } }
+        public static WCSpecCate spec_recycle { get { return GetRecycle(Label); } }
         public static readonly WCSpecCate spec_uncheck = WCSpecCate.SPCATE_LOCAL_UNCHECK;
-        public static readonly WCSpecCate spec_favorite = WCSpecCate.SPCATE_GOOGLE_FAVORITE;
+        public static WCSpecCate spec_favorite { get { return Label == WCLabelID.LABEL_GOOGLE ? WCSpecCate.SPCATE_GOOGLE_FAVORITE : WCSpecCate.SPCATE_LOCAL_FAVORITE; } }
         public static readonly WCSpecCate spec_blacklist = (WCSpecCate)0x2A;
         public static readonly WCSpecCate spec_blockedlist = (WCSpecCate)0x2B;
         public static readonly WCSpecCate spec_sent = (WCSpecCate)0x2C;
@@ -38,7 +41,7 @@ namespace WCSQLDB
 
         public static string ConvertID2String(WCSpecCate nCate)
         {
-            return SPEC_PREFIX + ((int)nCate).ToString("X2");
+            return ((ulong)nCate).ToString("X" + ID_LENGTH);
         }
 
         public static string ToSpecString(WCSpecCate nCate)
@@ -104,8 +107,8 @@ namespace WCSQLDB
         private static WCSpecCate Parse(string strID)
         {
             int nValue;
-            if (strID != null && strID.StartsWith(SPEC_PREFIX)
-                && int.TryParse(strID.Substring(SPEC_PREFIX.Length), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out nValue))
+            if (strID != null && strID.Length == ID_LENGTH
+                && int.TryParse(strID, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out nValue))
                 return (WCSpecCate)nValue;
             return WCSpecCate.SPCATE_EMPTY;
         }
