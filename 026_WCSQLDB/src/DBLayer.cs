@@ -566,6 +566,8 @@ namespace WCSQLDB
             return db.Run(() => WriteCard(db, aCard, Convert.ToInt32(nDelete)));
         }
 
+        /// <summary>Stores the card with its full names, index letters and recognition records
+        /// made anew (WSCard.PackExtraInfo).</summary>
         private static void WriteCard(DBObject db, WSCard aCard, int nDelete)
         {
             aCard.PackExtraInfo();
