@@ -629,7 +629,7 @@ namespace WCSevenX
                   CateItem currcate=GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
                   WCLabelID currlabel = GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel();
                   
-                  ProgressDialog pDlg = new ProgressDialog(cardlist, currcate,currlabel, true);
+                  ProgressDialog pDlg = new ProgressDialog(cardlist, currcate,currlabel, false);
                   pDlg.Owner = this;
                   pDlg.ShowDialog();
                 }
@@ -649,7 +649,7 @@ namespace WCSevenX
                   CateItem currcate=GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
                   WCLabelID currlabel = GetSystem().GetGlobalObj().CardCollection.GetCurrentLabel();
                   
-                  ProgressDialog pDlg = new ProgressDialog(cardlist, currcate,currlabel, false);
+                  ProgressDialog pDlg = new ProgressDialog(cardlist, currcate,currlabel, true);
                   pDlg.Owner = this;
                   pDlg.ShowDialog();
                 }

@@ -2,12 +2,15 @@
  * The category panel's tree mode: the default label's categories as a tree of WCTreeNode items,
  * each with its card count, between "My Contacts" at the top and "All Contacts" at the bottom.
  * Selecting a node loads its cards into the card collection; nodes are added under the selected
- * one, renamed and deleted in place. The recycle bin stays the panel's own button.
+ * one, renamed and deleted in place. The recycle bin stays the panel's own button. Cards dragged
+ * over a node mark it as the drop target, which the panel's drop handler moves them to; after a
+ * move, delete or paste every node is counted again.
  */
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 using MiriVio;
@@ -31,6 +34,40 @@ namespace WSACategory
             m_Tree.SelectedItemChanged += new RoutedPropertyChangedEventHandler<object>(Tree_SelectedItemChanged);
             m_Tree.GotFocus += (s, e) => m_bFocus = true;
             m_Tree.LostFocus += (s, e) => m_bFocus = false;
+            AllowDrop = true;
+            m_Tree.DragOver += new DragEventHandler(Tree_DragOver);
+            m_Tree.DragLeave += (s, e) => WSSystem.GetSystem().GetGlobalObj().CardCollection.SetMouseOverCategory(null);
+            Loaded += (s, e) =>
+            {
+                WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount -= new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
+                WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount += new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
+            };
+            Unloaded += (s, e) => WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount -= new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
+        }
+
+        private void Grid_OnUpdateCategoryCount(object sender, EventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(ReloadCategoryTree));
+        }
+
+        /// <summary>The stored node under the mouse becomes the category the cards would be dropped
+        /// on; elsewhere there is none.</summary>
+        private void Tree_DragOver(object sender, DragEventArgs e)
+        {
+            if (!e.Data.GetDataPresent("WSCardFormat"))
+                return;
+            DependencyObject o = e.OriginalSource as DependencyObject;
+            while (o != null && !(o is TreeViewItem))
+                o = o is Visual ? VisualTreeHelper.GetParent(o) : LogicalTreeHelper.GetParent(o);
+            WCTreeNode node = o != null ? (WCTreeNode)((TreeViewItem)o).Header : null;
+            CateItem overCate = null;
+            if (node != null && !string.IsNullOrEmpty(node.CategoryID))
+            {
+                overCate = new CateItem();
+                overCate.ID = node.CategoryID;
+                overCate.Name = node.CategoryName;
+            }
+            WSSystem.GetSystem().GetGlobalObj().CardCollection.SetMouseOverCategory(overCate);
         }
 
         public bool IsGetFocus

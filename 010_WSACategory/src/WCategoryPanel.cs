@@ -592,6 +592,7 @@ namespace WSACategory
                     {
                         CategoryUpGrid.Children.Clear();
                         MultiLayerCategoryGrid layerGrid = new MultiLayerCategoryGrid();
+                        layerGrid.Drop += new DragEventHandler(GoogleListBox_Drop);
                         CategoryUpGrid.Children.Add(layerGrid);
                         layerGrid.initialCategory();
                     }

@@ -916,9 +916,18 @@ namespace WSBSystem
                 m_CurrProject.SetSettingValue("project.setting", "MainSetting", "LastCleanRecycleBinTime", time.ToString("s"));
         }
 
+        /// <summary>
+        /// Ends the duplicate view and drops its groups, so that the next duplicate search starts
+        /// from none.
+        /// </summary>
         public void CloseDuplicatedResult()
         {
             m_GlobalObj.IsCompareSearching = false;
+            WSDataPackage collection = m_GlobalObj.CardCollection;
+            collection.SetDuplicatedCompare(false);
+            collection.GroupedCards.Clear();
+            collection.DuplicatedCollection.Clear();
+            collection.BrushCollection.Clear();
             m_Event.NotifyShowDuplicatedResult(false);
             m_Command.RunEnableCompareResult(false);
         }

@@ -281,12 +281,14 @@ namespace WCSQLDB
         {
             if (qc1 == null || qc2 == null)
                 return qc1 ?? qc2;
-            return new QueryCondiction(CardSet(qc1) + (nMethod == Binding_Method.Binding_AND ? " And " : " Or ") + CardSet(qc2));
+            return new QueryCondiction(CardSet(qc1) + (nMethod == Binding_Method.Binding_AND ? " And " : " Or ") + CardSet(qc2), true);
         }
 
+        /// <summary>The cards a condition picks; a bound one already names them, so it is not
+        /// nested in a further subquery (SQLite refuses a chain of about 50 of those).</summary>
         private static string CardSet(QueryCondiction qc)
         {
-            return "ContactID In (Select ContactID From CardView Where " + qc + ")";
+            return qc.IsCardSet ? "(" + qc + ")" : "ContactID In (Select ContactID From CardView Where " + qc + ")";
         }
 
         /// <summary>Adds the label set by SetQueryLabelID and, with bExcludeDeleted, leaves out
@@ -488,12 +490,12 @@ namespace WCSQLDB
             return ReadCategory(dbID, "LabelID = " + P((int)nLabelID), out vCategory);
         }
 
-        /// <summary>The label's categories that a search can pick: all but the root and the
-        /// recycle bin.</summary>
+        /// <summary>The label's categories that a search can pick: all but the recycle bin. The
+        /// root, stored first, is item 0, which the search dialog takes for every card.</summary>
         public bool GetAllCategoryByLabel_ForSearch(Guid dbID, WCLabelID nLabelID, out List<Category> vCategory)
         {
             WSResult result = GetAllCategoryByLabel(dbID, nLabelID, out vCategory);
-            vCategory.RemoveAll(c => WCSpecCategory.IsRoot(c.CategoryID) || WCSpecCategory.IsRecycle(c.CategoryID));
+            vCategory.RemoveAll(c => WCSpecCategory.IsRecycle(c.CategoryID));
             return result.Success;
         }
 
@@ -642,7 +644,8 @@ namespace WCSQLDB
             return result;
         }
 
-        /// <summary>Stores the card's categories and stamps its modification time.</summary>
+        /// <summary>Stores the card's label and categories, which takes it out of the recycle bin,
+        /// and stamps its modification time.</summary>
         public WSResult ModifyCardCategory(Guid dbID, WSCard aCard)
         {
             aCard.UpdateTime();
@@ -662,7 +665,8 @@ namespace WCSQLDB
             string strID = P(aCard.CardID);
             return db.Run(() =>
             {
-                db.Execute("Update Contact Set CategoryID = " + P(CategoryString(aCard)) + " Where ContactID = " + strID);
+                db.Execute("Update Contact Set CategoryID = " + P(CategoryString(aCard)) + ", LabelID = " + P((int)aCard.LabelID)
+                    + ", bDelete = 0 Where ContactID = " + strID);
                 if (bTime)
                     WriteField(db, strID, aCard.GetField(WCFieldID.Mdy_Time), "Insert Or Replace");
             });

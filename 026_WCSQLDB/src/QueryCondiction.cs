@@ -20,6 +20,14 @@ namespace WCSQLDB
             m_strSQL = strSQL;
         }
 
+        internal QueryCondiction(string strSQL, bool bCardSet) : this(strSQL)
+        {
+            IsCardSet = bCardSet;
+        }
+
+        /// <summary>Whether the text is already a condition on ContactID, as a binding makes.</summary>
+        internal bool IsCardSet { get; }
+
         public override string ToString()
         {
             return m_strSQL;
