@@ -390,7 +390,7 @@ namespace WSAUtilityUI
                     {
                         m_BackupSelectGrid = new SelectFileGrid();
                         m_BackupSelectGrid.InfoLabel.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 50);
-                        m_BackupSelectGrid.SelectType = SelectFileGrid.SELECT_TYPE.SELECT_FOLDER;
+                        m_BackupSelectGrid.SelectType = SelectFileGrid.SELECT_TYPE.SELECT_FILE;
                         m_BackupSelectGrid.PathLabel.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 51);
                         m_BackupSelectGrid.BrowseBtn.Content = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 52);
                     }

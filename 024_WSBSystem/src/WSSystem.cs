@@ -335,8 +335,10 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// Opens the project in the folder and its card database, closing the one open before.
-        /// A failure leaves no project open; RetCode SQLITE_NOTADB means a wrong or missing password.
+        /// Opens the project in the folder and its card database, closing the one open before; a
+        /// missing database file (as after emptying it) is created empty. The project's sync
+        /// settings are built again. A failure leaves no project open; RetCode SQLITE_NOTADB means
+        /// a wrong or missing password.
         /// </summary>
         public WSResult OpenProject(string strFolder, string strPassword)
         {
@@ -349,7 +351,7 @@ namespace WSBSystem
                 return new WSResult { Success = false, RetMsg = "Can't open project " + strFolder };
 
             Guid dbID;
-            WSResult result = m_DB.OpenDB(DBFilePath(project), m_Product.GetSupportDBLabelList(), false, out dbID, strPassword);
+            WSResult result = m_DB.OpenDB(DBFilePath(project), m_Product.GetSupportDBLabelList(), true, out dbID, strPassword);
             if (!result.Success)
             {
                 WriteLog(LOGNAME, LOG_LEVEL.ERROR, "OpenDB error: " + result.RetMsg);
@@ -360,6 +362,7 @@ namespace WSBSystem
             project.IsReadOnly = m_DB.GetDB(dbID).bReadOnly;
             m_CurrProject = project;
             XGlobalStorage.GetGlobalX().ProjectUITreeMode = project.UITreeMode;
+            CreateSyncSetting(true);
             return result;
         }
 
@@ -466,8 +469,6 @@ namespace WSBSystem
                 m_InitRtn = ER_InitSys.ER_IS_SUCESS;
             else
                 m_InitRtn = ER_InitSys.ER_IS_PROJECT_CANNT_OPEND;
-            if (m_InitRtn == ER_InitSys.ER_IS_SUCESS)
-                CreateSyncSetting(true);
             return m_InitRtn;
         }
 
