@@ -48,6 +48,9 @@ namespace OutlookExport
 
         public event EventHandler OnFinish;
 
+        /// <summary>The cards that were not added, read when OnFinish is raised.</summary>
+        public int FailCount { get { return m_nFailcount; } }
+
         public void StartExport()
         {
             DebugWriter.WriteLog("[OutlookExport]StartExport()...");

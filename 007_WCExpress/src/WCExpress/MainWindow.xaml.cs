@@ -12,6 +12,7 @@ using WCExpress.Dialog;
 using WCExpress.WCEdit;
 using WMSystem;
 using WSBScan;
+using WSBSyncAPP;
 using WSBUtility;
 
 namespace WCExpress
@@ -172,6 +173,17 @@ namespace WCExpress
                             g_GlobalObj.Message = scanRtnValue.ToString();
                         }
                         break;
+
+                    case WSScan.SCAN_MSG.SCAN_MSG_TYPE_PRECHECK_RTN_VALUE:
+                        WSScan.XPRE_SCAN_RTN_VALUE preRtnValue = (WSScan.XPRE_SCAN_RTN_VALUE)param;
+                        DebugWriter.WriteLog("[MainWindow]SCAN_MSG_TYPE_PRECHECK_RTN_VALUE, " + preRtnValue.ToString());
+                        // 正值是失敗，這次掃描結束
+                        if (m_bScanning && param > 0)
+                        {
+                            m_bScanning = false;
+                            g_GlobalObj.Message = preRtnValue.ToString();
+                        }
+                        break;
                 }
             }
             return IntPtr.Zero;
@@ -272,10 +284,27 @@ namespace WCExpress
             {
                 g_GlobalObj.Message = langConvertion.GetStringByID("IDS_MSG_ADDING_CARD");
                 DECOMOutlookExport outlookExport = new DECOMOutlookExport();
-                outlookExport.OnFinish += (s, e) => g_GlobalObj.Message = langConvertion.GetStringByID("IDS_MSG_ADD_TO_CONTACT");
+                outlookExport.OnFinish += (s, e) => g_GlobalObj.Message = GetAddResult(outlookExport.FailCount);
                 outlookExport.StartExport();
             }
             DebugWriter.WriteLog("[MainWindow]Recognize()...done");
+        }
+
+        /// <summary>
+        /// 加入連絡人的結果；失敗時，找不到郵件程式就說郵件程式不存在
+        /// </summary>
+        private string GetAddResult(int nFailCount)
+        {
+            string strStatus;
+            if (nFailCount == 0)
+            {
+                return langConvertion.GetStringByID("IDS_MSG_ADD_TO_CONTACT");
+            }
+            if (!WSAOutlookImp.IsOutlookExist(out strStatus))
+            {
+                return langConvertion.GetStringByID("IDS_MSG_OUTLOOK_NOT_EXIST") + " (" + strStatus + ")";
+            }
+            return langConvertion.GetStringByID("IDS_MSG_ADD_TO_CONTACT_FAIL");
         }
 
         /// <summary>

@@ -56,7 +56,28 @@ namespace WCExpress.WCEdit
             FrontImage.Source = LoadImage(WSystem.GetSystem().RecogedCard.Front_Pic);
             BackImage.Source = LoadImage(WSystem.GetSystem().RecogedCard.Back_Pic);
             BackTab.Visibility = BackImage.Source == null ? Visibility.Collapsed : Visibility.Visible;
+
+            // a click on the other panes or a collapse button clears the field's rectangle
+            WCEditPanel panel = WCEditPanel.GetEditPanel();
+            panel.AddSetCleanRect(CleanRect);
+            panel.WCEditOLData.AddSetCleanRectDelegate(CleanRect);
+            panel.WCEditNotUseData.AddSetCleanRect(CleanRect);
+            panel.WCEditPersionalData.AddSetCleanRect(CleanRect);
+            panel.WCEditRemark.AddSetCleanRect(CleanRect);
+            WCEditToolBar.GetEditToolBar().AddSetCleanRect(CleanRect);
             DebugWriter.WriteLog("[WCEditImageEdit]UserControl_Loaded()...done");
+        }
+
+        /// <summary>
+        /// Hides the focused field's rectangle cut from the card image (the tip under the field),
+        /// as the field does when it loses the focus.
+        /// </summary>
+        public void CleanRect()
+        {
+            if (xGrobalCanvasTip.GetxGrobalCanvasTip() != null)
+            {
+                xGrobalCanvasTip.GetxGrobalCanvasTip().CanvasTip.Visibility = Visibility.Hidden;
+            }
         }
 
         private static BitmapImage LoadImage(string strFile)
