@@ -374,10 +374,10 @@ namespace WCSevenX
             tbIES.SwitchMode(GetSystem().GetCurrProject().UITreeMode);
             switch (GetSystem().GetCurrProject().UITreeMode)
             {
-                case UI_TREEMODE.UTM_MLayerSCate:
+                case UI_TREEMODE.UTM_SLayerMCate:
                     muSync.Visibility = System.Windows.Visibility.Visible;
                     break;
-                case UI_TREEMODE.UTM_SLayerMCate:
+                case UI_TREEMODE.UTM_MLayerSCate:
                     muSync.Visibility = System.Windows.Visibility.Collapsed;
                     break;
                 default:

@@ -114,21 +114,21 @@ namespace WCSevenX
             cbList.IsDropDownOpen = true;
         }
         /// <summary>
-        /// List order is sync 0, import 1, export 2. Management mode hides sync and makes import
-        /// current; normal mode shows sync again and makes it current. Any other mode changes
-        /// nothing.
+        /// List order is sync 0, import 1, export 2. The multi-layer mode hides sync and makes import
+        /// current; the single-layer mode, where the sync settings offer sync, shows it again and
+        /// makes it current. Any other mode changes nothing.
         /// </summary>
         public void SwitchMode(MiriVio.UI_TREEMODE uiMode)
         {
             switch (uiMode)
             {
-                case MiriVio.UI_TREEMODE.UTM_SLayerMCate:
+                case MiriVio.UI_TREEMODE.UTM_MLayerSCate:
                     {
                         this.itSync.Visibility = Visibility.Collapsed;
                         this.UpdateMainBtnNoCommand(1);
                         break;
                     }
-                case MiriVio.UI_TREEMODE.UTM_MLayerSCate:
+                case MiriVio.UI_TREEMODE.UTM_SLayerMCate:
                     {
                         this.itSync.Visibility = Visibility.Visible;
                         this.UpdateMainBtnNoCommand(0);

@@ -615,10 +615,8 @@ namespace WSBSystem
             get { return m_bSearchStatus; }
         }
 
-        public bool IsGoogleSyncing
-        {
-            get { return m_GlobalObj != null && m_GlobalObj.IsGoogleSyncing; }
-        }
+        /// <summary>A Google sync is running in the sync host; GetGlobalObj().IsGoogleSyncing is the main window's claim to start one.</summary>
+        public bool IsGoogleSyncing { get; set; }
 
         public WCFieldID SortField
         {

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using ClosedXML.Excel;
 using Dropbox;
 using MiriVio;
 using Office365;
+using WCSQLDB;
 using WSBSystem;
 
 namespace WSBSync
@@ -125,8 +127,8 @@ namespace WSBSync
                     List<string[]> vRow = ReadCSV(strPath);
                     return vRow.Count == 0 ? 0 : ImportCSV(vRow.Skip(1), MapColumns(vRow[0]));
                 case APPID.WCF:
-                    new WCFImport(strPath).begin();
-                    return 0;
+                    // Off the window's thread: WCFImport reports through its creator's context.
+                    return ImportWcfAsync(strPath, null).GetAwaiter().GetResult();
                 case APPID.VCard:
                     return AddCards(ReadVCard(strPath));
                 case APPID.WCXF:
@@ -157,6 +159,40 @@ namespace WSBSync
                     return nAdded;
             }
             throw new NotSupportedException(m_Setting.FullName);
+        }
+
+        /// <summary>
+        /// Runs WCFImport on an old .wcf file, with the key of an encrypted one, to its end; gives the
+        /// cards it added, or -1 when WCFImport's delegate says the file needs a key that is missing or
+        /// wrong. A file that can't be opened fails the task.
+        /// </summary>
+        public Task<int> ImportWcfAsync(string strPath, string strKey)
+        {
+            TaskCompletionSource<int> end = new TaskCompletionSource<int>();
+            WSEvent events = WSSystem.GetSystem().GetEvent();
+            int nBefore = CardCount(), nLast = 0;
+            EventHandler onEnd = (s, e) => end.TrySetResult(CardCount() - nBefore);
+            events.OnUpdateAllCategoryNumber += onEnd;
+            WCFImport wcf = new WCFImport(strPath);
+            wcf.ImportWcfDelegate = (nPercent, bNeedKey) =>
+            {
+                if (bNeedKey)
+                    end.TrySetResult(-1);
+                else if (nPercent < 0 && nLast < 20)
+                    end.TrySetException(new InvalidDataException("The file can't be read: " + strPath));
+                else if (nPercent >= 0)
+                    nLast = nPercent;
+            };
+            wcf.begin(strKey);
+            return end.Task.ContinueWith(t => { events.OnUpdateAllCategoryNumber -= onEnd; return t.GetAwaiter().GetResult(); });
+        }
+
+        private static int CardCount()
+        {
+            WSSystem sys = WSSystem.GetSystem();
+            int nCount = 0;
+            sys.GetDB().GetCardNumber(sys.GetCurrProject().DBID, (int)sys.GetDefaultLabel(), WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot(sys.GetDefaultLabel())), ref nCount);
+            return nCount;
         }
 
         private static APPID OfExtension(string strExt)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
@@ -71,7 +72,7 @@ namespace WSBSyncAPP
             m_Range.Visibility = CurrSupportFunc == SNSupportFunc.SF_EXPORT ? Visibility.Visible : Visibility.Collapsed;
         }
 
-        private void OnOK()
+        private async void OnOK()
         {
             SelectAP = m_Apps.SelectedItem as AppSetting;
             if (SelectAP == null)
@@ -95,7 +96,7 @@ namespace WSBSyncAPP
             }
             try
             {
-                string strMsg = CurrSupportFunc == SNSupportFunc.SF_EXPORT ? Export() : Import();
+                string strMsg = CurrSupportFunc == SNSupportFunc.SF_EXPORT ? Export() : SelectAP.AppID == APPID.WCF ? await ImportWcf() : Import();
                 if (strMsg != null)
                     MessageBox.Show(this, strMsg, Title);
             }
@@ -169,6 +170,33 @@ namespace WSBSyncAPP
             if (vPath == null)
                 return null;
             return string.Format("{0} cards imported.", vPath.Sum(p => de.Import(p)));
+        }
+
+        /// <summary>Follows the old-format import to its end, asking for the key of an encrypted file; the message of its result.</summary>
+        private async Task<string> ImportWcf()
+        {
+            DataExchange de = new DataExchange(SelectAP);
+            string[] vPath = AskFile(false, de.FileFilter);
+            if (vPath == null)
+                return null;
+            IsEnabled = false;
+            try
+            {
+                string strKey = null;
+                int nAdded;
+                while ((nAdded = await de.ImportWcfAsync(vPath[0], strKey)) < 0)
+                {
+                    OpenDBPassword dlg = new OpenDBPassword(strKey == null) { Owner = this };
+                    if (dlg.ShowDialog() != true)
+                        return null;
+                    strKey = dlg.Password;
+                }
+                return string.Format("{0} cards imported.", nAdded);
+            }
+            finally
+            {
+                IsEnabled = true;
+            }
         }
 
         private string[] AskFile(bool bSave, string strFilter)

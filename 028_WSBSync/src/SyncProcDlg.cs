@@ -23,6 +23,8 @@ namespace WSBSync
         {
             m_bBackground = background;
             m_bShowUI = !background;
+            if (!background && Setting != null)
+                AddAccountFields();
             if (!background)
                 Loaded += async (s, e) => await StartSyncAsync();
         }
@@ -53,29 +55,42 @@ namespace WSBSync
         /// <summary>A new back end for each sync; signs in with the account's password when the setting keeps one.</summary>
         protected override async Task<SyncTarget> ConnectAsync()
         {
+            WSSystem.GetSystem().IsGoogleSyncing = true;
             WSSystem.GetSystem().GetGlobalObj().IsGoogleSyncing = true;
             WSSystem.GetSystem().GetEvent().NotifyGoogleSyncStart(this);
+            WSSystem.GetSystem().GetCommand().RunUpdateSyncinStatusbar(XBSyncStatus.XSS_SYNCING, "Syncing with Google…");
             GoogleContactImpl google = new GoogleContactImpl();
             bool bShowUI = m_bShowUI;
             bool bLogOn = !string.IsNullOrEmpty(Setting.ID) && !string.IsNullOrEmpty(Setting.Password)
                 ? google.LogOn(Setting.ID, Setting.Password)
                 : await Task.Run(() => google.LogOn(true, bShowUI));
             if (bLogOn)
+            {
+                Setting.SaveToFile();
                 return new GoogleSyncTarget(google, m_Worker);
+            }
             ShowStatus("Sign-in to Google failed.");
-            EndSync();
+            EndSync("Sign-in to Google failed.");
             return null;
         }
 
-        private void EndSync()
+        /// <summary>Ends the sync and shows its end in the main window's status bar: strError, or standby or off by the background setting.</summary>
+        private void EndSync(string strError)
         {
+            WSSystem.GetSystem().IsGoogleSyncing = false;
             WSSystem.GetSystem().GetGlobalObj().IsGoogleSyncing = false;
             WSSystem.GetSystem().GetEvent().NotifyGoogleSyncDone(this);
+            if (strError != null)
+                WSSystem.GetSystem().GetCommand().RunUpdateSyncinStatusbar(XBSyncStatus.XSS_ERROR, strError);
+            else if (Setting.IsBackGroundSync)
+                WSSystem.GetSystem().GetCommand().RunUpdateSyncinStatusbar(XBSyncStatus.XSS_STANDBY, "Google contacts sync in the background.");
+            else
+                WSSystem.GetSystem().GetCommand().RunUpdateSyncinStatusbar(XBSyncStatus.XSS_DISABLE, "Background sync is off.");
         }
 
         protected override void OnCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            EndSync();
+            EndSync(e.Error == null && (e.Result != null || m_Worker.CancellationPending) ? null : "The Google sync did not finish.");
             base.OnCompleted(sender, e);
         }
     }

@@ -22,6 +22,8 @@ namespace WSBSync
         private readonly dynamic m_Imp;
         private readonly AppSetting m_Setting;
         public string LastError = "";
+        // The times of the contacts written, as the writes give them: a connector need not list the contacts it creates.
+        private readonly Dictionary<string, DateTime> m_vSaved = new Dictionary<string, DateTime>();
 
         public ImpSyncTarget(object imp, AppSetting setting)
         {
@@ -71,6 +73,8 @@ namespace WSBSync
                 if (m_Imp.GetContactIDByIndex(i, out strID, out dtUpdate))
                     vContact[strID] = dtUpdate;
             }
+            foreach (KeyValuePair<string, DateTime> saved in m_vSaved)
+                vContact[saved.Key] = saved.Value;
             return vContact;
         }
 
@@ -96,11 +100,14 @@ namespace WSBSync
                 default: bDone = m_Imp.SetContactByCard(strID, rCard, ref dtUpdate, m_Setting.IsExportImage, ref strError, ref nError); break;
             }
             LastError = strError;
+            if (bDone)
+                m_vSaved[strID] = dtUpdate;
             return bDone ? strID : null;
         }
 
         public override bool DeleteContact(string strID)
         {
+            m_vSaved.Remove(strID);
             return (int)m_Imp.DeleteContact(strID) == (int)ActCommmon.eStatusMsg.Success;
         }
     }
@@ -202,17 +209,21 @@ namespace WSBSync
     }
 
     /// <summary>
-    /// The contacts of a signed-in Salesforce org, through SalesforceManager. While the setting is a
-    /// trial (or its subscription has expired), no more than MaxCardLimit cards go to new contacts.
+    /// The contacts of a signed-in Salesforce org, through SalesforceManager: names, salutation,
+    /// title, department, e-mail, phones, note, the mailing and other addresses, birthdate, and the
+    /// company as the contact's account (made when the org has none of that name). While the setting
+    /// is a trial (or its subscription has expired), no more than MaxCardLimit cards go to new contacts.
     /// </summary>
     public class SalesforceSyncTarget : SyncTarget
     {
         protected readonly SalesforceManager m_Manager;
         protected readonly AppSetting m_Setting;
         private Dictionary<string, ForceContact> m_vContact = new Dictionary<string, ForceContact>();
+        private Dictionary<string, string> m_vAccount = new Dictionary<string, string>();
 
         private static readonly WCFieldID[] s_vField = { WCFieldID.First_Name1, WCFieldID.Last_Name1, WCFieldID.Position1, WCFieldID.Department1,
-            WCFieldID.Office_Email1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1, WCFieldID.Home_TEL1, WCFieldID.Note };
+            WCFieldID.Office_Email1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1, WCFieldID.Home_TEL1, WCFieldID.Note,
+            WCFieldID.Prefix1, WCFieldID.Other_TEL1, WCFieldID.Office_Address1, WCFieldID.Office_Zipcode1, WCFieldID.Other_Address1, WCFieldID.Other_Zipcode1 };
 
         public SalesforceSyncTarget(SalesforceManager manager, AppSetting setting)
         {
@@ -222,13 +233,23 @@ namespace WSBSync
 
         private static string[] Values(ForceContact c)
         {
-            return new[] { c.FirstName, c.LastName, c.Title, c.Department, c.Email, c.Phone, c.MobilePhone, c.Fax, c.HomePhone, c.Description };
+            return new[] { c.FirstName, c.LastName, c.Title, c.Department, c.Email, c.Phone, c.MobilePhone, c.Fax, c.HomePhone, c.Description,
+                c.Salutation, c.OtherPhone, Address(c.MailingStreet, c.MailingCity, c.MailingState, c.MailingCountry), c.MailingPostalCode,
+                Address(c.OtherStreet, c.OtherCity, c.OtherState, c.OtherCountry), c.OtherPostalCode };
+        }
+
+        /// <summary>A card keeps an address in one field: the street, city, state and country that the org holds apart, joined.</summary>
+        private static string Address(params string[] v)
+        {
+            return string.Join(", ", v.Where(p => !string.IsNullOrEmpty(p)));
         }
 
         private static void SetValues(ForceContact c, string[] v)
         {
             c.FirstName = v[0]; c.LastName = v[1]; c.Title = v[2]; c.Department = v[3]; c.Email = v[4];
             c.Phone = v[5]; c.MobilePhone = v[6]; c.Fax = v[7]; c.HomePhone = v[8]; c.Description = v[9];
+            c.Salutation = v[10]; c.OtherPhone = v[11]; c.MailingStreet = v[12]; c.MailingPostalCode = v[13]; c.OtherStreet = v[14]; c.OtherPostalCode = v[15];
+            c.MailingCity = c.MailingState = c.MailingCountry = c.OtherCity = c.OtherState = c.OtherCountry = "";
         }
 
         protected bool IsLimited
@@ -242,6 +263,10 @@ namespace WSBSync
             if (result.Item1 != ForceError.OK)
                 return null;
             m_vContact = result.Item2.ToDictionary(c => c.Id);
+            var accounts = m_Manager.GetAllAsync<ForceAccount>().GetAwaiter().GetResult();
+            if (accounts.Item1 != ForceError.OK)
+                return null;
+            m_vAccount = accounts.Item2.ToDictionary(a => a.Id, a => a.Name);
             return m_vContact.Values.ToDictionary(c => c.Id, c => (c.LastModifiedDate ?? DateTime.MinValue).ToLocalTime());
         }
 
@@ -255,6 +280,11 @@ namespace WSBSync
             for (int i = 0; i < s_vField.Length; i++)
                 if (!string.IsNullOrEmpty(v[i]))
                     card.SetFieldString(s_vField[i], v[i]);
+            string strCompany;
+            if (contact.AccountId != null && m_vAccount.TryGetValue(contact.AccountId, out strCompany) && !string.IsNullOrEmpty(strCompany))
+                card.SetFieldString(WCFieldID.Company1, strCompany);
+            if (contact.Birthdate.HasValue)
+                card.Birthday = contact.Birthdate.Value;
             return card;
         }
 
@@ -262,12 +292,23 @@ namespace WSBSync
         {
             ForceContact contact = new ForceContact { Id = strID };
             SetValues(contact, s_vField.Select(f => rCard.GetFieldString(f)).ToArray());
-            if (string.IsNullOrEmpty(contact.LastName))
-                contact.LastName = rCard.GetFieldString(WCFieldID.Company1);
+            contact.Birthdate = rCard.GetField(WCFieldID.Birthday) != null ? rCard.Birthday.Date : (DateTime?)null;
+            if (strID == null && IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
+                return null;
+            string strCompany = rCard.GetFieldString(WCFieldID.Company1);
+            if (!string.IsNullOrEmpty(strCompany))
+            {
+                contact.AccountId = m_vAccount.Where(a => a.Value == strCompany).Select(a => a.Key).FirstOrDefault();
+                if (contact.AccountId == null)
+                {
+                    var account = m_Manager.CreateAsync(new ForceAccount { Name = strCompany }).GetAwaiter().GetResult();
+                    if (account.Item1 != ForceError.OK)
+                        return null;
+                    m_vAccount[contact.AccountId = account.Item2] = strCompany;
+                }
+            }
             if (strID != null)
                 return m_Manager.UpdateAsync(contact).GetAwaiter().GetResult() == ForceError.OK ? strID : null;
-            if (IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
-                return null;
             var result = m_Manager.CreateAsync(contact).GetAwaiter().GetResult();
             if (result.Item1 != ForceError.OK)
                 return null;
@@ -302,6 +343,8 @@ namespace WSBSync
                 Email = rCard.GetFieldString(WCFieldID.Office_Email1), Phone = rCard.GetFieldString(WCFieldID.Office_TEL1),
                 MobilePhone = rCard.GetFieldString(WCFieldID.Mobile1), Fax = rCard.GetFieldString(WCFieldID.Office_FAX1),
                 Website = rCard.GetFieldString(WCFieldID.Office_Web1), Description = rCard.GetFieldString(WCFieldID.Note),
+                Salutation = rCard.GetFieldString(WCFieldID.Prefix1), Street = rCard.GetFieldString(WCFieldID.Office_Address1),
+                PostalCode = rCard.GetFieldString(WCFieldID.Office_Zipcode1),
             };
             if (string.IsNullOrEmpty(lead.LastName))
                 lead.LastName = lead.Company;

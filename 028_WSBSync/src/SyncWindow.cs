@@ -85,6 +85,26 @@ namespace WSBSync
             m_Status.Text = strText;
         }
 
+        private TextBox m_ID, m_Token;
+        private PasswordBox m_Password;
+        private CheckBox m_KeepLogin;
+
+        /// <summary>The sign-in fields of the options that the setting enables: ID, password, security token and keep login.</summary>
+        protected void AddAccountFields()
+        {
+            if (Setting.IsEnableOpt(SNOpt.OP_ID))
+                m_ID = AddField("Account", Setting.ID);
+            if (Setting.IsEnableOpt(SNOpt.OP_PW))
+            {
+                m_Fields.Children.Add(new TextBlock() { Text = "Password" });
+                m_Fields.Children.Add(m_Password = new PasswordBox() { Password = Setting.Password ?? "" });
+            }
+            if (Setting.IsEnableOpt(SNOpt.OP_SECTORKEN))
+                m_Token = AddField("Security token", Setting.Sectorken);
+            if (Setting.IsEnableOpt(SNOpt.OP_ISKEEPLOGIN))
+                m_Fields.Children.Add(m_KeepLogin = new CheckBox() { Content = "Keep me signed in", IsChecked = Setting.IsKeepLogin, Margin = new Thickness(0, 4, 0, 0) });
+        }
+
         protected TextBox AddField(string strLabel, string strValue)
         {
             TextBox box = new TextBox() { Text = strValue ?? "" };
@@ -98,6 +118,14 @@ namespace WSBSync
             if (m_Worker.IsBusy)
                 return false;
             m_BtnSync.IsEnabled = false;
+            if (m_ID != null)
+                Setting.ID = m_ID.Text;
+            if (m_Password != null)
+                Setting.Password = m_Password.Password;
+            if (m_Token != null)
+                Setting.Sectorken = m_Token.Text;
+            if (m_KeepLogin != null)
+                Setting.IsKeepLogin = m_KeepLogin.IsChecked == true;
             SyncTarget target = null;
             try
             {

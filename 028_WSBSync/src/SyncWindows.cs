@@ -100,7 +100,7 @@ namespace WSBSyncAPP
         }
     }
 
-    /// <summary>Sync with the contacts of a Salesforce org, signed in through SalesforceManager's browser page.</summary>
+    /// <summary>Sync with the contacts of a Salesforce org, signed in through SalesforceManager with the account, password and security token.</summary>
     public class SalesforceSyncer : SyncWindow
     {
         private SalesforceManager m_Manager;
@@ -110,23 +110,21 @@ namespace WSBSyncAPP
         /// <summary>The contacts, or with the leads' setting the leads, of the org.</summary>
         public SalesforceSyncer(AppSetting setting = null) : base(setting ?? WSSystem.GetSystem().GetSyncSetting().SaleForceSetting)
         {
+            AddAccountFields();
         }
 
         protected override async Task<SyncTarget> ConnectAsync()
         {
-            TokenParam token = new TokenParam()
-            {
-                SaveTokenDelegate = t => { Setting.RefreshToken = t; Setting.SaveToFile(); },
-                LoadTokenDelegate = () => Setting.RefreshToken,
-                DeleteTokenDelegate = () => { Setting.RefreshToken = ""; Setting.SaveToFile(); },
-            };
-            m_Manager = new SalesforceManager(token, Setting.SalesforceUseSandbox);
-            LoginResponce result = await m_Manager.LoginAsync(this, Title, false);
+            m_Manager = new SalesforceManager(null, Setting.SalesforceUseSandbox);
+            LoginResponce result = await m_Manager.LoginAsync(Setting.ID ?? "", Setting.Password ?? "", Setting.Sectorken ?? "");
             if (result != LoginResponce.Success)
             {
                 ShowStatus("Sign-in to Salesforce failed: " + result);
                 return null;
             }
+            if (!Setting.IsKeepLogin)
+                Setting.Password = "";
+            Setting.SaveToFile();
             return Setting.AppID == APPID.SaleForceLead ? new SalesforceLeadTarget(m_Manager, Setting) : new SalesforceSyncTarget(m_Manager, Setting);
         }
 

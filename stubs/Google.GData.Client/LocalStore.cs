@@ -5,7 +5,8 @@
  * LocalApplicationData\GDataLocalStore: contacts.json (deleted contacts stay as marked entries, as the
  * feed shows them to a query that asks for deleted ones), groups.json and photos.json (albums and
  * photos with their bytes). Every request reads and writes copies, so a client's edits reach the store
- * only when it sends them. Sign-in is not rebuilt: any name with a password gets a session token.
+ * only when it sends them. Sign-in is not rebuilt: the first name and password that sign in become the
+ * store's account (account.txt), and any other pair is refused.
  */
 using System;
 using System.Collections.Generic;
@@ -44,6 +45,15 @@ namespace Google.GData.Client
             if (string.IsNullOrEmpty(user) || string.IsNullOrEmpty(password))
             {
                 throw new AuthenticationException("A user name and a password are needed.");
+            }
+            string file = Path.Combine(Folder, "account.txt");
+            if (!File.Exists(file))
+            {
+                File.WriteAllLines(file, new[] { user, password });
+            }
+            else if (!File.ReadAllLines(file).SequenceEqual(new[] { user, password }))
+            {
+                throw new AuthenticationException("Wrong user name or password.");
             }
             return Guid.NewGuid().ToString("N");
         }

@@ -62,14 +62,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     this.lastErrorCode = 2UL;
                     return false;
                 }
+                // As in the token sign-in: an account with no album keeps its card pictures on Drive.
                 if (bLoginPicasa)
-                {
-                    if (!this.contactEditor.LoginPicasa(strMailAddress, strPassword))
-                    {
-                        this.lastErrorCode = 18UL;
-                        return false;
-                    }
-                }
+                    this.contactEditor.LoginPicasa(strMailAddress, strPassword);
                 //store values to member variables
                 m_strAccount = strMailAddress;
                 m_strPassword = strPassword;
