@@ -54,6 +54,9 @@ namespace WSBSystem
 
 		private void m_ImportBackWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			// An import that stopped on an error ends as a failed one.
+			if (e.Error != null && ImportWcfDelegate != null)
+				ImportWcfDelegate(-1, false);
 			if (m_iDBid > 0)
 			{
 				Guid dbid = WSSystem.GetSystem().GetCurrProject().DBID;

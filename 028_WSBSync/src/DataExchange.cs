@@ -127,8 +127,8 @@ namespace WSBSync
                     List<string[]> vRow = ReadCSV(strPath);
                     return vRow.Count == 0 ? 0 : ImportCSV(vRow.Skip(1), MapColumns(vRow[0]));
                 case APPID.WCF:
-                    // Off the window's thread: WCFImport reports through its creator's context.
-                    return ImportWcfAsync(strPath, null).GetAwaiter().GetResult();
+                    // Started on a pool thread: WCFImport reports through its creator's context, which this wait would block.
+                    return Task.Run(() => ImportWcfAsync(strPath, null)).GetAwaiter().GetResult();
                 case APPID.VCard:
                     return AddCards(ReadVCard(strPath));
                 case APPID.WCXF:

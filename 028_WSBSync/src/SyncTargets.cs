@@ -223,7 +223,7 @@ namespace WSBSync
 
         private static readonly WCFieldID[] s_vField = { WCFieldID.First_Name1, WCFieldID.Last_Name1, WCFieldID.Position1, WCFieldID.Department1,
             WCFieldID.Office_Email1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1, WCFieldID.Home_TEL1, WCFieldID.Note,
-            WCFieldID.Prefix1, WCFieldID.Other_TEL1, WCFieldID.Office_Address1, WCFieldID.Office_Zipcode1, WCFieldID.Other_Address1, WCFieldID.Other_Zipcode1 };
+            WCFieldID.Prefix1, WCFieldID.Other_TEL1 };
 
         public SalesforceSyncTarget(SalesforceManager manager, AppSetting setting)
         {
@@ -234,22 +234,27 @@ namespace WSBSync
         private static string[] Values(ForceContact c)
         {
             return new[] { c.FirstName, c.LastName, c.Title, c.Department, c.Email, c.Phone, c.MobilePhone, c.Fax, c.HomePhone, c.Description,
-                c.Salutation, c.OtherPhone, Address(c.MailingStreet, c.MailingCity, c.MailingState, c.MailingCountry), c.MailingPostalCode,
-                Address(c.OtherStreet, c.OtherCity, c.OtherState, c.OtherCountry), c.OtherPostalCode };
+                c.Salutation, c.OtherPhone };
         }
 
-        /// <summary>A card keeps an address in one field: the street, city, state and country that the org holds apart, joined.</summary>
-        private static string Address(params string[] v)
+        private static void ToAddress(WSCard card, WCFieldID fid, params string[] v)
         {
-            return string.Join(", ", v.Where(p => !string.IsNullOrEmpty(p)));
+            if (v.Any(p => !string.IsNullOrEmpty(p)))
+                card.SetAddressFieldString(fid, v[0], v[1], v[2], v[3], v[4], WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage));
+        }
+
+        /// <summary>The street, city, state, postal code and country of the card's address field.</summary>
+        protected static string[] FromAddress(WSCard card, WCFieldID fid)
+        {
+            WSBinField a = card.GetField(fid)?.GetBinInfo();
+            return a == null ? new string[5] : new[] { a.Street, a.city, a.state, a.zip, a.country };
         }
 
         private static void SetValues(ForceContact c, string[] v)
         {
             c.FirstName = v[0]; c.LastName = v[1]; c.Title = v[2]; c.Department = v[3]; c.Email = v[4];
             c.Phone = v[5]; c.MobilePhone = v[6]; c.Fax = v[7]; c.HomePhone = v[8]; c.Description = v[9];
-            c.Salutation = v[10]; c.OtherPhone = v[11]; c.MailingStreet = v[12]; c.MailingPostalCode = v[13]; c.OtherStreet = v[14]; c.OtherPostalCode = v[15];
-            c.MailingCity = c.MailingState = c.MailingCountry = c.OtherCity = c.OtherState = c.OtherCountry = "";
+            c.Salutation = v[10]; c.OtherPhone = v[11];
         }
 
         protected bool IsLimited
@@ -285,6 +290,8 @@ namespace WSBSync
                 card.SetFieldString(WCFieldID.Company1, strCompany);
             if (contact.Birthdate.HasValue)
                 card.Birthday = contact.Birthdate.Value;
+            ToAddress(card, WCFieldID.Office_Address1, contact.MailingStreet, contact.MailingCity, contact.MailingState, contact.MailingPostalCode, contact.MailingCountry);
+            ToAddress(card, WCFieldID.Other_Address1, contact.OtherStreet, contact.OtherCity, contact.OtherState, contact.OtherPostalCode, contact.OtherCountry);
             return card;
         }
 
@@ -293,6 +300,10 @@ namespace WSBSync
             ForceContact contact = new ForceContact { Id = strID };
             SetValues(contact, s_vField.Select(f => rCard.GetFieldString(f)).ToArray());
             contact.Birthdate = rCard.GetField(WCFieldID.Birthday) != null ? rCard.Birthday.Date : (DateTime?)null;
+            string[] a = FromAddress(rCard, WCFieldID.Office_Address1);
+            contact.MailingStreet = a[0]; contact.MailingCity = a[1]; contact.MailingState = a[2]; contact.MailingPostalCode = a[3]; contact.MailingCountry = a[4];
+            a = FromAddress(rCard, WCFieldID.Other_Address1);
+            contact.OtherStreet = a[0]; contact.OtherCity = a[1]; contact.OtherState = a[2]; contact.OtherPostalCode = a[3]; contact.OtherCountry = a[4];
             if (strID == null && IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
                 return null;
             string strCompany = rCard.GetFieldString(WCFieldID.Company1);
@@ -343,9 +354,10 @@ namespace WSBSync
                 Email = rCard.GetFieldString(WCFieldID.Office_Email1), Phone = rCard.GetFieldString(WCFieldID.Office_TEL1),
                 MobilePhone = rCard.GetFieldString(WCFieldID.Mobile1), Fax = rCard.GetFieldString(WCFieldID.Office_FAX1),
                 Website = rCard.GetFieldString(WCFieldID.Office_Web1), Description = rCard.GetFieldString(WCFieldID.Note),
-                Salutation = rCard.GetFieldString(WCFieldID.Prefix1), Street = rCard.GetFieldString(WCFieldID.Office_Address1),
-                PostalCode = rCard.GetFieldString(WCFieldID.Office_Zipcode1),
+                Salutation = rCard.GetFieldString(WCFieldID.Prefix1),
             };
+            string[] a = FromAddress(rCard, WCFieldID.Office_Address1);
+            lead.Street = a[0]; lead.City = a[1]; lead.State = a[2]; lead.PostalCode = a[3]; lead.Country = a[4];
             if (string.IsNullOrEmpty(lead.LastName))
                 lead.LastName = lead.Company;
             var result = m_Manager.CreateAsync(lead).GetAwaiter().GetResult();

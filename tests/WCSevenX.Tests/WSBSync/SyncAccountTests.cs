@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using ForceWrapper;
+using GoogleContactPlugin.GoogleContactImpl;
+using MiriVio;
+using WSBSync;
+using WSBSystem;
+using Xunit;
+
+namespace WCSevenX.Tests.WSBSync
+{
+    /// <summary>
+    /// The syncs with the services that need an account, as the sync windows run them: the account
+    /// that the options set signs in, a first sync carries cards and contacts both ways, and a
+    /// second one, through the setting's sync map, writes nothing.
+    /// </summary>
+    [Collection("MiriVio")]
+    public class SyncAccountTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "wsbsync-account-" + Guid.NewGuid().ToString("N"));
+        private readonly WSSystem system;
+        private readonly XGlobalStorage savedGlobal = XGlobalStorage.GetGlobalX();
+
+        public SyncAccountTests()
+        {
+            Environment.SetEnvironmentVariable("GDATA_LOCAL_STORE", Path.Combine(folder, "gdata"));
+            Environment.SetEnvironmentVariable("SALESFORCE_LOCAL_ORG", Path.Combine(folder, "org"));
+            system = new WSSystem();
+            WSSystem.SetSystem(ref system);
+            system.PreInitial();
+            Directory.CreateDirectory(folder);
+            Assert.Equal(ER_InitSys.ER_IS_SUCESS, system.CreateProject(Path.Combine(folder, "Project") + "\\", "Cards", null, UI_TREEMODE.UTM_SLayerMCate));
+            system.CreateSyncSetting(false);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("GDATA_LOCAL_STORE", null);
+            Environment.SetEnvironmentVariable("SALESFORCE_LOCAL_ORG", null);
+            system.CloseCurrProject();
+            XGlobalStorage.SetGlobalX(savedGlobal);
+            Directory.Delete(folder, true);
+        }
+
+        private static WSCard NewCard(string first, string last)
+        {
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
+            card.SetFieldString(WCFieldID.First_Name1, first);
+            card.SetFieldString(WCFieldID.Last_Name1, last);
+            return card;
+        }
+
+        private WSCard AddCard(WSCard card)
+        {
+            Assert.True(system.AddCard(ref card, false));
+            return card;
+        }
+
+        private WSCard Card(string first)
+        {
+            var db = system.GetDB();
+            db.InitialQueryCondiction();
+            db.SetQueryLabelID(system.GetDefaultLabel());
+            Assert.True(db.GetCard(system.GetCurrProject().DBID, db.CompleteQueryCondiction(null, true), out List<WSCard> cards).Success);
+            db.InitialQueryCondiction();
+            return cards.Single(c => c.GetFieldString(WCFieldID.First_Name1) == first);
+        }
+
+        private static SyncEngine Sync(AppSetting setting, SyncTarget target)
+        {
+            // The times that tell a change apart are kept to the second.
+            Thread.Sleep(1100);
+            SyncEngine engine = new SyncEngine(setting, target);
+            Assert.True(engine.Run());
+            Assert.Equal(0, engine.Failed);
+            return engine;
+        }
+
+        // As SyncProcDlg signs in with the account of the setting.
+        private static GoogleSyncTarget Google(AppSetting setting)
+        {
+            var google = new GoogleContactImpl();
+            Assert.True(google.LogOn(setting.ID, setting.Password));
+            return new GoogleSyncTarget(google, null);
+        }
+
+        [Fact]
+        public void AGoogleAccountSignsInWithItsPasswordAndASecondSyncWritesNothing()
+        {
+            GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
+            Assert.True(setting.IsSupportFunc(SNSupportFunc.SF_SYNC));
+            setting.ID = "ada";
+            setting.Password = "secret";
+            Assert.NotNull(Google(setting).WriteContact(null, NewCard("Eve", "Jones")));
+            Assert.False(new GoogleContactImpl().LogOn("ada", "wrong"));
+            AddCard(NewCard("Ann", "Lee"));
+            AddCard(NewCard("Bob", "Smith"));
+
+            SyncEngine engine = Sync(setting, Google(setting));
+            Assert.Equal(2, engine.ContactsWritten);
+            Assert.Equal(1, engine.CardsWritten);
+            Assert.Equal("Jones", Card("Eve").GetFieldString(WCFieldID.Last_Name1));
+            engine = Sync(setting, Google(setting));
+            Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten + engine.Deleted);
+        }
+
+        private static bool TakesStrings(MethodInfo method)
+        {
+            try
+            {
+                return method.GetParameters().All(p => p.ParameterType == typeof(string));
+            }
+            catch (FileNotFoundException)
+            {
+                return false;
+            }
+        }
+
+        // As SalesforceSyncer signs in with the account, password and security token of the setting.
+        private static SalesforceManager Salesforce(AppSetting setting)
+        {
+            var manager = new SalesforceManager(null);
+            // Found by reflection: a direct call makes Mono load the browser overload's WPF type.
+            var login = typeof(SalesforceManager).GetMethods().First(m => m.Name == "LoginAsync" && TakesStrings(m));
+            Assert.Equal(LoginResponce.Success, ((Task<LoginResponce>)login.Invoke(manager, new object[] { setting.ID, setting.Password, setting.Sectorken })).Result);
+            return manager;
+        }
+
+        [Fact]
+        public void ASalesforceSyncCarriesTheCompanyAsTheAccountAndTheAddressesAndASecondSyncWritesNothing()
+        {
+            SaleForceSetting setting = system.GetSyncSetting().SaleForceSetting;
+            setting.ID = "ann@example.org";
+            setting.Password = "pw";
+            setting.Sectorken = "token";
+            setting.IsTrial = false;
+            SalesforceManager manager = Salesforce(setting);
+            string account = manager.CreateAsync(new ForceAccount { Name = "Globex" }).Result.Item2;
+            Assert.Equal(ForceError.OK, manager.CreateAsync(new ForceContact { FirstName = "Eve", LastName = "Jones", AccountId = account,
+                MailingStreet = "1 Main St", MailingCity = "Springfield", MailingPostalCode = "12345", Birthdate = new DateTime(1980, 5, 17) }).Result.Item1);
+            WSCard bob = NewCard("Bob", "Smith");
+            bob.SetFieldString(WCFieldID.Company1, "Acme");
+            bob.SetAddressFieldString(WCFieldID.Office_Address1, "2 Side Rd", "Shelbyville", "", "54321", "", WRECOG_CharSet.PP_CHARSET_ENGLISH_USA);
+            bob.SetFieldString(WCFieldID.Prefix1, "Mr.");
+            AddCard(bob);
+            // A card with a company and no last name.
+            WSCard initech = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
+            initech.SetFieldString(WCFieldID.Company1, "Initech");
+            AddCard(initech);
+
+            SyncEngine engine = Sync(setting, new SalesforceSyncTarget(manager, setting));
+            Assert.Equal(2, engine.ContactsWritten);
+            Assert.Equal(1, engine.CardsWritten);
+            List<ForceContact> contacts = manager.GetAllAsync<ForceContact>().Result.Item2;
+            Dictionary<string, string> accounts = manager.GetAllAsync<ForceAccount>().Result.Item2.ToDictionary(a => a.Id, a => a.Name);
+            ForceContact smith = contacts.Single(c => c.LastName == "Smith");
+            Assert.Equal("Acme", accounts[smith.AccountId]);
+            // The project's database keeps an address as one text, which comes back as the street.
+            Assert.Equal("2 Side Rd Shelbyville 54321", string.Join(" ", new[] { smith.MailingStreet, smith.MailingCity, smith.MailingPostalCode }).Replace(",", "").Trim());
+            Assert.Equal("Mr.", smith.Salutation);
+            Assert.Equal("Initech", accounts[contacts.Single(c => c.LastName == null || c.LastName == "").AccountId]);
+            WSCard eve = Card("Eve");
+            Assert.Equal("Globex", eve.GetFieldString(WCFieldID.Company1));
+            Assert.Equal("1 Main St Springfield 12345", eve.GetFieldString(WCFieldID.Office_Address1).Replace(",", ""));
+            Assert.Equal(new DateTime(1980, 5, 17), eve.Birthday.Date);
+
+            engine = Sync(setting, new SalesforceSyncTarget(Salesforce(setting), setting));
+            Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten + engine.Deleted);
+        }
+
+        /// <summary>
+        /// A contacts folder with the connector contract of the mail client's WSAOutlookImp: a
+        /// session lists the contacts that the folder held when it opened, not the ones it creates.
+        /// </summary>
+        public class FolderConnector
+        {
+            private static readonly Dictionary<string, (DateTime Time, string First)> folder = new Dictionary<string, (DateTime, string)>();
+            private readonly List<string> listed = folder.Keys.ToList();
+
+            public bool GetContactCount(out int count) { count = listed.Count; return true; }
+
+            public bool GetContactIDByIndex(int index, out string id, out DateTime time)
+            {
+                id = listed[index];
+                time = folder[id].Time;
+                return true;
+            }
+
+            public bool GetContactByCard(string id, ref WSCard card, bool keepCategory)
+            {
+                card.SetFieldString(WCFieldID.First_Name1, folder[id].First);
+                return true;
+            }
+
+            public bool CreateContact(out string id)
+            {
+                folder[id = Guid.NewGuid().ToString("N")] = (DateTime.Now, null);
+                return true;
+            }
+
+            public bool SetContactByCard(string id, WSCard card, ref DateTime time, bool keepImage)
+            {
+                folder[id] = (time = DateTime.Now, card.GetFieldString(WCFieldID.First_Name1));
+                return true;
+            }
+
+            public int DeleteContact(string id) => folder.Remove(id) ? (int)ActCommmon.eStatusMsg.Success : 0;
+        }
+
+        [Fact]
+        public void AContactThatTheConnectorCreatedIsNotCopiedBackOnTheNextSync()
+        {
+            OutlookSetting setting = system.GetSyncSetting().OutlookSetting;
+            // The folder, as WAOutlookSync keeps the one that the connector opened.
+            setting.OLStoreID = "store";
+            setting.OLEntryID = "contacts";
+            AddCard(NewCard("Ann", "Lee"));
+            AddCard(NewCard("Bob", "Smith"));
+            Assert.Equal(2, Sync(setting, new ImpSyncTarget(new FolderConnector(), setting)).ContactsWritten);
+            SyncEngine engine = Sync(setting, new ImpSyncTarget(new FolderConnector(), setting));
+            Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten + engine.Deleted);
+        }
+
+        [Fact]
+        public void AnOldFormatFileThatCantBeReadFailsTheImportInsteadOfReportingNoCards()
+        {
+            string file = Path.Combine(folder, "Old.wcf");
+            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            Assert.Throws<InvalidDataException>(() => new global::WSBSync.DataExchange(system.GetSyncSetting().WCFSetting).Import(file));
+        }
+    }
+}
