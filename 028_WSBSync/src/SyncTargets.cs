@@ -22,6 +22,8 @@ namespace WSBSync
         private readonly dynamic m_Imp;
         private readonly AppSetting m_Setting;
         public string LastError = "";
+        // The times of the contacts written, as the writes give them: a connector need not list the contacts it creates.
+        private readonly Dictionary<string, DateTime> m_vSaved = new Dictionary<string, DateTime>();
 
         public ImpSyncTarget(object imp, AppSetting setting)
         {
@@ -71,6 +73,8 @@ namespace WSBSync
                 if (m_Imp.GetContactIDByIndex(i, out strID, out dtUpdate))
                     vContact[strID] = dtUpdate;
             }
+            foreach (KeyValuePair<string, DateTime> saved in m_vSaved)
+                vContact[saved.Key] = saved.Value;
             return vContact;
         }
 
@@ -96,11 +100,14 @@ namespace WSBSync
                 default: bDone = m_Imp.SetContactByCard(strID, rCard, ref dtUpdate, m_Setting.IsExportImage, ref strError, ref nError); break;
             }
             LastError = strError;
+            if (bDone)
+                m_vSaved[strID] = dtUpdate;
             return bDone ? strID : null;
         }
 
         public override bool DeleteContact(string strID)
         {
+            m_vSaved.Remove(strID);
             return (int)m_Imp.DeleteContact(strID) == (int)ActCommmon.eStatusMsg.Success;
         }
     }
@@ -202,17 +209,21 @@ namespace WSBSync
     }
 
     /// <summary>
-    /// The contacts of a signed-in Salesforce org, through SalesforceManager. While the setting is a
-    /// trial (or its subscription has expired), no more than MaxCardLimit cards go to new contacts.
+    /// The contacts of a signed-in Salesforce org, through SalesforceManager: names, salutation,
+    /// title, department, e-mail, phones, note, the mailing and other addresses, birthdate, and the
+    /// company as the contact's account (made when the org has none of that name). While the setting
+    /// is a trial (or its subscription has expired), no more than MaxCardLimit cards go to new contacts.
     /// </summary>
     public class SalesforceSyncTarget : SyncTarget
     {
         protected readonly SalesforceManager m_Manager;
         protected readonly AppSetting m_Setting;
         private Dictionary<string, ForceContact> m_vContact = new Dictionary<string, ForceContact>();
+        private Dictionary<string, string> m_vAccount = new Dictionary<string, string>();
 
         private static readonly WCFieldID[] s_vField = { WCFieldID.First_Name1, WCFieldID.Last_Name1, WCFieldID.Position1, WCFieldID.Department1,
-            WCFieldID.Office_Email1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1, WCFieldID.Home_TEL1, WCFieldID.Note };
+            WCFieldID.Office_Email1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1, WCFieldID.Home_TEL1, WCFieldID.Note,
+            WCFieldID.Prefix1, WCFieldID.Other_TEL1 };
 
         public SalesforceSyncTarget(SalesforceManager manager, AppSetting setting)
         {
@@ -222,13 +233,28 @@ namespace WSBSync
 
         private static string[] Values(ForceContact c)
         {
-            return new[] { c.FirstName, c.LastName, c.Title, c.Department, c.Email, c.Phone, c.MobilePhone, c.Fax, c.HomePhone, c.Description };
+            return new[] { c.FirstName, c.LastName, c.Title, c.Department, c.Email, c.Phone, c.MobilePhone, c.Fax, c.HomePhone, c.Description,
+                c.Salutation, c.OtherPhone };
+        }
+
+        private static void ToAddress(WSCard card, WCFieldID fid, params string[] v)
+        {
+            if (v.Any(p => !string.IsNullOrEmpty(p)))
+                card.SetAddressFieldString(fid, v[0], v[1], v[2], v[3], v[4], WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage));
+        }
+
+        /// <summary>The street, city, state, postal code and country of the card's address field.</summary>
+        protected static string[] FromAddress(WSCard card, WCFieldID fid)
+        {
+            WSBinField a = card.GetField(fid)?.GetBinInfo();
+            return a == null ? new string[5] : new[] { a.Street, a.city, a.state, a.zip, a.country };
         }
 
         private static void SetValues(ForceContact c, string[] v)
         {
             c.FirstName = v[0]; c.LastName = v[1]; c.Title = v[2]; c.Department = v[3]; c.Email = v[4];
             c.Phone = v[5]; c.MobilePhone = v[6]; c.Fax = v[7]; c.HomePhone = v[8]; c.Description = v[9];
+            c.Salutation = v[10]; c.OtherPhone = v[11];
         }
 
         protected bool IsLimited
@@ -242,6 +268,10 @@ namespace WSBSync
             if (result.Item1 != ForceError.OK)
                 return null;
             m_vContact = result.Item2.ToDictionary(c => c.Id);
+            var accounts = m_Manager.GetAllAsync<ForceAccount>().GetAwaiter().GetResult();
+            if (accounts.Item1 != ForceError.OK)
+                return null;
+            m_vAccount = accounts.Item2.ToDictionary(a => a.Id, a => a.Name);
             return m_vContact.Values.ToDictionary(c => c.Id, c => (c.LastModifiedDate ?? DateTime.MinValue).ToLocalTime());
         }
 
@@ -255,6 +285,13 @@ namespace WSBSync
             for (int i = 0; i < s_vField.Length; i++)
                 if (!string.IsNullOrEmpty(v[i]))
                     card.SetFieldString(s_vField[i], v[i]);
+            string strCompany;
+            if (contact.AccountId != null && m_vAccount.TryGetValue(contact.AccountId, out strCompany) && !string.IsNullOrEmpty(strCompany))
+                card.SetFieldString(WCFieldID.Company1, strCompany);
+            if (contact.Birthdate.HasValue)
+                card.Birthday = contact.Birthdate.Value;
+            ToAddress(card, WCFieldID.Office_Address1, contact.MailingStreet, contact.MailingCity, contact.MailingState, contact.MailingPostalCode, contact.MailingCountry);
+            ToAddress(card, WCFieldID.Other_Address1, contact.OtherStreet, contact.OtherCity, contact.OtherState, contact.OtherPostalCode, contact.OtherCountry);
             return card;
         }
 
@@ -262,12 +299,27 @@ namespace WSBSync
         {
             ForceContact contact = new ForceContact { Id = strID };
             SetValues(contact, s_vField.Select(f => rCard.GetFieldString(f)).ToArray());
-            if (string.IsNullOrEmpty(contact.LastName))
-                contact.LastName = rCard.GetFieldString(WCFieldID.Company1);
+            contact.Birthdate = rCard.GetField(WCFieldID.Birthday) != null ? rCard.Birthday.Date : (DateTime?)null;
+            string[] a = FromAddress(rCard, WCFieldID.Office_Address1);
+            contact.MailingStreet = a[0]; contact.MailingCity = a[1]; contact.MailingState = a[2]; contact.MailingPostalCode = a[3]; contact.MailingCountry = a[4];
+            a = FromAddress(rCard, WCFieldID.Other_Address1);
+            contact.OtherStreet = a[0]; contact.OtherCity = a[1]; contact.OtherState = a[2]; contact.OtherPostalCode = a[3]; contact.OtherCountry = a[4];
+            if (strID == null && IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
+                return null;
+            string strCompany = rCard.GetFieldString(WCFieldID.Company1);
+            if (!string.IsNullOrEmpty(strCompany))
+            {
+                contact.AccountId = m_vAccount.Where(a => a.Value == strCompany).Select(a => a.Key).FirstOrDefault();
+                if (contact.AccountId == null)
+                {
+                    var account = m_Manager.CreateAsync(new ForceAccount { Name = strCompany }).GetAwaiter().GetResult();
+                    if (account.Item1 != ForceError.OK)
+                        return null;
+                    m_vAccount[contact.AccountId = account.Item2] = strCompany;
+                }
+            }
             if (strID != null)
                 return m_Manager.UpdateAsync(contact).GetAwaiter().GetResult() == ForceError.OK ? strID : null;
-            if (IsLimited && m_Setting.CurrentCardNumber >= m_Setting.MaxCardLimit)
-                return null;
             var result = m_Manager.CreateAsync(contact).GetAwaiter().GetResult();
             if (result.Item1 != ForceError.OK)
                 return null;
@@ -302,7 +354,10 @@ namespace WSBSync
                 Email = rCard.GetFieldString(WCFieldID.Office_Email1), Phone = rCard.GetFieldString(WCFieldID.Office_TEL1),
                 MobilePhone = rCard.GetFieldString(WCFieldID.Mobile1), Fax = rCard.GetFieldString(WCFieldID.Office_FAX1),
                 Website = rCard.GetFieldString(WCFieldID.Office_Web1), Description = rCard.GetFieldString(WCFieldID.Note),
+                Salutation = rCard.GetFieldString(WCFieldID.Prefix1),
             };
+            string[] a = FromAddress(rCard, WCFieldID.Office_Address1);
+            lead.Street = a[0]; lead.City = a[1]; lead.State = a[2]; lead.PostalCode = a[3]; lead.Country = a[4];
             if (string.IsNullOrEmpty(lead.LastName))
                 lead.LastName = lead.Company;
             var result = m_Manager.CreateAsync(lead).GetAwaiter().GetResult();
