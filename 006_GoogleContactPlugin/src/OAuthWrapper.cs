@@ -140,8 +140,8 @@ namespace GoogleContactPlugin
                    code_challenge_method,
                    SCOPE);
 
-                // Opens request in the browser.
-                System.Diagnostics.Process.Start(authorizationRequest);
+                // Opens request in the browser, at the address that a web request to it reaches.
+                System.Diagnostics.Process.Start(WebRequest.Create(authorizationRequest).RequestUri.AbsoluteUri);
                 WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.DEBUG, "Started browser process.");
 
                 HttpListenerContext context;

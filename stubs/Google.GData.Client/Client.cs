@@ -200,6 +200,7 @@ namespace Google.GData.Client
         public Service(string applicationName)
         {
             Application = applicationName;
+            LocalServer.Start();
         }
 
         public string Application { get; }

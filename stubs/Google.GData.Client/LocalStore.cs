@@ -26,7 +26,7 @@ namespace Google.GData.Client
         private static readonly object gate = new object();
         private static readonly JsonSerializerSettings json = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
 
-        private static string Folder
+        internal static string Folder
         {
             get
             {

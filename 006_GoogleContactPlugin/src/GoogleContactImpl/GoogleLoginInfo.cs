@@ -101,6 +101,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 string productName = "WorldCard";
                 mLoginInfo = new RequestSettings(productName, access_token);
                 mLoginInfo.AutoPaging = true;
+                if (mTalteFen == null) mTalteFen = new TalteFen(access_token, refresh_token, productName, productName);
+                else mTalteFen.UpdateToken(access_token, refresh_token);
                 mStrMailAddress = null;
                 mStrMailAddress = GetEmailAddress(access_token);
                 if (string.IsNullOrEmpty(mStrMailAddress))

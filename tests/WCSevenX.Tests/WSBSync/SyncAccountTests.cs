@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -107,6 +109,60 @@ namespace WCSevenX.Tests.WSBSync
             Assert.Equal("Jones", Card("Eve").GetFieldString(WCFieldID.Last_Name1));
             engine = Sync(setting, Google(setting));
             Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten + engine.Deleted);
+        }
+
+        private static string Post(string url, string form, out string location)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = "POST";
+            request.AllowAutoRedirect = false;
+            request.ContentType = "application/x-www-form-urlencoded";
+            byte[] body = Encoding.ASCII.GetBytes(form);
+            request.GetRequestStream().Write(body, 0, body.Length);
+            using (var response = (HttpWebResponse)request.GetResponse())
+            {
+                location = response.Headers["Location"];
+                return new StreamReader(response.GetResponseStream()).ReadToEnd();
+            }
+        }
+
+        // What the browser and OAuthWrapper do (Mono can't open a browser): the consent page signs
+        // in and redirects with a code, the token endpoint trades it; GoogleLoginInfo keeps the result.
+        private static void BrowserSignIn(GoogleSetting setting, string email, string password)
+        {
+            string verifier = Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N");
+            string challenge;
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+                challenge = Convert.ToBase64String(sha.ComputeHash(Encoding.ASCII.GetBytes(verifier))).Replace('+', '-').Replace('/', '_').TrimEnd('=');
+            string redirect = Uri.EscapeDataString("http://localhost:1/");
+            Post("https://accounts.google.com/o/oauth2/v2/auth?response_type=code&redirect_uri=" + redirect + "&client_id=id&state=s&code_challenge=" + challenge + "&code_challenge_method=S256",
+                "email=" + email + "&password=" + password, out string location);
+            string code = System.Text.RegularExpressions.Regex.Match(location, "code=([^&]+)").Groups[1].Value;
+            var tokens = Newtonsoft.Json.Linq.JObject.Parse(Post("https://oauth2.googleapis.com/token",
+                "code=" + code + "&redirect_uri=" + redirect + "&client_id=id&code_verifier=" + verifier + "&grant_type=authorization_code", out location));
+            setting.ID = email;
+            setting.AccessToken = (string)tokens["access_token"];
+            setting.RefreshToken = (string)tokens["refresh_token"];
+        }
+
+        [Fact]
+        public void AfterTheBrowserSignInBackgroundSyncSignsInWithTheStoredTokens()
+        {
+            GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
+            Assert.True(new GoogleContactImpl().LogOn("ada", "secret"));
+            setting.IsBackGroundSync = true;
+            Assert.False(setting.IsBackGroundSync);
+            BrowserSignIn(setting, "ada", "secret");
+            Assert.True(setting.IsBackGroundSync);
+            AddCard(NewCard("Ann", "Lee"));
+            AddCard(NewCard("Bob", "Smith"));
+
+            // As SyncProcDlg signs in for the main window's timer: no password, no page.
+            var google = new GoogleContactImpl();
+            Assert.True(google.LogOn(true, false).Result);
+            Assert.Equal(2, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
+            setting.RefreshToken = "expired";
+            Assert.False(new GoogleContactImpl().LogOn(true, false).Result);
         }
 
         private static bool TakesStrings(MethodInfo method)
