@@ -85,8 +85,10 @@ namespace Google.GData.Client
                         throw new LocalError(401, "invalid_token");
                     if (path == "/oauth2/v3/userinfo" || path == "/userinfo/v2/me")
                         Write(response, new JObject { ["email"] = user, ["name"] = user.Split('@')[0] });
-                    else
+                    else if (path.StartsWith("/drive/v3/") || path.StartsWith("/upload/drive/v3/"))
                         Drive(request, body, user, response);
+                    else
+                        throw new LocalError(404, "notFound");
                 }
             }
             catch (Exception e)
