@@ -252,11 +252,16 @@ namespace Google.GData.Client
         private static JObject Upload(string contentType, byte[] body)
         {
             string boundary = "--" + Regex.Match(contentType, "boundary=\"?([^\";]+)").Groups[1].Value;
-            string text = Encoding.GetEncoding(28591).GetString(body);
-            string[] parts = text.Split(new[] { boundary }, StringSplitOptions.None);
-            string Content(string part) => part.Substring(part.IndexOf("\r\n\r\n") + 4, part.Length - part.IndexOf("\r\n\r\n") - 6);
-            JObject file = JObject.Parse(Encoding.UTF8.GetString(Encoding.GetEncoding(28591).GetBytes(Content(parts[1]))));
-            file["data"] = Convert.ToBase64String(Encoding.GetEncoding(28591).GetBytes(Content(parts[2])));
+            // One character per byte, so the parts split without changing the content's bytes.
+            Encoding latin1 = Encoding.GetEncoding(28591);
+            string[] parts = latin1.GetString(body).Split(new[] { boundary }, StringSplitOptions.None);
+            byte[] Content(string part)
+            {
+                int start = part.IndexOf("\r\n\r\n") + 4;
+                return latin1.GetBytes(part.Substring(start, part.Length - start - 2));
+            }
+            JObject file = JObject.Parse(Encoding.UTF8.GetString(Content(parts[1])));
+            file["data"] = Convert.ToBase64String(Content(parts[2]));
             return file;
         }
 
