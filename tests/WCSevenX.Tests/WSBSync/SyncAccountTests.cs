@@ -22,33 +22,8 @@ namespace WCSevenX.Tests.WSBSync
     /// second one, through the setting's sync map, writes nothing.
     /// </summary>
     [Collection("MiriVio")]
-    public class SyncAccountTests : IDisposable
+    public class SyncAccountTests : SyncProjectTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "wsbsync-account-" + Guid.NewGuid().ToString("N"));
-        private readonly WSSystem system;
-        private readonly XGlobalStorage savedGlobal = XGlobalStorage.GetGlobalX();
-
-        public SyncAccountTests()
-        {
-            Environment.SetEnvironmentVariable("GDATA_LOCAL_STORE", Path.Combine(folder, "gdata"));
-            Environment.SetEnvironmentVariable("SALESFORCE_LOCAL_ORG", Path.Combine(folder, "org"));
-            system = new WSSystem();
-            WSSystem.SetSystem(ref system);
-            system.PreInitial();
-            Directory.CreateDirectory(folder);
-            Assert.Equal(ER_InitSys.ER_IS_SUCESS, system.CreateProject(Path.Combine(folder, "Project") + "\\", "Cards", null, UI_TREEMODE.UTM_SLayerMCate));
-            system.CreateSyncSetting(false);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("GDATA_LOCAL_STORE", null);
-            Environment.SetEnvironmentVariable("SALESFORCE_LOCAL_ORG", null);
-            system.CloseCurrProject();
-            XGlobalStorage.SetGlobalX(savedGlobal);
-            Directory.Delete(folder, true);
-        }
-
         private static WSCard NewCard(string first, string last)
         {
             WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);

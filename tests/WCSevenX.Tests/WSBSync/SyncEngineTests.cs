@@ -15,19 +15,19 @@ using Xunit;
 namespace WCSevenX.Tests.WSBSync
 {
     /// <summary>
-    /// The sync host's rules, as its windows run them, against the contact-manager SDK stand-in and
-    /// the Google Data stand-in: cards of the project's label on one side, contacts on the other.
+    /// A new project with its sync settings, the Google Data and Salesforce stand-ins keeping their
+    /// stores beside it; all of it is removed after each test.
     /// </summary>
-    [Collection("MiriVio")]
-    public class SyncEngineTests : IDisposable
+    public abstract class SyncProjectTests : IDisposable
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "wsbsync-" + Guid.NewGuid().ToString("N"));
-        private readonly WSSystem system;
+        protected readonly string folder = Path.Combine(Path.GetTempPath(), "wsbsync-" + Guid.NewGuid().ToString("N"));
+        protected readonly WSSystem system;
         private readonly XGlobalStorage savedGlobal = XGlobalStorage.GetGlobalX();
 
-        public SyncEngineTests()
+        protected SyncProjectTests()
         {
             Environment.SetEnvironmentVariable("GDATA_LOCAL_STORE", Path.Combine(folder, "gdata"));
+            Environment.SetEnvironmentVariable("SALESFORCE_LOCAL_ORG", Path.Combine(folder, "org"));
             system = new WSSystem();
             WSSystem.SetSystem(ref system);
             system.PreInitial();
@@ -44,7 +44,15 @@ namespace WCSevenX.Tests.WSBSync
             XGlobalStorage.SetGlobalX(savedGlobal);
             Directory.Delete(folder, true);
         }
+    }
 
+    /// <summary>
+    /// The sync host's rules, as its windows run them, against the contact-manager SDK stand-in and
+    /// the Google Data stand-in: cards of the project's label on one side, contacts on the other.
+    /// </summary>
+    [Collection("MiriVio")]
+    public class SyncEngineTests : SyncProjectTests
+    {
         private WSCard AddCard(string first, string last)
         {
             WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
