@@ -763,8 +763,8 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// Searches every card field of the current label for the key and shows the cards found;
-        /// with bEnable false the search ends.
+        /// Searches every card field of the current label for the key and shows only the cards
+        /// found; with bEnable false the search ends.
         /// </summary>
         public void QuickDBSearch(Guid dbID, string strKey, bool bEnable)
         {
@@ -774,6 +774,7 @@ namespace WSBSystem
             collection.SetSearch(bEnable);
             if (bEnable)
             {
+                collection.Clear();
                 List<QueryCondiction> vQuery = new List<QueryCondiction>();
                 for (int i = 0; i < GetDisplayCard().CountCate; i++)
                     vQuery.Add(m_DB.SetQueryCondiction(GetDisplayCard().Cate(i), strKey ?? "", Compare_Condiction.like));
