@@ -41,8 +41,24 @@ namespace WSACategory
             {
                 WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount -= new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
                 WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount += new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
+                WSSystem.GetSystem().GetEvent().OnSearchDB -= new WSEvent.EventSearchDB(Grid_OnSearchDB);
+                WSSystem.GetSystem().GetEvent().OnSearchDB += new WSEvent.EventSearchDB(Grid_OnSearchDB);
             };
-            Unloaded += (s, e) => WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount -= new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
+            Unloaded += (s, e) =>
+            {
+                WSSystem.GetSystem().GetEvent().OnUpdateCategoryCount -= new WSEvent.EventUpdateTreeCount(Grid_OnUpdateCategoryCount);
+                WSSystem.GetSystem().GetEvent().OnSearchDB -= new WSEvent.EventSearchDB(Grid_OnSearchDB);
+            };
+        }
+
+        /// <summary>A search that ends other than by selecting a node brings the last node's cards
+        /// back; the panel itself takes the recycle bin back.</summary>
+        private void Grid_OnSearchDB(object sender, SearchEventArgs e)
+        {
+            object szOut = "";
+            WSSystem.GetSystem().GetCurrProject().GetSettingValue("SelectCategoryID", ref szOut);
+            if (!e.bEnableSearch && !e.bFromCategory && !WCSpecCategory.IsRecycle(szOut as string))
+                SetLastSelectedItem();
         }
 
         private void Grid_OnUpdateCategoryCount(object sender, EventArgs e)
