@@ -136,12 +136,17 @@ namespace WSBSystem
 
         /// <summary>
         /// Raised after DoWork returns for any reason, including cancellation, a failed card load
-        /// or an exception. The duplicate view is therefore switched on and 100 is reported in
-        /// every case; e.Cancelled and e.Error are not read.
+        /// or an exception. The duplicate view is therefore switched on, the list shows the cards
+        /// of DuplicatedCollection in its order (the order of their brushes), and 100 is reported
+        /// in every case; e.Cancelled and e.Error are not read.
         /// </summary>
         void m_CompareBackWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            WSSystem.GetSystem().GetGlobalObj().CardCollection.SetDuplicatedCompare(true);
+            WSDataPackage collection = WSSystem.GetSystem().GetGlobalObj().CardCollection;
+            collection.SetDuplicatedCompare(true);
+            collection.Clear();
+            foreach (WSCard card in collection.DuplicatedCollection)
+                collection.Add(card);
             WSSystem.GetSystem().GetGlobalObj().IsCompareSearching = true;
             WSSystem.GetSystem().GetEvent().NotifyShowDuplicatedResult(true, m_DuplicateResultBarType);
             WSSystem.GetSystem().GetCommand().RunEnableCompareResult(true);
@@ -193,6 +198,8 @@ namespace WSBSystem
             List<CompareCard> containNoNameCards = new List<CompareCard>();
             Dictionary<string, WSCardGroup> dtGroup = new Dictionary<string, WSCardGroup>();
 
+            // GroupedCards holds only this run's groups.
+            WSSystem.GetSystem().GetGlobalObj().CardCollection.GroupedCards.Clear();
             List<WSCard> vCard = null;
             // Only cards not marked deleted are loaded; if the load fails, the else branch reports
             // -1.
