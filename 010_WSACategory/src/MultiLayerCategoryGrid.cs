@@ -228,6 +228,14 @@ namespace WSACategory
             cards.SetCurrentCategory(nowCate);
             cards.SetCurrentCategoryCardsNum(node.Count);
             sys.GetCurrProject().SetSettingValue<string>("SelectCategoryID", nowCate.ID);
+            if (cards.GetDuplicatedCompare())
+            {
+                // Ends the duplicate result as a flat category does; the panel's reselecting of
+                // this node on that end loads nothing, this handler loads its cards below.
+                m_bLoading = true;
+                sys.CloseDuplicatedResult();
+                m_bLoading = false;
+            }
             sys.GetEvent().NotifyCategoryChange(this, nowCate.ID);
             IndexInfo theInfo = cards.GetIndexInfo();
             sys.GetEvent().NotifyIndexChange(this, theInfo.SettingType, theInfo.MarkSign, "");
