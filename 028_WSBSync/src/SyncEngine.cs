@@ -19,6 +19,8 @@ namespace WSBSync
         /// <summary>Writes the card to the contact, to a new one when strID is null; returns the
         /// contact's ID, or null when it failed.</summary>
         public abstract string WriteContact(string strID, WSCard rCard);
+        /// <summary>True after a WriteContact that wrote the card but left its pictures for a later sync.</summary>
+        public bool PicturesWait { get; protected set; }
         public abstract bool DeleteContact(string strID);
     }
 
@@ -130,9 +132,9 @@ namespace WSBSync
                     else
                         bCardChanged = false;
                 }
-                // A write that fails leaves the pair's times as they were, for the next sync to try again.
+                // A write that fails, or leaves the card's pictures waiting, keeps the card's time as it was, for the next sync to try again.
                 if (bCardChanged && (item.Written = ToContact(item.ContactID, card) != null))
-                    item.CardTime = card.LastModifytime;
+                    item.CardTime = m_Target.PicturesWait ? item.CardTime : card.LastModifytime;
                 else if (bContactChanged && (card = ToCard(item.ContactID, card)) != null)
                 {
                     item.CardTime = card.LastModifytime;
@@ -147,7 +149,7 @@ namespace WSBSync
                     break;
                 string strID = ToContact(null, card);
                 if (strID != null)
-                    vMap.Add(new MapItem { CardID = card.CardID, ContactID = strID, CardTime = card.LastModifytime, Written = true });
+                    vMap.Add(new MapItem { CardID = card.CardID, ContactID = strID, CardTime = m_Target.PicturesWait ? default(DateTime) : card.LastModifytime, Written = true });
             }
             foreach (string strID in vContacts.Keys)
             {

@@ -170,10 +170,12 @@ namespace WSBSync
                 return null;
             string strFront = "", strBack = "", strMsg = "", strEtag = "", strRealURI = null;
             DateTime dtFront = default(DateTime), dtBack = default(DateTime), dtUpdate = default(DateTime);
-            // A side with no image has nothing to upload.
-            if (string.IsNullOrEmpty(rCard.Front_Pic))
+            // A side with no image has nothing to upload; with no Drive client (a password sign-in) an image waits for a browser sign-in.
+            bool bNoDrive = GoogleLoginInfo.TalteFen == null;
+            PicturesWait = bNoDrive && !(string.IsNullOrEmpty(rCard.Front_Pic) && string.IsNullOrEmpty(rCard.Back_Pic));
+            if (bNoDrive || string.IsNullOrEmpty(rCard.Front_Pic))
                 rCard.LastImgFrontModifytime = dtFront;
-            if (string.IsNullOrEmpty(rCard.Back_Pic))
+            if (bNoDrive || string.IsNullOrEmpty(rCard.Back_Pic))
                 rCard.LastImgBackModifytime = dtBack;
             // The card's named categories go to the account's groups of the same name.
             WSCateField vCate = rCard.Category;

@@ -140,6 +140,32 @@ namespace WCSevenX.Tests.WSBSync
             Assert.False(new GoogleContactImpl().LogOn(true, false).Result);
         }
 
+        [Fact]
+        public void APasswordSyncWritesACardWithAPictureAndTheSyncAfterABrowserSignInUploadsThePicture()
+        {
+            // As at the program's start: no browser sign-in has made a Drive client yet.
+            typeof(GoogleLoginInfo).GetField("mTalteFen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
+            setting.ID = "ada";
+            setting.Password = "secret";
+            // A scanned card's front picture, set as UpdateImage files it (under Mono it can't).
+            WSCard ann = NewCard("Ann", "Lee");
+            File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + "Ann.jpg", "front");
+            ann.SetFieldString(WCFieldID.Front_Pic_Name, "Ann.jpg");
+            ann.SetFieldString(WCFieldID.Front_Pic_Name_Google, "Ann.jpg");
+            ann.LastImgFrontModifytime = DateTime.Now;
+            AddCard(ann);
+            Assert.Equal(1, Sync(setting, Google(setting)).ContactsWritten);
+            string drive = Path.Combine(folder, "gdata", "drive.json");
+            Assert.False(File.Exists(drive));
+
+            BrowserSignIn(setting, "ada", "secret");
+            var google = new GoogleContactImpl();
+            Assert.True(google.LogOn(true, false).Result);
+            Assert.Equal(1, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
+            Assert.Single(Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(drive)), f => (string)f["mimeType"] == "image/jpeg");
+        }
+
         private static bool TakesStrings(MethodInfo method)
         {
             try
