@@ -27,7 +27,7 @@ namespace WSBSync
         public static readonly WCFieldID[] CardFields = { WCFieldID.First_Name1, WCFieldID.Last_Name1, WCFieldID.Company1,
             WCFieldID.Department1, WCFieldID.Position1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1,
             WCFieldID.Home_TEL1, WCFieldID.Office_Email1, WCFieldID.Home_Email1, WCFieldID.Office_Web1,
-            WCFieldID.Office_Address1, WCFieldID.Note };
+            WCFieldID.Office_Address1, WCFieldID.Home_Address1, WCFieldID.Note };
 
         private readonly AppSetting m_Setting;
 

@@ -76,6 +76,7 @@ namespace WCSevenX.Tests.DataExchange
             new global::WSBSync.DataExchange(system.GetSyncSetting().CSVSetting).Export(cards, csv);
             Assert.Equal(2, new global::WSBSync.DataExchange(system.GetSyncSetting().CSVSetting).Import(csv));
             Assert.Equal(cards[0].GetFieldString(WCFieldID.Office_Address1), Cards()[0].GetFieldString(WCFieldID.Office_Address1));
+            Assert.Equal(cards[1].GetFieldString(WCFieldID.Home_Address1), Cards()[1].GetFieldString(WCFieldID.Home_Address1));
         }
     }
 }
