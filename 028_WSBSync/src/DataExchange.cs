@@ -17,9 +17,9 @@ namespace WSBSync
     /// <summary>
     /// Import and export of cards with the applications that PimSelWnd offers and that no sync
     /// window serves: CSV and Excel files (columns mapped to card fields), vCard (CardToVCard's
-    /// records), text (WSCard.ToText), WCXF (the cards' fields as XML), the card images, old .wcf
-    /// files through WCFImport, an Office 365 account and a Dropbox folder. Imported cards go to the
-    /// project through WSSystem.AddCard, image files through the recogniser.
+    /// records), text (WSCard.ToText), WCXF (the cards' fields as XML, addresses with their parts),
+    /// the card images, old .wcf files through WCFImport, an Office 365 account and a Dropbox folder.
+    /// Imported cards go to the project through WSSystem.AddCard, image files through the recogniser.
     /// </summary>
     public class DataExchange
     {
@@ -28,6 +28,9 @@ namespace WSBSync
             WCFieldID.Department1, WCFieldID.Position1, WCFieldID.Office_TEL1, WCFieldID.Mobile1, WCFieldID.Office_FAX1,
             WCFieldID.Home_TEL1, WCFieldID.Office_Email1, WCFieldID.Home_Email1, WCFieldID.Office_Web1,
             WCFieldID.Office_Address1, WCFieldID.Home_Address1, WCFieldID.Note };
+
+        /// <summary>The attributes a WCXF address field writes its street, city, state, zip and country to.</summary>
+        private static readonly string[] AddressParts = { "Street", "City", "State", "Zip", "Country" };
 
         private readonly AppSetting m_Setting;
 
@@ -102,7 +105,12 @@ namespace WSBSync
                     {
                         List<WCFieldID> vField = new List<WCFieldID>();
                         c.GetAllFieldID(ref vField);
-                        return new XElement("Card", vField.Distinct().Select(f => new XElement("Field", new XAttribute("ID", f), c.GetFieldString(f))));
+                        return new XElement("Card", vField.Distinct().Select(f =>
+                        {
+                            WSBinField a = new WSField(f).GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR ? c.GetField(f).GetBinInfo() : null;
+                            string[] vPart = a == null ? new string[0] : new[] { a.Street, a.city, a.state, a.zip, a.country };
+                            return new XElement("Field", new XAttribute("ID", f), c.GetFieldString(f), vPart.Select((p, i) => new XAttribute(AddressParts[i], p ?? "")));
+                        }));
                     })).Save(strPath);
                     return vCard.Count;
                 case APPID.Office365:
@@ -136,7 +144,8 @@ namespace WSBSync
                     {
                         WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
                         foreach (XElement f in e.Elements("Field"))
-                            SetField(card, (WCFieldID)Enum.Parse(typeof(WCFieldID), (string)f.Attribute("ID")), f.Value);
+                            SetField(card, (WCFieldID)Enum.Parse(typeof(WCFieldID), (string)f.Attribute("ID")), f.Value,
+                                f.Attribute("Street") == null ? null : AddressParts.Select(n => (string)f.Attribute(n)).ToArray());
                         return card;
                     }));
                 case APPID.Image:

@@ -55,12 +55,16 @@ namespace WCSevenX.Tests.DataExchange
             return new List<WSCard> { ann, bob };
         }
 
-        [Fact]
-        public void VCardAddressesComeBackInTheirPartsAndKind()
+        [Theory]
+        [InlineData(APPID.VCard)]
+        [InlineData(APPID.WCXF)]
+        public void AddressesComeBackInTheirPartsAndKind(APPID app)
         {
-            string vcf = Path.Combine(folder, "out.vcf");
-            new global::WSBSync.DataExchange(system.GetSyncSetting().VCardSetting).Export(TwoCards(), vcf);
-            Assert.Equal(2, new global::WSBSync.DataExchange(system.GetSyncSetting().VCardSetting).Import(vcf));
+            string file = Path.Combine(folder, "out." + app);
+            SyncFuncSetting sfs = system.GetSyncSetting();
+            AppSetting setting = Enumerable.Range(0, sfs.Count).Select(sfs.GetByIdx).First(a => a.AppID == app);
+            new global::WSBSync.DataExchange(setting).Export(TwoCards(), file);
+            Assert.Equal(2, new global::WSBSync.DataExchange(setting).Import(file));
             List<WSCard> cards = Cards();
             WSBinField office = cards[0].GetField(WCFieldID.Office_Address1).GetBinInfo();
             WSBinField home = cards[1].GetField(WCFieldID.Home_Address1).GetBinInfo();
