@@ -164,6 +164,7 @@ namespace WMSystem
                 m_EnviObj.ProgramPath = System.AppDomain.CurrentDomain.BaseDirectory + "..\\Bin\\";
                 m_EnviObj.TempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Penpower\\iScan2\\CardTemp\\";
                 System.IO.Directory.CreateDirectory(m_EnviObj.TempPath);
+                m_EnviObj.ProjectPath = m_EnviObj.TempPath;
             }
 
             //initial object information
