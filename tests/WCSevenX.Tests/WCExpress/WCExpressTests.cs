@@ -58,6 +58,29 @@ namespace WCSevenX.Tests.WCExpress
         }
 
         [Fact]
+        public void ARecognisedCardsPictureIsStoredUnderTheTempFolder()
+        {
+            string tempPath = XGlobalStorage.GetGlobalX().EnvirObj.TempPath;
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
+            string image = tempPath + card.CardID + "f.jpg";
+            File.WriteAllBytes(image, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0, 0x10, 0xFF, 0xD9 });
+            // as the kernel does after a recognition; the result is not asserted, since its
+            // thumbnail step needs WPF, which Mono lacks
+            card.UpdateImage(image, WSCard.CardImageType.CIT_FRONT);
+            File.Delete(image);
+            try
+            {
+                Assert.True(Path.IsPathRooted(card.Front_Pic));
+                Assert.StartsWith(tempPath, card.Front_Pic);
+                Assert.True(File.Exists(card.Front_Pic));
+            }
+            finally
+            {
+                File.Delete(card.Front_Pic);
+            }
+        }
+
+        [Fact]
         public void EditValuesComeFromTheRecognisedCard()
         {
             WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
