@@ -84,6 +84,9 @@ namespace WCSevenX
                 lbOpList.Items.Add(optionScan);
                 optionScan.IsModify = false;
                 spOpClient.Children.Add(optionScan.OptionUI);
+                // The scan page carries the recognition ID and answers the scan ID as well.
+                if (m_DefaultOption == OptionID.OPID_SCAN)
+                    m_DefaultOption = OptionID.OPID_RECOG;
             }
             else
             {
