@@ -131,6 +131,7 @@ namespace WSAUtilityUI
                 {
                     WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.ERROR, exp.Message);
                 }
+                OpenDB();
             }
             PreBtn.Visibility = Visibility.Hidden;
             NextBtn.Visibility = Visibility.Hidden;

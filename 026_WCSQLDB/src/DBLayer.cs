@@ -29,6 +29,7 @@ namespace WCSQLDB
 
         private readonly Dictionary<Guid, DBObject> m_vDB = new Dictionary<Guid, DBObject>();
         private readonly HashSet<Guid> m_vSuspended = new HashSet<Guid>();
+        private readonly Dictionary<Guid, string> m_vClosedPassword = new Dictionary<Guid, string>();
         private int? m_nQueryLabel;
 
         static DBLayer()
@@ -106,7 +107,10 @@ namespace WCSQLDB
                 db.Connection.Dispose();
             }
             lock (m_vDB)
+            {
                 m_vDB.Remove(dbID);
+                m_vClosedPassword[dbID] = db.Password;
+            }
         }
 
         public DBObject GetDB(Guid dbID)
@@ -122,10 +126,14 @@ namespace WCSQLDB
             return db != null ? Path.GetFullPath(db.FilePath) : null;
         }
 
+        /// <summary>The password the database was open with; a closed one keeps it, so that the
+        /// database dialogs can open the file again after closing it.</summary>
         public string GetDBPassword(Guid dbID)
         {
             DBObject db = GetDB(dbID);
-            return db != null ? db.Password : null;
+            string strPassword;
+            lock (m_vDB)
+                return db != null ? db.Password : m_vClosedPassword.TryGetValue(dbID, out strPassword) ? strPassword : null;
         }
 
         /// <summary>Re-encrypts the file with the new password; an empty one removes it.</summary>

@@ -50,15 +50,22 @@ namespace WCSevenX.Tests.WSBSystem
         }
 
         [Fact]
-        public void AnEmptiedDatabaseComesBackEmptyWithTheProject()
+        public void AnEmptiedDatabaseComesBackEmptyWithItsPassword()
         {
-            string strDBFile = system.GetDB().GetDBFullPath(system.GetCurrProject().DBID);
-            system.GetDB().CloseDB(system.GetCurrProject().DBID);
+            Guid dbID = system.GetCurrProject().DBID;
+            Assert.True(system.GetDB().ChangePassword(dbID, "secret").Success);
+            string strDBFile = system.GetDB().GetDBFullPath(dbID);
+            system.GetDB().CloseDB(dbID);
             File.Delete(strDBFile);
+            // EmptyDBDlg.OpenDB: the closed database's password opens the new file
+            var labels = system.GetProduct().GetSupportDBLabelList();
+            system.UpdateSpecCateName(ref labels);
+            Assert.True(system.GetDB().OpenDB(strDBFile, labels, true, out Guid newID, system.GetDB().GetDBPassword(dbID)).Success);
+            system.GetCurrProject().DBID = newID;
 
-            Assert.True(system.OpenProject(Path.Combine(root, "Project"), null).Success);
+            Assert.Equal(26, system.OpenProject(Path.Combine(root, "Project"), null).RetCode);
+            Assert.True(system.OpenProject(Path.Combine(root, "Project"), "secret").Success);
             Assert.Equal(0, CardCount());
-            Assert.True(File.Exists(strDBFile));
         }
 
         [Fact]
