@@ -115,7 +115,7 @@ namespace WSBSystem
                         if (dtID[dtID.Keys.ElementAt(i)] > index)
                             dtID[dtID.Keys.ElementAt(i)] = dtID[dtID.Keys.ElementAt(i)] - 1;
                     }
-                    return base.Remove(obj);
+                    return base.Remove(base[index]);
                 }
                 return false;
             }

@@ -72,6 +72,20 @@ namespace WCSevenX.Tests.WSBSystem
         }
 
         [Fact]
+        public void ACardDeletedAsAFreshCopyLeavesTheView()
+        {
+            WSCardCollection view = new WSCardCollection();
+            view.Add(Add("Bob", "Smith", "Acme"));
+            WSCard ann = Add("Ann", "Lee", "");
+            view.Add(ann);
+            Assert.True(system.GetDB().GetCard(system.GetCurrProject().DBID, new QueryCondiction("1 = 1"), out List<WSCard> cards).Success);
+
+            Assert.True(view.Remove(cards.Find(card => card.CardID != ann.CardID)));
+            Assert.Equal(new[] { ann }, view);
+            Assert.Same(ann, view.GetByID(ann.CardID));
+        }
+
+        [Fact]
         public void TheAllCardsEntryShowsEveryCardAndTheIndexLetterPicksByName()
         {
             WSCard bob = Add("Bob", "Smith", "Acme");
