@@ -43,6 +43,13 @@ namespace WSBSync
         private readonly AppSetting m_Setting;
         private readonly SyncTarget m_Target;
         private readonly XBackgroundWorkerEX m_Worker;
+        // True after a ToCard that left the card its own pictures, which the contact lacks.
+        private bool m_bPicturesKept;
+
+        private static readonly WCFieldID[] s_vPicture = { WCFieldID.Front_Pic_Name, WCFieldID.Front_Pic_Name_Thumb, WCFieldID.Front_Pic_Name_Google,
+            WCFieldID.Front_Pic_Local_Mdy_Time, WCFieldID.Front_Pic_Web_Mdy_Time, WCFieldID.Front_CardHeight, WCFieldID.Front_CardWidth,
+            WCFieldID.Back_Pic_Name, WCFieldID.Back_Pic_Name_Thumb, WCFieldID.Back_Pic_Name_Google, WCFieldID.Back_Pic_Local_Mdy_Time,
+            WCFieldID.Back_Pic_Web_Mdy_Time, WCFieldID.Back_CardHeight, WCFieldID.Back_CardWidth };
 
         public int CardsWritten { get; private set; }
         public int ContactsWritten { get; private set; }
@@ -132,12 +139,13 @@ namespace WSBSync
                     else
                         bCardChanged = false;
                 }
-                // A write that fails, or leaves the card's pictures waiting, keeps the card's time as it was, for the next sync to try again.
+                // A write that fails, or leaves the card's pictures waiting, keeps the card's time as it was, for the next sync to try again;
+                // so does a read that leaves the card pictures that the contact lacks.
                 if (bCardChanged && (item.Written = ToContact(item.ContactID, card) != null))
                     item.CardTime = m_Target.PicturesWait ? item.CardTime : card.LastModifytime;
                 else if (bContactChanged && (card = ToCard(item.ContactID, card)) != null)
                 {
-                    item.CardTime = card.LastModifytime;
+                    item.CardTime = m_bPicturesKept ? item.CardTime : card.LastModifytime;
                     item.ContactTime = dtContact;
                 }
                 vMap.Add(item);
@@ -232,6 +240,13 @@ namespace WSBSync
                     if (read.Category.Count == 0)
                         for (int i = 0; i < card.Category.Count; i++)
                             read.Category.AddCate(card.Category[i].ID, card.Category[i].Name);
+                    m_bPicturesKept = read.Front_Pic.Length + read.Back_Pic.Length == 0 && card.Front_Pic.Length + card.Back_Pic.Length > 0;
+                    for (int i = 0; m_bPicturesKept && i < s_vPicture.Length; i++)
+                    {
+                        WSField field = card.GetField(s_vPicture[i]);
+                        if (field != null)
+                            read.SetField(ref field);
+                    }
                     bDone = WSSystem.GetSystem().ModifyCard(read);
                 }
             }

@@ -141,29 +141,43 @@ namespace WCSevenX.Tests.WSBSync
         }
 
         [Fact]
-        public void APasswordSyncWritesACardWithAPictureAndTheSyncAfterABrowserSignInUploadsThePicture()
+        public void APasswordSyncWritesCardsWithPicturesThatAnEditInGoogleKeepsAndTheSyncAfterABrowserSignInUploads()
         {
             // As at the program's start: no browser sign-in has made a Drive client yet.
             typeof(GoogleLoginInfo).GetField("mTalteFen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
             setting.ID = "ada";
             setting.Password = "secret";
-            // A scanned card's front picture, set as UpdateImage files it (under Mono it can't).
-            WSCard ann = NewCard("Ann", "Lee");
-            File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + "Ann.jpg", "front");
-            ann.SetFieldString(WCFieldID.Front_Pic_Name, "Ann.jpg");
-            ann.SetFieldString(WCFieldID.Front_Pic_Name_Google, "Ann.jpg");
-            ann.LastImgFrontModifytime = DateTime.Now;
-            AddCard(ann);
-            Assert.Equal(1, Sync(setting, Google(setting)).ContactsWritten);
+            // Scanned cards' front pictures, set as UpdateImage files them (under Mono it can't).
+            foreach (string first in new[] { "Ann", "Bob" })
+            {
+                WSCard card = NewCard(first, "Lee");
+                File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + first + ".jpg", "front");
+                card.SetFieldString(WCFieldID.Front_Pic_Name, first + ".jpg");
+                card.SetFieldString(WCFieldID.Front_Pic_Name_Google, first + ".jpg");
+                card.LastImgFrontModifytime = DateTime.Now;
+                AddCard(card);
+            }
+            Assert.Equal(2, Sync(setting, Google(setting)).ContactsWritten);
             string drive = Path.Combine(folder, "gdata", "drive.json");
             Assert.False(File.Exists(drive));
+
+            // Ann's contact, still without its picture, is edited in Google: the card takes the title and keeps its picture.
+            GoogleSyncTarget target = Google(setting);
+            string uri = target.GetContacts().Keys.Single(id => target.ReadContact(id).GetFieldString(WCFieldID.First_Name1) == "Ann");
+            WSCard contact = target.ReadContact(uri);
+            contact.SetFieldString(WCFieldID.Position1, "Manager");
+            Assert.NotNull(target.WriteContact(uri, contact));
+            Assert.Equal(1, Sync(setting, Google(setting)).CardsWritten);
+            Assert.Equal("Manager", Card("Ann").GetFieldString(WCFieldID.Position1));
+            Assert.Equal("Ann.jpg", Card("Ann").GetFieldString(WCFieldID.Front_Pic_Name));
 
             BrowserSignIn(setting, "ada", "secret");
             var google = new GoogleContactImpl();
             Assert.True(google.LogOn(true, false).Result);
-            Assert.Equal(1, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
-            Assert.Single(Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(drive)), f => (string)f["mimeType"] == "image/jpeg");
+            Assert.Equal(2, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
+            string contacts = File.ReadAllText(Path.Combine(folder, "gdata", "contacts.json"));
+            Assert.Equal(2, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(drive)).Count(f => (string)f["mimeType"] == "image/jpeg" && contacts.Contains((string)f["id"])));
         }
 
         private static bool TakesStrings(MethodInfo method)
