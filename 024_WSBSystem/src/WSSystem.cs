@@ -812,9 +812,10 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// Adds the card to the open project's database and tells the views.
+        /// Adds the card to the open project's database and tells the views; a card whose ID the
+        /// database holds is replaced only with bReplaceExist.
         /// </summary>
-        public bool AddCard(ref WSCard rCard, bool bDirectScan, bool bNeedSelect = false, bool bSwitchCategoryToDefault = true, bool bAddToTop = false)
+        public bool AddCard(ref WSCard rCard, bool bDirectScan, bool bNeedSelect = false, bool bSwitchCategoryToDefault = true, bool bAddToTop = false, bool bReplaceExist = true)
         {
             if (m_CurrProject == null || rCard == null)
                 return false;
@@ -822,7 +823,7 @@ namespace WSBSystem
                 rCard.LabelID = GetDefaultLabel();
             if (bSwitchCategoryToDefault && rCard.Category.Count == 0)
                 rCard.Category.AddCate(WCSpecCategory.ConvertID2String(m_Product.GetSpecUnFiledbyLabel(rCard.LabelID)), "");
-            WSResult result = GetDB().AddCard(m_CurrProject.DBID, rCard, true);
+            WSResult result = GetDB().AddCard(m_CurrProject.DBID, rCard, true, bReplaceExist, bReplaceExist);
             if (!result.Success)
             {
                 WriteLog(LOGNAME, LOG_LEVEL.ERROR, "AddCard: " + result.RetMsg);

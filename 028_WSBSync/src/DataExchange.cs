@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using ClosedXML.Excel;
 using Dropbox;
@@ -11,13 +12,15 @@ using MiriVio;
 using Office365;
 using WCSQLDB;
 using WSBSystem;
+using WSBUtility;
 
 namespace WSBSync
 {
     /// <summary>
     /// Import and export of cards with the applications that PimSelWnd offers and that no sync
     /// window serves: CSV and Excel files (columns mapped to card fields), vCard (CardToVCard's
-    /// records), text (WSCard.ToText), WCXF (the cards' fields as XML, addresses with their parts),
+    /// records), text (WSCard.ToText), WCXF (the cards' fields as XML, addresses with their parts,
+    /// and the names of each category from the first level down),
     /// the card images, old .wcf files through WCFImport, an Office 365 account and a Dropbox folder.
     /// Imported cards go to the project through WSSystem.AddCard, image files through the recogniser.
     /// </summary>
@@ -101,6 +104,7 @@ namespace WSBSync
                     }
                     return vCard.Count;
                 case APPID.WCXF:
+                    WCTreeView tree = CategoryTree();
                     new XElement("WCXF", vCard.Select(c =>
                     {
                         List<WCFieldID> vField = new List<WCFieldID>();
@@ -110,7 +114,8 @@ namespace WSBSync
                             WSBinField a = new WSField(f).GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR ? c.GetField(f).GetBinInfo() : null;
                             string[] vPart = a == null ? new string[0] : new[] { a.Street, a.city, a.state, a.zip, a.country };
                             return new XElement("Field", new XAttribute("ID", f), c.GetFieldString(f), vPart.Select((p, i) => new XAttribute(AddressParts[i], p ?? "")));
-                        }));
+                        }), Enumerable.Range(0, c.Category.Count).Select(i => c.Category[i].ID).Where(id => !WCSpecCategory.IsDefaultCategory(id) && tree.IsCategoryExist(id))
+                            .Select(id => new XElement("Category", CategoryPath(tree.GetTreeNode(id)).Select(n => new XElement("Name", n)))));
                     })).Save(strPath);
                     return vCard.Count;
                 case APPID.Office365:
@@ -140,14 +145,19 @@ namespace WSBSync
                 case APPID.VCard:
                     return AddCards(ReadVCard(strPath));
                 case APPID.WCXF:
+                    WCTreeView tree = CategoryTree();
+                    bool bOneCategory = WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_MLayerSCate;
                     return AddCards(XElement.Load(strPath).Elements("Card").Select(e =>
                     {
                         WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
                         foreach (XElement f in e.Elements("Field"))
                             SetField(card, (WCFieldID)Enum.Parse(typeof(WCFieldID), (string)f.Attribute("ID")), f.Value,
                                 f.Attribute("Street") == null ? null : AddressParts.Select(n => (string)f.Attribute(n)).ToArray());
+                        if (m_Setting.IsKeepCategoryInfo)
+                            foreach (XElement c in e.Elements("Category").Take(bOneCategory ? 1 : int.MaxValue))
+                                AddCategory(card, tree, c.Elements("Name").Select(n => n.Value).ToArray());
                         return card;
-                    }));
+                    }), !m_Setting.IsCheckDuplicate);
                 case APPID.Image:
                     XRecogParam param = new XRecogParam() { FrontFile = strPath, FrontCharset = WSSystem.GetSystem().GetCurrProject().LangFront, CateID = CurrentAddCategoryID(),
                         LabelID = m_Setting.CurrTargetLabel, IsInsertToDB = true, IsAutoRecog = true };
@@ -229,13 +239,58 @@ namespace WSBSync
             return Enumerable.Range(0, sfs.Count).Select(sfs.GetByIdx).First(a => a.AppID == app);
         }
 
-        private static int AddCards(IEnumerable<WSCard> vCard)
+        /// <summary>The default label's category tree of the project.</summary>
+        private static WCTreeView CategoryTree()
+        {
+            WSSystem sys = WSSystem.GetSystem();
+            WCTreeView tree;
+            sys.GetDB().GetDBTree(sys.GetCurrProject().DBID, (int)sys.GetDefaultLabel(), out tree);
+            return tree;
+        }
+
+        /// <summary>The names from the first-level category down to the node's.</summary>
+        private static IEnumerable<string> CategoryPath(TreeNode node)
+        {
+            return node.Parent.Parent == null ? new string[0] : CategoryPath(node.Parent).Concat(new[] { node.Text });
+        }
+
+        /// <summary>
+        /// Puts the card into the category of vName's path as WCFImport does: each level found by name,
+        /// or made, the first one anywhere in the tree and made under the root; in a single-layer
+        /// project a nested one by the merge method, as its first-level category or as one category
+        /// named by the whole path.
+        /// </summary>
+        private void AddCategory(WSCard card, WCTreeView tree, string[] vName)
+        {
+            int nLabel = (int)WSSystem.GetSystem().GetDefaultLabel();
+            if (vName.Length > 1 && WSSystem.GetSystem().GetCurrProject().UITreeMode == UI_TREEMODE.UTM_SLayerMCate)
+                vName = new[] { m_Setting.CategoryMergeMetohd == DataExchangeUserSetting.CATEGORY_MERGE_METHOD.CMM_KEEP_ROOT ? vName[0] : string.Join("\\", vName) };
+            string strParent = null;
+            foreach (string strName in vName)
+            {
+                string strID = tree.GetCategoryID(nLabel, strName, strParent);
+                if (strID.Length == 0)
+                {
+                    Category aNewCat = new Category() { ParentID = strParent ?? WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot((WCLabelID)nLabel)),
+                        CategoryID = WSUtility.GetWCID(), LabelID = nLabel, CategoryName = strName };
+                    if (!tree.AddCategoryNode(aNewCat, false).Success)
+                        return;
+                    strID = aNewCat.CategoryID;
+                }
+                strParent = strID;
+            }
+            if (strParent != null && !card.Category.Contains(strParent))
+                card.Category.AddCate(strParent, vName[vName.Length - 1]);
+        }
+
+        /// <summary>Adds the cards; a card whose ID the project holds is replaced only with bReplaceExist, and only the cards written are counted.</summary>
+        private static int AddCards(IEnumerable<WSCard> vCard, bool bReplaceExist = true)
         {
             int nAdded = 0;
             foreach (WSCard c in vCard)
             {
                 WSCard card = c;
-                if (WSSystem.GetSystem().AddCard(ref card, false))
+                if (WSSystem.GetSystem().AddCard(ref card, false, bReplaceExist: bReplaceExist))
                     nAdded++;
             }
             return nAdded;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using ClosedXML.Excel;
 using MiriVio;
+using WCSQLDB;
 using WSBSync;
 using WSBSystem;
 using Xunit;
@@ -143,6 +144,39 @@ namespace WCSevenX.Tests.DataExchange
         {
             string wcxf = Path.Combine(folder, "out.wcxf");
             Assert.Equal(2, Exchange(APPID.WCXF).Export(TwoCards(), wcxf));
+            Assert.Equal(2, Exchange(APPID.WCXF).Import(wcxf));
+            Assert.Equal(new[] { "Acme, Inc.", "Globex \"East\"" }, Cards().Select(c => c.GetFieldString(WCFieldID.Company1)));
+        }
+
+        [Fact]
+        public void AWcxfImportPutsTheCardsInTheirCategoriesAndSkipsCardsAlreadyThereAsItsOptionsSay()
+        {
+            system.GetDB().GetDBTree(system.GetCurrProject().DBID, (int)system.GetDefaultLabel(), out WCTreeView tree);
+            List<WSCard> cards = TwoCards();
+            for (int i = 0; i < 2; i++)
+            {
+                Category cate = new Category { CategoryID = Guid.NewGuid().ToString(), CategoryName = "Cate" + i, LabelID = (int)system.GetDefaultLabel(),
+                    ParentID = WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot(system.GetDefaultLabel())) };
+                Assert.True(tree.AddCategoryNode(cate).Success);
+                WSCard card = cards[i];
+                card.Category.AddCate(cate.CategoryID);
+                Assert.True(system.AddCard(ref card, false));
+            }
+            string wcxf = Path.Combine(folder, "cate.wcxf");
+            Assert.Equal(2, Exchange(APPID.WCXF).Export(Cards(), wcxf));
+            system.CloseCurrProject();
+            Assert.Equal(ER_InitSys.ER_IS_SUCESS, system.CreateProject(Path.Combine(folder, "Empty") + "\\", "Cards", null, UI_TREEMODE.UTM_SLayerMCate));
+            system.CreateSyncSetting(false);
+            system.GetSyncSetting().WCXFSetting.IsKeepCategoryInfo = true;
+            Assert.Equal(2, Exchange(APPID.WCXF).Import(wcxf));
+            Assert.Equal(new[] { "Cate0", "Cate1" }, Cards().Select(c => c.Category[0].Name));
+            WSCard edited = Cards()[0];
+            edited.SetFieldString(WCFieldID.Company1, "Edited");
+            Assert.True(system.ModifyCard(edited));
+            system.GetSyncSetting().WCXFSetting.IsCheckDuplicate = true;
+            Assert.Equal(0, Exchange(APPID.WCXF).Import(wcxf));
+            Assert.Equal("Edited", Cards()[0].GetFieldString(WCFieldID.Company1));
+            system.GetSyncSetting().WCXFSetting.IsCheckDuplicate = false;
             Assert.Equal(2, Exchange(APPID.WCXF).Import(wcxf));
             Assert.Equal(new[] { "Acme, Inc.", "Globex \"East\"" }, Cards().Select(c => c.GetFieldString(WCFieldID.Company1)));
         }
