@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MiriVio;
+using WCSQLDB;
 using WSBSystem;
 using Xunit;
 
@@ -45,9 +46,17 @@ namespace WCSevenX.Tests.DataExchange
             return cards.OrderBy(c => c.GetFieldString(WCFieldID.First_Name1)).ToList();
         }
 
-        private static List<WSCard> TwoCards()
+        /// <summary>Two cards in one category (a WCXF card with none would go to the main window's category, which needs WPF).</summary>
+        private List<WSCard> TwoCards()
         {
+            system.GetDB().GetDBTree(system.GetCurrProject().DBID, (int)system.GetDefaultLabel(), out WCTreeView tree);
+            Category cate = new Category { CategoryID = Guid.NewGuid().ToString(), CategoryName = "Clients", LabelID = (int)system.GetDefaultLabel(),
+                ParentID = WCSpecCategory.ConvertID2String(WCSpecCategory.GetRoot(system.GetDefaultLabel())) };
+            Assert.True(tree.AddCategoryNode(cate).Success);
+            system.GetSyncSetting().WCXFSetting.IsKeepCategoryInfo = true;
             WSCard ann = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB), bob = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
+            ann.Category.AddCate(cate.CategoryID);
+            bob.Category.AddCate(cate.CategoryID);
             ann.SetFieldString(WCFieldID.First_Name1, "Ann");
             ann.SetAddressFieldString(WCFieldID.Office_Address1, "1 Main St", "Springfield", "", "12345", "", WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO);
             bob.SetFieldString(WCFieldID.First_Name1, "Bob");

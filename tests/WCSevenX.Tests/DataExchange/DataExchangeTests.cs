@@ -140,15 +140,6 @@ namespace WCSevenX.Tests.DataExchange
         }
 
         [Fact]
-        public void AWcxfFileReadsBackIntoTheSameCards()
-        {
-            string wcxf = Path.Combine(folder, "out.wcxf");
-            Assert.Equal(2, Exchange(APPID.WCXF).Export(TwoCards(), wcxf));
-            Assert.Equal(2, Exchange(APPID.WCXF).Import(wcxf));
-            Assert.Equal(new[] { "Acme, Inc.", "Globex \"East\"" }, Cards().Select(c => c.GetFieldString(WCFieldID.Company1)));
-        }
-
-        [Fact]
         public void AWcxfImportPutsTheCardsInTheirCategoriesAndSkipsCardsAlreadyThereAsItsOptionsSay()
         {
             system.GetDB().GetDBTree(system.GetCurrProject().DBID, (int)system.GetDefaultLabel(), out WCTreeView tree);
