@@ -220,6 +220,11 @@ namespace WCExpress
             DebugWriter.WriteLog("[MainWindow]ScanFinished(), file = " + strFile);
             if (m_ScanSide == CARDSIDE.CS_FRONT)
             {
+                if (!m_bRescan)
+                {
+                    m_strBackFile = "";
+                    g_BindingObj.Clear();
+                }
                 m_strFrontFile = strFile;
                 g_BindingObj.FRONT_TABITEM_IMAGE_PATH = strFile;
                 if (DoubleSideItem.IsChecked && !m_bRescan)
