@@ -136,14 +136,17 @@ namespace WSBSystem
 
         /// <summary>
         /// Raised after DoWork returns for any reason, including cancellation, a failed card load
-        /// or an exception. The duplicate view is therefore switched on, the list shows the cards
-        /// of DuplicatedCollection in its order (the order of their brushes), and 100 is reported
-        /// in every case; e.Cancelled and e.Error are not read.
+        /// or an exception. The duplicate view is therefore switched on, the index letter is cleared
+        /// as a category change clears it, the list shows the cards of DuplicatedCollection in its
+        /// order (the order of their brushes), and 100 is reported in every case; e.Cancelled and
+        /// e.Error are not read.
         /// </summary>
         void m_CompareBackWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             WSDataPackage collection = WSSystem.GetSystem().GetGlobalObj().CardCollection;
             collection.SetDuplicatedCompare(true);
+            IndexInfo theInfo = collection.GetIndexInfo();
+            WSSystem.GetSystem().GetEvent().NotifyIndexChange(this, theInfo.SettingType, theInfo.MarkSign, "");
             collection.Clear();
             foreach (WSCard card in collection.DuplicatedCollection)
                 collection.Add(card);
