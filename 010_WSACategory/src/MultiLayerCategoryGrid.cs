@@ -55,9 +55,11 @@ namespace WSACategory
         /// back; the panel itself takes the recycle bin back.</summary>
         private void Grid_OnSearchDB(object sender, SearchEventArgs e)
         {
+            if (e.bEnableSearch || e.bFromCategory)
+                return;
             object szOut = "";
             WSSystem.GetSystem().GetCurrProject().GetSettingValue("SelectCategoryID", ref szOut);
-            if (!e.bEnableSearch && !e.bFromCategory && !WCSpecCategory.IsRecycle(szOut as string))
+            if (!WCSpecCategory.IsRecycle(szOut as string))
                 SetLastSelectedItem();
         }
 
