@@ -156,8 +156,9 @@ namespace WSBSync
                         if (m_Setting.IsKeepCategoryInfo)
                             foreach (XElement c in e.Elements("Category").Take(bOneCategory ? 1 : int.MaxValue))
                                 AddCategory(card, tree, c.Elements("Name").Select(n => n.Value).ToArray());
-                        if (card.Category.Count == 0 && CurrentAddCategoryID().Length > 0)
-                            card.Category.AddCate(CurrentAddCategoryID(), "");
+                        string strCateID;
+                        if (card.Category.Count == 0 && (strCateID = CurrentAddCategoryID()).Length > 0)
+                            card.Category.AddCate(strCateID, "");
                         return card;
                     }), !m_Setting.IsCheckDuplicate);
                 case APPID.Image:
