@@ -37,7 +37,8 @@ namespace WSBSync
         {
             public string CardID, ContactID;
             public DateTime CardTime, ContactTime;
-            public bool Written;
+            // PicturesWait: the card's pictures have still to go up, so the card counts as changed, but wins no conflict for it.
+            public bool Written, PicturesWait;
         }
 
         private readonly AppSetting m_Setting;
@@ -139,13 +140,18 @@ namespace WSBSync
                     else
                         bCardChanged = false;
                 }
-                // A write that fails, or leaves the card's pictures waiting, keeps the card's time as it was, for the next sync to try again;
-                // so does a read that leaves the card pictures that the contact lacks.
+                bCardChanged |= item.PicturesWait && !bContactChanged;
+                // A write that fails keeps the item as it was, for the next sync to try again; a write that leaves the card's
+                // pictures waiting, or a read that leaves the card pictures that the contact lacks, marks them as waiting.
                 if (bCardChanged && (item.Written = ToContact(item.ContactID, card) != null))
-                    item.CardTime = m_Target.PicturesWait ? item.CardTime : card.LastModifytime;
+                {
+                    item.CardTime = card.LastModifytime;
+                    item.PicturesWait = m_Target.PicturesWait;
+                }
                 else if (bContactChanged && (card = ToCard(item.ContactID, card)) != null)
                 {
-                    item.CardTime = m_bPicturesKept ? item.CardTime : card.LastModifytime;
+                    item.CardTime = card.LastModifytime;
+                    item.PicturesWait = m_bPicturesKept;
                     item.ContactTime = dtContact;
                 }
                 vMap.Add(item);
@@ -157,7 +163,7 @@ namespace WSBSync
                     break;
                 string strID = ToContact(null, card);
                 if (strID != null)
-                    vMap.Add(new MapItem { CardID = card.CardID, ContactID = strID, CardTime = m_Target.PicturesWait ? default(DateTime) : card.LastModifytime, Written = true });
+                    vMap.Add(new MapItem { CardID = card.CardID, ContactID = strID, CardTime = card.LastModifytime, PicturesWait = m_Target.PicturesWait, Written = true });
             }
             foreach (string strID in vContacts.Keys)
             {
@@ -268,8 +274,9 @@ namespace WSBSync
             foreach (string strLine in File.ReadAllLines(strFile))
             {
                 string[] v = strLine.Split('\t');
-                if (v.Length == 4)
-                    vMap.Add(new MapItem { CardID = v[0], ContactID = v[1], CardTime = new DateTime(long.Parse(v[2])), ContactTime = new DateTime(long.Parse(v[3])) });
+                if (v.Length == 5)
+                    vMap.Add(new MapItem { CardID = v[0], ContactID = v[1], CardTime = new DateTime(long.Parse(v[2])), ContactTime = new DateTime(long.Parse(v[3])),
+                        PicturesWait = bool.Parse(v[4]) });
             }
             return vMap;
         }
@@ -280,7 +287,7 @@ namespace WSBSync
             if (string.IsNullOrEmpty(strFile))
                 return;
             Directory.CreateDirectory(strFile.Substring(0, strFile.LastIndexOfAny(new[] { '\\', '/' })));
-            File.WriteAllLines(strFile, vMap.Select(m => m.CardID + "\t" + m.ContactID + "\t" + m.CardTime.Ticks + "\t" + m.ContactTime.Ticks));
+            File.WriteAllLines(strFile, vMap.Select(m => m.CardID + "\t" + m.ContactID + "\t" + m.CardTime.Ticks + "\t" + m.ContactTime.Ticks + "\t" + m.PicturesWait));
         }
     }
 }

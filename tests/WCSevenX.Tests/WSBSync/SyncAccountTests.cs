@@ -140,10 +140,10 @@ namespace WCSevenX.Tests.WSBSync
             Assert.False(new GoogleContactImpl().LogOn(true, false).Result);
         }
 
-        [Fact]
-        public void APasswordSyncWritesCardsWithPicturesThatAnEditInGoogleKeepsAndTheSyncAfterABrowserSignInUploads()
+        // A password sign-in, as at the program's start when no browser sign-in has made a Drive client
+        // yet, and a sync of Ann's and Bob's cards with their pictures, which then wait.
+        private GoogleSetting PasswordSyncOfCardsWithPictures()
         {
-            // As at the program's start: no browser sign-in has made a Drive client yet.
             typeof(GoogleLoginInfo).GetField("mTalteFen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
             setting.ID = "ada";
@@ -159,15 +159,32 @@ namespace WCSevenX.Tests.WSBSync
                 AddCard(card);
             }
             Assert.Equal(2, Sync(setting, Google(setting)).ContactsWritten);
+            return setting;
+        }
+
+        // The contact of the card named first as Google holds it; with a title, edited there first.
+        private static WSCard GoogleContact(GoogleSetting setting, string first, string title = null)
+        {
+            GoogleSyncTarget target = Google(setting);
+            string uri = target.GetContacts().Keys.Single(id => target.ReadContact(id).GetFieldString(WCFieldID.First_Name1) == first);
+            WSCard contact = target.ReadContact(uri);
+            if (title != null)
+            {
+                contact.SetFieldString(WCFieldID.Position1, title);
+                Assert.NotNull(target.WriteContact(uri, contact));
+            }
+            return contact;
+        }
+
+        [Fact]
+        public void APasswordSyncWritesCardsWithPicturesThatAnEditInGoogleKeepsAndTheSyncAfterABrowserSignInUploads()
+        {
+            GoogleSetting setting = PasswordSyncOfCardsWithPictures();
             string drive = Path.Combine(folder, "gdata", "drive.json");
             Assert.False(File.Exists(drive));
 
             // Ann's contact, still without its picture, is edited in Google: the card takes the title and keeps its picture.
-            GoogleSyncTarget target = Google(setting);
-            string uri = target.GetContacts().Keys.Single(id => target.ReadContact(id).GetFieldString(WCFieldID.First_Name1) == "Ann");
-            WSCard contact = target.ReadContact(uri);
-            contact.SetFieldString(WCFieldID.Position1, "Manager");
-            Assert.NotNull(target.WriteContact(uri, contact));
+            GoogleContact(setting, "Ann", "Manager");
             Assert.Equal(1, Sync(setting, Google(setting)).CardsWritten);
             Assert.Equal("Manager", Card("Ann").GetFieldString(WCFieldID.Position1));
             Assert.Equal("Ann.jpg", Card("Ann").GetFieldString(WCFieldID.Front_Pic_Name));
@@ -178,6 +195,24 @@ namespace WCSevenX.Tests.WSBSync
             Assert.Equal(2, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
             string contacts = File.ReadAllText(Path.Combine(folder, "gdata", "contacts.json"));
             Assert.Equal(2, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(drive)).Count(f => (string)f["mimeType"] == "image/jpeg" && contacts.Contains((string)f["id"])));
+        }
+
+        [Fact]
+        public void UnderTheRuleThatTheCardWinsWaitingPicturesAloneLoseToAnEditInGoogle()
+        {
+            GoogleSetting setting = PasswordSyncOfCardsWithPictures();
+            // As the options window sets the rule.
+            setting.CurrConfilteRule = SNConfilteRule.CR_WCWIN;
+            GoogleContact(setting, "Bob", "CTO");
+            // Ann's card, edited here as well as in Google, still wins.
+            WSCard ann = Card("Ann");
+            ann.SetFieldString(WCFieldID.Company1, "Acme");
+            Assert.True(system.ModifyCard(ann));
+            GoogleContact(setting, "Ann", "Manager");
+            Sync(setting, Google(setting));
+            Assert.Equal("CTO", Card("Bob").GetFieldString(WCFieldID.Position1));
+            Assert.Equal("CTO", GoogleContact(setting, "Bob").GetFieldString(WCFieldID.Position1));
+            Assert.Equal("Acme", GoogleContact(setting, "Ann").GetFieldString(WCFieldID.Company1));
         }
 
         private static bool TakesStrings(MethodInfo method)
