@@ -152,7 +152,7 @@ namespace WSBSync
         {
             if (!m_Google.OpenContactByURI(strID))
                 return null;
-            WSCard card = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
             bool bWithCate = false;
             string strFront = "", strBack = "";
             DateTime dtFront = default(DateTime), dtBack = default(DateTime);

@@ -173,11 +173,33 @@ namespace WCSevenX.Tests.WSBSync
             Assert.Equal("Ann.jpg", Card("Ann").GetFieldString(WCFieldID.Front_Pic_Name));
 
             BrowserSignIn(setting, "ada", "secret");
-            var google = new GoogleContactImpl();
-            Assert.True(google.LogOn(true, false).Result);
-            Assert.Equal(2, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
+            Func<GoogleSyncTarget> signedIn = () =>
+            {
+                var google = new GoogleContactImpl();
+                Assert.True(google.LogOn(true, false).Result);
+                return new GoogleSyncTarget(google, null);
+            };
+            Assert.Equal(2, Sync(setting, signedIn()).ContactsWritten);
             string contacts = File.ReadAllText(Path.Combine(folder, "gdata", "contacts.json"));
             Assert.Equal(2, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(drive)).Count(f => (string)f["mimeType"] == "image/jpeg" && contacts.Contains((string)f["id"])));
+
+            // Another installation makes Cy's contact with a picture and gives Ann's a new one: the cards take both pictures.
+            target = signedIn();
+            foreach (string first in new[] { "Cy", "Ann" })
+            {
+                WSCard card = NewCard(first, "Lee");
+                File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + "new.jpg", "new " + first);
+                card.SetFieldString(WCFieldID.Front_Pic_Name, "new.jpg");
+                card.SetFieldString(WCFieldID.Front_Pic_Name_Google, "new.jpg");
+                card.LastImgFrontModifytime = DateTime.Now;
+                Assert.NotNull(target.WriteContact(first == "Ann" ? uri : null, card));
+            }
+            Assert.Equal(2, Sync(setting, signedIn()).CardsWritten);
+            // UpdateImage files the picture and its name, then fails under Mono where it sizes the picture.
+            Assert.Equal("new Cy", File.ReadAllText(Card("Cy").Front_Pic));
+            Assert.Equal("new Ann", File.ReadAllText(Card("Ann").Front_Pic));
+            SyncEngine engine = Sync(setting, signedIn());
+            Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten);
         }
 
         private static bool TakesStrings(MethodInfo method)
