@@ -152,7 +152,7 @@ namespace WSBSync
         {
             if (!m_Google.OpenContactByURI(strID))
                 return null;
-            WSCard card = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
+            WSCard card = new WSCard(CARD_USE_FOR.CUF_INSTER_TO_DB);
             bool bWithCate = false;
             string strFront = "", strBack = "";
             DateTime dtFront = default(DateTime), dtBack = default(DateTime);
@@ -190,7 +190,8 @@ namespace WSBSync
                     vCate.AddCate(strGroup, item.Name);
             }
             bool bDone = m_Google.SetContactByCard(strID, ref rCard, ref strFront, ref strBack, ref dtFront, ref dtBack, ref m_Worker, false, ref strMsg) == RTN_SETCARD.RS_SUCCESS
-                && m_Google.SaveContact(strID, out strRealURI, bNew, ref dtUpdate, ref strEtag);
+                && m_Google.SaveContact(strID, out strRealURI, bNew, ref dtUpdate, ref strEtag)
+                && (m_Google.UpdateLogo(strRealURI, rCard, strID, ref dtUpdate) || string.IsNullOrEmpty(rCard.Logo));
             vCate.RemoveAll();
             foreach (CateItem item in vKeep)
                 vCate.AddCate(item.ID, item.Name);

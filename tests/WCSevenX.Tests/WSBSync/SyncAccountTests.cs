@@ -8,6 +8,10 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using ForceWrapper;
+using Google.Contacts;
+using Google.GData.Client;
+using Google.GData.Contacts;
+using Google.GData.Extensions;
 using GoogleContactPlugin.GoogleContactImpl;
 using MiriVio;
 using WSBSync;
@@ -75,7 +79,13 @@ namespace WCSevenX.Tests.WSBSync
             setting.Password = "secret";
             Assert.NotNull(Google(setting).WriteContact(null, NewCard("Eve", "Jones")));
             Assert.False(new GoogleContactImpl().LogOn("ada", "wrong"));
-            AddCard(NewCard("Ann", "Lee"));
+            // Ann's logo, set by its field (UpdateImage can't finish under Mono), goes up as her contact's photo.
+            var jpeg = new MemoryStream();
+            new System.Drawing.Bitmap(4, 4).Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+            File.WriteAllBytes(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + "logo.jpg", jpeg.ToArray());
+            WSCard ann = NewCard("Ann", "Lee");
+            ann.SetFieldString(WCFieldID.Logo_Pic_Name, "logo.jpg");
+            AddCard(ann);
             AddCard(NewCard("Bob", "Smith"));
 
             SyncEngine engine = Sync(setting, Google(setting));
@@ -84,6 +94,22 @@ namespace WCSevenX.Tests.WSBSync
             Assert.Equal("Jones", Card("Eve").GetFieldString(WCFieldID.Last_Name1));
             engine = Sync(setting, Google(setting));
             Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten + engine.Deleted);
+
+            // In Google, Ann's contact gets a title and Bob's a photo: Ann's card takes the title and keeps its logo, Bob's takes the photo.
+            var request = new ContactsRequest(GoogleLoginInfo.LoginInfo);
+            var contacts = request.Get<Contact>(new FeedQuery(ContactsQuery.CreateContactsUri("default"))).Entries.ToList();
+            var contact = contacts.Single(c => c.Name.GivenName == "Ann");
+            contact.ContactEntry.Organizations.Add(new Organization { Title = "Manager", Rel = ContactsRelationships.IsWork });
+            request.Update(contact);
+            jpeg.Position = 0;
+            request.SetPhoto(contacts.Single(c => c.Name.GivenName == "Bob"), jpeg);
+            // Under Mono the read's native save of the photo keeps the temp folder's backslashes in the file's name: a link by that name leads it to the folder.
+            string temp = system.GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_TEMP) + "gldownlogo.jpg";
+            System.Diagnostics.Process.Start("ln", "-s '" + temp.Replace('\\', '/') + "' '" + temp + "'").WaitForExit();
+            Assert.Equal(2, Sync(setting, Google(setting)).CardsWritten);
+            Assert.Equal("Manager", Card("Ann").GetFieldString(WCFieldID.Position1));
+            Assert.True(File.Exists(Card("Ann").Logo));
+            Assert.True(File.Exists(Card("Bob").Logo));
         }
 
         private static string Post(string url, string form, out string location)
