@@ -190,7 +190,8 @@ namespace WSBSync
                     vCate.AddCate(strGroup, item.Name);
             }
             bool bDone = m_Google.SetContactByCard(strID, ref rCard, ref strFront, ref strBack, ref dtFront, ref dtBack, ref m_Worker, false, ref strMsg) == RTN_SETCARD.RS_SUCCESS
-                && m_Google.SaveContact(strID, out strRealURI, bNew, ref dtUpdate, ref strEtag);
+                && m_Google.SaveContact(strID, out strRealURI, bNew, ref dtUpdate, ref strEtag)
+                && (m_Google.UpdateLogo(strRealURI, rCard, strID, ref dtUpdate) || string.IsNullOrEmpty(rCard.Logo));
             vCate.RemoveAll();
             foreach (CateItem item in vKeep)
                 vCate.AddCate(item.ID, item.Name);
