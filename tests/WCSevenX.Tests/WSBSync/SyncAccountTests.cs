@@ -70,6 +70,31 @@ namespace WCSevenX.Tests.WSBSync
             return new GoogleSyncTarget(google, null);
         }
 
+        // As SyncProcDlg signs in for the main window's timer: no password, no page.
+        private static GoogleSyncTarget TokenSignedIn()
+        {
+            var google = new GoogleContactImpl();
+            Assert.True(google.LogOn(true, false).Result);
+            return new GoogleSyncTarget(google, null);
+        }
+
+        // The ID of the contact of the card named first.
+        private static string ContactUri(GoogleSyncTarget target, string first)
+        {
+            return target.GetContacts().Keys.Single(id => target.ReadContact(id).GetFieldString(WCFieldID.First_Name1) == first);
+        }
+
+        // A card with a front picture, set as UpdateImage files it (under Mono it can't).
+        private static WSCard CardWithPicture(string first, string file, string content)
+        {
+            WSCard card = NewCard(first, "Lee");
+            File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + file, content);
+            card.SetFieldString(WCFieldID.Front_Pic_Name, file);
+            card.SetFieldString(WCFieldID.Front_Pic_Name_Google, file);
+            card.LastImgFrontModifytime = DateTime.Now;
+            return card;
+        }
+
         [Fact]
         public void AGoogleAccountSignsInWithItsPasswordAndASecondSyncWritesNothing()
         {
@@ -158,10 +183,7 @@ namespace WCSevenX.Tests.WSBSync
             AddCard(NewCard("Ann", "Lee"));
             AddCard(NewCard("Bob", "Smith"));
 
-            // As SyncProcDlg signs in for the main window's timer: no password, no page.
-            var google = new GoogleContactImpl();
-            Assert.True(google.LogOn(true, false).Result);
-            Assert.Equal(2, Sync(setting, new GoogleSyncTarget(google, null)).ContactsWritten);
+            Assert.Equal(2, Sync(setting, TokenSignedIn()).ContactsWritten);
             setting.RefreshToken = "expired";
             Assert.False(new GoogleContactImpl().LogOn(true, false).Result);
         }
@@ -174,16 +196,9 @@ namespace WCSevenX.Tests.WSBSync
             GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
             setting.ID = "ada";
             setting.Password = "secret";
-            // Scanned cards' front pictures, set as UpdateImage files them (under Mono it can't).
+            // Scanned cards' front pictures.
             foreach (string first in new[] { "Ann", "Bob" })
-            {
-                WSCard card = NewCard(first, "Lee");
-                File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + first + ".jpg", "front");
-                card.SetFieldString(WCFieldID.Front_Pic_Name, first + ".jpg");
-                card.SetFieldString(WCFieldID.Front_Pic_Name_Google, first + ".jpg");
-                card.LastImgFrontModifytime = DateTime.Now;
-                AddCard(card);
-            }
+                AddCard(CardWithPicture(first, first + ".jpg", "front"));
             Assert.Equal(2, Sync(setting, Google(setting)).ContactsWritten);
             return setting;
         }
@@ -192,7 +207,7 @@ namespace WCSevenX.Tests.WSBSync
         private static WSCard GoogleContact(GoogleSetting setting, string first, string title = null)
         {
             GoogleSyncTarget target = Google(setting);
-            string uri = target.GetContacts().Keys.Single(id => target.ReadContact(id).GetFieldString(WCFieldID.First_Name1) == first);
+            string uri = ContactUri(target, first);
             WSCard contact = target.ReadContact(uri);
             if (title != null)
             {
@@ -216,33 +231,20 @@ namespace WCSevenX.Tests.WSBSync
             Assert.Equal("Ann.jpg", Card("Ann").GetFieldString(WCFieldID.Front_Pic_Name));
 
             BrowserSignIn(setting, "ada", "secret");
-            Func<GoogleSyncTarget> signedIn = () =>
-            {
-                var google = new GoogleContactImpl();
-                Assert.True(google.LogOn(true, false).Result);
-                return new GoogleSyncTarget(google, null);
-            };
-            Assert.Equal(2, Sync(setting, signedIn()).ContactsWritten);
+            Assert.Equal(2, Sync(setting, TokenSignedIn()).ContactsWritten);
             string contacts = File.ReadAllText(Path.Combine(folder, "gdata", "contacts.json"));
             Assert.Equal(2, Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(drive)).Count(f => (string)f["mimeType"] == "image/jpeg" && contacts.Contains((string)f["id"])));
 
             // Another installation makes Cy's contact with a picture and gives Ann's a new one: the cards take both pictures.
-            GoogleSyncTarget target = signedIn();
-            string uri = target.GetContacts().Keys.Single(id => target.ReadContact(id).GetFieldString(WCFieldID.First_Name1) == "Ann");
+            GoogleSyncTarget target = TokenSignedIn();
+            string uri = ContactUri(target, "Ann");
             foreach (string first in new[] { "Cy", "Ann" })
-            {
-                WSCard card = NewCard(first, "Lee");
-                File.WriteAllText(XGlobalStorage.GetGlobalX().EnvirObj.ProjectPath + "new.jpg", "new " + first);
-                card.SetFieldString(WCFieldID.Front_Pic_Name, "new.jpg");
-                card.SetFieldString(WCFieldID.Front_Pic_Name_Google, "new.jpg");
-                card.LastImgFrontModifytime = DateTime.Now;
-                Assert.NotNull(target.WriteContact(first == "Ann" ? uri : null, card));
-            }
-            Assert.Equal(2, Sync(setting, signedIn()).CardsWritten);
+                Assert.NotNull(target.WriteContact(first == "Ann" ? uri : null, CardWithPicture(first, "new.jpg", "new " + first)));
+            Assert.Equal(2, Sync(setting, TokenSignedIn()).CardsWritten);
             // UpdateImage files the picture and its name, then fails under Mono where it sizes the picture.
             Assert.Equal("new Cy", File.ReadAllText(Card("Cy").Front_Pic));
             Assert.Equal("new Ann", File.ReadAllText(Card("Ann").Front_Pic));
-            SyncEngine engine = Sync(setting, signedIn());
+            SyncEngine engine = Sync(setting, TokenSignedIn());
             Assert.Equal(0, engine.ContactsWritten + engine.CardsWritten);
         }
 
