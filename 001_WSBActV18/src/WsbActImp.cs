@@ -134,12 +134,12 @@ namespace WSBActV18
             try
             {
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 2");
-                RegistryKey localMachine = Registry.CurrentUser.OpenSubKey("Software");
+                using RegistryKey localMachine = Registry.CurrentUser.OpenSubKey("Software");
                 if (localMachine == null)
                     return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 3");
-                RegistryKey actKey = localMachine.OpenSubKey("ACT");
+                using RegistryKey actKey = localMachine.OpenSubKey("ACT");
                 if (actKey == null)
                     return false;
 
@@ -503,7 +503,7 @@ namespace WSBActV18
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetContactByCard : Step 13");
                 NoteList AllNotes;
                 int cntNotes = 0;
-                RichTextBox rtbox = new RichTextBox();
+                using RichTextBox rtbox = new RichTextBox();
                 string strNote = "";
                 GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
                 AllNotes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
@@ -991,7 +991,7 @@ namespace WSBActV18
                 NoteList AllNotes;
                 AllNotes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
 
-                RichTextBox rtbox = new RichTextBox();
+                using RichTextBox rtbox = new RichTextBox();
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 40");
                 for (int i = 0; i < AllNotes.Count; i++)
                 {

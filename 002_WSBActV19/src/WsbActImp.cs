@@ -125,17 +125,21 @@ namespace WSBActV19
             try
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 2");
-                RegistryKey tmpReg1 = Registry.CurrentUser.OpenSubKey("Software");
-                if (tmpReg1 == null) return false;
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 3");
-                RegistryKey tmpReg2 = tmpReg1.OpenSubKey("ACT");
-                if (tmpReg2 == null) return false;
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 4");
-                DBPath = tmpReg2.GetValue("LastDBFileUsed").ToString();
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 5 -DBPath : " + DBPath);
-                UserName = tmpReg2.GetValue("LastUser").ToString();
-                GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 6 - UserName : " + UserName);
-                return true;
+                using (RegistryKey tmpReg1 = Registry.CurrentUser.OpenSubKey("Software"))
+                {
+                    if (tmpReg1 == null) return false;
+                    GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 3");
+                    using (RegistryKey tmpReg2 = tmpReg1.OpenSubKey("ACT"))
+                    {
+                        if (tmpReg2 == null) return false;
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 4");
+                        DBPath = tmpReg2.GetValue("LastDBFileUsed").ToString();
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 5 -DBPath : " + DBPath);
+                        UserName = tmpReg2.GetValue("LastUser").ToString();
+                        GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetSignInInfo : Step 6 - UserName : " + UserName);
+                        return true;
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -586,6 +590,7 @@ namespace WSBActV19
                     rCard.UpdateImage("", WSCard.CardImageType.CIT_LOGO);
                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 33 - update Logo to card, rtn : " + bRtn.ToString());
                 }
+                RTB.Dispose();
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByCard : Step 34");
                 #endregion
                 #region 取得聯絡人在所屬Act GroupName ---Start
@@ -1068,6 +1073,7 @@ namespace WSBActV19
                
             }
             #endregion
+                RTB.Dispose();
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 56");
                 #region 將WSCard DB的聯絡人群組換到ACT的Group裡
                 if (rCard.Category.Count > 0)

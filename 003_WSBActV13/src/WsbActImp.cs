@@ -125,11 +125,11 @@ namespace WSBActV13
             try
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetSignInInfo : Step 2");
-                RegistryKey SoftwareKey = Registry.CurrentUser.OpenSubKey("Software");
+                using RegistryKey SoftwareKey = Registry.CurrentUser.OpenSubKey("Software");
                 if (SoftwareKey == null) return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetSignInInfo : Step 3");
-                RegistryKey ActKey = SoftwareKey.OpenSubKey("ACT");
+                using RegistryKey ActKey = SoftwareKey.OpenSubKey("ACT");
                 if (ActKey == null) return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.GetSignInInfo : Step 4");
@@ -437,7 +437,7 @@ namespace WSBActV13
                 //精簡Note
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox NoteRichTextBox = new RichTextBox();
+                using RichTextBox NoteRichTextBox = new RichTextBox();
                 String NoteString = "";
                 for (int I = 0; I < notes.Count; I++)
                 {
@@ -895,7 +895,7 @@ namespace WSBActV13
                 //精簡Note
                 //Not need criteria in V12, in V13, need set NoteSortCriteria(null) or else will have system exception
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox NoteRichTextBox = new RichTextBox();
+                using RichTextBox NoteRichTextBox = new RichTextBox();
                 //Delete WorldCard_Note
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 40");
                 for (int I = 0; I < notes.Count; I++)

@@ -150,12 +150,12 @@ namespace WSBActV17
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetSignInInfo : Step 2");
                 //Retrieve last UserName & Database path which user logged in
-                RegistryKey software = Registry.CurrentUser.OpenSubKey("Software");
+                using RegistryKey software = Registry.CurrentUser.OpenSubKey("Software");
                 if (software == null) return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetSignInInfo : Step 3");
 
-                RegistryKey ACT = software.OpenSubKey("ACT");
+                using RegistryKey ACT = software.OpenSubKey("ACT");
                 if (ACT == null) return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetSignInInfo : Step 4");
@@ -549,7 +549,7 @@ namespace WSBActV17
                 //Get Notes
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.GetContactByCard :GetNotes");
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox NoteTxBox = new RichTextBox();
+                using RichTextBox NoteTxBox = new RichTextBox();
                 string NoteTxBox_original = "";
                 for (int ii = 0; ii < notes.Count; ii++)
                 {
@@ -1145,7 +1145,7 @@ namespace WSBActV17
             #region Notes
                 //For Notes
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox NoteTxBox = new RichTextBox();
+                using RichTextBox NoteTxBox = new RichTextBox();
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SetContactByCard : Step 40");
                 //Delete the notes written by WorldCard
                 for (int i = 0; i < notes.Count; i++)

@@ -138,14 +138,14 @@ namespace WSBActV15
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 2");
 
-                RegistryKey KeySoftware = Registry.CurrentUser.OpenSubKey(@"Software");
+                using RegistryKey KeySoftware = Registry.CurrentUser.OpenSubKey(@"Software");
 
                 if (KeySoftware == null)
                     return false;
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetSignInInfo : Step 3");
 
-                RegistryKey KeyCompony = KeySoftware.OpenSubKey(@"ACT");
+                using RegistryKey KeyCompony = KeySoftware.OpenSubKey(@"ACT");
 
                 if (KeyCompony == null)
                     return false;
@@ -553,7 +553,7 @@ namespace WSBActV15
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, @"ActImp.GetContactByCard :GetNotes");
 
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox tempBox = new RichTextBox();
+                using RichTextBox tempBox = new RichTextBox();
 
                 string notestring = "";
                 for (int i = 0; i < notes.Count; i++)
@@ -1213,7 +1213,7 @@ namespace WSBActV15
 
                 //刪除工商資訊
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox tempBox = new RichTextBox();
+                using RichTextBox tempBox = new RichTextBox();
 
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.SetContactByCard : Step 40");
 

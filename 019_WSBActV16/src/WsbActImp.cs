@@ -107,7 +107,7 @@ namespace WSBActV16
             DBPath = "";
             try
             {
-                RegistryKey regUser = Registry.CurrentUser.OpenSubKey("Software");
+                using RegistryKey regUser = Registry.CurrentUser.OpenSubKey("Software");
 
 
                 if (regUser == null)
@@ -115,7 +115,7 @@ namespace WSBActV16
                     return false;
                 }
 
-                RegistryKey regAct = regUser.OpenSubKey("ACT");
+                using RegistryKey regAct = regUser.OpenSubKey("ACT");
 
                 if (regAct == null)
                 {
@@ -423,7 +423,7 @@ namespace WSBActV16
                 rCard.SetFieldString(WCFieldID.User_Custom_Content10, FillFieldString(SeletedContact, "TBL_CONTACT.USER10"));
 
                 NoteList notelist = m_ActFramework.Notes.GetNotes(null, SeletedContact);
-                RichTextBox rtfNote = new RichTextBox();
+                using RichTextBox rtfNote = new RichTextBox();
 
                 //Note
                 string strNoteText = "";
@@ -866,7 +866,7 @@ namespace WSBActV16
                 UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.USER10", rCard.GetFieldString(WCFieldID.User_Custom_Content10), ActCommmon.FieldType.String);
 
                 NoteList notelist = m_ActFramework.Notes.GetNotes(null, SeletedContact);
-                RichTextBox rtfNote = new RichTextBox();
+                using RichTextBox rtfNote = new RichTextBox();
                 //Note
                 for (int i = 0; i < notelist.Count; i++)
                 {

@@ -121,12 +121,12 @@ namespace WSBActV20
             try
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 2");
-                RegistryKey regSoftware = Registry.CurrentUser.OpenSubKey("Software");
+                using RegistryKey regSoftware = Registry.CurrentUser.OpenSubKey("Software");
                 if (regSoftware == null)
                     return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 3");
-                RegistryKey regAct = regSoftware.OpenSubKey(m_CompanyName);
+                using RegistryKey regAct = regSoftware.OpenSubKey(m_CompanyName);
                 if (regAct == null)
                     return false;
 
@@ -453,7 +453,7 @@ namespace WSBActV20
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.GetContactByCard :GetNotes");
                 NoteList nList = m_ActFramework.Notes.GetNotes(null, CurrContactDetail);
 
-                RichTextBox CurNote = new RichTextBox();
+                using RichTextBox CurNote = new RichTextBox();
                 string strNote = "";
                 for (int i = 0; i < nList.Count; i++)
                 {
@@ -957,7 +957,7 @@ namespace WSBActV20
 
                 //刪除舊的Note
                 NoteList nList = m_ActFramework.Notes.GetNotes(null, CurrContact);
-                RichTextBox CurNote = new RichTextBox();
+                using RichTextBox CurNote = new RichTextBox();
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 40");
                 for (int i = 0; i < nList.Count; i++)
                 {

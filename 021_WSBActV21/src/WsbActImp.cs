@@ -121,12 +121,12 @@ namespace WSBActV21
 			try
 			{
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 2");
-				RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software");
+				using RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software");
 				if (rk == null)
 					return false;
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 3");
-				RegistryKey rtk = rk.OpenSubKey("ACT");
+				using RegistryKey rtk = rk.OpenSubKey("ACT");
 				if(rtk == null)
 					return false;
 
@@ -447,7 +447,7 @@ namespace WSBActV21
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetContactByCard : Step 13");
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.INFO, "ActImp.GetContactByCard :GetNotes");
 				NoteList notes = m_ActFramework.Notes.GetNotes(null, searchContact);
-				RichTextBox oRichTextBox = new RichTextBox();
+				using RichTextBox oRichTextBox = new RichTextBox();
 
 				string NoteTemp = "";
 				for (int iNoteIndex = 0; iNoteIndex < notes.Count; iNoteIndex++)
@@ -951,7 +951,7 @@ namespace WSBActV21
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 39");
 				NoteList notes = m_ActFramework.Notes.GetNotes(null, oCurrentContact);
-				RichTextBox oRichTextBox = new RichTextBox();
+				using RichTextBox oRichTextBox = new RichTextBox();
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 40");
 				for (int iNoteIndex = 0; iNoteIndex < notes.Count; iNoteIndex++)
