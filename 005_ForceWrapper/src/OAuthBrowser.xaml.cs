@@ -133,8 +133,8 @@ namespace ForceWrapper
             {
                 NameValueCollection HashtableSearchStrings = HttpUtility.ParseQueryString(e.Uri.Query);
                 AccessToken = HashtableSearchStrings["code"];
-                // The dialog still closes with DialogResult true when code is missing or empty, so
-                // a caller has to check AccessToken itself.
+                // The dialog closes with DialogResult false when code is missing or empty, and
+                // with DialogResult true otherwise.
                 if (!string.IsNullOrEmpty(AccessToken))
                 {
                     Logger.WriteLog("OAuthBrowser", LOG_LEVEL.LL_TRACE_LOG, "Succesfully get web access token.");
@@ -143,7 +143,7 @@ namespace ForceWrapper
                     Logger.WriteLog("OAuthBrowser", LOG_LEVEL.LL_SERIOUS_ERROR, $"Cannot find access token in return url!");
                     Logger.WriteLog("OAuthBrowser", LOG_LEVEL.LL_TRACE_LOG, url);
                 }
-                DialogResult = true;
+                DialogResult = !string.IsNullOrEmpty(AccessToken);
                 Close();
             }
         }
