@@ -148,6 +148,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     
                 }
 
+                ss.Dispose();
+
                 if (bGotErr)
                 {
                     WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "UpdateLogo2 Exception" + strEx);
@@ -221,6 +223,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         {
             var bGotErr = false;
             int nCount = 0;
+            long nStartPos = photoStream.CanSeek ? photoStream.Position : 0;
 
             while (nCount < 5)
             {
@@ -228,13 +231,18 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
 
                     Contact contactToModify = cr.Retrieve<Google.Contacts.Contact>(profileURL);
+                    if (photoStream.CanSeek)
+                        photoStream.Position = nStartPos;
                     cr.SetPhoto(contactToModify, photoStream);
+                    bGotErr = false;
                 }
                 catch (Exception ex)
                 {
                     bGotErr = true;
                     WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "UpdateProfilePhoto Exception card="+strTag+"err:" +ex.Message );
                     nCount++;
+                    if (nCount >= 5)
+                        throw;
                     continue;
                 }
 
@@ -364,6 +372,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 strCover = wbFront.Href.Substring(gmail_head.Length);
 
                                 nMatch = strCover.IndexOf("/");
+                                if (nMatch < 0)
+                                    continue;
                                 strProflmg = strCover.Substring(0, nMatch);
 
                                 nMatch = strCover.LastIndexOf("#");
@@ -397,6 +407,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 strCover = wbBack.Href.Substring(gmail_head.Length);
 
                                 nMatch = strCover.IndexOf("/");
+                                if (nMatch < 0)
+                                    continue;
                                 strProflmg = strCover.Substring(0, nMatch);
 
                                 nMatch = strCover.LastIndexOf("#");

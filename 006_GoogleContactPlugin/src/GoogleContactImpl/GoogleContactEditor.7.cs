@@ -82,6 +82,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                      WSSystem.GetSystem().WriteLog("GooglePlugin",LOG_LEVEL.DEBUG, "UpdateProfilePhoto EXCEPT CARD=" + rCard.Tag + "ERR:" + e.Message);
                     strExcept = e.Message;
                 }
+                ss.Dispose();
                 if (result)
                 {
                     return true;

@@ -131,6 +131,21 @@ namespace WCSevenX.Tests.GoogleContactPlugin
         }
 
         [Fact]
+        public void ALogoThatCannotReachItsContactIsNotReportedAsSet()
+        {
+            GoogleContactImpl google = SignIn();
+            string uri = Write(google, NewCard());
+            Assert.True(google.OpenContactByURI(uri));
+            Assert.True(SignIn().DeleteContact(uri));
+            WSCard card = NewCard();
+            card.SetFieldString(WCFieldID.Logo_Pic_Name, "logo-" + Guid.NewGuid().ToString("N") + ".jpg");
+            File.WriteAllBytes(card.Logo, new byte[] { 1, 2, 3 });
+            DateTime updated = default;
+            Assert.False(google.UpdateLogo(uri, card, uri, ref updated));
+            File.Delete(card.Logo);
+        }
+
+        [Fact]
         public void ADeletedContactIsListedAsDeletedAmongTheChangesSinceTheLastSync()
         {
             DateTime lastSync = DateTime.UtcNow.AddMinutes(-1);
