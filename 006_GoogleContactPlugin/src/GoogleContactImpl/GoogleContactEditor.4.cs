@@ -120,17 +120,17 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         vcEntry.Name = new Google.GData.Extensions.Name();
                     }
-                    if (rCard.Name[0].LastName.Length > 0)
+                    if (rCard.Name[0].LastName != null)
                     {
                         vcEntry.Name.FamilyName = rCard.Name[0].LastName;
                         vcEntry.Name.FamilyNamePhonetics = rCard.Name[0].LastNamePhonetic;
                     }
-                    if (rCard.Name[0].FirstName.Length > 0)
+                    if (rCard.Name[0].FirstName != null)
                     {
                         vcEntry.Name.GivenName = rCard.Name[0].FirstName;
                         vcEntry.Name.GivenNamePhonetics = rCard.Name[0].FirstNamePhonetic;
                     }
-                    if (rCard.Name[0].MiddleName.Length > 0)
+                    if (rCard.Name[0].MiddleName != null)
                     {
                         vcEntry.Name.AdditionalName = rCard.Name[0].MiddleName;
                     }
