@@ -766,7 +766,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
 					{
 						if (contactEntry.Birthday != null)
 						{
-							timeValue = Convert.ToDateTime(contactEntry.Birthday, new System.Globalization.DateTimeFormatInfo());
+							DateTime dtBirthday;
+							if (DateTime.TryParse(contactEntry.Birthday, new System.Globalization.DateTimeFormatInfo(), System.Globalization.DateTimeStyles.None, out dtBirthday)
+								|| DateTime.TryParseExact(contactEntry.Birthday, "--MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dtBirthday))
+								timeValue = dtBirthday;
 						}
 						break;
 					}
