@@ -795,6 +795,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             Google.GData.Contacts.Event item = vcEntry.Events[PhoneIdx];
                             item.Relation = rel;
                             item.When.StartTime = rCard.Date[i].ToDateTimeValue();
+                            item.When.EndTime = rCard.Date[i].ToDateTimeValue();
                         }
                         else
                         {

@@ -700,6 +700,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 							if (eventCur.Relation == "anniversary")
 							{
 								eventCur.When.StartTime = dtTimeValue;
+								eventCur.When.EndTime = dtTimeValue;
 								bfind = true;
 								break;
 							}
@@ -723,6 +724,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 							if (eventCur.Relation == "other")
 							{
 								eventCur.When.StartTime = dtTimeValue;
+								eventCur.When.EndTime = dtTimeValue;
 								bfind = true;
 								break;
 							}

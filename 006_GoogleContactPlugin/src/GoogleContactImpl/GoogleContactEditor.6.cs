@@ -750,6 +750,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             Event ws = rContactEntry.Events[keeppos];
                             ws.Relation = strType;
                             ws.When.StartTime = rCard.Date[i].ToDateTimeValue();
+                            ws.When.EndTime = rCard.Date[i].ToDateTimeValue();
                         }
                         else
                         {
