@@ -31,8 +31,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
         public bool GetEditingContact(string strURI, ref IGoogleContact editingContact)
         {
-            openedContacts.FindContact(strURI, ref editingContact);
-            return true;
+            return openedContacts.FindContact(strURI, ref editingContact);
         }
 
         public bool RemoveEditingContact(string strURI)
@@ -63,10 +62,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 Uri photoUrl = entry.PhotoUri;
 
-                Stream imageStream = constactservice.Query(photoUrl);
-                GDataRequestType requestType = GDataRequestType.Update;
+                using (Stream imageStream = constactservice.Query(photoUrl))
+                {
+                    GDataRequestType requestType = GDataRequestType.Update;
 
-                constactservice.StreamSend(photoUrl, imageStream, requestType, "dd", "dda");
+                    constactservice.StreamSend(photoUrl, imageStream, requestType, "dd", "dda");
+                }
             }
             return true;
         }
