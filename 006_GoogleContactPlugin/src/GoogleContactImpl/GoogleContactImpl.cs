@@ -506,7 +506,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception err)
             {
-                err.ToString();
+                WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "GetContactByCard Exception: " + err.ToString());
+                lastErrorCode = 4UL;
                 return GetContactRtn.GCR_FAIL;
             }
 
@@ -717,7 +718,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                     }
 
-                    this.lastErrorCode = 7UL;
+                    this.lastErrorCode = 0UL;
                     WSBSystem.WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "SetContactByCard() return " + res.ToString() + "...done");
                     return res;
                 }
