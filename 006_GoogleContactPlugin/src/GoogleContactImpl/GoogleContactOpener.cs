@@ -245,6 +245,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         if (worker.CancellationPending)
                         {
                             GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.WARNING, "GetAllContactURI() is cancelled.");
+                            if ((System.Threading.Thread.CurrentThread.CurrentCulture != cur))
+                                System.Threading.Thread.CurrentThread.CurrentCulture = cur;
                             return false;
                         }
 
@@ -259,12 +261,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             iIndex++;
                         }
 
-                        if (iIndex == feed.PageSize && feed.PageSize < feed.TotalResults)
+                        if (iIndex % feed.PageSize == 0 && iIndex <= feed.TotalResults)
                         {
                             GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "Need Get Contacts again!!!");
                             GetSystem().WriteLog("GooglePlugin", WSBUtility.LOG_LEVEL.INFO, "PageSize : " + feed.PageSize.ToString() + " TotalResults : " + feed.TotalResults.ToString());
 
-                            query.StartIndex = feed.PageSize;
+                            query.StartIndex = iIndex;
                             feed = cr.Get<Google.Contacts.Contact>(query);
 
                             bGetAgainFlag = true;
