@@ -57,7 +57,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (GDataRequestException gdre)
             {
-                util.DebugMessage(gdre.InnerException.Message);
+                util.DebugMessage(gdre.InnerException != null ? gdre.InnerException.Message : gdre.Message);
 
                 WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.WARNING,
                     "SaveCreatedContact tmpurl after insert=" + GetGDataRequestExceptionString(gdre, newEntry));
@@ -80,6 +80,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 eTag = updateEntry.Etag;
                 newEntry = contactsService.Update<ContactEntry>(updateEntry);
                 dtUpdateTime = newEntry.Updated;
+                eTag = newEntry.Etag;
                 return true;
             }
             catch (GDataRequestException gdre)
@@ -130,7 +131,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (GDataRequestException gdre)
             {
-                util.DebugMessage(gdre.InnerException.Message);
+                util.DebugMessage(gdre.InnerException != null ? gdre.InnerException.Message : gdre.Message);
 
                 return false;
             }
