@@ -128,6 +128,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.ERROR, "GetToken() exception: " + e);
             }
 
             return false;
@@ -242,16 +243,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 WebRequest request = WebRequest.Create("https://www.googleapis.com/oauth2/v3/userinfo?alt=json&access_token=" + aToken);
                 request.Credentials = CredentialCache.DefaultCredentials;
-                WebResponse resp = request.GetResponse();
-                Console.WriteLine(((HttpWebResponse)resp).StatusDescription);
-                Stream s = resp.GetResponseStream();
-                StreamReader reader = new StreamReader(s);
-                string response = reader.ReadToEnd();
-                Console.WriteLine(response);
-                reader.Close();
-                reader.Dispose();
-                resp.Close();
-                resp.Dispose();
+                string response;
+                using (WebResponse resp = request.GetResponse())
+                using (Stream s = resp.GetResponseStream())
+                using (StreamReader reader = new StreamReader(s))
+                {
+                    Console.WriteLine(((HttpWebResponse)resp).StatusDescription);
+                    response = reader.ReadToEnd();
+                    Console.WriteLine(response);
+                    reader.Close();
+                    reader.Dispose();
+                    resp.Close();
+                    resp.Dispose();
+                }
                 if (!string.IsNullOrEmpty(response))
                 {
                     JObject json = JObject.Parse(response);
