@@ -168,7 +168,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         // ?source=liveview 이 부분은 있어도 되고 없어도 된다.
         bool URL2ID(string strURL, ref string strUserID, ref string strAlbumID, ref string strPhotoID)
         {
-            strURL.ToLower();
+            strURL = strURL.ToLower();
 
             int nFind = strURL.IndexOf("https://picasaweb.google.com/data/media/api/user/");
             if (nFind >= 0)
@@ -228,7 +228,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                if (e.InnerException.ToString().IndexOf("400") >= 0)
+                if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                     return true;
                 
                 return false;
@@ -270,7 +270,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 catch (Exception e)
                 {
-                    if (e.InnerException.ToString().IndexOf("400") >= 0)
+                    if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                         return true;
 
                     return false;
@@ -314,6 +314,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 }
                                 Stream stream = m_picsaService.Query(new Uri(attribUrl));
                                 byte[] imgByte = WSBUtility.ImgControl.StreamToByteArray(stream);
+                                stream.Close();
                                 File.WriteAllBytes(strPhotoFile, imgByte);
                                 
                                 return GetPhotoRtn.GPR_SUCCESS;
@@ -364,7 +365,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                if (e.InnerException.ToString().IndexOf("400") >= 0)
+                if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                     return true;
 
                 return false;
@@ -404,7 +405,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                if (e.InnerException.ToString().IndexOf("400") >= 0)
+                if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                     return true;
                 return false;
             }
@@ -434,6 +435,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     return AddPhotoFail.APF_FULL;
                 }
+                if (resource == null || string.IsNullOrEmpty(resource.id))
+                    return AddPhotoFail.APF_CNTFAIL;
                 strPhotoID = resource.id;
                 return AddPhotoFail.APF_SUCCESS;
             }
@@ -527,7 +530,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 WSSystem.GetSystem().GetCurrProject().GetSettingValue("Sync.setting", WSSystem.GetSystem().GetSyncSetting().GoogleSetting.AppID.ToString(), "IsGoogleSync2drive", out syncGoogleDrive);
 
-                if (string.IsNullOrEmpty(syncGoogleDrive) || syncGoogleDrive == "fales")
+                if (string.IsNullOrEmpty(syncGoogleDrive) || syncGoogleDrive == "fales" || syncGoogleDrive == "false")
                 {
                     foreach (Album Entry in Albums.Entries)
                     {
@@ -620,6 +623,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             {
                                 try
                                 {
+                                    fileStream.Close();
+                                    fileStream = File.OpenRead(strPhotoFile);
                                     Photo picatureEntry = new Photo();
 
                                     picatureEntry.MediaSource = new MediaFileSource(fileStream, "logo", "image/jpg");
@@ -738,7 +743,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                if (e.InnerException.ToString().IndexOf("400") >= 0)
+                if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                     return true;
                 return false;
             }
@@ -768,6 +773,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     
                     System.Drawing.Bitmap img = new System.Drawing.Bitmap(fileStream);
                     img.Save(strPhotoFile);
+                    img.Dispose();
+                    fileStream.Close();
                     
                     return GetPhotoRtn.GPR_SUCCESS;
                 }
@@ -812,7 +819,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (Exception e)
             {
-                if (e.InnerException.ToString().IndexOf("400") >= 0)
+                if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                     return true;
 
                 return false;
@@ -833,15 +840,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 Uri uri = new Uri(strNewURL);
 
                 PicasaRequest pcasaRequest = new PicasaRequest(GoogleLoginInfo.LoginInfo);
-                Feed<Photo> ListPhotoEntry = pcasaRequest.GetPhotos();
-                if (ListPhotoEntry != null && ListPhotoEntry.TotalResults > 0)
+                Photo photoentry = pcasaRequest.Retrieve<Photo>(uri);
+                if (photoentry != null)
                 {
                     return true;
                 }
             }
             catch (Exception e)
             {
-                if (e.InnerException.ToString().IndexOf("400") >= 0)
+                if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                     return true;
                 return false;
             }
@@ -874,7 +881,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
                 catch (Exception e)
                 {
-                    if (e.InnerException.ToString().IndexOf("400") >= 0)
+                    if (e.InnerException != null && e.InnerException.ToString().IndexOf("400") >= 0)
                         return true;
                     return false;
                 }
