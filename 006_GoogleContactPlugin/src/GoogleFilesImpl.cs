@@ -238,6 +238,8 @@ namespace GoogleContactPlugin
                             q.Add(new KeyValuePair<string, string>("q", string.Format("mimeType='application/vnd.google-apps.folder' and trashed = false and  visibility= 'limited' and name='WorldCard' and '{0}' in owners", GoogleLoginInfo.StrMailAddress)));
 
                         q.Add(new KeyValuePair<string, string>("fields", "kind,nextPageToken,files(id, name,parents,mimeType,kind,description)"));
+                        if (!string.IsNullOrEmpty(currPageToken))
+                            q.Add(new KeyValuePair<string, string>("pageToken", currPageToken));
                         queryUrl.Append(string.Join("&", q.Select(x => string.IsNullOrEmpty(x.Value) ? Uri.EscapeDataString(x.Key) : string.Format("{0}={1}", Uri.EscapeDataString(x.Key), Uri.EscapeDataString(x.Value))).ToArray()));
 
                         documentRequest = WebRequest.Create(queryUrl.ToString());
@@ -372,9 +374,9 @@ namespace GoogleContactPlugin
                         }
                         else {                            
                             if (isDelete)
-                                documentRequest = WebRequest.Create("https://www.googleapis.com/drive/v3/files?q=trashed = true & spaces = 'drive' & pageToken ='" + currPageToken + "'");
+                                documentRequest = WebRequest.Create("https://www.googleapis.com/drive/v3/files?q=trashed = true & spaces = 'drive'&pageToken=" + Uri.EscapeDataString(currPageToken));
                             else
-                                documentRequest = WebRequest.Create("https://www.googleapis.com/drive/v3/files?q=trashed = false & spaces = 'drive' & pageToken ='" + currPageToken + "'");
+                                documentRequest = WebRequest.Create("https://www.googleapis.com/drive/v3/files?q=trashed = false & spaces = 'drive'&pageToken=" + Uri.EscapeDataString(currPageToken));
                         }
                                                 
                         documentRequest.Headers.Add(HttpRequestHeader.AcceptLanguage, "application/json;charset=UTF-8");
