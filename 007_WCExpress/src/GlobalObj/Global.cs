@@ -2314,6 +2314,7 @@ namespace GlobalObj
             NotUsePosition3 = "";
             NotUsePosition4 = "";
             NotUsePosition5 = "";
+            NotUsePosition6 = "";
 
             NotUseCompany1 = "";
             NotUseCompany2 = "";
