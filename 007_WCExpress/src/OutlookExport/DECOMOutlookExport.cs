@@ -163,9 +163,19 @@ namespace OutlookExport
             DebugWriter.WriteLog("[OutlookExport]bkWorkExportCompleted()...");
             IsWorking = false;
 
+            if (e.Error != null)
+            {
+                DebugWriter.WriteLog("[OutlookExport]bkWorkExportCompleted() error: " + e.Error.ToString());
+                m_nFailcount++;//the card in hand when the work stopped was not added
+            }
+            else if (e.Cancelled)
+            {
+                DebugWriter.WriteLog("[OutlookExport]bkWorkExportCompleted() cancelled");
+            }
+
             if (OnFinish != null)
             {
-                OnFinish(this, null);
+                OnFinish(this, e);
             }
             DebugWriter.WriteLog("[OutlookExport]bkWorkExportCompleted()...done");
         }
