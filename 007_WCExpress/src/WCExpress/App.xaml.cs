@@ -98,8 +98,10 @@ namespace WCExpress
                 // A missing subkey makes OpenSubKey return null and GetValue throw, and a
                 // non-string value makes the cast throw; both leave regT empty. A missing value
                 // gives null, which also fails the "4" test.
-                Microsoft.Win32.RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(projectListKeyName);
-                regT = (string)RegKey.GetValue("LogLevel");
+                using (Microsoft.Win32.RegistryKey RegKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(projectListKeyName))
+                {
+                    regT = (string)RegKey.GetValue("LogLevel");
+                }
             }
             catch (Exception)
             {
