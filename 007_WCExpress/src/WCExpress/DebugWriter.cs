@@ -20,6 +20,7 @@ namespace WCExpress
         {
             try
             {
+                DebugInfoFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                 string[] pathArray = { @"\Penpower", @"\Worldcard8", @"\Express_log" };
                 for (int i = 0; i < 3; i++)
                 {
@@ -57,13 +58,23 @@ namespace WCExpress
 
         public static void WriteLogWithByteArray(byte[] byte_array, string logtitle)
         {
+            if (!bOn)//if not open will just return
+                return;
+
             string str = "";
             for (int i = 0; i < byte_array.Length; i++)
             {
                 str += string.Format("{0:X2}", byte_array[i] & 0xFF);
             }
 
-            myListener.WriteLine(logtitle + ":" + str);
+            try
+            {
+                myListener?.WriteLine(logtitle + ":" + str);
+            }
+            catch (Exception)
+            {
+
+            }
         }
 
 
