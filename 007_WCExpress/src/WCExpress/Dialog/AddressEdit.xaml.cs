@@ -200,6 +200,7 @@ namespace WCExpress.Dialog
 
         void CreateFullAddressComboBox()
         {
+            int selectedIndex = Full_Address_ComboBox.SelectedIndex;
             Full_Address_ComboBox.Items.Clear();
 
             item1 = new ComboBoxItem();
@@ -222,7 +223,7 @@ namespace WCExpress.Dialog
             item5.Content = g_GlobalObj.AddressEditDlg_Zip + g_GlobalObj.AddressEditDlg_Country + g_GlobalObj.AddressEditDlg_State + g_GlobalObj.AddressEditDlg_City + g_GlobalObj.AddressEditDlg_Street;
             Full_Address_ComboBox.Items.Add(item5);
 
-            Full_Address_ComboBox.SelectedIndex = 0;
+            Full_Address_ComboBox.SelectedIndex = selectedIndex < 0 ? 0 : selectedIndex;
         }
 
         void CreateCountryCombo()
