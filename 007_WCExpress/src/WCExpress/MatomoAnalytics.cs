@@ -137,10 +137,12 @@ namespace WCExpress
             string subKeyName = @"DoNotTrack";
             try
             {
-                var regkey = Registry.CurrentUser.OpenSubKey(keyPath);
-                var value = regkey?.GetValue(subKeyName);
-                if (value != null)
-                    bool.TryParse(value.ToString(), out doNotTrack);
+                using (var regkey = Registry.CurrentUser.OpenSubKey(keyPath))
+                {
+                    var value = regkey?.GetValue(subKeyName);
+                    if (value != null)
+                        bool.TryParse(value.ToString(), out doNotTrack);
+                }
             }
             catch (Exception)
             {
@@ -167,8 +169,11 @@ namespace WCExpress
                 var regKey = Registry.CurrentUser.OpenSubKey(keyPath, true);
                 if (regKey == null)
                     regKey = Registry.CurrentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                regKey.SetValue("Uuid", uuid.ToString());
-                return uuid.ToString();
+                using (regKey)
+                {
+                    regKey.SetValue("Uuid", uuid.ToString());
+                    return uuid.ToString();
+                }
             }
             catch (Exception ex)
             {
@@ -182,8 +187,10 @@ namespace WCExpress
             string keyPath = @"SOFTWARE\Sollano\WorldCard 8\ProjectList";
             try
             {
-                var regkey = Registry.CurrentUser.OpenSubKey(keyPath);
-                return regkey?.GetValue("Uuid", string.Empty).ToString();
+                using (var regkey = Registry.CurrentUser.OpenSubKey(keyPath))
+                {
+                    return regkey?.GetValue("Uuid", string.Empty).ToString();
+                }
             }
             catch (Exception)
             {
@@ -198,11 +205,14 @@ namespace WCExpress
             statInfo.RedirectStandardOutput = true;
             statInfo.UseShellExecute = false;
             statInfo.CreateNoWindow = true;
-            Process cmd = new Process();
-            cmd.StartInfo = statInfo;
-            cmd.Start();
-            string uuid = cmd.StandardOutput.ReadToEnd().Replace(@"UUID", string.Empty).Trim().ToUpper();
-            return uuid;
+            using (Process cmd = new Process())
+            {
+                cmd.StartInfo = statInfo;
+                cmd.Start();
+                string uuid = cmd.StandardOutput.ReadToEnd().Replace(@"UUID", string.Empty).Trim().ToUpper();
+                cmd.WaitForExit();
+                return uuid;
+            }
         }
 
         public string GetFrieldlyIDInfo()
