@@ -285,8 +285,9 @@ namespace WCExpress
                 {
                     trackingResponse.ExcptionType = TrackerExcptionType.WebException;
                     trackingResponse.StatusCode = (Int16)httpResponse.StatusCode;
-                    trackingResponse.Message = httpResponse.ToString();
+                    trackingResponse.Message = httpResponse.StatusDescription;
                 }
+                httpResponse.Close();
             }
             else
             {
@@ -296,6 +297,12 @@ namespace WCExpress
                     trackingResponse.ExcptionType = TrackerExcptionType.SocketException;
                     trackingResponse.Message = socketException.Message;
                     trackingResponse.StatusCode = (Int16)socketException.SocketErrorCode;
+                }
+                else if (ex.Status == WebExceptionStatus.TrustFailure && !_ignoreSSLWarning)
+                {
+                    trackingResponse.ExcptionType = TrackerExcptionType.SSLException;
+                    trackingResponse.StatusCode = 0;
+                    trackingResponse.Message = "Something wrong with the certificate, try set ignoreSSLWarning to true. ";
                 }
                 else
                 {
