@@ -38,7 +38,8 @@ namespace WCExpress
             string strRst = "";
             if (dictionary != null)
             {
-                dictionary.TryGetValue(strID, out strRst);
+                if (!dictionary.TryGetValue(strID, out strRst))
+                    strRst = "";
                 return strRst;
             }
             return strRst;

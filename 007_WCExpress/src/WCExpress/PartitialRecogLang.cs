@@ -18,7 +18,8 @@ namespace WCExpress
 			string strValue = "";
 			if (m_LangStrings != null) 
 			{
-					m_LangStrings.TryGetValue(strID, out strValue);
+					if (!m_LangStrings.TryGetValue(strID, out strValue))
+						strValue = "";
                    return strValue;
                 
 			}
