@@ -52,6 +52,7 @@ namespace WCExpress.WCEdit
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             InitialUI();
+            this.stackPanel.Children.Clear();
             Initial();
 
             // 初始化與回傳相關全域成員
