@@ -180,6 +180,7 @@ namespace WCExpress.WCEdit
             {                
                 day_num = DateTime.DaysInMonth(Year, Month);
 
+                int savedDay = Day;
                 DayComboBox.Items.Clear();
                 for (int day = 1; day <= day_num; ++day)
                 {
@@ -188,9 +189,9 @@ namespace WCExpress.WCEdit
                     DayComboBox.Items.Add(Item);
                 }
 
-                if (Day > 0)
+                if (savedDay > 0)
                 {
-                    DayComboBox.SelectedIndex = Day - 1;
+                    DayComboBox.SelectedIndex = savedDay - 1;
                 }
                 else
                 {
