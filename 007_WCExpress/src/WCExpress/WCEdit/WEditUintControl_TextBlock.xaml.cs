@@ -1165,6 +1165,13 @@ namespace WCExpress.WCEdit
 			string text4;
 			string text5;
 			WCUI_CharSet wCUI_CharSet;
+			bool flag = this.fieldID == WCFieldID.Office_Address2;
+			string srcStreet = flag ? this.g_GlobalObj.NotUseOffice_Address_Street : this.street;
+			string srcCity = flag ? this.g_GlobalObj.NotUseOffice_Address_City : this.city;
+			string srcState = flag ? this.g_GlobalObj.NotUseOffice_Address_State : this.state;
+			string srcZip = flag ? this.g_GlobalObj.NotUseOffice_Address_Zip : this.zip;
+			string srcCountry = flag ? this.g_GlobalObj.NotUseOffice_Address_Country : this.country;
+			WCUI_CharSet srcCharSet = flag ? this.g_GlobalObj.NotUseOffice_Address_CharSet : (WCUI_CharSet)((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(fieldID)).charSet;
 			switch (fieldID)
 			{
 			case WCFieldID.Office_Address1:
@@ -1174,12 +1181,12 @@ namespace WCExpress.WCEdit
 				text4 = this.g_GlobalObj.OutlookOffice_Address_Zip;
 				text5 = this.g_GlobalObj.OutlookOffice_Address_Country;
 				wCUI_CharSet = this.g_GlobalObj.OutlookOffice_Address_CharSet;
-				this.g_GlobalObj.OutlookOffice_Address_Street = this.g_GlobalObj.NotUseOffice_Address_Street;
-				this.g_GlobalObj.OutlookOffice_Address_City = this.g_GlobalObj.NotUseOffice_Address_City;
-				this.g_GlobalObj.OutlookOffice_Address_State = this.g_GlobalObj.NotUseOffice_Address_State;
-				this.g_GlobalObj.OutlookOffice_Address_Zip = this.g_GlobalObj.NotUseOffice_Address_Zip;
-				this.g_GlobalObj.OutlookOffice_Address_Country = this.g_GlobalObj.NotUseOffice_Address_Country;
-				this.g_GlobalObj.OutlookOffice_Address_CharSet = this.g_GlobalObj.NotUseOffice_Address_CharSet;
+				this.g_GlobalObj.OutlookOffice_Address_Street = srcStreet;
+				this.g_GlobalObj.OutlookOffice_Address_City = srcCity;
+				this.g_GlobalObj.OutlookOffice_Address_State = srcState;
+				this.g_GlobalObj.OutlookOffice_Address_Zip = srcZip;
+				this.g_GlobalObj.OutlookOffice_Address_Country = srcCountry;
+				this.g_GlobalObj.OutlookOffice_Address_CharSet = srcCharSet;
 				break;
 			case WCFieldID.Home_Address1:
 				text = this.g_GlobalObj.OutlookHome_Address_Street;
@@ -1188,12 +1195,12 @@ namespace WCExpress.WCEdit
 				text4 = this.g_GlobalObj.OutlookHome_Address_Zip;
 				text5 = this.g_GlobalObj.OutlookHome_Address_Country;
 				wCUI_CharSet = this.g_GlobalObj.OutlookHome_Address_CharSet;
-				this.g_GlobalObj.OutlookHome_Address_Street = this.g_GlobalObj.NotUseOffice_Address_Street;
-				this.g_GlobalObj.OutlookHome_Address_City = this.g_GlobalObj.NotUseOffice_Address_City;
-				this.g_GlobalObj.OutlookHome_Address_State = this.g_GlobalObj.NotUseOffice_Address_State;
-				this.g_GlobalObj.OutlookHome_Address_Zip = this.g_GlobalObj.NotUseOffice_Address_Zip;
-				this.g_GlobalObj.OutlookHome_Address_Country = this.g_GlobalObj.NotUseOffice_Address_Country;
-				this.g_GlobalObj.OutlookHome_Address_CharSet = this.g_GlobalObj.NotUseOffice_Address_CharSet;
+				this.g_GlobalObj.OutlookHome_Address_Street = srcStreet;
+				this.g_GlobalObj.OutlookHome_Address_City = srcCity;
+				this.g_GlobalObj.OutlookHome_Address_State = srcState;
+				this.g_GlobalObj.OutlookHome_Address_Zip = srcZip;
+				this.g_GlobalObj.OutlookHome_Address_Country = srcCountry;
+				this.g_GlobalObj.OutlookHome_Address_CharSet = srcCharSet;
 				break;
 			case WCFieldID.Other_Address1:
 				text = this.g_GlobalObj.OutlookOther_Address_Street;
@@ -1202,12 +1209,12 @@ namespace WCExpress.WCEdit
 				text4 = this.g_GlobalObj.OutlookOther_Address_Zip;
 				text5 = this.g_GlobalObj.OutlookOther_Address_Country;
 				wCUI_CharSet = this.g_GlobalObj.OutlookOther_Address_CharSet;
-				this.g_GlobalObj.OutlookOther_Address_Street = this.g_GlobalObj.NotUseOffice_Address_Street;
-				this.g_GlobalObj.OutlookOther_Address_City = this.g_GlobalObj.NotUseOffice_Address_City;
-				this.g_GlobalObj.OutlookOther_Address_State = this.g_GlobalObj.NotUseOffice_Address_State;
-				this.g_GlobalObj.OutlookOther_Address_Zip = this.g_GlobalObj.NotUseOffice_Address_Zip;
-				this.g_GlobalObj.OutlookOther_Address_Country = this.g_GlobalObj.NotUseOffice_Address_Country;
-				this.g_GlobalObj.OutlookOther_Address_CharSet = this.g_GlobalObj.NotUseOffice_Address_CharSet;
+				this.g_GlobalObj.OutlookOther_Address_Street = srcStreet;
+				this.g_GlobalObj.OutlookOther_Address_City = srcCity;
+				this.g_GlobalObj.OutlookOther_Address_State = srcState;
+				this.g_GlobalObj.OutlookOther_Address_Zip = srcZip;
+				this.g_GlobalObj.OutlookOther_Address_Country = srcCountry;
+				this.g_GlobalObj.OutlookOther_Address_CharSet = srcCharSet;
 				break;
 			default:
 				text = "";
@@ -1217,6 +1224,15 @@ namespace WCExpress.WCEdit
 				text5 = "";
 				wCUI_CharSet = WCUI_CharSet.None;
 				break;
+			}
+			if (!flag)
+			{
+				this.street = text;
+				this.city = text2;
+				this.state = text3;
+				this.zip = text4;
+				this.country = text5;
+				return;
 			}
 			this.g_GlobalObj.NotUseOffice_Address_Street = text;
 			this.g_GlobalObj.NotUseOffice_Address_City = text2;
