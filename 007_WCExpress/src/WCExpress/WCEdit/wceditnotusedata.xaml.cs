@@ -44,6 +44,7 @@ namespace WCExpress.WCEdit
         public WCEditNotUseData()
         {
             InitializeComponent();
+            Unloaded += UserControl_Unloaded;
         }
 
         public static WCEditNotUseData GetWCEditNotUseData()
@@ -66,9 +67,18 @@ namespace WCExpress.WCEdit
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             InitialUI();
+            stackPanel.Children.Clear();
             Initial();
             if (xGrobal.GetGlobal() != null) {
+                xGrobal.GetGlobal().GetEvent().OnMsgPassUnMatchUintTextFocusEvent -= new EvenPassEditPanel(WEditPanel_OnMsgPassUintTextFocusEvent);
                 xGrobal.GetGlobal().GetEvent().OnMsgPassUnMatchUintTextFocusEvent += new EvenPassEditPanel(WEditPanel_OnMsgPassUintTextFocusEvent);
+            }
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (xGrobal.GetGlobal() != null) {
+                xGrobal.GetGlobal().GetEvent().OnMsgPassUnMatchUintTextFocusEvent -= new EvenPassEditPanel(WEditPanel_OnMsgPassUintTextFocusEvent);
             }
         }
         #endregion event handler
