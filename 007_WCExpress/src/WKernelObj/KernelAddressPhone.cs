@@ -45,7 +45,12 @@ namespace WKernelObj
 
             StringBuilder tmpPhone = new StringBuilder(strPhone, 1024);
             StringBuilder tmpOutputPhone = new StringBuilder("", 1024);
-            CutPhoneNumber_Plus(tmpPhone, tmpOutputPhone, (byte)CountryCodeToCallPhoneCountryID(countryID), true);
+            CALLPHONE_COUNTRYID? cpcID = CountryCodeToCallPhoneCountryID(countryID);
+            if (cpcID == null)
+            {
+                return strPhone;
+            }
+            CutPhoneNumber_Plus(tmpPhone, tmpOutputPhone, (byte)cpcID.Value, true);
             return tmpOutputPhone.ToString();
         }
 
