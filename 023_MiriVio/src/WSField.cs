@@ -1185,6 +1185,7 @@ namespace MiriVio
             ud.Name = m_strName;
             ud.UserFor = m_eUserfor;
             ud.Key = m_strKey;
+            ud.IsTemp = m_bTemp;
 
             return ud;
         }

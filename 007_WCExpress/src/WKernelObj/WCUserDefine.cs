@@ -54,7 +54,7 @@ namespace WKernelObj
 
         public WCUserDefine Clone()
         {
-            return new WCUserDefine() { FieldID = this.FieldID, Name = this.Name, UserFor = this.UserFor, Key = this.Key };
+            return new WCUserDefine() { FieldID = this.FieldID, Name = this.Name, UserFor = this.UserFor, Key = this.Key, IsTemp = this.IsTemp };
         }
 
         public void Update(WCUserDefine other)
