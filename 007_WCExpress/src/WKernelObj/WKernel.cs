@@ -66,6 +66,8 @@ namespace WKernelObj
         private static extern void Wcard_EnablebCapitalizeName(bool bEnable);
         [DllImport("\\Object\\WCardSDK.dll", EntryPoint = "WCard_StartParser", CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         private static extern int WCard_StartParser(string strContactInfo);
+        [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         public WKernel()
         {
@@ -378,9 +380,9 @@ namespace WKernelObj
                         WRECOG_CharSet wcsBack = wBackCharSetSetting;
                         UInt64 dwAngleBack = 0;
                         IntPtr rUserHandle = GetUserUserDefineHandle(rUserDefine, (ushort)wBackCharSetSetting);
-                        fFront = RecogSide(ref nFieldCountBack, wBackCharSetSetting, ref wcsBack, ref dwAngleBack, rUserHandle);
+                        fBack = RecogSide(ref nFieldCountBack, wBackCharSetSetting, ref wcsBack, ref dwAngleBack, rUserHandle);
                         FreeUserDefineHandle();
-                        if ((int)fFront == (int)ER_REG.ER_SUCESS)
+                        if ((int)fBack == (int)ER_REG.ER_SUCESS)
                         {
                             DebugWriter.WriteLog("[WKernelObj]RecogCard return Success");
                             for (ushort i = 0; i < nFieldCountBack; i++)
@@ -678,6 +680,7 @@ namespace WKernelObj
             IntPtr rFrontHandle = IntPtr.Zero;
             WCard_SingleClipRecog(HBitMap, (ushort)5051,
                                     rFrontHandle, (bool)true, (uint)0, (ushort)rCharSet);
+            DeleteObject(HBitMap);
             FreeUserDefineHandle();
             int resCount = WCard_GetLastClipCount();
             if (resCount > 0)
@@ -769,6 +772,7 @@ namespace WKernelObj
             IntPtr HBitMap = rBmpClip.GetHbitmap();
             IntPtr rFrontHandle = IntPtr.Zero;
             WCard_SingleClipRecog(HBitMap, (ushort)n2ID, rFrontHandle, (bool)true, (uint)0, (ushort)rCharSet);
+            DeleteObject(HBitMap);
             FreeUserDefineHandle();
             int resCount = WCard_GetLastClipCount();
             if (resCount > 0)
