@@ -90,7 +90,7 @@ namespace MiriVio
                     break;
                     case SERIALTYPE.ST_WCID: {
                         ushort NowLength = BitConverter.ToUInt16(byBuf, nPos); nPos = nPos + 2;
-                        WCID = (ulong)BitConverter.ToInt32(byBuf, nPos); nPos = nPos + 8;
+                        WCID = BitConverter.ToUInt64(byBuf, nPos); nPos = nPos + 8;
                     }
                     break;
                     case SERIALTYPE.ST_CARDSIDE: {
