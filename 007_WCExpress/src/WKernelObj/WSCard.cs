@@ -1030,6 +1030,7 @@ namespace WKernelObj
                     if (this.Back_Pic.Length > 0)
                     {
                         UpdateImage(this.Back_Pic, CardImageType.CIT_FRONT);
+                        m_gfPic.RemoveField(WCFieldID.Back_Pic_Name);
                         UpdateImage("", CardImageType.CIT_BACK);
                     }
                 }
@@ -1039,6 +1040,7 @@ namespace WKernelObj
                 if (this.Front_Pic.Length > 0)
                 {
                     UpdateImage(this.Front_Pic, CardImageType.CIT_BACK);
+                    m_gfPic.RemoveField(WCFieldID.Front_Pic_Name);
                     UpdateImage("", CardImageType.CIT_FRONT);
                 }
             }
@@ -1200,9 +1202,11 @@ namespace WKernelObj
                 otherCard = null;
                 return false;
             }
-            // The clone carries its own image references, so removing the back from this card and
-            // the front from the clone act on separate picture fields.
+            // The clone refers to the same picture files, so each card first drops the name field
+            // of the side it gives up, and RemoveSideData then deletes no file the other card uses.
             otherCard = this.Clone(true);
+            m_gfPic.RemoveField(WCFieldID.Back_Pic_Name);
+            otherCard.m_gfPic.RemoveField(WCFieldID.Front_Pic_Name);
             this.RemoveSideData(CARDSIDE.CS_BACK);
             otherCard.RemoveSideData(CARDSIDE.CS_FRONT);
             otherCard.SwitchSide(true);
@@ -2223,11 +2227,14 @@ namespace WKernelObj
                         Uri.EscapeDataString(straddress ?? ""),
                         output,
                         key);
-            WebClient wc = new WebClient();
-            StreamReader sr = new StreamReader(
+            string data;
+            using (WebClient wc = new WebClient())
+            using (StreamReader sr = new StreamReader(
                 wc.OpenRead(url),
-                Encoding.UTF8);
-            string data = sr.ReadToEnd();
+                Encoding.UTF8))
+            {
+                data = sr.ReadToEnd();
+            }
             // Items 2 and 3 of the comma-separated reply are taken as latitude and longitude.
             // Fewer than four items, or an empty coordinate, returns false and leaves the ref
             // arguments unchanged.
@@ -4408,7 +4415,7 @@ namespace WKernelObj
                 if (!File.Exists(strImgFile))
                     return false;
 
-                string strName = null;
+                string strName = strImgFile;
                 WSField wf = null;
                 WSField wfT = null;
                 WSField wfGoogle = null;
@@ -4663,13 +4670,20 @@ namespace WKernelObj
                             // lower JPEG quality and keeps every pixel. The size tested is the
                             // file after any DPI rewrite.
                             Size sz = new Size(width, height);
-                            System.Drawing.Image tmpb = ResizeImage(BitmapImage2Bitmap(bitmapImage), sz);
+                            System.Drawing.Image tmpb;
+                            using (Bitmap srcb = BitmapImage2Bitmap(bitmapImage))
+                            {
+                                tmpb = ResizeImage(srcb, sz);
+                            }
                             System.Drawing.Imaging.EncoderParameters ep = new System.Drawing.Imaging.EncoderParameters(1);
                             ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)nper);
 
                             System.Drawing.Imaging.ImageCodecInfo codert = GetEncoderInfo("image/jpeg");
 
-                            tmpb.Save(strGoogleFileName, codert, ep);
+                            using (tmpb)
+                            {
+                                tmpb.Save(strGoogleFileName, codert, ep);
+                            }
                         }
                         catch (System.Exception e)
                         {
@@ -4736,17 +4750,24 @@ namespace WKernelObj
 
 
 
-                            System.Drawing.Image tmpb = ResizeImage(BitmapImage2Bitmap(bitmapImage), sz);
+                            System.Drawing.Image tmpb;
+                            using (Bitmap srcb = BitmapImage2Bitmap(bitmapImage))
+                            {
+                                tmpb = ResizeImage(srcb, sz);
+                            }
                           
 
                             
 
                             System.Drawing.Imaging.EncoderParameters ep = new System.Drawing.Imaging.EncoderParameters(1);
-                            ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (byte)40);
+                            ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)40);
                             
                             System.Drawing.Imaging.ImageCodecInfo codert = GetEncoderInfo("image/jpeg");
 
-                            tmpb.Save(strThumbFileName, codert, ep);
+                            using (tmpb)
+                            {
+                                tmpb.Save(strThumbFileName, codert, ep);
+                            }
                         }
                         catch (System.Exception)
                         {
