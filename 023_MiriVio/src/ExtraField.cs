@@ -249,7 +249,7 @@ namespace MiriVio
             {
                 if (item.ID == null)
                 {
-                    return "";
+                    continue;
                 }
                 strAll += item.Name + "@#";
             }

@@ -88,7 +88,7 @@ namespace WKernelObj
             {
                 if (ci.ID == null)
                 {
-                    return "";
+                    continue;
                 }
                 strResult = strResult + ci.Name + "@#";
 
