@@ -233,7 +233,7 @@ namespace WKernelObj
         {
             XmlReader xmlreader = XmlReader.Create(new StringReader(strSrc));
             xmlreader.ReadToFollowing("ADDFMT");
-            return xmlreader.Value;
+            return xmlreader.ReadString();
 
         }
 
@@ -373,9 +373,15 @@ namespace WKernelObj
 
                         var culture1 = new System.Globalization.CultureInfo("en-us");
                         System.Threading.Thread.CurrentThread.CurrentCulture = culture1;
-                        var conv = DateTime.Parse(m_strValue);
-                        System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-                        return conv;
+                        try
+                        {
+                            var conv = DateTime.Parse(m_strValue);
+                            return conv;
+                        }
+                        finally
+                        {
+                            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                        }
                     }
                     else
                     {
@@ -390,7 +396,9 @@ namespace WKernelObj
 
                         var culture1 = new System.Globalization.CultureInfo("en-us");
                         System.Threading.Thread.CurrentThread.CurrentCulture = culture1;
-                        var conv = DateTime.Parse(m_strValue);
+                        DateTime conv;
+                        if (!DateTime.TryParse(m_strValue, out conv))
+                            conv = new DateTime(0);
                         System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                         return conv;
                     }
@@ -424,11 +432,16 @@ namespace WKernelObj
 
                             var culture1 = new System.Globalization.CultureInfo("en-us");
                             System.Threading.Thread.CurrentThread.CurrentCulture = culture1;
-
-                            DateTime dt = DateTime.Parse(strRawString);
-                            DateTime dtLocal = dt.ToLocalTime();
-                            m_strValue = dtLocal.ToString("s");
-                            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                            try
+                            {
+                                DateTime dt = DateTime.Parse(strRawString);
+                                DateTime dtLocal = dt.ToLocalTime();
+                                m_strValue = dtLocal.ToString("s");
+                            }
+                            finally
+                            {
+                                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                            }
                         }
                         else
                         {
