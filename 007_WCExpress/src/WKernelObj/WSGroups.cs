@@ -171,6 +171,10 @@ namespace WKernelObj
 					m_rList.RemoveAt(i);
 				}
 			}
+			for (int i = 0; i < m_rList.Count; i++)
+			{
+				(m_rList[i] as WSGroup).SetSeq(i);
+			}
 	    }
        
         public bool SetField(ref WSField rField )
