@@ -399,7 +399,7 @@ namespace MiriVio
 		}
 		public void Clear(List<WCFieldCateID> rSkipCate = null, List<WCFieldID> rSkipField = null)
 		{
-			if (rSkipCate == null)
+			if (rSkipCate == null && rSkipField == null)
 			{
 				m_rList.Clear();
 				return;
