@@ -40,7 +40,7 @@ namespace WKernelObj
 
                 case WCUI_CharSet.Russian: return strID.cc_ru;
 
-                case WCUI_CharSet.CZECH: return strID.cc_za;
+                case WCUI_CharSet.CZECH: return strID.cc_cz;
 
                 case WCUI_CharSet.Greece: return strID.cc_gr;
 
@@ -62,7 +62,7 @@ namespace WKernelObj
 
                 case WCUI_CharSet.Swedish: return strID.cc_se;
 
-                case WCUI_CharSet.Slovakia: return strID.cc_si;
+                case WCUI_CharSet.Slovakia: return strID.cc_sk;
 
                 case WCUI_CharSet.Thailand: return strID.cc_th;
 
