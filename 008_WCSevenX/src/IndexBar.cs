@@ -267,8 +267,8 @@ namespace WCSevenX
             }
             else
             {
-                m_nEndPos = m_nStartPos + nButtonCountPerPage;
-                m_nStartPos = m_nEndPos - nButtonCountPerPage;
+                m_nEndPos = m_nStartPos + nButtonCountPerPage - 1;
+                m_nStartPos = m_nEndPos - nButtonCountPerPage + 1;
             }
             double nVoltage = nDesireHeight % 20;
 
@@ -472,6 +472,10 @@ namespace WCSevenX
                 {
                     if (GetSystem() != null && GetSystem().GetCurrProject() != null)
                     {
+                        GetSystem().GetEvent().OnCardCollectionChange -= new WSBSystem.WSEvent.EventCardCollectionChange(IndexBar_OnCardCollectionChange);
+                        GetSystem().GetEvent().OnIndexChange -= new WSBSystem.WSEvent.EventIndexChange(IndexBar_OnIndexChange);
+                        GetSystem().GetEvent().OnViewModeSwitch -= new WSBSystem.WSEvent.EventSwitchModeChange(IndexBar_OnViewModeSwitch);
+                        GetSystem().GetEvent().OnRefreshIndex -= new System.EventHandler(IndexBar_OnRefreshIndex);
                         GetSystem().GetEvent().OnCardCollectionChange += new WSBSystem.WSEvent.EventCardCollectionChange(IndexBar_OnCardCollectionChange);
                         GetSystem().GetEvent().OnIndexChange += new WSBSystem.WSEvent.EventIndexChange(IndexBar_OnIndexChange);
                         GetSystem().GetEvent().OnViewModeSwitch += new WSBSystem.WSEvent.EventSwitchModeChange(IndexBar_OnViewModeSwitch);
