@@ -581,11 +581,11 @@ namespace WCSevenX
                             {// If PW6 Folder Invalidate then append PW6 Project Folder to store  DB
                                 string PW6_PRODUCT_KEY_NAME = WSProduct.ProductKeyName.ToLower(); // PW6 Key name
 
-                                int nAppendLen = strFolder.Length - PW6_PRODUCT_KEY_NAME.Length;
+                                int nAppendLen = strFile.Length - PW6_PRODUCT_KEY_NAME.Length;
 
                                 if (nAppendLen > 0)
                                 {
-                                    string strPW6FormatName = strFolder.Substring(nAppendLen, PW6_PRODUCT_KEY_NAME.Length).ToLower();
+                                    string strPW6FormatName = strFile.Substring(nAppendLen, PW6_PRODUCT_KEY_NAME.Length).ToLower();
                                     if (strPW6FormatName == PW6_PRODUCT_KEY_NAME)
                                     { // if format is right and then do nothing
                                         strFolder = strFile + "\\";
