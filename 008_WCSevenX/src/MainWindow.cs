@@ -412,6 +412,7 @@ namespace WCSevenX
 
         public void SetHintString(string strhint, ulong uMSec)
         {
+            stHint.BeginAnimation(OpacityProperty, null);
             stHint.Content = strhint;
             if (uMSec != 0)
             {
