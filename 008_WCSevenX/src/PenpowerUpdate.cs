@@ -377,8 +377,10 @@ namespace WCSevenX
                 p.StartInfo.RedirectStandardOutput = false;
                 p.Start();
             }
-            catch (Exception)
-            { }
+            catch (Exception Ex)
+            {
+                WriteLog(Ex.Message, LOG_LEVEL.ERROR);
+            }
         }
 
         private void Update()
