@@ -15,12 +15,27 @@ namespace WCSevenX
 	{
 		public static readonly DependencyProperty CommandProperty =
 			DependencyProperty.Register("Command", typeof(ICommand),
-			typeof(MainWindow));
+			typeof(ScanButton));
 
-		public ICommand Command { set; get; }
+		public ICommand Command
+		{
+			set { SetValue(CommandProperty, value); }
+			get { return (ICommand)GetValue(CommandProperty); }
+		}
 
 		public static readonly DependencyProperty ScanFuncTypXeProperty =
-			DependencyProperty.Register("ScanFuncX", typeof(ScanFuncType), typeof(ScanButton));
+			DependencyProperty.Register("ScanFuncX", typeof(ScanFuncType), typeof(ScanButton),
+			new PropertyMetadata(OnScanFuncXChanged));
+
+		private static void OnScanFuncXChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			ScanButton btn = d as ScanButton;
+			if (btn != null)
+			{
+				btn.m_Type = (ScanFuncType)e.NewValue;
+				btn.UpdateIcon();
+			}
+		}
 
 		
 		public ScanButton()
