@@ -87,13 +87,13 @@ namespace WCSevenX
                         else
                         {
                             this.Close();
-                            throw new System.Exception("Card cannot get web");
+                            return;
                         }
                     }
                     else
                     {
                         this.Close();
-                        throw new System.Exception("Selected Cards are not equal two");
+                        return;
                     }
                 }
                 else
