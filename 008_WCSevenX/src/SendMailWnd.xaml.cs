@@ -221,6 +221,7 @@ namespace WCSevenX
             wpcc.Children.Clear();
             wpbcc.Children.Clear();
             wpTo.Children.Clear();
+            wpatt.Children.Clear();
 
             this.Visibility = Visibility.Collapsed;
         }
