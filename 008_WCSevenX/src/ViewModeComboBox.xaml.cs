@@ -74,9 +74,14 @@ namespace WCSevenX
             if (nIdx < cbList.Items.Count)
             {
                 // Changing SelectedIndex raises SelectionChanged, which already runs the same copy
-                // through xItemSelect_Click. When the index actually changes, the images are
-                // therefore copied and OnSelectChange is raised twice.
+                // through xItemSelect_Click. When the index actually changes, the copy below is
+                // therefore left to that handler.
+                int nPrevIdx = cbList.SelectedIndex;
                 cbList.SelectedIndex = nIdx;
+                if (cbList.SelectedIndex != nPrevIdx)
+                {
+                    return;
+                }
 
                 XImageButton imgBtn = null;
                 ComboBoxItem cbitem = cbList.SelectedItem as ComboBoxItem;
