@@ -119,7 +119,7 @@ namespace WCSevenX
 
             // Set filter for file extension and default file extension 
             dlg.FileName = "";
-            dlg.DefaultExt = ".wcxf";
+            dlg.DefaultExt = ".jpg";
             dlg.Filter = "Image files (.jpg)|*.jpg";
 
             // Browsing starts in the user's desktop folder.
