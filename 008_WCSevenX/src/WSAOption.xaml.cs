@@ -263,6 +263,9 @@ namespace WCSevenX
 			// SelectID keeps its previous value when nothing is selected.
 			if (lbOpList.SelectedItem != null)
                 SelectID = ((WSOption)lbOpList.SelectedItem).UFuncID;
+
+			WSystem.GetEvent().OnOptionModify -= new WSBSystem.WSEvent.EventOptionModify(OnOptionModify);
+			WSSystem.GetSystem().GetEvent().OnGoogleSyncDone -= new EventHandler(WSAOption_OnGoogleSyncDone);
 		}
 	}
 
