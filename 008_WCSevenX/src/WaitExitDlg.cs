@@ -71,6 +71,8 @@ namespace WCSevenX
         private void MainWnd_Closing(object sender, CancelEventArgs e)
         {
             e.Cancel = IsClose;
+            if (!e.Cancel)
+                WSBSystem.WSSystem.GetSystem().GetEvent().OnCloseWait -= new EventHandler(WaitExitDlg_OnCloseWait);
         }
     }
 }
