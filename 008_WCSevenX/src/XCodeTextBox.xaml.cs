@@ -36,15 +36,15 @@ namespace WCSevenX
                 string sCodeText = value;
 
                 // Each pass takes the slice starting at i * 4, up to four characters long. For
-                // "ABCD123", box 1 gets "ABCD", box 2 gets "123", and boxes 3 and 4 keep their old
-                // text because nLeft is zero or negative for them. Characters past the sixteenth
+                // "ABCD123", box 1 gets "ABCD", box 2 gets "123", and boxes 3 and 4 are cleared
+                // because nLeft is zero for them. Characters past the sixteenth
                 // are dropped.
                 for (int i = 0; i < 4; ++i)
                 {
-                    int nStartIdx = i * 4;
+                    int nStartIdx = Math.Min(i * 4, sCodeText.Length);
                     int nLeft = sCodeText.Length - nStartIdx;
 
-                    if (nLeft > 0)
+                    if (nLeft >= 0)
                     {
                         string s = sCodeText.Substring(nStartIdx, Math.Min(nLeft, 4));
 
