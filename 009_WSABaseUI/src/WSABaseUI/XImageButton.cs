@@ -168,6 +168,7 @@ namespace WSABaseUI
             // This call will raise an exception if pack Uri image
             // does not exist or cannot be created.
             System.Windows.Resources.StreamResourceInfo cS = Application.GetResourceStream(new Uri("pack://application:,,," + (string)e.NewValue));
+            if (cS != null && cS.Stream != null) cS.Stream.Dispose();
         }
     }
 
