@@ -154,6 +154,7 @@ namespace WCSevenX
         {
             m_bChangePicMode = true;
             InitializeComponent();
+            Unloaded += XSendMailCombobox_Unloaded;
             m_ntempHistoryList = 0;
             m_nCurrSelIdx = 0;
             ChangeIdx(false, 0);
@@ -235,12 +236,15 @@ namespace WCSevenX
 
         /// <summary>
         /// A new delegate for the same method compares equal to the old one, so -= removes a
-        /// handler added earlier. Two non-null project changes in a row attach the handler twice.
+        /// handler added earlier. A non-null project change removes any earlier handler before adding it.
         /// </summary>
         private void XSendMailCombobox_OnCurrProjectChange(object sender, WSBSystem.ProjectChangeEventArgs e)
         {
             if (e.CurProject != null)
+            {
+                WSBSystem.WSSystem.GetSystem().GetEvent().OnCardCollectionChange -= new WSBSystem.WSEvent.EventCardCollectionChange(XSendMailCombobox_OnCardCollectionChange);
                 WSBSystem.WSSystem.GetSystem().GetEvent().OnCardCollectionChange += new WSBSystem.WSEvent.EventCardCollectionChange(XSendMailCombobox_OnCardCollectionChange);
+            }
             else
                 WSBSystem.WSSystem.GetSystem().GetEvent().OnCardCollectionChange -= new WSBSystem.WSEvent.EventCardCollectionChange(XSendMailCombobox_OnCardCollectionChange);
         }
@@ -268,8 +272,8 @@ namespace WCSevenX
         }
 
         /// <summary>
-        /// Loaded can fire again when the control re-enters the visual tree, and each time it adds
-        /// another project-change handler.
+        /// Loaded can fire again when the control re-enters the visual tree; it keeps a single
+        /// project-change handler, which Unloaded removes.
         /// </summary>
         private void MainWnd_Loaded(object sender, RoutedEventArgs e)
         {
@@ -277,9 +281,16 @@ namespace WCSevenX
             {
                 if (WSBSystem.WSSystem.GetSystem().GetEvent() != null)
                 {
+                    WSBSystem.WSSystem.GetSystem().GetEvent().OnCurrProjectChange -= new WSBSystem.WSEvent.EventProjectChange(XSendMailCombobox_OnCurrProjectChange);
                     WSBSystem.WSSystem.GetSystem().GetEvent().OnCurrProjectChange += new WSBSystem.WSEvent.EventProjectChange(XSendMailCombobox_OnCurrProjectChange);
                 }
             }
+        }
+
+        private void XSendMailCombobox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (WSBSystem.WSSystem.GetSystem() != null && WSBSystem.WSSystem.GetSystem().GetEvent() != null)
+                WSBSystem.WSSystem.GetSystem().GetEvent().OnCurrProjectChange -= new WSBSystem.WSEvent.EventProjectChange(XSendMailCombobox_OnCurrProjectChange);
         }
 
         /// <summary>
