@@ -101,6 +101,10 @@ namespace WSABaseUI
         private static void ImageSourceChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             StreamResourceInfo streamResourceInfo = Application.GetResourceStream(new Uri("pack://application:,,," + (string)e.NewValue));
+            if (streamResourceInfo != null && streamResourceInfo.Stream != null)
+            {
+                streamResourceInfo.Stream.Dispose();
+            }
         }
     }
 }
