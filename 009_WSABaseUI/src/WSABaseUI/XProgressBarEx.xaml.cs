@@ -33,6 +33,8 @@ namespace WSABaseUI
             UpdateLabel();
             LabelShowMode = ShowMode.SM_Count;
             ShowInTaskBar = true;
+            Unloaded += (s, e) => { if (m_annTimer != null) m_annTimer.Stop(); };
+            Loaded += (s, e) => { if (m_showMode == ShowMode.SM_NoLebel && m_annTimer != null) m_annTimer.Start(); };
         }
 
         ~XProgressBarEx()
@@ -230,7 +232,7 @@ namespace WSABaseUI
                     LaTip.Text = "";
                     break;
                 case ShowMode.SM_Percentage:
-                    LaTip.Text = progBar.Value.ToString() + "%";
+                    LaTip.Text = (progBar.Maximum > progBar.Minimum ? (int)((progBar.Value - progBar.Minimum) * 100 / (progBar.Maximum - progBar.Minimum)) : 0).ToString() + "%";
                     if (ShowInTaskBar)
                     {
                         if (TaskbarManager.IsPlatformSupported)
