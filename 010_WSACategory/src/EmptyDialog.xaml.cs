@@ -63,12 +63,13 @@ namespace WSACategory
 
         /// <summary>
         /// Runs on the UI thread after DoWork returns on any path: cancel, a failed deletion, or
-        /// the early return when there is no project. So ending the transaction, the count refresh
-        /// and Close happen every time.
+        /// the early return when there is no project. So the count refresh and Close happen every
+        /// time, and the transaction is ended whenever a project is current.
         /// </summary>
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
+            if (WSSystem.GetSystem().GetCurrProject() != null)
+                WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
             WSSystem.GetSystem().GetEvent().NotifyUpdateAllCategoryNumber(sender, e);
             WSSystem.GetSystem().SetLastCleanRecycleBinTime(DateTime.Now);
             // The list view is reloaded only when the category currently shown is the recycle
