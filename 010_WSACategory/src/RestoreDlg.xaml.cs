@@ -64,7 +64,10 @@ namespace WSACategory
         /// </summary>
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
+            if (WSSystem.GetSystem().GetCurrProject() != null)
+            {
+                WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
+            }
             WSSystem.GetSystem().GetEvent().NotifyUpdateAllCategoryNumber(sender, e);
             WSSystem.GetSystem().GetEvent().NotifyListViewReloadData(null);
             Close();
@@ -72,13 +75,13 @@ namespace WSACategory
 
         /// <summary>
         /// The reported "percentage" is really the 1-based number of the card just restored. With
-        /// 12 cards found, the third success sets the bar to 3 and the status to "( 3 / 12 )".
+        /// 12 cards found, the third success sets the bar to 25 and the status to "( 3 / 12 )".
         /// </summary>
         private void backgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             if (e.ProgressPercentage > 0)
             {
-                theProgressControl.theProgress.Value = e.ProgressPercentage;
+                theProgressControl.theProgress.Value = e.ProgressPercentage * 100.0 / m_Count;
                 theProgressControl.theStatus.Content = "( " + e.ProgressPercentage.ToString() + " / " + m_Count.ToString() + " )";
             }
         }
