@@ -245,14 +245,12 @@ namespace WSACategory
 
                                                 }
                                                 // CategoryID and the displayed name are set from the
-                                                // new category before AddCategoryNode is called,
-                                                // whatever its result. Creation and modification
+                                                // new category only after AddCategoryNode succeeds.
+                                                // Creation and modification
                                                 // times are the same instant.
                                                 Category category = new Category(null, null);
                                                 category.ParentID = ParentID;
                                                 category.CategoryID = WSUtility.GetWCID();
-                                                CategoryID = category.CategoryID;
-                                                CategoryName = tbEdit.Text;
                                                 category.LabelID = (int)WSSystem.GetSystem().GetDefaultLabel();
                                                 category.CategoryName = tbEdit.Text;
                                                 category.CreateTime = DateTime.Now;
@@ -260,6 +258,8 @@ namespace WSACategory
                                                 result = treeView.AddCategoryNode(category, false);
                                                 if (result.Success)
                                                 {
+                                                    CategoryID = category.CategoryID;
+                                                    CategoryName = tbEdit.Text;
 
                                                     // After a successful add, the new category becomes
                                                     // the collection's current category, its count shows
@@ -395,6 +395,7 @@ namespace WSACategory
        
               } else if (e.Key == System.Windows.Input.Key.Escape)
             {
+                m_bEdit = false;
                 OnLostEdit();
             }
         }
@@ -418,13 +419,12 @@ namespace WSACategory
         /// <summary>
         /// The commit path taken when the TextBox loses keyboard focus. If focus moved to a menu
         /// item or context menu while this node's category is current, it returns at once with
-        /// m_bEdit already cleared, leaving the TextBox in place. Otherwise it unhooks itself,
+        /// m_bEdit still set, leaving the TextBox in place. Otherwise it unhooks itself,
         /// saves like SetNormal does, and restores the display.
         /// </summary>
         private void tbEdit_LostKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
         {
             if (!m_bEdit) return;
-            m_bEdit = false;
             TextBox tbEdit = (TextBox)sender;
   
             if (e.NewFocus is System.Windows.Controls.MenuItem || e.NewFocus is System.Windows.Controls.ContextMenu)
@@ -432,6 +432,7 @@ namespace WSACategory
                 if (WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID == CategoryID)
                     return;
             }
+            m_bEdit = false;
 
             // Unhooking before any message box or panel change keeps later focus moves of this
             // TextBox from re-entering the handler.
@@ -440,8 +441,8 @@ namespace WSACategory
             WCLabelID labelID = WSSystem.GetSystem().GetDefaultLabel();
             WCTreeView treeView = null;
             // The add path does not require the text to differ from the display name. On a
-            // duplicate it reverts only to a non-empty previous name; otherwise the typed name is
-            // kept as is.
+            // duplicate it reverts to a non-empty previous name; otherwise a numbered variant is
+            // generated.
             if (String.IsNullOrEmpty(CategoryID))
             {
                 WSResult result = WSSystem.GetSystem().GetDB().GetDBTree(projectID, (int)labelID, out treeView);
@@ -484,16 +485,16 @@ namespace WSACategory
                                 {
                                     tbEdit.Text = theCategory.Text;
                                 }
+                                else
+                                    tbEdit.Text = GenerateNewNodeName(tbEdit.Text, node);
                             }
                             if (!String.IsNullOrEmpty(ParentID))
                             {
                                 // The new category is built with the default label; CategoryID and
-                                // the displayed name are set before AddCategoryNode returns.
+                                // the displayed name are set only after AddCategoryNode succeeds.
                                 Category category = new Category(null, null);
                                 category.ParentID = ParentID;
                                 category.CategoryID = WSUtility.GetWCID();
-                                CategoryID = category.CategoryID;
-                                CategoryName = tbEdit.Text;                               
                                 category.LabelID = (int)labelID;
                                 category.CategoryName = tbEdit.Text;
                                 category.CreateTime = DateTime.Now;
@@ -502,6 +503,8 @@ namespace WSACategory
                                 
                                 if (result.Success)
                                 {
+                                    CategoryID = category.CategoryID;
+                                    CategoryName = tbEdit.Text;
 
                                     // A successful add makes the new category current, resets the
                                     // count to "(0)" and applies the project's layout font size.
@@ -545,6 +548,7 @@ namespace WSACategory
                                 // the children of its parent.
                                 System.Windows.Forms.TreeNode node = treeView.GetTreeNode(CategoryID);
                                 bool bDup = false;
+                                if (node != null)
                                 foreach (System.Windows.Forms.TreeNode child in node.Parent.Nodes)
                                 {
                                     if (child.Text == tbEdit.Text)
