@@ -58,6 +58,7 @@ namespace WSACategory
         /// false on mouse leave or when SetEdit starts an edit.
         /// </summary>
         public bool canBeEdit = false;
+        private int m_hoverSeq = 0;
         /// <summary>
         /// True while theCategory holds a TextBox instead of a TextBlock.
         /// </summary>
@@ -605,16 +606,21 @@ namespace WSACategory
         {
             base.OnMouseEnter(e);
 
+            int seq = ++m_hoverSeq;
             System.Threading.ThreadPool.QueueUserWorkItem((a) =>
                 {
                     System.Threading.Thread.Sleep(500);
-                    if(IsEdit == false) canBeEdit = true;
+                    Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                    {
+                        if (seq == m_hoverSeq && IsEdit == false) canBeEdit = true;
+                    }));
                 });
         }
 
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
+            m_hoverSeq++;
             canBeEdit = false;
         }
 
