@@ -413,7 +413,7 @@ namespace WSAEdit
                             m_WEdit_Name.SetGroup(ref aCloneGorup);
                             m_WEdit_Name = null;
                             aGroup = null;
-                            for (int i = 1; i < StackPanel_Name_Down.Children.Count; i++)
+                            for (int i = 0; i < StackPanel_Name_Down.Children.Count; i++)
                             {
                                 m_WEdit_Name = (WEdit_Name)StackPanel_Name_Down.Children[i];
                                 m_WEdit_Name.SetGroup(ref aGroup);                            
@@ -695,7 +695,10 @@ namespace WSAEdit
                 {
                     int ret = xGrobal.GetGlobal().TempCard.Name.AddEmpty();
                     MiriVio.WSNameGroup aGroup = xGrobal.GetGlobal().TempCard.Name[i];
-                    m_WEdit_Name = StackPanel_Name_Down.Children[i - 1] as WEdit_Name;
+                    if (i > 0)
+                        m_WEdit_Name = StackPanel_Name_Down.Children[i - 1] as WEdit_Name;
+                    else
+                        m_WEdit_Name = StackPanel_Name_Up.Children[i] as WEdit_Name;
                     m_WEdit_Name.SetGroup(ref aGroup);
                     m_WEdit_Name = null;
                     CheckUIVisibility_Name();
@@ -705,7 +708,10 @@ namespace WSAEdit
                         StackPanel_Name_Down.UpdateLayout();
                         StackPanel_Name_Up.UpdateLayout();
 
-                        ((WEdit_Name)StackPanel_Name_Down.Children[i - 1]).First.theText.Focus();
+                        if (i > 0)
+                            ((WEdit_Name)StackPanel_Name_Down.Children[i - 1]).First.theText.Focus();
+                        else
+                            ((WEdit_Name)StackPanel_Name_Up.Children[i]).First.theText.Focus();
                     }
                     return 0;
                 }
@@ -1410,7 +1416,7 @@ namespace WSAEdit
         {
             try
             {
-                BinaryReader br = new BinaryReader(File.Open(path, FileMode.Open));
+                BinaryReader br = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 FileInfo file = new FileInfo(path);
                 byte[] buffer = br.ReadBytes((Int32)file.Length);
                 br.Close();
@@ -1520,6 +1526,8 @@ namespace WSAEdit
                 {
                     ImageLogo = Picload(strPath);
                     Button_Logo.Content = new Image() { Source = ImageLogo };
+                    if (ImageLogo == null)
+                        return false;
                 }
                 else
                 {
