@@ -218,6 +218,10 @@ namespace WSAEdit
                     {
                         ((WXAddressObject)m_wsf.GetBinInfo()).Street = this.theText.Text;
                     }
+                    else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
+                    {
+                        ((WXAddressObject)m_wsf.GetBinInfo()).country = this.theText.Text;
+                    }
                     else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString())
                     {
                         ((WXAddressObject)m_wsf.GetBinInfo()).city = this.theText.Text;
