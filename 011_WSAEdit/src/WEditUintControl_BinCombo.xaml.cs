@@ -115,7 +115,7 @@ namespace WSAEdit
                                 }
                                 iLoop++;
                             }
-                            theCombo.SelectedIndex = iLoop;
+                            theCombo.SelectedIndex = (iLoop < theCombo.Items.Count) ? iLoop : -1;
                             var tb = theCombo.Template.FindName("PART_EditableTextBlock", theCombo) as TextBlock;
                             if (null != tb)
                             {
