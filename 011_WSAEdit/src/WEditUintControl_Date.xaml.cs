@@ -149,7 +149,7 @@ namespace WSAEdit
         {
             if (m_wsf != null)
             {
-                if (m_wsf.ToCaption != theCombo.SelectedValue.ToString())
+                if (theCombo.SelectedValue != null && m_wsf.ToCaption != theCombo.SelectedValue.ToString())
                 {
                     xGrobal.GetGlobal().EnableTextModify(true);
                 }
