@@ -86,6 +86,10 @@ namespace WSAEdit
                 xGrobal.GetGlobal().GetEvent().OnMsgPassClearData -= WEditUintData_OnMsgPassClearData;
             }
 
+            this.DataElement.theCombo.GotFocus -= theCombo_GotFocus;
+            this.DataElement.theCombo.LostFocus -= theCombo_LostFocus;
+            this.DataElement.theCombo.SelectionChanged -= theCombo_SelectionChanged;
+
             m_wsFieldHead = null;
             m_wsFieldContent = null;
             m_List_WCFieldCateID = null;
