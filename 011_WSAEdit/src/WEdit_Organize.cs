@@ -154,6 +154,7 @@ namespace WSAEdit
                 if (ThePhonetic == xGrobal.Phonetic.PRONU_JP || ThePhonetic == xGrobal.Phonetic.PRONU_KO)
                 {
                     this.Pronu_Company.theCombo_Phonetic.IsEditable = true;
+                    this.Pronu_Company.theCombo_Phonetic.IsReadOnly = false;
                     this.Pronu_Company.theCombo.IsReadOnly = true;
 
                     this.Pronu_Company.theCombo_Phonetic.FontWeight = FontWeights.Normal;
