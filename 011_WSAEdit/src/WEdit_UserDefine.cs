@@ -108,8 +108,12 @@ namespace WSAEdit
                                 }
                                 else
                                 {
-                                    wsFieldUserDefine = new WSField(lstWCU[i].FieldID);
-                                    xGrobal.GetGlobal().TempCard.UserDefine.Add(wsFieldUserDefine);
+                                    wsFieldUserDefine = xGrobal.GetGlobal().TempCard.UserDefine.GetField(lstWCU[i].FieldID);
+                                    if (wsFieldUserDefine == null)
+                                    {
+                                        wsFieldUserDefine = new WSField(lstWCU[i].FieldID);
+                                        xGrobal.GetGlobal().TempCard.UserDefine.Add(wsFieldUserDefine);
+                                    }
                                     m_WEditUintControl = StackPanelData.Children[i] as WEditUintControl;
                                     m_WEditUintControl.theCombo.Items.Clear();
                                     m_WEditUintControl.theCombo.Items.Add(lstWCU[i].Name);
@@ -148,15 +152,16 @@ namespace WSAEdit
 
         public void AddUintData(ref WSField wsField, string strWCdefName)
         {
-            xGrobal.GetGlobal().TempCard.Phone.Add(wsField);
+            xGrobal.GetGlobal().TempCard.UserDefine.Add(wsField);
             for (int i = 0; i < StackPanelData.Children.Count; i++)
             {
-                if (i == xGrobal.GetGlobal().TempCard.Phone.Count - 1)
+                if (i == xGrobal.GetGlobal().TempCard.UserDefine.Count - 1)
                 {
                     m_WEditUintControl = StackPanelData.Children[i] as WEditUintControl;
                     m_WEditUintControl.Visibility = Visibility.Visible;
                     m_WEditUintControl.SetCurrentField(ref wsField);
-                    break;
+                    m_WEditUintControl = null;
+                    return;
                 }
             }
             m_WEditUintControl = new WEditUintControl();
