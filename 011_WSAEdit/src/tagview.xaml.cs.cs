@@ -562,7 +562,8 @@ namespace WSAEdit
         public double GetMaxStringLength()
         {
             SizeF MaxStringSize = new SizeF();
-            using (Graphics g = Graphics.FromImage(new System.Drawing.Bitmap(1, 1)))
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bmp))
             {
                 var f = this.FontFamily.Source;
                 var FontSize = 14;
@@ -574,9 +575,10 @@ namespace WSAEdit
                     }
                 }
 
-                MaxStringSize = g.MeasureString(m_MaxString, new System.Drawing.Font(this.FontFamily.Source,
+                using (System.Drawing.Font font = new System.Drawing.Font(this.FontFamily.Source,
                                                 FontSize, System.Drawing.FontStyle.Regular,
-                                                System.Drawing.GraphicsUnit.Pixel));
+                                                System.Drawing.GraphicsUnit.Pixel))
+                    MaxStringSize = g.MeasureString(m_MaxString, font);
             }
             return MaxStringSize.Width;
         }
@@ -769,7 +771,7 @@ namespace WSAEdit
 
                     case Key.Down:
                         m_iCurrentUIIndex = GetCurrentTagUIIndex();
-                        if (m_iCurrentUIIndex < DlgItmes.Items.Count)
+                        if (m_BtnTag != null && m_iCurrentUIIndex < DlgItmes.Items.Count)
                         {
                             iBeforeUIIndex = GetOneLineElementNums();
                             // Down moves one row forward, clamped to the last tag. Index 12 with 5
@@ -876,9 +878,9 @@ namespace WSAEdit
         }
 
         /// <summary>
-        /// After a save, finds the first tag whose caption differs from its card's Tag and updates
-        /// only that tag, showing the localized empty-tag text when Tag is empty. Any exception,
-        /// such as a null Tag, is logged and ends the pass.
+        /// After a save, finds the first tag whose caption differs from the one its card's Tag
+        /// gives and updates only that tag, showing the localized empty-tag text when Tag is
+        /// blank. Any exception is logged and ends the pass.
         /// </summary>
         private void ReSetItemControlContent()
         {
@@ -894,7 +896,7 @@ namespace WSAEdit
                         if (elem != null && elem is TagElement)
                         {
                             TagElement tag = elem as TagElement;
-                            if (tag.Content.ToString() != card.Tag.ToString())
+                            if (tag.Content.ToString() != (string.IsNullOrWhiteSpace(card.Tag) ? Text["IDE_EMPTYTAG"].ToString() : card.Tag))
                             {
                                 if (!string.IsNullOrEmpty(card.Tag) || !string.IsNullOrWhiteSpace(card.Tag))
                                 {
