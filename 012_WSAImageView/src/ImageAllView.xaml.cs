@@ -346,6 +346,7 @@ namespace WSAImageView
                 {
                     try
                     {
+                        GetSystem().GetEvent().OnCategoryChange -= ImageAllView_OnCategoryChange;
                         GetSystem().GetEvent().OnCategoryChange += ImageAllView_OnCategoryChange;
 
                         if (aCardList.Count > 0)
@@ -407,6 +408,8 @@ namespace WSAImageView
                 {
                     if (!this.IsReadOnly)
                         IsFavoriteEnable = true;
+                    else
+                        IsFavoriteEnable = false;
 
                 }
             }
@@ -514,6 +517,7 @@ namespace WSAImageView
 
 
             t.Interval = new TimeSpan(0, 0, 0, 0, 100);
+            t.Tick -= UpdateShowCard;
             t.Tick += UpdateShowCard;
             t.Start();
 
@@ -797,6 +801,7 @@ namespace WSAImageView
                 if (updateOperations == null) updateOperations = new List<DispatcherOperation>();
 
                 t.Interval = new TimeSpan(0, 0, 0, 0, 100);
+                t.Tick -= UpdateShowCard;
                 t.Tick += UpdateShowCard;
                 t.Start();
             }
@@ -984,6 +989,7 @@ namespace WSAImageView
         private void UpdateShowCard(object sender, EventArgs e)
         {
             t.Stop();
+            if (updateOperations == null) updateOperations = new List<DispatcherOperation>();
             foreach (var tmp in updateOperations)
             {
                 tmp.Abort();
@@ -1394,6 +1400,8 @@ namespace WSAImageView
             QueryContinueDragEventHandler queryhandler = new QueryContinueDragEventHandler(DragScope_QueryContinueDrag);
             DragScope.QueryContinueDrag += queryhandler;
 
+            DragScope.PreviewDrop -= DragScope_PreviewDrop;
+            DragScope.MouseMove -= DragScope_MouseMove;
             DragScope.PreviewDrop += new DragEventHandler(DragScope_PreviewDrop);
             DragScope.MouseMove += new MouseEventHandler(DragScope_MouseMove);
 
@@ -1522,15 +1530,15 @@ namespace WSAImageView
                         System.Console.Write(ex.Message);
                     }
                 }
-
-                DragScope.AllowDrop = previousDrop;
-                ListBoxConverter.GiveFeedback -= feedbackhandler;
-                DragScope.DragLeave -= dragleavehandler;
-                DragScope.QueryContinueDrag -= queryhandler;
-                DragScope.PreviewDragOver -= previewDragOver;
-
-                this.Cursor = Cursors.Arrow;
             }
+
+            DragScope.AllowDrop = previousDrop;
+            ListBoxConverter.GiveFeedback -= feedbackhandler;
+            DragScope.DragLeave -= dragleavehandler;
+            DragScope.QueryContinueDrag -= queryhandler;
+            DragScope.PreviewDragOver -= previewDragOver;
+
+            this.Cursor = Cursors.Arrow;
         }
 
         private void DragScope_MouseMove(object sender, MouseEventArgs e)
@@ -1846,15 +1854,15 @@ namespace WSAImageView
             try
             {
 
-                System.IO.FileStream imageStreamSource = new System.IO.FileStream(ImageURI, System.IO.FileMode.Open);
-
-
-                originalImage.BeginInit();
-                originalImage.StreamSource = imageStreamSource;
-                originalImage.CreateOptions = System.Windows.Media.Imaging.BitmapCreateOptions.IgnoreColorProfile;
-                originalImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
-                originalImage.EndInit();
-                imageStreamSource.Close();
+                using (System.IO.FileStream imageStreamSource = new System.IO.FileStream(ImageURI, System.IO.FileMode.Open))
+                {
+                    originalImage.BeginInit();
+                    originalImage.StreamSource = imageStreamSource;
+                    originalImage.CreateOptions = System.Windows.Media.Imaging.BitmapCreateOptions.IgnoreColorProfile;
+                    originalImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+                    originalImage.EndInit();
+                    imageStreamSource.Close();
+                }
                 originalImage.Freeze();
             }
             catch (System.Exception ex)
