@@ -61,7 +61,7 @@ namespace WSAImageView
         {
             System.Windows.Media.Imaging.BitmapImage photo = new System.Windows.Media.Imaging.BitmapImage();
 
-            if (value == null || value.ToString().Length == 0 || value.ToString().Contains("pack"))
+            if (value == null || value.ToString().Length == 0 || value.ToString().StartsWith("pack:"))
             {
 
                 photo.BeginInit();
@@ -85,21 +85,23 @@ namespace WSAImageView
                 // 打开文件流
                 try
                 {
-                    System.IO.FileStream fileStream = new System.IO.FileStream(value.ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                    using (System.IO.FileStream fileStream = new System.IO.FileStream(value.ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        photo.BeginInit();
+                        photo.StreamSource = fileStream;
+                        photo.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+                        photo.DecodePixelWidth = 20;
+                        photo.EndInit();
 
-                    photo.BeginInit();
-                    photo.StreamSource = fileStream;
-                    photo.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
-                    photo.DecodePixelWidth = 20;
-                    photo.EndInit();
-
-                    photo.StreamSource.Dispose();
-                    fileStream.Dispose();
-                    fileStream.Close();
+                        photo.StreamSource.Dispose();
+                        fileStream.Dispose();
+                        fileStream.Close();
+                    }
                 }
                 catch (Exception ex)
                 {
                     GetSystem().WriteLog("FunctionName:loadPic", WSBUtility.LOG_LEVEL.ERROR, "Error Message:" + ex.ToString());
+                    return null;
                 }
 
                 return photo;
@@ -118,7 +120,7 @@ namespace WSAImageView
             System.Drawing.Bitmap iSource = new System.Drawing.Bitmap(fileName);
             System.Drawing.Bitmap oSource = new System.Drawing.Bitmap(imgWidth, imgHeight);
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(oSource);
-            System.Drawing.Pen drawPen = new System.Drawing.Pen(System.Drawing.Color.Black);
+            System.Drawing.Pen drawPen = new System.Drawing.Pen(penColor);
             int dw = 0;
             int dh = 0;
             int startX = 0;
@@ -148,9 +150,12 @@ namespace WSAImageView
             g.DrawImage(iSource, startX, startY, dw, dh);
             g.DrawRectangle(drawPen, 0, 0, imgWidth - 1, imgHeight - 1);
             g.Dispose();
+            drawPen.Dispose();
             iSource.Dispose();
 
-            return BytesToBitmapImage(BitmapToBytes(oSource));
+            byte[] bytes = BitmapToBytes(oSource);
+            oSource.Dispose();
+            return BytesToBitmapImage(bytes);
         }
         /// <summary>
         /// byte[] to bitmap
