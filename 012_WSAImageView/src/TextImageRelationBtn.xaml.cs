@@ -151,7 +151,10 @@ namespace WSAImageView
         }
         private void TextImageRelationBtn_Unloaded(object sender, RoutedEventArgs e)
         {
-            GetSystem().GetEvent().OnGeneralOptionModify -= TextImageRelationBtn_OnGeneralOptionModify;
+            if (GetSystem() != null)
+            {
+                GetSystem().GetEvent().OnGeneralOptionModify -= TextImageRelationBtn_OnGeneralOptionModify;
+            }
         }
         /// <summary>
         /// Re-reads the layout font size each time the general options change.
