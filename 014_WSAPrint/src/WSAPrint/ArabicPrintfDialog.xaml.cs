@@ -72,7 +72,10 @@ namespace WSAPrint
 
 
 				// Get the list of local print queues.
-                PrintServer currentPrintServer = new PrintServer(new LocalPrintServer().Name);
+				string localServerName;
+				using (LocalPrintServer localPrintServer = new LocalPrintServer())
+					localServerName = localPrintServer.Name;
+                PrintServer currentPrintServer = new PrintServer(localServerName);
 				PrintQueueCollection localQueues = currentPrintServer.GetPrintQueues();
 
 				ShowDialogResult = (printdlg.ShowDialog() == System.Windows.Forms.DialogResult.OK);
@@ -114,10 +117,15 @@ namespace WSAPrint
 							}
 						}
 				}
+				if (SelectedPrintQueue == null)
+					currentPrintServer.Dispose();
 				this.Close();
 			} 
 			catch (Exception)
 			{
+				ShowDialogResult = false;
+				SelectedPrintQueue = null;
+				this.Close();
 			}
 		}
 		#endregion
