@@ -205,7 +205,7 @@ namespace WSAPrint
 
             // Converts the dialog's one-based range into zero-based inclusive indices. For
             // example, with 3 pages and a user range of 2 to 5, start becomes 1 and end becomes 4,
-            // which is then clamped to 2. start and end are used only by the XPS branch.
+            // which is then clamped to 2. start and end select the pages printed on either branch.
             if (printDialog.PageRangeSelection == PageRangeSelection.AllPages)
 			{
 				start = 0;
@@ -225,13 +225,13 @@ namespace WSAPrint
 
             WSSystem.GetSystem().WriteLog("PrintIOManager", LOG_LEVEL.DEBUG, "printDialog.PrintQueue.Name : " + printDialog.PrintQueue.Name);
 
-			// The queue name is matched exactly; every other queue receives the whole document
+			// The queue name is matched exactly; every other queue receives the selected pages
 			// through PrintDialog.PrintDocument with the given job description.
 			if (printDialog.PrintQueue.Name != "Microsoft XPS Document Writer")
 			{
                 WSSystem.GetSystem().WriteLog("PrintIOManager", LOG_LEVEL.DEBUG, "printDialog.PrintDocument()...");
 
-                printDialog.PrintDocument(fixedDoc.DocumentPaginator, "WorldCard8");
+                printDialog.PrintDocument(new PageRangeDocumentPaginator(fixedDoc.DocumentPaginator, new System.Windows.Controls.PageRange(start + 1, end + 1)), "WorldCard8");
 
                 WSSystem.GetSystem().WriteLog("PrintIOManager", LOG_LEVEL.DEBUG, "printDialog.PrintQueue.Name : " + printDialog.PrintQueue.Name);
             }
@@ -260,20 +260,22 @@ namespace WSAPrint
                     {
                         // Writes the first child of each FixedPage, not the page itself, using the
                         // dialog's ticket, so each page needs at least one child. bSuccess becomes
-                        // true after any page is written. The first failure stops the loop, and
-                        // the pages before it stay written.
+                        // true after any page is written. The first failure closes the batch,
+                        // with the pages before it written, and passes the error on.
                         vtxd.Write((page.Visual as FixedPage).Children[0], printDialog.PrintTicket);
                         bSuccess = true;
                     }
                     catch (Exception e)
                     {
                         WSBSystem.WSSystem.GetSystem().WriteLog("Print", WSBUtility.LOG_LEVEL.ERROR, "PerformPrintRun error:" + e.Message);
-                        break;
+                        vtxd.EndBatchWrite();
+                        throw;
                     }
                 }
 
-                // The batch is closed only when at least one page was written; with zero pages, or
-                // a failure on the first page, EndBatchWrite is not called.
+                // The batch is closed here only when at least one page was written, since the
+                // collator refuses EndBatchWrite before any Write; a failed write closes it in
+                // the catch above.
                 if (bSuccess)
                     vtxd.EndBatchWrite();
 			}
