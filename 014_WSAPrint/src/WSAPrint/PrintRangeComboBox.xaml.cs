@@ -50,8 +50,9 @@ namespace WSAPrint
         }
 
         /// <summary>
-        /// Applies a choice made in code without changing cbList.SelectedItem, so SelectionChanged
-        /// is not raised and xItemSelect_Click does not run as well. A null item changes nothing.
+        /// Applies a choice made in code and clears cbList's selection, so a later pick of either
+        /// item raises SelectionChanged; the clearing runs xItemSelect_Click with no item, which
+        /// changes nothing. A null item changes nothing.
         /// For an item without a first XImageButton, the range notice for the two known items is
         /// still sent, but CurrBtn is not updated and no event is raised.
         /// </summary>
@@ -62,6 +63,7 @@ namespace WSAPrint
                 WSABaseUI.XImageButton selectedButton = null;
                 if (aItem != null)
                 {
+                    cbList.SelectedIndex = -1;
                     if (aItem == itSelectItem)
                     {
                         nSelIdx = 0;
