@@ -182,6 +182,7 @@ namespace WSAPrint
             {
                 if (WSSystem.GetSystem() != null)
                 {
+                    WSSystem.GetSystem().GetEvent().OnCloseApp -= TempletCategoryPanel_OnCloseApp;
                     WSSystem.GetSystem().GetEvent().OnCloseApp += TempletCategoryPanel_OnCloseApp;
                     SelectedTemplate data = new SelectedTemplate();
                     object o = (object)data;
