@@ -35,6 +35,7 @@ namespace WSAPrint
                 this.BackButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 18);
             }
             this.Loaded+=new RoutedEventHandler(WSPrintToolBar_Loaded);
+            this.Unloaded += new RoutedEventHandler(WSPrintToolBar_Unloaded);
         }
         void WSPrintToolBar_Loaded(object sender, RoutedEventArgs e)
         {
@@ -42,8 +43,17 @@ namespace WSAPrint
             {
                 if (WSSystem.GetSystem().GetEvent() != null)
                 {
+                    WSSystem.GetSystem().GetEvent().OnViewModeSwitch -= new WSBSystem.WSEvent.EventSwitchModeChange(WSPrintToolBar_OnViewModeSwitch);
                     WSSystem.GetSystem().GetEvent().OnViewModeSwitch += new WSBSystem.WSEvent.EventSwitchModeChange(WSPrintToolBar_OnViewModeSwitch);
                 }
+            }
+        }
+
+        private void WSPrintToolBar_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetEvent() != null)
+            {
+                WSSystem.GetSystem().GetEvent().OnViewModeSwitch -= new WSBSystem.WSEvent.EventSwitchModeChange(WSPrintToolBar_OnViewModeSwitch);
             }
         }
 
