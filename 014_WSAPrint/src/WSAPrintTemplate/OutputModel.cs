@@ -472,7 +472,7 @@ namespace WSAPrintTemplate
                                         strContent = m_aCard.GetFieldCateCaption(m_wmID);
                                         break;
                                     default:
-                                        strContent = GetBinFieldCat(m_aCard.GetField(m_wmID), wordItem.text.BFieldIDType);
+                                        strContent = GetBinFieldContent(m_aCard.GetField(m_wmID), wordItem.text.BFieldIDType);
                                         break;
                                 }
                                 break;
@@ -494,7 +494,7 @@ namespace WSAPrintTemplate
                                                 strContent = m_aCard.GetField(m_wmID).ToString();
                                             break;
                                         default:
-                                            strContent = GetBinFieldContent(m_aCard.GetField(m_wmID), wordItem.text.BFieldIDType);
+                                            strContent = GetBinFieldCat(m_aCard.GetField(m_wmID), wordItem.text.BFieldIDType);
                                             break;
                                     }
                                 }
@@ -722,7 +722,7 @@ namespace WSAPrintTemplate
                                     strContent = m_aCard.GetFieldCateCaption(m_wmID);
                                     break;
                                 default:
-                                    strContent = GetBinFieldCat(m_aCard.GetField(m_wmID), wordItem.text.BFieldIDType);
+                                    strContent = GetBinFieldContent(m_aCard.GetField(m_wmID), wordItem.text.BFieldIDType);
                                     break;
                             }
                             break;

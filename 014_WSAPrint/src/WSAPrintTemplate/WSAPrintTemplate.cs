@@ -78,6 +78,10 @@ namespace WSAPrintTemplate
             m_Verti = otherItem.m_Verti;
             m_uOpacity = otherItem.m_uOpacity;
             m_uSize = otherItem.m_uSize;
+            m_uPageIndex = otherItem.m_uPageIndex;
+            m_byBuff = otherItem.m_byBuff;
+            m_strPath = otherItem.m_strPath;
+            m_eSrc = otherItem.m_eSrc;
         }
 
         public byte[] Buff
@@ -497,7 +501,7 @@ namespace WSAPrintTemplate
                                 case WSBinField.SERIALTYPE.ST_STATE:
                                 case WSBinField.SERIALTYPE.ST_STREET:
                                 case WSBinField.SERIALTYPE.ST_ZIP:
-                                        strText = GetBinFieldCat(m_aCard.GetField(WMID), aItem.text.BFieldIDType);
+                                        strText = GetBinFieldContent(m_aCard.GetField(WMID), aItem.text.BFieldIDType);
                                         break;
 
                                 }
@@ -547,7 +551,7 @@ namespace WSAPrintTemplate
                                         case WSBinField.SERIALTYPE.ST_STATE:
                                         case WSBinField.SERIALTYPE.ST_STREET:
                                         case WSBinField.SERIALTYPE.ST_ZIP:
-                                            strText = GetBinFieldContent(m_aCard.GetField(WMID), aItem.text.BFieldIDType);
+                                            strText = GetBinFieldCat(m_aCard.GetField(WMID), aItem.text.BFieldIDType);
                                             break;
                                     }
                                 }
@@ -557,14 +561,14 @@ namespace WSAPrintTemplate
                            break;
                        }
                        OutputWordItem aOutItem = new OutputWordItem(aItem.ZIndex, aItem.border, aItem.HoriAlignment, aItem.VertiAlignment,
-                           GetFieldValuePosition(WMID), aItem.BackGroundColor, aItem.font, aItem.Direction, aItem.TextTrimming,aItem.TextWrapping, strText, aItem.TextColor);
+                           GetItemValuePosition(WMID, aItem.Rect), aItem.BackGroundColor, aItem.font, aItem.Direction, aItem.TextTrimming,aItem.TextWrapping, strText, aItem.TextColor);
                        return aOutItem;
                     }
                     else
                     {
                         ImageItem aItem = (m_Obj[i] as ImageItem);
                         OutputImageItem aOutItem = new OutputImageItem(aItem.ZIndex, aItem.border, aItem.HoriAlignment, aItem.VertiAlignment,
-                            GetFieldValuePosition(WMID), aItem.Opacity, aItem.image.Size, aItem.image.Buff, strImagePath, aItem.image.Src);
+                            GetItemValuePosition(WMID, aItem.Rect), aItem.Opacity, aItem.image.Size, aItem.image.Buff, strImagePath, aItem.image.Src);
                         return aOutItem;
                     }
                 }
@@ -668,6 +672,8 @@ namespace WSAPrintTemplate
             aPoint.Y = 0;
             aPoint.Y += r * (m_uHeight + m_uRowDistance);
 
+            filedPos.uPage = (UInt32)iCurrentPage;
+
             foreach (Item obj in m_Obj)
             {
                 if (obj is WordItem)
@@ -685,6 +691,14 @@ namespace WSAPrintTemplate
                 }
             }
 
+            return filedPos;
+        }
+
+        private PrintFieldInfo GetItemValuePosition(WCFieldID wmID, Rect itemRect)
+        {
+            PrintFieldInfo filedPos = GetFieldValuePosition(wmID);
+            Rect labelRect = GetContentLabelPosition();
+            filedPos.rect = new Rect(labelRect.Left + itemRect.Left, labelRect.Top + itemRect.Top, itemRect.Width, itemRect.Height);
             return filedPos;
         }
 
