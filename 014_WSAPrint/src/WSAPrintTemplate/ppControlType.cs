@@ -102,17 +102,37 @@ namespace WSAPrintTemplate
 			}
 			else
 			{
-				if(cursor=="Baseline")
-					m_aTextTextDecorate = TextDecorations.Baseline;
-				else if(cursor=="OverLine")
-					m_aTextTextDecorate = TextDecorations.OverLine;
-				else if(cursor=="Strikethrough")
-					m_aTextTextDecorate = TextDecorations.Strikethrough;
-				else if(cursor=="Underline")
-					m_aTextTextDecorate = TextDecorations.Underline;
-				else
-					m_aTextTextDecorate=null;
+				m_aTextTextDecorate=null;
+				foreach(string cPart in cursor.Split(','))
+				{
+					TextDecorationCollection aPart = null;
+					if(cPart=="Baseline")
+						aPart = TextDecorations.Baseline;
+					else if(cPart=="OverLine")
+						aPart = TextDecorations.OverLine;
+					else if(cPart=="Strikethrough")
+						aPart = TextDecorations.Strikethrough;
+					else if(cPart=="Underline")
+						aPart = TextDecorations.Underline;
+					if(aPart==null)
+						continue;
+					if(m_aTextTextDecorate==null)
+					{
+						m_aTextTextDecorate = aPart;
+					}
+					else
+					{
+						m_aTextTextDecorate = m_aTextTextDecorate.Clone();
+						foreach(TextDecoration dec in aPart)
+							m_aTextTextDecorate.Add(dec);
+					}
+				}
 			}
+		}
+
+		private static string AppendDecorate(string cursor, string name)
+		{
+			return string.IsNullOrEmpty(cursor) ? name : cursor + "," + name;
 		}
 		
 		public void GetObjectData(SerializationInfo info, StreamingContext sc)
@@ -132,23 +152,23 @@ namespace WSAPrintTemplate
 				{
 					if (m_aTextTextDecorate[i].Location.ToString() == "Baseline")
 					{
-						cursor="Baseline";
+						cursor=AppendDecorate(cursor, "Baseline");
 					}
 					else if(m_aTextTextDecorate[i].Location.ToString() == "OverLine")
 					{	
-						cursor="OverLine";
+						cursor=AppendDecorate(cursor, "OverLine");
 					}
 					else if(m_aTextTextDecorate[i].Location.ToString() == "Strikethrough")
 					{
-						cursor="Strikethrough";
+						cursor=AppendDecorate(cursor, "Strikethrough");
 					}
 					else if (m_aTextTextDecorate[i].Location.ToString() == "Underline")
 					{
-						cursor="Underline";
+						cursor=AppendDecorate(cursor, "Underline");
 					}
 					else
 					{
-						cursor =string.Empty ;
+						cursor =cursor ?? string.Empty ;
 					}
 				}
 			}
