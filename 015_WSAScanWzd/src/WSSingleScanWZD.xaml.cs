@@ -389,6 +389,8 @@ namespace WSAScanWzd
                                         catch (Exception ex)
                                         {
                                             WSystem.WriteLog(LOGNAME, LOG_LEVEL.ERROR, "ADF scanner finish card exception: " + ex);
+                                            ChangeScanStatus(false);
+                                            break;
                                         }
 
                                         lbADFRecognizing.Visibility = Visibility.Visible;
@@ -440,6 +442,7 @@ namespace WSAScanWzd
                                         if (allFile == null || allFile.Length % 2 != 0)
                                         {
                                             WSystem.WriteLog(LOGNAME, LOG_LEVEL.ERROR, "ADF scanner cannot find file list: " + frontPath);
+                                            ChangeScanStatus(false);
                                             break;
                                         }
 
@@ -502,6 +505,8 @@ namespace WSAScanWzd
                                     catch (Exception ex)
                                     {
                                         WSystem.WriteLog(LOGNAME, LOG_LEVEL.ERROR, "ADF scanner finish duplex card exception: " + ex);
+                                        ChangeScanStatus(false);
+                                        break;
                                     }
                                     lbADFRecognizing.Visibility = Visibility.Visible;
                                     m_ADF_recognizing = true;
@@ -1691,6 +1696,11 @@ namespace WSAScanWzd
 
             if ((bool)e.OldValue == false && (bool)e.NewValue == true)
             {
+                if (hSource != null)
+                {
+                    hSource.RemoveHook(WndProc);
+                    hSource.AddHook(WndProc);
+                }
                 ReloadLanguageSetting();
                 CheckScanner();
 
