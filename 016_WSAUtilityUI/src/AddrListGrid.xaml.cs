@@ -410,6 +410,18 @@ namespace WSAUtilityUI
         }
 
         /// <summary>
+        /// Clears a rejected tick without running MyAddr_Unchecked, then reattaches the AllCheck
+        /// handlers.
+        /// </summary>
+        private void RevertTick(CheckBox checkBox)
+        {
+            checkBox.Unchecked -= MyAddr_Unchecked;
+            checkBox.IsChecked = false;
+            checkBox.Unchecked += MyAddr_Unchecked;
+            AddAllCheckEvent();
+        }
+
+        /// <summary>
         /// Runs after an own box has been ticked. It counts every tick, including this one, and
         /// reverts the tick in three cases: Baidu would have more than two addresses, Google more
         /// than MAX_ADDR, or the link would pass the CheckUrlLength limit. An accepted tick is
@@ -447,14 +459,14 @@ namespace WSAUtilityUI
                 {
                     if (addrSel > 2)
                     {
-                        // Setting the box back to unticked raises Unchecked, so MyAddr_Unchecked
-                        // runs before this return.
-                        checkBox.IsChecked = false;
+                        // The box is set back to unticked without running MyAddr_Unchecked,
+                        // since this tick was never counted.
+                        RevertTick(checkBox);
                         return;
                     }
                     else if (CheckUrlLength() == false)
                     {
-                        checkBox.IsChecked = false;
+                        RevertTick(checkBox);
                         return;
                     }
                 }
@@ -462,12 +474,12 @@ namespace WSAUtilityUI
                 {
                     if (addrSel > MAX_ADDR)
                     {
-                        checkBox.IsChecked = false;
+                        RevertTick(checkBox);
                         return;
                     }
                     else if (CheckUrlLength() == false)
                     {
-                        checkBox.IsChecked = false;
+                        RevertTick(checkBox);
                         return;
                     }
                 }
