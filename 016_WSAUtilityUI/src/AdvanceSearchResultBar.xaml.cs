@@ -46,12 +46,23 @@ namespace WSAUtilityUI
 			InitializeComponent();
             CloseBtn.Click						+= new System.Windows.RoutedEventHandler(CloseBtn_Click);
             Loaded								+= new System.Windows.RoutedEventHandler(AdvanceSearchResultBar_Loaded);
+            Unloaded							+= new System.Windows.RoutedEventHandler(AdvanceSearchResultBar_Unloaded);
   		}
+        private void	AdvanceSearchResultBar_Unloaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if	( WSSystem.GetSystem() != null )
+            {
+                WSSystem.GetSystem().GetEvent().OnSearchDB			-= new WSEvent.EventSearchDB(AdvanceSearchResultBar_OnSearchDB);
+                WSSystem.GetSystem().GetEvent().OnGetCard           -= new WSEvent.EventGetCard(AdvanceSearchResultBar_OnGetCard);
+            }
+        }
         private void	AdvanceSearchResultBar_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             // Without a system object the bar stays unsubscribed and shows no texts.
             if	( WSSystem.GetSystem() != null )
             {
+                WSSystem.GetSystem().GetEvent().OnSearchDB			-= new WSEvent.EventSearchDB(AdvanceSearchResultBar_OnSearchDB);
+                WSSystem.GetSystem().GetEvent().OnGetCard           -= new WSEvent.EventGetCard(AdvanceSearchResultBar_OnGetCard);
                 WSSystem.GetSystem().GetEvent().OnSearchDB			+= new WSEvent.EventSearchDB(AdvanceSearchResultBar_OnSearchDB);
                 WSSystem.GetSystem().GetEvent().OnGetCard           += new WSEvent.EventGetCard(AdvanceSearchResultBar_OnGetCard);
                 // szResult is used with String.Format and the count, so the text it holds carries
