@@ -99,6 +99,9 @@ namespace WSAUtilityUI
         /// </summary>
         Guid m_PrevQueryID = Guid.Empty;
         private List<WSCard> mSearchCards = new List<WSCard>();
+        private List<WSCard> mCommittedCards = new List<WSCard>();
+        private Guid mCommittedQueryID = Guid.Empty;
+        private readonly object mSearchLock = new object();
         private string mInputTip = "";
 		public AutoCompleteTextBox()
 		{
@@ -175,6 +178,7 @@ namespace WSAUtilityUI
                 // insertText, set just above, makes this text change skip the search. Content is a
                 // CardMail, so the text becomes "Name <mail>".
                 this.textBox.Text       = comboitem.Content.ToString();
+                this.insertText         = false;
                 if (this.SelectedComboBoxFinish != null)
                 {
                     CardMail cardmali       = (CardMail)comboitem.Content;
@@ -265,18 +269,24 @@ namespace WSAUtilityUI
         {       
             if (CommandID == m_QueryID)
             {
-                if (state == SQLCommandState.SQLSTATE_BEGIN)
+                lock (mSearchLock)
                 {
-                    mSearchCards.Clear();
-                }
-                if (aCard != null)
-                {
-                    if(aCard.IsEmailable)
-                        mSearchCards.Add(aCard);                    
-                }
-                if (state == SQLCommandState.SQLSTATE_COMMIT)
-                {
-                    Dispatcher.BeginInvoke(new UpdateListUIDelegate(UpdateListUI));
+                    if (state == SQLCommandState.SQLSTATE_BEGIN)
+                    {
+                        mSearchCards.Clear();
+                    }
+                    if (aCard != null)
+                    {
+                        if(aCard.IsEmailable)
+                            mSearchCards.Add(aCard);                    
+                    }
+                    if (state == SQLCommandState.SQLSTATE_COMMIT)
+                    {
+                        mCommittedCards = mSearchCards;
+                        mCommittedQueryID = CommandID;
+                        mSearchCards = new List<WSCard>();
+                        Dispatcher.BeginInvoke(new UpdateListUIDelegate(UpdateListUI));
+                    }
                 }
             }
         }
@@ -284,12 +294,19 @@ namespace WSAUtilityUI
         private delegate void UpdateListUIDelegate();
         private void UpdateListUI()
         {
+            List<WSCard> cards;
+            Guid queryID;
+            lock (mSearchLock)
+            {
+                cards = mCommittedCards;
+                queryID = mCommittedQueryID;
+            }
             // A second commit for the same query does nothing once the list has been built.
-            if (m_PrevQueryID != m_QueryID)
+            if (m_PrevQueryID != queryID)
             {
                 comboBox.Items.Clear();
 
-                foreach (WSCard acard in mSearchCards)
+                foreach (WSCard acard in cards)
                 {
                     ComboBoxItem item = new ComboBoxItem();
                     // Each card gets one suggestion built from its first e-mail address.
@@ -300,8 +317,8 @@ namespace WSAUtilityUI
                 // The drop-down opens only when at least one suggestion exists, and closes
                 // otherwise.
                 comboBox.IsDropDownOpen = comboBox.HasItems;
-                m_PrevQueryID = m_QueryID;
-                mSearchCards.Clear();
+                m_PrevQueryID = queryID;
+                cards.Clear();
             }
         }
 		/// <summary>
