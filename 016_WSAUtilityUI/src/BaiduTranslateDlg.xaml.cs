@@ -42,7 +42,7 @@ namespace WSAUtilityUI
         private System.ComponentModel.BackgroundWorker mBackgroundWorker = null;
         string mBufferLasttime = "";
         string mResult = "";
-        bool mIsTranslate = true;
+        bool mIsTranslate = false;
         bool mTranslateNotSupport = true;
         int mLangSource = (int)BaiduTranslation.LangList.BAIDU_ZH;
         int mUILangId = (int)BaiduTranslation.LangList.BAIDU_ZH;
@@ -495,6 +495,8 @@ namespace WSAUtilityUI
 
         private void MainWnd_Closed(object sender, EventArgs e)
         {
+            if (mCheckDataTimer != null)
+                mCheckDataTimer.Stop();
             mTranslation.Uninit();
         }
         #endregion
@@ -694,6 +696,11 @@ namespace WSAUtilityUI
         }
         void RunTranslate()
         {
+            if (mBackgroundWorker != null && mBackgroundWorker.IsBusy)
+            {
+                mCheckDataTimer.Start();
+                return;
+            }
             mBufferLasttime = SrcContentBox.Text;
             if (mBufferLasttime.Length > 0 && mBufferLasttime.CompareTo("\r\n") != 0)
             {
@@ -702,6 +709,7 @@ namespace WSAUtilityUI
                 mBackgroundWorker = new System.ComponentModel.BackgroundWorker();
                 mBackgroundWorker.DoWork += new DoWorkEventHandler(BackgroundWorker_DoWork);
                 mBackgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(BackgroundWorker_RunWorkerCompleted);
+                mIsTranslate = true;
                 mBackgroundWorker.RunWorkerAsync();
             }
         }
@@ -711,9 +719,9 @@ namespace WSAUtilityUI
             // Code to be executed
             if (!mIsTranslate)
             {
-                RunTranslate();
                 //Stop it to remember we have excuted a translation operation.
                 mCheckDataTimer.Stop();
+                RunTranslate();
             }
         }
         #endregion
