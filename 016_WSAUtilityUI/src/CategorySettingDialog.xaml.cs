@@ -312,6 +312,11 @@ namespace WSAUtilityUI
                                     aResult.Success = false;
                                     aResult.RetCode = (int)RETURN_TYPE.NAME_EXIST;
                                     aResult.RetMsg = "Category name is existed";
+                                    Dispatcher.Invoke(new Action(() =>
+                                    {
+                                        string szDuplicate = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", SPEC_UI_STRING_ID.DUPLIDATEDE_GROUP);
+                                        WSSystem.GetSystem().ShowMessageBox(szDuplicate, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
+                                    }));
                                 }
                                 else
                                 {
@@ -539,6 +544,9 @@ namespace WSAUtilityUI
             {
                 {
                     curCheckBox.SetEditStatus();
+                    curCheckBox.editBox.KeyUp -= editBox_KeyUp;
+                    curCheckBox.editBox.KeyDown -= editBox_KeyDown;
+                    curCheckBox.editBox.LostKeyboardFocus -= editBox_LostKeyboardFocus;
                     curCheckBox.editBox.KeyUp += editBox_KeyUp;
                     curCheckBox.editBox.KeyDown += editBox_KeyDown;
                     curCheckBox.editBox.LostKeyboardFocus += editBox_LostKeyboardFocus;
