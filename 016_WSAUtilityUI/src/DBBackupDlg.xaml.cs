@@ -70,6 +70,8 @@ namespace WSAUtilityUI
                 }
             }
 
+            WSSystem.GetSystem().GetEvent().OnGoogleSyncDone -= new EventHandler(DBBackupDlg_OnGoogleSyncDone);
+
             if (m_ProgressGrid != null)
             {
                 if (m_ProgressGrid.progressBar != null) m_ProgressGrid.progressBar.Value = 0;
@@ -335,6 +337,13 @@ namespace WSAUtilityUI
 
         void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                m_bError = true;
+                m_ErrorMsg = e.Error.Message;
+                WSSystem.GetSystem().WriteLog("DBBackupDlg", LOG_LEVEL.ERROR, "Bakup DB error:" + e.Error.Message);
+            }
+
             Guid DBID = WSSystem.GetSystem().GetCurrProject().DBID;
             if (WSSystem.GetSystem().GetDB() != null)
             {
