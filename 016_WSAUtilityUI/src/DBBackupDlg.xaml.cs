@@ -187,7 +187,8 @@ namespace WSAUtilityUI
                         {
                             DeviceInfo = d;
                             if (d.DriveFormat != "NTFS" && d.DriveFormat != "FAT16"
-                                && d.DriveFormat != "FAT32" && d.DriveFormat != "FAT")
+                                && d.DriveFormat != "FAT32" && d.DriveFormat != "FAT"
+                                && d.DriveFormat != "exFAT" && d.DriveFormat != "ReFS")
                             {
                                 return (ulong)0;
                             }

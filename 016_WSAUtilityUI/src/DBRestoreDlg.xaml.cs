@@ -91,6 +91,8 @@ namespace WSAUtilityUI
                 }
             }
 
+            WSSystem.GetSystem().GetEvent().OnGoogleSyncDone -= new EventHandler(DBRestoreDlg_OnGoogleSyncDone);
+
             if (m_ProgressGrid != null)
             {
                 if (m_ProgressGrid.progressBar != null)
@@ -235,7 +237,8 @@ namespace WSAUtilityUI
                             DeviceInfo = tempInfo;
 
                             if ((tempInfo.DriveFormat != "NTFS") && (tempInfo.DriveFormat != "FAT16")
-                            && (tempInfo.DriveFormat != "FAT32") && (tempInfo.DriveFormat != "FAT"))
+                            && (tempInfo.DriveFormat != "FAT32") && (tempInfo.DriveFormat != "FAT")
+                            && (tempInfo.DriveFormat != "exFAT") && (tempInfo.DriveFormat != "ReFS"))
                             {
                                 break; // do nothing
                             }
@@ -353,6 +356,17 @@ namespace WSAUtilityUI
                 }
                 catch (Exception nonExistException)
                 {
+                    if (Directory.Exists(newFolder) && !Directory.Exists(oldFolder))
+                    {
+                        try
+                        {
+                            Directory.Move(newFolder, oldFolder);
+                        }
+                        catch (Exception moveBackException)
+                        {
+                            WSSystem.GetSystem().WriteLog("DBRestoreDlg", LOG_LEVEL.ERROR, moveBackException.Message);
+                        }
+                    }
                     if (Directory.Exists(m_TmpFolder))
                     {
                         recursiveDel(m_TmpFolder);
@@ -413,6 +427,12 @@ namespace WSAUtilityUI
             while (!m_bClose)
             {
                 System.Threading.Thread.Sleep(100);
+
+                if (worker.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return;
+                }
 
                 try
                 {

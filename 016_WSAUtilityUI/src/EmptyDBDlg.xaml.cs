@@ -201,7 +201,8 @@ namespace WSAUtilityUI
                         try
                         {
                             DeviceInfo = drive;
-                            if (drive.DriveFormat != "NTFS" && drive.DriveFormat != "FAT16" && drive.DriveFormat != "FAT32" && drive.DriveFormat != "FAT")
+                            if (drive.DriveFormat != "NTFS" && drive.DriveFormat != "FAT16" && drive.DriveFormat != "FAT32" && drive.DriveFormat != "FAT"
+                                && drive.DriveFormat != "exFAT" && drive.DriveFormat != "ReFS")
                                 strFreeSpace = 0;
                             else
                                 strFreeSpace = (ulong)drive.TotalFreeSpace;
