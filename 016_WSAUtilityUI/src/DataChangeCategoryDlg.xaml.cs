@@ -54,7 +54,7 @@ namespace WSAUtilityUI
             }
         }
 
-        private bool m_bContinuMoveCard = true;
+        private volatile bool m_bContinuMoveCard = true;
 
         private BackgroundWorker CopyWorker = null;
         private List<WSCard> m_WCselectedCard = null;
@@ -207,7 +207,7 @@ namespace WSAUtilityUI
         
         private void BN_Start_Click(object sender, RoutedEventArgs e)
         {
-            if (GetSystem() != null)
+            if (GetSystem() != null && m_iSelectIndex >= 0)
             {
                 CopyWorker = new BackgroundWorker();
                 CopyWorker.WorkerReportsProgress = true;
@@ -335,7 +335,7 @@ namespace WSAUtilityUI
                 WSSystem.GetSystem().GetEvent().NotifyClientViewUpdateUI();
             }
 
-            if (e.Cancelled)
+            if (e.Cancelled || e.Error != null)
             {
                 string strMessage = "";
                 if (m_DataChangeStatus == DataChangeStatus.CANEL)
