@@ -551,6 +551,8 @@ namespace WSAUtilityUI
 
         private void MainWnd_Closed(object sender, EventArgs e)
         {
+            if (mCheckDataTimer != null)
+                mCheckDataTimer.Stop();
             try
             {
                 PPOnlineTTS.PPOnlineTTS_StopSpeak();
@@ -976,6 +978,12 @@ namespace WSAUtilityUI
 
         private void RunTranslate()
         {
+            if ((mBackgroundWorker != null) && mBackgroundWorker.IsBusy)
+            {
+                mCheckDataTimer.Start();
+                return;
+            }
+
             mBufferLasttime = SrcContentBox.Text;
 
             if ((mBufferLasttime.Length > 0) &&
@@ -1060,10 +1068,10 @@ namespace WSAUtilityUI
 
         private void TimerTextChangeTranslateTick(object sender, EventArgs e)
         {
-            if(mIsTranslate == false)
+            if ((mBackgroundWorker == null) || !mBackgroundWorker.IsBusy)
             {
-                RunTranslate();
                 mCheckDataTimer.Stop();
+                RunTranslate();
             }
         }
         #endregion
