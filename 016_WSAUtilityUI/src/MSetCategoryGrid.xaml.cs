@@ -42,12 +42,12 @@ namespace WSAUtilityUI
                     TreeView aTree = item as TreeView;
                     foreach (TreeViewItem treeitem in aTree.Items)
                     {
-                        if (treeitem.Header is CheckBox)
+                        if (treeitem.Header is WCCheckNode)
                         {
-                            CheckBox parentNode = treeitem.Header as CheckBox;
-                            if (parentNode.Content is WCCheckNode)
+                            object parentNode = treeitem.Header;
+                            if (parentNode is WCCheckNode)
                             {
-                                WCCheckNode vnode = parentNode.Content as WCCheckNode;
+                                WCCheckNode vnode = parentNode as WCCheckNode;
                                 if (vnode.CategoryID == szCategoryID)
                                     return treeitem;
                                 retItem = FindTreeViewItem(treeitem, szCategoryID);
@@ -69,12 +69,12 @@ namespace WSAUtilityUI
             TreeViewItem retItem = null;
             foreach (TreeViewItem treeitem in aItem.Items)
             {
-                if (treeitem.Header is CheckBox)
+                if (treeitem.Header is WCCheckNode)
                 {
-                    CheckBox parentNode = treeitem.Header as CheckBox;
-                    if (parentNode.Content is WCCheckNode)
+                    object parentNode = treeitem.Header;
+                    if (parentNode is WCCheckNode)
                     {
-                        WCCheckNode parentNode1 = parentNode.Content as WCCheckNode;
+                        WCCheckNode parentNode1 = parentNode as WCCheckNode;
                         if (parentNode1.CategoryID == szCategoryID)
                             retItem = treeitem;
                         else
