@@ -118,7 +118,7 @@ namespace WSAUtilityUI
             int count = 1;
             while (true)
             {
-                if (tpStart.CompareTo(tpNewStart) < 0) break;
+                if (tpStart.CompareTo(tpNewStart) <= 0) break;
                 int abc;
                 tpNewStart = tpNewStart.GetLineStartPosition(1, out abc);
                 if (abc == 0) break;
