@@ -53,8 +53,8 @@ namespace WSAUtilityUI
                 I++;
             }
             AddrPanel.Children.RemoveAt( I );
-            if( thisObj != null && I > 0 )
-                AddrPanel.Children.Insert( I - 1, thisObj );
+            if( thisObj != null )
+                AddrPanel.Children.Insert( Math.Max( I - 1, 0 ), thisObj );
         }
 
         /// <summary>
@@ -92,8 +92,8 @@ namespace WSAUtilityUI
                 I++;
             }
             AddrPanel.Children.RemoveAt( I );
-            if( thisObj != null && I < AddrPanel.Children.Count )
-                AddrPanel.Children.Insert( I + 1, thisObj );
+            if( thisObj != null )
+                AddrPanel.Children.Insert( Math.Min( I + 1, AddrPanel.Children.Count ), thisObj );
         }
 
         /// <summary>
@@ -280,10 +280,10 @@ namespace WSAUtilityUI
                         AddrBox _AddrBox = _Obj as AddrBox;
                         if( _AddrBox.Tag is WSCard )
                         {
-                            if( _AddrBox.AddrNameCombo.SelectedItem is TextBlock )
+                            if( _AddrBox.AddrNameCombo.SelectedItem is AddrComboItem )
                             {
-                                TextBlock addrText = _AddrBox.AddrNameCombo.SelectedItem as TextBlock;
-                                string AddrText = addrText.Text;
+                                AddrComboItem addrText = _AddrBox.AddrNameCombo.SelectedItem as AddrComboItem;
+                                string AddrText = addrText.AddrText.Text;
                                 saddr = string.Format( "&saddr={0}" , UrlEncode( AddrText ) );
                             }
                         }
@@ -303,10 +303,10 @@ namespace WSAUtilityUI
                         AddrBox _AddrBox = _Obj as AddrBox;
                         if( _AddrBox.Tag is WSCard )
                         {
-                            if( _AddrBox.AddrNameCombo.SelectedItem is TextBlock )
+                            if( _AddrBox.AddrNameCombo.SelectedItem is AddrComboItem )
                             {
-                                TextBlock addrText = _AddrBox.AddrNameCombo.SelectedItem as TextBlock;
-                                string AddrText = addrText.Text;
+                                AddrComboItem addrText = _AddrBox.AddrNameCombo.SelectedItem as AddrComboItem;
+                                string AddrText = addrText.AddrText.Text;
                                 daddr = string.Format( "&daddr={0}" , UrlEncode( AddrText ) );
                             }
                         }
@@ -326,10 +326,10 @@ namespace WSAUtilityUI
                         AddrBox _AddrBox = _Obj as AddrBox;
                         if( _AddrBox.Tag is WSCard )
                         {
-                            if( _AddrBox.AddrNameCombo.SelectedItem is TextBlock )
+                            if( _AddrBox.AddrNameCombo.SelectedItem is AddrComboItem )
                             {
-                                TextBlock addrText = _AddrBox.AddrNameCombo.SelectedItem as TextBlock;
-                                string AddrText = addrText.Text;
+                                AddrComboItem addrText = _AddrBox.AddrNameCombo.SelectedItem as AddrComboItem;
+                                string AddrText = addrText.AddrText.Text;
                                 taddr = string.Format( " to:{0}" , UrlEncode( AddrText ) );
                             }
                         }
@@ -347,9 +347,9 @@ namespace WSAUtilityUI
             {
                 Process.Start( cmdurl );
             }
-            catch
+            catch( Exception ex )
             {
-
+                MessageBox.Show( ex.Message );
             }
             Close( );
         }
