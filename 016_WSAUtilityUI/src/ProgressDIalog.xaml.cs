@@ -306,7 +306,6 @@ namespace WSAUtilityUI
         {
             Guid aDBID = WSSystem.GetSystem().GetCurrProject().DBID;
             aFCard.MergeCard(aBCard.Clone(true), true);
-            WSSystem.GetSystem().GetDB().DeleteCard(aDBID, aBCard, false);
 
             return aFCard;
         }
@@ -430,6 +429,7 @@ namespace WSAUtilityUI
 								{
 									e.Cancel = true;
                                     WSSystem.GetSystem().GetDB().SQLiteCommit(DB);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                     return;
                                 }
                                 else
@@ -496,6 +496,7 @@ namespace WSAUtilityUI
 												{
 													e.Cancel = true;
 													WSSystem.GetSystem().GetDB().SQLiteCommit(DB);
+													WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
 													return;
 												}
 												else
@@ -503,6 +504,12 @@ namespace WSAUtilityUI
 													WSCard wcards = MergeCard(item, dupItem);
 													wcards.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
 													result = WSSystem.GetSystem().GetDB().SetCard(DB, wcards, false);
+													if (result.Success == false)
+													{
+														WSSystem.GetSystem().WriteLog("ProgressDialog", LOG_LEVEL.INFO, result.RetMsg);
+														continue;
+													}
+													WSSystem.GetSystem().GetDB().DeleteCard(DB, dupItem, false);
 
 													double progress = (index * 100) / DuplicateCards.Count;
 													Progress_Status Item = new Progress_Status();
@@ -533,6 +540,7 @@ namespace WSAUtilityUI
 								{
 									e.Cancel = true;
                                     WSSystem.GetSystem().GetDB().SQLiteCommit(DB);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                     return;
                                 }
                                 else
@@ -571,6 +579,7 @@ namespace WSAUtilityUI
                                 {
                                     e.Cancel = true;
                                     WSSystem.GetSystem().GetDB().SQLiteCommit(DB);
+                                    WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.GSW_START);
                                     return;
                                 }
 
