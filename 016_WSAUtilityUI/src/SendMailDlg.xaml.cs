@@ -1074,17 +1074,23 @@ namespace WSAUtilityUI
             DragScope.AllowDrop = true;
 
             GiveFeedbackEventHandler feedbackHandler = DragSource_GiveFeedback;
+            WSlist.GiveFeedback -= feedbackHandler;
             WSlist.GiveFeedback += feedbackHandler;
 
             DragEventHandler preDragOverHandler = DragScope_DragOver;
+            DragScope.PreviewDragOver -= preDragOverHandler;
             DragScope.PreviewDragOver += preDragOverHandler;
 
             DragEventHandler dragLeaveHandler = DragScope_DragLeave;
+            DragScope.DragLeave -= dragLeaveHandler;
             DragScope.DragLeave += dragLeaveHandler;
 
             QueryContinueDragEventHandler QueryContinueHandler = DragScope_QueryContinueDrag;
+            DragScope.QueryContinueDrag -= QueryContinueHandler;
             DragScope.QueryContinueDrag += QueryContinueHandler;
+            DragScope.PreviewDrop -= DragScope_PreviewDrop;
             DragScope.PreviewDrop += DragScope_PreviewDrop;
+            DragScope.MouseMove -= DragScope_MouseMove;
             DragScope.MouseMove += DragScope_MouseMove;
             HideListView.UpdateLayout();
             _adorner = new DragAdorner(DragScope, HideListView, true, 0.5, listViewItem.ActualWidth, listViewItem.ActualHeight);
