@@ -58,13 +58,13 @@ namespace WSAUtilityUI
             string strSkypePath = "";
             bool bSkypeExiest = false;
             //check skype install path by registry
-            RegistryKey hk = Registry.CurrentUser.OpenSubKey("Software");
+            using (RegistryKey hk = Registry.CurrentUser.OpenSubKey("Software"))
             if (hk != null)
             {
-                RegistryKey hkSkype = hk.OpenSubKey("Skype");
+                using (RegistryKey hkSkype = hk.OpenSubKey("Skype"))
                 if (hkSkype != null)
                 {
-                    RegistryKey hkPhone = hkSkype.OpenSubKey("Phone");
+                    using (RegistryKey hkPhone = hkSkype.OpenSubKey("Phone"))
                     if (hkPhone != null)
                     {
                         object reg_obj = hkPhone.GetValue("SkypePath");
@@ -123,13 +123,13 @@ namespace WSAUtilityUI
             bool ok = false;
             try
             {
-                RegistryKey hk = Registry.LocalMachine.OpenSubKey(@"Software", false);
+                using (RegistryKey hk = Registry.LocalMachine.OpenSubKey(@"Software", false))
                 if (hk != null)
                 {
-                    RegistryKey hkSkype = hk.OpenSubKey(@"Microsoft", false);
+                    using (RegistryKey hkSkype = hk.OpenSubKey(@"Microsoft", false))
                     if (hkSkype != null)
                     {
-                        RegistryKey hkPhone = hkSkype.OpenSubKey(@"Windows\CurrentVersion\Uninstall\Skype_is1", false);
+                        using (RegistryKey hkPhone = hkSkype.OpenSubKey(@"Windows\CurrentVersion\Uninstall\Skype_is1", false))
                         if (hkPhone != null)
                         {
                             object reg_obj = hkPhone.GetValue("DisplayIcon");
