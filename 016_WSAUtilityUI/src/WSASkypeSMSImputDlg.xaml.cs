@@ -106,7 +106,7 @@ namespace WSAUtilityUI
                     cbLanguage.Items.Add(cell);
                     if (cell.Key == currLanguage)
                     {
-                        cbLanguage.SelectedIndex = index;
+                        cbLanguage.SelectedIndex = cbLanguage.Items.Count - 1;
                     }
                 }
             }
