@@ -49,6 +49,7 @@ namespace WSAUtilityUI
         {
 
             m_rList.Clear();
+            cbUsdefine.Items.Clear();
             for (int i = 0; i < GetProjectSetting().UserDefineCount; i++)
             {
                 WCUserDefine define = GetProjectSetting().GetUserDefineByIdx(i).Clone();
@@ -59,7 +60,10 @@ namespace WSAUtilityUI
                 }
             }
             if (GetSystem() != null)
+            {
+                GetSystem().GetEvent().OnCurrProjectChange -= new WSEvent.EventProjectChange(WUserdefineOptionUI_OnCurrProjectChange);
                 GetSystem().GetEvent().OnCurrProjectChange += new WSEvent.EventProjectChange(WUserdefineOptionUI_OnCurrProjectChange);
+            }
             CheckAddable();
         }
 
