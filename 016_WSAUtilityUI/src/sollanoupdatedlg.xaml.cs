@@ -94,7 +94,7 @@ namespace WSAUtilityUI {
         /// <param name="e"></param>
         private void BTN_UPDATE_Click(object sender, RoutedEventArgs e) {
             try {
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo.FileName = m_SetupFilePath;
                 // UseShellExecute lets the setup file open through its registered handler. A
                 // failed launch is ignored and the window closes anyway.
@@ -142,7 +142,7 @@ namespace WSAUtilityUI {
 
             // The message is the latest-version text, the version, and then the ready-to-install
             // text with the product name cut out.
-            TB_UPDATE_MSG.Text = $"{GetString(MLG_WSAUTILITYUI.strID.PP_THE_LATEST_VERSION)} {m_LatestVersion} {GetString(MLG_WSAUTILITYUI.strID.PP_IS_READY_TO_INSTALL_NOW).Replace(productName, "")}";
+            TB_UPDATE_MSG.Text = $"{GetString(MLG_WSAUTILITYUI.strID.PP_THE_LATEST_VERSION)} {m_LatestVersion} {(string.IsNullOrEmpty(productName) ? GetString(MLG_WSAUTILITYUI.strID.PP_IS_READY_TO_INSTALL_NOW) : GetString(MLG_WSAUTILITYUI.strID.PP_IS_READY_TO_INSTALL_NOW).Replace(productName, ""))}";
 
         }
 
