@@ -101,13 +101,17 @@ namespace WSBActV14
              DBPath = "";
                 try
                 {
-                    RegistryKey ACTKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software");//20150819 改成HKEY_CURRENT_USER
-                    if (ACTKey == null) return false;
-                    RegistryKey ACTKeyBAK = ACTKey.OpenSubKey("ACT");
-                    if (ACTKeyBAK == null) return false;
-                    DBPath = ACTKeyBAK.GetValue("LastDBFileUsed").ToString();
-                    UserName = ACTKeyBAK.GetValue("LastUser").ToString();
-                    return true;
+                    using (RegistryKey ACTKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software"))//20150819 改成HKEY_CURRENT_USER
+                    {
+                        if (ACTKey == null) return false;
+                        using (RegistryKey ACTKeyBAK = ACTKey.OpenSubKey("ACT"))
+                        {
+                            if (ACTKeyBAK == null) return false;
+                            DBPath = ACTKeyBAK.GetValue("LastDBFileUsed").ToString();
+                            UserName = ACTKeyBAK.GetValue("LastUser").ToString();
+                            return true;
+                        }
+                    }
                 }
                 catch (Exception e)
                 {
@@ -365,7 +369,8 @@ namespace WSBActV14
                 rCard.SetFieldString(MiriVio.WCFieldID.User_Custom_Content10, FillFieldString(CurrentContact, "TBL_CONTACT.USER10"));
 
                 Act.Framework.Notes.NoteList noteList = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox SnippetsTextBox = new RichTextBox();
+                using (RichTextBox SnippetsTextBox = new RichTextBox())
+                {
                 string Notes = "";
                 for (int i = 0; i < noteList.Count; i++)
                 {
@@ -456,6 +461,7 @@ namespace WSBActV14
                     rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_LOGO);
                 }
 
+                }
                 if (IsKeepCategoryInfo)
                 {
                     
@@ -780,7 +786,8 @@ namespace WSBActV14
 
                 //刪除聯絡人備註
                 Act.Framework.Notes.NoteList noteList = m_ActFramework.Notes.GetNotes(null, CurrentContact);
-                RichTextBox SnippetsTextBox = new RichTextBox();
+                using (RichTextBox SnippetsTextBox = new RichTextBox())
+                {
                 //藉由NoteText title，刪除聯絡人mergepic和csv的內容。
                 for (int i = 0; i < noteList.Count; i++)
                 {
@@ -871,6 +878,7 @@ namespace WSBActV14
 
                 }
 
+                }
                 //附加群組部分
                 if (rCard.Category.Count > 0)
                 {
