@@ -105,7 +105,12 @@ namespace MiriVio
             }
             StringBuilder strInput = new StringBuilder(strPhone, 0x400);
             StringBuilder strOut = new StringBuilder("", 0x400);
-            CutPhoneNumber_Plus(strInput, strOut, (byte)CountryCodeToCallPhoneCountryID(countryID).Value, true);
+            CALLPHONE_COUNTRYID? callCountryID = CountryCodeToCallPhoneCountryID(countryID);
+            if (!callCountryID.HasValue)
+            {
+                return strPhone;
+            }
+            CutPhoneNumber_Plus(strInput, strOut, (byte)callCountryID.Value, true);
             return strOut.ToString();
         }
 

@@ -54,6 +54,12 @@ namespace WCSevenX.Tests.MiriVio
         }
 
         [Fact]
+        public void PhoneOfACountryWithoutACallingCodeIsLeftAsItIs()
+        {
+            Assert.Equal("011 234 5678", KernelAddressPhone.GetPhoneNumOverSea("011 234 5678", MLG_COUNTRYCODE.strID.cc_za));
+        }
+
+        [Fact]
         public void FieldNamesComeFromTheLoadedNamesWithTheirSequence()
         {
             WDisplayCard display = XGlobalStorage.GetGlobalX().DisplayCard;
