@@ -1049,9 +1049,9 @@ namespace MiriVio
         /// <summary>
         /// Takes over another card's content. Images are copied first, then this card's fields are
         /// cleared and every field of rCard is copied except picture names, timestamps, account ID
-        /// and card ID. The image copies must come first: UpdateImage names the new files after
-        /// this card's ID, and ClearField below is called with bClearID true, so Card_ID is not
-        /// among the categories it spares.
+        /// and card ID. The image copies name the new files after this card's ID, and ClearField
+        /// below is called with bClearID false, so Card_ID and Crt_Time are among the categories
+        /// it spares.
         /// </summary>
         public void ReplaceFromCard(WSCard rCard)
         {
@@ -1064,9 +1064,9 @@ namespace MiriVio
                 UpdateImage(rCard.Back_Pic, CardImageType.CIT_BACK);
             if (rCard.Logo.Length > 0)
                 UpdateImage(rCard.Logo, CardImageType.CIT_LOGO);
-            // bWithImageField false keeps the picture fields just written; bClearID true leaves
-            // Card_ID and Crt_Time out of the kept categories.
-            ClearField(false, true);
+            // bWithImageField false keeps the picture fields just written; bClearID false keeps
+            // Card_ID and Crt_Time among the kept categories.
+            ClearField(false, false);
 
             #region Normal
 
@@ -3028,12 +3028,15 @@ namespace MiriVio
 
             String output = "csv";
             String key = "YOUR_MAPS_API_KEY";
-            string request = string.Format("http://maps.google.com/maps/geo?q={0}&output={1}&key={2}", straddress, output, key);
+            string request = string.Format("http://maps.google.com/maps/geo?q={0}&output={1}&key={2}", Uri.EscapeDataString(straddress ?? ""), output, key);
 
-            WebClient cli = new WebClient();
-            System.IO.Stream resp = cli.OpenRead(request);
-            StreamReader recv = new StreamReader(resp, Encoding.UTF8);
-            string strinfo = recv.ReadToEnd();
+            string strinfo;
+            using (WebClient cli = new WebClient())
+            using (System.IO.Stream resp = cli.OpenRead(request))
+            using (StreamReader recv = new StreamReader(resp, Encoding.UTF8))
+            {
+                strinfo = recv.ReadToEnd();
+            }
             string[] strarr = strinfo.Split(new char[] { ',' });
             // Fewer than four values means the reply holds no usable coordinates.
             if (strarr.Length >= 4)
@@ -4529,6 +4532,8 @@ namespace MiriVio
                 int pos = 0;
                 char c = '0';
                 bool bIn = false;
+                int nNext = 0;
+                string strTail = "";
                 if (Name.Count > 0)
                 {
                     for (int i = 0; i < Name.Count; i++)
@@ -4548,9 +4553,12 @@ namespace MiriVio
                                 strFildName = Name[i].FirstName;
                                 stIndex = MakeIndexString(strFildName, false);
 
-                                // The string is cut right after '@J' and the reading's kana index,
-                                // or '#', is appended, so segments after '@J' are not kept.
+                                // The string is cut right after '@J', the reading's kana index,
+                                // or '#', is appended, and the segments after the Japanese one
+                                // are added back.
                                 pos = stIndex.IndexOf("@J");
+                                nNext = stIndex.IndexOf('@', pos + 2);
+                                strTail = nNext < 0 ? "" : stIndex.Substring(nNext);
                                 strTemp = stIndex.Substring(0, pos + 2);
                                 stIndex = "";
                                 stIndex = strTemp;
@@ -4565,7 +4573,7 @@ namespace MiriVio
                                 {
                                     strTemp = "#";
                                 }
-                                stIndex = stIndex + strTemp;
+                                stIndex = stIndex + strTemp + strTail;
                             }
 
                             SetFieldString(WCFieldID.Index_FirstName, stIndex);
@@ -4581,6 +4589,8 @@ namespace MiriVio
                                 stIndex = MakeIndexString(strFildName, false);
 
                                 pos = stIndex.IndexOf("@J");
+                                nNext = stIndex.IndexOf('@', pos + 2);
+                                strTail = nNext < 0 ? "" : stIndex.Substring(nNext);
                                 strTemp = stIndex.Substring(0, pos + 2);
                                 stIndex = "";
                                 stIndex = strTemp;
@@ -4593,7 +4603,7 @@ namespace MiriVio
                                 {
                                     strTemp = "#";
                                 }
-                                stIndex = stIndex + strTemp;
+                                stIndex = stIndex + strTemp + strTail;
                             }
                             SetFieldString(WCFieldID.Index_LastName, stIndex);
                             b = true;
@@ -4634,6 +4644,8 @@ namespace MiriVio
                                 stIndex = MakeIndexString(strFildName, true);
 
                                 pos = stIndex.IndexOf("@J");
+                                nNext = stIndex.IndexOf('@', pos + 2);
+                                strTail = nNext < 0 ? "" : stIndex.Substring(nNext);
                                 strTemp = stIndex.Substring(0, pos + 2);
                                 stIndex = "";
                                 stIndex = strTemp;
@@ -4646,7 +4658,7 @@ namespace MiriVio
                                 {
                                     strTemp = "#";
                                 }
-                                stIndex = stIndex + strTemp;
+                                stIndex = stIndex + strTemp + strTail;
                             }
                             SetFieldString(WCFieldID.Index_Company, stIndex);
                             b = true;
@@ -6184,12 +6196,15 @@ namespace MiriVio
                     }
                     try
                     {
-                        // Overwrites any file already at the target name; a failed copy is ignored
-                        // and the fields are still set.
+                        // Overwrites any file already at the target name; a failed copy drops the
+                        // field, whose old file is already gone, and returns false.
                         System.IO.File.Copy(strImgFile, strPath, true);
                     }
                     catch (Exception)
                     {
+                        m_gfPic.RemoveField(pField.GetID());
+                        UpdateCardSideType();
+                        return false;
                     }
 
 
@@ -6513,11 +6528,14 @@ namespace MiriVio
                             if (upL > 30)
                                 upL = 30;
                             System.Drawing.Size newSize = new System.Drawing.Size(width, height);
-                            System.Drawing.Image compressBmp = ResizeImage(this.BitmapImage2Bitmap(imageOriginal), newSize);
-                            System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
-                            parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, upL);//压缩程度选择大约在30左右比较合适
-                            System.Drawing.Imaging.ImageCodecInfo codecInfo = GetEncoderInfo("image/jpeg");
-                            compressBmp.Save(strGoogleFileName, codecInfo, parameters);
+                            using (System.Drawing.Bitmap srcBmp = this.BitmapImage2Bitmap(imageOriginal))
+                            using (System.Drawing.Image compressBmp = ResizeImage(srcBmp, newSize))
+                            {
+                                System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
+                                parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, upL);//压缩程度选择大约在30左右比较合适
+                                System.Drawing.Imaging.ImageCodecInfo codecInfo = GetEncoderInfo("image/jpeg");
+                                compressBmp.Save(strGoogleFileName, codecInfo, parameters);
+                            }
 
 
 
@@ -6593,12 +6611,14 @@ namespace MiriVio
                             height = newHeight;
                             System.Drawing.Size newSize = new System.Drawing.Size(newWidth, newHeight);
                             // The logo is re-encoded over its own file at the new size.
-                            System.Drawing.Image compressBmp = ResizeImage(this.BitmapImage2Bitmap(imageOriginal), newSize);
-
-                            System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
-                            parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (byte)40);//压缩程度选择大约在30左右比较合适
-                            System.Drawing.Imaging.ImageCodecInfo codecInfo = GetEncoderInfo("image/jpeg");
-                            compressBmp.Save(strFileName, codecInfo, parameters);
+                            using (System.Drawing.Bitmap srcBmp = this.BitmapImage2Bitmap(imageOriginal))
+                            using (System.Drawing.Image compressBmp = ResizeImage(srcBmp, newSize))
+                            {
+                                System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
+                                parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 40L);//压缩程度选择大约在30左右比较合适
+                                System.Drawing.Imaging.ImageCodecInfo codecInfo = GetEncoderInfo("image/jpeg");
+                                compressBmp.Save(strFileName, codecInfo, parameters);
+                            }
                         }
                         catch (Exception e)
                         {
@@ -6658,12 +6678,14 @@ namespace MiriVio
                             System.Drawing.Size newSize = new System.Drawing.Size(newWidth, newHeight);
                             // The thumbnail is scaled from the decoded original, not from the file
                             // on disk.
-                            System.Drawing.Image compressBmp = ResizeImage(this.BitmapImage2Bitmap(imageOriginal), newSize);
-
-                            System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
-                            parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (byte)40);//压缩程度选择大约在30左右比较合适
-                            System.Drawing.Imaging.ImageCodecInfo codecInfo = GetEncoderInfo("image/jpeg");
-                            compressBmp.Save(strThumbFileName, codecInfo, parameters);
+                            using (System.Drawing.Bitmap srcBmp = this.BitmapImage2Bitmap(imageOriginal))
+                            using (System.Drawing.Image compressBmp = ResizeImage(srcBmp, newSize))
+                            {
+                                System.Drawing.Imaging.EncoderParameters parameters = new System.Drawing.Imaging.EncoderParameters(1);
+                                parameters.Param[0] = new System.Drawing.Imaging.EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 40L);//压缩程度选择大约在30左右比较合适
+                                System.Drawing.Imaging.ImageCodecInfo codecInfo = GetEncoderInfo("image/jpeg");
+                                compressBmp.Save(strThumbFileName, codecInfo, parameters);
+                            }
                         }
                         catch (Exception e)
                         {

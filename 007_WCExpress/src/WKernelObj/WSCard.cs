@@ -858,7 +858,7 @@ namespace WKernelObj
         }
         /// <summary>
         /// Copies another card's content over this one while keeping this card's identity. It takes
-        /// rCard's non-empty pictures first, then clears non-image fields including Card_ID and
+        /// rCard's non-empty pictures first, then clears non-image fields except Card_ID and
         /// Crt_Time, then copies every listed field except picture names, time stamps, account id
         /// and card id.
         /// </summary>
@@ -877,9 +877,8 @@ namespace WKernelObj
                 this.UpdateImage(rCard.Logo, WSCard.CardImageType.CIT_LOGO);
             }
             // bWithImageField false keeps the picture fields and CardSideType/CardSideLength just
-            // updated. bClearID true still wipes Card_ID and Crt_Time, and neither is copied back
-            // from rCard below.
-            this.ClearField(false, true);
+            // updated. bClearID false keeps Card_ID and Crt_Time, which are not copied from rCard.
+            this.ClearField(false, false);
             List<WCFieldID> allF = new List<WCFieldID>();
             // GetAllFieldID does not walk the name, organization or custom groups, so those parts
             // of rCard are not copied by this loop.
