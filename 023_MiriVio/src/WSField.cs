@@ -333,10 +333,15 @@ namespace MiriVio
         public string GetAddrStringBySrc(string strSrc)
         {
             string strXML = strSrc;
-            System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new System.IO.StringReader(strXML)); 
-            reader.ReadToFollowing("ADDFMT");
-            string strRet = reader.Value;
-            return strRet;
+            using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new System.IO.StringReader(strXML)))
+            {
+                string strRet = "";
+                if (reader.ReadToFollowing("ADDFMT"))
+                {
+                    strRet = reader.ReadElementContentAsString();
+                }
+                return strRet;
+            }
         }
 
         /// <summary>
@@ -572,8 +577,15 @@ namespace MiriVio
                     {
                         System.Globalization.CultureInfo newCultere = new System.Globalization.CultureInfo("en-us");
                         System.Threading.Thread.CurrentThread.CurrentCulture = newCultere;
-                        DateTime result = DateTime.Parse(m_strValue);
-                        System.Threading.Thread.CurrentThread.CurrentCulture = OldCultere;
+                        DateTime result;
+                        try
+                        {
+                            result = DateTime.Parse(m_strValue);
+                        }
+                        finally
+                        {
+                            System.Threading.Thread.CurrentThread.CurrentCulture = OldCultere;
+                        }
                         return result;
                     }
                     else
@@ -588,7 +600,11 @@ namespace MiriVio
                     {
                         System.Globalization.CultureInfo newCultere = new System.Globalization.CultureInfo("en-us");
                         System.Threading.Thread.CurrentThread.CurrentCulture = newCultere;
-                        DateTime result = DateTime.Parse(m_strValue);
+                        DateTime result;
+                        if (!DateTime.TryParse(m_strValue, out result))
+                        {
+                            result = new DateTime(0);
+                        }
                         System.Threading.Thread.CurrentThread.CurrentCulture = OldCultere;
                         return result;
                     }
@@ -623,10 +639,16 @@ namespace MiriVio
                        {
                            System.Globalization.CultureInfo newCultere = new System.Globalization.CultureInfo("en-us");
                            System.Threading.Thread.CurrentThread.CurrentCulture = newCultere;
-                           DateTime inputTime = DateTime.Parse(strRawString);
-                           DateTime toTime = inputTime.ToLocalTime();
-                           m_strValue = toTime.ToString("s");
-                           System.Threading.Thread.CurrentThread.CurrentCulture = OldCultere;
+                           try
+                           {
+                               DateTime inputTime = DateTime.Parse(strRawString);
+                               DateTime toTime = inputTime.ToLocalTime();
+                               m_strValue = toTime.ToString("s");
+                           }
+                           finally
+                           {
+                               System.Threading.Thread.CurrentThread.CurrentCulture = OldCultere;
+                           }
                        }
                        else
                        {
