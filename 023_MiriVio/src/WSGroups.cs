@@ -195,7 +195,7 @@ namespace MiriVio
                     }
                 }
 
-                if (IsFull)
+                if (IsFull && !bSame)
                 {
                     strFullField += "\r\n" + wsOther.ToText();
                 }
@@ -225,7 +225,7 @@ namespace MiriVio
                     }
                 }
 
-                if (IsFull)
+                if (IsFull && !bSame)
                 {
                     strFullField += "\r\n" + wsOther.ToText();
                 }
@@ -257,7 +257,7 @@ namespace MiriVio
         public void Finial()
         {
             // 填充序号，最终从0开始
-            for (int i = m_rList.Count - 1; i >= 0; i--)
+            for (int i = 0; i < m_rList.Count; i++)
             {
                 WSGroup wsItem = m_rList[i] as WSGroup;
 
@@ -265,6 +265,7 @@ namespace MiriVio
                 if (wsItem.IsEmpty(true))    // 清理空组
                 {
                     m_rList.RemoveAt(i);
+                    i--;
                 }
             }
         }

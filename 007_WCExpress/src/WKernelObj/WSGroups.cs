@@ -136,7 +136,7 @@ namespace WKernelObj
 						break;
 					}
 				}
-				if( IsFull)
+				if( IsFull && !bSame )
 				{
 					strFullField += "\r\n" + wsg.ToText();
 				}

@@ -45,6 +45,20 @@ namespace WCSevenX.Tests.MiriVio
         }
 
         [Fact]
+        public void SavingRenumbersTheNamesLeftAfterOneIsEmptied()
+        {
+            WSCard card = NewCard("Ann", "Acme", "555-1234");
+            card.SetFieldString(WCFieldID.First_Name2, "Bob");
+            card.SetFieldString(WCFieldID.First_Name3, "Cy");
+            card.SetFieldString(WCFieldID.First_Name2, "");
+
+            card.PackExtraInfo();
+
+            Assert.Equal(2, card.Name.Count);
+            Assert.Equal("Cy", card.GetFieldString(WCFieldID.First_Name2));
+        }
+
+        [Fact]
         public void SplitRefusesACardWithoutBothImages()
         {
             WSCard card = NewCard("Ann", "Acme", "555-1234");
