@@ -254,6 +254,9 @@ namespace MiriVio
 
        
         
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// The Constructor
         /// </summary>
@@ -678,7 +681,7 @@ namespace MiriVio
                         WRECOG_CharSet charsetGetting = wBackCharSetSetting;
                         UInt64 dwAngleGetting = 0;
 
-                        IntPtr pUserDef = GetUserUserDefineHandle(rUserDefine, (ushort)wFrontCharSetSetting);
+                        IntPtr pUserDef = GetUserUserDefineHandle(rUserDefine, (ushort)wBackCharSetSetting);
                         rRegResultBack = AutoRecogSide(ref nFieldNum, wBackCharSetSetting, ref charsetGetting, ref dwAngleGetting, pUserDef);
                         FreeUserDefineHandle();
                         if (rRegResultBack == ER_REG.ER_SUCESS)
@@ -1042,8 +1045,8 @@ namespace MiriVio
                     WRECOG_CharSet charsetGetting = wBackCharSetSetting;
                     UInt64 dwAngleGetting = 0;
 
-                    IntPtr pUserDef = GetUserUserDefineHandle(rUserDefine, (ushort)wFrontCharSetSetting);
-                    rRegResultBack = AutoRecogSide(ref nFieldNum, wBackCharSetSetting, ref charsetGetting, ref dwAngleGetting, pUserDef);
+                    IntPtr pUserDef = GetUserUserDefineHandle(rUserDefine, (ushort)wBackCharSetSetting);
+                    rRegResultBack = ManualRecogSide(ref nFieldNum, wBackCharSetSetting, ref charsetGetting, ref dwAngleGetting, pUserDef);
                     FreeUserDefineHandle();
                     if (rRegResultBack == ER_REG.ER_SUCESS)
                     {
@@ -1306,6 +1309,7 @@ namespace MiriVio
             IntPtr hBmpHandle = rBmpClip.GetHbitmap();
             IntPtr pUserDef = IntPtr.Zero;
             WCard_SingleClipRecog(hBmpHandle, (UInt16)KernelID.ICR_NAME, pUserDef, true, 0, (UInt16)rCharSet);
+            DeleteObject(hBmpHandle);
             FreeUserDefineHandle();
             int nClipCount = WCard_GetLastClipCount();
             if (nClipCount > 0)
@@ -1387,6 +1391,7 @@ namespace MiriVio
             IntPtr hBmpHandle = rBmpClip.GetHbitmap();
             IntPtr pUserDef = IntPtr.Zero;
             WCard_SingleClipRecog(hBmpHandle, (UInt16)nType, pUserDef, true, 0, (UInt16)rCharSet);
+            DeleteObject(hBmpHandle);
             FreeUserDefineHandle();
             int nClipCount = WCard_GetLastClipCount();
             if (nClipCount > 0)
