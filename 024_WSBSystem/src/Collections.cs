@@ -126,8 +126,9 @@ namespace WSBSystem
         {
             lock (this)
             {
-                needCommitRemove = base.Remove(obj);
-                return needCommitRemove;
+                bool removed = base.Remove(obj);
+                needCommitRemove |= removed;
+                return removed;
             }
         }
 

@@ -86,6 +86,22 @@ namespace WCSevenX.Tests.WSBSystem
         }
 
         [Fact]
+        public void CardsDeletedTogetherWhereTheLastIsNotInTheViewLeaveItIndexed()
+        {
+            WSCardCollection view = new WSCardCollection();
+            WSCard bob = Add("Bob", "Smith", "Acme");
+            WSCard ann = Add("Ann", "Lee", "");
+            view.Add(bob);
+            view.Add(ann);
+
+            Assert.True(view.RemoveWithoutIndex(bob));
+            Assert.False(view.RemoveWithoutIndex(Add("Cy", "Park", "")));
+            view.CommitRemove();
+
+            Assert.Same(ann, view.GetByID(ann.CardID));
+        }
+
+        [Fact]
         public void TheAllCardsEntryShowsEveryCardAndTheIndexLetterPicksByName()
         {
             WSCard bob = Add("Bob", "Smith", "Acme");
