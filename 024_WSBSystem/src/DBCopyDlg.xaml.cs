@@ -55,6 +55,7 @@ namespace WSBSystem
             if(string.IsNullOrEmpty(m_szSourceDir) || string.IsNullOrEmpty(m_szDestDir) )
             {
                 m_RetStatus = DBCopy_Status.DBCopy_Input_Info_Error;
+                Dispatcher.BeginInvoke(new Action(Close));
                 return;
             }
 
@@ -92,6 +93,11 @@ namespace WSBSystem
 
         private void m_CopyWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                WSSystem.GetSystem().WriteLog("DBCopyDlg", WSBUtility.LOG_LEVEL.ERROR, e.Error.Message);
+                m_RetStatus = DBCopy_Status.DBCopy_Copy_Error;
+            }
             theProgress.Value = 100;
             Close();
         }
@@ -115,7 +121,7 @@ namespace WSBSystem
                         try
                         {
                             DeviceInfo = item;
-                            if (item.DriveFormat == "NTFS" || item.DriveFormat == "FAT16" || item.DriveFormat == "FAT32" || item.DriveFormat == "FAT")
+                            if (item.DriveFormat == "NTFS" || item.DriveFormat == "FAT16" || item.DriveFormat == "FAT32" || item.DriveFormat == "FAT" || item.DriveFormat == "exFAT" || item.DriveFormat == "ReFS")
                             {
                                 
                                 return (ulong)item.TotalFreeSpace;
