@@ -169,7 +169,9 @@ namespace WSBSystem
                 src = this.TargetString;
                 dest = compareCard.TargetString;
                 if (string.IsNullOrEmpty(dest))
-                    return 1;
+                    return string.IsNullOrEmpty(src) ? 0 : 1;
+                if (string.IsNullOrEmpty(src))
+                    return -1;
                 // Ignore case sensitive
                 src = src.ToLower();
                 dest = dest.ToLower();
