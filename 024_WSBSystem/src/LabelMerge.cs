@@ -84,6 +84,11 @@ namespace WSBSystem
                     {
                         if (version == DBVersion.Ver_7_1 || version == DBVersion.Ver_7_2)
                         {
+                            if (m_mergeBackWorker.IsBusy)
+                            {
+                                WSSystem.GetSystem().WriteLog("LabelMerge", LOG_LEVEL.ERROR, "Merge Busy");
+                                return false;
+                            }
                             WSResult res;
                             res = WSSystem.GetSystem().GetDB().GetAllCategoryByLabel(DBID, WCLabelID.LABEL_LOCAL, out m_vLocalCategory);
                             if (!res.Success)
@@ -100,6 +105,9 @@ namespace WSBSystem
                             }
 
                             WSSystem.GetSystem().GetDB().GetCardList(DBID, 1, WCSpecCategory.ConvertID2String(MiriVio.WCSpecCate.SPCATE_LOCAL_RECYCLEBIN), out m_vRecycleCardID);
+                            m_mergeBackWorker.DoWork -= new DoWorkEventHandler(m_mergeBackWorker_DoWork);
+                            m_mergeBackWorker.ProgressChanged -= new ProgressChangedEventHandler(m_mergeBackWorker_ProgressChanged);
+                            m_mergeBackWorker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(m_mergeBackWorker_RunWorkerCompleted);
                             m_mergeBackWorker.DoWork += new DoWorkEventHandler(m_mergeBackWorker_DoWork);
                             m_mergeBackWorker.ProgressChanged += new ProgressChangedEventHandler(m_mergeBackWorker_ProgressChanged);
                             m_mergeBackWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(m_mergeBackWorker_RunWorkerCompleted);
@@ -229,6 +237,7 @@ namespace WSBSystem
                             // and only the end-of-slice progress below is reported.
                             if (res.Success)
                             {
+                                m_vGoogleCategory.Add(cate);
                                 QueryCondiction condition = new QueryCondiction("CategoryID Like '%" + item.CategoryID.Replace("'", "''") + "%'");
                                 List<WSCard> lstCard;
                                 WSSystem.GetSystem().GetDB().GetCard(DBID, condition, out lstCard);

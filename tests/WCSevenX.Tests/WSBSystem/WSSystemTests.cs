@@ -155,6 +155,35 @@ namespace WCSevenX.Tests.WSBSystem
         }
 
         [Fact]
+        public void TwoLocalCategoriesOfOneNewNameMoveToOneGoogleCategory()
+        {
+            CreateProject();
+            Guid db = system.GetCurrProject().DBID;
+            system.GetDB().SetDataBaseVersion(db, DBVersion.Ver_7_1);
+            WCTreeView tree;
+            system.GetDB().GetDBTree(db, (int)WCLabelID.LABEL_LOCAL, out tree);
+            foreach (string first in new[] { "Ann", "Bob" })
+            {
+                Category work = new Category { CategoryID = Guid.NewGuid().ToString(), CategoryName = "Work", LabelID = (int)WCLabelID.LABEL_LOCAL, ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) };
+                Assert.True(tree.AddCategoryNode(work).Success);
+                WSCard card = NewCard(first, "Lee", null);
+                card.Category.AddCate(work.CategoryID, "Work");
+                Assert.True(system.AddCard(ref card, false));
+            }
+
+            ManualResetEvent done = new ManualResetEvent(false);
+            LabelMerge merge = new LabelMerge();
+            merge.mergeDelegate = percent => { if (percent == 100) done.Set(); };
+            Assert.True(merge.begin());
+            Assert.True(done.WaitOne(30000));
+
+            List<Category> google;
+            system.GetDB().GetAllCategoryByLabel(db, WCLabelID.LABEL_GOOGLE, out google);
+            Category target = Assert.Single(google.FindAll(c => c.CategoryName == "Work"));
+            Assert.All(Cards("bDelete = 0"), card => Assert.Equal(target.CategoryID, card.Category[0].ID));
+        }
+
+        [Fact]
         public void SyncSettingsAreSavedWithTheProjectAndReadWhenItOpens()
         {
             CreateProject();
