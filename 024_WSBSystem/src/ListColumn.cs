@@ -147,11 +147,10 @@ namespace WSBSystem
                                 try
                                 {
                                     XmlSerializer serializer = new XmlSerializer(vColumn.GetType());
-                                    StreamReader tr = new StreamReader(xmlFile);
-
-                                    vColumn = serializer.Deserialize(tr);
-
-                                    tr.Close();
+                                    using (StreamReader tr = new StreamReader(xmlFile))
+                                    {
+                                        vColumn = serializer.Deserialize(tr);
+                                    }
 
                                     List<ColumnDefine> tmpColList = (List<ColumnDefine>)vColumn;
                                     foreach (ColumnDefine logCol in tmpColList)
