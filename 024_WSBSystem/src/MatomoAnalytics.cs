@@ -470,11 +470,13 @@ namespace WSBSystem
             string strRegPath = @"SOFTWARE\Sollano\WorldCard 8\ProjectList";
             try
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(strRegPath);
-                var doNotTrackValue = key?.GetValue("DoNotTrack", null);
-                if (doNotTrackValue != null)
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(strRegPath))
                 {
-                    bool.TryParse(doNotTrackValue.ToString(), out doNotTrack);
+                    var doNotTrackValue = key?.GetValue("DoNotTrack", null);
+                    if (doNotTrackValue != null)
+                    {
+                        bool.TryParse(doNotTrackValue.ToString(), out doNotTrack);
+                    }
                 }
             }
             catch (Exception)
@@ -522,7 +524,8 @@ namespace WSBSystem
                 if (key == null)
                     key = Registry.CurrentUser.CreateSubKey(strRegPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-                key.SetValue("Uuid", uuid.ToString());
+                using (key)
+                    key.SetValue("Uuid", uuid.ToString());
                 return uuid.ToString();
             }
             catch (Exception ex)
@@ -538,9 +541,11 @@ namespace WSBSystem
             string strRegPath = @"SOFTWARE\Sollano\WorldCard 8\ProjectList";
             try
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(strRegPath);
-                var uuid = key?.GetValue("Uuid", string.Empty);
-                return uuid.ToString();
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(strRegPath))
+                {
+                    var uuid = key?.GetValue("Uuid", string.Empty);
+                    return uuid.ToString();
+                }
             }
             catch (Exception)
             { }
@@ -555,13 +560,16 @@ namespace WSBSystem
             start.UseShellExecute = false;
             start.CreateNoWindow = true;
 
-            Process p = new Process();
-            p.StartInfo = start;
-            p.Start();
+            using (Process p = new Process())
+            {
+                p.StartInfo = start;
+                p.Start();
 
-            string uuid = p.StandardOutput.ReadToEnd().Replace("UUID", string.Empty).Trim().ToUpper();
+                string uuid = p.StandardOutput.ReadToEnd().Replace("UUID", string.Empty).Trim().ToUpper();
+                p.WaitForExit();
 
-            return uuid;
+                return uuid;
+            }
         }
 
         public string GetFrieldlyIDInfo()
