@@ -700,6 +700,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 							if (eventCur.Relation == "anniversary")
 							{
 								eventCur.When.StartTime = dtTimeValue;
+								eventCur.When.EndTime = dtTimeValue;
 								bfind = true;
 								break;
 							}
@@ -723,6 +724,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 							if (eventCur.Relation == "other")
 							{
 								eventCur.When.StartTime = dtTimeValue;
+								eventCur.When.EndTime = dtTimeValue;
 								bfind = true;
 								break;
 							}
@@ -766,7 +768,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
 					{
 						if (contactEntry.Birthday != null)
 						{
-							timeValue = Convert.ToDateTime(contactEntry.Birthday, new System.Globalization.DateTimeFormatInfo());
+							DateTime dtBirthday;
+							if (DateTime.TryParse(contactEntry.Birthday, new System.Globalization.DateTimeFormatInfo(), System.Globalization.DateTimeStyles.None, out dtBirthday)
+								|| DateTime.TryParseExact(contactEntry.Birthday, "--MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dtBirthday))
+								timeValue = dtBirthday;
 						}
 						break;
 					}

@@ -136,7 +136,7 @@ namespace WKernelObj
 						break;
 					}
 				}
-				if( IsFull)
+				if( IsFull && !bSame )
 				{
 					strFullField += "\r\n" + wsg.ToText();
 				}
@@ -170,6 +170,10 @@ namespace WKernelObj
 				{ 
 					m_rList.RemoveAt(i);
 				}
+			}
+			for (int i = 0; i < m_rList.Count; i++)
+			{
+				(m_rList[i] as WSGroup).SetSeq(i);
 			}
 	    }
        
