@@ -57,6 +57,35 @@ namespace WCSevenX.Tests.WSBSystem
             return card;
         }
 
+        /// <summary>Puts a card for each first name into a local category "Work" of its own, runs the
+        /// label merge of a version 7.1 database and returns the Google label's categories.</summary>
+        private List<Category> MergeCardsInLocalWork(params string[] vFirst)
+        {
+            CreateProject();
+            Guid db = system.GetCurrProject().DBID;
+            system.GetDB().SetDataBaseVersion(db, DBVersion.Ver_7_1);
+            WCTreeView tree;
+            system.GetDB().GetDBTree(db, (int)WCLabelID.LABEL_LOCAL, out tree);
+            foreach (string first in vFirst)
+            {
+                Category work = new Category { CategoryID = Guid.NewGuid().ToString(), CategoryName = "Work", LabelID = (int)WCLabelID.LABEL_LOCAL, ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) };
+                Assert.True(tree.AddCategoryNode(work).Success);
+                WSCard card = NewCard(first, "Lee", null);
+                card.Category.AddCate(work.CategoryID, "Work");
+                Assert.True(system.AddCard(ref card, false));
+            }
+
+            ManualResetEvent done = new ManualResetEvent(false);
+            LabelMerge merge = new LabelMerge();
+            merge.mergeDelegate = percent => { if (percent == 100) done.Set(); };
+            Assert.True(merge.begin());
+            Assert.True(done.WaitOne(30000));
+
+            List<Category> google;
+            system.GetDB().GetAllCategoryByLabel(db, WCLabelID.LABEL_GOOGLE, out google);
+            return google;
+        }
+
         private List<WSCard> Cards(string where)
         {
             List<WSCard> cards;
@@ -129,26 +158,9 @@ namespace WCSevenX.Tests.WSBSystem
         [Fact]
         public void LocalCategoriesMoveToTheGoogleLabelOfTheSameName()
         {
-            CreateProject();
-            Guid db = system.GetCurrProject().DBID;
-            system.GetDB().SetDataBaseVersion(db, DBVersion.Ver_7_1);
-            WCTreeView tree;
-            system.GetDB().GetDBTree(db, (int)WCLabelID.LABEL_LOCAL, out tree);
-            Category work = new Category { CategoryID = Guid.NewGuid().ToString(), CategoryName = "Work", LabelID = (int)WCLabelID.LABEL_LOCAL, ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) };
-            Assert.True(tree.AddCategoryNode(work).Success);
-            WSCard card = NewCard("Ann", "Lee", null);
-            card.Category.AddCate(work.CategoryID, "Work");
-            Assert.True(system.AddCard(ref card, false));
-
-            ManualResetEvent done = new ManualResetEvent(false);
-            LabelMerge merge = new LabelMerge();
-            merge.mergeDelegate = percent => { if (percent == 100) done.Set(); };
-            Assert.True(merge.begin());
-            Assert.True(done.WaitOne(30000));
+            List<Category> google = MergeCardsInLocalWork("Ann");
 
             WSCard merged = Assert.Single(Cards("bDelete = 0"));
-            List<Category> google;
-            system.GetDB().GetAllCategoryByLabel(db, WCLabelID.LABEL_GOOGLE, out google);
             Category target = google.Find(c => c.CategoryName == "Work");
             Assert.NotNull(target);
             Assert.Equal(target.CategoryID, merged.Category[0].ID);
@@ -157,28 +169,8 @@ namespace WCSevenX.Tests.WSBSystem
         [Fact]
         public void TwoLocalCategoriesOfOneNewNameMoveToOneGoogleCategory()
         {
-            CreateProject();
-            Guid db = system.GetCurrProject().DBID;
-            system.GetDB().SetDataBaseVersion(db, DBVersion.Ver_7_1);
-            WCTreeView tree;
-            system.GetDB().GetDBTree(db, (int)WCLabelID.LABEL_LOCAL, out tree);
-            foreach (string first in new[] { "Ann", "Bob" })
-            {
-                Category work = new Category { CategoryID = Guid.NewGuid().ToString(), CategoryName = "Work", LabelID = (int)WCLabelID.LABEL_LOCAL, ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) };
-                Assert.True(tree.AddCategoryNode(work).Success);
-                WSCard card = NewCard(first, "Lee", null);
-                card.Category.AddCate(work.CategoryID, "Work");
-                Assert.True(system.AddCard(ref card, false));
-            }
+            List<Category> google = MergeCardsInLocalWork("Ann", "Bob");
 
-            ManualResetEvent done = new ManualResetEvent(false);
-            LabelMerge merge = new LabelMerge();
-            merge.mergeDelegate = percent => { if (percent == 100) done.Set(); };
-            Assert.True(merge.begin());
-            Assert.True(done.WaitOne(30000));
-
-            List<Category> google;
-            system.GetDB().GetAllCategoryByLabel(db, WCLabelID.LABEL_GOOGLE, out google);
             Category target = Assert.Single(google.FindAll(c => c.CategoryName == "Work"));
             Assert.All(Cards("bDelete = 0"), card => Assert.Equal(target.CategoryID, card.Category[0].ID));
         }
