@@ -46,7 +46,7 @@ namespace WSBSystem
             try
             {
                 byte[] imgBytes;
-                BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open));
+                BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read));
                 FileInfo fileInfo = new FileInfo(path);
                 imgBytes = reader.ReadBytes((int)fileInfo.Length);
                 reader.Close();
@@ -105,7 +105,7 @@ namespace WSBSystem
             {
                 string newPath = "";
                 byte[] imgBytes;
-                BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open));
+                BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read));
                 FileInfo fileInfo = new FileInfo(path);
 
                 newPath = fileInfo.DirectoryName + "\\_" + fileInfo.Name;
