@@ -198,6 +198,13 @@ namespace WSBSystem
         /// </summary>
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                WSSystem.GetSystem().WriteLog("startup", LOG_LEVEL.ERROR, "Init window completed error: " + e.Error.Message);
+                this.DialogResult = false;
+                this.Close();
+                return;
+            }
             ER_InitSys pInitRes = (ER_InitSys)e.Result;
             // Every result other than ER_IS_SUCESS, ER_IS_EXIT included, is logged and yields
             // DialogResult false.
