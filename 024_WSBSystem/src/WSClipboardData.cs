@@ -79,8 +79,9 @@ namespace WSBSystem
                         }
                     }
                 }
-                catch(Exception)
+                catch(Exception err)
                 {
+                    WSSystem.GetSystem().WriteLog("WSClipboardFile", WSBUtility.LOG_LEVEL.ERROR, err.Message);
                 }
             }
             return vCard;
