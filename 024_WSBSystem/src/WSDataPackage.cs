@@ -730,7 +730,11 @@ namespace WSBSystem
                     
                     if (!(m_SelectCards.Count > 0))
                     {
-                        if (nIndex < m_SortedCardCollection.Count)
+                        if (m_SortedCardCollection == null)
+                        {
+                            m_CurrentCard = null;
+                        }
+                        else if (nIndex >= 0 && nIndex < m_SortedCardCollection.Count)
                         {
                             m_CurrentCard = (MiriVio.WSCard)m_SortedCardCollection[nIndex];
                             m_SelectCards.Add(m_CurrentCard);
