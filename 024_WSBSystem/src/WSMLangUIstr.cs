@@ -29,7 +29,8 @@ namespace WSBSystem
         ~WSMLangUIstr()
 
         {
-            mlgDll.UninitMLG();
+            if (mlgDll != null)
+                mlgDll.UninitMLG();
         }
         /// <summary>
         /// Get language string by ID.
