@@ -521,6 +521,11 @@ namespace WSBSystem
             this.MaxCardLimit = ast.MaxCardLimit;
             this.SubscriptionExpiredUnixTime = ast.SubscriptionExpiredUnixTime;
             this.SalesforceUseSandbox = ast.SalesforceUseSandbox;
+            this.AccessToken = ast.AccessToken;
+            this.RefreshToken = ast.RefreshToken;
+            this.IsFinishFirstSyncGoogleLink = ast.IsFinishFirstSyncGoogleLink;
+            this.IsSupportGoogleDrive = ast.IsSupportGoogleDrive;
+            this.SFIdentityUrl = ast.SFIdentityUrl;
         }
         public AppSetting Clone()
         {
@@ -561,6 +566,7 @@ namespace WSBSystem
             ast.MaxCardLimit = this.MaxCardLimit;
             ast.SubscriptionExpiredUnixTime = this.SubscriptionExpiredUnixTime;
             ast.SalesforceUseSandbox = this.SalesforceUseSandbox;
+            ast.SFIdentityUrl = this.SFIdentityUrl;
             
             return ast;
         }
