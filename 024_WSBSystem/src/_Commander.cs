@@ -418,8 +418,9 @@ namespace WSBSystem
 
             if (this.OnProgress != null)
             {
-                if (m_aArgs != null)
-                    OnProgress(sender, m_aArgs);
+                ProgressEventArgs aArgs = e.UserState as ProgressEventArgs;
+                if (aArgs != null)
+                    OnProgress(sender, aArgs);
             }
         }
 
@@ -466,11 +467,12 @@ namespace WSBSystem
         {
             XBackgroundWorkerEX worker = sender as XBackgroundWorkerEX;
 
-            m_aArgs = new ProgressEventArgs();
-            m_aArgs.bDone = bDone;
-            m_aArgs.nCurr = nCurrent;
-            m_aArgs.nTotal = nTotal;
-            worker.ReportProgress(nCurrent);
+            ProgressEventArgs aArgs = new ProgressEventArgs();
+            aArgs.bDone = bDone;
+            aArgs.nCurr = nCurrent;
+            aArgs.nTotal = nTotal;
+            m_aArgs = aArgs;
+            worker.ReportProgress(nCurrent, aArgs);
         }
 
         public void NotifyCardGet(object sender, List<WSCard> lCard)
