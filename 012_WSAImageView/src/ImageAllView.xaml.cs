@@ -1854,7 +1854,7 @@ namespace WSAImageView
             try
             {
 
-                using (System.IO.FileStream imageStreamSource = new System.IO.FileStream(ImageURI, System.IO.FileMode.Open))
+                using (System.IO.FileStream imageStreamSource = new System.IO.FileStream(ImageURI, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                 {
                     originalImage.BeginInit();
                     originalImage.StreamSource = imageStreamSource;

@@ -617,7 +617,7 @@ namespace WSAScanWzd
 
                 if (File.Exists(imgFile))
                 {
-                    using (BinaryReader br = new BinaryReader(File.Open(imgFile, FileMode.Open)))
+                    using (BinaryReader br = new BinaryReader(File.Open(imgFile, FileMode.Open, FileAccess.Read, FileShare.Read)))
                     {
                         FileInfo fi = new FileInfo(imgFile);
                         //创建缓冲区  
@@ -650,7 +650,7 @@ namespace WSAScanWzd
 
                 if (File.Exists(imgFile))
                 {
-                    using (BinaryReader br = new BinaryReader(File.Open(imgFile, FileMode.Open)))
+                    using (BinaryReader br = new BinaryReader(File.Open(imgFile, FileMode.Open, FileAccess.Read, FileShare.Read)))
                     {
                         FileInfo fi = new FileInfo(imgFile);
                         //创建缓冲区  

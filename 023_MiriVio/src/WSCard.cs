@@ -5903,7 +5903,7 @@ namespace MiriVio
             try
             {
 
-                System.IO.BinaryReader m_bry = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open));
+                System.IO.BinaryReader m_bry = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read));
                 System.IO.FileInfo m_fo = new System.IO.FileInfo(path);
                 // The file is read fully into memory and closed before decoding, so the same path
                 // can be overwritten below.
@@ -6423,7 +6423,7 @@ namespace MiriVio
             {
                 try
                 {
-                    System.IO.BinaryReader m_bry = new System.IO.BinaryReader(System.IO.File.Open(strFileName, System.IO.FileMode.Open));
+                    System.IO.BinaryReader m_bry = new System.IO.BinaryReader(System.IO.File.Open(strFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read));
                     System.IO.FileInfo m_fo = new System.IO.FileInfo(strFileName);
                     bytes = m_bry.ReadBytes((int)m_fo.Length);
                     m_bry.Close();

@@ -4577,7 +4577,7 @@ namespace WKernelObj
             {
                 try
                 {
-                    BinaryReader fs = new BinaryReader(File.Open(strFileName, FileMode.Open));
+                    BinaryReader fs = new BinaryReader(File.Open(strFileName, FileMode.Open, FileAccess.Read, FileShare.Read));
                     FileInfo fi = new FileInfo(strFileName);
                     objData = fs.ReadBytes((int)fi.Length);
                     fs.Close();
