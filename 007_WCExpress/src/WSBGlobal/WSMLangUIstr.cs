@@ -24,7 +24,8 @@ namespace WSBGlobal
 
         ~WSMLangUIstr()
         {
-            mlgDll.UninitMLG();
+            if (mlgDll != null)
+                mlgDll.UninitMLG();
         }
 
         public string GetUIString(string strFileName, int nID, uint dwLang)
