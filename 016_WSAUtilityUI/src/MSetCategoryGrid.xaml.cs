@@ -42,19 +42,15 @@ namespace WSAUtilityUI
                     TreeView aTree = item as TreeView;
                     foreach (TreeViewItem treeitem in aTree.Items)
                     {
-                        if (treeitem.Header is WCCheckNode)
+                        WCCheckNode vnode = treeitem.Header as WCCheckNode;
+                        if (vnode != null)
                         {
-                            object parentNode = treeitem.Header;
-                            if (parentNode is WCCheckNode)
-                            {
-                                WCCheckNode vnode = parentNode as WCCheckNode;
-                                if (vnode.CategoryID == szCategoryID)
-                                    return treeitem;
-                                retItem = FindTreeViewItem(treeitem, szCategoryID);
+                            if (vnode.CategoryID == szCategoryID)
+                                return treeitem;
+                            retItem = FindTreeViewItem(treeitem, szCategoryID);
 
-                                if (retItem != null)
-                                    break;
-                            }
+                            if (retItem != null)
+                                break;
                         }
                     }
                 }
@@ -69,20 +65,16 @@ namespace WSAUtilityUI
             TreeViewItem retItem = null;
             foreach (TreeViewItem treeitem in aItem.Items)
             {
-                if (treeitem.Header is WCCheckNode)
+                WCCheckNode parentNode1 = treeitem.Header as WCCheckNode;
+                if (parentNode1 != null)
                 {
-                    object parentNode = treeitem.Header;
-                    if (parentNode is WCCheckNode)
-                    {
-                        WCCheckNode parentNode1 = parentNode as WCCheckNode;
-                        if (parentNode1.CategoryID == szCategoryID)
-                            retItem = treeitem;
-                        else
-                            retItem = FindTreeViewItem(treeitem, szCategoryID);
+                    if (parentNode1.CategoryID == szCategoryID)
+                        retItem = treeitem;
+                    else
+                        retItem = FindTreeViewItem(treeitem, szCategoryID);
 
-                        if (retItem != null)
-                            break;
-                    }
+                    if (retItem != null)
+                        break;
                 }
             }
 
