@@ -1861,7 +1861,6 @@ namespace WSAImageView
                     originalImage.CreateOptions = System.Windows.Media.Imaging.BitmapCreateOptions.IgnoreColorProfile;
                     originalImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                     originalImage.EndInit();
-                    imageStreamSource.Close();
                 }
                 originalImage.Freeze();
             }

@@ -92,10 +92,6 @@ namespace WSAImageView
                         photo.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                         photo.DecodePixelWidth = 20;
                         photo.EndInit();
-
-                        photo.StreamSource.Dispose();
-                        fileStream.Dispose();
-                        fileStream.Close();
                     }
                 }
                 catch (Exception ex)

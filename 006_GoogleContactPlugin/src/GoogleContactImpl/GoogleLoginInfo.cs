@@ -251,10 +251,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     Console.WriteLine(((HttpWebResponse)resp).StatusDescription);
                     response = reader.ReadToEnd();
                     Console.WriteLine(response);
-                    reader.Close();
-                    reader.Dispose();
-                    resp.Close();
-                    resp.Dispose();
                 }
                 if (!string.IsNullOrEmpty(response))
                 {
