@@ -107,10 +107,10 @@ namespace WSAUtilityUI
             MyAddrCtrl.MyAddrTitle.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 177);
             MyAddr1.Content = MyAddrCtrl;
             WSField addrField = GetAddressInfo("MyAddr1");
-            ((WXAddressObject)addrField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+            addrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
             // Formats the stored address with its own Fmt, after the character set has been taken
             // from the UI language on the line above.
-            MyAddrCtrl.MyAddrText.Text = ((WXAddressObject)addrField.GetBinInfo()).GetAddrStrByFmt(((WXAddressObject)addrField.GetBinInfo()).Fmt, true);
+            MyAddrCtrl.MyAddrText.Text = addrField.GetBinInfo().GetAddrStrByFmt(addrField.GetBinInfo().Fmt, true);
             if (!String.IsNullOrEmpty(MyAddrCtrl.MyAddrText.Text))
                 cardAddrCount++;
 
@@ -119,8 +119,8 @@ namespace WSAUtilityUI
             MyAddrCtrl2.MyAddrTitle.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 178);
             MyAddr2.Content = MyAddrCtrl2;
             WSField addrField2 = GetAddressInfo("MyAddr2");
-            ((WXAddressObject)addrField2.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
-            MyAddrCtrl2.MyAddrText.Text = ((WXAddressObject)addrField2.GetBinInfo()).GetAddrStrByFmt(((WXAddressObject)addrField2.GetBinInfo()).Fmt, true);
+            addrField2.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+            MyAddrCtrl2.MyAddrText.Text = addrField2.GetBinInfo().GetAddrStrByFmt(addrField2.GetBinInfo().Fmt, true);
             if (!String.IsNullOrEmpty(MyAddrCtrl2.MyAddrText.Text))
                 cardAddrCount++;
 
@@ -173,19 +173,19 @@ namespace WSAUtilityUI
             WSSystem.GetSystem().GetCurrProject().GetSettingValue("MyAddress", szSetting, "Country", out szCountry);
             WSSystem.GetSystem().GetCurrProject().GetSettingValue("MyAddress", szSetting, "FMT", out szFmt);
 
-            ((WXAddressObject)newAddrFld.GetBinInfo()).Street = szStreet;
-            ((WXAddressObject)newAddrFld.GetBinInfo()).city = szCity;
-            ((WXAddressObject)newAddrFld.GetBinInfo()).state = szState;
-            ((WXAddressObject)newAddrFld.GetBinInfo()).zip = szZip;
+            newAddrFld.GetBinInfo().Street = szStreet;
+            newAddrFld.GetBinInfo().city = szCity;
+            newAddrFld.GetBinInfo().state = szState;
+            newAddrFld.GetBinInfo().zip = szZip;
             if (!string.IsNullOrEmpty(szFmt))
             {
                 // Enum.Parse needs a member name of ADDR_FMT; any other stored text throws
                 // ArgumentException out of this method.
                 ADDR_FMT fmt = (ADDR_FMT)Enum.Parse(typeof(ADDR_FMT), szFmt);
-                ((WXAddressObject)newAddrFld.GetBinInfo()).Fmt = fmt;
+                newAddrFld.GetBinInfo().Fmt = fmt;
             }
             if (!String.IsNullOrEmpty(szCountry))
-                ((WXAddressObject)newAddrFld.GetBinInfo()).SetCountryKey(szCountry);
+                newAddrFld.GetBinInfo().SetCountryKey(szCountry);
             return newAddrFld;
         }
         #endregion

@@ -274,7 +274,7 @@ namespace WSAUtilityUI
                             {
                                 py = (WSBSystem.BaiduCharSet)SrcLangList.Items[cIndex];
                                 //Default is Simplified Chinese
-                                if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ZH)
+                                if (py.BID == BaiduTranslation.LangList.BAIDU_ZH)
                                 {
                                     SrcLangList.SelectedIndex = cIndex;
                                     bFind = true;
@@ -289,7 +289,7 @@ namespace WSAUtilityUI
                 {
 
                     WSBSystem.BaiduCharSet py = (WSBSystem.BaiduCharSet)SrcLangList.SelectedItem;
-                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ARA)
+                    if (py.BID == BaiduTranslation.LangList.BAIDU_ARA)
                     {
                         SrcContentBox.FlowDirection = FlowDirection.RightToLeft;
                     }
@@ -328,7 +328,7 @@ namespace WSAUtilityUI
                                 {
                                     py = (WSBSystem.BaiduCharSet)SrcLangList.Items[cIndex];
                                     //Default is Simplified Chinese
-                                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ZH)
+                                    if (py.BID == BaiduTranslation.LangList.BAIDU_ZH)
                                     {
                                         TranLangList.SelectedIndex = cIndex;
                                         break;
@@ -345,7 +345,7 @@ namespace WSAUtilityUI
                 {
 
                     WSBSystem.BaiduCharSet py = (WSBSystem.BaiduCharSet)TranLangList.SelectedItem;
-                    if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ARA)
+                    if (py.BID == BaiduTranslation.LangList.BAIDU_ARA)
                     {
                         TraContentBox.FlowDirection = FlowDirection.RightToLeft;
                     }
@@ -685,7 +685,7 @@ namespace WSAUtilityUI
                 if (lang == mLangSource)
                     return;
 
-                if (py.BID == (WSBSystem.BaiduTranslation.LangList)BaiduTranslation.LangList.BAIDU_ARA)
+                if (py.BID == BaiduTranslation.LangList.BAIDU_ARA)
                     SrcContentBox.FlowDirection = FlowDirection.RightToLeft;
                 else
                     SrcContentBox.FlowDirection = FlowDirection.LeftToRight;

@@ -190,20 +190,20 @@ namespace WSAUtilityUI
                                 && d.DriveFormat != "FAT32" && d.DriveFormat != "FAT"
                                 && d.DriveFormat != "exFAT" && d.DriveFormat != "ReFS")
                             {
-                                return (ulong)0;
+                                return 0;
                             }
 
                             return (ulong)d.TotalFreeSpace;
                         }
                         catch
                         {
-                            return (ulong)0;
+                            return 0;
                         }
                     }
                 }
             }
 
-            return (ulong)0;
+            return 0;
         }
 
         void CopyStream(Stream source, Stream target)
@@ -270,7 +270,7 @@ namespace WSAUtilityUI
                                 package.Flush();
                                 filestream.Flush();
 
-                                if (bkWorker != null) bkWorker.ReportProgress(Cnt, (object)bkI);
+                                if (bkWorker != null) bkWorker.ReportProgress(Cnt, bkI);
                                 packagePart = null;
                             }
                         }
@@ -420,12 +420,12 @@ namespace WSAUtilityUI
             {
                 if (e.ProgressPercentage == 0)
                 {
-                    m_ProgressGrid.progressBar.Value = (double)e.ProgressPercentage;
+                    m_ProgressGrid.progressBar.Value = e.ProgressPercentage;
                     m_ProgressGrid.InfoLabel.Text = ((BKInfo)e.UserState).szMessage;
                 }
                 else
                 {
-                    m_ProgressGrid.progressBar.Value = (double)e.ProgressPercentage;
+                    m_ProgressGrid.progressBar.Value = e.ProgressPercentage;
                     m_ProgressGrid.InfoLabel.Text = ((BKInfo)e.UserState).szFile;
                 }
             }

@@ -401,7 +401,7 @@ namespace WSAUtilityUI
             else
             {
                 string decom_title = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 63);
-                m_ProgressGrid.progressBar.Value = (int)e.ProgressPercentage;
+                m_ProgressGrid.progressBar.Value = e.ProgressPercentage;
 
                 m_ProgressGrid.InfoLabel.Text = decom_title + " " + e.UserState.ToString();
             }

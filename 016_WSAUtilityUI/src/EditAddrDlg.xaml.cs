@@ -49,7 +49,7 @@ namespace WSAUtilityUI
 
             if (m_AddrField.GetBinInfo() != null)
             {
-                List<ADDR_FMT> AddrList = (m_AddrField.GetBinInfo() as WXAddressObject).GetAllAddrFmt();
+                List<ADDR_FMT> AddrList = m_AddrField.GetBinInfo().GetAllAddrFmt();
                 for (int i = 0; i < AddrList.Count; i++)
                 {
                     if (AddrList[i] == m_FMT)
@@ -59,10 +59,10 @@ namespace WSAUtilityUI
                     }
                 }
 
-                StreetText.Text = (m_AddrField.GetBinInfo() as WXAddressObject).Street;
-                CityText.Text = (m_AddrField.GetBinInfo() as WXAddressObject).city;
-                StateText.Text = (m_AddrField.GetBinInfo() as WXAddressObject).state;
-                ZipText.Text = (m_AddrField.GetBinInfo() as WXAddressObject).zip;
+                StreetText.Text = m_AddrField.GetBinInfo().Street;
+                CityText.Text = m_AddrField.GetBinInfo().city;
+                StateText.Text = m_AddrField.GetBinInfo().state;
+                ZipText.Text = m_AddrField.GetBinInfo().zip;
 
             }
 
@@ -70,20 +70,20 @@ namespace WSAUtilityUI
             int nSelectCountry = -1;
             if (m_AddrField.GetBinInfo() != null)
             {
-                (m_AddrField.GetBinInfo() as WXAddressObject).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
-                int nCount = (m_AddrField.GetBinInfo() as WXAddressObject).CountryCodeCount;
+                m_AddrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+                int nCount = m_AddrField.GetBinInfo().CountryCodeCount;
                 this.CountryCombo.Items.Clear();
                 for (int i = 0; i < nCount; i++)
                 {
 
                     if (this.CountryCombo.Items.Count <= i )
                     {
-                        this.CountryCombo.Items.Add((m_AddrField.GetBinInfo() as WXAddressObject).GetCountryKeyCell(i));
+                        this.CountryCombo.Items.Add(m_AddrField.GetBinInfo().GetCountryKeyCell(i));
                     }
 
                     if (m_AddrField.GetBinInfo() != null)
                     {
-                        if ((m_AddrField.GetBinInfo() as WXAddressObject).strCountryCode == (m_AddrField.GetBinInfo() as WXAddressObject).GetCountryKeyCell(i).Key)
+                        if (m_AddrField.GetBinInfo().strCountryCode == m_AddrField.GetBinInfo().GetCountryKeyCell(i).Key)
                             nSelectCountry = i;
                     }
                 }
@@ -95,23 +95,23 @@ namespace WSAUtilityUI
 
         private void FullAddrCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            List<ADDR_FMT> AddrList = (m_AddrField.GetBinInfo() as WXAddressObject).GetAllAddrFmt();
+            List<ADDR_FMT> AddrList = m_AddrField.GetBinInfo().GetAllAddrFmt();
             if (FullAddrCombo.SelectedIndex >= 0)
             {
                 m_iSelectFmt = FullAddrCombo.SelectedIndex;
                 m_FMT = AddrList[m_iSelectFmt];
-                (m_AddrField.GetBinInfo() as WXAddressObject).Fmt = m_FMT;
+                m_AddrField.GetBinInfo().Fmt = m_FMT;
             }
         }
 
         private void UpdateFullAddr()
         {
-            List<ADDR_FMT> AddrList = (m_AddrField.GetBinInfo() as WXAddressObject).GetAllAddrFmt();
+            List<ADDR_FMT> AddrList = m_AddrField.GetBinInfo().GetAllAddrFmt();
             if (this.FullAddrCombo.Items.Count == 0)
             {
                 for (int i = 0; i < AddrList.Count; i++)
                 {
-                    this.FullAddrCombo.Items.Add((m_AddrField.GetBinInfo() as WXAddressObject).GetAddrStrByFmt(AddrList[i], true));
+                    this.FullAddrCombo.Items.Add(m_AddrField.GetBinInfo().GetAddrStrByFmt(AddrList[i], true));
                 }
                 this.FullAddrCombo.SelectedIndex = m_iSelectFmt;
             }
@@ -119,7 +119,7 @@ namespace WSAUtilityUI
             {
                 for (int i = 0; i < AddrList.Count; i++)
                 {
-                    this.FullAddrCombo.Items[i] = (m_AddrField.GetBinInfo() as WXAddressObject).GetAddrStrByFmt(AddrList[i], true);
+                    this.FullAddrCombo.Items[i] = m_AddrField.GetBinInfo().GetAddrStrByFmt(AddrList[i], true);
                 }
                 this.FullAddrCombo.SelectedIndex = m_iSelectFmt;
             }
@@ -137,7 +137,7 @@ namespace WSAUtilityUI
                     {
                         if (m_AddrField.GetBinInfo() != null)
                         {
-                            (m_AddrField.GetBinInfo() as WXAddressObject).SetCountryKey(cell.Key);
+                            m_AddrField.GetBinInfo().SetCountryKey(cell.Key);
                             m_CountryCode = cell.Key;
                             this.UpdateFullAddr();
                         }
@@ -158,7 +158,7 @@ namespace WSAUtilityUI
                 }
                 if (m_AddrField.GetBinInfo() != null)
                 {
-                    (m_AddrField.GetBinInfo() as WXAddressObject).zip = m_ZipCode;
+                    m_AddrField.GetBinInfo().zip = m_ZipCode;
                     this.UpdateFullAddr();
                 }
             }catch(Exception ex)
@@ -182,7 +182,7 @@ namespace WSAUtilityUI
                 }
                 if (m_AddrField.GetBinInfo() != null)
                 {
-                    (m_AddrField.GetBinInfo() as WXAddressObject).state = m_State;
+                    m_AddrField.GetBinInfo().state = m_State;
                     this.UpdateFullAddr();
                 }
             }
@@ -207,7 +207,7 @@ namespace WSAUtilityUI
                 }
                 if (m_AddrField.GetBinInfo() != null)
                 {
-                    (m_AddrField.GetBinInfo() as WXAddressObject).city = m_City;
+                    m_AddrField.GetBinInfo().city = m_City;
                     this.UpdateFullAddr();
                 }
             }
@@ -232,7 +232,7 @@ namespace WSAUtilityUI
                 }
                 if (m_AddrField.GetBinInfo() != null)
                 {
-                    (m_AddrField.GetBinInfo() as WXAddressObject).Street = m_Street;
+                    m_AddrField.GetBinInfo().Street = m_Street;
                     this.UpdateFullAddr();
                 }
             }
@@ -289,7 +289,7 @@ namespace WSAUtilityUI
                 .SetSettingValue("MyAddress", szSetting, "Country", m_CountryCode);
             WSSystem.GetSystem().GetCurrProject()
                 .SetSettingValue("MyAddress", szSetting, "FMT",
-                (m_AddrField.GetBinInfo() as WXAddressObject).Fmt.ToString());
+                m_AddrField.GetBinInfo().Fmt.ToString());
         }
         private WSField GetAddressInfo(string szSetting)
         {
@@ -307,17 +307,17 @@ namespace WSAUtilityUI
             WSSystem.GetSystem().GetCurrProject()
                 .GetSettingValue("MyAddress", szSetting, "FMT", out szFMT);
 
-            (m_AddrField.GetBinInfo() as WXAddressObject).Street = m_Street;
-            (m_AddrField.GetBinInfo() as WXAddressObject).city = m_City;
-            (m_AddrField.GetBinInfo() as WXAddressObject).state = m_State;
-            (m_AddrField.GetBinInfo() as WXAddressObject).zip = m_ZipCode;
+            m_AddrField.GetBinInfo().Street = m_Street;
+            m_AddrField.GetBinInfo().city = m_City;
+            m_AddrField.GetBinInfo().state = m_State;
+            m_AddrField.GetBinInfo().zip = m_ZipCode;
             if (!string.IsNullOrEmpty(szFMT))
             {
                 m_FMT = (ADDR_FMT)Enum.Parse(typeof(ADDR_FMT), szFMT);
-                (m_AddrField.GetBinInfo() as WXAddressObject).Fmt = m_FMT;
+                m_AddrField.GetBinInfo().Fmt = m_FMT;
             }
             if (!string.IsNullOrEmpty(m_CountryCode))
-                (m_AddrField.GetBinInfo() as WXAddressObject).SetCountryKey(m_CountryCode);
+                m_AddrField.GetBinInfo().SetCountryKey(m_CountryCode);
 
             return m_AddrField;
         }

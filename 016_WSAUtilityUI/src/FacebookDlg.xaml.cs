@@ -112,7 +112,7 @@ namespace WSAUtilityUI {
             }
             else if (m_iNameCount == 0 && m_iMailCount == 1)
             {
-                WSField wsField = m_wsCard.EMail[0] as WSField;
+                WSField wsField = m_wsCard.EMail[0];
                 sValue = wsField.ToString();
             }
 
@@ -182,7 +182,7 @@ namespace WSAUtilityUI {
                 StackPanel spParent2 = new StackPanel();
                 for (int itor = 0; itor < m_iMailCount; itor++)
                 {
-                    wsField = m_wsCard.EMail[itor] as WSField;
+                    wsField = m_wsCard.EMail[itor];
                     sStr = wsField.ToString();
                     AddInlines(sStr, ref spParent2);
                 }

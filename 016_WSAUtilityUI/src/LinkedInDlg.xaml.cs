@@ -191,7 +191,7 @@ namespace WSAUtilityUI
             {
                 string strNodata = GetString(MLG_WSSOCIALNETWORK.strID.ID_DATAERR);
 
-                GetSystem().ShowMessageBox(strNodata, System.Windows.MessageBoxButton.OK, (this as System.Windows.Window), MessageBoxImage.Asterisk);
+                GetSystem().ShowMessageBox(strNodata, System.Windows.MessageBoxButton.OK, this, MessageBoxImage.Asterisk);
             }
         }
 

@@ -270,14 +270,14 @@ namespace WSAUtilityUI
                 // Both personal address objects get a charset derived from the UI language before
                 // any text is taken from them, even if their boxes are unchecked.
                 WSField addrField = m_AddrListGrid.GetAddressInfo("MyAddr1");
-                ((WXAddressObject)addrField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+                addrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
                 WSField addrField2 = m_AddrListGrid.GetAddressInfo("MyAddr2");
-                ((WXAddressObject)addrField2.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+                addrField2.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
                 // The personal entry text here comes from the address field formatted with its own
                 // Fmt, not from the text box, and the entry is skipped if that text is empty.
                 if (m_AddrListGrid.MyAddr1.IsChecked == true)
                 {
-                    String szAddr = ((WXAddressObject)addrField.GetBinInfo()).GetAddrStrByFmt(((WXAddressObject)addrField.GetBinInfo()).Fmt, true);
+                    String szAddr = addrField.GetBinInfo().GetAddrStrByFmt(addrField.GetBinInfo().Fmt, true);
                     if (!string.IsNullOrEmpty(szAddr))
                     {
                         ListBoxItem listBoxItem = new ListBoxItem();
@@ -285,16 +285,16 @@ namespace WSAUtilityUI
                         addrItemNC.AddrIndex.Text = (m_AddrOrderGrid.AddrList.Items.Count + 1).ToString() + ".  ";
                         addrItemNC.AddrTitle.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 177); //我的地址1
                         addrItemNC.FullAddr.Text = szAddr;
-                        addrItemNC.GoogleAddr = ((WXAddressObject)addrField.GetBinInfo()).toGoogleAddress();
+                        addrItemNC.GoogleAddr = addrField.GetBinInfo().toGoogleAddress();
                         addrItemNC.ItemID = Guid.NewGuid();
-                        addrItemNC.NoCountryAddr = ((WXAddressObject)addrField.GetBinInfo()).GetAddrStrNoZipNoCountry();
+                        addrItemNC.NoCountryAddr = addrField.GetBinInfo().GetAddrStrNoZipNoCountry();
                         listBoxItem.Content = addrItemNC;
                         m_AddrOrderGrid.AddrList.Items.Add(listBoxItem);
                     }
                 }
                 if (m_AddrListGrid.MyAddr2.IsChecked == true)
                 {
-                    String szAddr = ((WXAddressObject)addrField2.GetBinInfo()).GetAddrStrByFmt(((WXAddressObject)addrField2.GetBinInfo()).Fmt, true);
+                    String szAddr = addrField2.GetBinInfo().GetAddrStrByFmt(addrField2.GetBinInfo().Fmt, true);
                     if (!string.IsNullOrEmpty(szAddr))
                     {
                         ListBoxItem listBoxItem = new ListBoxItem();
@@ -304,9 +304,9 @@ namespace WSAUtilityUI
                         addrItemNC.AddrIndex.Text = (m_AddrOrderGrid.AddrList.Items.Count + 1).ToString() + ".  ";
                         addrItemNC.AddrTitle.Text = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 178); // 我的地址2
                         addrItemNC.FullAddr.Text = szAddr;
-                        addrItemNC.GoogleAddr = ((WXAddressObject)addrField2.GetBinInfo()).toGoogleAddress();
+                        addrItemNC.GoogleAddr = addrField2.GetBinInfo().toGoogleAddress();
                         addrItemNC.ItemID = Guid.NewGuid();
-                        addrItemNC.NoCountryAddr = ((WXAddressObject)addrField2.GetBinInfo()).GetAddrStrNoZipNoCountry();
+                        addrItemNC.NoCountryAddr = addrField2.GetBinInfo().GetAddrStrNoZipNoCountry();
                         listBoxItem.Content = addrItemNC;
                         m_AddrOrderGrid.AddrList.Items.Add(listBoxItem);
                     }

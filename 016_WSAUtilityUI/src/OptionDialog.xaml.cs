@@ -868,7 +868,7 @@ namespace WSAUtilityUI
 
             foreach (WSListOptionItem item in CurrentFieldsList.Items)
             {
-                WSBSystem.ColumnDefine columnDefine = (WSBSystem.ColumnDefine)item.ColumnDef;
+                WSBSystem.ColumnDefine columnDefine = item.ColumnDef;
 
                 cardlist.Add(columnDefine);
             }
@@ -884,7 +884,7 @@ namespace WSAUtilityUI
 
             foreach (WSListOptionItem item in CurrentFieldsList.Items)
             {
-                WSBSystem.ColumnDefine columnDefine = (WSBSystem.ColumnDefine)item.ColumnDef;
+                WSBSystem.ColumnDefine columnDefine = item.ColumnDef;
 
                 cardlist.Add(columnDefine);
             }

@@ -136,14 +136,14 @@ namespace WSAUtilityUI
                     if ( WSSystem.GetSystem().GetProduct().IsDislpayCorpateNum)
                     {
                         LShareGroup group = new LShareGroup();
-                        group.ID = (SHARE_GROUP)MiriVio.SHARE_GROUP.SG_NORMAL;
+                        group.ID = MiriVio.SHARE_GROUP.SG_NORMAL;
                         group.Name = DislplayCard.FieldName(WCFieldID.Corpate_Number, true);
                         m_vGroup.Add(group);
                     }
 
                     {   //加上Email
                         LShareGroup group = new LShareGroup();
-                        group.ID = (SHARE_GROUP)SHARE_GROUP.SG_EMAIL;
+                        group.ID = SHARE_GROUP.SG_EMAIL;
                         group.Name = DislplayCard.FieldName(WCFieldID.Office_Email1, true);
                         m_vGroup.Add(group);
                     }

@@ -460,7 +460,7 @@ namespace WSAUtilityUI
                 ResizeMode = ResizeMode.CanResize;
 
                 //get the window handle
-                IntPtr hwnd = new WindowInteropHelper((Window)this).Handle;
+                IntPtr hwnd = new WindowInteropHelper(this).Handle;
 
                 //retrieves and stores the current window style
                 int value = GetWindowLong(hwnd, GWL_STYLE);

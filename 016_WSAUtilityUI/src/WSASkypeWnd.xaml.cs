@@ -272,12 +272,12 @@ namespace WSAUtilityUI
         }
         protected unsafe string TransMsg(IntPtr lParam)
         {
-            COPYDATASTRUCT* cst = (COPYDATASTRUCT*)(IntPtr)lParam;
+            COPYDATASTRUCT* cst = (COPYDATASTRUCT*)lParam;
             int length = (int)cst->cbData;
 
             length = Math.Min(length, 1000);
 
-            byte* lpMsg = (byte*)(IntPtr)cst->lpData;
+            byte* lpMsg = (byte*)cst->lpData;
 
             char[] msg = new char[length];
             for (int i = 0; i < length; i++)
