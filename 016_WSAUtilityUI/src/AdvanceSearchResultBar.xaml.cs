@@ -67,11 +67,11 @@ namespace WSAUtilityUI
                 WSSystem.GetSystem().GetEvent().OnGetCard           += new WSEvent.EventGetCard(AdvanceSearchResultBar_OnGetCard);
                 // szResult is used with String.Format and the count, so the text it holds carries
                 // a {0} slot.
-                szResult			= WSSystem.GetSystem().GetUIString("SEARCHRESULT.MLG", 1);
-                szSearching			= WSSystem.GetSystem().GetUIString("SEARCHRESULT.MLG", 3);
+                szResult			= WSSystem.GetSystem().GetUIString("SEARCHRESULT.MLG", (int)MLG_SEARCHRESULT.strID.PP_SEARCH_RESULT);
+                szSearching			= WSSystem.GetSystem().GetUIString("SEARCHRESULT.MLG", (int)MLG_SEARCHRESULT.strID.PP_SEARCHING);
                 SetSearchCount(szSearching);
 
-                String		szClose		= WSSystem.GetSystem().GetUIString("SEARCHRESULT.MLG", 2);
+                String		szClose		= WSSystem.GetSystem().GetUIString("SEARCHRESULT.MLG", (int)MLG_SEARCHRESULT.strID.PP_CLOSE_BUTTON);
                 CloseBtn.Content		= szClose;
             }
         }

@@ -52,7 +52,7 @@ namespace WSAUtilityUI
                     {
                         System.Windows.Controls.Expander hExpander = new Expander();
 
-                        if (groupIndex == 12 || groupIndex == 8)
+                        if (groupIndex == (int)MiriVio.SHARE_GROUP.SG_IMAGEFILE || groupIndex == (int)MiriVio.SHARE_GROUP.SG_CATEGORY)
                         {
                             continue;
                         }
@@ -65,7 +65,7 @@ namespace WSAUtilityUI
 
                             System.Windows.Controls.StackPanel fieldPanel = new StackPanel();
 
-                            if (groupIndex == (int)MiriVio.SHARE_GROUP.SG_USERDEFINE || groupIndex == 14)
+                            if (groupIndex == (int)MiriVio.SHARE_GROUP.SG_USERDEFINE || groupIndex == (int)MiriVio.SHARE_GROUP.SG_SOCIAL)
                             {
                                 continue;
                             }

@@ -1308,7 +1308,7 @@ namespace WSAUtilityUI
 
                     //headers
                     string szHeader;
-                    if ((int)def.wcField == 20992) //LabelID
+                    if (def.wcField == WCFieldID.LabelID)
                     {
                         szHeader = "123";
                         def.SetName(szHeader);
@@ -1368,7 +1368,7 @@ namespace WSAUtilityUI
                     Binding binding = new Binding(szField);
                     binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
-                    if ((int)def.wcField == 20992) //LabelID
+                    if (def.wcField == WCFieldID.LabelID)
                     {
                         binding.Converter = new LabelIDConverter();
                     }

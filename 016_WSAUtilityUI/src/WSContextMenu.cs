@@ -47,7 +47,7 @@ namespace WSAUtilityUI
 
 
                 System.Windows.Controls.MenuItem PasteItem = new System.Windows.Controls.MenuItem();
-                PasteItem.Header = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 84);
+                PasteItem.Header = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", (int)WCSAUTILITYUI.WSCTRIGHTMENUIITEM_PASTE);
                 PasteItem.Command = System.Windows.Input.ApplicationCommands.Paste;
                 PasteItem.Name = "PasteMenuItem";
                 Items.Add(PasteItem);
@@ -159,7 +159,7 @@ namespace WSAUtilityUI
                 SWeiboItem.IsEnabled = WSSystem.GetSystem().GetGlobalObj().CardCollection.IsSocialNetWork;
                 SWeiboItem.Click += FindSWeiboItem_Click;
 
-                if ((int)WSSystem.GetSystem().GetProduct().UILanguage == 2052)
+                if (WSSystem.GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                 {
                     SearchItem.Items.Add(SWeiboItem);
                     SearchItem.Items.Add(FbItem);
