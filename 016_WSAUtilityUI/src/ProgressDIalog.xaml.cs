@@ -262,7 +262,7 @@ namespace WSAUtilityUI
 						WSSystem.GetSystem().GetGlobalObj().CardCollection.CardCollection.BeginEdit();
 						WSSystem.GetSystem().GetGlobalObj().CardCollection.Delete_directly(pItem.aCard);
 
-                        // TT#7179 - When merging contacts in a group with the Compare filter and no contacts, "Compare Only" view shows unmerged contacts
+                        // When merging contacts in a group with the Compare filter and no contacts, "Compare Only" view shows unmerged contacts
 						if (WSSystem.GetSystem().GetGlobalObj().CardCollection.GetDuplicatedCompare() == true)
 						{
 							
