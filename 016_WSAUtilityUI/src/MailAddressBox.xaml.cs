@@ -119,9 +119,9 @@ namespace WSAUtilityUI
             while (true)
             {
                 if (tpStart.CompareTo(tpNewStart) <= 0) break;
-                int abc;
-                tpNewStart = tpNewStart.GetLineStartPosition(1, out abc);
-                if (abc == 0) break;
+                int linesMoved;
+                tpNewStart = tpNewStart.GetLineStartPosition(1, out linesMoved);
+                if (linesMoved == 0) break;
                 count++;
             }
             return count;

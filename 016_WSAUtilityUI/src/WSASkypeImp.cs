@@ -107,8 +107,8 @@ namespace WSAUtilityUI
                     int pos = strSkypePath.LastIndexOf('\\');
                     m_strSkypePath = strSkypePath.Substring(0, pos);//skype 文件夹路径//脱离skype.exe的文件夹路径
 
-                    int PP = m_strSkypePath.IndexOf(":");
-                    m_strSkypeDisk = m_strSkypePath.Substring(0, PP);
+                    int colonPos = m_strSkypePath.IndexOf(":");
+                    m_strSkypeDisk = m_strSkypePath.Substring(0, colonPos);
                 }
                 catch (Exception)
                 {
