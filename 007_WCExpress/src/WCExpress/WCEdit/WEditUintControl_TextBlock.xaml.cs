@@ -505,11 +505,11 @@ namespace WCExpress.WCEdit
 			}
 			WCExpress.Dialog.AddressEdit addressEdit = new WCExpress.Dialog.AddressEdit(this.fieldID);
 			Window window = null;
-			foreach (Window window2 in Application.Current.Windows)
+			foreach (Window openWindow in Application.Current.Windows)
 			{
-				if (window2.Name == "WCEditDialog")
+				if (openWindow.Name == "WCEditDialog")
 				{
-					window = window2;
+					window = openWindow;
 					break;
 				}
 			}
@@ -804,11 +804,11 @@ namespace WCExpress.WCEdit
 		{
 			WCExpress.Dialog.AddressEdit addressEdit = new WCExpress.Dialog.AddressEdit(this.fieldID);
 			Window window = null;
-			foreach (Window window2 in Application.Current.Windows)
+			foreach (Window openWindow in Application.Current.Windows)
 			{
-				if (window2.Name == "WCEditDialog")
+				if (openWindow.Name == "WCEditDialog")
 				{
-					window = window2;
+					window = openWindow;
 					break;
 				}
 			}
@@ -1159,28 +1159,28 @@ namespace WCExpress.WCEdit
 		/// </summary>
 		private void ExchangeAddress(WCFieldID fieldID)
 		{
-			string text;
-			string text2;
-			string text3;
-			string text4;
-			string text5;
-			WCUI_CharSet wCUI_CharSet;
-			bool flag = this.fieldID == WCFieldID.Office_Address2;
-			string srcStreet = flag ? this.g_GlobalObj.NotUseOffice_Address_Street : this.street;
-			string srcCity = flag ? this.g_GlobalObj.NotUseOffice_Address_City : this.city;
-			string srcState = flag ? this.g_GlobalObj.NotUseOffice_Address_State : this.state;
-			string srcZip = flag ? this.g_GlobalObj.NotUseOffice_Address_Zip : this.zip;
-			string srcCountry = flag ? this.g_GlobalObj.NotUseOffice_Address_Country : this.country;
-			WCUI_CharSet srcCharSet = flag ? this.g_GlobalObj.NotUseOffice_Address_CharSet : (WCUI_CharSet)((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(fieldID)).charSet;
+			string oldStreet;
+			string oldCity;
+			string oldState;
+			string oldZip;
+			string oldCountry;
+			WCUI_CharSet oldCharSet;
+			bool bFromNotUse = this.fieldID == WCFieldID.Office_Address2;
+			string srcStreet = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_Street : this.street;
+			string srcCity = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_City : this.city;
+			string srcState = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_State : this.state;
+			string srcZip = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_Zip : this.zip;
+			string srcCountry = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_Country : this.country;
+			WCUI_CharSet srcCharSet = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_CharSet : (WCUI_CharSet)((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(fieldID)).charSet;
 			switch (fieldID)
 			{
 			case WCFieldID.Office_Address1:
-				text = this.g_GlobalObj.OutlookOffice_Address_Street;
-				text2 = this.g_GlobalObj.OutlookOffice_Address_City;
-				text3 = this.g_GlobalObj.OutlookOffice_Address_State;
-				text4 = this.g_GlobalObj.OutlookOffice_Address_Zip;
-				text5 = this.g_GlobalObj.OutlookOffice_Address_Country;
-				wCUI_CharSet = this.g_GlobalObj.OutlookOffice_Address_CharSet;
+				oldStreet = this.g_GlobalObj.OutlookOffice_Address_Street;
+				oldCity = this.g_GlobalObj.OutlookOffice_Address_City;
+				oldState = this.g_GlobalObj.OutlookOffice_Address_State;
+				oldZip = this.g_GlobalObj.OutlookOffice_Address_Zip;
+				oldCountry = this.g_GlobalObj.OutlookOffice_Address_Country;
+				oldCharSet = this.g_GlobalObj.OutlookOffice_Address_CharSet;
 				this.g_GlobalObj.OutlookOffice_Address_Street = srcStreet;
 				this.g_GlobalObj.OutlookOffice_Address_City = srcCity;
 				this.g_GlobalObj.OutlookOffice_Address_State = srcState;
@@ -1189,12 +1189,12 @@ namespace WCExpress.WCEdit
 				this.g_GlobalObj.OutlookOffice_Address_CharSet = srcCharSet;
 				break;
 			case WCFieldID.Home_Address1:
-				text = this.g_GlobalObj.OutlookHome_Address_Street;
-				text2 = this.g_GlobalObj.OutlookHome_Address_City;
-				text3 = this.g_GlobalObj.OutlookHome_Address_State;
-				text4 = this.g_GlobalObj.OutlookHome_Address_Zip;
-				text5 = this.g_GlobalObj.OutlookHome_Address_Country;
-				wCUI_CharSet = this.g_GlobalObj.OutlookHome_Address_CharSet;
+				oldStreet = this.g_GlobalObj.OutlookHome_Address_Street;
+				oldCity = this.g_GlobalObj.OutlookHome_Address_City;
+				oldState = this.g_GlobalObj.OutlookHome_Address_State;
+				oldZip = this.g_GlobalObj.OutlookHome_Address_Zip;
+				oldCountry = this.g_GlobalObj.OutlookHome_Address_Country;
+				oldCharSet = this.g_GlobalObj.OutlookHome_Address_CharSet;
 				this.g_GlobalObj.OutlookHome_Address_Street = srcStreet;
 				this.g_GlobalObj.OutlookHome_Address_City = srcCity;
 				this.g_GlobalObj.OutlookHome_Address_State = srcState;
@@ -1203,12 +1203,12 @@ namespace WCExpress.WCEdit
 				this.g_GlobalObj.OutlookHome_Address_CharSet = srcCharSet;
 				break;
 			case WCFieldID.Other_Address1:
-				text = this.g_GlobalObj.OutlookOther_Address_Street;
-				text2 = this.g_GlobalObj.OutlookOther_Address_City;
-				text3 = this.g_GlobalObj.OutlookOther_Address_State;
-				text4 = this.g_GlobalObj.OutlookOther_Address_Zip;
-				text5 = this.g_GlobalObj.OutlookOther_Address_Country;
-				wCUI_CharSet = this.g_GlobalObj.OutlookOther_Address_CharSet;
+				oldStreet = this.g_GlobalObj.OutlookOther_Address_Street;
+				oldCity = this.g_GlobalObj.OutlookOther_Address_City;
+				oldState = this.g_GlobalObj.OutlookOther_Address_State;
+				oldZip = this.g_GlobalObj.OutlookOther_Address_Zip;
+				oldCountry = this.g_GlobalObj.OutlookOther_Address_Country;
+				oldCharSet = this.g_GlobalObj.OutlookOther_Address_CharSet;
 				this.g_GlobalObj.OutlookOther_Address_Street = srcStreet;
 				this.g_GlobalObj.OutlookOther_Address_City = srcCity;
 				this.g_GlobalObj.OutlookOther_Address_State = srcState;
@@ -1217,29 +1217,29 @@ namespace WCExpress.WCEdit
 				this.g_GlobalObj.OutlookOther_Address_CharSet = srcCharSet;
 				break;
 			default:
-				text = "";
-				text2 = "";
-				text3 = "";
-				text4 = "";
-				text5 = "";
-				wCUI_CharSet = WCUI_CharSet.None;
+				oldStreet = "";
+				oldCity = "";
+				oldState = "";
+				oldZip = "";
+				oldCountry = "";
+				oldCharSet = WCUI_CharSet.None;
 				break;
 			}
-			if (!flag)
+			if (!bFromNotUse)
 			{
-				this.street = text;
-				this.city = text2;
-				this.state = text3;
-				this.zip = text4;
-				this.country = text5;
+				this.street = oldStreet;
+				this.city = oldCity;
+				this.state = oldState;
+				this.zip = oldZip;
+				this.country = oldCountry;
 				return;
 			}
-			this.g_GlobalObj.NotUseOffice_Address_Street = text;
-			this.g_GlobalObj.NotUseOffice_Address_City = text2;
-			this.g_GlobalObj.NotUseOffice_Address_State = text3;
-			this.g_GlobalObj.NotUseOffice_Address_Zip = text4;
-			this.g_GlobalObj.NotUseOffice_Address_Country = text5;
-			this.g_GlobalObj.NotUseOffice_Address_CharSet = wCUI_CharSet;
+			this.g_GlobalObj.NotUseOffice_Address_Street = oldStreet;
+			this.g_GlobalObj.NotUseOffice_Address_City = oldCity;
+			this.g_GlobalObj.NotUseOffice_Address_State = oldState;
+			this.g_GlobalObj.NotUseOffice_Address_Zip = oldZip;
+			this.g_GlobalObj.NotUseOffice_Address_Country = oldCountry;
+			this.g_GlobalObj.NotUseOffice_Address_CharSet = oldCharSet;
 		}
 		/// <summary>
 		/// image
@@ -1267,14 +1267,14 @@ namespace WCExpress.WCEdit
 				{
 					int left = this.rect.left;
 					int top = this.rect.top;
-					int num = this.rect.right - this.rect.left;
-					int num2 = this.rect.bottom - this.rect.top;
+					int width = this.rect.right - this.rect.left;
+					int height = this.rect.bottom - this.rect.top;
 					CroppedBitmap croppedBitmap = null;
-					if (left >= 0 && top >= 0 && num <= transformedBitmap.PixelWidth && num2 <= transformedBitmap.PixelHeight)
+					if (left >= 0 && top >= 0 && width <= transformedBitmap.PixelWidth && height <= transformedBitmap.PixelHeight)
 					{
 						try
 						{
-							croppedBitmap = new CroppedBitmap(transformedBitmap, new System.Windows.Int32Rect(left, top, num, num2));
+							croppedBitmap = new CroppedBitmap(transformedBitmap, new System.Windows.Int32Rect(left, top, width, height));
 						}
 						catch (Exception)
 						{
