@@ -1013,131 +1013,106 @@ namespace WCExpress.WCEdit
 		}
 		private void itemName_Full_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Name1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Name1), this);
 		}
 		private void itemName_First_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.First_Name1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.First_Name1), this);
 		}
 		private void itemName_Last_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Last_Name1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Last_Name1), this);
 		}
 		private void itemPosition_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Position1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Position1), this);
 		}
 		private void itemCompany_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company1), this);
 		}
 		private void itemDepartment_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Department1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Department1), this);
 		}
 		private void itemPhone_Office1_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL1), this);
 		}
 		private void itemPhone_Office2_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL2);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL2), this);
 		}
 		private void itemPhone_Home1_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL1), this);
 		}
 		private void itemPhone_Home2_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL2);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL2), this);
 		}
 		private void itemPhone_Company_Main_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company_Main_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company_Main_TEL1), this);
 		}
 		private void itemPhone_Other_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_TEL1), this);
 		}
 		private void itemPhone_Primary_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Primary_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Primary_TEL1), this);
 		}
 		private void itemFax_Office_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_FAX1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_FAX1), this);
 		}
 		private void itemFax_Home_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_FAX1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_FAX1), this);
 		}
 		private void itemFax_Other_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_FAX1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_FAX1), this);
 		}
 		private void itemMobile_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Mobile1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Mobile1), this);
 		}
 		private void itemPager_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Pager1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Pager1), this);
 		}
 		private void itemAddress_Office_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Address1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Address1), this);
 			this.ExchangeAddress(WCFieldID.Office_Address1);
 		}
 		private void itemAddress_Home_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_Address1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_Address1), this);
 			this.ExchangeAddress(WCFieldID.Home_Address1);
 		}
 		private void itemAddress_Other_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_Address1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_Address1), this);
 			this.ExchangeAddress(WCFieldID.Other_Address1);
 		}
 		private void itemEmail_Office1_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email1), this);
 		}
 		private void itemEmail_Office2_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email2);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email2), this);
 		}
 		private void itemEmail_Office3_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email3);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email3), this);
 		}
 		private void itemWeb_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Web1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Web1), this);
 		}
 		private void Exchange(WEditUintControl_TextBlock destCtrl, WEditUintControl_TextBlock srcCtrl)
 		{
@@ -1332,8 +1307,7 @@ namespace WCExpress.WCEdit
 			DebugWriter.WriteLog("[WEditUintControl_TextBlock]theTextBox_GotFocus()...");
 			PPRecogLang pPRecogLang = new PPRecogLang();
 			pPRecogLang.SetLang();
-			int selectionIndexByCharSet = pPRecogLang.GetSelectionIndexByCharSet(this.charSet);
-			this.g_GlobalObj.WCEdit_Field_Lang = pPRecogLang.GetRecogLangString((PPRecogLang.RecogLangStr)selectionIndexByCharSet);
+			this.g_GlobalObj.WCEdit_Field_Lang = pPRecogLang.GetRecogLangString((PPRecogLang.RecogLangStr)pPRecogLang.GetSelectionIndexByCharSet(this.charSet));
 			if (this.cardSide == CARDSIDE.CS_FRONT)
 			{
 				if (!WCEditImageEdit.GetWCEditImageEdit().IsDeframe(true))
