@@ -772,11 +772,11 @@ namespace WCExpress.WCEdit
 		{
 			if (this.theTextBox.Text.Length > 0)
 			{
-				string input = this.theTextBox.Text.ToString().Substring(0, 1);
+				string input = this.theTextBox.Text.Substring(0, 1);
 				Regex regex = new Regex("^[a-z]+$");
 				if (regex.IsMatch(input))
 				{
-					this.theTextBox.Text = input.ToUpper() + this.theTextBox.Text.ToString().Substring(1);
+					this.theTextBox.Text = input.ToUpper() + this.theTextBox.Text.Substring(1);
 				}
 			}
 		}
@@ -1229,13 +1229,13 @@ namespace WCExpress.WCEdit
 				{
 					BitmapSource bitmapSource = new BitmapImage(new System.Uri(WSystem.GetSystem().RecogedCard.Front_Pic));
 					transformedBitmap.Source = bitmapSource.Clone();
-					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = (bitmapSource.Clone() as BitmapSource);
+					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = bitmapSource.Clone();
 				}
 				else if (this.cardSide == CARDSIDE.CS_BACK)
 				{
 					BitmapSource bitmapSource2 = new BitmapImage(new System.Uri(WSystem.GetSystem().RecogedCard.Back_Pic));
 					transformedBitmap.Source = bitmapSource2.Clone();
-					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = (bitmapSource2.Clone() as BitmapSource);
+					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = bitmapSource2.Clone();
 				}
 				transformedBitmap.EndInit();
 				if (xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source != null)
@@ -1262,7 +1262,7 @@ namespace WCExpress.WCEdit
 						transformedBitmap2.Source = croppedBitmap;
 						transformedBitmap2.EndInit();
 						xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = transformedBitmap2;
-						xGrobalCanvasTip.GetxGrobalCanvasTip().CanvasTip.ImageTip.Width = (double)transformedBitmap2.PixelWidth;
+						xGrobalCanvasTip.GetxGrobalCanvasTip().CanvasTip.ImageTip.Width = transformedBitmap2.PixelWidth;
 						bool bToShow = false;
 						if (this.cardSide == CARDSIDE.CS_FRONT && xGrobalCanvasTip.GetxGrobalCanvasTip().IsShowFront)
 						{
@@ -1278,7 +1278,7 @@ namespace WCExpress.WCEdit
 							{
 								xGrobalCanvasTip canvasTip = WCEditOutlookData.GetWCEditOutlookData().GetCanvasTip();
 								canvasTip.ImageTip.Source = transformedBitmap2;
-								canvasTip.ImageTip.Width = (double)transformedBitmap2.PixelWidth;
+								canvasTip.ImageTip.Width = transformedBitmap2.PixelWidth;
 								xGrobalCanvasTip.SetxGrobalCanvasTip(ref canvasTip);
 								base.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, new System.Action(delegate
 								{
@@ -1289,7 +1289,7 @@ namespace WCExpress.WCEdit
 							{
 								xGrobalCanvasTip canvasTip2 = WCEditNotUseData.GetWCEditNotUseData().GetCanvasTip();
 								canvasTip2.ImageTip.Source = transformedBitmap2;
-								canvasTip2.ImageTip.Width = (double)transformedBitmap2.PixelWidth;
+								canvasTip2.ImageTip.Width = transformedBitmap2.PixelWidth;
 								xGrobalCanvasTip.SetxGrobalCanvasTip(ref canvasTip2);
 								base.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, new System.Action(delegate
 								{
