@@ -208,7 +208,7 @@ namespace WCExpress
             analytics.TrackOP(Express_OP.Scan);
             SideTab.SelectedIndex = m_ScanSide == CARDSIDE.CS_FRONT ? 0 : 1;
             SideTab.UpdateLayout();
-            FrameworkElement area = m_ScanSide == CARDSIDE.CS_FRONT ? (FrameworkElement)FrontArea : BackArea;
+            FrameworkElement area = m_ScanSide == CARDSIDE.CS_FRONT ? FrontArea : BackArea;
             Matrix toDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
             Point ptLeftTop = toDevice.Transform(area.TransformToAncestor(this).Transform(new Point(0, 0)));
             Point ptRightBottom = toDevice.Transform(area.TransformToAncestor(this).Transform(new Point(area.ActualWidth, area.ActualHeight)));
