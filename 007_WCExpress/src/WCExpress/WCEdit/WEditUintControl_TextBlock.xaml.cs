@@ -845,18 +845,18 @@ namespace WCExpress.WCEdit
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_FULL_NAME;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_FULL_NAME;
-			menuItem2.Click += new RoutedEventHandler(this.itemName_Full_Click);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = this.g_BindingObj.EDITDLG_ITEM_FIRST_NAME;
-			menuItem3.Click += new RoutedEventHandler(this.itemName_First_Click);
-			menuItem.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = this.g_BindingObj.EDITDLG_ITEM_LAST_NAME;
-			menuItem4.Click += new RoutedEventHandler(this.itemName_Last_Click);
-			menuItem.Items.Add(menuItem4);
+			MenuItem fullNameItem = new MenuItem();
+			fullNameItem.Header = this.g_BindingObj.EDITDLG_ITEM_FULL_NAME;
+			fullNameItem.Click += new RoutedEventHandler(this.itemName_Full_Click);
+			menuItem.Items.Add(fullNameItem);
+			MenuItem firstNameItem = new MenuItem();
+			firstNameItem.Header = this.g_BindingObj.EDITDLG_ITEM_FIRST_NAME;
+			firstNameItem.Click += new RoutedEventHandler(this.itemName_First_Click);
+			menuItem.Items.Add(firstNameItem);
+			MenuItem lastNameItem = new MenuItem();
+			lastNameItem.Header = this.g_BindingObj.EDITDLG_ITEM_LAST_NAME;
+			lastNameItem.Click += new RoutedEventHandler(this.itemName_Last_Click);
+			menuItem.Items.Add(lastNameItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Position()
@@ -890,58 +890,58 @@ namespace WCExpress.WCEdit
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_TELEPHONE;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = "1";
-			menuItem3.Click += new RoutedEventHandler(this.itemPhone_Office1_Click);
-			menuItem2.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = "2";
-			menuItem4.Click += new RoutedEventHandler(this.itemPhone_Office2_Click);
-			menuItem2.Items.Add(menuItem4);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem5 = new MenuItem();
-			menuItem5.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
-			MenuItem menuItem6 = new MenuItem();
-			menuItem6.Header = "1";
-			menuItem6.Click += new RoutedEventHandler(this.itemPhone_Home1_Click);
-			menuItem5.Items.Add(menuItem6);
-			MenuItem menuItem7 = new MenuItem();
-			menuItem7.Header = "2";
-			menuItem7.Click += new RoutedEventHandler(this.itemPhone_Home2_Click);
-			menuItem5.Items.Add(menuItem7);
-			menuItem.Items.Add(menuItem5);
-			MenuItem menuItem8 = new MenuItem();
-			menuItem8.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_COMPANY_MAIN;
-			menuItem8.Click += new RoutedEventHandler(this.itemPhone_Company_Main_Click);
-			menuItem.Items.Add(menuItem8);
-			MenuItem menuItem9 = new MenuItem();
-			menuItem9.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
-			menuItem9.Click += new RoutedEventHandler(this.itemPhone_Other_Click);
-			menuItem.Items.Add(menuItem9);
-			MenuItem menuItem10 = new MenuItem();
-			menuItem10.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_PRIMARY;
-			menuItem10.Click += new RoutedEventHandler(this.itemPhone_Primary_Click);
-			menuItem.Items.Add(menuItem10);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			MenuItem office1Item = new MenuItem();
+			office1Item.Header = "1";
+			office1Item.Click += new RoutedEventHandler(this.itemPhone_Office1_Click);
+			officeItem.Items.Add(office1Item);
+			MenuItem office2Item = new MenuItem();
+			office2Item.Header = "2";
+			office2Item.Click += new RoutedEventHandler(this.itemPhone_Office2_Click);
+			officeItem.Items.Add(office2Item);
+			menuItem.Items.Add(officeItem);
+			MenuItem homeItem = new MenuItem();
+			homeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
+			MenuItem home1Item = new MenuItem();
+			home1Item.Header = "1";
+			home1Item.Click += new RoutedEventHandler(this.itemPhone_Home1_Click);
+			homeItem.Items.Add(home1Item);
+			MenuItem home2Item = new MenuItem();
+			home2Item.Header = "2";
+			home2Item.Click += new RoutedEventHandler(this.itemPhone_Home2_Click);
+			homeItem.Items.Add(home2Item);
+			menuItem.Items.Add(homeItem);
+			MenuItem companyMainItem = new MenuItem();
+			companyMainItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_COMPANY_MAIN;
+			companyMainItem.Click += new RoutedEventHandler(this.itemPhone_Company_Main_Click);
+			menuItem.Items.Add(companyMainItem);
+			MenuItem otherItem = new MenuItem();
+			otherItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
+			otherItem.Click += new RoutedEventHandler(this.itemPhone_Other_Click);
+			menuItem.Items.Add(otherItem);
+			MenuItem primaryItem = new MenuItem();
+			primaryItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_PRIMARY;
+			primaryItem.Click += new RoutedEventHandler(this.itemPhone_Primary_Click);
+			menuItem.Items.Add(primaryItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Fax()
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_FAX;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			menuItem2.Click += new RoutedEventHandler(this.itemFax_Office_Click);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
-			menuItem3.Click += new RoutedEventHandler(this.itemFax_Home_Click);
-			menuItem.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
-			menuItem4.Click += new RoutedEventHandler(this.itemFax_Other_Click);
-			menuItem.Items.Add(menuItem4);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			officeItem.Click += new RoutedEventHandler(this.itemFax_Office_Click);
+			menuItem.Items.Add(officeItem);
+			MenuItem homeItem = new MenuItem();
+			homeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
+			homeItem.Click += new RoutedEventHandler(this.itemFax_Home_Click);
+			menuItem.Items.Add(homeItem);
+			MenuItem otherItem = new MenuItem();
+			otherItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
+			otherItem.Click += new RoutedEventHandler(this.itemFax_Other_Click);
+			menuItem.Items.Add(otherItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Mobile()
@@ -966,49 +966,49 @@ namespace WCExpress.WCEdit
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_ADDRESS;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			menuItem2.Click += new RoutedEventHandler(this.itemAddress_Office_Click);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
-			menuItem3.Click += new RoutedEventHandler(this.itemAddress_Home_Click);
-			menuItem.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
-			menuItem4.Click += new RoutedEventHandler(this.itemAddress_Other_Click);
-			menuItem.Items.Add(menuItem4);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			officeItem.Click += new RoutedEventHandler(this.itemAddress_Office_Click);
+			menuItem.Items.Add(officeItem);
+			MenuItem homeItem = new MenuItem();
+			homeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
+			homeItem.Click += new RoutedEventHandler(this.itemAddress_Home_Click);
+			menuItem.Items.Add(homeItem);
+			MenuItem otherItem = new MenuItem();
+			otherItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
+			otherItem.Click += new RoutedEventHandler(this.itemAddress_Other_Click);
+			menuItem.Items.Add(otherItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Email()
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_EMAIL;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = "1";
-			menuItem3.Click += new RoutedEventHandler(this.itemEmail_Office1_Click);
-			menuItem2.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = "2";
-			menuItem4.Click += new RoutedEventHandler(this.itemEmail_Office2_Click);
-			menuItem2.Items.Add(menuItem4);
-			MenuItem menuItem5 = new MenuItem();
-			menuItem5.Header = "3";
-			menuItem5.Click += new RoutedEventHandler(this.itemEmail_Office3_Click);
-			menuItem2.Items.Add(menuItem5);
-			menuItem.Items.Add(menuItem2);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			MenuItem office1Item = new MenuItem();
+			office1Item.Header = "1";
+			office1Item.Click += new RoutedEventHandler(this.itemEmail_Office1_Click);
+			officeItem.Items.Add(office1Item);
+			MenuItem office2Item = new MenuItem();
+			office2Item.Header = "2";
+			office2Item.Click += new RoutedEventHandler(this.itemEmail_Office2_Click);
+			officeItem.Items.Add(office2Item);
+			MenuItem office3Item = new MenuItem();
+			office3Item.Header = "3";
+			office3Item.Click += new RoutedEventHandler(this.itemEmail_Office3_Click);
+			officeItem.Items.Add(office3Item);
+			menuItem.Items.Add(officeItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Web()
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_WEB;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			menuItem2.Click += new RoutedEventHandler(this.itemWeb_Click);
-			menuItem.Items.Add(menuItem2);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			officeItem.Click += new RoutedEventHandler(this.itemWeb_Click);
+			menuItem.Items.Add(officeItem);
 			return menuItem;
 		}
 		private void itemName_Full_Click(object sender, RoutedEventArgs e)
