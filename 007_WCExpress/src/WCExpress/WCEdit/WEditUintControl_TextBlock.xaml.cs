@@ -505,11 +505,11 @@ namespace WCExpress.WCEdit
 			}
 			WCExpress.Dialog.AddressEdit addressEdit = new WCExpress.Dialog.AddressEdit(this.fieldID);
 			Window window = null;
-			foreach (Window window2 in Application.Current.Windows)
+			foreach (Window openWindow in Application.Current.Windows)
 			{
-				if (window2.Name == "WCEditDialog")
+				if (openWindow.Name == "WCEditDialog")
 				{
-					window = window2;
+					window = openWindow;
 					break;
 				}
 			}
@@ -772,11 +772,11 @@ namespace WCExpress.WCEdit
 		{
 			if (this.theTextBox.Text.Length > 0)
 			{
-				string input = this.theTextBox.Text.ToString().Substring(0, 1);
+				string input = this.theTextBox.Text.Substring(0, 1);
 				Regex regex = new Regex("^[a-z]+$");
 				if (regex.IsMatch(input))
 				{
-					this.theTextBox.Text = input.ToUpper() + this.theTextBox.Text.ToString().Substring(1);
+					this.theTextBox.Text = input.ToUpper() + this.theTextBox.Text.Substring(1);
 				}
 			}
 		}
@@ -804,11 +804,11 @@ namespace WCExpress.WCEdit
 		{
 			WCExpress.Dialog.AddressEdit addressEdit = new WCExpress.Dialog.AddressEdit(this.fieldID);
 			Window window = null;
-			foreach (Window window2 in Application.Current.Windows)
+			foreach (Window openWindow in Application.Current.Windows)
 			{
-				if (window2.Name == "WCEditDialog")
+				if (openWindow.Name == "WCEditDialog")
 				{
-					window = window2;
+					window = openWindow;
 					break;
 				}
 			}
@@ -845,18 +845,18 @@ namespace WCExpress.WCEdit
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_FULL_NAME;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_FULL_NAME;
-			menuItem2.Click += new RoutedEventHandler(this.itemName_Full_Click);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = this.g_BindingObj.EDITDLG_ITEM_FIRST_NAME;
-			menuItem3.Click += new RoutedEventHandler(this.itemName_First_Click);
-			menuItem.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = this.g_BindingObj.EDITDLG_ITEM_LAST_NAME;
-			menuItem4.Click += new RoutedEventHandler(this.itemName_Last_Click);
-			menuItem.Items.Add(menuItem4);
+			MenuItem fullNameItem = new MenuItem();
+			fullNameItem.Header = this.g_BindingObj.EDITDLG_ITEM_FULL_NAME;
+			fullNameItem.Click += new RoutedEventHandler(this.itemName_Full_Click);
+			menuItem.Items.Add(fullNameItem);
+			MenuItem firstNameItem = new MenuItem();
+			firstNameItem.Header = this.g_BindingObj.EDITDLG_ITEM_FIRST_NAME;
+			firstNameItem.Click += new RoutedEventHandler(this.itemName_First_Click);
+			menuItem.Items.Add(firstNameItem);
+			MenuItem lastNameItem = new MenuItem();
+			lastNameItem.Header = this.g_BindingObj.EDITDLG_ITEM_LAST_NAME;
+			lastNameItem.Click += new RoutedEventHandler(this.itemName_Last_Click);
+			menuItem.Items.Add(lastNameItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Position()
@@ -890,58 +890,58 @@ namespace WCExpress.WCEdit
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_TELEPHONE;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = "1";
-			menuItem3.Click += new RoutedEventHandler(this.itemPhone_Office1_Click);
-			menuItem2.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = "2";
-			menuItem4.Click += new RoutedEventHandler(this.itemPhone_Office2_Click);
-			menuItem2.Items.Add(menuItem4);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem5 = new MenuItem();
-			menuItem5.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
-			MenuItem menuItem6 = new MenuItem();
-			menuItem6.Header = "1";
-			menuItem6.Click += new RoutedEventHandler(this.itemPhone_Home1_Click);
-			menuItem5.Items.Add(menuItem6);
-			MenuItem menuItem7 = new MenuItem();
-			menuItem7.Header = "2";
-			menuItem7.Click += new RoutedEventHandler(this.itemPhone_Home2_Click);
-			menuItem5.Items.Add(menuItem7);
-			menuItem.Items.Add(menuItem5);
-			MenuItem menuItem8 = new MenuItem();
-			menuItem8.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_COMPANY_MAIN;
-			menuItem8.Click += new RoutedEventHandler(this.itemPhone_Company_Main_Click);
-			menuItem.Items.Add(menuItem8);
-			MenuItem menuItem9 = new MenuItem();
-			menuItem9.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
-			menuItem9.Click += new RoutedEventHandler(this.itemPhone_Other_Click);
-			menuItem.Items.Add(menuItem9);
-			MenuItem menuItem10 = new MenuItem();
-			menuItem10.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_PRIMARY;
-			menuItem10.Click += new RoutedEventHandler(this.itemPhone_Primary_Click);
-			menuItem.Items.Add(menuItem10);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			MenuItem office1Item = new MenuItem();
+			office1Item.Header = "1";
+			office1Item.Click += new RoutedEventHandler(this.itemPhone_Office1_Click);
+			officeItem.Items.Add(office1Item);
+			MenuItem office2Item = new MenuItem();
+			office2Item.Header = "2";
+			office2Item.Click += new RoutedEventHandler(this.itemPhone_Office2_Click);
+			officeItem.Items.Add(office2Item);
+			menuItem.Items.Add(officeItem);
+			MenuItem homeItem = new MenuItem();
+			homeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
+			MenuItem home1Item = new MenuItem();
+			home1Item.Header = "1";
+			home1Item.Click += new RoutedEventHandler(this.itemPhone_Home1_Click);
+			homeItem.Items.Add(home1Item);
+			MenuItem home2Item = new MenuItem();
+			home2Item.Header = "2";
+			home2Item.Click += new RoutedEventHandler(this.itemPhone_Home2_Click);
+			homeItem.Items.Add(home2Item);
+			menuItem.Items.Add(homeItem);
+			MenuItem companyMainItem = new MenuItem();
+			companyMainItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_COMPANY_MAIN;
+			companyMainItem.Click += new RoutedEventHandler(this.itemPhone_Company_Main_Click);
+			menuItem.Items.Add(companyMainItem);
+			MenuItem otherItem = new MenuItem();
+			otherItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
+			otherItem.Click += new RoutedEventHandler(this.itemPhone_Other_Click);
+			menuItem.Items.Add(otherItem);
+			MenuItem primaryItem = new MenuItem();
+			primaryItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_PRIMARY;
+			primaryItem.Click += new RoutedEventHandler(this.itemPhone_Primary_Click);
+			menuItem.Items.Add(primaryItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Fax()
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_FAX;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			menuItem2.Click += new RoutedEventHandler(this.itemFax_Office_Click);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
-			menuItem3.Click += new RoutedEventHandler(this.itemFax_Home_Click);
-			menuItem.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
-			menuItem4.Click += new RoutedEventHandler(this.itemFax_Other_Click);
-			menuItem.Items.Add(menuItem4);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			officeItem.Click += new RoutedEventHandler(this.itemFax_Office_Click);
+			menuItem.Items.Add(officeItem);
+			MenuItem homeItem = new MenuItem();
+			homeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
+			homeItem.Click += new RoutedEventHandler(this.itemFax_Home_Click);
+			menuItem.Items.Add(homeItem);
+			MenuItem otherItem = new MenuItem();
+			otherItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
+			otherItem.Click += new RoutedEventHandler(this.itemFax_Other_Click);
+			menuItem.Items.Add(otherItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Mobile()
@@ -966,178 +966,153 @@ namespace WCExpress.WCEdit
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_ADDRESS;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			menuItem2.Click += new RoutedEventHandler(this.itemAddress_Office_Click);
-			menuItem.Items.Add(menuItem2);
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
-			menuItem3.Click += new RoutedEventHandler(this.itemAddress_Home_Click);
-			menuItem.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
-			menuItem4.Click += new RoutedEventHandler(this.itemAddress_Other_Click);
-			menuItem.Items.Add(menuItem4);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			officeItem.Click += new RoutedEventHandler(this.itemAddress_Office_Click);
+			menuItem.Items.Add(officeItem);
+			MenuItem homeItem = new MenuItem();
+			homeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_HOME;
+			homeItem.Click += new RoutedEventHandler(this.itemAddress_Home_Click);
+			menuItem.Items.Add(homeItem);
+			MenuItem otherItem = new MenuItem();
+			otherItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OTHER;
+			otherItem.Click += new RoutedEventHandler(this.itemAddress_Other_Click);
+			menuItem.Items.Add(otherItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Email()
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_EMAIL;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			MenuItem menuItem3 = new MenuItem();
-			menuItem3.Header = "1";
-			menuItem3.Click += new RoutedEventHandler(this.itemEmail_Office1_Click);
-			menuItem2.Items.Add(menuItem3);
-			MenuItem menuItem4 = new MenuItem();
-			menuItem4.Header = "2";
-			menuItem4.Click += new RoutedEventHandler(this.itemEmail_Office2_Click);
-			menuItem2.Items.Add(menuItem4);
-			MenuItem menuItem5 = new MenuItem();
-			menuItem5.Header = "3";
-			menuItem5.Click += new RoutedEventHandler(this.itemEmail_Office3_Click);
-			menuItem2.Items.Add(menuItem5);
-			menuItem.Items.Add(menuItem2);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			MenuItem office1Item = new MenuItem();
+			office1Item.Header = "1";
+			office1Item.Click += new RoutedEventHandler(this.itemEmail_Office1_Click);
+			officeItem.Items.Add(office1Item);
+			MenuItem office2Item = new MenuItem();
+			office2Item.Header = "2";
+			office2Item.Click += new RoutedEventHandler(this.itemEmail_Office2_Click);
+			officeItem.Items.Add(office2Item);
+			MenuItem office3Item = new MenuItem();
+			office3Item.Header = "3";
+			office3Item.Click += new RoutedEventHandler(this.itemEmail_Office3_Click);
+			officeItem.Items.Add(office3Item);
+			menuItem.Items.Add(officeItem);
 			return menuItem;
 		}
 		private MenuItem MenuAdd_Web()
 		{
 			MenuItem menuItem = new MenuItem();
 			menuItem.Header = this.g_BindingObj.EDITDLG_ITEM_WEB;
-			MenuItem menuItem2 = new MenuItem();
-			menuItem2.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
-			menuItem2.Click += new RoutedEventHandler(this.itemWeb_Click);
-			menuItem.Items.Add(menuItem2);
+			MenuItem officeItem = new MenuItem();
+			officeItem.Header = this.g_BindingObj.EDITDLG_ITEM_TYPE_OFFICE;
+			officeItem.Click += new RoutedEventHandler(this.itemWeb_Click);
+			menuItem.Items.Add(officeItem);
 			return menuItem;
 		}
 		private void itemName_Full_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Name1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Name1), this);
 		}
 		private void itemName_First_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.First_Name1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.First_Name1), this);
 		}
 		private void itemName_Last_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Last_Name1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Last_Name1), this);
 		}
 		private void itemPosition_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Position1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Position1), this);
 		}
 		private void itemCompany_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company1), this);
 		}
 		private void itemDepartment_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Department1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Department1), this);
 		}
 		private void itemPhone_Office1_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL1), this);
 		}
 		private void itemPhone_Office2_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL2);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_TEL2), this);
 		}
 		private void itemPhone_Home1_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL1), this);
 		}
 		private void itemPhone_Home2_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL2);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_TEL2), this);
 		}
 		private void itemPhone_Company_Main_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company_Main_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Company_Main_TEL1), this);
 		}
 		private void itemPhone_Other_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_TEL1), this);
 		}
 		private void itemPhone_Primary_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Primary_TEL1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Primary_TEL1), this);
 		}
 		private void itemFax_Office_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_FAX1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_FAX1), this);
 		}
 		private void itemFax_Home_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_FAX1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_FAX1), this);
 		}
 		private void itemFax_Other_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_FAX1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_FAX1), this);
 		}
 		private void itemMobile_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Mobile1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Mobile1), this);
 		}
 		private void itemPager_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Pager1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Pager1), this);
 		}
 		private void itemAddress_Office_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Address1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Address1), this);
 			this.ExchangeAddress(WCFieldID.Office_Address1);
 		}
 		private void itemAddress_Home_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_Address1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Home_Address1), this);
 			this.ExchangeAddress(WCFieldID.Home_Address1);
 		}
 		private void itemAddress_Other_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_Address1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Other_Address1), this);
 			this.ExchangeAddress(WCFieldID.Other_Address1);
 		}
 		private void itemEmail_Office1_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email1), this);
 		}
 		private void itemEmail_Office2_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email2);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email2), this);
 		}
 		private void itemEmail_Office3_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email3);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Email3), this);
 		}
 		private void itemWeb_Click(object sender, RoutedEventArgs e)
 		{
-			WEditUintControl_TextBlock wEditUintControl_TextBlock = (WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Web1);
-			this.Exchange(wEditUintControl_TextBlock, this);
+			this.Exchange((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(WCFieldID.Office_Web1), this);
 		}
 		private void Exchange(WEditUintControl_TextBlock destCtrl, WEditUintControl_TextBlock srcCtrl)
 		{
@@ -1159,28 +1134,28 @@ namespace WCExpress.WCEdit
 		/// </summary>
 		private void ExchangeAddress(WCFieldID fieldID)
 		{
-			string text;
-			string text2;
-			string text3;
-			string text4;
-			string text5;
-			WCUI_CharSet wCUI_CharSet;
-			bool flag = this.fieldID == WCFieldID.Office_Address2;
-			string srcStreet = flag ? this.g_GlobalObj.NotUseOffice_Address_Street : this.street;
-			string srcCity = flag ? this.g_GlobalObj.NotUseOffice_Address_City : this.city;
-			string srcState = flag ? this.g_GlobalObj.NotUseOffice_Address_State : this.state;
-			string srcZip = flag ? this.g_GlobalObj.NotUseOffice_Address_Zip : this.zip;
-			string srcCountry = flag ? this.g_GlobalObj.NotUseOffice_Address_Country : this.country;
-			WCUI_CharSet srcCharSet = flag ? this.g_GlobalObj.NotUseOffice_Address_CharSet : (WCUI_CharSet)((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(fieldID)).charSet;
+			string oldStreet;
+			string oldCity;
+			string oldState;
+			string oldZip;
+			string oldCountry;
+			WCUI_CharSet oldCharSet;
+			bool bFromNotUse = this.fieldID == WCFieldID.Office_Address2;
+			string srcStreet = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_Street : this.street;
+			string srcCity = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_City : this.city;
+			string srcState = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_State : this.state;
+			string srcZip = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_Zip : this.zip;
+			string srcCountry = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_Country : this.country;
+			WCUI_CharSet srcCharSet = bFromNotUse ? this.g_GlobalObj.NotUseOffice_Address_CharSet : (WCUI_CharSet)((WEditUintControl_TextBlock)WCEditOutlookData.GetOLUserControlbyID(fieldID)).charSet;
 			switch (fieldID)
 			{
 			case WCFieldID.Office_Address1:
-				text = this.g_GlobalObj.OutlookOffice_Address_Street;
-				text2 = this.g_GlobalObj.OutlookOffice_Address_City;
-				text3 = this.g_GlobalObj.OutlookOffice_Address_State;
-				text4 = this.g_GlobalObj.OutlookOffice_Address_Zip;
-				text5 = this.g_GlobalObj.OutlookOffice_Address_Country;
-				wCUI_CharSet = this.g_GlobalObj.OutlookOffice_Address_CharSet;
+				oldStreet = this.g_GlobalObj.OutlookOffice_Address_Street;
+				oldCity = this.g_GlobalObj.OutlookOffice_Address_City;
+				oldState = this.g_GlobalObj.OutlookOffice_Address_State;
+				oldZip = this.g_GlobalObj.OutlookOffice_Address_Zip;
+				oldCountry = this.g_GlobalObj.OutlookOffice_Address_Country;
+				oldCharSet = this.g_GlobalObj.OutlookOffice_Address_CharSet;
 				this.g_GlobalObj.OutlookOffice_Address_Street = srcStreet;
 				this.g_GlobalObj.OutlookOffice_Address_City = srcCity;
 				this.g_GlobalObj.OutlookOffice_Address_State = srcState;
@@ -1189,12 +1164,12 @@ namespace WCExpress.WCEdit
 				this.g_GlobalObj.OutlookOffice_Address_CharSet = srcCharSet;
 				break;
 			case WCFieldID.Home_Address1:
-				text = this.g_GlobalObj.OutlookHome_Address_Street;
-				text2 = this.g_GlobalObj.OutlookHome_Address_City;
-				text3 = this.g_GlobalObj.OutlookHome_Address_State;
-				text4 = this.g_GlobalObj.OutlookHome_Address_Zip;
-				text5 = this.g_GlobalObj.OutlookHome_Address_Country;
-				wCUI_CharSet = this.g_GlobalObj.OutlookHome_Address_CharSet;
+				oldStreet = this.g_GlobalObj.OutlookHome_Address_Street;
+				oldCity = this.g_GlobalObj.OutlookHome_Address_City;
+				oldState = this.g_GlobalObj.OutlookHome_Address_State;
+				oldZip = this.g_GlobalObj.OutlookHome_Address_Zip;
+				oldCountry = this.g_GlobalObj.OutlookHome_Address_Country;
+				oldCharSet = this.g_GlobalObj.OutlookHome_Address_CharSet;
 				this.g_GlobalObj.OutlookHome_Address_Street = srcStreet;
 				this.g_GlobalObj.OutlookHome_Address_City = srcCity;
 				this.g_GlobalObj.OutlookHome_Address_State = srcState;
@@ -1203,12 +1178,12 @@ namespace WCExpress.WCEdit
 				this.g_GlobalObj.OutlookHome_Address_CharSet = srcCharSet;
 				break;
 			case WCFieldID.Other_Address1:
-				text = this.g_GlobalObj.OutlookOther_Address_Street;
-				text2 = this.g_GlobalObj.OutlookOther_Address_City;
-				text3 = this.g_GlobalObj.OutlookOther_Address_State;
-				text4 = this.g_GlobalObj.OutlookOther_Address_Zip;
-				text5 = this.g_GlobalObj.OutlookOther_Address_Country;
-				wCUI_CharSet = this.g_GlobalObj.OutlookOther_Address_CharSet;
+				oldStreet = this.g_GlobalObj.OutlookOther_Address_Street;
+				oldCity = this.g_GlobalObj.OutlookOther_Address_City;
+				oldState = this.g_GlobalObj.OutlookOther_Address_State;
+				oldZip = this.g_GlobalObj.OutlookOther_Address_Zip;
+				oldCountry = this.g_GlobalObj.OutlookOther_Address_Country;
+				oldCharSet = this.g_GlobalObj.OutlookOther_Address_CharSet;
 				this.g_GlobalObj.OutlookOther_Address_Street = srcStreet;
 				this.g_GlobalObj.OutlookOther_Address_City = srcCity;
 				this.g_GlobalObj.OutlookOther_Address_State = srcState;
@@ -1217,29 +1192,29 @@ namespace WCExpress.WCEdit
 				this.g_GlobalObj.OutlookOther_Address_CharSet = srcCharSet;
 				break;
 			default:
-				text = "";
-				text2 = "";
-				text3 = "";
-				text4 = "";
-				text5 = "";
-				wCUI_CharSet = WCUI_CharSet.None;
+				oldStreet = "";
+				oldCity = "";
+				oldState = "";
+				oldZip = "";
+				oldCountry = "";
+				oldCharSet = WCUI_CharSet.None;
 				break;
 			}
-			if (!flag)
+			if (!bFromNotUse)
 			{
-				this.street = text;
-				this.city = text2;
-				this.state = text3;
-				this.zip = text4;
-				this.country = text5;
+				this.street = oldStreet;
+				this.city = oldCity;
+				this.state = oldState;
+				this.zip = oldZip;
+				this.country = oldCountry;
 				return;
 			}
-			this.g_GlobalObj.NotUseOffice_Address_Street = text;
-			this.g_GlobalObj.NotUseOffice_Address_City = text2;
-			this.g_GlobalObj.NotUseOffice_Address_State = text3;
-			this.g_GlobalObj.NotUseOffice_Address_Zip = text4;
-			this.g_GlobalObj.NotUseOffice_Address_Country = text5;
-			this.g_GlobalObj.NotUseOffice_Address_CharSet = wCUI_CharSet;
+			this.g_GlobalObj.NotUseOffice_Address_Street = oldStreet;
+			this.g_GlobalObj.NotUseOffice_Address_City = oldCity;
+			this.g_GlobalObj.NotUseOffice_Address_State = oldState;
+			this.g_GlobalObj.NotUseOffice_Address_Zip = oldZip;
+			this.g_GlobalObj.NotUseOffice_Address_Country = oldCountry;
+			this.g_GlobalObj.NotUseOffice_Address_CharSet = oldCharSet;
 		}
 		/// <summary>
 		/// image
@@ -1254,27 +1229,27 @@ namespace WCExpress.WCEdit
 				{
 					BitmapSource bitmapSource = new BitmapImage(new System.Uri(WSystem.GetSystem().RecogedCard.Front_Pic));
 					transformedBitmap.Source = bitmapSource.Clone();
-					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = (bitmapSource.Clone() as BitmapSource);
+					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = bitmapSource.Clone();
 				}
 				else if (this.cardSide == CARDSIDE.CS_BACK)
 				{
 					BitmapSource bitmapSource2 = new BitmapImage(new System.Uri(WSystem.GetSystem().RecogedCard.Back_Pic));
 					transformedBitmap.Source = bitmapSource2.Clone();
-					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = (bitmapSource2.Clone() as BitmapSource);
+					xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = bitmapSource2.Clone();
 				}
 				transformedBitmap.EndInit();
 				if (xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source != null)
 				{
 					int left = this.rect.left;
 					int top = this.rect.top;
-					int num = this.rect.right - this.rect.left;
-					int num2 = this.rect.bottom - this.rect.top;
+					int width = this.rect.right - this.rect.left;
+					int height = this.rect.bottom - this.rect.top;
 					CroppedBitmap croppedBitmap = null;
-					if (left >= 0 && top >= 0 && num <= transformedBitmap.PixelWidth && num2 <= transformedBitmap.PixelHeight)
+					if (left >= 0 && top >= 0 && width <= transformedBitmap.PixelWidth && height <= transformedBitmap.PixelHeight)
 					{
 						try
 						{
-							croppedBitmap = new CroppedBitmap(transformedBitmap, new System.Windows.Int32Rect(left, top, num, num2));
+							croppedBitmap = new CroppedBitmap(transformedBitmap, new System.Windows.Int32Rect(left, top, width, height));
 						}
 						catch (Exception)
 						{
@@ -1287,7 +1262,7 @@ namespace WCExpress.WCEdit
 						transformedBitmap2.Source = croppedBitmap;
 						transformedBitmap2.EndInit();
 						xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source = transformedBitmap2;
-						xGrobalCanvasTip.GetxGrobalCanvasTip().CanvasTip.ImageTip.Width = (double)transformedBitmap2.PixelWidth;
+						xGrobalCanvasTip.GetxGrobalCanvasTip().CanvasTip.ImageTip.Width = transformedBitmap2.PixelWidth;
 						bool bToShow = false;
 						if (this.cardSide == CARDSIDE.CS_FRONT && xGrobalCanvasTip.GetxGrobalCanvasTip().IsShowFront)
 						{
@@ -1303,7 +1278,7 @@ namespace WCExpress.WCEdit
 							{
 								xGrobalCanvasTip canvasTip = WCEditOutlookData.GetWCEditOutlookData().GetCanvasTip();
 								canvasTip.ImageTip.Source = transformedBitmap2;
-								canvasTip.ImageTip.Width = (double)transformedBitmap2.PixelWidth;
+								canvasTip.ImageTip.Width = transformedBitmap2.PixelWidth;
 								xGrobalCanvasTip.SetxGrobalCanvasTip(ref canvasTip);
 								base.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, new System.Action(delegate
 								{
@@ -1314,7 +1289,7 @@ namespace WCExpress.WCEdit
 							{
 								xGrobalCanvasTip canvasTip2 = WCEditNotUseData.GetWCEditNotUseData().GetCanvasTip();
 								canvasTip2.ImageTip.Source = transformedBitmap2;
-								canvasTip2.ImageTip.Width = (double)transformedBitmap2.PixelWidth;
+								canvasTip2.ImageTip.Width = transformedBitmap2.PixelWidth;
 								xGrobalCanvasTip.SetxGrobalCanvasTip(ref canvasTip2);
 								base.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Loaded, new System.Action(delegate
 								{
@@ -1332,8 +1307,7 @@ namespace WCExpress.WCEdit
 			DebugWriter.WriteLog("[WEditUintControl_TextBlock]theTextBox_GotFocus()...");
 			PPRecogLang pPRecogLang = new PPRecogLang();
 			pPRecogLang.SetLang();
-			int selectionIndexByCharSet = pPRecogLang.GetSelectionIndexByCharSet(this.charSet);
-			this.g_GlobalObj.WCEdit_Field_Lang = pPRecogLang.GetRecogLangString((PPRecogLang.RecogLangStr)selectionIndexByCharSet);
+			this.g_GlobalObj.WCEdit_Field_Lang = pPRecogLang.GetRecogLangString((PPRecogLang.RecogLangStr)pPRecogLang.GetSelectionIndexByCharSet(this.charSet));
 			if (this.cardSide == CARDSIDE.CS_FRONT)
 			{
 				if (!WCEditImageEdit.GetWCEditImageEdit().IsDeframe(true))
