@@ -3346,7 +3346,7 @@ namespace WSACategory
 
         private void WCategoryPanel_OnUpdateCategoryNumber(object sender, List<string> vCategoryID)
         {
-            object[] oParam = new object[] { (object)vCategoryID };
+            object[] oParam = new object[] { vCategoryID };
             Dispatcher.BeginInvoke(new UpdateCategoryNumberDelegate(UpdateCategoryNumber), oParam);
         }
 

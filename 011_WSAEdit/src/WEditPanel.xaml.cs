@@ -1611,7 +1611,7 @@ namespace WSAEdit
                 imageEncoder = new JpegBitmapEncoder();                
                 imageEncoder.QualityLevel = 90;                
                 imageEncoder.Frames.Add(
-                    BitmapFrame.Create((BitmapSource)(tranImg as TransformedBitmap)));
+                    BitmapFrame.Create(tranImg as TransformedBitmap));
 
                 var buffer = new byte[0];
                 using (MemoryStream ms = new MemoryStream())

@@ -313,7 +313,7 @@ namespace WSAEdit
                         {
                             try
                             {
-                                cbit = new CroppedBitmap((BitmapSource)((TransformedBitmap)xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source), new System.Windows.Int32Rect(ileft,
+                                cbit = new CroppedBitmap((TransformedBitmap)xGrobalCanvasTip.GetxGrobalCanvasTip().ImageTip.Source, new System.Windows.Int32Rect(ileft,
                                                                         itop,
                                                                         iWidth,
                                                                         iHeight));

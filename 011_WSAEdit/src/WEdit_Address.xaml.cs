@@ -89,12 +89,12 @@ namespace WSAEdit
         {
             if (aField != null && xGrobal.GetGlobal().TempCard != null)
             {
-                if ((WRECOG_CharSet)xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC
+                if (xGrobal.GetGlobal().TempCard.FrontRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC
                     && aField.Side == CARDSIDE.CS_FRONT)
                 {
                     return FlowDirection.RightToLeft;
                 }
-                else if ((WRECOG_CharSet)xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC
+                else if (xGrobal.GetGlobal().TempCard.BackRecogCharSet == WRECOG_CharSet.PP_CHARSET_ARABIC
                     && aField.Side == CARDSIDE.CS_BACK)
                 {
                     return FlowDirection.RightToLeft;

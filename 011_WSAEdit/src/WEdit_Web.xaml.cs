@@ -27,7 +27,7 @@ namespace WSAEdit
 
         private void SetGrobalSize(int iFontSize = 0)
         {
-            BN_GroupAdder.FontSize = (double)(iFontSize - 2);
+            BN_GroupAdder.FontSize = iFontSize - 2;
         }
 
         #region 初始/卸載

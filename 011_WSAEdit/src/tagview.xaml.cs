@@ -357,7 +357,7 @@ namespace WSAEdit
                     if (!m_bIsExpanded)
                     {
                         var intpage = GetSystem().GetGlobalObj().CardCollection.GetCurrentCardIndex();
-                        if (intpage + 100 < (int)CardCollection.Count)
+                        if (intpage + 100 < CardCollection.Count)
                         {
                             m_iTagIndexRangeTo = intpage + 100;
                             m_iTagIndexRangeFrom = m_iTagIndexRangeTo - 100;

@@ -86,7 +86,7 @@ namespace WSAPrint
 						if (pq.Name.Equals(printdlg.PrinterSettings.PrinterName))
 						{
 							SelectedPrintQueue = pq;
-							this.mPrintDialog.PrintTicket.CopyCount=(int)printdlg.PrinterSettings.Copies;
+							this.mPrintDialog.PrintTicket.CopyCount=printdlg.PrinterSettings.Copies;
 							if (printdlg.PrinterSettings.Collate)
 								this.mPrintDialog.PrintTicket.Collation = System.Printing.Collation.Collated;
 							else
@@ -105,7 +105,7 @@ namespace WSAPrint
 							if (pq.Name.Contains(printdlg.PrinterSettings.PrinterName))
 							{
 								SelectedPrintQueue = pq;
-								this.mPrintDialog.PrintTicket.CopyCount = (int)printdlg.PrinterSettings.Copies;
+								this.mPrintDialog.PrintTicket.CopyCount = printdlg.PrinterSettings.Copies;
 								if (printdlg.PrinterSettings.Collate)
 									this.mPrintDialog.PrintTicket.Collation = System.Printing.Collation.Collated;
 								else

@@ -185,7 +185,7 @@ namespace WSAPrint
                     WSSystem.GetSystem().GetEvent().OnCloseApp -= TempletCategoryPanel_OnCloseApp;
                     WSSystem.GetSystem().GetEvent().OnCloseApp += TempletCategoryPanel_OnCloseApp;
                     SelectedTemplate data = new SelectedTemplate();
-                    object o = (object)data;
+                    object o = data;
                     if (WSSystem.GetSystem() != null && WSSystem.GetSystem().GetCurrProject() != null)
                     {
                         try

@@ -613,7 +613,7 @@ namespace WSAPrintTemplate
             if (uMin != null)
             {
                 ppRange<uint> range = new ppRange<uint>();
-                range.Maximum = ChangeMMtoPixel((int)A1mm.Height);
+                range.Maximum = ChangeMMtoPixel(A1mm.Height);
                 range.Minimum = (uint)uMin;
                 return range;
             }
@@ -865,7 +865,7 @@ namespace WSAPrintTemplate
             if (uMin != null)
             {
                 ppRange<uint> range = new ppRange<uint>();
-                range.Maximum = ChangeMMtoPixel((int)A1mm.Width); ;
+                range.Maximum = ChangeMMtoPixel(A1mm.Width); ;
                 range.Minimum = (uint)uMin;
                 return range;
             }
@@ -1292,7 +1292,7 @@ namespace WSAPrintTemplate
                 {
                     System.Windows.Point point = new System.Windows.Point();
                     int iTotal  = (int)(m_uRowNum * m_uColNum);
-                    int iIdx    = (int)(i % iTotal);
+                    int iIdx    = i % iTotal;
                     int iRow    = 0;
                     int iCol    = 0;
                     switch (m_eDataDirection)

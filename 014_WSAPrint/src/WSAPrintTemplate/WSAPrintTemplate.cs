@@ -251,8 +251,8 @@ namespace WSAPrintTemplate
             m_uBorderThinkness = uBorderThinkness;
             m_uColDistance = uColDistance;
             m_uRowDistance = uRowDistance;
-            m_dStartPointX = (double)uBorderThinkness * 0.5;
-            m_dStartPointY = (double)uBorderThinkness * 0.5;
+            m_dStartPointX = uBorderThinkness * 0.5;
+            m_dStartPointY = uBorderThinkness * 0.5;
             m_BorderColor = BorderColor;
             m_eDataDirection = enDataDirection;
             m_bIsPrintBorder = bIsPrintBorder;
