@@ -211,7 +211,7 @@ namespace WSAPrint
                             {
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_RECENTLY, WSSystem.GetSystem().GetProduct().UILanguage);
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 9);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_RECENT_USE);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)
@@ -227,7 +227,7 @@ namespace WSAPrint
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_USERDEFINE, WSSystem.GetSystem().GetProduct().UILanguage);
                                 vTemp.Sort();
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 10);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_USER_DEFINED);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)
@@ -244,7 +244,7 @@ namespace WSAPrint
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_ADDRESSBOOK, WSSystem.GetSystem().GetProduct().UILanguage);
                                 vTemp.Sort();
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 11);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_ADDRESS_BOOK);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)
@@ -260,7 +260,7 @@ namespace WSAPrint
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_LABEL, WSSystem.GetSystem().GetProduct().UILanguage);
                                 vTemp.Sort();
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 12);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_LABEL);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)
@@ -276,7 +276,7 @@ namespace WSAPrint
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_PHONEBOOK, WSSystem.GetSystem().GetProduct().UILanguage);
                                 vTemp.Sort();
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 13);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_PHONE_BOOK);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)
@@ -292,7 +292,7 @@ namespace WSAPrint
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_LETTER, WSSystem.GetSystem().GetProduct().UILanguage);
                                 vTemp.Sort();
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 14);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_LETTER);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)
@@ -308,7 +308,7 @@ namespace WSAPrint
                                 List<TempalteInfo> vTemp = m_TempletManager.GetTemplatesInfoByCatID(PrintTemplateManager.eTemplateCat.TC_CARD, WSSystem.GetSystem().GetProduct().UILanguage);
                                 vTemp.Sort();
                                 TemplateCatgory it = new TemplateCatgory();
-                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 15);
+                                it.Name = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_CARD);
                                 if (vTemp != null)
                                 {
                                     foreach (TempalteInfo temp in vTemp)

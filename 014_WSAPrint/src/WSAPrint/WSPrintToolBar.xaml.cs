@@ -26,12 +26,12 @@ namespace WSAPrint
             }
             if (WSSystem.GetSystem() != null)
             {
-                this.PrintButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 1);
-                this.ZoomInButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 2);
-                this.ZoomOutButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 3);
-                this.RangeComboButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 4);
-                this.BN_PreData.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 17);
-                this.BN_NextData.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 16);
+                this.PrintButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_PRINT);
+                this.ZoomInButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_ZOOMIN);
+                this.ZoomOutButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_ZOOMOUT);
+                this.RangeComboButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_PRINT_RANGE);
+                this.BN_PreData.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_PREVIOUS);
+                this.BN_NextData.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", (int)MLG_WSAPRINT.strID.PP_NEXT);
                 this.BackButton.ToolTip = WSSystem.GetSystem().GetUIString("WSAPrint.mlg", 18);
             }
             this.Loaded+=new RoutedEventHandler(WSPrintToolBar_Loaded);
