@@ -223,7 +223,7 @@ namespace WSACategory
                                                 {
                                                     if (child1.Text == tbEdit.Text)
                                                     {
-                                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 18);
+                                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", (uint)TransCode.WSCATEGORY_RESSTRING_0018);
                                                         WSSystem.GetSystem().ShowMessageBox(
                                                           strInfo,
                                                           MessageBoxButton.OK, null, MessageBoxImage.Exclamation);
@@ -298,7 +298,7 @@ namespace WSACategory
                                                 {
                                                     if (child1.Text == tbEdit.Text)
                                                     {
-                                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 18);
+                                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", (uint)TransCode.WSCATEGORY_RESSTRING_0018);
                                                         WSSystem.GetSystem().ShowMessageBox(
                                                           strInfo,
                                                           MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
@@ -318,7 +318,7 @@ namespace WSACategory
                                                 {
                                                     if (result.RetCode == 12)
                                                     {
-                                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 18);
+                                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", (uint)TransCode.WSCATEGORY_RESSTRING_0018);
                                                         WSSystem.GetSystem().ShowMessageBox(
                                                           strInfo,
                                                           MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
@@ -471,7 +471,7 @@ namespace WSACategory
                             {
                                 if (child.Text == tbEdit.Text)
                                 {
-                                    string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 18);
+                                    string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", (uint)TransCode.WSCATEGORY_RESSTRING_0018);
                                     WSSystem.GetSystem().ShowMessageBox(
                                       strInfo,
                                       MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
@@ -553,7 +553,7 @@ namespace WSACategory
                                 {
                                     if (child.Text == tbEdit.Text)
                                     {
-                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 18);
+                                        string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", (uint)TransCode.WSCATEGORY_RESSTRING_0018);
                                         WSSystem.GetSystem().ShowMessageBox(
                                           strInfo,
                                           MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
@@ -572,7 +572,7 @@ namespace WSACategory
                                     {
                                         if (result.RetCode == 12)
                                         {
-                                            string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 18);
+                                            string strInfo = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", (uint)TransCode.WSCATEGORY_RESSTRING_0018);
                                             WSSystem.GetSystem().ShowMessageBox(
                                               strInfo,
                                               MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
