@@ -88,7 +88,7 @@ namespace GoogleContactPlugin
         }
 
 
-        public class MireNix
+        public class DriveRestApiResult
         {
             public bool Success { get; set; }
 
@@ -96,7 +96,7 @@ namespace GoogleContactPlugin
 
             public HttpStatusCode StatusCode { get; set; }
 
-            public MireNix()
+            public DriveRestApiResult()
             {
                 this.Success = false;
                 StatusCode = HttpStatusCode.Accepted;
@@ -106,7 +106,7 @@ namespace GoogleContactPlugin
         }
 
 
-        public class TalteFen
+        public class DriveRestApi
         {
             public const string CreateFolderURI = "https://www.googleapis.com/drive/v3/files";
             public const string FileslistURI = "https://www.googleapis.com/drive/v3/files";
@@ -123,7 +123,7 @@ namespace GoogleContactPlugin
 
             private string mTargetFolderName = "";
 
-            public TalteFen(string accessToken, string refreshToken, string folderName, string applicationName)
+            public DriveRestApi(string accessToken, string refreshToken, string folderName, string applicationName)
             {
                 this.mAccessToken = accessToken;
                 this.mRefreshToken = refreshToken;
@@ -156,9 +156,9 @@ namespace GoogleContactPlugin
                 return e;
             }
 
-            public MireNix CreateFolder(string folderName, out FileEntity targetFolderEntity, string[] parents = null)
+            public DriveRestApiResult CreateFolder(string folderName, out FileEntity targetFolderEntity, string[] parents = null)
             {
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
 
                 targetFolderEntity = null;
 
@@ -215,9 +215,9 @@ namespace GoogleContactPlugin
             }
 
 
-            public MireNix CheckFolderExist(string folderName, out FileEntity targetFolderEntity, Boolean isDelete = false)
+            public DriveRestApiResult CheckFolderExist(string folderName, out FileEntity targetFolderEntity, Boolean isDelete = false)
             {
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
                 targetFolderEntity = null;
 
                 try
@@ -295,9 +295,9 @@ namespace GoogleContactPlugin
             }
 
 
-            public MireNix CheckParentExist(string folderName, string parentID, out FileEntity targetFolderEntity, Boolean isDelete = false)
+            public DriveRestApiResult CheckParentExist(string folderName, string parentID, out FileEntity targetFolderEntity, Boolean isDelete = false)
             {
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
                 targetFolderEntity = null;
 
                 try
@@ -354,9 +354,9 @@ namespace GoogleContactPlugin
             }
 
 
-            public MireNix CheckFileExist(string fileID, out FileEntity targetFolderEntity, Boolean isDelete = false)
+            public DriveRestApiResult CheckFileExist(string fileID, out FileEntity targetFolderEntity, Boolean isDelete = false)
             {
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
                 targetFolderEntity = null;
                 string currPageToken = null;
 
@@ -429,20 +429,20 @@ namespace GoogleContactPlugin
                 return rtn;
             }
 
-            public MireNix DeleteFolder(string folderID)
+            public DriveRestApiResult DeleteFolder(string folderID)
             {
                 return DeleteGoolgeDriveFile(folderID);
 
             }
-            public MireNix DeleteFile(string folderID)
+            public DriveRestApiResult DeleteFile(string folderID)
             {
                 return DeleteGoolgeDriveFile(folderID);
             }
 
 
-            private MireNix DeleteGoolgeDriveFile(string id)
+            private DriveRestApiResult DeleteGoolgeDriveFile(string id)
             {
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
 
                 try
                 {
@@ -478,9 +478,9 @@ namespace GoogleContactPlugin
                 return rtn;
             }
 
-            public MireNix DownloadFile(string fileID, string savePath)
+            public DriveRestApiResult DownloadFile(string fileID, string savePath)
             {
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
                 try
                 {
                     WebRequest documentRequest = WebRequest.Create("https://www.googleapis.com/drive/v3/files/" + fileID + "?alt=media");
@@ -537,7 +537,7 @@ namespace GoogleContactPlugin
 
 
 
-            public MireNix UploadFile(string filePath, out FileEntity uploadFileEntity)
+            public DriveRestApiResult UploadFile(string filePath, out FileEntity uploadFileEntity)
             {
                 uploadFileEntity = null;
 
@@ -545,7 +545,7 @@ namespace GoogleContactPlugin
                 FileEntity folderFileEntity2 = null;
 
 
-                MireNix rtn = this.CheckFolderExist(this.mTargetFolderName, out folderFileEntity2, false);
+                DriveRestApiResult rtn = this.CheckFolderExist(this.mTargetFolderName, out folderFileEntity2, false);
                 if (!rtn.Success || folderFileEntity2 == null)
                 {
                     rtn = this.CreateFolder(this.mTargetFolderName, out folderFileEntity2);
@@ -637,7 +637,7 @@ namespace GoogleContactPlugin
 
                         System.IO.FileInfo fi = new System.IO.FileInfo(filePath);
                         UserInfoEntity userInfoEntity = null;
-                        GoogleLoginInfo.TalteFen.GetUserAbout(out userInfoEntity);
+                        GoogleLoginInfo.DriveRestApi.GetUserAbout(out userInfoEntity);
                         if (userInfoEntity != null)
                         {
                             if (userInfoEntity.storageQuota.limit - userInfoEntity.storageQuota.usage < fi.Length)
@@ -660,7 +660,7 @@ namespace GoogleContactPlugin
             }
 
 
-        public MireNix UploadFilebyGZip(string filePath, out FileEntity uploadFileEntity)
+        public DriveRestApiResult UploadFilebyGZip(string filePath, out FileEntity uploadFileEntity)
         {
             uploadFileEntity = null;
 
@@ -668,7 +668,7 @@ namespace GoogleContactPlugin
             FileEntity folderFileEntity2 = null;
 
 
-            MireNix rtn = this.CheckFolderExist(this.mTargetFolderName, out folderFileEntity2, false);
+            DriveRestApiResult rtn = this.CheckFolderExist(this.mTargetFolderName, out folderFileEntity2, false);
                 WSSystem.GetSystem().WriteLog("GoogleDrive", LOG_LEVEL.INFO, "Run UploadFilebyGZip()");
             if (!rtn.Success || folderFileEntity2 == null)
             {
@@ -775,7 +775,7 @@ namespace GoogleContactPlugin
 
                         System.IO.FileInfo fi = new System.IO.FileInfo(filePath);
                            UserInfoEntity userInfoEntity = null;
-                        GoogleLoginInfo.TalteFen.GetUserAbout(out userInfoEntity);
+                        GoogleLoginInfo.DriveRestApi.GetUserAbout(out userInfoEntity);
                         WSSystem.GetSystem().WriteLog("GoogleDrive", LOG_LEVEL.INFO, "UploadFilebyGZip() WebException: " + wex.Message);
                         if (userInfoEntity != null)
                         {
@@ -817,10 +817,10 @@ namespace GoogleContactPlugin
             }
         }
 
-        public MireNix GetUserAbout(out UserInfoEntity userInfoEntity)
+        public DriveRestApiResult GetUserAbout(out UserInfoEntity userInfoEntity)
             {
                 userInfoEntity = null;
-                MireNix rtn = new MireNix();
+                DriveRestApiResult rtn = new DriveRestApiResult();
                 rtn.Success = false;
                 try
                 {
@@ -863,11 +863,11 @@ namespace GoogleContactPlugin
 
 
 
-            public MireNix UpdateFile(string filePath, string fileID, out FileEntity uploadFileEntity)
+            public DriveRestApiResult UpdateFile(string filePath, string fileID, out FileEntity uploadFileEntity)
             {
                 //ファイルはDELETE/INSERTで
                 FileEntity folderFileEntity = null;
-                MireNix rtn = null;
+                DriveRestApiResult rtn = null;
 
                 rtn = this.CheckFileExist(fileID, out folderFileEntity, false);
                 if (rtn.Success)

@@ -171,7 +171,7 @@ namespace WSBSync
             string strFront = "", strBack = "", strMsg = "", strEtag = "", strRealURI = null;
             DateTime dtFront = default(DateTime), dtBack = default(DateTime), dtUpdate = default(DateTime);
             // A side with no image has nothing to upload; with no Drive client (a password sign-in) an image waits for a browser sign-in.
-            bool bNoDrive = GoogleLoginInfo.TalteFen == null;
+            bool bNoDrive = GoogleLoginInfo.DriveRestApi == null;
             PicturesWait = bNoDrive && !(string.IsNullOrEmpty(rCard.Front_Pic) && string.IsNullOrEmpty(rCard.Back_Pic));
             if (bNoDrive || string.IsNullOrEmpty(rCard.Front_Pic))
                 rCard.LastImgFrontModifytime = dtFront;

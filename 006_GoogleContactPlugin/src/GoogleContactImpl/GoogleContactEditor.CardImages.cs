@@ -253,7 +253,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 									}
 									if (!string.IsNullOrEmpty(OldPhotoID))
 									{
-										GoogleLoginInfo.TalteFen.DeleteFile(OldPhotoID);
+										GoogleLoginInfo.DriveRestApi.DeleteFile(OldPhotoID);
 									}
 
 									if (bFront)
@@ -410,7 +410,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 				if (bFind)
 				{
 					if (!string.IsNullOrEmpty(OldPhotoID))
-						GoogleLoginInfo.TalteFen.DeleteFile(OldPhotoID);
+						GoogleLoginInfo.DriveRestApi.DeleteFile(OldPhotoID);
 				}
 
 				#endregion

@@ -894,7 +894,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         strGoogleDriveID = ParserContent(rCard.GetField(WCFieldID.GoogleExtentField2).ToDBString(), "FGDID");
                     if (strGoogleDriveID != string.Empty)
                     {
-                        var hRtnDriveRestApi = GoogleLoginInfo.TalteFen.DownloadFile(strGoogleDriveID, FrontFile);
+                        var hRtnDriveRestApi = GoogleLoginInfo.DriveRestApi.DownloadFile(strGoogleDriveID, FrontFile);
                         if (hRtnDriveRestApi.Success)
                         {
                             rCard.UpdateImage(FrontFile, WSCard.CardImageType.CIT_FRONT);
@@ -989,7 +989,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         strGoogleDriveID = ParserContent(rCard.GetField(WCFieldID.GoogleExtentField2).ToDBString(), "BGDID");
                     if (strGoogleDriveID!=string.Empty)
                     {
-                        var hRtnDriveRestApi = GoogleLoginInfo.TalteFen.DownloadFile(strGoogleDriveID, BackFile);
+                        var hRtnDriveRestApi = GoogleLoginInfo.DriveRestApi.DownloadFile(strGoogleDriveID, BackFile);
                         if (hRtnDriveRestApi.Success)
                         {
                             rCard.UpdateImage(BackFile, WSCard.CardImageType.CIT_BACK);

@@ -789,7 +789,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (!String.IsNullOrEmpty(fileName))
                     {
 
-                            MireNix ret =  GoogleLoginInfo.TalteFen.DownloadFile(fileName, strFilePath);
+                            DriveRestApiResult ret =  GoogleLoginInfo.DriveRestApi.DownloadFile(fileName, strFilePath);
                             if (ret.Success)
                             {
                                 rCard.UpdateImage(strFilePath, WSCard.CardImageType.CIT_FRONT);
@@ -883,7 +883,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         if (!String.IsNullOrEmpty(fileName))
                         {
 
-                            MireNix ret = GoogleLoginInfo.TalteFen.DownloadFile(fileName, strFilePath);
+                            DriveRestApiResult ret = GoogleLoginInfo.DriveRestApi.DownloadFile(fileName, strFilePath);
                             if (ret.Success)
                             {
                                 

@@ -37,11 +37,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private static RequestSettings mLoginInfo = null;
         private static string mStrMailAddress = "";
 
-        private static TalteFen mTalteFen = null;
+        private static DriveRestApi mDriveRestApi = null;
 
         public static string LoginString => WSSystem.GetSystem() != null ? WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", 55) : "Login";
 
-        public static TalteFen TalteFen => mTalteFen;
+        public static DriveRestApi DriveRestApi => mDriveRestApi;
 
         public static RequestSettings LoginInfo
         {
@@ -101,8 +101,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 string productName = "WorldCard";
                 mLoginInfo = new RequestSettings(productName, access_token);
                 mLoginInfo.AutoPaging = true;
-                if (mTalteFen == null) mTalteFen = new TalteFen(access_token, refresh_token, productName, productName);
-                else mTalteFen.UpdateToken(access_token, refresh_token);
+                if (mDriveRestApi == null) mDriveRestApi = new DriveRestApi(access_token, refresh_token, productName, productName);
+                else mDriveRestApi.UpdateToken(access_token, refresh_token);
                 mStrMailAddress = null;
                 mStrMailAddress = GetEmailAddress(access_token);
                 if (string.IsNullOrEmpty(mStrMailAddress))
@@ -192,8 +192,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         // The saved access token may have expired, refresh it.
                         if (!RefreshToken()) return false;
                         string productName = "WorldCard";
-                        if (mTalteFen == null) mTalteFen = new TalteFen(googleSetting.AccessToken, googleSetting.RefreshToken, productName, productName);
-                        else mTalteFen.UpdateToken(googleSetting.AccessToken, googleSetting.RefreshToken);
+                        if (mDriveRestApi == null) mDriveRestApi = new DriveRestApi(googleSetting.AccessToken, googleSetting.RefreshToken, productName, productName);
+                        else mDriveRestApi.UpdateToken(googleSetting.AccessToken, googleSetting.RefreshToken);
                         string id = WSSystem.GetSystem().GetSyncSetting().GoogleSetting.ID;
                         if (!string.IsNullOrEmpty(mStrMailAddress) && !string.IsNullOrEmpty(id) && mStrMailAddress.CompareTo(id + "@gmail.com") != 0)
                         {

@@ -430,7 +430,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             if (!String.IsNullOrEmpty(q) && q == "true")
             {
                 FileEntity resource = new FileEntity();
-                MireNix drResult = GoogleLoginInfo.TalteFen.UploadFilebyGZip(strPhotoFile, out resource);
+                DriveRestApiResult drResult = GoogleLoginInfo.DriveRestApi.UploadFilebyGZip(strPhotoFile, out resource);
                 if (drResult.Error == "GOOGLE_DRIVE_NOT_ENOUGH_SPACE")
                 {
                     return AddPhotoFail.APF_FULL;
@@ -454,7 +454,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 else
                 {
                     FileEntity resource = new FileEntity();
-                    MireNix drResult = GoogleLoginInfo.TalteFen.UploadFilebyGZip(strPhotoFile, out resource);
+                    DriveRestApiResult drResult = GoogleLoginInfo.DriveRestApi.UploadFilebyGZip(strPhotoFile, out resource);
                     if (drResult.Error == "GOOGLE_DRIVE_NOT_ENOUGH_SPACE")
                     {
                         return AddPhotoFail.APF_FULL;

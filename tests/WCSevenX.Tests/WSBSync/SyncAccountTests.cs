@@ -192,7 +192,7 @@ namespace WCSevenX.Tests.WSBSync
         // yet, and a sync of Ann's and Bob's cards with their pictures, which then wait.
         private GoogleSetting PasswordSyncOfCardsWithPictures()
         {
-            typeof(GoogleLoginInfo).GetField("mTalteFen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(GoogleLoginInfo).GetField("mDriveRestApi", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GoogleSetting setting = system.GetSyncSetting().GoogleSetting;
             setting.ID = "ada";
             setting.Password = "secret";
