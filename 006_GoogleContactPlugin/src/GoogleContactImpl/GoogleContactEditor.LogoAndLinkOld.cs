@@ -35,8 +35,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     if (strDate.Substring(0,2)=="--")
                     {
-                        var strReturnValue =strDate.Replace("--", DateTime.Now.Year.ToString() + "-");
-                        return strReturnValue;
+                        return strDate.Replace("--", DateTime.Now.Year.ToString() + "-");
                     }
                 }
                 return strDate;
@@ -305,8 +304,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             if (nFind2 > nOri)
                             {
-                                String strDes = strSrc.Substring(nOri, nFind2 - nOri);
-                                return strDes;
+                                return strSrc.Substring(nOri, nFind2 - nOri);
                             }
 
                         }

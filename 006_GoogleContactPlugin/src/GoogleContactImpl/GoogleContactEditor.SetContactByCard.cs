@@ -25,7 +25,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.DEBUG, "FindContact failed, return RS_FAIL!!!");
                 return RTN_SETCARD.RS_FAIL;
             }
-            ContactEntry rContactEntry = (ContactEntry)rContact.GetContactEntry();
+            ContactEntry rContactEntry = rContact.GetContactEntry();
             if (worker.CancellationPending)
             {
                 worker.IsRealCancel = true;
