@@ -38,11 +38,9 @@ namespace ForceWrapper
 
         public async Task<ForceLimit> GetApiLimitAsync()
         {
-            var versionChecker = new Uri(instanceUrl + "/services/data/" + apiVersion + "/limits/");
+            var limitsUri = new Uri(instanceUrl + "/services/data/" + apiVersion + "/limits/");
 
-            ForceLimit resource = await _jsonHttpClient.HttpGetAsync<ForceLimit>(versionChecker);
-
-            return resource; 
+            return await _jsonHttpClient.HttpGetAsync<ForceLimit>(limitsUri);
         }
 
         public async Task<List<InternalObject.ForceField>> GetFieldsAsync(string objectName)
