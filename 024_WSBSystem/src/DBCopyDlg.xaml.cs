@@ -43,10 +43,10 @@ namespace WSBSystem
         
         private void DBCopyDlg_Loaded(object sender, RoutedEventArgs e)
         {
-            string strTitle = WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", 10);
+            string strTitle = WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_DB_FMTCONV);
             Title = strTitle;
 
-            string strStep = WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", 9);
+            string strStep = WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_DB_STEP);
             StepLabel.Content = strStep + ": 1";
 
             m_bFinish = false;
@@ -251,7 +251,7 @@ namespace WSBSystem
                 {
                     if (m_uTotalSize >= uDestFreeDisk)
                     {
-                        string strText = WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", 7);
+                        string strText = WSSystem.GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.PP_NO_FREE_DISK);
                         WSSystem.GetSystem().ShowMessageBox(strText, MessageBoxButton.OK, null, MessageBoxImage.Exclamation);
                         m_RetStatus = DBCopy_Status.DBCopy_Disk_Memory_Not_Enough;
                         return;

@@ -628,99 +628,99 @@ namespace WSBSystem
 				if (aCard.Note != null && aCard.Note.Length > 0)
 					szOutput = aCard.Note + "\n";
                 if (extraField.Other != null && extraField.Other.Length > 0)
-                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 17) + ":" + extraField.Other + "\n";
+                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_OTHER) + ":" + extraField.Other + "\n";
                 if (extraField.Spouse != null && extraField.Spouse.Length > 0)
-                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 18) + ":" + extraField.Spouse + "\n";
+                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_SPOUSE) + ":" + extraField.Spouse + "\n";
                 if (extraField.Gender == ExtraField.GenderType.GT_MALE)
-                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 19) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 24) + "\n";
+                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_GENDER) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_GENDER_MALE) + "\n";
                 else if (extraField.Gender == ExtraField.GenderType.GT_FEMALE)
-                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 19) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 25) + "\n";
+                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_GENDER) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_GENDER_FEMALE) + "\n";
 
                 switch (extraField.Blood)
                 {
                     case ExtraField.BloodType.BT_A:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 20) + ":A\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_BLOOD) + ":A\n";
                         break;
                     case ExtraField.BloodType.BT_B:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 20) + ":B\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_BLOOD) + ":B\n";
                         break;
                     case ExtraField.BloodType.BT_AB:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 20) + ":AB\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_BLOOD) + ":AB\n";
                         break;
                     case ExtraField.BloodType.BT_O:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 20) + ":O\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_BLOOD) + ":O\n";
                         break;
                 }
 
                 switch (extraField.Antronomy)
                 {
                     case ExtraField.AntronomyType.AT_Aquarius:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 26) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_AQUARIUS) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Pisces:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 27) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_PIECES) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Aries:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 28) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_ARIES) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Taurus:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 29) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_TAURUS) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Gemini:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 30) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_GEMINI) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Cancer:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 31) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_CANCER) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Leo:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 32) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_LEO) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Virgo:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 33) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_VIRGO) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Libra:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 34) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_LIBRA) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Scorpio:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 35) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_SCORPIO) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Sagittarius:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 36) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_SAGITTARIUS) + "\n";
                         break;
                     case ExtraField.AntronomyType.AT_Capricorn:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 21) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 37) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_ANTRONOMY_CAPRICORN) + "\n";
                         break;
                 }
 
                 switch (extraField.EduBg)
                 {
                     case ExtraField.EduBgType.EB_Unknown:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 38) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_PRIMARY) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_JuniorHigh:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 39) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_JUNIOR) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_Bachelor:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 40) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_SENIOR) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_Doctor:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 41) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_COLLEGE) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_Graduated:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 42) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_UNIVERSITY) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_LowGrade:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 43) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_MASTER) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_Master:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 44) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_DOCTOR) + "\n";
                         break;
                     case ExtraField.EduBgType.EB_Professional:
-                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 22) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", 45) + "\n";
+                        szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU) + ":" + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_EDU_OTHER) + "\n";
                         break;
                 }
                 if (extraField.Child != null && extraField.Child.Length > 0)
-                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", 23) + ":" + extraField.Child + "\n";
+                    szOutput = szOutput + GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_FIELD_CHILD) + ":" + extraField.Child + "\n";
 
                 WSField aField = new WSField(WCFieldID.Note, szOutput);
 				aCard.SetField(ref aField);
