@@ -189,7 +189,7 @@ namespace WSAImageView
                     {
                         // Puts the UI string in front of the returned error text, then shows it
                         // and logs it as an error.
-                        string sMail = GetSystem().GetUIString("WSYSTEM.MLG", 3) + System.Environment.NewLine + sError;
+                        string sMail = GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_SENDMAIL_FAIL) + System.Environment.NewLine + sError;
                         GetSystem().ShowMessageBox(sMail, MessageBoxButton.OK, null, MessageBoxImage.Asterisk);
                         GetSystem().WriteLog("ActionView", WSBUtility.LOG_LEVEL.ERROR, "SendMailToURI error: " + sError);
                     }

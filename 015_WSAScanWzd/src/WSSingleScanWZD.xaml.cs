@@ -717,8 +717,8 @@ namespace WSAScanWzd
         {
             m_bLoaded = true;
 
-            btnShowAd.Content = GetSystem().GetUIString("WSYSTEM.MLG", 47);
-            labelAd.Text = GetSystem().GetUIString("WSYSTEM.MLG", 49);
+            btnShowAd.Content = GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_SCAN_AD_BUTTON);
+            labelAd.Text = GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_SCAN_AD_DESCRIPTION);
 
             m_bInitSuccess = false;
 
@@ -1795,7 +1795,7 @@ namespace WSAScanWzd
             }
             else
             {
-                GetSystem().ShowMessageBox(GetSystem().GetUIString("WSYSTEM.MLG", 54), MessageBoxButton.OK, this, MessageBoxImage.Information);
+                GetSystem().ShowMessageBox(GetSystem().GetUIString("WSYSTEM.MLG", (int)MLG_WSYSTEM.strID.ID_CHECK_INTERNET), MessageBoxButton.OK, this, MessageBoxImage.Information);
             }
         }
     }

@@ -925,7 +925,7 @@ namespace WSBSystem
                     m_CurrentCard = m_SelectCards[index];
                     m_szSelectCardID = m_CurrentCard.CardID;
                 }
-                string szMessage = WSSystem.GetSystem().GetUIString("WSYSTEM.mlg", 11);
+                string szMessage = WSSystem.GetSystem().GetUIString("WSYSTEM.mlg", (int)MLG_WSYSTEM.strID.PP_SELECT_NUMBER);
                 szMessage = String.Format(szMessage, m_SelectCards.Count.ToString());
                 WSSystem.GetSystem().WriteLog("WSDataPackage", LOG_LEVEL.INFO, "SetSelectCards : " + szMessage);
                 WSSystem.GetSystem().GetCommand().RunShowHintinStatusBar(szMessage);
