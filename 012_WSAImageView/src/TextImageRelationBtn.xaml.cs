@@ -305,7 +305,7 @@ namespace WSAImageView
                         {
                             // The tooltip goes on the inner Image, so it shows only over the icon
                             // and not over the text.
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_SENDMAIL"];
 
                         }
@@ -314,7 +314,7 @@ namespace WSAImageView
                         oUri = new Uri("pack://application:,,,/WSAImageView;component/Images/快速連絡icon_adress.png");
                         if (oUri != null && bIsShowImg == true)
                         {
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_MAPLINK"];
 
                         }
@@ -325,7 +325,7 @@ namespace WSAImageView
                         oUri = new Uri("pack://application:,,,/WSAImageView;component/Images/快速連絡icon_撥號.png");
                         if (oUri != null && bIsShowImg == true)
                         {
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_SKYPECALL"];
 
                         }
@@ -334,7 +334,7 @@ namespace WSAImageView
                         oUri = new Uri("pack://application:,,,/WSAImageView;component/Images/快速連絡icon_撥號.png");
                         if (oUri != null && bIsShowImg == true)
                         {
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_SKYPECALL"];
 
                         }
@@ -343,7 +343,7 @@ namespace WSAImageView
                         oUri = new Uri("pack://application:,,,/WSAImageView;component/Images/快速連絡icon_簡訊.png");
                         if (oUri != null && bIsShowImg == true)
                         {
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_SKYPEMSG"];
 
                         }
@@ -352,7 +352,7 @@ namespace WSAImageView
                         oUri = new Uri("pack://application:,,,/WSAImageView;component/Images/快速連絡icon_簡訊.png");
                         if (oUri != null && bIsShowImg == true)
                         {
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_SKYPESMS"];
 
                         }
@@ -361,7 +361,7 @@ namespace WSAImageView
                         oUri = new Uri("pack://application:,,,/WSAImageView;component/Images/快速連絡icon_website.png");
                         if (oUri != null && bIsShowImg == true)
                         {
-                            ppImageSrc = BitmapFrame.Create((Uri)oUri);
+                            ppImageSrc = BitmapFrame.Create(oUri);
                             ImageInfo.ToolTip = Text["ID_WEBLINK"];
 
                         }

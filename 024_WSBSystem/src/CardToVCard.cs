@@ -116,7 +116,7 @@ namespace WSBSystem
 
                 // The single company phone is written as TYPE=MAIN outside the loops, so it
                 // appears between the office and home numbers.
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Company_Main_TEL1);
+                sz = aCard.GetFieldString(WCFieldID.Company_Main_TEL1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "TEL;TYPE=MAIN;CHARSET=" + m_strEncoding + ":" + sz;
@@ -234,11 +234,11 @@ namespace WSBSystem
                         // remaining ADR components in order.
                         szLine = "ADR;TYPE=WORK;CHARSET=" + m_strEncoding + ":" +
                             ";;" +
-                            ((WXAddressObject)pfield.GetBinInfo()).Street + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).city + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).state + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).zip + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).country;
+                            pfield.GetBinInfo().Street + ";" +
+                            pfield.GetBinInfo().city + ";" +
+                            pfield.GetBinInfo().state + ";" +
+                            pfield.GetBinInfo().zip + ";" +
+                            pfield.GetBinInfo().country;
                         writeFile.WriteLine(szLine);
                         szLine = "";
                     }
@@ -257,11 +257,11 @@ namespace WSBSystem
                     {
                         szLine = "ADR;TYPE=HOME;CHARSET=" + m_strEncoding + ":" +
                             ";;" +
-                            ((WXAddressObject)pfield.GetBinInfo()).Street + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).city + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).state + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).zip + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).country;
+                            pfield.GetBinInfo().Street + ";" +
+                            pfield.GetBinInfo().city + ";" +
+                            pfield.GetBinInfo().state + ";" +
+                            pfield.GetBinInfo().zip + ";" +
+                            pfield.GetBinInfo().country;
                         writeFile.WriteLine(szLine);
                         szLine = "";
                     }
@@ -278,11 +278,11 @@ namespace WSBSystem
                     {
                         szLine = "ADR;CHARSET=" + m_strEncoding + ":" +
                             ";;" +
-                            ((WXAddressObject)pfield.GetBinInfo()).Street + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).city + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).state + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).zip + ";" +
-                            ((WXAddressObject)pfield.GetBinInfo()).country;
+                            pfield.GetBinInfo().Street + ";" +
+                            pfield.GetBinInfo().city + ";" +
+                            pfield.GetBinInfo().state + ";" +
+                            pfield.GetBinInfo().zip + ";" +
+                            pfield.GetBinInfo().country;
                         writeFile.WriteLine(szLine);
                         szLine = "";
                     }
@@ -343,7 +343,7 @@ namespace WSBSystem
                 // BDAY carries no CHARSET; the field's DateTime is formatted as yyyy-MM-dd with no
                 // time part.
                 DateTime dt = new DateTime();
-                WSField field = aCard.GetField((WCFieldID)WCFieldID.Birthday);
+                WSField field = aCard.GetField(WCFieldID.Birthday);
                 if (field != null)
                 {
                     dt = field.ToDateTimeValue();
@@ -352,7 +352,7 @@ namespace WSBSystem
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Note);
+                sz = aCard.GetFieldString(WCFieldID.Note);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "NOTE;CHARSET=" + m_strEncoding + ":" + sz;
@@ -362,56 +362,56 @@ namespace WSBSystem
 
                 // Messenger identifiers go out as X- extension properties, each only when its
                 // field is non-empty.
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Skype1);
+                sz = aCard.GetFieldString(WCFieldID.Skype1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-SKYPE;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.QQ1);
+                sz = aCard.GetFieldString(WCFieldID.QQ1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-QQ;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.YahooMessage1);
+                sz = aCard.GetFieldString(WCFieldID.YahooMessage1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-YAHOO;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Msn1);
+                sz = aCard.GetFieldString(WCFieldID.Msn1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-MSN;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Jabber1);
+                sz = aCard.GetFieldString(WCFieldID.Jabber1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-JABBER;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.Google_Talk1);
+                sz = aCard.GetFieldString(WCFieldID.Google_Talk1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-GTALK;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.ICQ1);
+                sz = aCard.GetFieldString(WCFieldID.ICQ1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-ICQ;CHARSET=" + m_strEncoding + ":" + sz;
                     writeFile.WriteLine(szLine);
                     szLine = "";
                 }
-                sz = aCard.GetFieldString((WCFieldID)WCFieldID.AIM1);
+                sz = aCard.GetFieldString(WCFieldID.AIM1);
                 if (!String.IsNullOrEmpty(sz))
                 {
                     szLine = "X-AIM;CHARSET=" + m_strEncoding + ":" + sz;

@@ -216,7 +216,7 @@ namespace WSBSystem
                                 // so far. With 25 per slice, at the 3rd of 10 cards in the second
                                 // category this is (int)25 + (int)7.5 = 32. lstCard.Count is at
                                 // least itemIndex here, so the divisor is never zero.
-                                int percentage = (int)(iProgress * fProgressStep) + (int)(itemIndex * fProgressStep / (float)(lstCard.Count));
+                                int percentage = (int)(iProgress * fProgressStep) + (int)(itemIndex * fProgressStep / lstCard.Count);
                                 m_mergeBackWorker.ReportProgress(percentage);
                             }
                         }
@@ -262,7 +262,7 @@ namespace WSBSystem
                                         if (m_vRecycleCardID.Contains(card.CardID))
                                             WSSystem.GetSystem().GetDB().DeleteCardFromCategory(DBID, card.CardID, (int)card.LabelID);
                                     }
-                                    int percentage = (int)(iProgress * fProgressStep) + (int)(itemIndex * fProgressStep / (float)(lstCard.Count));
+                                    int percentage = (int)(iProgress * fProgressStep) + (int)(itemIndex * fProgressStep / lstCard.Count);
                                     m_mergeBackWorker.ReportProgress(percentage);
                                 }                                
                             }
@@ -297,7 +297,7 @@ namespace WSBSystem
                                     if (m_vRecycleCardID.Contains(card.CardID))
                                         WSSystem.GetSystem().GetDB().DeleteCardFromCategory(DBID, card.CardID, (int)card.LabelID);
                                 }
-                                int percentage = (int)(iProgress * fProgressStep) + (int)(itemIndex * fProgressStep / (float)(lstCard.Count));
+                                int percentage = (int)(iProgress * fProgressStep) + (int)(itemIndex * fProgressStep / lstCard.Count);
                                 m_mergeBackWorker.ReportProgress(percentage);
                             }
                         }

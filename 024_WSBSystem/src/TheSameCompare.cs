@@ -473,7 +473,7 @@ namespace WSBSystem
 
                         // Second band. For 40 comparisons over 200 cards, 10 + 40 * 10 / 200 = 12.
                         // Values of 20 or more are dropped, which keeps this band below the next.
-                        int sizeDT = (int)(10 + (percentage * 10 / sizeTotal));
+                        int sizeDT = 10 + (percentage * 10 / sizeTotal);
                         if (sizeDT < 20)
                             m_CompareBackWorker.ReportProgress(sizeDT);
                     }
@@ -505,9 +505,9 @@ namespace WSBSystem
                     WSSystem.GetSystem().GetGlobalObj().CardCollection.GroupedCards.Add(sameCardGp);
 
                     // Third band. With 20 groups at i = 10, 35 + 10 * 50 / 20 = 60.
-                    int sizeDT = (int)(35 + (i * 50 / ngl.dtSearchResultGroup.Keys.Count));
+                    int sizeDT = 35 + (i * 50 / ngl.dtSearchResultGroup.Keys.Count);
                     if (sizeDT < 85)
-                        m_CompareBackWorker.ReportProgress((int)(35 + (i * 50 / ngl.dtSearchResultGroup.Keys.Count)));
+                        m_CompareBackWorker.ReportProgress(35 + (i * 50 / ngl.dtSearchResultGroup.Keys.Count));
                 }
 
                 // Empties only the loaded list; cards already placed in groups stay reachable
@@ -556,9 +556,9 @@ namespace WSBSystem
                         x++;
                         // Fourth band. x is incremented first, so the last group computes exactly
                         // 95; the guard drops that value because 95 is reported after this stage.
-                        int sizeDT = (int)(85 + (x * 10 / sizeTotal));
+                        int sizeDT = 85 + (x * 10 / sizeTotal);
                         if (sizeDT < 95)
-                            m_CompareBackWorker.ReportProgress((int)(85 + (x * 10 / sizeTotal)));
+                            m_CompareBackWorker.ReportProgress(85 + (x * 10 / sizeTotal));
                     }
                 }
             }

@@ -83,7 +83,7 @@ namespace WSBSystem
                     ptSource.Y = picture.PixelHeight;
                     System.Windows.Media.Imaging.TransformedBitmap destBit = new System.Windows.Media.Imaging.TransformedBitmap();
                     destBit.BeginInit();
-                    destBit.Source =(System.Windows.Media.Imaging.BitmapSource) picture.Clone();
+                    destBit.Source = picture.Clone();
                     destBit.EndInit();
                     picture.StreamSource = null;
                     picture = null;
@@ -146,7 +146,7 @@ namespace WSBSystem
                     ptSource.Y = picture.PixelHeight;
                     System.Windows.Media.Imaging.TransformedBitmap destBit = new System.Windows.Media.Imaging.TransformedBitmap();
                     destBit.BeginInit();
-                    destBit.Source = (System.Windows.Media.Imaging.BitmapSource)picture.Clone();
+                    destBit.Source = picture.Clone();
                     destBit.EndInit();
                     picture.StreamSource = null;
                     picture = null;

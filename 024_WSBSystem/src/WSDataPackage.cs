@@ -1163,7 +1163,7 @@ namespace WSBSystem
             data.data = this.GetSelectCards(false).Count;
             WSClipboardFile.WriteCard(this.GetSelectCards(false));//clipboard copy한 카드줌
             if (data.data != null)
-                Clipboard.SetData(WSClipboardData.ToDataString(), (object)data);
+                Clipboard.SetData(WSClipboardData.ToDataString(), data);
         }
         public void CutToClipboard()
         {
@@ -1172,7 +1172,7 @@ namespace WSBSystem
             data.data = this.GetSelectCards(false).Count;
             WSClipboardFile.WriteCard(this.GetSelectCards(false));
             if (data.data != null)
-                Clipboard.SetData(WSClipboardData.ToDataString(), (object)data);
+                Clipboard.SetData(WSClipboardData.ToDataString(), data);
         }
         public void UpdateSelectStatus()
         {

@@ -63,7 +63,7 @@ namespace WSBSystem
                 m_aryCharSet = new List<WSCharSet>();
             }
             WSCharSet cs = new WSCharSet();
-            cs.uID =(WRECOG_CharSet) WSKernel.CheckRowCharsetIDValidate(uCharSetID);
+            cs.uID = WSKernel.CheckRowCharsetIDValidate(uCharSetID);
             if (cs.uID > 0)
             {
                 cs.Name = strName;

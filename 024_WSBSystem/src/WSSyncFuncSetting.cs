@@ -130,7 +130,7 @@ namespace WSBSystem
         }
         public AppSetting GetByIdx(int nIdx)
         {
-            return (AppSetting)m_rList[nIdx];
+            return m_rList[nIdx];
         }
         public void DeleteAllSyncMap()
         {
@@ -168,25 +168,25 @@ namespace WSBSystem
             m_GoogleDriveSetting = new GoogleDriveSetting(uiTreeMode);
 
             
-            m_rList.Add((AppSetting)m_GoogleSetting);
-            m_rList.Add((AppSetting)m_OutlookSetting);
+            m_rList.Add(m_GoogleSetting);
+            m_rList.Add(m_OutlookSetting);
 
-            m_rList.Add((AppSetting)m_Office365Setting);
-            m_rList.Add((AppSetting)m_ACTSSetting);
-            m_rList.Add((AppSetting)m_LotusNoteSetting);
-            m_rList.Add((AppSetting)m_SaleForceSetting);
+            m_rList.Add(m_Office365Setting);
+            m_rList.Add(m_ACTSSetting);
+            m_rList.Add(m_LotusNoteSetting);
+            m_rList.Add(m_SaleForceSetting);
 
-            m_rList.Add((AppSetting)m_SaleForceLeadSetting);
-            m_rList.Add((AppSetting)m_DropboxSetting);
+            m_rList.Add(m_SaleForceLeadSetting);
+            m_rList.Add(m_DropboxSetting);
 
-            m_rList.Add((AppSetting)m_ExcelSetting);
+            m_rList.Add(m_ExcelSetting);
 
-            m_rList.Add((AppSetting)m_WCXFSetting);
-            m_rList.Add((AppSetting)m_WCFSetting);
-            m_rList.Add((AppSetting)m_ImageSetting);
-            m_rList.Add((AppSetting)m_TextSetting);
-            m_rList.Add((AppSetting)m_CSVSetting);
-            m_rList.Add((AppSetting)m_VCardSetting);
+            m_rList.Add(m_WCXFSetting);
+            m_rList.Add(m_WCFSetting);
+            m_rList.Add(m_ImageSetting);
+            m_rList.Add(m_TextSetting);
+            m_rList.Add(m_CSVSetting);
+            m_rList.Add(m_VCardSetting);
 
         }
 
