@@ -1194,7 +1194,7 @@ namespace WSBActV20
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
                                                                 + GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT));
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
-                                                               + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG" ,202));
+                                                               + WSSystem.GetSystem().GetUIString("WSBCARDFIELD.MLG" ,(int)MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT));
 
             return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine +
                     AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine +
