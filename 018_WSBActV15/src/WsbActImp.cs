@@ -385,17 +385,17 @@ namespace WSBActV15
         {
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(DateTime) : Step 1");
 
-            DateTime FieldString = new DateTime();
+            DateTime FieldDate = new DateTime();
 
             object objValue = RetrieveFieldValue(CurrentContact, FieldName);
 
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(DateTime) : Step 2");
 
-            FieldString = objValue == null ? new DateTime() : (DateTime)objValue;
+            FieldDate = objValue == null ? new DateTime() : (DateTime)objValue;
 
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.RetrieveFieldValue(DateTime) : Step 3");
 
-            return FieldString;
+            return FieldDate;
         }
 
         public bool GetContactByCard( string strID , ref MiriVio.WSCard rCard, bool IsKeepCategoryInfo)
@@ -603,13 +603,13 @@ namespace WSBActV15
                             {
                                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 18 - WorldCard_Logo");
 
-                                Attachment LogFile = notes[i].Attachment;
+                                Attachment attachment = notes[i].Attachment;
 
-                                if (string.Compare(LogFile.FileExtension, ".jpg") == 0)
+                                if (string.Compare(attachment.FileExtension, ".jpg") == 0)
                                 {
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 19 - WorldCard_Logo");
 
-                                    TmpStr = LogFile.FileName.Substring(2);
+                                    TmpStr = attachment.FileName.Substring(2);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + TmpStr );
 
@@ -619,7 +619,7 @@ namespace WSBActV15
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
 
-                                    IsSuccess = rCard.UpdateImage( LogFile.FileName,  MiriVio.WSCard.CardImageType.CIT_LOGO);
+                                    IsSuccess = rCard.UpdateImage( attachment.FileName,  MiriVio.WSCard.CardImageType.CIT_LOGO);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 22 - update logo rtn : " + IsSuccess.ToString());
 
@@ -633,11 +633,11 @@ namespace WSBActV15
                             {
                                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 23 - WorldCard_FrontImage ");
 
-                                Attachment LogFile = notes[i].Attachment;
+                                Attachment attachment = notes[i].Attachment;
 
-                                if (string.Compare(LogFile.FileExtension, ".jpg") == 0)
+                                if (string.Compare(attachment.FileExtension, ".jpg") == 0)
                                 {
-                                    TmpStr = LogFile.FileName.Substring(2);
+                                    TmpStr = attachment.FileName.Substring(2);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 24 - TmpStr : " + TmpStr);
 
@@ -647,7 +647,7 @@ namespace WSBActV15
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
 
-                                    IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_FRONT);
+                                    IsSuccess = rCard.UpdateImage(attachment.FileName, MiriVio.WSCard.CardImageType.CIT_FRONT);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 26 - update FrontImage rtn : " + IsSuccess.ToString());
 
@@ -662,11 +662,11 @@ namespace WSBActV15
                             {
                                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 27 - WorldCard_BackImage ");
 
-                                Attachment LogFile = notes[i].Attachment;
+                                Attachment attachment = notes[i].Attachment;
 
-                                if (string.Compare(LogFile.FileExtension, ".jpg") == 0)
+                                if (string.Compare(attachment.FileExtension, ".jpg") == 0)
                                 {
-                                    TmpStr = LogFile.FileName.Substring(2);
+                                    TmpStr = attachment.FileName.Substring(2);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 28 - TmpStr : " + TmpStr);
 
@@ -676,7 +676,7 @@ namespace WSBActV15
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
 
-                                    IsSuccess = rCard.UpdateImage(LogFile.FileName, MiriVio.WSCard.CardImageType.CIT_BACK);
+                                    IsSuccess = rCard.UpdateImage(attachment.FileName, MiriVio.WSCard.CardImageType.CIT_BACK);
 
                                     GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.GetContactByCard : Step 30 - update BackImage rtn : " + IsSuccess.ToString());
 
