@@ -331,11 +331,11 @@ namespace WSBActV17
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.IsReadOnlyField : Step 1");
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.IsReadOnlyField : Step 2");
-            ContactFieldDescriptor fileDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
+            ContactFieldDescriptor fieldDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.IsReadOnlyField : Step 3");
 
-            return fileDescriptor.IsReadOnly;
+            return fieldDescriptor.IsReadOnly;
         }        
 
         private Contact GetContactByID(String strID)
@@ -362,11 +362,11 @@ namespace WSBActV17
         {
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.RetrieveFieldValue(object) : Step 1");
 
-            ContactFieldDescriptor fileDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
+            ContactFieldDescriptor fieldDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.RetrieveFieldValue(object) : Step 2");
 
-            return fileDescriptor.GetValue(CurrentContact);
+            return fieldDescriptor.GetValue(CurrentContact);
         }
 
         private String FillFieldString(Contact CurrentContact, string FieldName)
@@ -550,7 +550,7 @@ namespace WSBActV17
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "ActImp.GetContactByCard :GetNotes");
                 NoteList notes = m_ActFramework.Notes.GetNotes(null, CurrentContact);
                 using RichTextBox NoteTxBox = new RichTextBox();
-                string NoteTxBox_original = "";
+                string noteText = "";
                 for (int ii = 0; ii < notes.Count; ii++)
                 {
                     if (!String.IsNullOrEmpty(notes[ii].NoteText))
@@ -559,12 +559,12 @@ namespace WSBActV17
                         if (NoteTxBox.Text.IndexOf("[WorldCard_Note]", StringComparison.OrdinalIgnoreCase) == 0)
                         {
                             string tmpStr = NoteTxBox.Text.Substring(16);
-                            NoteTxBox_original += tmpStr;
+                            noteText += tmpStr;
                         }
                     }
                 }
 
-                rCard.SetFieldString(WCFieldID.Note, NoteTxBox_original);
+                rCard.SetFieldString(WCFieldID.Note, noteText);
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 14");
                 // get logo, front back images
@@ -597,8 +597,8 @@ namespace WSBActV17
 
                                     TmpStr = attach.FileName.Substring(2);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 20 - WorldCard_Logo TmpStr : " + TmpStr);
-                                    int PicPath = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
-                                    PicTmpStr = TmpStr.Substring(PicPath);//To delete network path
+                                    int slashIndex = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
+                                    PicTmpStr = TmpStr.Substring(slashIndex);//To delete network path
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 21 - WorldCard_Logo PicTmpStr : " + PicTmpStr);
                                     rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.CIT_LOGO);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 22 - update logo rtn : " + rtn.ToString());
@@ -616,8 +616,8 @@ namespace WSBActV17
                                 {
                                     TmpStr = attach.FileName.Substring(2);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 24 - TmpStr : " + TmpStr);
-                                    int PicPath = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
-                                    PicTmpStr = TmpStr.Substring(PicPath);//To delete network path
+                                    int slashIndex = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
+                                    PicTmpStr = TmpStr.Substring(slashIndex);//To delete network path
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 25 - PicTmpStr : " + PicTmpStr);
                                     rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.CIT_FRONT);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 26 - update FrontImage rtn : " + rtn.ToString());
@@ -635,8 +635,8 @@ namespace WSBActV17
                                 {
                                     TmpStr = attach.FileName.Substring(2);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 28 - TmpStr : " + TmpStr);
-                                    int PicPath = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
-                                    PicTmpStr = TmpStr.Substring(PicPath);//To delete network path
+                                    int slashIndex = TmpStr.IndexOf(@"\", StringComparison.OrdinalIgnoreCase);
+                                    PicTmpStr = TmpStr.Substring(slashIndex);//To delete network path
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 29 - PicTmpStr : " + PicTmpStr);
                                     rtn = rCard.UpdateImage(attach.FileName, WSCard.CardImageType.CIT_BACK);
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 30 - update BackImage rtn : " + rtn.ToString());
@@ -675,9 +675,9 @@ namespace WSBActV17
 
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.GetContactByCard : Step 36 , Get CategoryInfo");
                     SortCriteria[] CriteriaCollection;
-                    ContactFieldDescriptor fileDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
+                    ContactFieldDescriptor fieldDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
                     CriteriaCollection = new SortCriteria[]{
-                                                             new SortCriteria(fileDescriptor, ListSortDirection.Ascending)
+                                                             new SortCriteria(fieldDescriptor, ListSortDirection.Ascending)
                                                             };
 
                     Act.Framework.Groups.GroupList grps = m_ActFramework.Groups.GetGroupsByStaticContact(CurrentContact, CriteriaCollection);
@@ -732,27 +732,27 @@ namespace WSBActV17
             }
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.UpdateFieldValue : Step 2");
-            ContactFieldDescriptor fileDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
+            ContactFieldDescriptor fieldDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.UpdateFieldValue : Step 3");
-            if (!fileDescriptor.IsReadOnly)
+            if (!fieldDescriptor.IsReadOnly)
             {
                 switch (type)
                 {
                     case FieldType.Boolean:
-                        fileDescriptor.SetValue(CurrentContact, (bool)FieldValue);
+                        fieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                         break;
                     case FieldType.DateTime:
-                        fileDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
+                        fieldDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
                         break;
                     case FieldType.Int32:
-                        fileDescriptor.SetValue(CurrentContact, (int)FieldValue);
+                        fieldDescriptor.SetValue(CurrentContact, (int)FieldValue);
                         break;
                     case FieldType.String:
-                        fileDescriptor.SetValue(CurrentContact, (string)FieldValue);
+                        fieldDescriptor.SetValue(CurrentContact, (string)FieldValue);
                         break;
                     default:
-                        fileDescriptor.SetValue(CurrentContact, FieldValue);
+                        fieldDescriptor.SetValue(CurrentContact, FieldValue);
                         break;
                 }
 
@@ -1247,9 +1247,9 @@ namespace WSBActV17
                     ContactList tmpContacts = m_ActFramework.Contacts.GetContactAsContactList(CurrentContact);
                     //find all groups
                     SortCriteria[] CriteriaCollection;
-                    ContactFieldDescriptor fileDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
+                    ContactFieldDescriptor fieldDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
                     CriteriaCollection = new SortCriteria[]{
-                                                                new SortCriteria(fileDescriptor, ListSortDirection.Ascending)
+                                                                new SortCriteria(fieldDescriptor, ListSortDirection.Ascending)
                                                             };
 
                     GroupList grps = m_ActFramework.Groups.GetGroups(CriteriaCollection);
@@ -1343,15 +1343,15 @@ namespace WSBActV17
 
         private void SyncACTException(ref string ErrorMsg, string BackName, string StrFieldName, string exMessage, string strActVersion)
         {
-            string ProposalMsg = "";
+            string logMsg = "";
             string msg = "聯絡人[{0}] 的欄位 {1} 資料有誤，[{2}]回傳的訊息：" + Environment.NewLine + "{3}。";
 
             string errorDescription = ACTErrorMsg();
             ErrorMsg += string.Format(errorDescription, BackName, StrFieldName.Replace("[", string.Empty).Replace("]", string.Empty), strActVersion, exMessage) + Environment.NewLine;
-            ProposalMsg += string.Format(msg, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
+            logMsg += string.Format(msg, BackName, StrFieldName, strActVersion, exMessage) + Environment.NewLine;
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) : ErrorMsgft" + errorDescription);
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) : "+ exMessage);
-            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) ErrorMsg :" + ProposalMsg);
+            WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV17.SetContactByCard(Exception) ErrorMsg :" + logMsg);
 
         }
 
