@@ -34,47 +34,47 @@ namespace WSBActV20
         Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             string DllName = args.Name;
-            string f = "";
+            string dllPath = "";
 
             WSSystem.GetSystem().WriteLog("ActTest20", LOG_LEVEL.ERROR, "1 : " + DllName);
 
             if (DllName.StartsWith("Act.Framework,"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Framework.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Framework.dll");
             }
             else if (DllName.StartsWith("Act.Shared.Collections,"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Shared.Collections.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Shared.Collections.dll");
             }
             else if (DllName.StartsWith("Act.Shared.Diagnostics,"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Shared.Diagnostics.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Shared.Diagnostics.dll");
             }
             else if (DllName.StartsWith("Act.Shared.Windows.Forms,"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Shared.Windows.Forms.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Shared.Windows.Forms.dll");
             }
             else if (DllName.StartsWith("Act.Shared.Licensing,"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Shared.Licensing.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Shared.Licensing.dll");
             }
             else if (DllName.StartsWith("Act.Shared.Utilities,"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Shared.Utilities.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Shared.Utilities.dll");
             }
             else if (DllName.StartsWith("Act.Shared.Config"))
             {
-                f = IO.Path.Combine(m_LibPath, "Act.Shared.Config.dll");
+                dllPath = IO.Path.Combine(m_LibPath, "Act.Shared.Config.dll");
             }
 
-            //當傳入的f不為空白時
-            if (!string.IsNullOrEmpty(f))
+            //當傳入的dllPath不為空白時
+            if (!string.IsNullOrEmpty(dllPath))
             {
                 try
                 {
-                    //載入f路徑的程式集，存到myAssembly裡
-                    Assembly myAssembly = Assembly.LoadFrom(f);
-                    //假如f路徑的程式集存在時
+                    //載入dllPath路徑的程式集，存到myAssembly裡
+                    Assembly myAssembly = Assembly.LoadFrom(dllPath);
+                    //假如dllPath路徑的程式集存在時
                     if (myAssembly != null)
                         //返回myAssembly
                         return myAssembly;
@@ -115,7 +115,7 @@ namespace WSBActV20
         public bool GetSignInInfo(out string UserName, out string DBPath)
         {
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 1");
-            string m_CompanyName = "ACT";
+            string companyKeyName = "ACT";
             UserName = "";
             DBPath = "";
             try
@@ -126,7 +126,7 @@ namespace WSBActV20
                     return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetSignInInfo : Step 3");
-                using RegistryKey regAct = regSoftware.OpenSubKey(m_CompanyName);
+                using RegistryKey regAct = regSoftware.OpenSubKey(companyKeyName);
                 if (regAct == null)
                     return false;
 
@@ -1058,7 +1058,7 @@ namespace WSBActV20
                 if (rCard.Category.Count > 0)
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.SetContactByCard : Step 57 - rCard.Category.Count > 0");
-                    ContactList TCon = m_ActFramework.Contacts.GetContactAsContactList(CurrContact);
+                    ContactList contactList = m_ActFramework.Contacts.GetContactAsContactList(CurrContact);
                     ContactFieldDescriptor FLDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.FULLNAME", true);
                     SortCriteria[] sorts = new SortCriteria[] { new SortCriteria(FLDescriptor, System.ComponentModel.ListSortDirection.Ascending) };
                     GroupList GrpList = m_ActFramework.Groups.GetGroups(sorts);
@@ -1083,7 +1083,7 @@ namespace WSBActV20
                                     if (rCard.Category[j].Name.CompareTo(GrpList[i].Name) == 0)
                                     {
                                         isFind = true;
-                                        GrpList[i].AppendStaticContacts(TCon);
+                                        GrpList[i].AppendStaticContacts(contactList);
                                         GrpList[i].Update();
                                     }
                                 }
@@ -1092,7 +1092,7 @@ namespace WSBActV20
                                 {
                                     Group m_CurGroup = m_ActFramework.Groups.CreateGroup();
                                     m_CurGroup.Name = rCard.Category[j].Name;
-                                    m_CurGroup.SetStaticContacts(TCon);
+                                    m_CurGroup.SetStaticContacts(contactList);
                                     m_CurGroup.Update();
                                 }
                                 isFind = false;
@@ -1122,7 +1122,7 @@ namespace WSBActV20
                                         if (TreeView.GetRootCategoryName(rCard.Category[j].ID).CompareTo(GrpList[i].Name) == 0)
                                         {
                                             isFind = true;
-                                            GrpList[i].AppendStaticContacts(TCon);
+                                            GrpList[i].AppendStaticContacts(contactList);
                                             GrpList[i].Update();
                                         }
                                     }
@@ -1131,7 +1131,7 @@ namespace WSBActV20
                                     {
                                         Group m_CurGroup = m_ActFramework.Groups.CreateGroup();
                                         m_CurGroup.Name = TreeView.GetRootCategoryName(rCard.Category[j].ID);
-                                        m_CurGroup.SetStaticContacts(TCon);
+                                        m_CurGroup.SetStaticContacts(contactList);
                                         m_CurGroup.Update();
                                     }
                                     isFind = false;
@@ -1189,7 +1189,7 @@ namespace WSBActV20
 
         public string ACTErrorMsg()
         {
-            string szBinder = "______________________________________________________________________________";
+            string strLine = "______________________________________________________________________________";
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.ERROR, "WSBActV20.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :"
                                                                 + GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT));
@@ -1199,7 +1199,7 @@ namespace WSBActV20
             return AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_CONTACT)) + "{0}" + Environment.NewLine +
                     AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + "{1}" + Environment.NewLine +
                     AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_VERSION)) + "{2}" + Environment.NewLine +        
-                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine + szBinder + Environment.NewLine;
+                    AddBrackets(GetString(MiriVio.MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + "{3}。" + Environment.NewLine + strLine + Environment.NewLine;
         }
 
         private string AddBrackets(string strLanguage)
