@@ -79,11 +79,11 @@ namespace WSBActV21
 			{
 				try
 				{
-					Assembly act = Assembly.LoadFrom(assemblyFile);
+					Assembly assembly = Assembly.LoadFrom(assemblyFile);
 
-					if (act != null)
+					if (assembly != null)
 					{
-						return act;
+						return assembly;
 					}
 				}
 				catch (Exception ex)
@@ -121,19 +121,19 @@ namespace WSBActV21
 			try
 			{
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 2");
-				using RegistryKey rk = Registry.CurrentUser.OpenSubKey("Software");
-				if (rk == null)
+				using RegistryKey softwareKey = Registry.CurrentUser.OpenSubKey("Software");
+				if (softwareKey == null)
 					return false;
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 3");
-				using RegistryKey rtk = rk.OpenSubKey("ACT");
-				if(rtk == null)
+				using RegistryKey actKey = softwareKey.OpenSubKey("ACT");
+				if(actKey == null)
 					return false;
 
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 4");
-				DBPath = rtk.GetValue("LastDBFileUsed").ToString();
+				DBPath = actKey.GetValue("LastDBFileUsed").ToString();
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 5 -DBPath : " + DBPath);
-				UserName = rtk.GetValue("LastUser").ToString();
+				UserName = actKey.GetValue("LastUser").ToString();
 				GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.GetSignInInfo : Step 6 - UserName : " + UserName);
 				return true;
 			}
@@ -1163,12 +1163,12 @@ namespace WSBActV21
 
 		public string ACTErrorMsg()
 		{
-			String ErrorMsgFt = "______________________________________________________________________________";
+			String strLine = "______________________________________________________________________________";
 			
 			GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT));
 			GetSystem().WriteLog("ActV20.1", LOG_LEVEL.ERROR, "ActV20.1.SetContactByCard(Exception) GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT) :" + GetSystem().GetUIString("WSBCARDFIELD.MLG", (int)MLG_WSBCARDFIELD.strID.ID_CONTACT));
 			return AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_CONTACT)) + @"{0}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_FIELD_NAME)) + @"{1}" + System.Environment.NewLine
-				+ AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + @"{2}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + @"{3}。" + System.Environment.NewLine + ErrorMsgFt + System.Environment.NewLine;
+				+ AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_VERSION)) + @"{2}" + System.Environment.NewLine + AddBrackets(GetString(MLG_WSBCARDFIELD.strID.ID_ERROR_MSG)) + @"{3}。" + System.Environment.NewLine + strLine + System.Environment.NewLine;
 		}
 		private string AddBrackets(string strLanguage)
 		{
