@@ -101,14 +101,14 @@ namespace WSBActV14
              DBPath = "";
                 try
                 {
-                    using (RegistryKey ACTKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software"))//20150819 改成HKEY_CURRENT_USER
+                    using (RegistryKey softwareKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software"))//20150819 改成HKEY_CURRENT_USER
                     {
-                        if (ACTKey == null) return false;
-                        using (RegistryKey ACTKeyBAK = ACTKey.OpenSubKey("ACT"))
+                        if (softwareKey == null) return false;
+                        using (RegistryKey actKey = softwareKey.OpenSubKey("ACT"))
                         {
-                            if (ACTKeyBAK == null) return false;
-                            DBPath = ACTKeyBAK.GetValue("LastDBFileUsed").ToString();
-                            UserName = ACTKeyBAK.GetValue("LastUser").ToString();
+                            if (actKey == null) return false;
+                            DBPath = actKey.GetValue("LastDBFileUsed").ToString();
+                            UserName = actKey.GetValue("LastUser").ToString();
                             return true;
                         }
                     }
