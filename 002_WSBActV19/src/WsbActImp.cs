@@ -69,11 +69,11 @@ namespace WSBActV19
             {
                 try
                 {
-                    Assembly executingAssemblyPath = Assembly.LoadFrom(DLL_FileName);
+                    Assembly loadedAssembly = Assembly.LoadFrom(DLL_FileName);
 
-                    if (executingAssemblyPath != null)
+                    if (loadedAssembly != null)
                     {
-                        return executingAssemblyPath;
+                        return loadedAssembly;
                     }
                 }
                 catch (Exception)
@@ -299,10 +299,10 @@ namespace WSBActV19
         private Contact GetContactByID(string strID)
         {
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByID : Step 1");
-            Guid[] GetContactID = { new Guid(strID) };
-            ContactList GetContactList = m_ActFramework.Contacts.GetContactsByID(null, GetContactID);
+            Guid[] contactIDs = { new Guid(strID) };
+            ContactList contactList = m_ActFramework.Contacts.GetContactsByID(null, contactIDs);
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByID : Step 2");
-            if (GetContactList.Count < 1)
+            if (contactList.Count < 1)
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByID : Step 3 - null");
                 return null;
@@ -310,7 +310,7 @@ namespace WSBActV19
             else
             {
                 GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.GetContactByID : Step 4");
-                return GetContactList[0];
+                return contactList[0];
             }
         }
 
