@@ -446,8 +446,8 @@ namespace WSBActV13
                         NoteRichTextBox.Rtf = notes[I].NoteText;
                         if ((NoteRichTextBox.Text.IndexOf(@"[WorldCard_Note]", StringComparison.OrdinalIgnoreCase) == 0))
                         {
-                            String BinStr = NoteRichTextBox.Text.Substring(16);
-                            NoteString = NoteString + BinStr;
+                            String noteText = NoteRichTextBox.Text.Substring(16);
+                            NoteString = NoteString + noteText;
                         }
                     }
                 } // for I
