@@ -474,8 +474,8 @@ namespace WSBActV20
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 14");
                 //取出卡片暫存路徑
                 bool isCardImage = false;
-                bool isCardImage1 = false;
-                bool isCardImage2 = false;
+                bool isCardImageFront = false;
+                bool isCardImageBack = false;
                 bool isCardImageLogo = false;
                 if (!String.IsNullOrEmpty(m_DBPath))//要有資料庫
                 {
@@ -537,7 +537,7 @@ namespace WSBActV20
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 26 - update FrontImage rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
-                                        isCardImage1 = true;
+                                        isCardImageFront = true;
                                     }
                                 }
 
@@ -558,7 +558,7 @@ namespace WSBActV20
                                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 30 - update BackImage rtn : " + isCardImage.ToString());
                                     if (isCardImage)
                                     {
-                                        isCardImage2 = true;
+                                        isCardImageBack = true;
                                     }
                                 }
 
@@ -567,14 +567,14 @@ namespace WSBActV20
                     }// end of for image
                 }
                 //如果沒有尋找到image時
-                if (!isCardImage1)
+                if (!isCardImageFront)
                 {
                     isCardImage = rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_FRONT);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 31 - update FrontPic to card, rtn : " + 
                                                                                 isCardImage.ToString());
                 }
                 //如果沒有尋找到image時
-                if (!isCardImage2)
+                if (!isCardImageBack)
                 {
                     rCard.UpdateImage("", MiriVio.WSCard.CardImageType.CIT_BACK);
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByCard : Step 32 - update BackPic to card, rtn : " + 
