@@ -134,12 +134,12 @@ namespace WSBActV18
             try
             {
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 2");
-                using RegistryKey localMachine = Registry.CurrentUser.OpenSubKey("Software");
-                if (localMachine == null)
+                using RegistryKey softwareKey = Registry.CurrentUser.OpenSubKey("Software");
+                if (softwareKey == null)
                     return false;
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.GetSignInInfo : Step 3");
-                using RegistryKey actKey = localMachine.OpenSubKey("ACT");
+                using RegistryKey actKey = softwareKey.OpenSubKey("ACT");
                 if (actKey == null)
                     return false;
 
@@ -1010,8 +1010,8 @@ namespace WSBActV18
                 if (!string.IsNullOrEmpty(rCard.GetFieldString(WCFieldID.Note)))
                 {
                     rtbox.Text = "[WorldCard_Note]" + rCard.GetFieldString(WCFieldID.Note);
-                    Note AllNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
-                    AllNote.Update();
+                    Note newNote = m_ActFramework.Notes.CreateNote(noteType, rtbox.Rtf, dtTime, false, CurrentContact);
+                    newNote.Update();
                 }
 
                 WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 42");
