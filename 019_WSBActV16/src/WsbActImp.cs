@@ -450,7 +450,7 @@ namespace WSBActV16
                 bool bHasBackImage = false;
                 if (!string.IsNullOrEmpty(m_DBPath))
                 {
-                    string strKiesPath = m_DBPath.Substring(0, m_DBPath.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase));
+                    string strDBFolder = m_DBPath.Substring(0, m_DBPath.LastIndexOf(@"\", StringComparison.OrdinalIgnoreCase));
                     for (int i = 0; i < notelist.Count; i++)
                     {
                         if (notelist[i].HasAttachment && !String.IsNullOrEmpty(notelist[i].NoteText))
