@@ -62,10 +62,10 @@ namespace WSBActV14
             {
                 try
                 {
-                    Assembly a = Assembly.LoadFrom(assemblyFilename);
-                    if (a != null)
+                    Assembly assembly = Assembly.LoadFrom(assemblyFilename);
+                    if (assembly != null)
                     {
-                        return a;
+                        return assembly;
                     }
                 }
                 catch (Exception)
@@ -395,7 +395,7 @@ namespace WSBActV14
                 if (!string.IsNullOrEmpty(m_DBPath))
                 {
                     string strImagepath = "";
-                    string strDBpath = "";
+                    string strAttachPath = "";
                     string strPath = "";
                     strImagepath = m_DBPath.Substring(0, m_DBPath.LastIndexOf("\\", System.StringComparison.OrdinalIgnoreCase));
                     for (int i = 0; i < noteList.Count; i++)
@@ -408,9 +408,9 @@ namespace WSBActV14
                                 Act.Framework.SupplementalFiles.Attachment attach = noteList[i].Attachment;
                                 if (string.Compare(attach.FileExtension, ".jpg") == 0)
                                 {
-                                    strDBpath = attach.FileName.Substring(2); // skip "S:" alike prefix
-                                    int pos = strDBpath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
-                                    strPath = strDBpath.Substring(pos);
+                                    strAttachPath = attach.FileName.Substring(2); // skip "S:" alike prefix
+                                    int pos = strAttachPath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
+                                    strPath = strAttachPath.Substring(pos);
                                     rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.CIT_LOGO);
                                     bIsLogoImage = true;
                                 }
@@ -421,9 +421,9 @@ namespace WSBActV14
                                 Act.Framework.SupplementalFiles.Attachment attach = noteList[i].Attachment;
                                 if (string.Compare(attach.FileExtension, ".jpg") == 0)
                                 {
-                                    strDBpath = attach.FileName.Substring(2); // skip "S:" alike prefix
-                                    int pos = strDBpath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
-                                    strPath = strDBpath.Substring(pos);
+                                    strAttachPath = attach.FileName.Substring(2); // skip "S:" alike prefix
+                                    int pos = strAttachPath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
+                                    strPath = strAttachPath.Substring(pos);
                                     rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.CIT_FRONT);
                                     bIsFrontImage = true;
                                 }
@@ -433,9 +433,9 @@ namespace WSBActV14
                                 Act.Framework.SupplementalFiles.Attachment attach = noteList[i].Attachment;
                                 if (string.Compare(attach.FileExtension, ".jpg") == 0)
                                 {
-                                    strDBpath = attach.FileName.Substring(2); // skip "S:" alike prefix
-                                    int pos = strDBpath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
-                                    strPath = strDBpath.Substring(pos);
+                                    strAttachPath = attach.FileName.Substring(2); // skip "S:" alike prefix
+                                    int pos = strAttachPath.IndexOf("\\", System.StringComparison.OrdinalIgnoreCase);
+                                    strPath = strAttachPath.Substring(pos);
                                     rCard.UpdateImage(attach.FileName, MiriVio.WSCard.CardImageType.CIT_BACK);
                                     bIsBackImage = true;
                                 }
