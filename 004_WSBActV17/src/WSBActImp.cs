@@ -95,10 +95,10 @@ namespace WSBActV17
                 try
                 {
 
-                    Assembly a = Assembly.LoadFrom(dllPath);
+                    Assembly assembly = Assembly.LoadFrom(dllPath);
 
-                    if (a != null)
-                        return a;
+                    if (assembly != null)
+                        return assembly;
                 }
                 catch (Exception ex)
                 {
