@@ -274,12 +274,12 @@ namespace WSBActV20
         private Contact GetContactByID(string strID)
         {
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 1");
-            Guid[] vbGuid = new Guid[1];
-            vbGuid[0] = new Guid(strID);
-            ContactList m_CurrContacts = m_ActFramework.Contacts.GetContactsByID(null, vbGuid);
+            Guid[] contactIDs = new Guid[1];
+            contactIDs[0] = new Guid(strID);
+            ContactList currContacts = m_ActFramework.Contacts.GetContactsByID(null, contactIDs);
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 2");
 
-            if (m_CurrContacts.Count < 1)
+            if (currContacts.Count < 1)
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 3 - null");
                 return null;
@@ -288,7 +288,7 @@ namespace WSBActV20
             else
             {
                 WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.GetContactByID : Step 4");
-                return m_CurrContacts[0];
+                return currContacts[0];
             }
                 
         }
@@ -1090,10 +1090,10 @@ namespace WSBActV20
 
                                 if (!isFind)
                                 {
-                                    Group m_CurGroup = m_ActFramework.Groups.CreateGroup();
-                                    m_CurGroup.Name = rCard.Category[j].Name;
-                                    m_CurGroup.SetStaticContacts(contactList);
-                                    m_CurGroup.Update();
+                                    Group curGroup = m_ActFramework.Groups.CreateGroup();
+                                    curGroup.Name = rCard.Category[j].Name;
+                                    curGroup.SetStaticContacts(contactList);
+                                    curGroup.Update();
                                 }
                                 isFind = false;
                             }
@@ -1129,10 +1129,10 @@ namespace WSBActV20
 
                                     if (!isFind)
                                     {
-                                        Group m_CurGroup = m_ActFramework.Groups.CreateGroup();
-                                        m_CurGroup.Name = TreeView.GetRootCategoryName(rCard.Category[j].ID);
-                                        m_CurGroup.SetStaticContacts(contactList);
-                                        m_CurGroup.Update();
+                                        Group curGroup = m_ActFramework.Groups.CreateGroup();
+                                        curGroup.Name = TreeView.GetRootCategoryName(rCard.Category[j].ID);
+                                        curGroup.SetStaticContacts(contactList);
+                                        curGroup.Update();
                                     }
                                     isFind = false;
                                 }
