@@ -921,9 +921,9 @@ namespace WSBActV19
                     }
                     else
                     {
-                        String m_Date = "0001/01/01";
+                        String emptyDate = "0001/01/01";
                         StrFieldName = "[BIRTHDATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(m_Date), ActCommmon.FieldType.DateTime);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BIRTHDATE", Convert.ToDateTime(emptyDate), ActCommmon.FieldType.DateTime);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 37");
                     }
                 }
