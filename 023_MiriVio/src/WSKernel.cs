@@ -345,7 +345,7 @@ namespace MiriVio
                 }
                 if (wc.UserFor != WCUDUserfor.UD_UNRECOG)
                 {
-                    WCard_InsertUserDef(wc.Name, wc.Key, (ushort)wCharSet, i + 1, b);
+                    WCard_InsertUserDef(wc.Name, wc.Key, wCharSet, i + 1, b);
 
                     bAnyValid = true;
                 }
@@ -1318,7 +1318,7 @@ namespace MiriVio
                 WCFieldCateID[] waySplit = new WCFieldCateID[]{WCFieldCateID.Name, WCFieldCateID.First_Name, WCFieldCateID.Middle_Name, WCFieldCateID.Last_Name};
                 int currWayIdx = 0;
                 string currWay = "";
-                Rectangle rectBmpClip = new Rectangle(0, 0, (int)rBmpClip.Width, (int)rBmpClip.Height);
+                Rectangle rectBmpClip = new Rectangle(0, 0, rBmpClip.Width, rBmpClip.Height);
                 for (Int16 i = 0; i < nClipCount; i++)
                 {
                     Char szPchar = ' ';
