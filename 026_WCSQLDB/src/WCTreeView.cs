@@ -149,7 +149,7 @@ namespace WCSQLDB
 
         private static TreeNode FindByName(TreeNodeCollection nodes, string strName, bool bDeep)
         {
-            foreach (TreeNode node in bDeep ? AllNodes(nodes) : (IEnumerable<TreeNode>)ToList(nodes))
+            foreach (TreeNode node in bDeep ? AllNodes(nodes) : ToList(nodes))
                 if (node.Text == strName)
                     return node;
             return null;

@@ -201,7 +201,7 @@ namespace WSBSyncAPP
 
         private string[] AskFile(bool bSave, string strFilter)
         {
-            FileDialog dlg = bSave ? (FileDialog)new SaveFileDialog() : new OpenFileDialog() { Multiselect = SelectAP.AppID == APPID.Image };
+            FileDialog dlg = bSave ? new SaveFileDialog() : new OpenFileDialog() { Multiselect = SelectAP.AppID == APPID.Image };
             dlg.Filter = strFilter;
             return dlg.ShowDialog(this) == true ? dlg.FileNames : null;
         }

@@ -302,7 +302,7 @@ namespace WSBSync
         {
             ForceContact contact = new ForceContact { Id = strID };
             SetValues(contact, s_vField.Select(f => rCard.GetFieldString(f)).ToArray());
-            contact.Birthdate = rCard.GetField(WCFieldID.Birthday) != null ? rCard.Birthday.Date : (DateTime?)null;
+            contact.Birthdate = rCard.GetField(WCFieldID.Birthday) != null ? rCard.Birthday.Date : null;
             string[] a = FromAddress(rCard, WCFieldID.Office_Address1);
             contact.MailingStreet = a[0]; contact.MailingCity = a[1]; contact.MailingState = a[2]; contact.MailingPostalCode = a[3]; contact.MailingCountry = a[4];
             a = FromAddress(rCard, WCFieldID.Other_Address1);
