@@ -425,7 +425,7 @@ namespace WSBActV18
 
                 if (fdAddress.GetBinInfo() != null)
                 {
-                    WXAddressObject addrInfo = (WXAddressObject)fdAddress.GetBinInfo();
+                    WXAddressObject addrInfo = fdAddress.GetBinInfo();
                     addrInfo.RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
                     addrInfo.country = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
                     addrInfo.city = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_CITY");
@@ -448,7 +448,7 @@ namespace WSBActV18
 
                 if (fdAddress.GetBinInfo() != null)
                 {
-                    WXAddressObject addrInfo = (WXAddressObject)fdAddress.GetBinInfo();
+                    WXAddressObject addrInfo = fdAddress.GetBinInfo();
                     addrInfo.RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
                     addrInfo.country = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME");
                     addrInfo.city = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_CITY");
@@ -828,16 +828,16 @@ namespace WSBActV18
                     if (field != null && field.GetBinInfo() != null)
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)field.GetBinInfo()).country, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", field.GetBinInfo().country, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)field.GetBinInfo()).city, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", field.GetBinInfo().city, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)field.GetBinInfo()).state, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", field.GetBinInfo().state, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)field.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", field.GetBinInfo().zip, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)field.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", field.GetBinInfo().Street, WSBSystem.ActCommmon.FieldType.String);
                     }
                     else
                     {
@@ -868,15 +868,15 @@ namespace WSBActV18
                     if (field != null && field.GetBinInfo() != null)
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)field.GetBinInfo()).country, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", field.GetBinInfo().country, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_CITY]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)field.GetBinInfo()).city, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", field.GetBinInfo().city, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_STATE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)field.GetBinInfo()).state, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", field.GetBinInfo().state, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)field.GetBinInfo()).zip, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", field.GetBinInfo().zip, WSBSystem.ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)field.GetBinInfo()).Street, WSBSystem.ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", field.GetBinInfo().Street, WSBSystem.ActCommmon.FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.SetContactByCard : Step 24");
                     }
                     else

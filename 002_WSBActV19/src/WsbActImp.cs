@@ -397,13 +397,13 @@ namespace WSBActV19
                 }
                 if (wsField.GetBinInfo() != null)
                 {
-                    ((WXAddressObject)wsField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
-                    ((WXAddressObject)wsField.GetBinInfo()).country = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
-                    ((WXAddressObject)wsField.GetBinInfo()).city = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_CITY");
-                    ((WXAddressObject)wsField.GetBinInfo()).state = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_STATE");
-                    ((WXAddressObject)wsField.GetBinInfo()).zip = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
-                    ((WXAddressObject)wsField.GetBinInfo()).Street = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_LINE1");
-                    ((WXAddressObject)wsField.GetBinInfo()).CheckAddrFmt(); 
+                    wsField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
+                    wsField.GetBinInfo().country = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
+                    wsField.GetBinInfo().city = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_CITY");
+                    wsField.GetBinInfo().state = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_STATE");
+                    wsField.GetBinInfo().zip = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
+                    wsField.GetBinInfo().Street = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_LINE1");
+                    wsField.GetBinInfo().CheckAddrFmt(); 
                     rCard.SetField(ref wsField);
                 }
 
@@ -415,13 +415,13 @@ namespace WSBActV19
                 }
                 if (wsField.GetBinInfo() != null)
                 {
-                    ((WXAddressObject)wsField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
-                    ((WXAddressObject)wsField.GetBinInfo()).country = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME");
-                    ((WXAddressObject)wsField.GetBinInfo()).city = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_CITY");
-                    ((WXAddressObject)wsField.GetBinInfo()).state = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_STATE");
-                    ((WXAddressObject)wsField.GetBinInfo()).zip = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_POSTALCODE");
-                    ((WXAddressObject)wsField.GetBinInfo()).Street = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_LINE1");
-                    ((WXAddressObject)wsField.GetBinInfo()).CheckAddrFmt();
+                    wsField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
+                    wsField.GetBinInfo().country = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME");
+                    wsField.GetBinInfo().city = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_CITY");
+                    wsField.GetBinInfo().state = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_STATE");
+                    wsField.GetBinInfo().zip = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_POSTALCODE");
+                    wsField.GetBinInfo().Street = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_LINE1");
+                    wsField.GetBinInfo().CheckAddrFmt();
                     rCard.SetField(ref wsField);
                 }
 
@@ -791,16 +791,16 @@ namespace WSBActV19
                     if ((wsField != null) && (wsField.GetBinInfo() != null))
                     {
                         StrFieldName = "[BUSINESS_COUNTRYNAME]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)wsField.GetBinInfo()).country, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", wsField.GetBinInfo().country, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_CITY]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)wsField.GetBinInfo()).city, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_CITY", wsField.GetBinInfo().city, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_STATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)wsField.GetBinInfo()).state, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_STATE", wsField.GetBinInfo().state, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_POSTALCODE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)wsField.GetBinInfo()).zip, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", wsField.GetBinInfo().zip, ActCommmon.FieldType.String);
                         StrFieldName = "[BUSINESS_LINE1]";
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)wsField.GetBinInfo()).Street, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", wsField.GetBinInfo().Street, ActCommmon.FieldType.String);
                     }
                     else
                     {
@@ -830,15 +830,15 @@ namespace WSBActV19
                     if ((wsField != null) && (wsField.GetBinInfo() != null))
                     {
                         StrFieldName = "[HOME_COUNTRYNAME]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)wsField.GetBinInfo()).country, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", wsField.GetBinInfo().country, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_CITY]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)wsField.GetBinInfo()).city, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_CITY", wsField.GetBinInfo().city, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_STATE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)wsField.GetBinInfo()).state, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_STATE", wsField.GetBinInfo().state, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_POSTALCODE]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)wsField.GetBinInfo()).zip, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", wsField.GetBinInfo().zip, ActCommmon.FieldType.String);
                         StrFieldName = "[HOME_LINE1]";
-                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)wsField.GetBinInfo()).Street, ActCommmon.FieldType.String);
+                        UpdateFieldValue(ref mCurrentContact, "TBL_CONTACT.HOME_LINE1", wsField.GetBinInfo().Street, ActCommmon.FieldType.String);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.SetContactByCard : Step 24");
                     }
                     else

@@ -364,14 +364,14 @@ namespace WSBActV13
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
-                    (CurrField.GetBinInfo() as WXAddressObject).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+                    CurrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
 
-                    (CurrField.GetBinInfo() as WXAddressObject).country = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
-                    (CurrField.GetBinInfo() as WXAddressObject).city = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_CITY");
-                    (CurrField.GetBinInfo() as WXAddressObject).state = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_STATE");
-                    (CurrField.GetBinInfo() as WXAddressObject).zip = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
-                    (CurrField.GetBinInfo() as WXAddressObject).Street = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_LINE1");
-                    (CurrField.GetBinInfo() as WXAddressObject).CheckAddrFmt();
+                    CurrField.GetBinInfo().country = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
+                    CurrField.GetBinInfo().city = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_CITY");
+                    CurrField.GetBinInfo().state = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_STATE");
+                    CurrField.GetBinInfo().zip = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
+                    CurrField.GetBinInfo().Street = FillFieldString(CurrentContact, "TBL_CONTACT.BUSINESS_LINE1");
+                    CurrField.GetBinInfo().CheckAddrFmt();
                     rCard.SetField(ref CurrField);
                 }
 
@@ -383,14 +383,14 @@ namespace WSBActV13
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
-                    (CurrField.GetBinInfo() as WXAddressObject).RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
+                    CurrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSSystem.GetSystem().GetProduct().UILanguage);
 
-                    (CurrField.GetBinInfo() as WXAddressObject).country = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME");
-                    (CurrField.GetBinInfo() as WXAddressObject).city = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_CITY");
-                    (CurrField.GetBinInfo() as WXAddressObject).state = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_STATE");
-                    (CurrField.GetBinInfo() as WXAddressObject).zip = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_POSTALCODE");
-                    (CurrField.GetBinInfo() as WXAddressObject).Street = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_LINE1");
-                    (CurrField.GetBinInfo() as WXAddressObject).CheckAddrFmt();
+                    CurrField.GetBinInfo().country = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME");
+                    CurrField.GetBinInfo().city = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_CITY");
+                    CurrField.GetBinInfo().state = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_STATE");
+                    CurrField.GetBinInfo().zip = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_POSTALCODE");
+                    CurrField.GetBinInfo().Street = FillFieldString(CurrentContact, "TBL_CONTACT.HOME_LINE1");
+                    CurrField.GetBinInfo().CheckAddrFmt();
                     rCard.SetField(ref CurrField);
                 }
 
@@ -749,12 +749,12 @@ namespace WSBActV13
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 18");
                     if ((CurrentField != null) && (CurrentField.GetBinInfo() != null))
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", (CurrentField.GetBinInfo() as WXAddressObject).country, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", (CurrentField.GetBinInfo() as WXAddressObject).city, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", (CurrentField.GetBinInfo() as WXAddressObject).state, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", (CurrentField.GetBinInfo() as WXAddressObject).zip, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", CurrentField.GetBinInfo().country, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_CITY", CurrentField.GetBinInfo().city, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_STATE", CurrentField.GetBinInfo().state, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", CurrentField.GetBinInfo().zip, FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 19");
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", (CurrentField.GetBinInfo() as WXAddressObject).Street, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.BUSINESS_LINE1", CurrentField.GetBinInfo().Street, FieldType.String);
                     }
                     else
                     {
@@ -779,11 +779,11 @@ namespace WSBActV13
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 23");
                     if ((CurrentField != null) && (CurrentField.GetBinInfo() != null))
                     {
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", (CurrentField.GetBinInfo() as WXAddressObject).country, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", (CurrentField.GetBinInfo() as WXAddressObject).city, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", (CurrentField.GetBinInfo() as WXAddressObject).state, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", (CurrentField.GetBinInfo() as WXAddressObject).zip, FieldType.String);
-                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", (CurrentField.GetBinInfo() as WXAddressObject).Street, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", CurrentField.GetBinInfo().country, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_CITY", CurrentField.GetBinInfo().city, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_STATE", CurrentField.GetBinInfo().state, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_POSTALCODE", CurrentField.GetBinInfo().zip, FieldType.String);
+                        UpdateFieldValue(ref CurrentContact, "TBL_CONTACT.HOME_LINE1", CurrentField.GetBinInfo().Street, FieldType.String);
                         WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.SetContactByCard : Step 24");
                     }
                     else

@@ -167,28 +167,28 @@ namespace WSAEdit
 
                 if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString())
                 {
-                    this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).Street.ToString();
+                    this.theText.Text = m_wsf.GetBinInfo().Street.ToString();
                     this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString();
                 }
                 else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
                 {
-                    this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).country;
+                    this.theText.Text = m_wsf.GetBinInfo().country;
                     this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString();
                 }
                 else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString())
                 {
-                    this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).city.ToString();
+                    this.theText.Text = m_wsf.GetBinInfo().city.ToString();
                     this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString();
                 }
                 else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString())
                 {
-                    this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).state.ToString();
+                    this.theText.Text = m_wsf.GetBinInfo().state.ToString();
 
                     this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString();
                 }
                 else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString())
                 {
-                    this.theText.Text = ((WXAddressObject)m_wsf.GetBinInfo()).zip.ToString();
+                    this.theText.Text = m_wsf.GetBinInfo().zip.ToString();
 
                     this.theLabel.Content = WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString();
                 }
@@ -216,23 +216,23 @@ namespace WSAEdit
                 {
                     if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STREET).ToString())
                     {
-                        ((WXAddressObject)m_wsf.GetBinInfo()).Street = this.theText.Text;
+                        m_wsf.GetBinInfo().Street = this.theText.Text;
                     }
                     else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
                     {
-                        ((WXAddressObject)m_wsf.GetBinInfo()).country = this.theText.Text;
+                        m_wsf.GetBinInfo().country = this.theText.Text;
                     }
                     else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_CITY).ToString())
                     {
-                        ((WXAddressObject)m_wsf.GetBinInfo()).city = this.theText.Text;
+                        m_wsf.GetBinInfo().city = this.theText.Text;
                     }
                     else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_STATE).ToString())
                     {
-                        ((WXAddressObject)m_wsf.GetBinInfo()).state = this.theText.Text;
+                        m_wsf.GetBinInfo().state = this.theText.Text;
                     }
                     else if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_ZIP).ToString())
                     {
-                        ((WXAddressObject)m_wsf.GetBinInfo()).zip = this.theText.Text;
+                        m_wsf.GetBinInfo().zip = this.theText.Text;
                     }
 
                     if (xGrobal.GetGlobal().IsUpdateDataFinish) xGrobal.GetGlobal().EnableTextModify(true);

@@ -101,9 +101,9 @@ namespace WSAEdit
 
                 if (m_strCurrent_FieldBin == WSSystem.GetSystem().GetDisplayCard().AddrName(AddrID.ADDR_COUNTRY).ToString())
                 {
-                    if (null != (m_wsf.GetBinInfo() as WXAddressObject).country)
+                    if (null != m_wsf.GetBinInfo().country)
                     {
-                        string strContory = (m_wsf.GetBinInfo() as WXAddressObject).country;
+                        string strContory = m_wsf.GetBinInfo().country;
                         if (strContory != "")
                         {
                             int iLoop = 0;
@@ -146,15 +146,15 @@ namespace WSAEdit
                 {
                     if (!(theCombo.SelectedIndex == -1))
                     {
-                        (m_wsf.GetBinInfo() as WXAddressObject).SetCountryKey((theCombo.SelectedItem as XCountryCodeCell).Key);
+                        m_wsf.GetBinInfo().SetCountryKey((theCombo.SelectedItem as XCountryCodeCell).Key);
                     }
                 }
                 else
                 {
                     if (!(theCombo.SelectedIndex == -1))
                     {
-                        List<ADDR_FMT> colADDR = (m_wsf.GetBinInfo() as WXAddressObject).GetAllAddrFmt();
-                        (m_wsf.GetBinInfo() as WXAddressObject).Fmt = colADDR[theCombo.SelectedIndex];
+                        List<ADDR_FMT> colADDR = m_wsf.GetBinInfo().GetAllAddrFmt();
+                        m_wsf.GetBinInfo().Fmt = colADDR[theCombo.SelectedIndex];
                     }
                 }
             }

@@ -142,7 +142,7 @@ namespace WSAEdit
             WSField wsField = new WSField(uint_id, "");
             wsField.Side = CARDSIDE.CS_NOLINK;
 
-            WXAddressObject tempRecData = (WXAddressObject)wsField.GetBinInfo();
+            WXAddressObject tempRecData = wsField.GetBinInfo();
 
             if (tempRecData.RegCharSet == WRECOG_CharSet.PP_NULL)
                 tempRecData.RegCharSet = WSSystem.GetSystem().GetProduct().GetDefaultKernelCharset(false);
@@ -178,7 +178,7 @@ namespace WSAEdit
 
         private void AllocNullBinField(ref WSField wsField)
         {
-            WXAddressObject tempRecData = (WXAddressObject)wsField.GetBinInfo();
+            WXAddressObject tempRecData = wsField.GetBinInfo();
             if (tempRecData.Street == null) tempRecData.Street = "";
             if (tempRecData.city == null) tempRecData.city = "";
             if (tempRecData.state == null) tempRecData.state = "";
@@ -190,7 +190,7 @@ namespace WSAEdit
         private static void SetDefaultCountry(ref WSField wsField)
         {
             string CountryCode = RegionHelper.GetLocationCode();
-            ((WXAddressObject)wsField.GetBinInfo()).SetCountryKey(CountryCode);
+            wsField.GetBinInfo().SetCountryKey(CountryCode);
         }
 
         private void UserControl_Address_Delete(object sender, RoutedEventArgs e)

@@ -352,13 +352,13 @@ namespace WSBActV16
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
-                    ((WXAddressObject)CurrField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(WSBSystem.WSSystem.GetSystem().GetProduct().UILanguage);
-                    ((WXAddressObject)CurrField.GetBinInfo()).country = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
-                    ((WXAddressObject)CurrField.GetBinInfo()).city = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_CITY");
-                    ((WXAddressObject)CurrField.GetBinInfo()).state = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_STATE");
-                    ((WXAddressObject)CurrField.GetBinInfo()).zip = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
-                    ((WXAddressObject)CurrField.GetBinInfo()).Street = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_LINE1");
-                    ((WXAddressObject)CurrField.GetBinInfo()).CheckAddrFmt();
+                    CurrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSBSystem.WSSystem.GetSystem().GetProduct().UILanguage);
+                    CurrField.GetBinInfo().country = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME");
+                    CurrField.GetBinInfo().city = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_CITY");
+                    CurrField.GetBinInfo().state = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_STATE");
+                    CurrField.GetBinInfo().zip = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
+                    CurrField.GetBinInfo().Street = FillFieldString(SeletedContact, "TBL_CONTACT.BUSINESS_LINE1");
+                    CurrField.GetBinInfo().CheckAddrFmt();
                     rCard.SetField(ref CurrField);
                 }
 
@@ -369,13 +369,13 @@ namespace WSBActV16
                 }
                 if (CurrField.GetBinInfo() != null)
                 {
-                    ((WXAddressObject)CurrField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(WSBSystem.WSSystem.GetSystem().GetProduct().UILanguage);
-                    ((WXAddressObject)CurrField.GetBinInfo()).country = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME");
-                    ((WXAddressObject)CurrField.GetBinInfo()).city = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_CITY");
-                    ((WXAddressObject)CurrField.GetBinInfo()).state = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_STATE");
-                    ((WXAddressObject)CurrField.GetBinInfo()).zip = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_POSTALCODE");
-                    ((WXAddressObject)CurrField.GetBinInfo()).Street = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_LINE1");
-                    ((WXAddressObject)CurrField.GetBinInfo()).CheckAddrFmt();
+                    CurrField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(WSBSystem.WSSystem.GetSystem().GetProduct().UILanguage);
+                    CurrField.GetBinInfo().country = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME");
+                    CurrField.GetBinInfo().city = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_CITY");
+                    CurrField.GetBinInfo().state = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_STATE");
+                    CurrField.GetBinInfo().zip = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_POSTALCODE");
+                    CurrField.GetBinInfo().Street = FillFieldString(SeletedContact, "TBL_CONTACT.HOME_LINE1");
+                    CurrField.GetBinInfo().CheckAddrFmt();
                     rCard.SetField(ref CurrField);
                 }
 
@@ -718,15 +718,15 @@ namespace WSBActV16
                 else if (CurrField != null && CurrField.GetBinInfo() != null)
                 {
                     SynString = "[BUSINESS_COUNTRYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)CurrField.GetBinInfo()).country, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", CurrField.GetBinInfo().country, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_CITY]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)CurrField.GetBinInfo()).city, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_CITY", CurrField.GetBinInfo().city, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_STATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)CurrField.GetBinInfo()).state, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_STATE", CurrField.GetBinInfo().state, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_POSTALCODE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)CurrField.GetBinInfo()).zip, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_POSTALCODE", CurrField.GetBinInfo().zip, ActCommmon.FieldType.String);
                     SynString = "[BUSINESS_LINE1]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)CurrField.GetBinInfo()).Street, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.BUSINESS_LINE1", CurrField.GetBinInfo().Street, ActCommmon.FieldType.String);
                 }
                 else
                 {
@@ -751,15 +751,15 @@ namespace WSBActV16
                 else if (CurrField != null && CurrField.GetBinInfo() != null)
                 {
                     SynString = "[HOME_COUNTRYNAME]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)CurrField.GetBinInfo()).country, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_COUNTRYNAME", CurrField.GetBinInfo().country, ActCommmon.FieldType.String);
                     SynString = "[HOME_CITY]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)CurrField.GetBinInfo()).city, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_CITY", CurrField.GetBinInfo().city, ActCommmon.FieldType.String);
                     SynString = "[HOME_STATE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)CurrField.GetBinInfo()).state, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_STATE", CurrField.GetBinInfo().state, ActCommmon.FieldType.String);
                     SynString = "[HOME_POSTALCODE]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)CurrField.GetBinInfo()).zip, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_POSTALCODE", CurrField.GetBinInfo().zip, ActCommmon.FieldType.String);
                     SynString = "[HOME_LINE1]";
-                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)CurrField.GetBinInfo()).Street, ActCommmon.FieldType.String);
+                    UpdateFieldValue(ref SeletedContact, "TBL_CONTACT.HOME_LINE1", CurrField.GetBinInfo().Street, ActCommmon.FieldType.String);
                 }
                 else
                 {

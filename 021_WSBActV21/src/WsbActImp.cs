@@ -377,13 +377,13 @@ namespace WSBActV21
 				}
 				if (rField.GetBinInfo() != null)
 				{
-					((WXAddressObject)rField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
-					((WXAddressObject)rField.GetBinInfo()).country = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME"); //Office_Address1
-					((WXAddressObject)rField.GetBinInfo()).city = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_CITY");
-					((WXAddressObject)rField.GetBinInfo()).state = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_STATE");					
-					((WXAddressObject)rField.GetBinInfo()).zip = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
-					((WXAddressObject)rField.GetBinInfo()).Street = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_LINE1");
-					((WXAddressObject)rField.GetBinInfo()).CheckAddrFmt();
+					rField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
+					rField.GetBinInfo().country = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME"); //Office_Address1
+					rField.GetBinInfo().city = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_CITY");
+					rField.GetBinInfo().state = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_STATE");					
+					rField.GetBinInfo().zip = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_POSTALCODE");
+					rField.GetBinInfo().Street = FillFieldString(searchContact, "TBL_CONTACT.BUSINESS_LINE1");
+					rField.GetBinInfo().CheckAddrFmt();
 					rCard.SetField(ref rField);
 				}
 
@@ -395,13 +395,13 @@ namespace WSBActV21
 				}
 				if (rField.GetBinInfo() != null)
 				{
-					((WXAddressObject)rField.GetBinInfo()).RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
-					((WXAddressObject)rField.GetBinInfo()).country = FillFieldString(searchContact, "TBL_CONTACT.HOME_COUNTRYNAME"); //Home_Address1
-					((WXAddressObject)rField.GetBinInfo()).city = FillFieldString(searchContact, "TBL_CONTACT.HOME_CITY");
-					((WXAddressObject)rField.GetBinInfo()).state = FillFieldString(searchContact, "TBL_CONTACT.HOME_STATE");
-					((WXAddressObject)rField.GetBinInfo()).zip = FillFieldString(searchContact, "TBL_CONTACT.HOME_POSTALCODE");
-					((WXAddressObject)rField.GetBinInfo()).Street = FillFieldString(searchContact, "TBL_CONTACT.HOME_LINE1");
-					((WXAddressObject)rField.GetBinInfo()).CheckAddrFmt();
+					rField.GetBinInfo().RegCharSet = WSKernel.UICharsetToRegCharset(GetSystem().GetProduct().UILanguage);
+					rField.GetBinInfo().country = FillFieldString(searchContact, "TBL_CONTACT.HOME_COUNTRYNAME"); //Home_Address1
+					rField.GetBinInfo().city = FillFieldString(searchContact, "TBL_CONTACT.HOME_CITY");
+					rField.GetBinInfo().state = FillFieldString(searchContact, "TBL_CONTACT.HOME_STATE");
+					rField.GetBinInfo().zip = FillFieldString(searchContact, "TBL_CONTACT.HOME_POSTALCODE");
+					rField.GetBinInfo().Street = FillFieldString(searchContact, "TBL_CONTACT.HOME_LINE1");
+					rField.GetBinInfo().CheckAddrFmt();
 					rCard.SetField(ref rField);
 				}
 
@@ -785,16 +785,16 @@ namespace WSBActV21
 					if (rField != null && rField.GetBinInfo() != null)
 					{
 						strActCommaVersion = "[BUSINESS_COUNTRYNAME]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", ((WXAddressObject)rField.GetBinInfo()).country, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_COUNTRYNAME", rField.GetBinInfo().country, ActCommmon.FieldType.String);
 						strActCommaVersion = "[BUSINESS_CITY]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_CITY", ((WXAddressObject)rField.GetBinInfo()).city, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_CITY", rField.GetBinInfo().city, ActCommmon.FieldType.String);
 						strActCommaVersion = "[BUSINESS_STATE]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_STATE", ((WXAddressObject)rField.GetBinInfo()).state, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_STATE", rField.GetBinInfo().state, ActCommmon.FieldType.String);
 						strActCommaVersion = "[BUSINESS_POSTALCODE]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", ((WXAddressObject)rField.GetBinInfo()).zip, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_POSTALCODE", rField.GetBinInfo().zip, ActCommmon.FieldType.String);
 						strActCommaVersion = "[BUSINESS_LINE1]";
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 19");
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", ((WXAddressObject)rField.GetBinInfo()).Street, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.BUSINESS_LINE1", rField.GetBinInfo().Street, ActCommmon.FieldType.String);
 					}
 					else
 					{
@@ -825,15 +825,15 @@ namespace WSBActV21
 					if (rField != null && rField.GetBinInfo() != null)
 					{
 						strActCommaVersion = "[HOME_COUNTRYNAME]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", ((WXAddressObject)rField.GetBinInfo()).country, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_COUNTRYNAME", rField.GetBinInfo().country, ActCommmon.FieldType.String);
 						strActCommaVersion = "[HOME_CITY]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_CITY", ((WXAddressObject)rField.GetBinInfo()).city, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_CITY", rField.GetBinInfo().city, ActCommmon.FieldType.String);
 						strActCommaVersion = "[HOME_STATE]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_STATE", ((WXAddressObject)rField.GetBinInfo()).state, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_STATE", rField.GetBinInfo().state, ActCommmon.FieldType.String);
 						strActCommaVersion = "[HOME_POSTALCODE]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", ((WXAddressObject)rField.GetBinInfo()).zip, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_POSTALCODE", rField.GetBinInfo().zip, ActCommmon.FieldType.String);
 						strActCommaVersion = "[HOME_LINE1]";
-						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_LINE1", ((WXAddressObject)rField.GetBinInfo()).Street, ActCommmon.FieldType.String);
+						UpdateFieldValue(ref oCurrentContact, "TBL_CONTACT.HOME_LINE1", rField.GetBinInfo().Street, ActCommmon.FieldType.String);
 
 						GetSystem().WriteLog("ActV20.1", LOG_LEVEL.DEBUG, "ActV20.1.SetContactByCard : Step 24");
 					}

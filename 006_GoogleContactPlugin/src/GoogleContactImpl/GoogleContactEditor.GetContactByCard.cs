@@ -708,23 +708,23 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     WSField wField = rCard.Address.GetField(fieldId);
                     if (wField != null)
                     {
-                        ((WXAddressObject)wField.GetBinInfo()).city = add.City;
-                        ((WXAddressObject)wField.GetBinInfo()).Street = add.Street;
-                        ((WXAddressObject)wField.GetBinInfo()).state = add.Region;
-                        ((WXAddressObject)wField.GetBinInfo()).zip = add.Postcode;
-                        ((WXAddressObject)wField.GetBinInfo()).CheckAddrFmt();
-                        ((WXAddressObject)wField.GetBinInfo()).country = add.Country;
+                        wField.GetBinInfo().city = add.City;
+                        wField.GetBinInfo().Street = add.Street;
+                        wField.GetBinInfo().state = add.Region;
+                        wField.GetBinInfo().zip = add.Postcode;
+                        wField.GetBinInfo().CheckAddrFmt();
+                        wField.GetBinInfo().country = add.Country;
                         lstWsTemp.Add(wField);
                     }
                     else
                     {
                         WSField wTemp = new WSField(fieldId);
-                        ((WXAddressObject)wTemp.GetBinInfo()).city = add.City;
-                        ((WXAddressObject)wTemp.GetBinInfo()).Street = add.Street;
-                        ((WXAddressObject)wTemp.GetBinInfo()).state = add.Region;
-                        ((WXAddressObject)wTemp.GetBinInfo()).zip = add.Postcode;
-                        ((WXAddressObject)wTemp.GetBinInfo()).CheckAddrFmt();
-                        ((WXAddressObject)wTemp.GetBinInfo()).country = add.Country;
+                        wTemp.GetBinInfo().city = add.City;
+                        wTemp.GetBinInfo().Street = add.Street;
+                        wTemp.GetBinInfo().state = add.Region;
+                        wTemp.GetBinInfo().zip = add.Postcode;
+                        wTemp.GetBinInfo().CheckAddrFmt();
+                        wTemp.GetBinInfo().country = add.Country;
                         lstWsTemp.Add(wTemp);
                     }
                     i_Temp++;

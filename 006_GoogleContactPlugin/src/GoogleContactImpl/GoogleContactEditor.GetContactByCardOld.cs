@@ -602,23 +602,23 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     WSField oldField = rCard.Address.GetField(fieldID);
                     if (oldField != null)
                     {
-                        ((WXAddressObject)oldField.GetBinInfo()).city = item.City;
-                        ((WXAddressObject)oldField.GetBinInfo()).Street = item.Street;
-                        ((WXAddressObject)oldField.GetBinInfo()).state = item.Region;
-                        ((WXAddressObject)oldField.GetBinInfo()).zip = item.Postcode;
-                        ((WXAddressObject)oldField.GetBinInfo()).CheckAddrFmt();
-                        ((WXAddressObject)oldField.GetBinInfo()).country = item.Country;
+                        oldField.GetBinInfo().city = item.City;
+                        oldField.GetBinInfo().Street = item.Street;
+                        oldField.GetBinInfo().state = item.Region;
+                        oldField.GetBinInfo().zip = item.Postcode;
+                        oldField.GetBinInfo().CheckAddrFmt();
+                        oldField.GetBinInfo().country = item.Country;
                         fieldWSlist.Add(oldField);
                     }
                     else
                     {
                         WSField newField = new WSField(fieldID);
-                        ((WXAddressObject)newField.GetBinInfo()).city = item.City;
-                        ((WXAddressObject)newField.GetBinInfo()).Street = item.Street;
-                        ((WXAddressObject)newField.GetBinInfo()).state = item.Region;
-                        ((WXAddressObject)newField.GetBinInfo()).zip = item.Postcode;
-                        ((WXAddressObject)newField.GetBinInfo()).CheckAddrFmt();
-                        ((WXAddressObject)newField.GetBinInfo()).country = item.Country;
+                        newField.GetBinInfo().city = item.City;
+                        newField.GetBinInfo().Street = item.Street;
+                        newField.GetBinInfo().state = item.Region;
+                        newField.GetBinInfo().zip = item.Postcode;
+                        newField.GetBinInfo().CheckAddrFmt();
+                        newField.GetBinInfo().country = item.Country;
                         fieldWSlist.Add(newField);
                     }
                     nFieldCount++;

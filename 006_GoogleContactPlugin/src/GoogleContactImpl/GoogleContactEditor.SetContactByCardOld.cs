@@ -843,21 +843,21 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         {
                             StructuredPostalAddress item = vcEntry.PostalAddresses[PhoneIdx];
                             item.Rel = rel;
-                            item.Street = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).Street;
-                            item.City = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).city;
-                            item.Region = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).state;
-                            item.Postcode = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).zip;
-                            item.Country = ((WXAddressObject)rCard.Address[i].GetBinInfo()).country;
+                            item.Street = rCard.Address[i].GetBinInfo().Street;
+                            item.City = rCard.Address[i].GetBinInfo().city;
+                            item.Region = rCard.Address[i].GetBinInfo().state;
+                            item.Postcode = rCard.Address[i].GetBinInfo().zip;
+                            item.Country = rCard.Address[i].GetBinInfo().country;
                             item.FormattedAddress = rCard.Address[i].ToString();
                         }
                         else
                         {
                             StructuredPostalAddress item = new StructuredPostalAddress();
-                            item.Street = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).Street;
-                            item.City = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).city;
-                            item.Region = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).state;
-                            item.Postcode = ( (WXAddressObject) rCard.Address[i].GetBinInfo()).zip;
-                            item.Country = ((WXAddressObject)rCard.Address[i].GetBinInfo()).country;
+                            item.Street = rCard.Address[i].GetBinInfo().Street;
+                            item.City = rCard.Address[i].GetBinInfo().city;
+                            item.Region = rCard.Address[i].GetBinInfo().state;
+                            item.Postcode = rCard.Address[i].GetBinInfo().zip;
+                            item.Country = rCard.Address[i].GetBinInfo().country;
                             item.FormattedAddress = rCard.Address[i].ToString();
                             item.Rel = rel;
                             vcEntry.PostalAddresses.Add(item);

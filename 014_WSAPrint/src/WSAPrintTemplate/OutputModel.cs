@@ -372,19 +372,19 @@ namespace WSAPrintTemplate
                     switch (BinType)
                     {
                         case WSBinField.SERIALTYPE.ST_CITY:
-                            Conntent = ((WXAddressObject)wsf.GetBinInfo()).city;
+                            Conntent = wsf.GetBinInfo().city;
                             break;
                         case WSBinField.SERIALTYPE.ST_COUNTRY:
-                            Conntent = ((WXAddressObject)wsf.GetBinInfo()).country;
+                            Conntent = wsf.GetBinInfo().country;
                             break;
                         case WSBinField.SERIALTYPE.ST_STATE:
-                            Conntent = ((WXAddressObject)wsf.GetBinInfo()).state;
+                            Conntent = wsf.GetBinInfo().state;
                             break;
                         case WSBinField.SERIALTYPE.ST_STREET:
-                            Conntent = ((WXAddressObject)wsf.GetBinInfo()).Street;
+                            Conntent = wsf.GetBinInfo().Street;
                             break;
                         case WSBinField.SERIALTYPE.ST_ZIP:
-                            Conntent = ((WXAddressObject)wsf.GetBinInfo()).zip;
+                            Conntent = wsf.GetBinInfo().zip;
                             break;
                     }
                 }

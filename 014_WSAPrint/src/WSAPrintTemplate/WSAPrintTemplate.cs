@@ -413,19 +413,19 @@ namespace WSAPrintTemplate
                     switch (BinType)
                     {
                         case WSBinField.SERIALTYPE.ST_CITY:
-                            result = (wsf.GetBinInfo() as WXAddressObject).city;
+                            result = wsf.GetBinInfo().city;
                             break;
                         case WSBinField.SERIALTYPE.ST_COUNTRY:
-                            result = (wsf.GetBinInfo() as WXAddressObject).country;
+                            result = wsf.GetBinInfo().country;
                             break;
                         case WSBinField.SERIALTYPE.ST_STATE:
-                            result = (wsf.GetBinInfo() as WXAddressObject).state;
+                            result = wsf.GetBinInfo().state;
                             break;
                         case WSBinField.SERIALTYPE.ST_STREET:
-                            result = (wsf.GetBinInfo() as WXAddressObject).Street;
+                            result = wsf.GetBinInfo().Street;
                             break;
                         case WSBinField.SERIALTYPE.ST_ZIP:
-                            result = (wsf.GetBinInfo() as WXAddressObject).zip;
+                            result = wsf.GetBinInfo().zip;
                             break;
                         default:
                             break;
