@@ -203,7 +203,6 @@ namespace WSBActV17
                 {
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SignIn : Step 5 - m_ActFramework.IsLoggedOn == true");
 
-                    // fix bug mantis0006365
                     m_ActFramework.LogOff();
                     WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.SignIn : Step 6 - LogOff");
 

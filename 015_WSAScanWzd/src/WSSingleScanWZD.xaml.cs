@@ -165,7 +165,6 @@ namespace WSAScanWzd
         }
 
         // when this window is activated, set capture again
-        // (fix bug #9311)
         private void WSSingleScanWZD_Activated(object sender, EventArgs e)
         {
             if (m_hWnd != IntPtr.Zero)
@@ -924,7 +923,7 @@ namespace WSAScanWzd
         {
             foreach (WSCard c in e.rCardList)
             {
-                //using recogid to fix bug #8355
+                //using recogid
                 if (vRecogID.Exists(new Predicate<UInt64>(u => u == e.ulRecogID)))
                 {
                     m_rInsertedList.Add(e.ulRecogID);
@@ -1723,7 +1722,7 @@ namespace WSAScanWzd
             }
             else
             {
-                if (btnScan.IsEnabled && IsAutoScan == false)       // fix bug #8743
+                if (btnScan.IsEnabled && IsAutoScan == false)
                     ShowCalibrate();
             }
         }

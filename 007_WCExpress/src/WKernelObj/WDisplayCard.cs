@@ -6,7 +6,7 @@ namespace WKernelObj
     public class WDisplayCard
     {
         List<WCFieldCateID> m_rCSVImportCateList = new List<WCFieldCateID>();
-        List<WCFieldCateID> m_rCateList = new List<WCFieldCateID>(); //#2.2.1.1 Win7 Mantis #882 取得顯示用的欄位名稱
+        List<WCFieldCateID> m_rCateList = new List<WCFieldCateID>(); //取得顯示用的欄位名稱
         List<WDFieldName> m_rList = new List<WDFieldName>();
         List<WDUserdefineName> m_rUserDefine = new List<WDUserdefineName>();
 
@@ -29,7 +29,7 @@ namespace WKernelObj
 
      
         //Init function for re-init CateList
-        public void Init() //#2.2.1.1 Win7 Mantis #882 判斷是否要顯示名字欄位Middle_name.Corpate_Number
+        public void Init() //判斷是否要顯示名字欄位Middle_name.Corpate_Number
         {
             //update CateList in here
             m_rCateList.Clear();
@@ -94,17 +94,17 @@ namespace WKernelObj
                         break;
 
                     case WCFieldCateID.Middle_Name:
-                        if (GetGlobalX().IsDisplayMiddleName == true)//#2.2.1.1 Win7 Mantis #882 判斷是否要顯示Middle_name
+                        if (GetGlobalX().IsDisplayMiddleName == true)//判斷是否要顯示Middle_name
                             m_rCateList.Add(cate);
                         break;
 
                     case WCFieldCateID.Corpate_Number:
-                        if (GetGlobalX().IsDislpayCorpateNum == true)//#2.2.1.1 Win7 Mantis #882 判斷是否要顯示Corpate_Number
+                        if (GetGlobalX().IsDislpayCorpateNum == true)//判斷是否要顯示Corpate_Number
                             m_rCateList.Add(cate);
                         break;
 
                     case WCFieldCateID.Pronu_Company:
-                        if (GetGlobalX().IsDisplayJapanPhonetic == true)//#2.2.1.2 Win7 Mantis #973 名片夾內欄位, Pronu Company
+                        if (GetGlobalX().IsDisplayJapanPhonetic == true)//名片夾內欄位, Pronu Company
                             m_rCateList.Add(cate);
                         break;
 
@@ -122,7 +122,7 @@ namespace WKernelObj
                 }
             }
 
-            //Mantis 1516:名片夾-手動編修匯入檔案欄位, UTB > 結合共用API與WCard編修
+            //名片夾-手動編修匯入檔案欄位, UTB > 結合共用API與WCard編修
             m_rCSVImportCateList.Clear();
             m_rCSVImportCateList.Add(WCFieldCateID.First_Name);
             if(GetGlobalX().IsDisplayMiddleName)
@@ -186,7 +186,6 @@ namespace WKernelObj
         {
             m_rUserDefine.Clear();
 
-            //Mantis 1647
             for (int i = m_rCateList.Count - 1; i >= 0; i--)
             {
                 if (WSCard.GetShareGroupByCateID(m_rCateList[i]) == SHARE_GROUP.SG_USERDEFINE)
@@ -204,7 +203,7 @@ namespace WKernelObj
             m_rCateList.Add(WSField.GetCateID(fID));
         }
 
-        public string AddressSearchKernelName(XGlobalStorage.AddressSearchKernel ask) //#2.2.1.1 Mantis #884 名稱對照表(extend function) 新增通訊錄搜尋
+        public string AddressSearchKernelName(XGlobalStorage.AddressSearchKernel ask) //名稱對照表(extend function) 新增通訊錄搜尋
         {
             try
             {
@@ -383,7 +382,7 @@ namespace WKernelObj
                 int nSeq = (int)WSField.GetCateID(fid) - (int)WCFieldCateID.User_Define;
                 if (strCateName != null && strCateName.Length > 0)
                 {
-                    //#2.2.1.1 Mantis #884 名稱對照表(extend function) 判斷是否為亞洲語系
+                    //名稱對照表(extend function) 判斷是否為亞洲語系
                     if (GetGlobalX().IsAsia == true)
                     {
                         if (nSeq > 0)
@@ -408,7 +407,7 @@ namespace WKernelObj
                 string strCateName = CateName(cate);
                 if (strCateName != null && strCateName.Length > 0)
                 {
-                    //#2.2.1.1 Mantis #884 名稱對照表(extend function) 判斷是否為亞洲語系
+                    //名稱對照表(extend function) 判斷是否為亞洲語系
                     if (GetGlobalX().IsAsia == true)
                     {
                         if (nSeq > 0)
