@@ -549,7 +549,7 @@ namespace WCSevenX
                     {
                         System.Windows.Forms.Application.ExitThread();
                         GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Restart()...");
-                        //#1118 WordCard Freezes upon waking-up from suspended state.
+                        //Keeps the program from freezing upon waking-up from suspended state.
                         if (!bIsScanInitial)
                         {
                             System.Threading.Thread threadDiscon = new System.Threading.Thread(() =>
@@ -614,7 +614,7 @@ namespace WCSevenX
                                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "Exception : " + ex.Message);
                                 }
                             }
-                        } //#1118
+                        }
                     }
                     GetSystem().WriteLog(LOGNAME, LOG_LEVEL.WARNING, "WndProc(WM_POWERBROADCAST)...done");
                 }
