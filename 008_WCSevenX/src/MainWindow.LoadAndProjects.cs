@@ -241,7 +241,7 @@ namespace WCSevenX
 
             double dAvailableFreeSpace = AvailableFreeSpaceFormatted(BooFS, MainWindow.DiskSizeUnit.MegaBytes);
             // reserve 100MB
-            if (dAvailableFreeSpace < 100)
+            if (dAvailableFreeSpace < iAvailableFreeSpaceNeed)
             {
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "AvailableFreeSpace not enough : " + dAvailableFreeSpace.ToString() + "MB");
                 // Write it into the translation
