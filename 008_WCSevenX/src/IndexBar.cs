@@ -242,7 +242,7 @@ namespace WCSevenX
         {
             int nButtonCount = grList.Children.Count;
             DickSide ds = DickSide.DS_NONE;
-            int nButtonCountPerPage = (int)nDesireHeight / (int)20;
+            int nButtonCountPerPage = (int)nDesireHeight / 20;
             if (nButtonCountPerPage <= 0) 
             {
                 ds = DickSide.DS_TOP;

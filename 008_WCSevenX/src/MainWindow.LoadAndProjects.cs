@@ -254,8 +254,7 @@ namespace WCSevenX
                 // get hwndsource
                 System.Windows.Interop.HwndSource source = PresentationSource.FromVisual(this) as System.Windows.Interop.HwndSource;
                 // change to software render
-                HwndTarget HT = source.CompositionTarget;
-                HT.RenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
+                source.CompositionTarget.RenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
 
                 if (m_hWnd == IntPtr.Zero)
                 {

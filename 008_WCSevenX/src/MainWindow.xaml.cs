@@ -46,8 +46,8 @@ namespace WCSevenX
             if (driveInfo != null)
             {
                 long availableFreeSpace = driveInfo.AvailableFreeSpace;
-                num = Math.Pow(1024.0, (double)((int)sizeUnit));
-                result = (double)availableFreeSpace / num;
+                num = Math.Pow(1024.0, (int)sizeUnit);
+                result = availableFreeSpace / num;
             }
             return result;
         }
