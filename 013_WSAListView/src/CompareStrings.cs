@@ -10,8 +10,7 @@ public class CompareStrings : IComparer<string>
 
     public int Compare(string s1, string s2)
     {
-        int result = string.Compare(s1, s2, true);
-        return result;
+        return string.Compare(s1, s2, true);
     }
 
     #endregion

@@ -22,8 +22,7 @@ namespace WSAListView
 		{
 			try
 			{
-				strID outID = (strID)Enum.Parse(typeof(strID), oneStr);
-				return outID;
+				return (strID)Enum.Parse(typeof(strID), oneStr);
 			}
 			catch
 			{
