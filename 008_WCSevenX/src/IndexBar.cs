@@ -43,7 +43,7 @@ namespace WCSevenX
 
         MLG_MAINDLG m_Mlg = new MLG_MAINDLG();
 
-        private enum DickSide
+        private enum DockSide
         {
             DS_TOP = 1,
             DS_NONE = 2,
@@ -241,27 +241,27 @@ namespace WCSevenX
         private void ChangeLayout(double nDesireHeight)
         {
             int nButtonCount = grList.Children.Count;
-            DickSide ds = DickSide.DS_NONE;
+            DockSide ds = DockSide.DS_NONE;
             int nButtonCountPerPage = (int)nDesireHeight / 20;
             if (nButtonCountPerPage <= 0) 
             {
-                ds = DickSide.DS_TOP;
+                ds = DockSide.DS_TOP;
                 m_nEndPos = m_nStartPos;
             }
             else if (nButtonCountPerPage > nButtonCount)
             {
                 m_nStartPos = 0;
-                ds = DickSide.DS_TOP;
+                ds = DockSide.DS_TOP;
                 m_nEndPos = m_nStartPos + nButtonCount - 1;
             }
             else if (m_nStartPos == 0)
             {
                 m_nEndPos = m_nStartPos + nButtonCountPerPage - 1;
-                ds = DickSide.DS_TOP;
+                ds = DockSide.DS_TOP;
             }
             else if ((m_nStartPos + nButtonCountPerPage) >= nButtonCount)
             {
-                ds = DickSide.DS_BTN;
+                ds = DockSide.DS_BTN;
                 m_nEndPos = nButtonCount - 1;
                 m_nStartPos = m_nEndPos - nButtonCountPerPage + 1;
             }
@@ -282,7 +282,7 @@ namespace WCSevenX
                 {
                     if (i == m_nStartPos)
                     {
-                        if (ds == DickSide.DS_BTN)
+                        if (ds == DockSide.DS_BTN)
                         {
                             ChangeHeight(i, System.Windows.GridUnitType.Pixel, nVoltage);
                         }
