@@ -270,7 +270,7 @@ namespace WCSevenX
                 m_nEndPos = m_nStartPos + nButtonCountPerPage - 1;
                 m_nStartPos = m_nEndPos - nButtonCountPerPage + 1;
             }
-            double nVoltage = nDesireHeight % 20;
+            double nRemainHeight = nDesireHeight % 20;
 
             for (int i = 0; i < grList.Children.Count; i++ )
             {
@@ -284,7 +284,7 @@ namespace WCSevenX
                     {
                         if (ds == DockSide.DS_BTN)
                         {
-                            ChangeHeight(i, System.Windows.GridUnitType.Pixel, nVoltage);
+                            ChangeHeight(i, System.Windows.GridUnitType.Pixel, nRemainHeight);
                         }
                         else
                         {
