@@ -237,9 +237,9 @@ namespace WCSevenX
             // check right before critical problem
             string strDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // strip out drive letter
-            DriveInfo BooFS = new DriveInfo(strDataFolder);
+            DriveInfo dataDrive = new DriveInfo(strDataFolder);
 
-            double dAvailableFreeSpace = AvailableFreeSpaceFormatted(BooFS, MainWindow.DiskSizeUnit.MegaBytes);
+            double dAvailableFreeSpace = AvailableFreeSpaceFormatted(dataDrive, MainWindow.DiskSizeUnit.MegaBytes);
             // reserve 100MB
             if (dAvailableFreeSpace < iAvailableFreeSpaceNeed)
             {
