@@ -199,8 +199,7 @@ namespace WCSevenX
             {
                 if (nIdx < grList.RowDefinitions.Count)
                 {
-                    var gl = new System.Windows.GridLength(nValue, gut);
-                    grList.RowDefinitions[nIdx].Height = gl;
+                    grList.RowDefinitions[nIdx].Height = new System.Windows.GridLength(nValue, gut);
                 }
             }
         }
