@@ -10,6 +10,7 @@ using WSBGlobal;
 using WSBUtility;
 using System.Diagnostics;
 using WSBSystem;
+using MiriVio;
 using System.Windows.Interop;
 
 namespace WCSevenX
@@ -36,8 +37,8 @@ namespace WCSevenX
                 {
                     case ProductType.PT_WCLINK:
                         System.Uri uriSource = null;
-                        if ((int)GetSystem().GetProduct().UILanguage == 1028
-                            || (int)GetSystem().GetProduct().UILanguage == 2052)
+                        if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC
+                            || GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                         {
                             uriSource = new System.Uri("pack://application:,,,/Images/Product/WCL/422x181.bmp", System.UriKind.Absolute);
                         }
@@ -51,8 +52,8 @@ namespace WCSevenX
 
                     case ProductType.PT_WCRETAIL:
                         System.Uri uriSource2 = null;
-                        if ((int)GetSystem().GetProduct().UILanguage == 1028
-                            || (int)GetSystem().GetProduct().UILanguage == 2052)
+                        if (GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC
+                            || GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_SC)
                         {
                             uriSource2 = new System.Uri("pack://application:,,,/Images/Product/WCR/422x181_TCh.bmp", System.UriKind.Absolute);
                         }

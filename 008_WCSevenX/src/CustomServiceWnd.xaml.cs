@@ -8,6 +8,7 @@ using WSBGlobal;
 using WSBUtility;
 using System.Diagnostics;
 using WSBSystem;
+using MiriVio;
 using System.Threading;
 
 namespace WCSevenX
@@ -43,19 +44,19 @@ namespace WCSevenX
 
         private string GetQAURL()
         {
-            if (WSSystem.GetSystem().GetProduct().OSLanguage == 1028)
+            if (WSSystem.GetSystem().GetProduct().OSLanguage == (int)WCUI_CharSet.CHINESE_TC)
                 return "http://www.vendor-tw.example/faq.asp";
-            else if (WSSystem.GetSystem().GetProduct().OSLanguage == 2052)
+            else if (WSSystem.GetSystem().GetProduct().OSLanguage == (int)WCUI_CharSet.CHINESE_SC)
                 return "http://www.vendor-cn.example/faq.asp";
-            else if (WSSystem.GetSystem().GetProduct().OSLanguage == 3076)
+            else if (WSSystem.GetSystem().GetProduct().OSLanguage == (int)WCSystem_CharSet.CHINESE_HK)
                 return "http://www.vendor-hk.example/faq.asp";
-            else if (WSSystem.GetSystem().GetProduct().OSLanguage == 4100)
+            else if (WSSystem.GetSystem().GetProduct().OSLanguage == (int)WCSystem_CharSet.CHINESE_SG)
                 return "http://sg.vendor.example/faq.asp";
-            else if (WSSystem.GetSystem().GetProduct().OSLanguage == 1033)
+            else if (WSSystem.GetSystem().GetProduct().OSLanguage == (int)WCUI_CharSet.ENGLISH)
                 return "http://www.vendor-inc.example/faq.asp";
             else
             {
-                if ((int)WSSystem.GetSystem().GetProduct().UILanguage == 1028)
+                if (WSSystem.GetSystem().GetProduct().UILanguage == WCUI_CharSet.CHINESE_TC)
                     return "http://www.vendor-tw.example/faq.asp";
                 else
                     return "http://www.vendor-inc.example/faq.asp";
