@@ -179,7 +179,7 @@ namespace WCSevenX
                                             for (int i = 0; i < count; i++)
                                             {
                                                 int id = (int)new System.ComponentModel.Int32Converter().ConvertFromString(iniClass.m_MessageLst.datas[i].language_code);
-                                                if (1033 == id)
+                                                if ((int)MiriVio.WCUI_CharSet.ENGLISH == id)
                                                 {
                                                     message = iniClass.m_MessageLst.datas[i].memo;
                                                 }
