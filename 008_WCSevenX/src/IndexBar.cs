@@ -355,7 +355,6 @@ namespace WCSevenX
 
         private void EnableBtn(string strKey)
         {
-            bool bFlag = false;
             foreach (IndexKeyButton btn in grList.Children)
             {
                 if (btn.Content.ToString().ToUpper() == strKey.ToUpper())
@@ -363,8 +362,6 @@ namespace WCSevenX
                     btn.IsEnabled = true;
                     break;
                 }
-                if (btn.IsBtnPress)
-                    bFlag = true;
             }
         }
 

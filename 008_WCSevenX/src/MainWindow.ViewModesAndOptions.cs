@@ -67,8 +67,6 @@ namespace WCSevenX
                 uiDataRange = UI_DataRange.UIDR_InCategory;
             }
 
-            SendMailType mailType = SendMailType.mailto;
-
             if (combobox != null)
             {
                 if (combobox.cbList.SelectedIndex < 0 && e == null)
