@@ -60,15 +60,13 @@ namespace WCSevenX
             HwndSource s = PresentationSource.FromVisual(this) as HwndSource;
             s.AddHook(WndProc);
 
-            WindowInteropHelper w = new WindowInteropHelper(this);
-            IntPtr hwnd = w.Handle;
-            m_hWnd = hwnd;
+            m_hWnd = new WindowInteropHelper(this).Handle;
             m_nRegMsg = Win32.RegisterWindowMessage("SCANMANGERX"); // "SCANMANGERX"
             if (m_hWnd != IntPtr.Zero)
             {
                 if (GetSystem().GetScan() != null)
                 {
-                    GetSystem().GetScan().SetCaller((IntPtr)m_hWnd);
+                    GetSystem().GetScan().SetCaller(m_hWnd);
                 }
             }
             if (OnVidPidGet == null)
