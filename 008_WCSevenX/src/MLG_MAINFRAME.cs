@@ -8,8 +8,7 @@ namespace WCSevenX {
         {
             try
             {
-                strID e = (strID)Enum.Parse(typeof(strID), oneStr);
-                return e;
+                return (strID)Enum.Parse(typeof(strID), oneStr);
             }
             catch (Exception)
             {
