@@ -329,7 +329,7 @@ namespace WCSevenX
                                                             false);
 
                         i++;
-                        worker.ReportProgress((int)(i));
+                        worker.ReportProgress(i);
                     }
                 }
             }
