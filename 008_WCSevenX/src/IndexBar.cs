@@ -43,7 +43,7 @@ namespace WCSevenX
 
         MLG_MAINDLG m_Mlg = new MLG_MAINDLG();
 
-        private enum DickSide
+        private enum DockSide
         {
             DS_TOP = 1,
             DS_NONE = 2,
@@ -199,8 +199,7 @@ namespace WCSevenX
             {
                 if (nIdx < grList.RowDefinitions.Count)
                 {
-                    var gl = new System.Windows.GridLength(nValue, gut);
-                    grList.RowDefinitions[nIdx].Height = gl;
+                    grList.RowDefinitions[nIdx].Height = new System.Windows.GridLength(nValue, gut);
                 }
             }
         }
@@ -241,27 +240,27 @@ namespace WCSevenX
         private void ChangeLayout(double nDesireHeight)
         {
             int nButtonCount = grList.Children.Count;
-            DickSide ds = DickSide.DS_NONE;
-            int nButtonCountPerPage = (int)nDesireHeight / (int)20;
+            DockSide ds = DockSide.DS_NONE;
+            int nButtonCountPerPage = (int)nDesireHeight / 20;
             if (nButtonCountPerPage <= 0) 
             {
-                ds = DickSide.DS_TOP;
+                ds = DockSide.DS_TOP;
                 m_nEndPos = m_nStartPos;
             }
             else if (nButtonCountPerPage > nButtonCount)
             {
                 m_nStartPos = 0;
-                ds = DickSide.DS_TOP;
+                ds = DockSide.DS_TOP;
                 m_nEndPos = m_nStartPos + nButtonCount - 1;
             }
             else if (m_nStartPos == 0)
             {
                 m_nEndPos = m_nStartPos + nButtonCountPerPage - 1;
-                ds = DickSide.DS_TOP;
+                ds = DockSide.DS_TOP;
             }
             else if ((m_nStartPos + nButtonCountPerPage) >= nButtonCount)
             {
-                ds = DickSide.DS_BTN;
+                ds = DockSide.DS_BTN;
                 m_nEndPos = nButtonCount - 1;
                 m_nStartPos = m_nEndPos - nButtonCountPerPage + 1;
             }
@@ -270,7 +269,7 @@ namespace WCSevenX
                 m_nEndPos = m_nStartPos + nButtonCountPerPage - 1;
                 m_nStartPos = m_nEndPos - nButtonCountPerPage + 1;
             }
-            double nVoltage = nDesireHeight % 20;
+            double nRemainHeight = nDesireHeight % 20;
 
             for (int i = 0; i < grList.Children.Count; i++ )
             {
@@ -282,9 +281,9 @@ namespace WCSevenX
                 {
                     if (i == m_nStartPos)
                     {
-                        if (ds == DickSide.DS_BTN)
+                        if (ds == DockSide.DS_BTN)
                         {
-                            ChangeHeight(i, System.Windows.GridUnitType.Pixel, nVoltage);
+                            ChangeHeight(i, System.Windows.GridUnitType.Pixel, nRemainHeight);
                         }
                         else
                         {
@@ -356,7 +355,6 @@ namespace WCSevenX
 
         private void EnableBtn(string strKey)
         {
-            bool bFlag = false;
             foreach (IndexKeyButton btn in grList.Children)
             {
                 if (btn.Content.ToString().ToUpper() == strKey.ToUpper())
@@ -364,8 +362,6 @@ namespace WCSevenX
                     btn.IsEnabled = true;
                     break;
                 }
-                if (btn.IsBtnPress)
-                    bFlag = true;
             }
         }
 

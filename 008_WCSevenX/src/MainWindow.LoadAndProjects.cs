@@ -237,11 +237,11 @@ namespace WCSevenX
             // check right before critical problem
             string strDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // strip out drive letter
-            DriveInfo BooFS = new DriveInfo(strDataFolder);
+            DriveInfo dataDrive = new DriveInfo(strDataFolder);
 
-            double dAvailableFreeSpace = AvailableFreeSpaceFormatted(BooFS, MainWindow.DiskSizeUnit.MegaBytes);
+            double dAvailableFreeSpace = AvailableFreeSpaceFormatted(dataDrive, MainWindow.DiskSizeUnit.MegaBytes);
             // reserve 100MB
-            if (dAvailableFreeSpace < 100)
+            if (dAvailableFreeSpace < iAvailableFreeSpaceNeed)
             {
                 GetSystem().WriteLog(LOGNAME, LOG_LEVEL.INFO, "AvailableFreeSpace not enough : " + dAvailableFreeSpace.ToString() + "MB");
                 // Write it into the translation
@@ -254,8 +254,7 @@ namespace WCSevenX
                 // get hwndsource
                 System.Windows.Interop.HwndSource source = PresentationSource.FromVisual(this) as System.Windows.Interop.HwndSource;
                 // change to software render
-                HwndTarget HT = source.CompositionTarget;
-                HT.RenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
+                source.CompositionTarget.RenderMode = System.Windows.Interop.RenderMode.SoftwareOnly;
 
                 if (m_hWnd == IntPtr.Zero)
                 {
