@@ -1,5 +1,5 @@
 /*
- * Stand-in for the INI-file helper (Ini.IniFile) that 007_WCExpress uses for its Setup.ini: reads and
+ * Stand-in for the INI-file helper (Ini.IniFile) that WCExpress uses for its Setup.ini: reads and
  * writes one key of one section, through the served ini-parser package. A missing file or key reads
  * as an empty string; writing creates the file.
  */

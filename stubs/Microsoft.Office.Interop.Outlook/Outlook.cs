@@ -1,7 +1,7 @@
 /*
  * Stand-in for the mail client's object model (a host program reached over COM, not rebuilt): the
- * members that 007_WCExpress calls beyond the declarations that it holds itself in
- * src/Microsoft/Office/Interop/Outlook. 007 compiles this file into its own assembly, beside those
+ * members that WCExpress calls beyond the declarations that it holds itself in
+ * src/Microsoft/Office/Interop/Outlook. WCExpress compiles this file into its own assembly, beside those
  * declarations. These are plain interfaces, so no COM object casts to them: the program's check for
  * the client answers no, and adding a contact creates none and reports the card as failed.
  */

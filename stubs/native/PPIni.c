@@ -1,5 +1,5 @@
 /*
- * Stand-in for PPIni.dll, the profile-file helper that 007_WCExpress uses for its ScanWizard.pni:
+ * Stand-in for PPIni.dll, the profile-file helper that WCExpress uses for its ScanWizard.pni:
  * reads and writes "key=value" lines under "[section]" headers of a text file. Values are text
  * (type 0). Backslashes in the file name are read as path separators.
  */

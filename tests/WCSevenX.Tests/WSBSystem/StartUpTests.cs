@@ -69,7 +69,7 @@ namespace WCSevenX.Tests.WSBSystem
         [Fact]
         public void TheShippedSettingNamesTheProductAndItsAddressesPointAtThisMachine()
         {
-            string strFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "022_WSBGlobal", "Setting", "Main.Setting");
+            string strFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "WSBGlobal", "Setting", "Main.Setting");
             WCVersion version;
             using (StreamReader reader = new StreamReader(strFile))
                 version = (WCVersion)new XmlSerializer(typeof(WCVersion)).Deserialize(reader);
