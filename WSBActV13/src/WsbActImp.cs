@@ -605,7 +605,7 @@ namespace WSBActV13
         {
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.UpdateFieldValue : Step 1");
             if (FieldValue == null) return;
-            if ((type == FieldType.DateTime) && ((DateTime)FieldValue == default(DateTime))) return;
+            if ((type == FieldType.DateTime) && ((DateTime)FieldValue == default(DateTime))) FieldValue = null; // a default date is no date: the field is cleared
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.UpdateFieldValue : Step 2");
             ContactFieldDescriptor FieldDesc = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV13.UpdateFieldValue : Step 3");
@@ -617,7 +617,7 @@ namespace WSBActV13
                         FieldDesc.SetValue(CurrentContact, (bool)FieldValue);
                         break;
                     case FieldType.DateTime:
-                        FieldDesc.SetValue(CurrentContact, (DateTime)FieldValue);
+                        FieldDesc.SetValue(CurrentContact, (DateTime?)FieldValue);
                         break;
                     case FieldType.Int32:
                         FieldDesc.SetValue(CurrentContact, (int)FieldValue);

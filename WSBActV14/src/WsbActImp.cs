@@ -500,7 +500,7 @@ namespace WSBActV14
 
             if (type == WSBSystem.ActCommmon.FieldType.DateTime)
             {
-                if ((System.DateTime)FieldValue == System.DateTime.MinValue) return;
+                if ((System.DateTime)FieldValue == System.DateTime.MinValue) FieldValue = null; // a default date is no date: the field is cleared
             }
             Act.Framework.Contacts.ContactFieldDescriptor FieldDescriptor = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
             if (FieldDescriptor.IsReadOnly) 
@@ -512,7 +512,7 @@ namespace WSBActV14
                     FieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                     break;
                 case WSBSystem.ActCommmon.FieldType.DateTime:
-                    FieldDescriptor.SetValue(CurrentContact, (System.DateTime)FieldValue);
+                    FieldDescriptor.SetValue(CurrentContact, (System.DateTime?)FieldValue);
                     break;
                 case WSBSystem.ActCommmon.FieldType.Int32:
                     FieldDescriptor.SetValue(CurrentContact, (int)FieldValue);

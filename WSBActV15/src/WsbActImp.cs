@@ -770,7 +770,7 @@ namespace WSBActV15
                 return;
 
             if (type == FieldType.DateTime && (DateTime)FieldValue == new DateTime())
-                return;
+                FieldValue = null; // a default date is no date: the field is cleared
 
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 2");
 
@@ -789,7 +789,7 @@ namespace WSBActV15
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 FieldType.Boolean");
                         break;
                     case FieldType.DateTime:
-                        descriptor.SetValue(CurrentContact, (DateTime)FieldValue);
+                        descriptor.SetValue(CurrentContact, (DateTime?)FieldValue);
                         GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV15.UpdateFieldValue : Step 3 FieldType.DateTime");
                         break;
                     case FieldType.Int32:

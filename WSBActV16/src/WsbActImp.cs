@@ -569,7 +569,7 @@ namespace WSBActV16
             {
                 if ((DateTime)FieldValue == new DateTime())
                 {
-                    return;
+                    FieldValue = null; // a default date is no date: the field is cleared
                 }
             }
 
@@ -584,7 +584,7 @@ namespace WSBActV16
                     CurrentFieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                     break;
                 case WSBSystem.ActCommmon.FieldType.DateTime:
-                    CurrentFieldDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
+                    CurrentFieldDescriptor.SetValue(CurrentContact, (DateTime?)FieldValue);
                     break;
                 case WSBSystem.ActCommmon.FieldType.Int32:
                     CurrentFieldDescriptor.SetValue(CurrentContact, (int)FieldValue);

@@ -727,7 +727,7 @@ namespace WSBActV17
             if (type == FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
-                    return;
+                    FieldValue = null; // a default date is no date: the field is cleared
             }
 
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV17.UpdateFieldValue : Step 2");
@@ -742,7 +742,7 @@ namespace WSBActV17
                         fieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                         break;
                     case FieldType.DateTime:
-                        fieldDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
+                        fieldDescriptor.SetValue(CurrentContact, (DateTime?)FieldValue);
                         break;
                     case FieldType.Int32:
                         fieldDescriptor.SetValue(CurrentContact, (int)FieldValue);

@@ -677,7 +677,7 @@ namespace WSBActV18
             if (FieldValue == null) return;
             if (type == WSBSystem.ActCommmon.FieldType.DateTime)
             {
-                if ((DateTime)FieldValue == new DateTime()) return;
+                if ((DateTime)FieldValue == new DateTime()) FieldValue = null; // a default date is no date: the field is cleared
             }
             WSSystem.GetSystem().WriteLog("WMSync", WSBUtility.LOG_LEVEL.DEBUG, "WSBActV18.UpdateFieldValue : Step 2");
             ContactFieldDescriptor cfd = m_ActFramework.Contacts.GetContactFieldDescriptor(FieldName, true);
@@ -690,7 +690,7 @@ namespace WSBActV18
                         cfd.SetValue(CurrentContact, (bool)FieldValue);
                         break;
                     case ActCommmon.FieldType.DateTime:
-                        cfd.SetValue(CurrentContact, (DateTime)FieldValue);
+                        cfd.SetValue(CurrentContact, (DateTime?)FieldValue);
                         break;
                     case ActCommmon.FieldType.Int32:
                         cfd.SetValue(CurrentContact, (int)FieldValue);

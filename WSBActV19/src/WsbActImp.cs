@@ -646,7 +646,7 @@ namespace WSBActV19
             if (type == ActCommmon.FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
-                    return;
+                    FieldValue = null; // a default date is no date: the field is cleared
             }
 
             GetSystem().WriteLog("WMSync", LOG_LEVEL.DEBUG, "WSBActV19.UpdateFieldValue : Step 2");
@@ -660,7 +660,7 @@ namespace WSBActV19
                         tmpContactfield.SetValue(CurrentContact, (bool)FieldValue);
                         break;
                     case ActCommmon.FieldType.DateTime:
-                        tmpContactfield.SetValue(CurrentContact, (DateTime)FieldValue);
+                        tmpContactfield.SetValue(CurrentContact, (DateTime?)FieldValue);
                         break;
                     case ActCommmon.FieldType.Int32:
                         tmpContactfield.SetValue(CurrentContact, (int)FieldValue);

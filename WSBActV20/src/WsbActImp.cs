@@ -630,7 +630,7 @@ namespace WSBActV20
             if (type == ActCommmon.FieldType.DateTime)
             {
                 if ((DateTime)FieldValue == new DateTime())
-                    return;
+                    FieldValue = null; // a default date is no date: the field is cleared
             }
             WSSystem.GetSystem().WriteLog("WMSync", LOG_LEVEL.INFO, "WSBActV20.UpdateFieldValue : Step 2");
  
@@ -645,7 +645,7 @@ namespace WSBActV20
                         CurrPropDescriptor.SetValue(CurrentContact, (bool)FieldValue);
                         break;
                     case ActCommmon.FieldType.DateTime:
-                        CurrPropDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
+                        CurrPropDescriptor.SetValue(CurrentContact, (DateTime?)FieldValue);
                         break;
                     case ActCommmon.FieldType.Int32:
                         CurrPropDescriptor.SetValue(CurrentContact, (int)FieldValue);

@@ -627,7 +627,7 @@ namespace WSBActV21
 			{
 				if ((DateTime)FieldValue == new DateTime())
 				{
-					return;
+					FieldValue = null; // a default date is no date: the field is cleared
 				}
 			}
 
@@ -644,7 +644,7 @@ namespace WSBActV21
 						oContactFieldDescriptor.SetValue(CurrentContact, (bool)FieldValue);
 						break;
 					case ActCommmon.FieldType.DateTime:
-						oContactFieldDescriptor.SetValue(CurrentContact, (DateTime)FieldValue);
+						oContactFieldDescriptor.SetValue(CurrentContact, (DateTime?)FieldValue);
 						break;
 					case ActCommmon.FieldType.Int32:
 						oContactFieldDescriptor.SetValue(CurrentContact, (Int32)FieldValue);

@@ -121,6 +121,27 @@ namespace WCSevenX.Tests.WSBAct
 
         [Theory]
         [MemberData(nameof(Versions))]
+        public void ABirthdayRemovedFromTheCardIsClearedInTheContact(int version)
+        {
+            dynamic imp = Connector(version);
+            Assert.Equal(eStatusMsg.Success, SignIn(imp, dbFile, "Ann", "secret"));
+            string id, errors = "";
+            Assert.True(imp.CreateContact(out id));
+            WSCard card = NewCard("Bob", "Smith");
+            card.Birthday = new DateTime(1980, 5, 17);
+            Assert.True(SetContactByCard(imp, id, card, ref errors), errors);
+            WSCard read = NewCard("", "");
+            Assert.True(imp.GetContactByCard(id, ref read, false));
+            Assert.Equal(new DateTime(1980, 5, 17), read.Birthday);
+
+            Assert.True(SetContactByCard(imp, id, NewCard("Bob", "Smith"), ref errors), errors);
+            read = NewCard("", "");
+            Assert.True(imp.GetContactByCard(id, ref read, false));
+            Assert.Null(read.GetField(WCFieldID.Birthday));
+        }
+
+        [Theory]
+        [MemberData(nameof(Versions))]
         public void SignInIsRefusedForAMissingDatabaseOrAWrongPasswordAndTheUsersRecordIsNotDeleted(int version)
         {
             dynamic imp = Connector(version);
