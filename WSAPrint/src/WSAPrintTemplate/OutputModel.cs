@@ -18,6 +18,7 @@ namespace WSAPrintTemplate
     public class OutPutListModel
     {
         private int m_iDataIndex = 0;
+        private int m_iTotalData = 0;
         private WSCard m_aCard = null;
         private List<uint> m_ColWidths = null;
 
@@ -46,9 +47,10 @@ namespace WSAPrintTemplate
         {
         }
 
-        public OutPutListModel(int iDataIndex, WSCard aCard, uint uRowNum, uint uBorderLeft, uint uBorderTop, uint uTitleHeight, List<ListModelItem> LSModelItems, eShowTtitle eShowTitle, uint uContentHeight, Item PageIndexItem, List<Item> PageObj, ePageType ePageType, uint uBorderThinkness, Color BorderColor, bool bIsPrintBorder)
+        public OutPutListModel(int iDataIndex, int iTotalData, WSCard aCard, uint uRowNum, uint uBorderLeft, uint uBorderTop, uint uTitleHeight, List<ListModelItem> LSModelItems, eShowTtitle eShowTitle, uint uContentHeight, Item PageIndexItem, List<Item> PageObj, ePageType ePageType, uint uBorderThinkness, Color BorderColor, bool bIsPrintBorder)
         {
             m_iDataIndex = iDataIndex;
+            m_iTotalData = iTotalData;
             m_LSModelItems = LSModelItems;
             m_PageIndexItem = PageIndexItem;
 
@@ -289,7 +291,7 @@ namespace WSAPrintTemplate
                                 switch (m_ePageType)
                                 {
                                     case ePageType.None:
-                                        return null;
+                                        continue;
                                     case ePageType.CurrentPage:
                                         strContent = GetCurrentPage().ToString();
                                         break;
@@ -547,7 +549,7 @@ namespace WSAPrintTemplate
             {
                 uCurrPageNum++;
             }
-            if (uCurrPageNum == 0)
+            if (iLeft == 0)
             {
                 uCurrPageNum++;
             }
@@ -577,7 +579,7 @@ namespace WSAPrintTemplate
             {
                 uCurrPageNum++;
             }
-            if (uCurrPageNum == 0)
+            if (iLeft == 0)
             {
                 uCurrPageNum++;
             }
@@ -634,7 +636,7 @@ namespace WSAPrintTemplate
             {
                 uCurrPageNum++;
             }
-            if (uCurrPageNum == 0)
+            if (iLeft == 0)
             {
                 uCurrPageNum++;
             }
@@ -765,7 +767,7 @@ namespace WSAPrintTemplate
 
         private uint GetTotalPage()
         {
-            return (uint)(m_iDataIndex / (int)m_uRowNum);
+            return (uint)Math.Ceiling((double)m_iTotalData / m_uRowNum);
         }
 
         public class BorderLine

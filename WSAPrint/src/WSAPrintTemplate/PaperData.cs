@@ -909,14 +909,7 @@ namespace WSAPrintTemplate
                             var FMaxRowNum = 0.0;
                             FMaxRowNum = Math.Floor((double)(uHeight)/ (double)(uContentHeight));
 
-                            if (m_uRowNum < FMaxRowNum)
-                            {
-                                uRowNum = m_uRowNum;
-                            }
-                            else
-                            {
-                                uRowNum = (uint)FMaxRowNum;
-                            }
+                            uRowNum = (uint)FMaxRowNum;
                         }
                     }
                 }
@@ -937,14 +930,7 @@ namespace WSAPrintTemplate
                         uint uTitleHeight = (m_Models[0] as ModelList).TitleHeight;
                         uint uContentHeight = (m_Models[0] as ModelList).ContentHeight;
                         dRowNum = Math.Floor((double)(uHeight - uTitleHeight) / (double)uContentHeight);
-                        if (m_uRowNum < dRowNum)
-                        {
-                            uRowNum = m_uRowNum;
-                        }
-                        else
-                        {
-                            uRowNum = (uint)dRowNum;
-                        }
+                        uRowNum = (uint)dRowNum;
 
                     }
                 }
@@ -1099,7 +1085,7 @@ namespace WSAPrintTemplate
                 if (GetModelInfo(0).GetType() == typeof(ModelLabel))
                 {
                     ModelLabel objModel = (ModelLabel)GetModelInfo(0);
-                    OutPutLabelModel aLabel = new OutPutLabelModel(nRecordIdx, aCard, m_uRowNum, m_uColNum, m_uBorderLeft, m_uBorderTop, objModel.Width, objModel.Height, m_uColDistance, m_uRowDistance, objModel.GetModelItems(), m_objPageIndex, m_LS_PageItems, m_ePageType, objModel.Border.Thinkness, objModel.Border.Color, m_eDataDirection, m_bIsPrintBorder);
+                    OutPutLabelModel aLabel = new OutPutLabelModel(nRecordIdx, m_iTotalData, aCard, m_uRowNum, m_uColNum, m_uBorderLeft, m_uBorderTop, objModel.Width, objModel.Height, m_uColDistance, m_uRowDistance, objModel.GetModelItems(), m_objPageIndex, m_LS_PageItems, m_ePageType, objModel.Border.Thinkness, objModel.Border.Color, m_eDataDirection, m_bIsPrintBorder);
                     return aLabel;
                 }
             }
@@ -1112,7 +1098,7 @@ namespace WSAPrintTemplate
                 if (GetModelInfo(0).GetType() == typeof(ModelList))
                 {
                     ModelList objModel = (ModelList)GetModelInfo(0);
-                    OutPutListModel aList = new OutPutListModel(nRecordIdx, aCard, m_uRowNum, m_uBorderLeft, m_uBorderTop, objModel.TitleHeight, objModel.GetModelItems(true), objModel.ShowTitle, objModel.ContentHeight, m_objPageIndex, m_LS_PageItems, m_ePageType, objModel.Border.Thinkness, objModel.Border.Color, m_bIsPrintBorder);
+                    OutPutListModel aList = new OutPutListModel(nRecordIdx, m_iTotalData, aCard, m_uRowNum, m_uBorderLeft, m_uBorderTop, objModel.TitleHeight, objModel.GetModelItems(true), objModel.ShowTitle, objModel.ContentHeight, m_objPageIndex, m_LS_PageItems, m_ePageType, objModel.Border.Thinkness, objModel.Border.Color, m_bIsPrintBorder);
                     return aList;
                 }
             }

@@ -228,7 +228,7 @@ namespace WSAPrintTemplate
         public OutPutLabelModel()
         { }
 
-        public OutPutLabelModel(int iDataIndex, WSCard aCard, UInt32 uRowNum,UInt32 uColNum, UInt32 uBorderLeft, UInt32 uBorderTop,
+        public OutPutLabelModel(int iDataIndex, int iTotalData, WSCard aCard, UInt32 uRowNum,UInt32 uColNum, UInt32 uBorderLeft, UInt32 uBorderTop,
                                UInt32 uWidth, UInt32 uHeight, UInt32 uColDistance, UInt32 uRowDistance,
                                List<Item> LSObj, Item PageIndexItem, List<Item> PageItem, ePageType PageType, uint  uBorderThinkness
                                ,Color BorderColor,  eDataDirection enDataDirection, bool bIsPrintBorder
@@ -237,6 +237,7 @@ namespace WSAPrintTemplate
 
             m_aCard = aCard;
             m_iDataIndex = iDataIndex;
+            m_iTotalData = iTotalData;
             m_uRowNum = uRowNum;
             m_uColNum = uColNum;
             m_uBorderLeft = uBorderLeft;
@@ -623,7 +624,7 @@ namespace WSAPrintTemplate
                 iCurrentPage++;
             }
 
-            if (iCurrentPage == 0)
+            if (m == 0)
             {
                 iCurrentPage++;
             }
@@ -648,7 +649,7 @@ namespace WSAPrintTemplate
                 iCurrentPage++;
             }
 
-            if (iCurrentPage == 0)
+            if (m == 0)
             {
                 iCurrentPage++;
             }
@@ -745,7 +746,7 @@ namespace WSAPrintTemplate
         private UInt32 GetTotalPage()
         {
             int c = (int)(m_uRowNum * m_uColNum);//計算每張標籤可放置列印資料數
-            return (UInt32)(m_iDataIndex / c);
+            return (UInt32)Math.Ceiling((double)m_iTotalData / c);
 
         }
 
@@ -802,6 +803,7 @@ namespace WSAPrintTemplate
         private UInt32 m_uRowDistance = 0;
 
         private int m_iDataIndex = 0;
+        private int m_iTotalData = 0;
         private bool m_bIsPrintBorder = false;
         private double m_dStartPointX = 0;
         private double m_dStartPointY = 0;
