@@ -1058,7 +1058,11 @@ namespace WSAUtilityUI
                                     CurrentFieldsList.Items.Insert(nIndex + 2, pItem);
                             }
                             else
+                            {
+                                CurrentFieldsList.Items.Insert(nIndex, pItem);
+                                CurrentFieldsList.SelectedIndex = nIndex;
                                 return;
+                            }
                         }
                         else
                         {

@@ -196,7 +196,6 @@ namespace WSAUtilityUI
                         {
                             switch (TheGroupShare[i].CateID)
                             {
-                                case WCFieldCateID.Office_TEL:
                                 case WCFieldCateID.Office_FAX:
                                     if (string.IsNullOrEmpty(strFax))
                                     {

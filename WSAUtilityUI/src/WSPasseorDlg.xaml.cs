@@ -72,6 +72,13 @@ namespace WSAUtilityUI
                 if (this.radioNoPasswordBtn.IsChecked == true)
                 {
                     Guid guidDBID = WSSystem.GetSystem().GetCurrProject().DBID;
+                    ResetPasswordControl control = PasswordgroupBox.Content as ResetPasswordControl;
+                    if (control != null && control.Original_PWtextBox.Password != WSSystem.GetSystem().GetDB().GetDBPassword(guidDBID))
+                    {
+                        string error = WSSystem.GetSystem().GetUIString("WSAUTILITYUI.mlg", 49);
+                        WSSystem.GetSystem().ShowMessageBox(error, MessageBoxButton.OK, this, MessageBoxImage.Error);
+                        return;
+                    }
                     WSResult res = WSSystem.GetSystem().GetDB().ChangePassword(guidDBID, "");
 
                     if (res.Success)
@@ -183,7 +190,8 @@ namespace WSAUtilityUI
 
         private void radioNoPasswordBtn_Checked(object sender, RoutedEventArgs e)
         {
-            this.PasswordgroupBox.IsEnabled = false;
+            // A set password stays typable in the original box: removing it asks for it.
+            this.PasswordgroupBox.IsEnabled = this.PasswordgroupBox.Content is ResetPasswordControl;
             this.PasswordgroupBox.Opacity = 0.5;
         }
     }
