@@ -79,6 +79,8 @@ namespace MiriVio
                     {
                         SetCountryKey(strCountryKeyInOS);
                     }
+                    else
+                        return false;
                 }
                 CheckAddressFmtByKernel();
             }

@@ -20,14 +20,18 @@ namespace WSBSystem
                 }
                 if (UpdateInfo.NextUpdateTime.Year > 1900)
                 {
+                    // written with the culture that GetSettingData reads it with
+                    System.Globalization.CultureInfo info = System.Threading.Thread.CurrentThread.CurrentCulture;
+                    if (info.ToString().Contains("ar"))
+                        info = new System.Globalization.CultureInfo("en-us");
                     try
                     {
-                        string strNextUpdateTime = UpdateInfo.NextUpdateTime.ToString("yyyy-MM-dd HH:mm:ss");
+                        string strNextUpdateTime = UpdateInfo.NextUpdateTime.ToString("yyyy-MM-dd HH:mm:ss", info);
                         WSSystem.GetSystem().GetCurrProject().SetSettingValue("OnlineUpdate.Setting", "UserSetting", "NextUpdateTime", strNextUpdateTime);
                     }
                     catch (Exception e)
                     {
-                        string strNextUpdateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                        string strNextUpdateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", info);
                         WSSystem.GetSystem().GetCurrProject().SetSettingValue("OnlineUpdate.Setting", "UserSetting", "NextUpdateTime", strNextUpdateTime);
                     }
                 }

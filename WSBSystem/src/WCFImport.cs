@@ -435,7 +435,7 @@ namespace WSBSystem
 											{
 												Category aNewCat = new Category();
 												aNewCat.ParentID = pParentMap.szGuid;
-												aNewCat.CategoryID = WSUtility.GetWCID();
+												aNewCat.CategoryID = aCheck.szGuid;
 												aNewCat.LabelID = (int)WSSystem.GetSystem().GetDefaultLabel();
 												aNewCat.CategoryName = aCheck.szName;
 												WSResult db_ret = aTree.AddCategoryNode(aNewCat, false);

@@ -119,6 +119,15 @@ namespace WCSevenX.Tests.MiriVio
         }
 
         [Fact]
+        public void AnAddressCountryThatNoTableKnowsIsKeptAsTyped()
+        {
+            WSBinField bin = new WSBinField();
+            bin.country = "Atlantis";
+
+            Assert.Equal("Atlantis", bin.country);
+        }
+
+        [Fact]
         public void IndexLettersComeFromKanaHangulAndLatinAndHanFallsToOther()
         {
             Assert.Equal("や", IndexOf("ヤマダ", WSCard.IndexMarkSign.IMS_JAPAN));

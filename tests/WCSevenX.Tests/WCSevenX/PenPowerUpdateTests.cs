@@ -51,6 +51,25 @@ namespace WCSevenX.Tests.WCSevenX
         }
 
         [Fact]
+        public void NextUpdateTimeSavedUnderAnArabicCultureIsReadBackAsTheSameDay()
+        {
+            System.Globalization.CultureInfo saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ar-SA");
+            try
+            {
+                DateTime next = new DateTime(2030, 5, 1, 8, 30, 0);
+                system.GetOnlineUpdate().SetUpdateInfo(new OnlineUpdateData { ProductCode = "WC8RTL", NextUpdateTime = next });
+                OnlineUpdateData data;
+                new OnlineUpdate().GetUpdateInfo(out data);
+                Assert.Equal(next, data.NextUpdateTime);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
+        [Fact]
         public void ActivationRefusesTheRegisterFileAndEveryCode()
         {
             string registerFile = folder + "Active.wreg";
