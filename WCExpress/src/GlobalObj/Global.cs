@@ -2328,6 +2328,22 @@ namespace GlobalObj
             NotUseDepartment4 = "";
             NotUseDepartment5 = "";
 
+            // The numbered office phone slots.
+            NotUseOffice_Tel1 = "";
+            NotUseOffice_Tel2 = "";
+            NotUseOffice_Tel3 = "";
+            NotUseOffice_Tel4 = "";
+            NotUseOffice_Tel5 = "";
+            NotUseOffice_Tel6 = "";
+            NotUseOffice_Tel7 = "";
+            NotUseOffice_Tel8 = "";
+            NotUseOffice_Tel9 = "";
+            NotUseOffice_Tel10 = "";
+            NotUseOffice_Tel11 = "";
+            NotUseOffice_Tel12 = "";
+            NotUseOffice_Tel13 = "";
+            NotUseOffice_Tel14 = "";
+
             // The numbered-set fax, mobile and pager values.
             NotUseOffice_FAX = "";
             NotUseMobile = "";

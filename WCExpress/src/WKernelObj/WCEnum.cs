@@ -142,7 +142,7 @@ namespace WKernelObj
         SG_WEB, 
         SG_IMS, 
         SG_CATEGORY, 
-        SG_NICKNAME, 
+        SG_NICKNAME = 14, 
         SG_DATE = 9, 
         SG_NORMAL, 
         SG_USERDEFINE, 

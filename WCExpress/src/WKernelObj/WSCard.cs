@@ -93,9 +93,7 @@ namespace WKernelObj
             m_gsWeb = new WSGroupShare(SHARE_GROUP.SG_WEB, SHARE_GROUP_MAX_COUNT.SGMC_ADDRESS);
             m_gsIms = new WSGroupShare(SHARE_GROUP.SG_IMS, SHARE_GROUP_MAX_COUNT.SGMC_IMS);
             m_gsAddr = new WSGroupShare(SHARE_GROUP.SG_ADDRESS, SHARE_GROUP_MAX_COUNT.SGMC_ADDRESS);
-            // GetShareGroupByCateID files Anniversary and Other_Date under SG_NICKNAME, so this
-            // group, exposed as Date, holds the card's dates despite the group tag.
-            m_gsDate = new WSGroupShare(SHARE_GROUP.SG_NICKNAME, SHARE_GROUP_MAX_COUNT.SGMC_NAME);
+            m_gsDate = new WSGroupShare(SHARE_GROUP.SG_DATE, SHARE_GROUP_MAX_COUNT.SGMC_NAME);
             m_rNormalField = new WSMultiField(-1);
             m_NameGroups = new WSGroups<WSNameGroup>(4);
             m_nOrganizations = new WSGroups<WSOrgianGroup>(6);
@@ -2940,9 +2938,7 @@ namespace WKernelObj
                         bRet = false;
                         break;
                     }
-                // The SG_NICKNAME group holds anniversary and other-date fields, so they go to the
-                // date group.
-                case SHARE_GROUP.SG_NICKNAME:
+                case SHARE_GROUP.SG_DATE:
                     {
                         bRet = this.m_gsDate.SetField(ref rField);
                         break;
@@ -3030,7 +3026,7 @@ namespace WKernelObj
                         bRet = m_gsIms.RemoveField(fID);
                         break;
                     }
-                case SHARE_GROUP.SG_NICKNAME:
+                case SHARE_GROUP.SG_DATE:
                     {
                         bRet = this.m_gsDate.RemoveField(fID);
                         break;
@@ -3247,7 +3243,7 @@ namespace WKernelObj
                     {
                         return m_gsIms.GetField(fID);
                     }
-                case SHARE_GROUP.SG_NICKNAME:
+                case SHARE_GROUP.SG_DATE:
                     {
                         return m_gsDate.GetField(fID);
                     }
@@ -3725,7 +3721,7 @@ namespace WKernelObj
                     break;
                 case WCFieldCateID.Anniversary:
                 case WCFieldCateID.Other_Date:
-                    sh = SHARE_GROUP.SG_NICKNAME;
+                    sh = SHARE_GROUP.SG_DATE;
                     break;
                 case WCFieldCateID.User_Define:
                 case WCFieldCateID.User_Define1:
@@ -3804,7 +3800,7 @@ namespace WKernelObj
                     return 6;
                 case SHARE_GROUP.SG_IMS:
                     return 10;
-                case SHARE_GROUP.SG_NICKNAME:
+                case SHARE_GROUP.SG_DATE:
                     return 4;
                 case SHARE_GROUP.SG_USERDEFINE:
                     return 16;

@@ -94,6 +94,7 @@ namespace WCSevenX.Tests.WCExpress
             card.Birthday = new DateTime(1980, 7, 4);
             Global global = new Global();
             global.OutlookCompany = "left over";
+            global.NotUseOffice_Tel3 = "555-0142";
 
             global.SetCard(card);
 
@@ -103,6 +104,7 @@ namespace WCSevenX.Tests.WCExpress
             Assert.Equal("555-0100", global.OutlookOffice_TEL1);
             Assert.Equal("555-0199", global.NotUseMobile);
             Assert.Equal("", global.OutlookCompany);
+            Assert.Equal("", global.NotUseOffice_Tel3);
             Assert.Equal("Springfield", global.OutlookOffice_Address_City);
             Assert.Equal("62701", global.OutlookOffice_Address_Zip);
             Assert.Equal(WRECOG_CharSet.PP_CHARSET_ENGLISH_USA, (WRECOG_CharSet)global.OutlookOffice_Address_CharSet);
