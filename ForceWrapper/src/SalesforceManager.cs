@@ -228,8 +228,8 @@ namespace ForceWrapper
         {
             get
             {
-                // Read from the auth client, so after a refresh it shows the newer token; the
-                // AdvancedForceClient keeps the token it was built with at login.
+                // Read from the auth client, so after a refresh it shows the newer token, which
+                // RefreshTokenAsync also hands to a new AdvancedForceClient.
                 return _authClient?.AccessToken;
             }
         }
@@ -1634,8 +1634,8 @@ namespace ForceWrapper
             }
         }
         /// <summary>
-        /// Uses lastToken to get fresh tokens into _authClient and reports success as a bool; every
-        /// exception is caught and logged.
+        /// Uses lastToken to get fresh tokens into _authClient and _client and reports success as a
+        /// bool; every exception is caught and logged.
         /// </summary>
         private async Task<bool> RefreshTokenAsync()
         {
@@ -1658,6 +1658,10 @@ namespace ForceWrapper
                     await _authClient.TokenRefreshAsync(
                         _clientID, lastToken, _clientSecret);
                 }
+                // The data client holds the token it was built with, so it is built again with
+                // the new one.
+                _client = new AdvancedForceClient(_authClient.InstanceUrl,
+                    _authClient.AccessToken, _authClient.ApiVersion);
                 WriteLog(LOG_LEVEL.LL_TRACE_LOG,
                     "RefreshTokenAsync() success");
                 return true;

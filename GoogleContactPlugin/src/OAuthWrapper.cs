@@ -52,8 +52,8 @@ namespace GoogleContactPlugin
         public string RefreshToken { get; private set; }
 
         /// <summary>
-        /// Set to true only in GetTokenAsync when both tokens came back non-empty; nothing sets it
-        /// back to false, and RefreshTokenAsync leaves it unchanged.
+        /// Set to false at the start of each GetTokenAsync and to true there only when both tokens
+        /// came back non-empty; RefreshTokenAsync leaves it unchanged.
         /// </summary>
         public bool Success { get; private set; }
 
@@ -105,6 +105,7 @@ namespace GoogleContactPlugin
         public async Task<bool> GetTokenAsync()
         {
             StopListen();
+            Success = false;
               
             string state = RandomDataBase64url(8);
             //Create Code Verifier    
@@ -238,7 +239,7 @@ namespace GoogleContactPlugin
             catch (Exception ex)
             {
                 // Any other failure, including one from the code exchange, is only logged; the
-                // token properties and Success keep whatever values they had before.
+                // token properties keep whatever values they had before, and Success stays false.
                 WSSystem.GetSystem().WriteLog("GoogleLoginInfo", LOG_LEVEL.WARNING, "GetTokenAsync error: " + ex?.ToString());
             }
 

@@ -516,7 +516,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     iStart = _path.LastIndexOf("#");
                     _photoID = _path.Substring(iStart + 1);
                     sBack.Href = "https://plus.google.com/photos?pid=" + _photoID + "&oid=" + _userIDorEmail;
-                    GD_Contact.Websites.RemoveAt(sBackindex);
+                    GD_Contact.Websites.Remove(sBack);
                     GD_Contact.Websites.Add(sBack);
                 }
             }
@@ -1007,6 +1007,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "DownloadFile CardImageType.CIT_BACK google drive fail" + ex);
                 }
             }
+
+            if (gcr == GetContactRtn.GCR_NETFAIL)
+                return GetContactRtn.GCR_NETFAIL;
 
             if (!string.IsNullOrEmpty(GD_Contact.PhotoEtag))
             {

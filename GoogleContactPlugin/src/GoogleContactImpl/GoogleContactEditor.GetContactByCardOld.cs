@@ -432,7 +432,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 end = source.LastIndexOf("#");
                 PicasaAlumID = source.Substring(end + 1);
                 backThumb.Href = "https://plus.google.com/photos?pid=" + PicasaAlumID + "&oid=" + Picasa_Href_String;
-                rContact.Websites.RemoveAt(backWsIndex);
+                rContact.Websites.Remove(backThumb);
                 rContact.Websites.Add(backThumb);
                 
 
@@ -902,6 +902,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         WSSystem.GetSystem().WriteLog("GooglePlugin", LOG_LEVEL.ERROR, "DownloadFile CardImageType.CIT_BACK　google drive fail : " + ex.Message);
                     }
             }
+            if (rtn == GetContactRtn.GCR_NETFAIL)
+                return rtn;
    
             //logo
             if (!string.IsNullOrEmpty(rContact.PhotoEtag))

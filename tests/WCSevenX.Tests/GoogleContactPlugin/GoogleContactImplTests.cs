@@ -1,6 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using Google.Contacts;
+using Google.GData.Client;
+using Google.GData.Contacts;
+using Google.GData.Extensions;
+using Google.GData.Photos;
+using Google.Picasa;
 using GoogleContactPlugin.GoogleContactImpl;
 using MiriVio;
 using WSBSystem;
@@ -100,6 +106,57 @@ namespace WCSevenX.Tests.GoogleContactPlugin
             Assert.Equal("+44 20 7946 0000", read.GetFieldString(WCFieldID.Office_TEL1));
             Assert.Equal("+44 7700 900000", read.GetFieldString(WCFieldID.Mobile1));
             Assert.Equal("ada@example.com", read.GetFieldString(WCFieldID.Office_Email1));
+        }
+
+        // Changes the stored contact as another client of the account would.
+        private static void Edit(string uri, Action<ContactEntry> change)
+        {
+            var request = new ContactsRequest(GoogleLoginInfo.LoginInfo);
+            Contact contact = request.Retrieve<Contact>(new Uri(uri));
+            change(contact.ContactEntry);
+            request.Update(contact);
+        }
+
+        [Fact]
+        public void AWebsiteAfterBothCardImageLinksIsReadAgainFromTheOpenedContact()
+        {
+            string uri = Write(SignIn(), NewCard());
+            Edit(uri, contact =>
+            {
+                contact.Websites.Add(new Website { Label = "[fci]", Href = "https://picasaweb.google.com/ada/cards#front" });
+                contact.Websites.Add(new Website { Label = "[rci]", Href = "https://picasaweb.google.com/ada/cards#back" });
+                contact.Websites.Add(new Website { Rel = "work", Href = "http://example.com" });
+            });
+
+            GoogleContactImpl reader = SignIn();
+            Assert.Equal("http://example.com", Read(reader, uri, out _).GetFieldString(WCFieldID.Office_Web1));
+            Assert.Equal("http://example.com", Read(reader, uri, out _).GetFieldString(WCFieldID.Office_Web1));
+        }
+
+        [Fact]
+        public void ABackImageWhoseDownloadBreaksOffIsReportedAsANetworkFailure()
+        {
+            string uri = Write(SignIn(), NewCard());
+            var photos = new PicasaRequest(GoogleLoginInfo.LoginInfo);
+            Album album = photos.Insert(new Uri(PicasaQuery.CreatePicasaUri("default")), new Album());
+            // Three bytes: what is left of a back image whose download broke off.
+            Photo photo = photos.Insert(new Uri(PicasaQuery.CreatePicasaUri("default", album.Id)),
+                new Photo { MediaSource = new MediaFileSource(new MemoryStream(new byte[] { 1, 2, 3 }), "back.jpg", "image/jpeg") });
+            Edit(uri, contact =>
+            {
+                contact.Websites.Add(new Website { Label = "[rci]", Href = "https://plus.google.com/photos?pid=" + photo.Id });
+                contact.ExtendedProperties.Add(new ExtendedProperty("[ciid]", "&BAID=" + album.Id + "*&BPID=" + photo.Id + "*"));
+            });
+
+            var google = new GoogleContactImpl();
+            Assert.True(google.LogOn("ada", "secret", true));
+            Assert.True(google.OpenContactByURI(uri));
+            var card = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
+            bool withCategory = false;
+            string frontEtag = "", backEtag = "";
+            DateTime frontTime = default, backTime = default;
+            Assert.Equal(GetContactRtn.GCR_NETFAIL, google.GetContactByCard(uri, ref card, ref withCategory,
+                ref frontEtag, ref backEtag, ref frontTime, ref backTime));
         }
 
         [Fact]
