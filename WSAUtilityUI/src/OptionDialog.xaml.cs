@@ -464,7 +464,8 @@ namespace WSAUtilityUI
                                                     }
                                                 }
 
-                                                CurrentFieldsList.Items.Add(item);
+                                                if (item != null)
+                                                    CurrentFieldsList.Items.Add(item);
                                             }
                                         }
                                     }
@@ -555,6 +556,7 @@ namespace WSAUtilityUI
                                     break;
                                 }
                             }
+                        }
                             if (MiriVio.WSField.GetCateID(eFieldId) == MiriVio.WCFieldCateID.User_Define)
                             {
                                 MiriVio.WDisplayCard card = WSBSystem.WSSystem.GetSystem().GetDisplayCard();
@@ -623,7 +625,6 @@ namespace WSAUtilityUI
                                     }
                                 }
                             }
-                        }
 
                     }
                     WSystem.GetEvent().NotifyOptionModify(sender, WSBSystem.OptionID.OPID_DISPLAY_FIELD);
@@ -809,7 +810,7 @@ namespace WSAUtilityUI
 
         ~FieldSettingUI()
         {
-            if (m_ColumnDefList != null) m_ColumnDefList.Clear(); m_ColumnDefList = null;
+            m_ColumnDefList = null;
             if (m_CheckFieldList != null) m_CheckFieldList.Clear(); m_CheckFieldList = null;
         }
 
