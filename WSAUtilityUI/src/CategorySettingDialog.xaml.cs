@@ -222,6 +222,7 @@ namespace WSAUtilityUI
                         List<WSThreeStateCheckBox> aDBInsertCategory = new List<WSThreeStateCheckBox>();
                         List<WSCategory> aRenameCategory = new List<WSCategory>();
                         List<WSCategory> curCategoryList = new List<WSCategory>();
+                        List<WSThreeStateCheckBox> aItems = (List<WSThreeStateCheckBox>)e.Argument;
 
                         bool bExistInTree = false;
                         m_backgroundWorker.ReportProgress(0, m_szCheckDelete);
@@ -230,7 +231,7 @@ namespace WSAUtilityUI
                             bExistInTree = false;
                             if (!WCSpecCategory.IsDefaultCategory(curOldCategory.CategoryID,""))
                             {
-                                foreach (WSThreeStateCheckBox curCheck in CategoryTabControl.ContactListBox.Items)
+                                foreach (WSThreeStateCheckBox curCheck in aItems)
                                 {
                                     if (curOldCategory.CategoryID == curCheck.CategoryID)
                                     {
@@ -251,7 +252,7 @@ namespace WSAUtilityUI
                         }
 
                         m_backgroundWorker.ReportProgress(20, m_szCheckCategory);
-                        foreach (WSThreeStateCheckBox curCategoryCheck in CategoryTabControl.ContactListBox.Items)
+                        foreach (WSThreeStateCheckBox curCategoryCheck in aItems)
                         {
                             if(curCategoryCheck.CategoryID == null || curCategoryCheck.CategoryID.Length == 0)
                                 aDBInsertCategory.Add(curCategoryCheck);
@@ -289,7 +290,7 @@ namespace WSAUtilityUI
                             aCategory.LabelID = (int)m_LabelID;
 
                             WSResult aResult = m_ContactTree.AddCategoryNode(aCategory);
-                            foreach (WSThreeStateCheckBox curThreeState in CategoryTabControl.ContactListBox.Items)
+                            foreach (WSThreeStateCheckBox curThreeState in aItems)
                             {
                                 if (curThreeState.CategoryName == aCategory.CategoryName)
                                 {
@@ -332,7 +333,7 @@ namespace WSAUtilityUI
                         List<string> aBulkRemoveCategory = new List<string>();
                         string szPrimary = "";
                         m_backgroundWorker.ReportProgress(40, m_szSetContactData);
-                        foreach (WSThreeStateCheckBox curCateItem in CategoryTabControl.ContactListBox.Items)
+                        foreach (WSThreeStateCheckBox curCateItem in aItems)
                         {
                             if (m_backgroundWorker.CancellationPending)
                             {
@@ -848,7 +849,7 @@ namespace WSAUtilityUI
         void OKBtn_Click(object sender, RoutedEventArgs e)
         {
             m_bSync = true;
-            m_backgroundWorker.RunWorkerAsync();
+            m_backgroundWorker.RunWorkerAsync(CategoryTabControl.ContactListBox.Items.Cast<WSThreeStateCheckBox>().ToList());
             CategoryTabControl.ModifyPanel.IsEnabled = false;
             CategoryTabControl.OKBtn.IsEnabled = false;
             CategoryTabControl.ContactListBox.IsEnabled = false;
