@@ -456,20 +456,6 @@ namespace WSAUtilityUI
             }
             else if (m_Status == EMPTY_DB_STATUS.Backup_Select)
             {
-                Guid uid = WSSystem.GetSystem().GetCurrProject().DBID;
-                if (!m_bClose)
-                {
-                    if (WSSystem.GetSystem().GetDB() != null)
-                    {
-                        WSSystem.GetSystem().GetDB().CloseDB(uid);
-                        m_bCallClose = true;
-                    }
-                    else
-                    {
-                        WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.WARNING, "GetDB() null");
-                    }
-                }
-
                 String strPath = WSSystem.GetSystem().GetCurrProject().GetPath(WCProject.ProjectFolderID.WCP_MAIN_PATH);
                 DirectoryInfo rootpath = new System.IO.DirectoryInfo(strPath);
                 m_size = DirSize(rootpath);
@@ -527,6 +513,20 @@ namespace WSAUtilityUI
                             return;
                         }
                         pathinfo = null;
+
+                        Guid uid = WSSystem.GetSystem().GetCurrProject().DBID;
+                        if (!m_bClose)
+                        {
+                            if (WSSystem.GetSystem().GetDB() != null)
+                            {
+                                WSSystem.GetSystem().GetDB().CloseDB(uid);
+                                m_bCallClose = true;
+                            }
+                            else
+                            {
+                                WSSystem.GetSystem().WriteLog("EmptyDBDlg", LOG_LEVEL.WARNING, "GetDB() null");
+                            }
+                        }
 
                         m_BackupWorker = new BackgroundWorker();
                         m_BackupWorker.WorkerReportsProgress = true;
