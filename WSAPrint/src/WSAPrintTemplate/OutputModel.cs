@@ -830,6 +830,7 @@ namespace WSAPrintTemplate
             m_hori = otherItem.m_hori;
             m_Verti = otherItem.m_Verti;
             m_Rect = otherItem.m_Rect;
+            m_uPageIndex = otherItem.m_uPageIndex;
 
             m_BGColor = otherItem.m_BGColor;
             m_ppFont = otherItem.m_ppFont;

@@ -883,7 +883,7 @@ namespace WSAPrintTemplate
                     {
                         uint uLabelHeight = (m_Models[0] as ModelLabel).Height;
                         uint uRowDistance = m_uRowDistance;
-                        double dHeight = Math.Floor(uHeight / (uLabelHeight + 0.5 * uRowDistance));
+                        double dHeight = Math.Floor((double)(uHeight + uRowDistance) / (uLabelHeight + uRowDistance));
                         uRowNum = (uint)dHeight;
                     }
                 }
@@ -1192,7 +1192,7 @@ namespace WSAPrintTemplate
             switch (m_ePagePosition)
             {
                 case ePagePosition.Down:
-                    rect = new Rect(m_uWidth / 2, 0, 100, 100);
+                    rect = new Rect(m_uWidth / 2, m_uHeight - 100, 100, 100);
                     break;
                 case ePagePosition.LeftDown:
                     rect = new Rect(0, m_uHeight - 100, 100, 100);

@@ -1645,6 +1645,11 @@ namespace WSAPrintTemplate
                         XmlNode itemnode = AddWordItem(XmlFile, word1);
                         PageItems.AppendChild(itemnode);
                     }
+                    else if (Paper.GetPageItems()[i].GetType() == typeof(ImageItem))
+                    {
+                        XmlNode itemnode = AddImageItem(XmlFile, Paper.GetPageItems()[i] as ImageItem);
+                        PageItems.AppendChild(itemnode);
+                    }
                 }
             }
             papernode.AppendChild(PageItems);
