@@ -52,7 +52,7 @@ namespace WSBSystem
         private List<WSCard> m_vSourceFile = null;
         /// <summary>
         /// Full path of the archive; set at the start of DoWork and passed to Finish, while an
-        /// empty value at completion is what triggers the failure message.
+        /// empty value or a DoWork error at completion triggers the failure message.
         /// </summary>
         private string m_szDestFile = "";
         /// <summary>
@@ -350,9 +350,10 @@ namespace WSBSystem
                     }
                     catch (System.Exception exp)
                     {
-                        // Failures while zipping are only written to the console, and execution
-                        // continues to the folder removal.
+                        // A failure while zipping clears the archive path, so completion shows the
+                        // failure message; execution continues to the folder removal.
                         Console.Write(exp.Message);
+                        m_szDestFile = "";
                     }
                     //Remove Temp directory
                     try
@@ -370,13 +371,13 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// Runs on the UI thread after DoWork ends for any reason. A non-empty m_szDestFile sends
-        /// the path to Finish; an empty one shows the localized compression-failed message; the
-        /// dialog closes in both cases.
+        /// Runs on the UI thread after DoWork ends for any reason. A non-empty m_szDestFile with no
+        /// error from DoWork sends the path to Finish; otherwise the localized compression-failed
+        /// message shows; the dialog closes in both cases.
         /// </summary>
         private void m_bkWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (String.IsNullOrEmpty(m_szDestFile) == false)
+            if (e.Error == null && String.IsNullOrEmpty(m_szDestFile) == false)
             {
                 if (Finish != null)
                     Finish(m_szDestFile);
