@@ -708,7 +708,7 @@ namespace WSBSystem
             RegistryKey hkcuKey = Registry.LocalMachine.OpenSubKey(GetgoogleSyncRegedit(Isx64), RegistryKeyPermissionCheck.ReadWriteSubTree);
             if (hkcuKey != null)
             {
-                hkcuKey.SetValue("WorldCard.exe", Name);
+                hkcuKey.SetValue("WorldCard.exe", Convert.ToInt32(Name, 16), RegistryValueKind.DWord);
                 hkcuKey.Close();
             }// Fix error: CreateSubKey() get NULL result with WCIsv.exe / WScan /x86 in XP/7 environments.
             else
@@ -716,7 +716,7 @@ namespace WSBSystem
                 hkcuKey = Registry.LocalMachine.CreateSubKey(GetgoogleSyncRegedit(Isx64), RegistryKeyPermissionCheck.ReadWriteSubTree);
                 if (hkcuKey != null)
                 {
-                    hkcuKey.SetValue("WorldCard.exe", Name);
+                    hkcuKey.SetValue("WorldCard.exe", Convert.ToInt32(Name, 16), RegistryValueKind.DWord);
                     hkcuKey.Close();
                 }
                 else
