@@ -415,6 +415,8 @@ namespace WSBSystem
 												}
 												pParentCategory = FindParentCategory(tblCategory, pParentCategory.ixParentID);
 											}
+											// the category itself waits for its parents too
+											vEmbedCategoryMap.Add(aMap);
 										}
 									}
 								}
@@ -423,6 +425,7 @@ namespace WSBSystem
 							// re-iterate embed category to commit 
 							while (vEmbedCategoryMap.Count > 0)
 							{
+								int nEmbed = vEmbedCategoryMap.Count;
 								foreach (WCV6CategoryMap aCheck in vEmbedCategoryMap)
 								{
 									WCV6CategoryMap pParentMap = FindParentCategoryMap(tblCategoryMap, aCheck.V6CategoryInfo.ixParentID);
@@ -444,12 +447,20 @@ namespace WSBSystem
 													tblCategoryMap.Add(aCheck);
 												}
 											}
+											else if (FindParentCategoryMap(tblCategoryMap, aCheck.V6CategoryInfo.CategoryID) == null)
+											{
+												aCheck.szGuid = aTree.GetCategoryID(lLabelID, aCheck.szName, pParentMap.szGuid);
+												tblCategoryMap.Add(aCheck);
+											}
 										}
 
 										vEmbedCategoryMap.Remove(aCheck);
 										break;
 									}
 								}
+								// an entry whose parent never enters the map can't be placed; stop with it left out
+								if (vEmbedCategoryMap.Count == nEmbed)
+									break;
 							}
 						}
 					}
