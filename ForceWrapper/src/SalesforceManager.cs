@@ -234,10 +234,10 @@ namespace ForceWrapper
             }
         }
         /// <summary>
-        /// Browser login: it tries the stored refresh token first and falls back to a modal consent
-        /// window. It then fetches the newest API version, builds the data client, saves the
-        /// refresh token and starts the refresh clock, and it maps failures to LoginResponce values
-        /// instead of throwing.
+        /// Browser login: unless forced, it tries the stored refresh token first and falls back to
+        /// a modal consent window. It then fetches the newest API version, builds the data client,
+        /// saves the refresh token and starts the refresh clock, and it maps failures to
+        /// LoginResponce values instead of throwing.
         /// </summary>
         public async Task<LoginResponce> LoginAsync(Window ownerWindow,
             string browserTitle, bool forceAuthenticate = false)
@@ -260,7 +260,7 @@ namespace ForceWrapper
                 ServicePointManager.SecurityProtocol =
                     SecurityProtocolType.Tls12;
                 // A normal login reads the stored token into lastToken. A forced login deletes the
-                // stored copy instead, so lastToken keeps whatever value it already had in memory.
+                // stored copy instead and skips the refresh token, so it goes to the consent window.
                 if (forceAuthenticate == false)
                 {
                     lastToken = _loadTokenDelegate?.Invoke();
@@ -271,7 +271,7 @@ namespace ForceWrapper
                 }
                 bool loginSuccess = false;
                 // Try login with refresh token
-                if (!string.IsNullOrEmpty(lastToken))
+                if (!forceAuthenticate && !string.IsNullOrEmpty(lastToken))
                 {
                     // A failed refresh is caught here, not by the outer handlers, so the flow
                     // drops to the browser window instead of returning an error.
@@ -643,9 +643,15 @@ namespace ForceWrapper
                 // minutes and never throws.
                 await TryRefreshToken();
                 string query = GetRequestQuery<T>();
-                // QueryAsync returns one batch. When the server reports more batches Done is
-                // false, and the method falls through to Unknown with no records.
+                // QueryAsync returns one batch. While the server reports more batches Done is
+                // false, and each further batch is fetched and added after the records so far.
                 QueryResult<T> qr = await _client.QueryAsync<T>(query);
+                while (!qr.Done)
+                {
+                    QueryResult<T> next = await _client.QueryContinuationAsync<T>(qr.NextRecordsUrl);
+                    next.Records.InsertRange(0, qr.Records);
+                    qr = next;
+                }
                 if (qr.Done)
                 {
                     return (ForceError.OK, qr.Records);
@@ -959,6 +965,12 @@ namespace ForceWrapper
                 string query = "SELECT id, LastModifiedDate from Contact";
                 QueryResult<ForceContact> qr =
                     await _client.QueryAsync<ForceContact>(query);
+                while (!qr.Done)
+                {
+                    QueryResult<ForceContact> next = await _client.QueryContinuationAsync<ForceContact>(qr.NextRecordsUrl);
+                    next.Records.InsertRange(0, qr.Records);
+                    qr = next;
+                }
                 if (qr.Done)
                 {
                     return (ForceError.OK, qr.Records);

@@ -41,6 +41,7 @@ namespace Salesforce.Common.Models.Json
         public int TotalSize { get; set; }
         public bool Done { get; set; }
         public List<T> Records { get; set; }
+        public string NextRecordsUrl { get; set; }
     }
 
     public class DescribeGlobalResult<T>

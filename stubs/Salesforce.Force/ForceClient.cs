@@ -1,10 +1,13 @@
 /*
  * Stand-in for the Salesforce REST client's data part (Salesforce.Force.ForceClient), which no
- * registry serves. It queries and changes the records of the LocalOrg that the instance URL names;
- * _jsonHttpClient is open to subclasses, which read further resources through it.
+ * registry serves. It queries and changes the records of the LocalOrg that the instance URL names,
+ * a query's records in batches; _jsonHttpClient is open to subclasses, which read further
+ * resources through it.
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -21,6 +24,9 @@ namespace Salesforce.Force
         private readonly LocalOrg org;
         private readonly string accessToken;
         private readonly string apiVersion;
+        // A query answers with at most this many records a batch, as the service does by default.
+        private const int BatchSize = 2000;
+        private readonly Dictionary<string, (int, JArray)> pending = new Dictionary<string, (int, JArray)>();
 
         public ForceClient(string instanceUrl, string accessToken, string apiVersion)
         {
@@ -35,8 +41,46 @@ namespace Salesforce.Force
             return Task.Run(() =>
             {
                 (int total, JArray records) = org.Query(query, accessToken);
-                return new QueryResult<T> { Done = true, TotalSize = total, Records = records.ToObject<List<T>>() };
+                return Batch<T>(total, records);
             });
+        }
+
+        /// <summary>
+        /// Hands out the next batch of the query whose earlier batch named this URL.
+        /// </summary>
+        public Task<QueryResult<T>> QueryContinuationAsync<T>(string nextRecordsUrl)
+        {
+            return Task.Run(() =>
+            {
+                (int, JArray) rest;
+                lock (pending)
+                {
+                    if (!pending.TryGetValue(nextRecordsUrl ?? "", out rest))
+                    {
+                        throw new ForceException(Error.NotFound, "No query at " + nextRecordsUrl, HttpStatusCode.NotFound);
+                    }
+                    pending.Remove(nextRecordsUrl);
+                }
+                return Batch<T>(rest.Item1, rest.Item2);
+            });
+        }
+
+        /// <summary>
+        /// The first BatchSize records; the rest wait under the NextRecordsUrl that the result names.
+        /// </summary>
+        private QueryResult<T> Batch<T>(int total, JArray records)
+        {
+            var result = new QueryResult<T> { Done = records.Count <= BatchSize, TotalSize = total,
+                Records = new JArray(records.Take(BatchSize)).ToObject<List<T>>() };
+            if (!result.Done)
+            {
+                result.NextRecordsUrl = "/services/data/" + apiVersion + "/query/" + Guid.NewGuid().ToString("N");
+                lock (pending)
+                {
+                    pending[result.NextRecordsUrl] = (total, new JArray(records.Skip(BatchSize)));
+                }
+            }
+            return result;
         }
 
         /// <summary>

@@ -12,8 +12,9 @@ namespace WCSevenX.Tests.ForceWrapper
     /// SalesforceManager signed in with a password to the client stand-in's local org, a fresh
     /// folder for each test. Only paths that raise no exception inside SalesforceManager run here:
     /// Mono, formatting such an exception's stack, reads the class's browser-login method, whose
-    /// WPF Window type it lacks.
+    /// WPF Window type it lacks. It runs in the sync tests' collection, which set the same org folder.
     /// </summary>
+    [Collection("MiriVio")]
     public class SalesforceManagerTests : IDisposable
     {
         private readonly string orgFolder = Path.Combine(Path.GetTempPath(), "force-" + Guid.NewGuid().ToString("N"));
@@ -81,6 +82,22 @@ namespace WCSevenX.Tests.ForceWrapper
             var (gone, none) = await manager.QueryByIDAsync<ForceContact>(id);
             Assert.Equal(ForceError.OK, gone);
             Assert.Null(none);
+        }
+
+        [Fact]
+        public async Task ListsHoldEveryBatchOfALargeObject()
+        {
+            Directory.CreateDirectory(orgFolder);
+            File.WriteAllText(Path.Combine(orgFolder, "Contact.json"),
+                "[" + string.Join(",", Enumerable.Range(0, 2001).Select(i => $"{{\"Id\": \"c{i}\", \"LastName\": \"Lee{i}\"}}")) + "]");
+            await SignIn();
+
+            var (all, contacts) = await manager.GetAllAsync<ForceContact>();
+            Assert.Equal(ForceError.OK, all);
+            Assert.Equal("Lee2000", contacts[2000].LastName);
+            var (listed, ids) = await manager.GetAllContactIDTimeAsync();
+            Assert.Equal(ForceError.OK, listed);
+            Assert.Equal("c2000", ids[2000].Id);
         }
 
         [Fact]
