@@ -305,6 +305,8 @@ namespace WCSevenX
                                 CheckScannerState();
                                 break;
                             case WSScan.SCAN_STATUS.SCAN_STATUS_DUPLEX_BACKSIDE_DETECT: // Color scanner can scan the back side any time
+                                if (GetSystem().GetCurrProject() == null)
+                                    return;
                                 if (GetSystem().GetCurrProject().ScanSide == ScanSide.SS_DOUBLE)
                                 {
                                     m_LastScanSide = ScanSideLogo.Side_Logo_FrontAndBack;

@@ -148,7 +148,7 @@ namespace WKernelObj
             }
             return ER_SS.ER_INTERNEL_ERROR;
         }
-        unsafe public static int GetAllCharSet(ushort[] aryCharSetID)
+        unsafe public static int GetAllCharSet(ref ushort[] aryCharSetID)
         {
             try
             {
@@ -218,7 +218,7 @@ namespace WKernelObj
             else
                 return WRECOG_CharSet.PP_NULL;
         }
-        unsafe public ushort GetRegionByCharSetID(ushort wCharSetID, ushort[] aryRegion, bool bAutoMode)
+        unsafe public ushort GetRegionByCharSetID(ushort wCharSetID, ref ushort[] aryRegion, bool bAutoMode)
         {
             try
             {
